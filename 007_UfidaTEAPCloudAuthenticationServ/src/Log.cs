@@ -1,0 +1,15 @@
+using System.Threading;
+
+namespace Ufida.T.EAP.CloudAuthentication.Service
+{
+    public class Log
+    {
+        private static Mutex mut = new Mutex();
+        public static void WriteLog(string strlog)
+        {
+        }
+        public static void WriteLogtest(string strlog)
+        {
+        }
+    }
+}
