@@ -6,7 +6,7 @@ using Virbox;
 
 namespace Ufida.T.EAP.CloudAuthentication.Service
 {
-    public class DogService : IDogService
+    public class DogService : IDogService, Ufida.T.SM.Login.Interface.IDogWrapper
     {
         protected static IDogService GetInstance()
         {

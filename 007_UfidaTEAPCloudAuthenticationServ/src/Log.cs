@@ -4,7 +4,7 @@ namespace Ufida.T.EAP.CloudAuthentication.Service
 {
     public class Log
     {
-        private static Mutex mut = new Mutex();
+        private static System.Threading.Mutex mut = new System.Threading.Mutex();
         public static void WriteLog(string strlog)
         {
         }

@@ -449,7 +449,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             u.PersonName = tbUser.Text.Trim();
             u.Code = u.PersonName;//因为这里没有创建时没有赋过值，每次修改时，保证Code和PersonName一致。
             IPersonService personService = ServiceFactory.getService() as IPersonService;
-            string sqlwhere = " name='" + (u.PersionName).Replace("'", "''") + "'";
+            string sqlwhere = " name='" + (u.PersonName).Replace("'", "''") + "'";
             UFTable personTab = personService.FindTable(sqlwhere);
             if ((personTab.Count > 0) && (personTab.Count == 1))
             {

@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Lanmeria.EAP.RWS.UIP.Global" %>

@@ -1,0 +1,137 @@
+// Stand-in for AjaxPro's handler: a POST to /ajaxpro/{AjaxNamespace}.ashx with the method's name in the
+// X-AjaxPro-Method header and its arguments as a JSON object runs that [AjaxMethod] on a new instance of the class
+// and answers {"value": result}; an exception answers {"error": {...}}.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.Compilation;
+using System.Web.SessionState;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace AjaxPro
+{
+    public class AjaxHandlerFactory : IHttpHandlerFactory
+    {
+        private static Dictionary<string, Type> classes;
+
+        public IHttpHandler GetHandler(HttpContext context, string requestType, string url, string pathTranslated)
+        {
+            return new AjaxHandler();
+        }
+
+        public void ReleaseHandler(IHttpHandler handler)
+        {
+        }
+
+        public static string GetClientNamespace(Type type)
+        {
+            var attribute = (AjaxNamespaceAttribute)Attribute.GetCustomAttribute(type, typeof(AjaxNamespaceAttribute), false);
+            return attribute != null ? attribute.ClientNamespace : type.FullName;
+        }
+
+        /// <summary>The class whose [AjaxNamespace] (or full name) is the given name, or null.</summary>
+        public static Type FindClass(string clientNamespace)
+        {
+            if (classes == null)
+            {
+                var found = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+                IEnumerable<Assembly> assemblies;
+                try
+                {
+                    assemblies = BuildManager.GetReferencedAssemblies().Cast<Assembly>();
+                }
+                catch (Exception)
+                {
+                    assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                }
+                foreach (Assembly assembly in assemblies.Where(a => !a.IsDynamic))
+                {
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = e.Types.Where(t => t != null).ToArray();
+                    }
+                    foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && t.GetMethods().Any(m => m.IsDefined(typeof(AjaxMethodAttribute), true))))
+                    {
+                        found[GetClientNamespace(t)] = t;
+                    }
+                }
+                classes = found;
+            }
+            Type type;
+            classes.TryGetValue(clientNamespace, out type);
+            return type;
+        }
+
+        /// <summary>Runs the named [AjaxMethod] of the class on a new instance with the arguments of a JSON object; the result as AjaxPro's JSON.</summary>
+        public static string Invoke(string clientNamespace, string methodName, string jsonArguments)
+        {
+            try
+            {
+                Type type = FindClass(clientNamespace);
+                if (type == null)
+                {
+                    throw new ArgumentException("No class answers to " + clientNamespace);
+                }
+                JObject arguments = string.IsNullOrWhiteSpace(jsonArguments) ? new JObject() : JObject.Parse(jsonArguments);
+                MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
+                    .Where(m => m.Name == methodName && m.IsDefined(typeof(AjaxMethodAttribute), true))
+                    .OrderByDescending(m => m.GetParameters().Count(p => arguments[p.Name] != null))
+                    .ThenBy(m => m.GetParameters().Length)
+                    .FirstOrDefault();
+                if (method == null)
+                {
+                    throw new MissingMethodException(type.FullName, methodName);
+                }
+                object[] values = method.GetParameters()
+                    .Select(p => arguments[p.Name] == null ? (p.HasDefaultValue ? p.DefaultValue : (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null))
+                        : arguments[p.Name].ToObject(p.ParameterType))
+                    .ToArray();
+                object instance = method.IsStatic ? null : Activator.CreateInstance(type);
+                object result;
+                try
+                {
+                    result = method.Invoke(instance, values);
+                }
+                catch (TargetInvocationException e)
+                {
+                    throw e.InnerException;
+                }
+                return JsonConvert.SerializeObject(new { value = result });
+            }
+            catch (Exception e)
+            {
+                return JsonConvert.SerializeObject(new { error = new { Message = e.Message, Type = e.GetType().FullName } });
+            }
+        }
+
+        private class AjaxHandler : IHttpHandler, IRequiresSessionState
+        {
+            public bool IsReusable
+            {
+                get { return false; }
+            }
+
+            public void ProcessRequest(HttpContext context)
+            {
+                string clientNamespace = Path.GetFileNameWithoutExtension(context.Request.Path);
+                string methodName = context.Request.Headers["X-AjaxPro-Method"];
+                string body;
+                using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding))
+                {
+                    body = reader.ReadToEnd();
+                }
+                context.Response.ContentType = "application/json";
+                context.Response.Write(Invoke(clientNamespace, methodName, body));
+            }
+        }
+    }
+}

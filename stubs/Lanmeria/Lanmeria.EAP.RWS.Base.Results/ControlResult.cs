@@ -1,0 +1,20 @@
+// Stand-in for Lanmeria.EAP.RWS.Base.Results.ControlResult: the result that a mapped control becomes (see MapperInstance).
+using System.Web.UI;
+
+namespace Lanmeria.EAP.RWS.Base.Results
+{
+    public abstract class ControlResult : IControlResult
+    {
+        public Control Control { get; set; }
+
+        /// <summary>The control, rendered as ASP.NET renders it, inside an element that names the result.</summary>
+        public virtual void Render(HtmlTextWriter writer)
+        {
+            writer.AddAttribute("data-result", GetType().Name);
+            writer.AddAttribute("data-control", Control.ID);
+            writer.RenderBeginTag(HtmlTextWriterTag.Div);
+            Control.RenderControl(writer);
+            writer.RenderEndTag();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for Lanmeria.EAP.RWS.Base.Results.ReplaceTextResult: the text that replaces the element with the given Id.
+using System.Web.UI;
+
+namespace Lanmeria.EAP.RWS.Base.Results
+{
+    public class ReplaceTextResult : IResult
+    {
+        public string Id { get; set; }
+
+        public string Text { get; set; }
+
+        public virtual void Render(HtmlTextWriter writer)
+        {
+            writer.AddAttribute(HtmlTextWriterAttribute.Id, Id);
+            writer.AddAttribute("data-result", "ReplaceText");
+            writer.RenderBeginTag(HtmlTextWriterTag.Span);
+            writer.WriteEncodedText(Text ?? string.Empty);
+            writer.RenderEndTag();
+            writer.WriteLine();
+        }
+    }
+}

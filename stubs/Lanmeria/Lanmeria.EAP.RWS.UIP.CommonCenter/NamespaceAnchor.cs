@@ -1,0 +1,7 @@
+// Stand-in for the namespace Lanmeria.EAP.RWS.UIP.CommonCenter: the files name it in a using directive, and no type of it that they use is missing yet.
+namespace Lanmeria.EAP.RWS.UIP.CommonCenter
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

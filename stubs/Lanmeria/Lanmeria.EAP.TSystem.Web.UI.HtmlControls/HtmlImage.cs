@@ -1,0 +1,7 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlImage: System.Web's HtmlImage, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
+{
+    public class HtmlImage : System.Web.UI.HtmlControls.HtmlImage
+    {
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlInputButton: System.Web's HtmlInputButton, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
+{
+    public class HtmlInputButton : System.Web.UI.HtmlControls.HtmlInputButton
+    {
+        public HtmlInputButton()
+        {
+        }
+
+        public HtmlInputButton(string type) : base(type)
+        {
+        }
+    }
+}

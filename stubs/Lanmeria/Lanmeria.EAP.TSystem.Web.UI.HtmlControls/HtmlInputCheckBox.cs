@@ -1,0 +1,7 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlInputCheckBox: System.Web's HtmlInputCheckBox, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
+{
+    public class HtmlInputCheckBox : System.Web.UI.HtmlControls.HtmlInputCheckBox
+    {
+    }
+}

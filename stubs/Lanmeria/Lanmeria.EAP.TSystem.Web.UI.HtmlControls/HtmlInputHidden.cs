@@ -1,0 +1,7 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlInputHidden: System.Web's HtmlInputHidden, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
+{
+    public class HtmlInputHidden : System.Web.UI.HtmlControls.HtmlInputHidden
+    {
+    }
+}

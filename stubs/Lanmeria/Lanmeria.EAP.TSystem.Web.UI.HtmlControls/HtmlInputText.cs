@@ -1,0 +1,14 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlInputText: System.Web's HtmlInputText, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
+{
+    public class HtmlInputText : System.Web.UI.HtmlControls.HtmlInputText
+    {
+        public HtmlInputText()
+        {
+        }
+
+        public HtmlInputText(string type) : base(type)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.WebControls.CheckBoxList: System.Web's CheckBoxList, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
+{
+    public class CheckBoxList : System.Web.UI.WebControls.CheckBoxList
+    {
+    }
+}

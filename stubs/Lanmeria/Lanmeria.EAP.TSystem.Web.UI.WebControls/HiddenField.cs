@@ -1,0 +1,7 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField: System.Web's HiddenField, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
+{
+    public class HiddenField : System.Web.UI.WebControls.HiddenField
+    {
+    }
+}

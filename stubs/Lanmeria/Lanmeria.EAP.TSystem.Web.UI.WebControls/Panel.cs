@@ -1,0 +1,7 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.WebControls.Panel: System.Web's Panel, as the platform's controls derive from it.
+namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
+{
+    public class Panel : System.Web.UI.WebControls.Panel
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.WebControls.TextBox: System.Web's TextBox, whose mode the platform names with its own enum.
+namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
+{
+    public class TextBox : System.Web.UI.WebControls.TextBox
+    {
+        public new TextBoxMode TextMode
+        {
+            get { return (TextBoxMode)base.TextMode; }
+            set { base.TextMode = (System.Web.UI.WebControls.TextBoxMode)value; }
+        }
+    }
+}

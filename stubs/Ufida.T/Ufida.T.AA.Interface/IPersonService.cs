@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.AA.Interface.IPersonService: the staff (persons) of the account set.
+using Ufida.T.EAP.Data;
+
+namespace Ufida.T.AA.Interface
+{
+    public interface IPersonService
+    {
+        UFTable FindTable(string where);
+    }
+}

@@ -1,0 +1,138 @@
+// Stand-in for Ufida.T.EAP.Aop.ServiceFactory, the platform's service locator: finds the implementation of a service interface among the loaded assemblies.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+
+namespace Ufida.T.EAP.Aop
+{
+    public static class ServiceFactory
+    {
+        private static readonly object sync = new object();
+        private static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
+        private static List<Type> candidates;
+
+        /// <summary>The registered implementation of T; a proxy that names the missing one when none is registered.</summary>
+        public static T getService<T>() where T : class
+        {
+            object service = Resolve(typeof(T));
+            return service != null ? (T)service : (T)new ServiceProxy().GetTransparentProxy();
+        }
+
+        /// <summary>One object that casts to any service interface and hands each call to that interface's implementation.</summary>
+        public static object getService()
+        {
+            return new ServiceProxy().GetTransparentProxy();
+        }
+
+        /// <summary>The one instance of the implementation of a service type, or null where none is loaded.</summary>
+        public static object Resolve(Type serviceType)
+        {
+            lock (sync)
+            {
+                object instance;
+                if (instances.TryGetValue(serviceType, out instance))
+                {
+                    return instance;
+                }
+                Type implementation = FindImplementation(serviceType);
+                if (implementation != null)
+                {
+                    instance = instances.Values.FirstOrDefault(i => i.GetType() == implementation) ?? Activator.CreateInstance(implementation);
+                }
+                instances[serviceType] = instance;
+                return instance;
+            }
+        }
+
+        private static Type FindImplementation(Type serviceType)
+        {
+            // A part's class does the work where one implements the service; a stand-in only where none does.
+            return Candidates()
+                .Where(t => serviceType.IsAssignableFrom(t))
+                .OrderBy(t => t.Assembly == typeof(ServiceFactory).Assembly ? 1 : 0)
+                .FirstOrDefault();
+        }
+
+        private static List<Type> Candidates()
+        {
+            if (candidates != null)
+            {
+                return candidates;
+            }
+            string bin = Path.GetDirectoryName(typeof(ServiceFactory).Assembly.Location);
+            foreach (string dll in Directory.GetFiles(bin, "*.dll"))
+            {
+                try
+                {
+                    Assembly.Load(AssemblyName.GetAssemblyName(dll));
+                }
+                catch (Exception)
+                {
+                }
+            }
+            candidates = new List<Type>();
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                candidates.AddRange(types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
+                    && t.GetInterfaces().Length > 0 && t.GetConstructor(Type.EmptyTypes) != null
+                    && !typeof(System.Web.UI.Control).IsAssignableFrom(t)));
+            }
+            return candidates;
+        }
+
+        /// <summary>The object that getService() answers: each call goes to the implementation of the called method's interface.</summary>
+        private class ServiceProxy : RealProxy, IRemotingTypeInfo
+        {
+            public ServiceProxy() : base(typeof(MarshalByRefObject))
+            {
+            }
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type fromType, object o)
+            {
+                return fromType.IsInterface;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                MethodInfo method = (MethodInfo)call.MethodBase;
+                Type serviceType = method.DeclaringType;
+                if (serviceType == typeof(object))
+                {
+                    return new ReturnMessage(method.Invoke(this, call.Args), null, 0, call.LogicalCallContext, call);
+                }
+                object service = Resolve(serviceType);
+                if (service == null)
+                {
+                    return new ReturnMessage(new NotImplementedException("No service implements " + serviceType.FullName + "." + method.Name), call);
+                }
+                object[] args = call.Args;
+                try
+                {
+                    object result = method.Invoke(service, args);
+                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                }
+                catch (TargetInvocationException e)
+                {
+                    return new ReturnMessage(e.InnerException, call);
+                }
+            }
+        }
+    }
+}

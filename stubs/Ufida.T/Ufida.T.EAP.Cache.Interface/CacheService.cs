@@ -1,0 +1,33 @@
+// Stand-in for Ufida.T.EAP.Cache.Interface.CacheService: the platform's cache service: values in memory until they expire.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.EAP.Cache.Interface
+{
+    public class CacheService : ICacheService
+    {
+        private readonly Dictionary<string, KeyValuePair<object, DateTime>> entries = new Dictionary<string, KeyValuePair<object, DateTime>>();
+
+        /// <summary>The value cached under the key until its expiry; default(T) when there is none.</summary>
+        public T GetCache<T>(string key, DataType type, CacheLevel level)
+        {
+            KeyValuePair<object, DateTime> entry;
+            lock (entries)
+            {
+                if (!entries.TryGetValue(level + "/" + type + "/" + key, out entry) || entry.Value <= DateTime.Now)
+                {
+                    return default(T);
+                }
+            }
+            return entry.Key is T ? (T)entry.Key : default(T);
+        }
+
+        public void SetCache(string key, object value, CacheLevel level, DataType type, DateTime expires)
+        {
+            lock (entries)
+            {
+                entries[level + "/" + type + "/" + key] = new KeyValuePair<object, DateTime>(value, expires);
+            }
+        }
+    }
+}

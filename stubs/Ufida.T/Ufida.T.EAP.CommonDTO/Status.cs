@@ -1,0 +1,8 @@
+// Stand-in for Ufida.T.EAP.CommonDTO.Status: the states of an operation log entry.
+namespace Ufida.T.EAP.CommonDTO
+{
+    public enum Status
+    {
+        FailUploding
+    }
+}

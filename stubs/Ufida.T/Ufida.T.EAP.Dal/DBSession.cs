@@ -1,0 +1,57 @@
+// Stand-in for Ufida.T.EAP.Dal.DBSession: runs the given SQL, as it is, on PostgreSQL through Npgsql.
+using System.Data;
+using Npgsql;
+
+namespace Ufida.T.EAP.Dal
+{
+    /// <summary>Each call takes a pooled connection and gives it back, so a session that is never closed holds none.</summary>
+    public class DBSession
+    {
+        private readonly string connectionString;
+
+        public DBSession(string connectionString)
+        {
+            this.connectionString = connectionString;
+        }
+
+        public DataTable findDataTable(string sql)
+        {
+            using (NpgsqlConnection connection = Open())
+            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(sql, connection))
+            {
+                DataTable table = new DataTable();
+                adapter.Fill(table);
+                return table;
+            }
+        }
+
+        public int executeNonQuery(string sql)
+        {
+            using (NpgsqlConnection connection = Open())
+            using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
+            {
+                return command.ExecuteNonQuery();
+            }
+        }
+
+        public object executeScalar(string sql)
+        {
+            using (NpgsqlConnection connection = Open())
+            using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
+            {
+                return command.ExecuteScalar();
+            }
+        }
+
+        public void close()
+        {
+        }
+
+        private NpgsqlConnection Open()
+        {
+            NpgsqlConnection connection = new NpgsqlConnection(connectionString);
+            connection.Open();
+            return connection;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for Ufida.T.EAP.DataStruct.Context.UserInfo: who is signed in, to which account set.
+using System;
+
+namespace Ufida.T.EAP.DataStruct.Context
+{
+    public class UserInfo
+    {
+        public string UserID { get; set; }
+
+        public string UserName { get; set; }
+
+        public string PersonId { get; set; }
+
+        public string PersonName { get; set; }
+
+        public string SessionID { get; set; }
+
+        public string DataSource { get; set; }
+
+        public string AccountID { get; set; }
+
+        public string AccountNum { get; set; }
+
+        public object VersionType { get; set; }
+
+        public bool IsLogin { get; set; }
+
+        public bool IsAdmin { get; set; }
+
+        public DateTime LoginDate { get; set; }
+    }
+}

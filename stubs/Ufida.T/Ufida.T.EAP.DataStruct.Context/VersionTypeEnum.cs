@@ -1,0 +1,46 @@
+// Stand-in for Ufida.T.EAP.DataStruct.Context.VersionTypeEnum: the product's editions, by the names that the files use.
+namespace Ufida.T.EAP.DataStruct.Context
+{
+    public enum VersionTypeEnum
+    {
+        General,
+        Std,
+        STD,
+        Pro,
+        Professional3,
+        V2,
+        POP,
+        POPEditionVersion,
+        VersionPop,
+        VersionStd,
+        VersionPro,
+        TPlusSGOnLine,
+        TPlusSGSingle,
+        TPlusPrSingle,
+        Beginner,
+        BizBoard,
+        BCNEW,
+        INTERNETBCNEW,
+        BIZFI,
+        BIZFI_CHAIN,
+        BIZFI_CHAIN_HISTORY,
+        BusiYWTPro,
+        BusiYWTStd,
+        CGT,
+        CWTPro,
+        CWTStd,
+        EnterpriseGroups,
+        GroupVersion,
+        GMTPro,
+        GMTStd,
+        GOV_ENT,
+        IndustryYYT,
+        IndustryYYTPro,
+        NCStandard,
+        TradeYYT,
+        WC,
+        YWT,
+        YWTStd,
+        YYT
+    }
+}

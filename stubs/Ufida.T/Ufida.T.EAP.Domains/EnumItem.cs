@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.Domains.EnumItem: one item of an enumeration that a combo box offers.
+namespace Ufida.T.EAP.Domains
+{
+    public class EnumItem
+    {
+        public string Id { get; set; }
+
+        public string Code { get; set; }
+
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.Logging.ILog, the platform's logger.
+namespace Ufida.T.EAP.Logging
+{
+    public interface ILog
+    {
+        void Info(object message);
+
+        void Warn(object message);
+
+        void Error(object message);
+    }
+}

@@ -1,0 +1,143 @@
+// Stand-in for the platform's user and group services (IUserService, IGroupService): keeps the users of the account set and
+// their groups in memory.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Ufida.T.EAP.Data;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.EAP.Privilege.Interface;
+
+namespace Ufida.T.EAP.Privilege.Service
+{
+    public class PrivilegeService : IUserService, IGroupService
+    {
+        /// <summary>The group whose members manage the account set.</summary>
+        public const string AccountManagerGroupId = "5";
+
+        private readonly List<UserDTO> users = new List<UserDTO>();
+        private readonly Dictionary<string, string> groupOfUser = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly DataTable groups = NewTable("id", "name");
+        private int lastId;
+
+        public UserDTO FindById(string id)
+        {
+            lock (users)
+            {
+                return users.FirstOrDefault(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public List<UserDTO> FindGroupObjects(string userId)
+        {
+            string groupId;
+            lock (users)
+            {
+                return groupOfUser.TryGetValue(userId ?? string.Empty, out groupId) ? new List<UserDTO> { new UserDTO { ID = groupId } } : new List<UserDTO>();
+            }
+        }
+
+        public UFTable FindUserGroup(string userId)
+        {
+            DataTable table = NewTable("UserId", "GroupId");
+            foreach (UserDTO group in FindGroupObjects(userId))
+            {
+                table.Rows.Add(userId, group.ID);
+            }
+            return new UFTable(table);
+        }
+
+        /// <summary>True when no user has the account name yet.</summary>
+        public bool CheckAccountNum(string name)
+        {
+            return GetUserByName(name).Count == 0;
+        }
+
+        public List<UserDTO> GetUserByName(string name)
+        {
+            lock (users)
+            {
+                return users.Where(u => string.Equals(u.Name, (name ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
+            }
+        }
+
+        public bool Create(UserDTO user)
+        {
+            if (user == null || string.IsNullOrWhiteSpace(user.Name) || !CheckAccountNum(user.Name))
+            {
+                return false;
+            }
+            lock (users)
+            {
+                user.ID = (++lastId).ToString();
+                users.Add(user);
+                if (user.IsAdmin)
+                {
+                    groupOfUser[user.ID] = AccountManagerGroupId;
+                }
+            }
+            return true;
+        }
+
+        public bool Update(UserDTO user)
+        {
+            lock (users)
+            {
+                int index = users.FindIndex(u => string.Equals(u.ID, user.ID, StringComparison.OrdinalIgnoreCase));
+                if (index < 0)
+                {
+                    return false;
+                }
+                users[index] = user;
+                return true;
+            }
+        }
+
+        /// <summary>True when the user has signed in to the account set.</summary>
+        public bool IsUserAccountUsed(string userId)
+        {
+            return UserOnlineStatusHelp.HasSignedIn(userId);
+        }
+
+        public UFTable FindAll()
+        {
+            lock (users)
+            {
+                return new UFTable(groups.Copy());
+            }
+        }
+
+        /// <summary>The members of the group: a row with its UserId each.</summary>
+        public UFTable FindUser(string groupId)
+        {
+            DataTable table = NewTable("UserId", "GroupId");
+            lock (users)
+            {
+                foreach (KeyValuePair<string, string> member in groupOfUser.Where(m => m.Value == groupId))
+                {
+                    table.Rows.Add(member.Key, member.Value);
+                }
+            }
+            return new UFTable(table);
+        }
+
+        public bool IsAccountManager(string userId)
+        {
+            string groupId;
+            lock (users)
+            {
+                return groupOfUser.TryGetValue(userId ?? string.Empty, out groupId) && groupId == AccountManagerGroupId;
+            }
+        }
+
+        private static DataTable NewTable(params string[] columns)
+        {
+            var table = new DataTable();
+            foreach (string column in columns)
+            {
+                table.Columns.Add(column);
+            }
+            return table;
+        }
+    }
+}

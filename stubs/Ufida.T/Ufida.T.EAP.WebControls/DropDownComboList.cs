@@ -1,0 +1,15 @@
+// Stand-in for Ufida.T.EAP.WebControls.DropDownComboList: the platform's the drop-down panel that a combo box opens, rendered as a div.
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace Ufida.T.EAP.WebControls
+{
+    public class DropDownComboList : WebControl
+    {
+        public DropDownComboList() : base(HtmlTextWriterTag.Div)
+        {
+        }
+
+        public bool ShowAddButton { get; set; }
+    }
+}

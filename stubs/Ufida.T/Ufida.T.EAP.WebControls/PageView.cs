@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.EAP.WebControls.PageView: the platform's one page of a MultiPage, rendered as a div.
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace Ufida.T.EAP.WebControls
+{
+    public class PageView : WebControl
+    {
+        public PageView() : base(HtmlTextWriterTag.Div)
+        {
+        }
+    }
+}

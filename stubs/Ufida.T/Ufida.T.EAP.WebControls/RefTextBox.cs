@@ -1,0 +1,24 @@
+// Stand-in for Ufida.T.EAP.WebControls.RefTextBox: the platform's reference box: an edit box whose value is picked from a data source.
+using System.Web.UI;
+
+namespace Ufida.T.EAP.WebControls
+{
+    public class RefTextBox : EditControl
+    {
+        public string RefDataSource { get; set; }
+
+        public bool RefAddButtonVisible { get; set; }
+
+        public bool OpenCheck { get; set; }
+
+        public string OnRefClicked { get; set; }
+
+        public string OnRefChanged { get; set; }
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            writer.AddAttribute("data-ref", RefDataSource ?? string.Empty);
+            base.AddAttributesToRender(writer);
+        }
+    }
+}

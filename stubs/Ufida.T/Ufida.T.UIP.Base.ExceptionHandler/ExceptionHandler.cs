@@ -1,0 +1,24 @@
+// Stand-in for Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandler: the handler that shows a page's error to the user.
+using System;
+using System.Web;
+using System.Web.UI;
+
+namespace Ufida.T.UIP.Base.ExceptionHandler
+{
+    public class ExceptionHandler
+    {
+        private readonly Exception exception;
+
+        public ExceptionHandler(Exception exception)
+        {
+            this.exception = exception;
+        }
+
+        /// <summary>Shows the error on the page: an alert in its startup script.</summary>
+        public void Handle(Page page)
+        {
+            string script = "alert('" + HttpUtility.JavaScriptStringEncode(exception.Message) + "');";
+            page.ClientScript.RegisterStartupScript(typeof(ExceptionHandler), "error", script, true);
+        }
+    }
+}
