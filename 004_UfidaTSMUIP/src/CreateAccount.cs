@@ -25,7 +25,7 @@ using System.Collections;
         /// Returns null when the key was never saved, since Hashtable's indexer gives null for a
         /// missing key.
         /// </summary>
-        public static object GetAccount(Ufida.T.SM.DTO.Account.AccountEnum AE)
+        public static dynamic GetAccount(Ufida.T.SM.DTO.Account.AccountEnum AE)
         {
             return AccountValue.GetObject()[AE];
         }

@@ -24,6 +24,7 @@ using Lanmeria.TP.EAP.Cloud.DTO;
 using Lanmeria.TP.EAP.Cloud.Interface;
 using Ufida.T.Tool.InjectAttribute;
 using Ufida.T.EAP.Logging;
+using TPDeployment = Ufida.T.EAP.DataStruct.Context.TPDeployment;
 
 
 namespace Ufida.T.SM.UIP

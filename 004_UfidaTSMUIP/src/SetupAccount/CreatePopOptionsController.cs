@@ -216,7 +216,7 @@ namespace Ufida.T.SM.UIP.SetupAccount
         /// <returns>返回行业类型数据传输对象。</returns>
         private IndustryTypeDTO GetIndustryTypeByCode(string industryTypeCode)
         {
-            IIndustryType industryType = ServiceFactory.getService();
+            IIndustryType industryType = ServiceFactory.getService() as IIndustryType;
             return industryType.GetIndustryTypeByCode(industryTypeCode);
         }
 
@@ -227,7 +227,7 @@ namespace Ufida.T.SM.UIP.SetupAccount
         [AjaxMethod]
         public List<EnumItem> GetControlVisibleStatus()
         {
-            OptionsDTO optionsDTO = OptionsPage.GetPopOptions();
+            IList<OptionsPage> optionsDTO = OptionsPage.GetPopOptions();
             return OptionsPage.GetControlVisibleStatusByOptions(optionsDTO);
         }
     }

@@ -42,7 +42,7 @@ namespace Ufida.T.EAP.Aop
                 Type implementation = FindImplementation(serviceType);
                 if (implementation != null)
                 {
-                    instance = instances.Values.FirstOrDefault(i => i.GetType() == implementation) ?? Activator.CreateInstance(implementation);
+                    instance = instances.Values.FirstOrDefault(i => i != null && i.GetType() == implementation) ?? Activator.CreateInstance(implementation);
                 }
                 instances[serviceType] = instance;
                 return instance;

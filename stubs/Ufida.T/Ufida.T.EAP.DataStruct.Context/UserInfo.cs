@@ -28,5 +28,13 @@ namespace Ufida.T.EAP.DataStruct.Context
         public bool IsAdmin { get; set; }
 
         public DateTime LoginDate { get; set; }
+
+        private readonly System.Collections.Generic.Dictionary<string, object> fields = new System.Collections.Generic.Dictionary<string, object>();
+
+        /// <summary>Sets a field of the user that has no property of its own.</summary>
+        public void SetFieldValue(string name, object value)
+        {
+            fields[name] = value;
+        }
     }
 }

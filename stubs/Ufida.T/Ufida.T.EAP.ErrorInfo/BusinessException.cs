@@ -1,5 +1,6 @@
 // Stand-in for Ufida.T.EAP.ErrorInfo.BusinessException: a business rule's refusal, with its error code.
 using System;
+using System.Collections.Generic;
 
 namespace Ufida.T.EAP.ErrorInfo
 {
@@ -22,5 +23,11 @@ namespace Ufida.T.EAP.ErrorInfo
         }
 
         public string ErrorCode { get; private set; }
+
+        /// <summary>The value that the refused operation named, for the message's placeholder.</summary>
+        public object OperatingValue { get; set; }
+
+        /// <summary>The values for the placeholders of the error code's message.</summary>
+        public List<object> Variables { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace Ufida.T.EAP.Logging
         void Warn(object message);
 
         void Error(object message);
+
+        void Error(object message, System.Exception exception);
     }
 }

@@ -10,6 +10,12 @@ namespace Ufida.T.EAP.Logging
             return new TextLog(name);
         }
 
+        /// <summary>A logger of the name, for the log file of the first name.</summary>
+        public static ILog GetLogger(string file, string name)
+        {
+            return new TextLog(file + " " + name);
+        }
+
         private class TextLog : ILog
         {
             private readonly string name;
@@ -32,6 +38,11 @@ namespace Ufida.T.EAP.Logging
             public void Error(object message)
             {
                 Write("ERROR", message);
+            }
+
+            public void Error(object message, Exception exception)
+            {
+                Write("ERROR", message + Environment.NewLine + exception);
             }
 
             private void Write(string level, object message)

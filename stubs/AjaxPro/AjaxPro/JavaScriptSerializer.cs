@@ -1,0 +1,14 @@
+// Stand-in for AjaxPro.JavaScriptSerializer: writes a value as JSON.
+using System.Text;
+using Newtonsoft.Json;
+
+namespace AjaxPro
+{
+    public static class JavaScriptSerializer
+    {
+        public static void Serialize(object o, StringBuilder sb)
+        {
+            sb.Append(JsonConvert.SerializeObject(o));
+        }
+    }
+}

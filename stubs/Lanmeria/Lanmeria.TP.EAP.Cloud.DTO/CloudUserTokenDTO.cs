@@ -1,0 +1,8 @@
+// Stand-in for Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO: a cloud user's access token.
+namespace Lanmeria.TP.EAP.Cloud.DTO
+{
+    public class CloudUserTokenDTO
+    {
+        public string AccessToken { get; set; }
+    }
+}

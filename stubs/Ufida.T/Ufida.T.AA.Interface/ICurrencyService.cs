@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.AA.Interface.ICurrencyService: the currencies of the account set.
+using Ufida.T.AA.DTO;
+
+namespace Ufida.T.AA.Interface
+{
+    public interface ICurrencyService
+    {
+        bool CheckCurrency(CurrencyDTO currency);
+    }
+}

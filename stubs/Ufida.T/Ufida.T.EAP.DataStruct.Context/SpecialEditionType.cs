@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.EAP.DataStruct.Context.SpecialEditionType: the special editions of the product (None: the general one).
+namespace Ufida.T.EAP.DataStruct.Context
+{
+    public enum SpecialEditionType
+    {
+        None,
+        USE660,
+        Cyvaria
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for Ufida.T.EAP.Login.AccountManager: the edition under which new account sets are set up.
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.SM.Interface;
+
+namespace Ufida.T.EAP.Login
+{
+    public static class AccountManager
+    {
+        public static VersionTypeEnum GetSetupVersion()
+        {
+            return ServiceFactory.getService<IBuildInfo>().GetProductBuildInfo().VersionType;
+        }
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for Ufida.T.EAP.VCache.CacheManager: the process's named caches, kept in memory.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Ufida.T.EAP.VCache
+{
+    public static class CacheManager
+    {
+        private static readonly Dictionary<string, ICache> caches = new Dictionary<string, ICache>();
+
+        public static bool HasCache(string name)
+        {
+            lock (caches)
+            {
+                return caches.ContainsKey(name);
+            }
+        }
+
+        /// <summary>The cache of the name; a new empty one, not yet kept, where there is none.</summary>
+        public static ICache getMemoryCache(string name, CacheType type = CacheType.Memory)
+        {
+            ICache cache;
+            lock (caches)
+            {
+                return caches.TryGetValue(name, out cache) ? cache : new Cache();
+            }
+        }
+
+        public static void SetMemoryCache(string name, ICache cache)
+        {
+            lock (caches)
+            {
+                caches[name] = cache;
+            }
+        }
+
+        public static void RemoveCache(string name)
+        {
+            lock (caches)
+            {
+                caches.Remove(name);
+            }
+        }
+
+        private class Cache : ICache
+        {
+            private readonly Hashtable values = Hashtable.Synchronized(new Hashtable());
+
+            public object this[object key]
+            {
+                get { return values[key]; }
+                set { values[key] = value; }
+            }
+
+            public bool Contains(object key)
+            {
+                return values.ContainsKey(key);
+            }
+
+            public void Add(object key, object value)
+            {
+                values.Add(key, value);
+            }
+        }
+    }
+}

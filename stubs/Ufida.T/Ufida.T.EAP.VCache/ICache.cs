@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.VCache.ICache: one named cache, a table of values by key.
+namespace Ufida.T.EAP.VCache
+{
+    public interface ICache
+    {
+        object this[object key] { get; set; }
+
+        bool Contains(object key);
+
+        void Add(object key, object value);
+    }
+}

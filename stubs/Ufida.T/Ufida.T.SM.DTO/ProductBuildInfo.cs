@@ -1,0 +1,14 @@
+// Stand-in for Ufida.T.SM.DTO.ProductBuildInfo: the edition that the installed product runs as.
+using Ufida.T.EAP.DataStruct.Context;
+
+namespace Ufida.T.SM.DTO
+{
+    public class ProductBuildInfo
+    {
+        public VersionTypeEnum VersionType { get; set; }
+
+        public string ProductFlag { get; set; }
+
+        public SpecialEditionType SpecialEdition { get; set; }
+    }
+}

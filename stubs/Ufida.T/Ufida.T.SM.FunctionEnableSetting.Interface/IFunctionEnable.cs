@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.SM.FunctionEnableSetting.Interface.IFunctionEnable: the state of a function's enabling.
+using Ufida.T.SM.AccountInfo.DTO;
+
+namespace Ufida.T.SM.FunctionEnableSetting.Interface
+{
+    public interface IFunctionEnable
+    {
+        string GetDataStatus(AccInformationDTO function, int kind);
+    }
+}

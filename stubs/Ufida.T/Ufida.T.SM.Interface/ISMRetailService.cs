@@ -1,0 +1,20 @@
+// Stand-in for Ufida.T.SM.Interface.ISMRetailService: the retail cloud's printers and menu and domain caches.
+using System.Collections.Generic;
+
+namespace Ufida.T.SM.Interface
+{
+    public interface ISMRetailService
+    {
+        void BatchSyncPrinter(string orgId);
+
+        void BatchSyncPrinterById(List<string> accountIds, string orgId);
+
+        void ClearCCMenuUrlCache(string dsName);
+
+        void ClearCCMenuUrlCacheByAccountId(string accountId);
+
+        void ClearDomainNameCache();
+
+        void ClearAccountDomainNameCache(string accountId);
+    }
+}

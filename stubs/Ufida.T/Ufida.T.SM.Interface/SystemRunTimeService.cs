@@ -1,0 +1,59 @@
+// Stand-in for the platform's build and run-time services (IBuildInfo, ISystemRunTime, IAccountService): the edition is
+// kept in memory, starting from the appSetting VersionType (General where unset); the deployment, product line and
+// special edition are ServerConstants' settings.
+using System;
+using System.Configuration;
+using Ufida.T.EAP.Aop.Server;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.EAP.DataStruct.Context.TPDeployment;
+using Ufida.T.SM.DTO;
+
+namespace Ufida.T.SM.Interface
+{
+    public class SystemRunTimeService : IBuildInfo, ISystemRunTime, IAccountService
+    {
+        private VersionTypeEnum? versionType;
+
+        public ProductBuildInfo GetProductBuildInfo()
+        {
+            VersionTypeEnum version;
+            lock (this)
+            {
+                if (versionType == null)
+                {
+                    versionType = Enum.TryParse(ConfigurationManager.AppSettings["VersionType"], true, out version) ? version : VersionTypeEnum.General;
+                }
+                version = versionType.Value;
+            }
+            return new ProductBuildInfo { VersionType = version, ProductFlag = version.ToString(), SpecialEdition = ServerConstants.GetEditionType() };
+        }
+
+        public void SetProductVersion(VersionTypeEnum versionType)
+        {
+            lock (this)
+            {
+                this.versionType = versionType;
+            }
+        }
+
+        public DeploymentType GetDeploymentType()
+        {
+            return ServerConstants.GetDeploymentType();
+        }
+
+        public bool IsCyvariaType(string accountNum)
+        {
+            return ServerConstants.GetEditionType() == SpecialEditionType.Cyvaria;
+        }
+
+        public bool IsDechRds()
+        {
+            return ServerConstants.GetDeploymentType() == DeploymentType.DedicatedCloudHost;
+        }
+
+        /// <summary>The cloud enterprise is a server that can't be had: nothing to synchronise with.</summary>
+        public void CheckAndSyncCloudEnterprise(string dsName, object enterprise, string reason)
+        {
+        }
+    }
+}
