@@ -39,15 +39,10 @@ namespace AjaxPro
             if (classes == null)
             {
                 var found = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
-                IEnumerable<Assembly> assemblies;
-                try
-                {
-                    assemblies = BuildManager.GetReferencedAssemblies().Cast<Assembly>();
-                }
-                catch (Exception)
-                {
-                    assemblies = AppDomain.CurrentDomain.GetAssemblies();
-                }
+                // In the web application, its bin/; elsewhere (a test), the assemblies loaded.
+                IEnumerable<Assembly> assemblies = HttpRuntime.AppDomainAppId != null
+                    ? BuildManager.GetReferencedAssemblies().Cast<Assembly>()
+                    : AppDomain.CurrentDomain.GetAssemblies();
                 foreach (Assembly assembly in assemblies.Where(a => !a.IsDynamic))
                 {
                     Type[] types;

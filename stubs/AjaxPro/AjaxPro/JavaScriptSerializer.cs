@@ -10,5 +10,10 @@ namespace AjaxPro
         {
             sb.Append(JsonConvert.SerializeObject(o));
         }
+
+        public static string Serialize(object result)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

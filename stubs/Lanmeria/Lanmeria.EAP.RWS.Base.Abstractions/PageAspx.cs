@@ -68,7 +68,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         }
 
         /// <summary>The page's text for a key of a global resource class; the key itself where the resource holds none.</summary>
-        protected new static string GetGlobalResourceObject(string classKey, string resourceKey)
+        protected new string GetGlobalResourceObject(string classKey, string resourceKey)
         {
             object value = null;
             try

@@ -8,5 +8,8 @@ namespace Ufida.T.AA.DTO
         public string Name { get; set; }
 
         public string CurrencySign { get; set; }
+
+        public decimal ExchangeRate { get; set; }
+        public dynamic CalDirection { get; set; }
     }
 }

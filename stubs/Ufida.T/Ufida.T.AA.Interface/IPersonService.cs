@@ -6,5 +6,9 @@ namespace Ufida.T.AA.Interface
     public interface IPersonService
     {
         UFTable FindTable(string where);
+
+        Ufida.T.MP.DTO.PersonDTO FindById(string personId);
+
+        dynamic FindById(object personId);
     }
 }

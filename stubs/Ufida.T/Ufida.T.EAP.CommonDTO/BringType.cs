@@ -3,6 +3,7 @@ namespace Ufida.T.EAP.CommonDTO
 {
     public enum BringType
     {
-        OtherOptype
+        OtherOptype,
+        ToMP
     }
 }

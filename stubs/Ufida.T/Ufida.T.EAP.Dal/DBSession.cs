@@ -53,5 +53,28 @@ namespace Ufida.T.EAP.Dal
             connection.Open();
             return connection;
         }
+
+        public IDbCommand Command { get; set; }
+        public dynamic Conn { get; set; }
+
+        public Ufida.T.EAP.Data.UFTable findTable(string sql)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object executeScalar(string p0, bool p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void execute(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void openConn()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

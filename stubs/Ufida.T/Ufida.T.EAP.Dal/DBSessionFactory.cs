@@ -31,5 +31,10 @@ namespace Ufida.T.EAP.Dal
             }
             return new DBSession(new NpgsqlConnectionStringBuilder(ConnectionString) { Database = instance }.ConnectionString);
         }
+
+        public static DBSession getUserCtrlTranSession()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

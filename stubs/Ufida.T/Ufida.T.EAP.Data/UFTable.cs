@@ -20,5 +20,22 @@ namespace Ufida.T.EAP.Data
         {
             get { return DataTable == null ? 0 : DataTable.Rows.Count; }
         }
+
+        public dynamic this[int index]
+        {
+            get
+            {
+                throw new System.NotImplementedException();
+            }
+            set
+            {
+                throw new System.NotImplementedException();
+            }
+        }
+
+        public System.Collections.Generic.List<Ufida.T.AA.DTO.InventoryDTO> getDTOs(Ufida.T.AA.DTO.InventoryDTO rInventory, int p1)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

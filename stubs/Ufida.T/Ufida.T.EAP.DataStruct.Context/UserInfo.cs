@@ -36,5 +36,8 @@ namespace Ufida.T.EAP.DataStruct.Context
         {
             fields[name] = value;
         }
+
+        public dynamic IsAccountAdmin { get; set; }
+        public dynamic CurrentMarketOrg { get; set; }
     }
 }

@@ -4,5 +4,30 @@ namespace Ufida.T.EAP.Domains
     public class DTO
     {
         public int ID { get; set; }
+
+        public dynamic AliName { get; set; }
+        public dynamic Code { get; set; }
+        public object Name { get; set; }
+        public bool Disabled { get; set; }
+
+        public object GetDynamicFieldValue(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void SetDynamicFieldValue(string p0, System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<string>> returnResult)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object GetFieldValue(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object Clone()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

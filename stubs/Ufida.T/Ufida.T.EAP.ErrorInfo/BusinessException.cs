@@ -29,5 +29,9 @@ namespace Ufida.T.EAP.ErrorInfo
 
         /// <summary>The values for the placeholders of the error code's message.</summary>
         public List<object> Variables { get; set; }
+
+        public BusinessException()
+        {
+        }
     }
 }

@@ -24,5 +24,7 @@ namespace Ufida.T.EAP.Privilege.Interface
         bool IsAccountManager(string userId);
 
         bool IsUserAccountUsed(string userId);
+
+        object GetCurrentUser();
     }
 }

@@ -139,5 +139,10 @@ namespace Ufida.T.EAP.Privilege.Service
             }
             return table;
         }
+
+        public object GetCurrentUser()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -11,5 +11,15 @@ namespace Ufida.T.SM.AccountOption.Interface
         {
             return (enabledNames ?? new List<string>()).Distinct().ToList();
         }
+
+        public bool IsValidOfHPPassword(string passWord)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public string EncryptToHash(string password)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

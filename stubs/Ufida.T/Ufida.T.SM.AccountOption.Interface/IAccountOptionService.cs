@@ -6,5 +6,9 @@ namespace Ufida.T.SM.AccountOption.Interface
     public interface IAccountOptionService
     {
         IList<string> GetSetName(IList<string> enabledNames);
+
+        bool IsValidOfHPPassword(string passWord);
+
+        string EncryptToHash(string password);
     }
 }

@@ -4,5 +4,7 @@ namespace Ufida.T.SM.PeriodSetting.DTO
     public class PeriodDTO : Ufida.T.EAP.Domains.DTO
     {
         public int CurrentPeriod { get; set; }
+
+        public System.DateTime DBegin { get; set; }
     }
 }

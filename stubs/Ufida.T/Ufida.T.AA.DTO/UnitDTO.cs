@@ -1,0 +1,11 @@
+// Stand-in for Ufida.T.AA.DTO.UnitDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.AA.DTO
+{
+    public class UnitDTO
+    {
+        public dynamic ChangeType1 { get; set; }
+        public object Name { get; set; }
+    }
+}

@@ -1,0 +1,268 @@
+// Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherBpBase<T1,T2>, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
+{
+    public class BusinessVoucherBpBase<T1, T2>
+    {
+        public bool HasAuditProcess { get; set; }
+        public dynamic FindRelationFacade { get; set; }
+        public dynamic FindSelectionFacade { get; set; }
+        public dynamic HistoryDataFacade { get; set; }
+        public dynamic UpdateBackFacade { get; set; }
+        public BusinessVoucherTemplate<T2> Be { get; set; }
+        public dynamic SCMValidate { get; set; }
+        public bool HasWFAuditProcess { get; set; }
+        public dynamic UnitType { get; set; }
+        public dynamic UpdateBackForProductReceiveVoucher { get; set; }
+        public dynamic MetaDataProcessor { get; set; }
+        public dynamic ValidateFacade { get; set; }
+        public dynamic SCMColumnSet { get; set; }
+        public dynamic GenerateResultHandle { get; set; }
+        public dynamic VoucherState { get; set; }
+        public dynamic SCMDate { get; set; }
+        public dynamic SCMVoucherCode { get; set; }
+        public dynamic BusinessContext { get; set; }
+
+        public virtual T2 GetInstance(object args)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual System.Collections.IList FindList(string selectedFields, string whereOql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual Ufida.T.EAP.Data.UFTable FindTable(string selectedFields, string whereOql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual Ufida.T.EAP.Data.UFTable FindDetailPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual T2 FindByIdNoAuth(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual T2 FindById(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual Ufida.T.EAP.Data.UFTable FindDetailTable(string selectedFields, string whereOql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual System.Collections.IList FindDetailList(string selectedFields, string whereOql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual T2 Copy(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Create(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Delete(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Update(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Audit(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Unaudit(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Close(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Open(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void ValidateUpdate(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual bool IsAuthById(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void CheckBeforeAudit(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetProductProcessState(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetProductDetailStartDispatchingState(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetProcessDetailNeedAndAutoTransferState(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetProcessDetailInspectInfo(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetMaterialAndProcessCloseInfo(T2 dto, T2 oldDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckForPeriodValidate(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetBOM(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item, ref Dictionary<object, object> dictDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public IList<Ufida.T.MP.DTO.ManufactureOrderMaterialDetailDTO> GetManufactureOrderMaterialDetailDTOsFromBom(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item, string configProperty, ref Dictionary<object, object> dictDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void VoucherCaculate(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetVoucherCode()
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic GetMultiUnqualifiedReasonFromTeamDetail(Ufida.T.MP.DTO.ManufactureReportDetailDTO entity, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.IList FindListWithLevel(string p0, string p1, int p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetAutoGenerateVoucherReturnMessage(Dictionary<string, int> dic)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateFinishedProperty(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AutoDeleteVoucher(T2 dtoOne)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckAudit(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDefaultValueForCreate(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckCreate(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDefaultValueForUpdate(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckUpdate(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AutoUpdateVoucher(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public T2 SetDefaultValueForDelete(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckDelete(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckUnaudit(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckConcurrency(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckQuantityControlByTransfer(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public IList<Ufida.T.EAP.Domains.DTO> CheckManufactureReportSourceQuantityControl(T2 dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsChanged(Ufida.T.MP.DTO.ManufactureOrderDetailDTO c, T2 oldDTO)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.EAP.Aop.Session.SessionManager, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Aop.Session
+{
+    public class SessionManager
+    {
+        public static void ResetSessionTimeStamp(string p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

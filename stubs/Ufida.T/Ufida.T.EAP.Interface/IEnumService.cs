@@ -1,0 +1,14 @@
+// Stand-in for Ufida.T.EAP.Interface.IEnumService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Interface
+{
+    public interface IEnumService
+    {
+        Ufida.T.EAP.Domains.EnumItem GetEnumItembyCode(string p0, string p1);
+
+        Ufida.T.EAP.Domains.EnumItem getEnumValue(string p0, string p1);
+
+        dynamic getEnumItem(object id);
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.EAP.Interface.IProjectService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Interface
+{
+    public interface IProjectService
+    {
+        dynamic FindById(object idProject);
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.Interface.ISaleOrderService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Interface
+{
+    public interface ISaleOrderService
+    {
+        System.Collections.IList FindDetailList(string strOql, string p1);
+
+        void UpdateBack(Ufida.T.MP.DTO.ManufactureOrderDTO newDTO, object preDto, object p2, string p3);
+    }
+}

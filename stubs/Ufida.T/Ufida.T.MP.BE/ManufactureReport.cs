@@ -1,0 +1,8 @@
+// Stand-in for Ufida.T.MP.BE.ManufactureReport, which no part holds: written from its callers.
+
+namespace Ufida.T.MP.BE
+{
+    public class ManufactureReport
+    {
+    }
+}

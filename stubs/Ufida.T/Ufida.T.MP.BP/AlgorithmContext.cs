@@ -1,0 +1,23 @@
+// Stand-in for Ufida.T.MP.BP.AlgorithmContext, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.MP.BP
+{
+    public class AlgorithmContext
+    {
+        public static int ResultCodeLength { get; set; }
+        public static bool IsWatchMrpPraTime { get; set; }
+        public static Ufida.T.MP.DTO.SourceTypeEnum sourceVoucherType { get; set; }
+        public static bool RunningUpdateBack { get; set; }
+        public static string MrpPraErrorCode { get; set; }
+        public static int MrpPraFalseStep { get; set; }
+        public static dynamic FormatPrecisionHelp { get; set; }
+        public static object QuantityPrecision { get; set; }
+        public static object ProportionRatePrecision { get; set; }
+
+        public void SetInfo()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for Ufida.T.MP.DTO.BOMChildDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.MP.DTO
+{
+    public class BOMChildDTO
+    {
+        public dynamic Idinventory { get; set; }
+        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
+
+        public void SetDynamicFieldValue(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Ufida.T.MP.DTO.MRPDetailDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.MP.DTO
+{
+    public class MRPDetailDTO
+    {
+        public object Idbom { get; set; }
+        public BOMDTO Bom { get; set; }
+        public object SourceVoucherDetailId { get; set; }
+        public object SourceVoucherId { get; set; }
+        public object IdsourceVoucherType { get; set; }
+    }
+}

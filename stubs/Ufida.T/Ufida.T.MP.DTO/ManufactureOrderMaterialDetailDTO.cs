@@ -1,0 +1,67 @@
+// Stand-in for Ufida.T.MP.DTO.ManufactureOrderMaterialDetailDTO, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.MP.DTO
+{
+    public class ManufactureOrderMaterialDetailDTO : SCMVoucherDetailBaseDTO
+    {
+        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
+        public dynamic Idinventory { get; set; }
+        public object ID { get; set; }
+        public dynamic QualityTraceMethod { get; set; }
+        public dynamic SubstituteType { get; set; }
+        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
+        public string Code { get; set; }
+        public string SubstituteGroupID { get; set; }
+        public int? SonNeededQuantity { get; set; }
+        public int? SonScaleQuantity { get; set; }
+        public int? ParentScaleQuantity { get; set; }
+        public decimal? Quantity { get; set; }
+        public object IsInvertedMaterial { get; set; }
+        public object UnitExchangeRate { get; set; }
+        public object Idwarehouse { get; set; }
+        public dynamic Warehouse { get; set; }
+        public object IdBom { get; set; }
+        public bool IsFromBom { get; set; }
+        public int TotalStockCount { get; set; }
+        public int TotalDispatchingCount { get; set; }
+        public decimal? Quantity2 { get; set; }
+        public int TotalRequisitionedQuantity { get; set; }
+        public dynamic TotalRequisitionedQuantity2 { get; set; }
+        public int TotalDispatchingMaterialQuantity { get; set; }
+        public dynamic TotalDispatchingMaterialQuantity2 { get; set; }
+        public List<dynamic> ChangedProperty { get; set; }
+        public bool IsClose { get; set; }
+        public dynamic Closer { get; set; }
+        public dynamic CloseDate { get; set; }
+        public dynamic MainQuantity { get; set; }
+        public dynamic SubstituteQuantity { get; set; }
+        public int SonLossQuantity { get; set; }
+
+        public object GetDynamicFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public object GetFieldValue(string fieldName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDynamicFieldValue(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public object CloneOnlySelf()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDynamicFieldValue(string p0, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

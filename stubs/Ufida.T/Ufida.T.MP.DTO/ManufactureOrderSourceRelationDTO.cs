@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.MP.DTO.ManufactureOrderSourceRelationDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.MP.DTO
+{
+    public class ManufactureOrderSourceRelationDTO
+    {
+        public object SourceVoucherDetailId { get; set; }
+        public int? Quantity { get; set; }
+        public int? Quantity2 { get; set; }
+    }
+}

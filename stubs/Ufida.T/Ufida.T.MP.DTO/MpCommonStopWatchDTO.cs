@@ -1,0 +1,23 @@
+// Stand-in for Ufida.T.MP.DTO.MpCommonStopWatchDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.MP.DTO
+{
+    public class MpCommonStopWatchDTO
+    {
+        public MpCommonStopWatchDTO()
+        {
+        }
+
+        public MpCommonStopWatchDTO(string idUser, string voucherTypeCode)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string Code { get; set; }
+        public string Name { get; set; }
+        public string Memo { get; set; }
+        public DateTime StartTime { get; set; }
+        public DateTime EndTime { get; set; }
+    }
+}

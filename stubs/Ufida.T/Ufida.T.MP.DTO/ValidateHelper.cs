@@ -1,0 +1,18 @@
+// Stand-in for Ufida.T.MP.DTO.ValidateHelper, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.MP.DTO
+{
+    public class ValidateHelper
+    {
+        public static void CheckVoucherDate(object dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void ValidateInventoryUnitErrorForMaterial(Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, object unit2)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.Process.Base.domain.MRP.Algorithm.InventoryLineFromManufacture, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.Process.Base.domain.MRP.Algorithm
+{
+    public class InventoryLineFromManufacture
+    {
+        public void Execute(Ufida.T.Process.Base.Request req)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

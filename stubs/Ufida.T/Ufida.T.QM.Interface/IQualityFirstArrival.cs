@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.QM.Interface.IQualityFirstArrival, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.QM.Interface
+{
+    public interface IQualityFirstArrival
+    {
+        Dictionary<string, int> AutoGenCreate(Ufida.T.MP.DTO.ManufactureReportDTO dto);
+
+        Dictionary<string, int> AutoGenUpdate(Ufida.T.MP.DTO.ManufactureReportDTO oldDto, Ufida.T.MP.DTO.ManufactureReportDTO dto);
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for Ufida.T.SCM.Base.SCMAuth, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMAuth
+    {
+        public static bool HasRowAuthById(string p0, string departId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic DataAuthDic(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetPartnerAuth()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetDepartmentAuth()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetWarehouseAuth()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic HaveFucAuth(string vchCode_ManufactureReport, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool HasDataAuth(object p0, object p1)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

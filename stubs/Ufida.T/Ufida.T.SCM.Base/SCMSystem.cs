@@ -1,0 +1,39 @@
+// Stand-in for Ufida.T.SCM.Base.SCMSystem, which no part holds: written from its callers.
+using System;
+using System.Data;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMSystem
+    {
+        public static void SetCacheValue(string keyCache, string p1, object oskuTotalCount)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static object GetCacheValue(string keyCache, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static DataTable GetUserID()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetUserName()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsNullOrEmpty(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IdCompare(object memberId, object idcustomer)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for Ufida.T.SCM.Base.SCMUserDefineField, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMUserDefineField
+    {
+        public static string GetUserDefineFields(string p0, string p1, string p2, string p3, Ufida.T.MP.DTO.UserDefineFieldsEnum p4, bool p5, bool p6)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetUserDefineFields(string p0, string p1, string p2, string p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetInventoryUserDefineFields(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetInventoryUserDefineFields(string p0, string p1, bool p2, bool p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void CopyBomDtoUserDefineDynamicPop(Ufida.T.MP.DTO.BOMDTO bom, Ufida.T.MP.DTO.ManufactureOrderDetailDTO detail, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.SCM.Base.SCMVoucherType, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMVoucherType
+    {
+        public static dynamic GetVoucherType(string p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for Ufida.T.SCM.BusinessApplication.Processor.HighestPriceControlOutSourceProcessor, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.SCM.BusinessApplication.Processor
+{
+    public class HighestPriceControlOutSourceProcessor
+    {
+        public HighestPriceControlOutSourceProcessor()
+        {
+        }
+
+        public HighestPriceControlOutSourceProcessor(Dictionary<string, object> p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Execute()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for Ufida.T.SCM.BusinessApplication.Processor.SyncDetailInventoryProcessor, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.SCM.BusinessApplication.Processor
+{
+    public class SyncDetailInventoryProcessor
+    {
+        public SyncDetailInventoryProcessor()
+        {
+        }
+
+        public SyncDetailInventoryProcessor(Dictionary<string, object> p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Execute()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

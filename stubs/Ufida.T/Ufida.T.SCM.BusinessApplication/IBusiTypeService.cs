@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.SCM.BusinessApplication.IBusiTypeService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.BusinessApplication
+{
+    public interface IBusiTypeService
+    {
+        Ufida.T.MP.DTO.BusiTypeDTO FindById(string idBusinessType);
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO, which no part holds: written from its callers.
+using System;
+using System.Data;
+
+namespace Ufida.T.SM.VoucherSetting.DTO
+{
+    public class VoucherTypeDTO
+    {
+        public DataTable ID { get; set; }
+        public string Code { get; set; }
+        public object Name { get; set; }
+
+        public dynamic GetDynamicFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
