@@ -2,24 +2,34 @@
 # Starts the program on 127.0.0.1: PostgreSQL (the data access stand-in's database, with db/schema.sql loaded),
 # fastcgi-mono-server4 serving 008_LanmeriaEAPRWSUIP as the web root, and nginx in front of it.
 # Settings: ERP_PORT (nginx, 8080), ERP_FCGI_PORT (9000), ERP_PG_PORT (5432). Stop with: bash start.sh stop
+# With BUILD_SLOT set (a developer building beside others), the web root is that slot's build, under .slots/.
 set -e
 root="$(cd "$(dirname "$0")" && pwd)"
 run="$root/run"
+web="$root/008_LanmeriaEAPRWSUIP"
+if [ -n "$BUILD_SLOT" ]; then
+    slot="$root/.slots/$BUILD_SLOT"
+    web="$slot/web"
+fi
 port="${ERP_PORT:-8080}"
 fcgi_port="${ERP_FCGI_PORT:-9000}"
 pg_port="${ERP_PG_PORT:-5432}"
 pg_bin=/usr/lib/postgresql/15/bin
 export MONO_IOMAP=all
 
+web_run="${slot:-$root}/run"
 stop() {
-    [ -f "$run/nginx.pid" ] && kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
-    [ -f "$run/fcgi.pid" ] && kill "$(cat "$run/fcgi.pid")" 2>/dev/null || true
-    [ -d "$run/pgdata" ] && su postgres -c "$pg_bin/pg_ctl -D '$run/pgdata' stop -m fast" >/dev/null 2>&1 || true
-    rm -f "$run/nginx.pid" "$run/fcgi.pid"
+    [ -f "$web_run/nginx.pid" ] && kill "$(cat "$web_run/nginx.pid")" 2>/dev/null || true
+    [ -f "$web_run/fcgi.pid" ] && kill "$(cat "$web_run/fcgi.pid")" 2>/dev/null || true
+    rm -f "$web_run/nginx.pid" "$web_run/fcgi.pid"
+    if [ -z "$slot" ] && [ -d "$run/pgdata" ]; then
+        su postgres -c "$pg_bin/pg_ctl -D '$run/pgdata' stop -m fast" >/dev/null 2>&1 || true
+    fi
 }
 if [ "$1" = "stop" ]; then stop; exit 0; fi
-stop
-mkdir -p "$run"
+[ -n "$slot" ] && [ -f "$web_run/fcgi.pid" ] && stop
+[ -z "$slot" ] && stop
+mkdir -p "$run" "$web_run"
 
 # PostgreSQL: a cluster of the program's own under run/, on 127.0.0.1 only.
 if [ ! -f "$run/pgdata/PG_VERSION" ]; then
@@ -27,7 +37,7 @@ if [ ! -f "$run/pgdata/PG_VERSION" ]; then
     su postgres -c "$pg_bin/initdb -D '$run/pgdata' -A trust -U postgres -E UTF8" >"$run/initdb.log"
 fi
 chown -R postgres:postgres "$run/pgdata"
-su postgres -c "$pg_bin/pg_ctl -D '$run/pgdata' -l '$run/pgdata/server.log' -o \"-c listen_addresses=127.0.0.1 -p $pg_port -k /tmp\" -w start" >/dev/null
+su postgres -c "$pg_bin/pg_ctl -D '$run/pgdata' status" >/dev/null 2>&1 || su postgres -c "$pg_bin/pg_ctl -D '$run/pgdata' -l '$run/pgdata/server.log' -o \"-c listen_addresses=127.0.0.1 -p $pg_port -k /tmp\" -w start" >/dev/null
 psql -h 127.0.0.1 -p "$pg_port" -U postgres -tAc "select 1 from pg_database where datname='erp'" | grep -q 1 \
     || psql -h 127.0.0.1 -p "$pg_port" -U postgres -qc "create database erp"
 if [ -f "$root/db/schema.sql" ]; then
@@ -37,27 +47,32 @@ export ERP_DB="Host=127.0.0.1;Port=$pg_port;Username=postgres;Database=erp"
 
 # The web application: build it into 008's bin/, then serve it.
 if [ "$ERP_NO_BUILD" != "1" ]; then
-    dotnet build "$root/008_LanmeriaEAPRWSUIP/Lanmeria.EAP.RWS.UIP.csproj" -v q -nologo >"$run/build.log" 2>&1 || { tail -30 "$run/build.log"; exit 1; }
+    dotnet build "$root/008_LanmeriaEAPRWSUIP/Lanmeria.EAP.RWS.UIP.csproj" -v q -nologo >"$web_run/build.log" 2>&1 || { tail -30 "$web_run/build.log"; exit 1; }
 fi
-nohup fastcgi-mono-server4 /applications=/erp:"$root/008_LanmeriaEAPRWSUIP" /socket=tcp:127.0.0.1:$fcgi_port \
-    /logfile="$run/fcgi.log" /loglevels=Standard >"$run/fcgi.out" 2>&1 &
-echo $! >"$run/fcgi.pid"
+if [ -n "$slot" ]; then
+    mkdir -p "$web"
+    cp "$root/008_LanmeriaEAPRWSUIP/Web.config" "$root/008_LanmeriaEAPRWSUIP/Global.asax" "$web/"
+    rm -rf "$web/bin" && cp -r "$slot/bin/Lanmeria.EAP.RWS.UIP/Debug" "$web/bin"
+fi
+nohup fastcgi-mono-server4 /applications=/erp:"$web" /socket=tcp:127.0.0.1:$fcgi_port \
+    /logfile="$web_run/fcgi.log" /loglevels=Standard >"$web_run/fcgi.out" 2>&1 &
+echo $! >"$web_run/fcgi.pid"
 
-cat >"$run/nginx.conf" <<CONF
+cat >"$web_run/nginx.conf" <<CONF
 worker_processes 1;
-pid $run/nginx.pid;
-error_log $run/nginx-error.log;
+pid $web_run/nginx.pid;
+error_log $web_run/nginx-error.log;
 events { worker_connections 64; }
 http {
-    access_log $run/nginx-access.log;
-    client_body_temp_path $run/nginx-body;
-    fastcgi_temp_path $run/nginx-fastcgi;
-    proxy_temp_path $run/nginx-proxy;
-    uwsgi_temp_path $run/nginx-uwsgi;
-    scgi_temp_path $run/nginx-scgi;
+    access_log $web_run/nginx-access.log;
+    client_body_temp_path $web_run/nginx-body;
+    fastcgi_temp_path $web_run/nginx-fastcgi;
+    proxy_temp_path $web_run/nginx-proxy;
+    uwsgi_temp_path $web_run/nginx-uwsgi;
+    scgi_temp_path $web_run/nginx-scgi;
     server {
         listen 127.0.0.1:$port;
-        root $root/008_LanmeriaEAPRWSUIP;
+        root $web;
         # The application runs under the virtual directory /erp, as the paths that its code builds
         # (ApplicationPath + "/...") assume; / reaches it too.
         location ~ ^/erp(/.*)?$ {
@@ -78,7 +93,7 @@ http {
     }
 }
 CONF
-nginx -c "$run/nginx.conf"
+nginx -c "$web_run/nginx.conf"
 
 # Ready when the application answers.
 for i in $(seq 1 60); do
@@ -89,5 +104,5 @@ for i in $(seq 1 60); do
     fi
     sleep 1
 done
-echo "the application did not answer; see $run/fcgi.log" >&2
+echo "the application did not answer; see $web_run/fcgi.log" >&2
 exit 1
