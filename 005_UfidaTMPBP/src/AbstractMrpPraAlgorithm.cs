@@ -36,6 +36,7 @@ using System.Data;
 
 namespace Ufida.T.MP.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// Template for a planning run: Run fixes the step order, and subclasses supply each step. The
     /// isMrp flag decides whether commits and the cost and memo steps apply.

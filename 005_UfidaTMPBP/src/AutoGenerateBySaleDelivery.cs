@@ -24,6 +24,7 @@ using Ufida.T.UA.MP.ManufactureOrder;
 
 namespace Ufida.T.MP.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// 移动APP自动生成事件处理类--生产加工单
     /// </summary>

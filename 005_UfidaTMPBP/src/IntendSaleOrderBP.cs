@@ -25,6 +25,7 @@ using Ufida.T.EAP.DataStruct;
 
 namespace Ufida.T.MP.BP
 {
+	using DTO = Ufida.T.EAP.Domains.DTO;
 	public class IntendSaleOrderBP:BusinessVoucherBpBase<IntendSaleOrder,IntendSaleOrderDTO> 
 	{
 

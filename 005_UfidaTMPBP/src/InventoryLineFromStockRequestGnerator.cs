@@ -19,7 +19,7 @@ namespace Ufida.T.MP.BP
 
         public override void GenerateInventoryLines()
         {
-            InventoryLineFromBomTreeGnerator inventoryLineFromBomTreeGnerator = new InventoryLineFromBomTreeGnerator();
+            Process.Base.domain.MRP.Algorithm.InventoryLineFromBomTreeGnerator inventoryLineFromBomTreeGnerator = new Process.Base.domain.MRP.Algorithm.InventoryLineFromBomTreeGnerator();
             Request request = new Request();
             request.Param["idVoucherDTO"] = mrpPraVoucher.ID;
             // MRP and PRA vouchers differ in voucher type code and user. For any other voucher

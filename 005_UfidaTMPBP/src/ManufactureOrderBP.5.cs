@@ -38,6 +38,7 @@ using Ufida.T.UA.MP;
 
 namespace Ufida.T.MP.BP
 {
+    using InventoryDTO = Ufida.T.AA.DTO.InventoryDTO;
     // 制造订单表单BP
     public partial class ManufactureOrderBP : BusinessVoucherBpBase<ManufactureOrder, ManufactureOrderDTO>
     {

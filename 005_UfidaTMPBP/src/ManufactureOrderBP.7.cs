@@ -41,6 +41,7 @@ using Ufida.T.UA.MP.ManufactureOrder.FindSelection;
 
 namespace Ufida.T.MP.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// ManufactureOrder 业务实体类。
     /// </summary>

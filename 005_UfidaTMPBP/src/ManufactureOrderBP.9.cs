@@ -9,7 +9,6 @@ using Ufida.T.EAP.Interface;
 using Ufida.T.BAP.Base;
 using Ufida.T.BAP.Base.Interface;
 using Ufida.T.BAP.Base.SQLDataAccess;
-using Ufida.T.Math;
 using Ufida.T.AA.DTO;
 using Ufida.T.SCM.Base;
 using Ufida.T.BAP.BusinessApplication.BusinessVoucher;

@@ -36,7 +36,7 @@ namespace Ufida.T.MP.BP
     /// <summary>
     /// 生产报告Adapter
     /// </summary>
-    public class ManufactureReportBP : BusinessVoucherBpBase<ManufactureReport, ManufactureReportDTO>
+    public partial class ManufactureReportBP : BusinessVoucherBpBase<ManufactureReport, ManufactureReportDTO>
     {
         /// <summary>
         /// 判断生产报告单下推的报检单，产成品入库单、委外费用单、工资核算单、检验单是否存在

@@ -84,7 +84,7 @@ namespace Ufida.T.MP.BP
 
         protected override void Distribute()
         {
-            AvailableQualityDistributorFactory factory = AvailableQualityDistributorFactory.GetInstance(mrpPraVoucher, option);
+            IAvailableQualityDistributor factory = AvailableQualityDistributorFactory.GetInstance(mrpPraVoucher, option);
             factory.Distribute();
         }
 

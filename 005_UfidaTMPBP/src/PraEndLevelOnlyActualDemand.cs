@@ -27,7 +27,7 @@ namespace Ufida.T.MP.BP
             // without netting against stock.
             if (osku.IsEnd == 0) {
                 osku.ActualDemand = osku.GrossDemand;
-                osku.ActualDemand = base.AlgorithmContext.FormatPrecisionHelp.FormatQuantity(osku.ActualDemand);
+                osku.ActualDemand = AlgorithmContext.FormatPrecisionHelp.FormatQuantity(osku.ActualDemand);
                 return;
             }
             // Only end-level items are netted against OpeningQuantity. Stock that covers the
@@ -47,7 +47,7 @@ namespace Ufida.T.MP.BP
                 }
             }
 
-            osku.ActualDemand = base.AlgorithmContext.FormatPrecisionHelp.FormatQuantity(osku.ActualDemand);
+            osku.ActualDemand = AlgorithmContext.FormatPrecisionHelp.FormatQuantity(osku.ActualDemand);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace Ufida.T.MP.BP
                 }
             }
 
-            osku.ActualDemand = base.AlgorithmContext.FormatPrecisionHelp.FormatQuantity(osku.ActualDemand);
+            osku.ActualDemand = AlgorithmContext.FormatPrecisionHelp.FormatQuantity(osku.ActualDemand);
         }
     }
 }

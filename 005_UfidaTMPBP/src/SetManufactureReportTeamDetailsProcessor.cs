@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Ufida.T.SCM.BusinessApplication.Processor;
 using Ufida.T.MP.DTO;
@@ -38,7 +39,7 @@ namespace Ufida.T.MP.BP
 
             if (detail.ID != null && !string.IsNullOrEmpty(detail.ID.ToString()))
             {
-                IList<Ufida.T.EAP.Domains.DTO> deleteDTOs = mrBP.FindTeamList("ID", "IdManufactureReportDetailDTO = " + detail.ID.ToString());
+                IList<Ufida.T.EAP.Domains.DTO> deleteDTOs = mrBP.FindTeamList("ID", "IdManufactureReportDetailDTO = " + detail.ID.ToString()).Cast<Ufida.T.EAP.Domains.DTO>().ToList();
                 foreach (Ufida.T.EAP.Domains.DTO deleteDTO in deleteDTOs)
                 {
                     deletelist.Add(deleteDTO.ID.ToString());

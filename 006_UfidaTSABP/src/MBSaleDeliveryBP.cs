@@ -68,6 +68,7 @@ using Ufida.T.UA.SA.InvoiceProcess;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// MBSaleDeliveryBP 的摘要说明
     /// </summary>

@@ -25,7 +25,7 @@ using Ufida.T.ST.Interface;
 using Ufida.T.AA.Interface;
 using Ufida.T.PU.Interface;
 using Ufida.T.PU.DTO;
-using Ufida.T.SCM.Base.SCMEnum;
+using static Ufida.T.SCM.Base.SCMEnum;
 using Ufida.T.SCM.BusinessApplication.Convertor;
 using Ufida.T.BAP.BusinessApplication.Helper;
 using Ufida.T.AA.DR.Interface;

@@ -67,7 +67,6 @@ using Ufida.T.PU.DTO.PurchaseArrivalVoucher;
 using Ufida.T.EAP.DataStruct;
 using Ufida.T.EAP.Platform;
 using Ufida.T.BAP.BusinessApplication.Auth;
-using Ufida.T.EAP.Domains.DTO.Interface;
 using Ufida.T.SCM.BusinessApplication.BOTP;
 using Ufida.T.SM.VoucherSetting.DTO.Property;
 using Ufida.T.EAP.Domains.EntityOperate;

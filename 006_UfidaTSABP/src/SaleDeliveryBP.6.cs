@@ -107,6 +107,7 @@ using Ufida.T.CS.DTO.BP;
 
 
 namespace Ufida.T.SA.BP {
+    using DTO = Ufida.T.EAP.Domains.DTO;
 	public partial class SaleDeliveryBP : AbstractSalesBP<SaleDelivery, SaleDeliveryDTO, SaleDeliveryDetailDTO> {
         private void SetAutoStockRequestTransferProp(SaleDeliveryDTO headSaleVoucher, DTO heaDTO, string srcVoucerTypeCode)
         {

@@ -25,6 +25,7 @@ using System.Linq;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     public class SaleDeliveryLowestPriceControlBP : SALowestPriceControlBP, ILowestPriceControlBP
     {
         protected void AddMessage(DataTable table, int rowNumber, SaleDeliveryDetailDTO saleDeliveryDetail, decimal? lowestPrice, SaleDeliveryDTO saleDelivery)

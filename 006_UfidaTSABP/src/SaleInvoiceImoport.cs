@@ -21,6 +21,7 @@ using Ufida.T.EAP.Aop.Util;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// Imports sales invoices one at a time, so a bad invoice does not stop the rest.
     /// </summary>

@@ -21,6 +21,7 @@ using Ufida.T.EAP.WF.Interface;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// 销售发票最低控制价格控制BP
     /// </summary>

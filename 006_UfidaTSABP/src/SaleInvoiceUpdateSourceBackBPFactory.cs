@@ -6,6 +6,7 @@ using Ufida.T.EAP;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     public class SaleInvoiceUpdateSourceBackBPFactory
     {
         private static SaleInvoiceUpdateSourceBackBPFactory instance;

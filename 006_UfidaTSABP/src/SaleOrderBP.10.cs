@@ -49,6 +49,7 @@ namespace Ufida.T.SA.BP
         /// 销售订单审核状态缓存
         /// </summary>
         /// <value>销售订单审核状态[bool]</value>
+#if SALEORDERBP_REPEAT // a repeat of SaleOrderBP.cs's member: built once, there
         private bool IsSaleOrderNeedAudit
         {
             get
@@ -57,6 +58,7 @@ namespace Ufida.T.SA.BP
                 return SaleOption.NeedAudit(VoucherType.SaleOrder);
             }
         }
+#endif
 
         #region 协同出库生成第三方单据
 

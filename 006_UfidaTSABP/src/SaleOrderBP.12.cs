@@ -36,6 +36,7 @@ namespace Ufida.T.SA.BP
     /// </summary>
     public partial class SaleOrderBP : AbstractSalesBP<SaleOrder, SaleOrderDTO, SaleOrderDetailDTO>
     {
+#if SALEORDERBP_REPEAT // a repeat of SaleOrderBP.cs's member: built once, there
         private bool IsSaleOrderNeedAudit
         {
             get
@@ -43,6 +44,7 @@ namespace Ufida.T.SA.BP
                 return SCMOption.GetInstance().GetBoolOptionValue("SA.Storage.SOFastSaleAudit", false);
             }
         }
+#endif
 
         public override void CreateBatch(IList<SaleOrderDTO> dtos, Dictionary<string, object> param)
         {
@@ -87,6 +89,7 @@ namespace Ufida.T.SA.BP
         }
         
 
+#if SALEORDERBP_REPEAT // a repeat of SaleOrderBP.11.cs's member: built once, there
         private string GetVoucherIDByExternVoucherCode(string ExternVoucherCode)
         {
             string sql = string.Empty;
@@ -101,6 +104,7 @@ namespace Ufida.T.SA.BP
             }
             return resultID;
         }
+#endif
 
         /// <summary>
         /// 转义SQL字符串中的单引号

@@ -43,6 +43,7 @@ using Ufida.T.EAP.Mutex.Interface;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     public partial class SaleOrderBP : AbstractSalesBP<SaleOrder, SaleOrderDTO, SaleOrderDetailDTO>
     {
         private void JoinSerialNumbers(IList voucherDtos)

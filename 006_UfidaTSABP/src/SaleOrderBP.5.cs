@@ -42,6 +42,7 @@ using Ufida.T.EAP.BusinessApplication;
 #endif
 
 namespace Ufida.T.SA.BP {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     public partial class SaleOrderBP : AbstractSalesBP<SaleOrder, SaleOrderDTO, SaleOrderDetailDTO> {
         public override void Open(SaleOrderDTO saleOrderDTO) {
             if (saleOrderDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit) == null)

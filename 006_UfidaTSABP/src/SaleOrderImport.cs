@@ -24,6 +24,7 @@ using Ufida.T.AA.DTO;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// 销售订单导入功能BP类
     /// </summary>

@@ -25,6 +25,7 @@ using Ufida.T.SM.AccountOption.Interface;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     public class SaleOrderLowestPriceControlBP : SALowestPriceControlBP, ILowestPriceControlBP
     {
         /// <summary>

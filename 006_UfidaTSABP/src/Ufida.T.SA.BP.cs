@@ -24,6 +24,7 @@ using SCMCheckDepartment = Ufida.T.SCM.Base.SCMCheckDepartment;
 #endregion
 namespace Ufida.T.SA.BP
 {
+    using VoucherInfo = Ufida.T.EAP.SystemObject.VoucherInfo;
 
 
     #region 基类

@@ -32,7 +32,7 @@ using Ufida.T.SM.AccountOption.Interface;
 using Ufida.T.SM.Interface;
 using Ufida.T.SCM.Base;
 using Ufida.T.SCM.Base.AuthorityLogin;
-using Ufida.T.SCM.Base.SCMEnum;
+using static Ufida.T.SCM.Base.SCMEnum;
 using Ufida.T.BAP.Util;
 using Ufida.T.GL.Interface.Services;
 using Ufida.T.PRT.Interface.DTO;

@@ -37,7 +37,6 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
     using Ufida.T.EAP.QXCloud.Interface;
     using Ufida.T.EAP.QXCloudService.Interface;
     using Ufida.T.EAP.RedisMessage.Interface;
-    using Ufida.T.EAP.Task;
     using Ufida.T.EAP.Utils;
     using Ufida.T.EAP.Voucher.Library;
     using Ufida.T.EInvoice.Interface;

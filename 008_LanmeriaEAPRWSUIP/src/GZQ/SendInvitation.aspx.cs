@@ -7,12 +7,14 @@ using Lanmeria.EAP.TSystem.Web;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
 using AjaxPro;
 using Ufida.T.EAP.Privilege.DTO;
+using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
 using Lanmeria.EAP.TSystem.Web.UI;
 using Ufida.T.EAP.WebControls.Grid;
 using Ufida.T.EAP.WebControls;
 using Ufida.T.EAP.DataStruct.Context;
 using System.Drawing;
 using Ufida.T.EAP.GZQ.UIP;
+using Ufida.T.EAP.DataStruct;
 
 namespace Lanmeria.EAP.RWS.UIP.GZQ
 {

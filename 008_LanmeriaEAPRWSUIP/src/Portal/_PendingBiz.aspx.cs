@@ -2,6 +2,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal
 {
     using AjaxPro;
     using Lanmeria.EAP.RWS.Base;
+    using Lanmeria.EAP.RWS.Base.Contexts;
     using Lanmeria.EAP.RWS.Base.Abstractions;
     using Lanmeria.EAP.TSystem.Web.UI;
     using System;

@@ -3,7 +3,7 @@ using Ufida.T.BAP.Web.Base;
 using Lanmeria.EAP.RWS.Base.Contexts;
 using Ufida.T.EAP.WebControls.Grid;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
-using BusinessControl = Lanmeria.EAP.TSystem.Web.UI.WebControls.Control;
+using BusinessControl = Lanmeria.EAP.TSystem.Web.UI.Control;
 using Lanmeria.EAP.RWS.Base.Results;
 
 namespace Lanmeria.EAP.RWS.UIP.WorkFlow

@@ -9,5 +9,10 @@ namespace AjaxPro
         {
             throw new NotImplementedException();
         }
+
+        public static object DeserializeFromJson(string param, Type p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -15,5 +15,10 @@ namespace AjaxPro
         {
             throw new System.NotImplementedException();
         }
+
+        public static string SerializeCustomObject(object distributionInfo)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -39,6 +39,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             get { return "Default"; }
         }
 
+        /// <summary>The page itself, as the platform's page.</summary>
+        public new Lanmeria.EAP.TSystem.Web.UI.Page Page
+        {
+            get { return this; }
+        }
+
         /// <summary>The results that the page added in Page_LoadComplete.</summary>
         public IList<IResult> Results
         {
@@ -61,6 +67,11 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         /// <summary>Adds a control to those that the host renders.</summary>
         protected void AddControls(Control control)
         {
+            var handle = control as Lanmeria.EAP.TSystem.Web.UI.Control;
+            if (handle != null)
+            {
+                control = handle.Target;
+            }
             if (control != null && !form.Controls.Contains(control))
             {
                 form.Controls.Add(control);
@@ -68,6 +79,23 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         }
 
         /// <summary>The page's text for a key of a global resource class; the key itself where the resource holds none.</summary>
+        /// <summary>The pages' access to the global resources by class and key (the key itself where none holds it).</summary>
+        protected static class ResourceHelper
+        {
+            public static string GetResourceValue(string classKey, string resourceKey)
+            {
+                object value = null;
+                try
+                {
+                    value = System.Web.HttpContext.GetGlobalResourceObject(classKey, resourceKey);
+                }
+                catch (Exception)
+                {
+                }
+                return value != null ? value.ToString() : resourceKey;
+            }
+        }
+
         protected new string GetGlobalResourceObject(string classKey, string resourceKey)
         {
             object value = null;
@@ -138,5 +166,97 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             writer.RenderEndTag();
             writer.RenderEndTag();
         }
+
+        public dynamic BusinessContext { get; set; }
+        public dynamic ColumnSetHelp { get; set; }
+        public dynamic HelpControl { get; set; }
+
+        /// <summary>
+        /// For an [AjaxMethod]: runs the page on the request (its lifecycle, as when it is opened, the output left
+        /// unwritten) where there is one, then the action on a new context; the context, which the method answers.
+        /// </summary>
+        public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<dynamic> p0)
+        {
+            System.Web.HttpContext http = System.Web.HttpContext.Current;
+            if (http != null && http.Handler != this)
+            {
+                try
+                {
+                    http.Server.Execute(this, System.IO.TextWriter.Null, true);
+                }
+                catch (System.Web.HttpException e) when (e.InnerException != null)
+                {
+                    // The page's own exception, which System.Web wraps once a request.
+                    Exception inner = e.InnerException;
+                    while (inner is System.Web.HttpException && inner.InnerException != null)
+                    {
+                        inner = inner.InnerException;
+                    }
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(inner).Throw();
+                }
+            }
+            var context = new PageLoadContext();
+            p0(context);
+            return context;
+        }
+
+        /// <summary>Adds a control, or each control of an array of them, to those that the host renders.</summary>
+        public void AddControls(object sgLanMuSet)
+        {
+            var controls = sgLanMuSet as System.Collections.IEnumerable;
+            if (controls != null)
+            {
+                foreach (object control in controls)
+                {
+                    AddControls(control as Control);
+                }
+            }
+            else
+            {
+                AddControls(sgLanMuSet as Control);
+            }
+        }
+
+        public dynamic SCMSession { get; set; }
+        public dynamic GetSystemOption { get; set; }
+
+        public void InitToVoucherForDI20(ref IList<object> toVoucherItemSource)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AddControls(object refTxtBoxSrc, object refTxtBoxTarget, global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnOK, global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnCancel, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlTableCell left, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlTableCell middle, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlTableCell right)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic TPDeployment { get; set; }
+        public dynamic MessagePriority { get; set; }
+        public dynamic TypeTransfer { get; set; }
+        public dynamic ReturnPayload { get; set; }
+        public dynamic BatchNoReference { get; set; }
+        public dynamic UnitChangeType { get; set; }
+        public dynamic HttpGetter { get; set; }
+        public dynamic SyncType { get; set; }
+        public string ParentCode { get; set; }
+        public bool IsFinish { get; set; }
+        public dynamic RightCode { get; set; }
+        public bool Enable { get; set; }
+        public bool DownloadTemplateEnabled { get; set; }
+        public bool IsImport { get; set; }
+        public string Code { get; set; }
+        public string ImportVoucherName { get; set; }
+        public dynamic ClientType { get; set; }
+
+        public dynamic Aop { get; set; }
+        public dynamic PrintTemplateSource { get; set; }
+        public dynamic TPrintCtrl { get; set; }
+
+        public IList<object> GetDataSourceDTO(string refDataSourceKey, string refValues)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic ScrollBars { get; set; }
     }
 }

@@ -17,5 +17,20 @@ namespace Lanmeria.EAP.RWS.Base.Contexts
         {
             results.AddRange(added);
         }
+
+        public System.Data.DataTable ReplaceTextResults { get; set; }
+        public string Code { get; set; }
+        public object Data { get; set; }
+        public string Message { get; set; }
+
+        /// <summary>Adds a result that a platform's class made (a grid's, a pager's): one that is an IResult.</summary>
+        public void AddResults(object gridView1)
+        {
+            var result = gridView1 as IResult;
+            if (result != null)
+            {
+                results.Add(result);
+            }
+        }
     }
 }

@@ -7,14 +7,15 @@ namespace Lanmeria.EAP.RWS.Base.Results
     {
         public string Id { get; set; }
 
-        public string Text { get; set; }
+        /// <summary>The pages give strings and plain values (a flag, a number): rendered as their text.</summary>
+        public object Text { get; set; }
 
         public virtual void Render(HtmlTextWriter writer)
         {
             writer.AddAttribute(HtmlTextWriterAttribute.Id, Id);
             writer.AddAttribute("data-result", "ReplaceText");
             writer.RenderBeginTag(HtmlTextWriterTag.Span);
-            writer.WriteEncodedText(Text ?? string.Empty);
+            writer.WriteEncodedText(System.Convert.ToString(Text) ?? string.Empty);
             writer.RenderEndTag();
             writer.WriteLine();
         }

@@ -10,5 +10,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
         public HtmlGenericControl(string tag) : base(tag)
         {
         }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

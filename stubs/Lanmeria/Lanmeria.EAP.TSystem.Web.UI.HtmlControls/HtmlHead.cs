@@ -10,5 +10,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
         public HtmlHead(string tag) : base(tag)
         {
         }
+
+        public dynamic Title { get; set; }
     }
 }

@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
 {
     public class HtmlImage : System.Web.UI.HtmlControls.HtmlImage
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

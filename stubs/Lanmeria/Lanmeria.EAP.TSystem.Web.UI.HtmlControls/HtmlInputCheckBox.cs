@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
 {
     public class HtmlInputCheckBox : System.Web.UI.HtmlControls.HtmlInputCheckBox
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -3,5 +3,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
 {
     public class HtmlInputHidden : System.Web.UI.HtmlControls.HtmlInputHidden
     {
+        public new Lanmeria.EAP.TSystem.Web.UI.ClientIDMode ClientIDMode
+        {
+            get { return (Lanmeria.EAP.TSystem.Web.UI.ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
     }
 }

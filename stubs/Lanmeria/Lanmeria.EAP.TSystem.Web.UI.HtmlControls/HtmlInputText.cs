@@ -10,5 +10,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
         public HtmlInputText(string type) : base(type)
         {
         }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -10,5 +10,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
         public HtmlTableCell(string tagName) : base(tagName)
         {
         }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -3,5 +3,16 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class Button : System.Web.UI.WebControls.Button
     {
+        /// <summary>Adds CSS declarations ("name: value; ...") to the button's style.</summary>
+        public void AddStyle(string style)
+        {
+            Style.Value = string.IsNullOrEmpty(Style.Value) ? style : Style.Value.TrimEnd(';') + ";" + style;
+        }
+
+        public new ClientIDMode ClientIDMode
+        {
+            get { return (ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
     }
 }

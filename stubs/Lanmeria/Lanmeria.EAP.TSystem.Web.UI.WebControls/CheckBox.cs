@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class CheckBox : System.Web.UI.WebControls.CheckBox
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class DropDownList : System.Web.UI.WebControls.DropDownList
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

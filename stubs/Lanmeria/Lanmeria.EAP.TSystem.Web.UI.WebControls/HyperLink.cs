@@ -3,5 +3,6 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class HyperLink : System.Web.UI.WebControls.HyperLink
     {
+        public bool MustRenderHtml { get; set; }
     }
 }

@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class Image : System.Web.UI.WebControls.Image
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class Label : System.Web.UI.WebControls.Label
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -3,5 +3,9 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class Panel : System.Web.UI.WebControls.Panel
     {
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

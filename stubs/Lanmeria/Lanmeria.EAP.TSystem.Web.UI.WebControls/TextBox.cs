@@ -8,5 +8,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             get { return (TextBoxMode)base.TextMode; }
             set { base.TextMode = (System.Web.UI.WebControls.TextBoxMode)value; }
         }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -49,5 +49,20 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
         {
             return value.ToString();
         }
+
+        public static System.Web.UI.WebControls.Unit Parse(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Unit(double p0, UnitType pixel)
+        {
+            this.value = new System.Web.UI.WebControls.Unit(p0, (System.Web.UI.WebControls.UnitType)pixel);
+        }
+
+        public static implicit operator Unit(int n)
+        {
+            return new Unit(n);
+        }
     }
 }

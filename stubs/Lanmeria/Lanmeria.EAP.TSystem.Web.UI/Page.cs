@@ -6,5 +6,20 @@ namespace Lanmeria.EAP.TSystem.Web.UI
         public override void VerifyRenderingInServerForm(System.Web.UI.Control control)
         {
         }
+
+        private ClientScriptManager clientScript;
+
+        /// <summary>The page's scripts; a page may put a new manager in, to collect only the scripts registered after.</summary>
+        public new ClientScriptManager ClientScript
+        {
+            get { return clientScript ?? (clientScript = new ClientScriptManager(base.ClientScript)); }
+            set { clientScript = value; }
+        }
+
+        public new ClientIDMode ClientIDMode
+        {
+            get { return (ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
     }
 }

@@ -12,5 +12,9 @@ namespace Lanmeria.TP.EAP.Cloud.DTO
             object value;
             return DynamicFields.TryGetValue(name, out value) ? value : null;
         }
+
+        public string Mobile { get; set; }
+        public string Email { get; set; }
+        public Dictionary<string, string> JoinedOrgIdDic { get; set; }
     }
 }

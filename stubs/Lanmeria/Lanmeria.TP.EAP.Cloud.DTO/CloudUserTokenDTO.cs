@@ -4,5 +4,7 @@ namespace Lanmeria.TP.EAP.Cloud.DTO
     public class CloudUserTokenDTO
     {
         public string AccessToken { get; set; }
+
+        public string CloudUserId { get; set; }
     }
 }

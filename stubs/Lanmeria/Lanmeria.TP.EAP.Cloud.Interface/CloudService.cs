@@ -11,5 +11,85 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
         {
             throw new InvalidOperationException("The cloud sign-in can't be reached.");
         }
+
+        public global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO GetCloudUserToken(string authCode)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetYKJTenantId(string key)
+        {
+            throw new NotImplementedException();
+        }
+
+        public global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserDTO GetCloudUserInfoByToken(string accessToken)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.Generic.List<string> GetTPlusCloudOrgList(System.Collections.Generic.List<string> p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetCloudOrgIdyFullName(string entName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetTenantOpenedProducts(string orgId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsJoinedLinker(string cloudUserId, string radioValue, out bool creteNewCloudOrgByLinker)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CheckLinkInitStatus()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AddCurrentLinkUser()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SyncOrgToYKJ(string recordOrgId, string cloudUserId, string mobile)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void RemoveBindingOrgIdAndWebServer(object orgId, string accessToken, string empty)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int CheckJoinedCloudOrg(object udto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool HasCloudUser(string newMobile, ref global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserDTO cloudUserDto, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsInAppManagers(string cloudUserId, string orgId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsOpenUser(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic TurnOpenUser(string p0, out string errCode)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

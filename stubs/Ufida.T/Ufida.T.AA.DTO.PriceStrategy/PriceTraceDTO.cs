@@ -10,5 +10,12 @@ namespace Ufida.T.AA.DTO.PriceStrategy
         public decimal? Discount { get; set; }
         public decimal? UnitPrice { get; set; }
         public decimal? UnitTaxPrice { get; set; }
+
+        public dynamic LastPrice { get; set; }
+
+        public Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO GetFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

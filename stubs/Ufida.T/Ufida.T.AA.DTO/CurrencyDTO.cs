@@ -11,5 +11,8 @@ namespace Ufida.T.AA.DTO
 
         public decimal ExchangeRate { get; set; }
         public dynamic CalDirection { get; set; }
+
+        public dynamic ID { get; set; }
+        public bool IsNative { get; set; }
     }
 }

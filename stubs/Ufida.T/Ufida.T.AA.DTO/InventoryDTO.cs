@@ -12,8 +12,65 @@ namespace Ufida.T.AA.DTO
         public dynamic OrderPolicy { get; set; }
         public int ID { get; set; }
         public dynamic Code { get; set; }
-        public object Name { get; set; }
+        public new string Name { get; set; }
+        public object IdSnSolution { get; set; }
         public bool IsSingleUnit { get; set; }
         public dynamic Idunit { get; set; }
+
+        public UnitDTO Unit { get; set; }
+
+        public System.Collections.Generic.List<InventoryPriceDTO> InventoryPriceDTOs { get; set; }
+        public dynamic IdunitGroup { get; set; }
+        public System.Collections.Generic.List<Ufida.T.MP.DTO.InvUnitPriceDTO> InvUnitPriceDTOs { get; set; }
+        public bool IsBatch { get; set; }
+        public bool IsQualityPeriod { get; set; }
+
+        public void SetFieldValue(string p0, bool isBatch)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string Idwarehouse { get; set; }
+        public dynamic Warehouse { get; set; }
+        public dynamic IdUnitBySale { get; set; }
+        public UnitDTO UnitBySale { get; set; }
+        public Ufida.T.EAP.Domains.EnumItem TaxRate { get; set; }
+        public dynamic LatestCost { get; set; }
+        public string IdinvLocation { get; set; }
+        public bool IsSerialNumber { get; set; }
+        public InvLocationDTO InvLocation { get; set; }
+        public decimal? SaleCount { get; set; }
+        public decimal? SaleReturnCount { get; set; }
+        public object Specification { get; set; }
+        public bool IsLaborCost { get; set; }
+        public dynamic IdinventoryClass { get; set; }
+        public dynamic ProductInfo { get; set; }
+        public decimal SaleReturnPercentRate { get; set; }
+        public string ImageFile { get; set; }
+        public dynamic ValueType { get; set; }
+        public bool IsCostCardSendOut { get; set; }
+        public dynamic Expired { get; set; }
+        public dynamic IdMarketingOrgan { get; set; }
+        public decimal? InvSCost { get; set; }
+
+        public dynamic GetDynamicFieldValue(object fieldName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetFieldValue(string p0, System.Collections.Generic.Dictionary<string, Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO> dic)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDynamicFieldValue(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void RemoveDynamicFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -7,5 +7,14 @@ namespace Ufida.T.AA.DTO
     {
         public dynamic ChangeType1 { get; set; }
         public object Name { get; set; }
+
+        public dynamic ID { get; set; }
+        public string Code { get; set; }
+
+        public dynamic IdunitGroup { get; set; }
+        public bool IsMainUnit { get; set; }
+
+        public dynamic ChangeType { get; set; }
+        public bool IsSingleUnit { get; set; }
     }
 }

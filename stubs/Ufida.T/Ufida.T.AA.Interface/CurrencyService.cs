@@ -22,5 +22,15 @@ namespace Ufida.T.AA.Interface
                 throw new BusinessException("CurrencyFieldEmpty", "The currency's " + field + " is empty.") { OperatingValue = field };
             }
         }
+
+        public Ufida.T.AA.DTO.CurrencyDTO FindById(int idcurrency)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Ufida.T.AA.DTO.CurrencyDTO GetNative()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

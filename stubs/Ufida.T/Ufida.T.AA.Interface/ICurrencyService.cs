@@ -6,5 +6,9 @@ namespace Ufida.T.AA.Interface
     public interface ICurrencyService
     {
         bool CheckCurrency(CurrencyDTO currency);
+
+        Ufida.T.AA.DTO.CurrencyDTO FindById(int idcurrency);
+
+        Ufida.T.AA.DTO.CurrencyDTO GetNative();
     }
 }

@@ -6,5 +6,11 @@ namespace Ufida.T.AA.Interface
     public interface IPartnerService
     {
         dynamic FindById(object idPartner);
+
+        Ufida.T.AA.DTO.MarketingOrganDTO GetMarketByCurrentLogInUser();
+
+        Ufida.T.EAP.Data.UFTable FindTable(object p0);
+
+        dynamic FindByIdNoAuth(object idcustomer);
     }
 }

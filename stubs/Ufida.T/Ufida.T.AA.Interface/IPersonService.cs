@@ -7,8 +7,12 @@ namespace Ufida.T.AA.Interface
     {
         UFTable FindTable(string where);
 
-        Ufida.T.MP.DTO.PersonDTO FindById(string personId);
+        Ufida.T.AA.DTO.PersonDTO FindById(string personId);
 
         dynamic FindById(object personId);
+
+        Ufida.T.EAP.Data.UFTable FindTable(string p0, string condition);
+
+        System.Collections.IList FindList(string p0);
     }
 }

@@ -8,5 +8,9 @@ namespace Ufida.T.AA.Interface
         bool IsHighestPriceControl();
 
         string GetHighestPriceControlMode();
+
+        dynamic GetLoginDate();
+
+        dynamic GetUserID();
     }
 }

@@ -36,5 +36,7 @@ namespace Ufida.T.EAP.Aop.Server
             T value;
             return Enum.TryParse(ConfigurationManager.AppSettings[name], true, out value) ? value : unset;
         }
+
+        public static int LogLevel { get; set; }
     }
 }

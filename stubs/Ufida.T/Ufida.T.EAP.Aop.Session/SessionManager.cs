@@ -9,5 +9,15 @@ namespace Ufida.T.EAP.Aop.Session
         {
             throw new NotImplementedException();
         }
+
+        public static UserSession getSession()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static System.Data.DataTable GetUserInfo()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -19,5 +19,10 @@ namespace Ufida.T.EAP.Aop
             }
             return value != null ? value.ToString() : resourceKey;
         }
+
+        public static object GetResourceValue(string p0, object operatingValue)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -14,5 +14,10 @@ namespace Ufida.T.EAP.Aop
                     "window.Resources = window.Resources || {}; Resources." + classKey + " = Resources." + classKey + " || {};", true);
             }
         }
+
+        public static void RegisterJSResource(Ufida.T.EAP.UIP.Base.BasePage p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

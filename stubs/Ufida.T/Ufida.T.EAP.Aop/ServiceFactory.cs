@@ -134,5 +134,38 @@ namespace Ufida.T.EAP.Aop
                 }
             }
         }
+
+        /// <summary>The service of the interface's full name: the object that getService() answers, which the caller casts.</summary>
+        public static object getService(string serviceName)
+        {
+            return getService();
+        }
+
+        public static object getAyncService()
+        {
+            // The asynchronous form: the same services, whose calls here run to their end before they return.
+            return getService();
+        }
+
+        public static object getAyncService(object p0)
+        {
+            // The asynchronous form: the same services, whose calls here run to their end before they return.
+            return getService();
+        }
+
+        public static object getService(Type p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void Async(System.Action p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static object getService(CallParas p0)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -3,6 +3,13 @@ namespace Ufida.T.EAP.Cache.Interface
 {
     public enum DataType
     {
-        Normal
+        Normal,
+        UserInfo,
+        UserDefine,
+        EAPFormula,
+        DTO,
+        Object,
+        Inner,
+        DataTable
     }
 }

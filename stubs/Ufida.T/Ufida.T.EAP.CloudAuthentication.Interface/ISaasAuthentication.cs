@@ -14,5 +14,7 @@ namespace Ufida.T.EAP.CloudAuthentication.Interface
         DataTable GetSaasAuthenticationInfoByCDKey(string cdKey);
 
         VersionTypeEnum? GetVersionType(string cardNo, string cdKey, out string errMsg);
+
+        int GetUsers(string accTrueId);
     }
 }

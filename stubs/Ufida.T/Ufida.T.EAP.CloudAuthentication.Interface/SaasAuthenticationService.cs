@@ -31,5 +31,10 @@ namespace Ufida.T.EAP.CloudAuthentication.Interface
             errMsg = "No purchase of the card " + cardNo + " is paid.";
             return null;
         }
+
+        public int GetUsers(string accTrueId)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -4,6 +4,23 @@ namespace Ufida.T.EAP.CommonDTO
     public enum BringType
     {
         OtherOptype,
-        ToMP
+        ToMP,
+        UserOperateLog,
+        NoDisplay,
+        Import,
+        Other,
+        PrintSetting,
+        Manual,
+        Voucher,
+        Disposable,
+        SYS,
+        ADD,
+        ByInterface,
+        BussinessData,
+        BGCommon,
+        T_UFO,
+        Manage,
+        System,
+        WinClient
     }
 }

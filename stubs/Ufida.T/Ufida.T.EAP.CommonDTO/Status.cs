@@ -4,6 +4,11 @@ namespace Ufida.T.EAP.CommonDTO
     public enum Status
     {
         FailUploding,
-        OperationSuccess
+        OperationSuccess,
+        Success,
+        NoDisplay,
+        Succeed,
+        OK,
+        TRUE
     }
 }

@@ -17,5 +17,59 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
         List<AccountStruct> GetAccountList(string filter);
 
         void CheckPartnerByOrgId(string dsName, string action, string orgId);
+
+        bool IsCarryPerioded(string dataSource);
+
+        bool ChangeSystemPassWord(string userName, string oldPassword, string pwd, string newPassword, string p4);
+
+        void UpdateAdminLastLogin(string userName);
+
+        void RegTenant(string domain, string domain2);
+
+        dynamic GetModifyAccount();
+
+        string GetAdminEmailAddress();
+
+        bool RecoverSystemPassword(string pwdNew);
+
+        bool VerifySystemPassword(string pwdDes);
+
+        bool ChangeSystemPwdRecoverSet(string email);
+
+        Ufida.T.EAP.Data.UFTable GetAccounts();
+
+        dynamic GetAttachInfo();
+
+        dynamic GetExistAccount();
+
+        string GetRemoteDBDataPath(string serverName);
+
+        string GetAccountDBPath(string accNum);
+
+        Ufida.T.EAP.DataStruct.Account.DefaultBackUpPathInfo GetDefaultBackUpPath();
+
+        string CheckDBDataPath(string path);
+
+        dynamic CheckRemotePath(string path, string serverName);
+
+        object CheckCloudBak(string empty);
+
+        int GetAccountCodeLength();
+
+        Ufida.T.EAP.Data.UFTable GetAccount(string accountCode);
+
+        void UpdateAccountStatus(string strDsName, string strVersionNo);
+
+        void SetCarryForwardFlag(string strDsName);
+
+        string GetDBServerVersion();
+
+        dynamic GetVersionAllAccount(string strVersionNo, string strDBServerVersion, string versionID);
+
+        dynamic GetAccountByDSName(string dsName);
+
+        bool CheckIfExistAccount(string accountNum, string strVersion);
+
+        bool IsCarryPerioded(string versionType, int p1);
     }
 }

@@ -5,7 +5,7 @@ using Npgsql;
 namespace Ufida.T.EAP.Dal
 {
     /// <summary>Each call takes a pooled connection and gives it back, so a session that is never closed holds none.</summary>
-    public class DBSession
+    public class DBSession : IDBSession
     {
         private readonly string connectionString;
 
@@ -73,6 +73,46 @@ namespace Ufida.T.EAP.Dal
         }
 
         public void openConn()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable findTable(string querySql, System.Collections.Generic.Dictionary<string, object> queryParamaters)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object findValue(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public int getCount(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFDataTable search(string sql)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFDataTable Search(string sql, System.Data.SqlClient.SqlParameter[] parameters)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void executeNonQuery(string sql, System.Data.SqlClient.SqlParameter[] parameters)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public System.Collections.Generic.List<dynamic> getReader(object sql)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public System.Collections.IList find(string p0)
         {
             throw new System.NotImplementedException();
         }

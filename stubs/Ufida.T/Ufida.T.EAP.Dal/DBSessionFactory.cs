@@ -36,5 +36,10 @@ namespace Ufida.T.EAP.Dal
         {
             throw new NotImplementedException();
         }
+
+        public static DBSession getDBSession(string dataSource)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -37,5 +37,30 @@ namespace Ufida.T.EAP.Data
         {
             throw new System.NotImplementedException();
         }
+
+        public object getDTO_Ext(object p0, int p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object getDTO(Ufida.T.EAP.Print.DTO.PrintDirDTO p0, int p1, int p2)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public System.Collections.IList getDTOs(Ufida.T.SA.DTO.IntelligentRecDetailDTO p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object getDTO(Ufida.T.SA.DTO.IntelligentRecDetailDTO p0, int p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void Clear()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

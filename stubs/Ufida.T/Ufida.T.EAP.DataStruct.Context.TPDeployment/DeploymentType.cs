@@ -6,6 +6,10 @@ namespace Ufida.T.EAP.DataStruct.Context.TPDeployment
         Standard,
         Saas,
         PopTenant,
-        DedicatedCloudHost
+        DedicatedCloudHost,
+        Cloud,
+        YMS,
+        PublicCloud,
+        Midas
     }
 }

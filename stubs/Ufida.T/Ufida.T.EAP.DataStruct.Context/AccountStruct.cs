@@ -8,5 +8,10 @@ namespace Ufida.T.EAP.DataStruct.Context
         public int OpenCloudAppState { get; set; }
 
         public int Duration { get; set; }
+
+        public int AccountNum { get; set; }
+        public string AccountName { get; set; }
+        public string VersionNum { get; set; }
+        public string AccountID { get; set; }
     }
 }

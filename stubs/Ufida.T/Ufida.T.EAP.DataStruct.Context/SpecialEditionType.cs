@@ -5,6 +5,12 @@ namespace Ufida.T.EAP.DataStruct.Context
     {
         None,
         USE660,
-        Cyvaria
+        Cyvaria,
+        ShangSe,
+        CloudBeta,
+        CloudExperience,
+        Mobile_Retail,
+        BoardFinance,
+        CloudProfessional
     }
 }

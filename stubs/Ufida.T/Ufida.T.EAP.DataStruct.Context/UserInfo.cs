@@ -21,7 +21,7 @@ namespace Ufida.T.EAP.DataStruct.Context
 
         public string AccountNum { get; set; }
 
-        public object VersionType { get; set; }
+        public VersionTypeEnum VersionType { get; set; }
 
         public bool IsLogin { get; set; }
 
@@ -39,5 +39,35 @@ namespace Ufida.T.EAP.DataStruct.Context
 
         public dynamic IsAccountAdmin { get; set; }
         public dynamic CurrentMarketOrg { get; set; }
+
+        public string OrgId { get; set; }
+        public int OpenCloudAppState { get; set; }
+
+        public string CloudUserId { get; set; }
+
+        public dynamic AccountTrueID { get; set; }
+        public bool IsPeriodOver { get; set; }
+
+        public UserInfo()
+        {
+        }
+
+        public UserInfo(string userName, string passWord, string p2, DateTime now, string p4, int year, int month)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string WebClientIP { get; set; }
+        public string MachineName { get; set; }
+        public string ClientType { get; set; }
+
+        public dynamic BelongMarketOrg { get; set; }
+        public bool SyncCIA { get; set; }
+
+        public string Name { get; set; }
+
+        public string CardNo { get; set; }
+
+        public string TenantId { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace Ufida.T.EAP.DataStruct
     public class DataSource
     {
         public static Ufida.T.EAP.Domains.EnumItem TMoblie { get; set; }
+
+        public static dynamic TWEB { get; set; }
     }
 }

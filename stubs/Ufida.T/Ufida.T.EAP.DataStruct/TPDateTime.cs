@@ -24,9 +24,9 @@ namespace Ufida.T.EAP.DataStruct
             throw new NotImplementedException();
         }
 
-        public static string ToDateTime(object p0)
+        public static DateTime ToDateTime(object p0)
         {
-            throw new NotImplementedException();
+            return Convert.ToDateTime(p0);
         }
 
         public static DateTime ToDateTime(object p0, object beginOfDay)
@@ -40,6 +40,11 @@ namespace Ufida.T.EAP.DataStruct
         }
 
         public static dynamic ToSQL(DateTime currentMonthStartDate, object firstSecondOfDay)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string ToSQL(object systemInuseDate, object dateAndTimeEndSecond)
         {
             throw new NotImplementedException();
         }

@@ -3,11 +3,11 @@ namespace Ufida.T.EAP.Domains
 {
     public class DTO
     {
-        public int ID { get; set; }
+        public dynamic ID { get; set; }
 
         public dynamic AliName { get; set; }
         public dynamic Code { get; set; }
-        public object Name { get; set; }
+        public dynamic Name { get; set; }
         public bool Disabled { get; set; }
 
         public object GetDynamicFieldValue(string p0)
@@ -26,6 +26,24 @@ namespace Ufida.T.EAP.Domains
         }
 
         public object Clone()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void SetFieldValue(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void SetFieldValue(string p0, object isAutoNewCode)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public dynamic Status { get; set; }
+        public dynamic ChangedProperty { get; set; }
+
+        public void SetDynamicFieldValue(string p0, object p1)
         {
             throw new System.NotImplementedException();
         }

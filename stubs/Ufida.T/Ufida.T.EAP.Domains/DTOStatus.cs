@@ -13,6 +13,16 @@ namespace Ufida.T.EAP.Domains
         Added,
         Delete,
         InNew,
-        Original
+        Original,
+        Submitted,
+        Changed,
+        Removed,
+        Update,
+        Touch,
+        UnChanged,
+        Invalid,
+        Remove,
+        Normal,
+        DeleteStatus
     }
 }

@@ -8,5 +8,12 @@ namespace Ufida.T.EAP.Domains
         public string Code { get; set; }
 
         public string Name { get; set; }
+
+        public bool CustomUse { get; set; }
+        public string EnumId { get; set; }
+
+        public int IsDelete { get; set; }
+
+        public string DefaultValue { get; set; }
     }
 }

@@ -39,5 +39,25 @@ namespace Ufida.T.EAP.Domains
         {
             throw new NotImplementedException();
         }
+
+        public Ufida.T.EAP.Data.UFTable SearchTablePage(int currentPage, int pageSize, Ufida.T.SA.DTO.SaleOrderDTO p2, OqlCommand p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SaveDto(Ufida.T.SA.DTO.SaleOrderInstallmentPlanDTO dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Delete(Ufida.T.SA.DTO.SaleOrderInstallmentPlanDTO dto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Create(Ufida.T.SA.DTO.IntelligentRecDetailDTO recDTO)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

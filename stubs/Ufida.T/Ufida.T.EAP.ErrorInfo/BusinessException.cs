@@ -22,16 +22,23 @@ namespace Ufida.T.EAP.ErrorInfo
             ErrorCode = errorCode;
         }
 
-        public string ErrorCode { get; private set; }
+        public string ErrorCode { get; set; }
 
         /// <summary>The value that the refused operation named, for the message's placeholder.</summary>
         public object OperatingValue { get; set; }
 
         /// <summary>The values for the placeholders of the error code's message.</summary>
-        public List<object> Variables { get; set; }
+        public IList<string> Variables { get; set; }
 
         public BusinessException()
         {
+        }
+
+        public string DetailMessage { get; set; }
+
+        public BusinessException(string p0, object name)
+        {
+            throw new NotImplementedException();
         }
     }
 }

@@ -10,5 +10,19 @@ namespace Ufida.T.EAP.Interface
         Ufida.T.EAP.Domains.EnumItem getEnumValue(string p0, string p1);
 
         dynamic getEnumItem(object id);
+
+        dynamic getEnumByName(string p0);
+
+        Ufida.T.EAP.Domains.EnumItem[] getEnumValuesByName(string idEnumfreeitem, bool p1);
+
+        Ufida.T.EAP.Domains.EnumItem[] GetEnumItems(string p0, int p1);
+
+        void RefreshEnumCache(object p0);
+
+        Ufida.T.EAP.Domains.EnumItem[] getEnumValues(object id);
+
+        dynamic getEnumItembyEnumNameItemName(string p0, string p1);
+
+        Ufida.T.EAP.Domains.EnumObj[] getShowEnums();
     }
 }

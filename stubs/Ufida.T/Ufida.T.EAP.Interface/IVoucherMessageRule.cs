@@ -10,5 +10,7 @@ namespace Ufida.T.EAP.Interface
         void CheckBeforeSendMessage(string p0, object aliName, object code, out string mailSMSs);
 
         void SendMessage(string vchCode_ManufactureReport, Ufida.T.MP.DTO.SendState unSubmit, string p2, string inMailSMSs);
+
+        void SendMessageToThirdAsync(string p0, object delete, object saleInvoiceDTO);
     }
 }

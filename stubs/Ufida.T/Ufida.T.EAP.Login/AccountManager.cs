@@ -11,5 +11,12 @@ namespace Ufida.T.EAP.Login
         {
             return ServiceFactory.getService<IBuildInfo>().GetProductBuildInfo().VersionType;
         }
+
+        public static string GPath { get; set; }
+
+        public static string GetHostAndPort()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -8,5 +8,21 @@ namespace Ufida.T.EAP.Mutex.Interface
         List<string> GetFunctionCodes(string menuCode);
 
         void ClearApplyAsFunctions(string requestUrl, List<string> functionCodes);
+
+        void RegisterFunctionByTask(string p0, string p1, string title);
+
+        void ClearMutex(string title, string p1);
+
+        dynamic GetMyTasks();
+
+        void ClearMutex(string taskID);
+
+        void LogoutFunction(string rawUrl, string p1);
+
+        void RegisterFunction(string rawUrl, string p1);
+
+        void RegisterFunction(string url, string accNum, string functionTag);
+
+        void LogoutFunction(string url, string accNum, string functionTag);
     }
 }

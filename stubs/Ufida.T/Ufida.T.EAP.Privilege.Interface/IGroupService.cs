@@ -8,5 +8,13 @@ namespace Ufida.T.EAP.Privilege.Interface
         UFTable FindAll();
 
         UFTable FindUser(string groupId);
+
+        Ufida.T.EAP.Privilege.UserDTO FindById(string id);
+
+        bool Delete(Ufida.T.EAP.Privilege.UserDTO gxsDTO);
+
+        bool CheckUser(string groupNum);
+
+        void GetCCConcernGroupList(out System.Collections.Generic.List<string> lcccode, out System.Collections.Generic.List<string> lcccodename);
     }
 }

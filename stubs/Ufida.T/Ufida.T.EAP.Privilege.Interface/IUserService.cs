@@ -25,6 +25,34 @@ namespace Ufida.T.EAP.Privilege.Interface
 
         bool IsUserAccountUsed(string userId);
 
-        object GetCurrentUser();
+        Ufida.T.EAP.Privilege.DTO.UserDTO GetCurrentUser();
+
+        Ufida.T.EAP.Data.UFTable GetUserMenu(string userID, Ufida.T.EAP.Aop.AccountCharacterEnum accounting);
+
+        string ChangeOrgAdminCloudPwd(string pwd, string newPWd);
+
+        string ChangeCurUserCloudPwd(string pwd, string newPWd);
+
+        string ChangeOrgAdminPassword(string oldPassword, string newPassword);
+
+        string ChangeCurrentUserPassword(string oldPassword, string newPassword);
+
+        void ClearCloudAppInfos(string userID);
+
+        IList<Ufida.T.EAP.Privilege.UserDTO> FindList(string p0);
+
+        IList<Ufida.T.EAP.Privilege.UserDTO> FindListWithPersonInfo(string whereSql);
+
+        bool IsHeadMarketingOrgan(string actorID);
+
+        int GetUserNum();
+
+        bool Delete(Ufida.T.EAP.Privilege.UserDTO p0);
+
+        Ufida.T.EAP.Data.UFTable ConstructUserMenu();
+
+        System.Data.DataTable GetActorAllAuth(string id, bool p1);
+
+        int GetAccCountByUserMobile(string mobile);
     }
 }

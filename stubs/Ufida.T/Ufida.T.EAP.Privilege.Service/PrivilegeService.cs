@@ -140,7 +140,89 @@ namespace Ufida.T.EAP.Privilege.Service
             return table;
         }
 
-        public object GetCurrentUser()
+        /// <summary>The signed-in user (TPContext), as the user list holds it.</summary>
+        public Ufida.T.EAP.Privilege.DTO.UserDTO GetCurrentUser()
+        {
+            UserInfo user = TPContext.Current.User;
+            return user == null ? null : FindById(user.UserID);
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetUserMenu(string userID, Ufida.T.EAP.Aop.AccountCharacterEnum accounting)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string ChangeOrgAdminCloudPwd(string pwd, string newPWd)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string ChangeCurUserCloudPwd(string pwd, string newPWd)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string ChangeOrgAdminPassword(string oldPassword, string newPassword)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string ChangeCurrentUserPassword(string oldPassword, string newPassword)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ClearCloudAppInfos(string userID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public IList<Ufida.T.EAP.Privilege.UserDTO> FindList(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public IList<Ufida.T.EAP.Privilege.UserDTO> FindListWithPersonInfo(string whereSql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsHeadMarketingOrgan(string actorID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetUserNum()
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool Delete(Ufida.T.EAP.Privilege.UserDTO p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CheckUser(string groupNum)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable ConstructUserMenu()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetCCConcernGroupList(out List<string> lcccode, out List<string> lcccodename)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataTable GetActorAllAuth(string id, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetAccCountByUserMobile(string mobile)
         {
             throw new NotImplementedException();
         }

@@ -1,10 +1,8 @@
 // Stand-in for Ufida.T.EAP.Privilege.UserDTO: a user of the account set.
 namespace Ufida.T.EAP.Privilege
 {
-    public class UserDTO
+    public class UserDTO : Ufida.T.EAP.Privilege.DTO.UserDTO
     {
-        public string ID { get; set; }
-
         public string Code { get; set; }
 
         public string Name { get; set; }
@@ -17,8 +15,35 @@ namespace Ufida.T.EAP.Privilege
 
         public string Memo { get; set; }
 
-        public bool IsStoped { get; set; }
-
         public bool IsAdmin { get; set; }
+
+        public string Mobile { get; set; }
+        public object Email { get; set; }
+
+        public bool IsHeadQuarters { get; set; }
+        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
+        public bool IsRetail { get; set; }
+        public bool IsModify { get; set; }
+        public bool IsWeb { get; set; }
+        public bool IsMobile { get; set; }
+        public bool IsDst { get; set; }
+        public bool IsSystem { get; set; }
+        public int ActorType { get; set; }
+        public dynamic OrderNum { get; set; }
+        public int IdUserType { get; set; }
+        public string CloudUserId { get; set; }
+        public object Idgroup { get; set; }
+        public bool EnabledMarketingOrganId { get; set; }
+        public string DuduPhone { get; set; }
+        public int PersionId { get; set; }
+        public bool IsControlLogin { get; set; }
+        public bool IsBoard { get; set; }
+
+        public void SetFieldValue(string p0, object marketDto)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Ufida.T.AA.DTO.PersonDTO Person { get; set; }
     }
 }

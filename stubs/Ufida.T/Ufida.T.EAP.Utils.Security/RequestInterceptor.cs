@@ -10,5 +10,15 @@ namespace Ufida.T.EAP.Utils.Security
         {
             return !string.IsNullOrEmpty(value) && Regex.IsMatch(value, @"^[\w\-\.@]+$");
         }
+
+        public static string Base64Decode(string sValue, System.Text.Encoding uTF8)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public static string Base64Decode(string defprinter)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -52,6 +52,11 @@ namespace Ufida.T.EAP.VCache
                 set { values[key] = value; }
             }
 
+            public ICollection Keys
+            {
+                get { return values.Keys; }
+            }
+
             public bool Contains(object key)
             {
                 return values.ContainsKey(key);
@@ -61,6 +66,16 @@ namespace Ufida.T.EAP.VCache
             {
                 values.Add(key, value);
             }
+        }
+
+        public static void ClearAll()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public static void RemoveRegionCache(string cacheKey)
+        {
+            throw new System.NotImplementedException();
         }
     }
 }

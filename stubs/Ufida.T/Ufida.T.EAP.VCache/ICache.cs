@@ -5,6 +5,8 @@ namespace Ufida.T.EAP.VCache
     {
         object this[object key] { get; set; }
 
+        System.Collections.ICollection Keys { get; }
+
         bool Contains(object key);
 
         void Add(object key, object value);

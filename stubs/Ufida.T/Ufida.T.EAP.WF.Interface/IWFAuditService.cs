@@ -8,9 +8,9 @@ namespace Ufida.T.EAP.WF.Interface
     {
         void WFSubmit(Ufida.T.SCM.Base.WFParameter _paramObj);
 
-        IList<Ufida.T.SCM.Base.WFUserSelNodeInfo> GetNextAvailableNodes(Ufida.T.SCM.Base.WFParameter paramObj);
+        IList<Ufida.T.EAP.WF.DTO.WFUserSelNodeInfo> GetNextAvailableNodes(Ufida.T.SCM.Base.WFParameter paramObj);
 
-        IList<Ufida.T.SCM.Base.WFAuditLog> GetWFAuditLogs_All(string bizCode, string dtoID);
+        IList<Ufida.T.EAP.WF.DTO.WFAuditLog> GetWFAuditLogs_All(string bizCode, string dtoID);
 
         List<dynamic> GetUnHandledWFTasks(string bizCode, string dtoID);
 
@@ -19,5 +19,21 @@ namespace Ufida.T.EAP.WF.Interface
         bool ChecHasInProcess(string p0, string p1);
 
         bool CheckHasInProcess(string vchCode_ManufactureReport);
+
+        void DeleteTaskAndAuditLogs(string bizCode);
+
+        IList<Ufida.T.EAP.Aop.WFTask> GetInProcessUnHandledWFTasks(string bizCode);
+
+        int GetNextAvailableNodeCount(string bizCode, string entityID, object tmpAction);
+
+        dynamic GetNextAvailableNode(string bizCode, string entityID, object tmpAction);
+
+        bool CheckHasUnHandledWFTasksByUserID(string userId);
+
+        string UpdateUser(string p0, string idPerson);
+
+        void WFReSave(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, string saleOrder_Type_Code);
+
+        void WFReSave(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1);
     }
 }

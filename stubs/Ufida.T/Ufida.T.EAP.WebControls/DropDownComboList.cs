@@ -11,5 +11,12 @@ namespace Ufida.T.EAP.WebControls
         }
 
         public bool ShowAddButton { get; set; }
+
+        public bool ShowEditButton { get; set; }
+        public bool ShowFindButton { get; set; }
+
+        public string RefControlID { get; set; }
+
+        public int DropDownWidth { get; set; }
     }
 }

@@ -9,5 +9,15 @@ namespace Ufida.T.EAP.WebControls
         public MultiPage() : base(HtmlTextWriterTag.Div)
         {
         }
+
+        public int SelectedIndex { get; set; }
+        public System.Collections.Generic.List<dynamic> PageViews { get; set; }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool MustRenderHtml { get; set; }
     }
 }

@@ -9,5 +9,12 @@ namespace Ufida.T.EAP.WebControls
         public PageView() : base(HtmlTextWriterTag.Div)
         {
         }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool Selected { get; set; }
     }
 }

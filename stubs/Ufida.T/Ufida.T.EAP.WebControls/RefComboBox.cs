@@ -49,5 +49,53 @@ namespace Ufida.T.EAP.WebControls
                 writer.RenderEndTag();
             }
         }
+
+        public string RefAddPage { get; set; }
+        public bool AllowColumnSet { get; set; }
+        public bool AutoLoadData { get; set; }
+        public bool RefAddButtonVisible { get; set; }
+        public EnumDropDownStyle DropDownStyle { get; set; }
+        public string RefObject { get; set; }
+
+        public bool AllowEdit { get; set; }
+        public bool ShowEmptyRow { get; set; }
+        public bool RenderInitScript { get; set; }
+        public string RefDataSource { get; set; }
+        public bool ShowRefButton { get; set; }
+        public bool ShowComboButton { get; set; }
+        public string DropDownWhere { get; set; }
+        public string RefWhere { get; set; }
+        public string RefDropDownFields { get; set; }
+        public string RefPage { get; set; }
+        public bool RefCategoryTreeVisible { get; set; }
+        public string RefShowField { get; set; }
+        public string ControlType { get; set; }
+        public bool AllowInput { get; set; }
+        public string RefAddPageWidth { get; set; }
+        public string RefAddPageHeight { get; set; }
+        public bool AllowFilterSet { get; set; }
+        public bool RefContinuumSelectButtonVisible { get; set; }
+        public string RefBussCode { get; set; }
+        public bool AutoHover { get; set; }
+        public string RefEditPage { get; set; }
+        public bool IsShowAllEnumItems { get; set; }
+        public string OnValueChange { get; set; }
+        public bool ReadOnly { get; set; }
+        public bool AllowEditColumn { get; set; }
+        public string OnRefCboClick { get; set; }
+        public string OnComboClick { get; set; }
+        public string RefSelectFields { get; set; }
+
+        public void AddExtendAttribute(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void AddItem(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool AutoFilter { get; set; }
     }
 }

@@ -20,5 +20,15 @@ namespace Ufida.T.EAP.WebControls
             writer.AddAttribute("data-ref", RefDataSource ?? string.Empty);
             base.AddAttributesToRender(writer);
         }
+
+        public string RefPage { get; set; }
+        public string RefObject { get; set; }
+        public string RefWhere { get; set; }
+        public bool RefCategoryTreeVisible { get; set; }
+
+        public void AddExtendAttribute(string p0, bool p1)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -9,5 +9,28 @@ namespace Ufida.T.EAP.WebControls
         public Tab() : base(HtmlTextWriterTag.Div)
         {
         }
+
+        public string Text { get; set; }
+        public string Value { get; set; }
+        public string PageViewID { get; set; }
+
+        public bool Selected { get; set; }
+
+        public dynamic PageView { get; set; }
+
+        public Tab(string p0, string iD)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Tab(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace Ufida.T.MP.BE
             throw new NotImplementedException();
         }
 
-        public static Ufida.T.MP.DTO.BusiTypeDTO GetBusiTypeExt(string p0)
+        public static Ufida.T.AA.DTO.BusiTypeDTO GetBusiTypeExt(string p0)
         {
             throw new NotImplementedException();
         }
@@ -20,7 +20,7 @@ namespace Ufida.T.MP.BE
             throw new NotImplementedException();
         }
 
-        public static Ufida.T.MP.DTO.BusiTypeDTO GetBusiType(string idbusinessType)
+        public static Ufida.T.AA.DTO.BusiTypeDTO GetBusiType(string idbusinessType)
         {
             throw new NotImplementedException();
         }

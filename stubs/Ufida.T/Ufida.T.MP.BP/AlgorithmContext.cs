@@ -15,9 +15,11 @@ namespace Ufida.T.MP.BP
         public static object QuantityPrecision { get; set; }
         public static object ProportionRatePrecision { get; set; }
 
+        /// <summary>Prepares the run's rounding from the account set's precisions.</summary>
         public void SetInfo()
         {
-            throw new NotImplementedException();
+            FormatPrecisionHelp = new Ufida.T.MP.DTO.FormatPrecisionHelper();
+            QuantityPrecision = Ufida.T.SCM.Base.SCMFormat.GetQuantityPrecision();
         }
     }
 }

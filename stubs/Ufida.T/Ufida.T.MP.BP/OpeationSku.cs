@@ -27,7 +27,7 @@ namespace Ufida.T.MP.BP
         public decimal? ActualDemand { get; set; }
         public decimal? SuggestionQuantity { get; set; }
         public decimal SubMainSubstituteQuantity { get; set; }
-        public decimal DistributeQuantity { get; set; }
+        public decimal? DistributeQuantity { get; set; }
         public int SubDistributeIndex { get; set; }
         public decimal SubstituteQuantity { get; set; }
         public object MainSubstitutionStrategy { get; set; }

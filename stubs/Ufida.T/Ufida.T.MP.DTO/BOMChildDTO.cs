@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.MP.DTO
 {
-    public class BOMChildDTO
+    public class BOMChildDTO : Ufida.T.EAP.Domains.DTO
     {
         public dynamic Idinventory { get; set; }
         public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }

@@ -10,7 +10,7 @@ namespace Ufida.T.MP.DTO
         public dynamic Idinventory { get; set; }
         public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
         public object Idwarehouse { get; set; }
-        public WarehouseDTO Warehouse { get; set; }
+        public Ufida.T.AA.DTO.WarehouseDTO Warehouse { get; set; }
         public bool Disabled { get; set; }
         public object ID { get; set; }
         public dynamic BluePrint { get; set; }

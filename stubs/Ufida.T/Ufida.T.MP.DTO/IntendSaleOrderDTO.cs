@@ -21,7 +21,6 @@ namespace Ufida.T.MP.DTO
         public dynamic Project { get; set; }
         public dynamic Idproject { get; set; }
         public int PrintCount { get; set; }
-        public dynamic ID { get; set; }
         public dynamic Ts { get; set; }
         public dynamic VoucherDate { get; set; }
 

@@ -6,5 +6,8 @@ namespace Ufida.T.MP.DTO
     public class InvUnitPriceDTO
     {
         public dynamic Unit { get; set; }
+        public object Idunit { get; set; }
+
+        public object RateOfExchange { get; set; }
     }
 }

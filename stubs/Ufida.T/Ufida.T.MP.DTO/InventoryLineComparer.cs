@@ -2,7 +2,12 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class InventoryLineComparer
+    public class InventoryLineComparer : System.Collections.Generic.IComparer<InventoryLine>
     {
+        // Lines in the order of their inventory's code.
+        public int Compare(InventoryLine x, InventoryLine y)
+        {
+            return string.CompareOrdinal(x.InventoryCode, y.InventoryCode);
+        }
     }
 }

@@ -2,9 +2,11 @@
 using System;
 using System.Data;
 
+using Ufida.T.AA.DTO;
+
 namespace Ufida.T.MP.DTO
 {
-    public class MRPSuggestionDTO : Ufida.T.EAP.Domains.DTO
+    public class MRPSuggestionDTO : SCMVoucherDetailBaseDTO
     {
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public dynamic IdPartner { get; set; }

@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 
+using Ufida.T.AA.DTO;
+
 namespace Ufida.T.MP.DTO
 {
     public class ManufactureOrderDTO : Ufida.T.EAP.Domains.DTO

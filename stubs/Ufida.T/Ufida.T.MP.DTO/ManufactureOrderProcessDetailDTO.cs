@@ -11,7 +11,7 @@ namespace Ufida.T.MP.DTO
         public dynamic ProcessingType { get; set; }
         public int? TotalDispatchingCount { get; set; }
         public int? TotalTranferCount { get; set; }
-        public string Quantity { get; set; }
+        public decimal? Quantity { get; set; }
         public decimal? ProcessSubUnitQuantity { get; set; }
         public List<dynamic> ChangedProperty { get; set; }
         public int TotalReportCount { get; set; }

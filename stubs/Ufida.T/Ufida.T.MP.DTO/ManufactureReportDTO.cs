@@ -14,12 +14,12 @@ namespace Ufida.T.MP.DTO
         public string Ts { get; set; }
         public string Code { get; set; }
         public bool IsModifiedCode { get; set; }
-        public string VoucherDate { get; set; }
-        public int IdbusinessType { get; set; }
+        public DateTime VoucherDate { get; set; }
+        public dynamic IdbusinessType { get; set; }
         public dynamic Iddepartment { get; set; }
         public dynamic Department { get; set; }
         public dynamic IdPerson { get; set; }
-        public PersonDTO Person { get; set; }
+        public Ufida.T.AA.DTO.PersonDTO Person { get; set; }
         public dynamic Memo { get; set; }
         public bool IsAutoGenerateRecieveVoucher { get; set; }
         public string ExternalCode { get; set; }

@@ -7,11 +7,11 @@ namespace Ufida.T.MP.DTO
 {
     public class ManufactureReportDetailDTO : Ufida.T.EAP.Domains.DTO
     {
-        public string VoucherDate { get; set; }
+        public DateTime VoucherDate { get; set; }
         public dynamic TaxRate { get; set; }
         public dynamic Partner { get; set; }
-        public dynamic Process { get; set; }
-        public string ProcessSubUnitQuantity { get; set; }
+        public Ufida.T.AA.DTO.ProcessDTO Process { get; set; }
+        public decimal? ProcessSubUnitQuantity { get; set; }
         public dynamic OrigPrice { get; set; }
         public int DiscountRate { get; set; }
         public static dynamic AttributeFields { get; set; }
@@ -22,14 +22,14 @@ namespace Ufida.T.MP.DTO
         public dynamic OutSourceDepartment { get; set; }
         public DataTable IdOutSourceDepartment { get; set; }
         public dynamic OutSourcePerson { get; set; }
-        public int IdOutSourcePerson { get; set; }
+        public object IdOutSourcePerson { get; set; }
         public dynamic Currency { get; set; }
         public dynamic IdCurrency { get; set; }
         public dynamic ExchangeRate { get; set; }
         public dynamic LabourPrice { get; set; }
-        public string Amount { get; set; }
+        public decimal? Amount { get; set; }
         public DataTable IdWorkShop { get; set; }
-        public int IdPerson { get; set; }
+        public object IdPerson { get; set; }
         public string TeamPerson { get; set; }
         public dynamic WorkShop { get; set; }
         public dynamic ProcessTeam { get; set; }
@@ -37,7 +37,7 @@ namespace Ufida.T.MP.DTO
         public dynamic Person { get; set; }
         public dynamic SalaryType { get; set; }
         public dynamic PieceworkBasis { get; set; }
-        public dynamic Inventory { get; set; }
+        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
         public object IdmanufactureReportDTO { get; set; }
         public ManufactureReportDTO ManufactureReport { get; set; }
         public int? OrigTaxPrice { get; set; }
@@ -63,7 +63,7 @@ namespace Ufida.T.MP.DTO
         public dynamic Quantity { get; set; }
         public dynamic UnQualifiedQuantity { get; set; }
         public dynamic QualifiedQuantity { get; set; }
-        public int? QualifiedRate { get; set; }
+        public decimal? QualifiedRate { get; set; }
         public bool IsDistributionByQuantity { get; set; }
         public dynamic IsNeedQualityInspection { get; set; }
         public dynamic IsNeedTransfer { get; set; }

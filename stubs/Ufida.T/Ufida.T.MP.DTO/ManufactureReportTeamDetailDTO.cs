@@ -6,7 +6,7 @@ namespace Ufida.T.MP.DTO
     public class ManufactureReportTeamDetailDTO
     {
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
-        public PersonDTO Person { get; set; }
+        public Ufida.T.AA.DTO.PersonDTO Person { get; set; }
         public object IdPerson { get; set; }
         public dynamic Quantity { get; set; }
         public dynamic Quantity2 { get; set; }

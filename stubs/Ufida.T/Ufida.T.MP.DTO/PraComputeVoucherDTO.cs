@@ -2,7 +2,7 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class PraComputeVoucherDTO
+    public class PraComputeVoucherDTO : Ufida.T.EAP.Domains.DTO
     {
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for Ufida.T.MP.DTO.PraPurSuggestion2PurOrderDTO, which no part holds: written from its callers.
 using System;
 
+using Ufida.T.AA.DTO;
+
 namespace Ufida.T.MP.DTO
 {
     public class PraPurSuggestion2PurOrderDTO : Ufida.T.EAP.Domains.DTO

@@ -2,7 +2,7 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class PraPurchaseSuggestionDTO
+    public class PraPurchaseSuggestionDTO : Ufida.T.EAP.Domains.DTO
     {
     }
 }

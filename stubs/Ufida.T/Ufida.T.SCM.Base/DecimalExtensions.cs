@@ -7,12 +7,18 @@ namespace Ufida.T.SCM.Base
     {
         public static decimal ToDecimal(this decimal? source, object zero)
         {
-            throw new NotImplementedException();
+            return source ?? Convert.ToDecimal(zero);
         }
 
+        /// <summary>The value, 0 where there is none.</summary>
         public static decimal ToDecimal(this decimal? source)
         {
-            throw new NotImplementedException();
+            return source ?? 0m;
+        }
+
+        public static decimal ToDecimal(this decimal source)
+        {
+            return source;
         }
     }
 }

@@ -39,5 +39,30 @@ namespace Ufida.T.SCM.Base
         {
             throw new NotImplementedException();
         }
+
+        public static string GetRowAuthString(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetRowAuthInventoryForBom()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetRowAuth(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsHaveFieldAuth(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsHasEditFieldAuth(string voucherTypeCode, string p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -5,6 +5,15 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMOption
     {
+        /// <summary>Whether a voucher's amount is in the customer's credit occupancy, and through which step.</summary>
+        public enum HasRecordCredit
+        {
+            DoNotRecordCredit = 0,
+            Yes = 1,
+            Audit = 2,
+            UnAudit = 3
+        }
+
         public static bool IsSerialNumberInvUniqueness { get; set; }
         public static bool IsQMEnable { get; set; }
         public static bool QTDimensionWorkMan { get; set; }
@@ -68,6 +77,103 @@ namespace Ufida.T.SCM.Base
         }
 
         public static bool HaveUsedPhantom()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetUseTaskRebuildCurrentStock()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string LSPriceControlOccasion { get; set; }
+        public static bool IsLMEnable { get; set; }
+        public static bool IsThirdPartyLogistics { get; set; }
+        public static bool IsUseTransportDistribution { get; set; }
+        public static int NoDispatchSaleDelivery { get; set; }
+        public static bool IsDeliveryOrderAutoStockOrder { get; set; }
+        public static bool EnableMarketingOrganCollaborate { get; set; }
+        public static bool IsHeaderQuartersCollaborate { get; set; }
+        public static bool HeaderSaleDeliveryCollaborateToMechanismPurchaseOrder { get; set; }
+        public static bool HeaderSaleDeliveryCollaborateToMechanismPurchaseArrival { get; set; }
+        public static bool HeaderSaleDeliveryCollaborateToMechanismPurchaseReceive { get; set; }
+        public static bool IsNoAutoSaleOutForReturn { get; set; }
+        public static bool ARAPProjectManagement { get; set; }
+        public static bool NotSASelectSaleOrderControlPartnerDataAuth { get; set; }
+        public static bool HeaderSaleOrderCollaborateToMechanismPurchaseOrder { get; set; }
+        public static bool HeaderSaleOrderCollaborateToMechanismPurchaseArrival { get; set; }
+        public static bool HeaderSaleOrderCollaborateToMechanismPurchaseReceive { get; set; }
+        public static bool IsInstallmentPlanEnabled { get; set; }
+        public static bool IsMarkDeliveryInUse { get; set; }
+        public static bool LMDeliverFromSaleOrder { get; set; }
+        public static object SelectCount { get; set; }
+
+        public static bool HasSAProcessMerge()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsPriceReportingWithTax()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool ContactPhoneGetMobilePhone()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsAccountBySaleInvoice()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsAccountBySaleDelivery()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsExceedingOrderWhenDelivery()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool SAProcessSaleDispatchToSaleDelivery()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsNeedAudit(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool HasMultiCurrency()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool App_lanmeria_ApprovalFlow()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.EAP.Domains.EnumItem LowestSalePriceControlMode()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetInstance()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool UseDeliveryWarning()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static int GetDeliveryWarningDays()
         {
             throw new NotImplementedException();
         }

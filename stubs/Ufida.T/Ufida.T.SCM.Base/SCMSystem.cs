@@ -35,5 +35,30 @@ namespace Ufida.T.SCM.Base
         {
             throw new NotImplementedException();
         }
+
+        public static Ufida.T.AA.DTO.MarketingOrganDTO GetCurrentMarketingOrgan()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.EAP.DataStruct.Context.UserInfo GetUserInfo()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void Submit(string bizCode, Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetVersonInfo()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool CompareId(object iD, object iD2)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -9,5 +9,8 @@ namespace Ufida.T.SCM.Base
         {
             throw new NotImplementedException();
         }
+
+        public static dynamic SA03 { get; set; }
+        public static string SaleOrder_Type_Code { get; set; }
     }
 }

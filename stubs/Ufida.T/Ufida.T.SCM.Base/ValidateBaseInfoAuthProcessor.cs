@@ -19,5 +19,10 @@ namespace Ufida.T.SCM.Base
         {
             throw new NotImplementedException();
         }
+
+        public void Execute(Ufida.T.SA.DTO.SaleQuotationDTO _dto)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -6,5 +6,7 @@ namespace Ufida.T.SCM.Base
     public class WFAuditAction
     {
         public static WFAuditAction Execute { get; set; }
+
+        public static WFAuditAction Create { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace Ufida.T.SCM.Base
 {
     public class WFAuditLogEntity
     {
-        public static dynamic GetInstance(WFAuditLog item)
+        public static dynamic GetInstance(Ufida.T.EAP.WF.DTO.WFAuditLog item)
         {
             throw new NotImplementedException();
         }

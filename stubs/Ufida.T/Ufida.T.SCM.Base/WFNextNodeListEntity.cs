@@ -5,7 +5,7 @@ namespace Ufida.T.SCM.Base
 {
     public class WFNextNodeListEntity
     {
-        public static dynamic GetInstance(WFUserSelNodeInfo node)
+        public static dynamic GetInstance(Ufida.T.EAP.WF.DTO.WFUserSelNodeInfo node)
         {
             throw new NotImplementedException();
         }

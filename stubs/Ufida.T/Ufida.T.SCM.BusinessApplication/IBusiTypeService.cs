@@ -5,6 +5,6 @@ namespace Ufida.T.SCM.BusinessApplication
 {
     public interface IBusiTypeService
     {
-        Ufida.T.MP.DTO.BusiTypeDTO FindById(string idBusinessType);
+        Ufida.T.AA.DTO.BusiTypeDTO FindById(string idBusinessType);
     }
 }

@@ -8,5 +8,7 @@ namespace Ufida.T.SCM.BusinessApplication
         bool IsHaveOperatAuth(string userID, string vchCode_ManufactureReport, string p2);
 
         bool IsHaveFieldAuth(string userID, string vchCode_ManufactureReport, string p2);
+
+        decimal FormatToDecimal(decimal dealproductQuantity, int digits);
     }
 }

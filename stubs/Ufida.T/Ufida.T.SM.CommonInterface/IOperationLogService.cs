@@ -8,5 +8,13 @@ namespace Ufida.T.SM.CommonInterface
         void AddLog(BringType type, string module, string function, string content, Status status, string p5, string p6);
 
         void AddLogInf(Ufida.T.EAP.CommonDTO.BringType toMP, string p1, string p2, string p3, Ufida.T.EAP.CommonDTO.Status operationSuccess, string code, string p6, object voucherDate);
+
+        Ufida.T.EAP.Aop.OperationLogBakParaInf GetLogParaInf();
+
+        string GetLogBakPath();
+
+        void SaveLogParaInf(Ufida.T.EAP.Aop.OperationLogBakParaInf param);
+
+        void StartRunLogProcessTask();
     }
 }

@@ -18,6 +18,7 @@ namespace Ufida.T.SM.DTO.Account
         Optionsss,
         Account,
         BusinessProcess,
-        BusinessInfo
+        BusinessInfo,
+        BUSINESS_INFO
     }
 }

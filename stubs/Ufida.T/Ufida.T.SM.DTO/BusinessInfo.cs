@@ -12,5 +12,7 @@ namespace Ufida.T.SM.DTO
         public string BuyInfos { get; set; }
 
         public VersionTypeEnum? VersionType { get; set; }
+
+        public string DsName { get; set; }
     }
 }

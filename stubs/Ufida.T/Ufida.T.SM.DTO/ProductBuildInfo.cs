@@ -10,5 +10,7 @@ namespace Ufida.T.SM.DTO
         public string ProductFlag { get; set; }
 
         public SpecialEditionType SpecialEdition { get; set; }
+
+        public string ProductVersion { get; set; }
     }
 }

@@ -10,5 +10,20 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
         {
             return string.Empty;
         }
+
+        public Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetAccountInfo(string empty, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindListNoValidator()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool IsEnable(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

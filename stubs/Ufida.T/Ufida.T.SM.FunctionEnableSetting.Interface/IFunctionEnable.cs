@@ -6,5 +6,11 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
     public interface IFunctionEnable
     {
         string GetDataStatus(AccInformationDTO function, int kind);
+
+        Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetAccountInfo(string empty, string p1);
+
+        System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindListNoValidator();
+
+        bool IsEnable(string p0);
     }
 }

@@ -8,5 +8,17 @@ namespace Ufida.T.SM.Interface
         bool IsDechRds();
 
         void CheckAndSyncCloudEnterprise(string dsName, object enterprise, string reason);
+
+        void CheckAndSyncCloudEnterprise(string dataSource, object p1, string source, string oriTenantId);
+
+        bool IsShowCloudBackup();
+
+        void ChangeStatusMSPLog(string p0);
+
+        bool IsAccountExcessive(bool p0);
+
+        void DeleteAccountInfo(object p0, object p1, bool p2, bool p3);
+
+        bool IsMultiOrgan();
     }
 }

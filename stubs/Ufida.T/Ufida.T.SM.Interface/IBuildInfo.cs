@@ -9,5 +9,7 @@ namespace Ufida.T.SM.Interface
         ProductBuildInfo GetProductBuildInfo();
 
         void SetProductVersion(VersionTypeEnum versionType);
+
+        dynamic GetPatchBuildInfo();
     }
 }

@@ -16,5 +16,19 @@ namespace Ufida.T.SM.Interface
         void ClearDomainNameCache();
 
         void ClearAccountDomainNameCache(string accountId);
+
+        bool IsOpenCCApp(string empty);
+
+        void ChangePrinterOrgid(string oriTenantId, string recordOrgId, string empty);
+
+        string GetOpenApps(string empty);
+
+        bool IsOpenBCRetail();
+
+        void AddOrUpdateSyncUserAuthData(int p0, List<int> p1);
+
+        void AddOrUpdateSyncUserFuncAuthData(int actorIdx, IList<string> funcMenuCodes, int p2);
+
+        Ufida.T.AA.Interface.UserDefineArticle.OpenAppUser GetOpenUser();
     }
 }

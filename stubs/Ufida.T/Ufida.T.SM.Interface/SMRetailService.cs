@@ -29,5 +29,40 @@ namespace Ufida.T.SM.Interface
         public void ClearAccountDomainNameCache(string accountId)
         {
         }
+
+        public bool IsOpenCCApp(string empty)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void ChangePrinterOrgid(string oriTenantId, string recordOrgId, string empty)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public string GetOpenApps(string empty)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool IsOpenBCRetail()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void AddOrUpdateSyncUserAuthData(int p0, List<int> p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void AddOrUpdateSyncUserFuncAuthData(int actorIdx, IList<string> funcMenuCodes, int p2)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Ufida.T.AA.Interface.UserDefineArticle.OpenAppUser GetOpenUser()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

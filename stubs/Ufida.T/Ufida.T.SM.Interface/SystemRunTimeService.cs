@@ -55,5 +55,40 @@ namespace Ufida.T.SM.Interface
         public void CheckAndSyncCloudEnterprise(string dsName, object enterprise, string reason)
         {
         }
+
+        public dynamic GetPatchBuildInfo()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckAndSyncCloudEnterprise(string dataSource, object p1, string source, string oriTenantId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsShowCloudBackup()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ChangeStatusMSPLog(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsAccountExcessive(bool p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DeleteAccountInfo(object p0, object p1, bool p2, bool p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsMultiOrgan()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

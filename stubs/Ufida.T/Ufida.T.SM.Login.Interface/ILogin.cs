@@ -6,5 +6,13 @@ namespace Ufida.T.SM.Login.Interface
     public interface ILogin
     {
         bool IsSSO(string userName, out CloudUserDTO cloudUser);
+
+        bool PwdValidAndUpdate(string pwd);
+
+        string EncodeMD5(string pwdNew);
+
+        string EncodeBase64(string pwdNew);
+
+        bool SSORemoveAssociateForEsn(string uid);
     }
 }

@@ -10,5 +10,25 @@ namespace Ufida.T.SM.Login.Interface
             cloudUser = null;
             return false;
         }
+
+        public bool PwdValidAndUpdate(string pwd)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public string EncodeMD5(string pwdNew)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public string EncodeBase64(string pwdNew)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool SSORemoveAssociateForEsn(string uid)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

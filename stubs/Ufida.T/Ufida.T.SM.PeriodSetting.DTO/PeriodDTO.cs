@@ -6,5 +6,21 @@ namespace Ufida.T.SM.PeriodSetting.DTO
         public int CurrentPeriod { get; set; }
 
         public System.DateTime DBegin { get; set; }
+
+        public int CurrentYear { get; set; }
+
+        public bool IsBizTerminalClosing { get; set; }
+        public object BeginDate { get; set; }
+        public dynamic ICurrentYear { get; set; }
+        public dynamic IID { get; set; }
+
+        public object EndDate { get; set; }
+
+        public int FiTerminalState { get; set; }
+
+        public dynamic ToInt()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

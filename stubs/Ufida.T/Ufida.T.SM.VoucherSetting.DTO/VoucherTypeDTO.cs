@@ -6,7 +6,7 @@ namespace Ufida.T.SM.VoucherSetting.DTO
 {
     public class VoucherTypeDTO
     {
-        public DataTable ID { get; set; }
+        public object ID { get; set; }
         public string Code { get; set; }
         public object Name { get; set; }
 
@@ -14,5 +14,10 @@ namespace Ufida.T.SM.VoucherSetting.DTO
         {
             throw new NotImplementedException();
         }
+
+        public bool IsNeedWorkFlow { get; set; }
+        public bool IsNeedGzqAudit { get; set; }
+        public bool IsNeedAudit { get; set; }
+        public bool IsEnableWFEmail { get; set; }
     }
 }

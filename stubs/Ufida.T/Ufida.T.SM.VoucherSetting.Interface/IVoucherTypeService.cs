@@ -11,5 +11,25 @@ namespace Ufida.T.SM.VoucherSetting.Interface
         bool IsNeedAudit(string voucherTypeCode);
 
         string GetVoucherNewCodeAlwaysAuto(Ufida.T.MP.DTO.ManufactureReportDTO dto, Dictionary<string, string> paras);
+
+        Ufida.T.EAP.Data.UFTable FindAuditTable();
+
+        void UpdateIsNeedAudit(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO vDto);
+
+        Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindById(string id);
+
+        List<string> GetInCodePrefixNames(Ufida.T.EAP.Interface.DTO.GetInCodePrefixNamesParaDTO param);
+
+        string GetBizCodeByVoucherName(string templateName);
+
+        bool IsHasVoucherCodeSet(object name);
+
+        bool IsNeedWorkFlow(string p0);
+
+        dynamic FindDocCodeTable(string moduleName);
+
+        dynamic FindTable(string p0);
+
+        IList<Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO> getUsedPrefixion(string p0);
     }
 }

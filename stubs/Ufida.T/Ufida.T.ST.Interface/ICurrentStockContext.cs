@@ -20,5 +20,21 @@ namespace Ufida.T.ST.Interface
         void Unaudit(Ufida.T.MP.DTO.ManufactureOrderDTO dto);
 
         void Modify(Ufida.T.MP.DTO.ManufactureOrderDTO oldDTO, Ufida.T.MP.DTO.ManufactureOrderDTO dto);
+
+        void Create(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO);
+
+        void BeforeUpdate(Ufida.T.SA.DTO.SaleOrderDTO oldDTO);
+
+        void Delete(Ufida.T.SA.DTO.SaleOrderDTO oldSaleOrderDTO);
+
+        void Update(Ufida.T.SA.DTO.SaleOrderDTO oldSaleOrderDTO, Ufida.T.SA.DTO.SaleOrderDTO currentSaleOrderDTO);
+
+        void Audit(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO);
+
+        void Unaudit(Ufida.T.SA.DTO.SaleOrderDTO oldDTO);
+
+        void Open(Ufida.T.SA.DTO.SaleOrderDTO newDTO);
+
+        void Close(Ufida.T.SA.DTO.SaleOrderDTO dtoCloned);
     }
 }

@@ -21,5 +21,13 @@ namespace Ufida.T.ST.Interface
         List<Ufida.T.MP.DTO.SnAccountDetailTraceBindDTO> GetBindIByProductSerialNumberId(string vchCode_ManufactureReport, object detailId, object idSerialNumber, bool p3);
 
         dynamic FindIdBySerialNumberId(string p0);
+
+        void SaleOrderSNOpen(Ufida.T.SA.DTO.SaleOrderDTO newDTO);
+
+        void SaleOrderSNClose(Ufida.T.SA.DTO.SaleOrderDTO dtoCloned);
+
+        dynamic GetSnAccountDTOBySNCode(List<string> codes, object param);
+
+        void UnAuditSN(object saleDeliveryDTO);
     }
 }

@@ -6,7 +6,7 @@ namespace Ufida.T.UA.MP.ManufactureOrder
 {
     public class MaterialRDRecordToManufactureOrder
     {
-        public IList<Ufida.T.MP.DTO.ManufactureOrderDTO> ConvertToManufactureOrder(Ufida.T.MP.DTO.RDRecordDTO rDRecord, Dictionary<string, object> parameters)
+        public IList<Ufida.T.MP.DTO.ManufactureOrderDTO> ConvertToManufactureOrder(Ufida.T.ST.DTO.RDRecordDTO rDRecord, Dictionary<string, object> parameters)
         {
             throw new NotImplementedException();
         }

@@ -20,5 +20,12 @@ namespace Ufida.T.UIP.Base.ExceptionHandler
             string script = "alert('" + HttpUtility.JavaScriptStringEncode(exception.Message) + "');";
             page.ClientScript.RegisterStartupScript(typeof(ExceptionHandler), "error", script, true);
         }
+
+        public static dynamic ExceptionHandlerFactory { get; set; }
+
+        public string GetMessage()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

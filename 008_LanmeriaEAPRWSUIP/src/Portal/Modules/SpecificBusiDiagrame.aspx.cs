@@ -17,9 +17,9 @@ using Ufida.T.EAP.Aop.Server;
 using Ufida.T.EAP.VersionLicenseInfo.DTO;
 using Ufida.T.EAP.VersionLicenseInfo.Interface;
 using Ufida.T.SM.Interface;
+using Ufida.T.SM.DTO;
 using Ufida.T.TUFO.Engine.UIDataService;
 using Ufida.T.SM.AccountOption.Interface;
-using Ufida.T.SM.AccountOption.DTO;
 using Lanmeria.EAP.TSystem.Web.UI.HtmlControls;
 
 namespace Lanmeria.EAP.RWS.UIP.Portal.Modules

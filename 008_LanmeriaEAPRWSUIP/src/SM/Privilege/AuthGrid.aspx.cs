@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using Ufida.T.EAP.Domains;
+using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
 using Ufida.T.EAP.Privilege;
 using Ufida.T.EAP.Privilege.Interface;
 using Ufida.T.EAP.Privilege.DTO;

@@ -27,6 +27,7 @@ using Ufida.T.CurrentLogin.LoginRedisModel;
 using Ufida.T.SM.AccountOption.Interface;
 using Ufida.T.SM.AccountOption.DefaultOption;
 using Ufida.T.EAP.Domains;
+using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
 namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
 {
     [AjaxNamespace.AjaxNamespace("SM_Privilege_ControlPage")]

@@ -1,7 +1,8 @@
 using AjaxPro;
 using Lanmeria.EAP.RWS.Base;
 using Lanmeria.EAP.RWS.UIP.App_Code;
-using Lanmeria.EAP.RWS.UIP.Controls.Validate;
+using Lanmeria.EAP.RWS.Base.Contexts;
+using Lanmeria.EAP.RWS.Base.Results;
 using Lanmeria.EAP.Sign;
 using Lanmeria.EAP.TSystem.Web;
 using Lanmeria.EAP.TSystem.Web.UI;

@@ -26,8 +26,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
     {
         public string TreeSelect
         {
-            get { return this.innerTreeSelect; }
-            set { this.innerTreeSelect = value; }
+            get { return innerTreeSelect; }
+            set { innerTreeSelect = value; }
         }
 
         [AjaxPro.AjaxMethod]

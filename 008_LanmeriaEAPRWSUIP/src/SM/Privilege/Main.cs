@@ -20,12 +20,6 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
 {
     public partial class Main : PrivilegePageBase
     {
-        /// <summary>
-        /// Static, so this grid table is shared by every request in the app domain. It is cleared
-        /// and rebuilt on each load.
-        /// </summary>
-        private static DataTable dtbig = null;
-
         #region 创建方法
 
         // 设置权限的类型

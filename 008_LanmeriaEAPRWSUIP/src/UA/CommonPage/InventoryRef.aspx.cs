@@ -19,7 +19,6 @@ using Ufida.T.ST.Interface;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
 using Ufida.T.EAP.WebControls.Grid;
 using Lanmeria.EAP.TSystem.Web.UI;
-using Ufida.T.EAP.File;
 using System.Data;
 using Lanmeria.EAP.RWS.Base.Abstractions;
 using Lanmeria.EAP.RWS.Base.Contexts;

@@ -17,6 +17,8 @@ using Ufida.T.AA.DTO;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.SystemObject;
 using Ufida.T.EAP.ErrorInfo;
+using OperateLogs = Ufida.T.EAP.ErrorInfo.OperateLogs;
+using VoucherInfo = Ufida.T.EAP.SystemObject.VoucherInfo;
 using Ufida.T.EAP.DataStruct;
 using Ufida.T.EAP.DataStruct.Context;
 using Ufida.T.EAP.DTS.DTO;

@@ -4,6 +4,7 @@ using System.Data;
 
 using Ufida.T.EAP.ErrorInfo;
 using Ufida.T.EAP.Privilege.DTO;
+using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
 using Ufida.T.EAP.Service;
 using Ufida.T.SM.DTO;
 using Ufida.T.SM.VoucherSetting.DTO;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.Privilege.DTO;
+using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
 using Ufida.T.EAP.Privilege.Interface;
 using Ufida.T.EAP.Service;
 using Ufida.T.EAP.Util;

@@ -30,6 +30,7 @@ using Ufida.T.AA.DTO;
 
 namespace Ufida.T.SA.BP.MB.Processor.SaleOrder
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
 	public class SaleOrderCreateInstanceProcessor
 	{
         /// <summary>

@@ -16,10 +16,11 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization
     using Ufida.T.EAP.DataStruct.Context;
     using Ufida.T.EAP.Domains;
     using Ufida.T.EAP.DTOAndExcelTransfer;
-    using Ufida.T.EAP.DTOAndExcelTransfer.Common;
     using Ufida.T.EAP.DTS.DTO;
     using Ufida.T.EAP.DTS.Interface;
     using Ufida.T.EAP.ErrorInfo;
+    using OperateLogs = Ufida.T.EAP.ErrorInfo.OperateLogs;
+    using VoucherInfo = Ufida.T.EAP.SystemObject.VoucherInfo;
     using Ufida.T.EAP.Interface;
     using Ufida.T.EAP.SystemObject;
     using Ufida.T.EAP.UIP.Base;
@@ -33,7 +34,6 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization
     using Lanmeria.EAP.TSystem.Web;
     using Lanmeria.EAP.TSystem.Web.UI.WebControls;
     using Lanmeria.EAP.TSystem.Web.UI.HtmlControls;
-    using Lanmeria.EAP.RWS.UIP.Base;
     using Ufida.T.AA.Utility;
     using Ufida.T.EAP.CommonDTO;
     using Ufida.T.SM.CommonInterface;

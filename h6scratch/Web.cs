@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Tests
+{
+    /// <summary>Requests to the program started by start.sh (ERP_URL, else http://127.0.0.1:8080).</summary>
+    public static class Web
+    {
+        public static string BaseUrl
+        {
+            get { return (Environment.GetEnvironmentVariable("ERP_URL") ?? "http://127.0.0.1:8080").TrimEnd('/'); }
+        }
+
+        public static string Get(string path, out HttpStatusCode status)
+        {
+            return Send(WebRequest.CreateHttp(BaseUrl + path), null, out status);
+        }
+
+        public static string Get(string path)
+        {
+            HttpStatusCode status;
+            string body = Get(path, out status);
+            if (status != HttpStatusCode.OK)
+            {
+                throw new InvalidOperationException(path + " answered " + (int)status + ": " + body);
+            }
+            return body;
+        }
+
+        /// <summary>Calls an [AjaxMethod] through AjaxPro's handler; the JSON that it answers.</summary>
+        public static JObject Ajax(string ajaxNamespace, string method, object arguments)
+        {
+            HttpWebRequest request = WebRequest.CreateHttp(BaseUrl + "/ajaxpro/" + ajaxNamespace + ".ashx");
+            request.Method = "POST";
+            request.ContentType = "application/json";
+            request.Headers["X-AjaxPro-Method"] = method;
+            HttpStatusCode status;
+            return JObject.Parse(Send(request, JsonConvert.SerializeObject(arguments ?? new object()), out status));
+        }
+
+        private static string Send(HttpWebRequest request, string body, out HttpStatusCode status)
+        {
+            request.Timeout = 60000;
+            if (body != null)
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+            }
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+            {
+                status = response.StatusCode;
+                return reader.ReadToEnd();
+            }
+        }
+    }
+}

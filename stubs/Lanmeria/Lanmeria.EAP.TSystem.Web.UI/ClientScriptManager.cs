@@ -1,0 +1,81 @@
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.ClientScriptManager: the page's scripts, kept as a list (Scripts) that an [AjaxMethod]
+// answers, and handed on to System.Web's manager of the page, which renders them, where there is one.
+using System;
+using System.Collections.Generic;
+
+namespace Lanmeria.EAP.TSystem.Web.UI
+{
+    public class ClientScriptManager
+    {
+        private readonly System.Web.UI.ClientScriptManager page;
+        private readonly Dictionary<string, string> scripts = new Dictionary<string, string>();
+
+        public ClientScriptManager()
+        {
+        }
+
+        public ClientScriptManager(System.Web.UI.ClientScriptManager page)
+        {
+            this.page = page;
+        }
+
+        /// <summary>The startup scripts registered, in order.</summary>
+        public List<string> Scripts
+        {
+            get { return new List<string>(scripts.Values); }
+        }
+
+        public void RegisterStartupScript(Type type, string key, string script)
+        {
+            RegisterStartupScript(type, key, script, false);
+        }
+
+        /// <summary>Registers a script that runs when the page starts; once a type and key.</summary>
+        public void RegisterStartupScript(Type type, string key, string script, bool addScriptTags)
+        {
+            string name = type.FullName + "|" + key;
+            if (!scripts.ContainsKey(name))
+            {
+                scripts[name] = script;
+            }
+            if (page != null)
+            {
+                page.RegisterStartupScript(type, key, script, addScriptTags);
+            }
+        }
+
+        public void RegisterClientScriptInclude(string key, string url)
+        {
+            if (page != null)
+            {
+                page.RegisterClientScriptInclude(key, url);
+            }
+        }
+
+        public void RegisterClientScriptBlock(Type type, string key, string script, bool addScriptTags)
+        {
+            if (page != null)
+            {
+                page.RegisterClientScriptBlock(type, key, script, addScriptTags);
+            }
+        }
+
+        public void RegisterArrayDeclaration(string arrayName, string arrayValue)
+        {
+            if (page != null)
+            {
+                page.RegisterArrayDeclaration(arrayName, arrayValue);
+            }
+        }
+
+        public bool IsClientScriptBlockRegistered(string key)
+        {
+            return page != null && page.IsClientScriptBlockRegistered(key);
+        }
+
+        public void RegisterClientScriptBlock(Type type, string key, string script)
+        {
+            RegisterClientScriptBlock(type, key, script, false);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the namespace Lanmeria.T.DST.Interface, which no part holds: an empty anchor, so that the files' using of it compiles.
+
+namespace Lanmeria.T.DST.Interface
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

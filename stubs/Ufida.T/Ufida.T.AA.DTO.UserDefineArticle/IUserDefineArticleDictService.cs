@@ -1,0 +1,14 @@
+// Stand-in for Ufida.T.AA.DTO.UserDefineArticle.IUserDefineArticleDictService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.AA.DTO.UserDefineArticle
+{
+    public interface IUserDefineArticleDictService
+    {
+        object GetInstanceByName(string closeUrl);
+
+        object FindById(object classArticleId);
+
+        dynamic FindListForReference();
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.AA.DTO.UserDefineArticle.IUserDefineArticleIOService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.AA.DTO.UserDefineArticle
+{
+    public interface IUserDefineArticleIOService
+    {
+        Ufida.T.EAP.SystemObject.TongGrid.TableInfo GetArticleTableInfo(string name);
+    }
+}

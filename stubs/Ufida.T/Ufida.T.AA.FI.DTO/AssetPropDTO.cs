@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.AA.FI.DTO.AssetPropDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.AA.FI.DTO
+{
+    public class AssetPropDTO
+    {
+        public dynamic ID { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Ufida.T.AA.Interface.PriceStrategy.ILowestPriceControlBP, which no part holds: written from its callers.
+
+namespace Ufida.T.AA.Interface.PriceStrategy
+{
+    public interface ILowestPriceControlBP
+    {
+    }
+}

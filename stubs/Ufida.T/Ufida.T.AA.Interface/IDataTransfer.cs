@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.AA.Interface.IDataTransfer, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.AA.Interface
+{
+    public interface IDataTransfer
+    {
+        Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(Ufida.T.EAP.Domains.DTO metaData, string voucherName, System.Collections.IList dtos, bool isImportStopped);
+    }
+}

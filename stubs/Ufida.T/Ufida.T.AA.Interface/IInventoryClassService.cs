@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.AA.Interface.IInventoryClassService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.AA.Interface
+{
+    public interface IInventoryClassService
+    {
+        dynamic FindTable(string p0, string p1);
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for the B2B mall's stock service (the mall is an outside cloud server, not rebuilt): keeps the stock
+// upload settings given to it, and a manual upload that runs to its end at once.
+using System;
+using System.Collections.Generic;
+using Ufida.T.B2BMall.Interface;
+using Ufida.T.EAP.Aop;
+
+namespace Ufida.T.B2BMall.Service
+{
+    public class B2BStockService : IB2BStock
+    {
+        private B2BStockSyncConfigDTO config = new B2BStockSyncConfigDTO { WarehouseIds = new List<dynamic>(), SyncInterval = string.Empty };
+        private int progress;
+
+        public int GetManualSyncProgress()
+        {
+            return progress;
+        }
+
+        public void ManualSync()
+        {
+            progress = 100;
+        }
+
+        public B2BStockSyncConfigDTO GetConfigDTO()
+        {
+            return config;
+        }
+
+        public void SaveConfigDTO(B2BStockSyncConfigDTO dto)
+        {
+            config = dto;
+        }
+    }
+}

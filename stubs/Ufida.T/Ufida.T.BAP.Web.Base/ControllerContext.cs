@@ -1,0 +1,18 @@
+// Stand-in for Ufida.T.BAP.Web.Base.ControllerContext, which no part holds: written from its callers.
+using System;
+using System.Data;
+
+namespace Ufida.T.BAP.Web.Base
+{
+    public class ControllerContext
+    {
+        public TongPage View { get; set; }
+        public Ufida.T.BAP.Web.Config.ModuleElement ConfigModule { get; set; }
+        public object ConfigSubsystem { get; set; }
+        public Ufida.T.BAP.Web.Config.ControllerElement ConfigController { get; set; }
+        public SubsystemsSection ConfigSubsystemsSection { get; set; }
+        public dynamic ConfigPage { get; set; }
+        public dynamic ConfigPagesSection { get; set; }
+        public DataRow Controls { get; set; }
+    }
+}

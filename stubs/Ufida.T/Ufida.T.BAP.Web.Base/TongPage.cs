@@ -1,0 +1,99 @@
+// Stand-in for Ufida.T.BAP.Web.Base.TongPage, the platform's page with a controller (a view whose controls the
+// controller drives), which no part holds. It is an RWS page: on load it makes the controller context, collects the
+// page's controls and asks for its controller; the controllers live in the platform's UI assemblies, which no part
+// holds, so a page whose controller can't be had runs with none.
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Ufida.T.BAP.Web.Base
+{
+    public class TongPage : global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
+    {
+        protected virtual string ViewName
+        {
+            get { return GetType().Name; }
+        }
+
+        public dynamic Loader { get; set; }
+        public dynamic OnButton1Click { get; set; }
+
+        /// <summary>The controller that GetController gave on load (null where none can be had).</summary>
+        public dynamic CurrentController { get; set; }
+
+        /// <summary>The controls that CollectControls gave on load, by the names the controller knows them by.</summary>
+        public Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control> ViewControls { get; private set; }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            ControllerContext ctx = GetControllerContext();
+            ViewControls = CollectControls() ?? new Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control>();
+            try
+            {
+                CurrentController = GetController(ctx);
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                // The controller's assembly is one of the platform's, which no part holds.
+                CurrentController = null;
+            }
+        }
+
+        protected virtual ControllerContext GetControllerContext()
+        {
+            return new ControllerContext { View = this };
+        }
+
+        protected virtual IController GetController(ControllerContext ctx)
+        {
+            return GetDefaultController(ctx);
+        }
+
+        protected virtual IController GetDefaultController(ControllerContext ctx)
+        {
+            return null;
+        }
+
+        protected virtual Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control> CollectControls()
+        {
+            return new Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control>();
+        }
+
+        protected virtual void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
+        {
+        }
+
+        public Type GetGenericType(System.Reflection.Assembly baseAssembly, string p1, Type dtoType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Type GetGenericType(System.Reflection.Assembly webAssembly, string p1, Type srvType, Type dtoType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetControllerPropValue(ControllerContext ctx, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Type GetTypeByName(string dtoType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Type GetGenericType(System.Reflection.Assembly coreAssembly, string p1, Type[] p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl voucherContainer, global::Lanmeria.EAP.TSystem.Web.UI.WebControls.PlaceHolder onlineTips, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl advi)
+        {
+            AddControls((object)voucherContainer);
+            AddControls((object)onlineTips);
+            AddControls((object)advi);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.BAP.Web.Config.ControllerElement, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.BAP.Web.Config
+{
+    public class ControllerElement
+    {
+        public string ViewName { get; set; }
+
+        public System.Configuration.KeyValueConfigurationCollection ControllerProperties { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Ufida.T.BAP.Web.MVC.RequestContext, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.BAP.Web.MVC
+{
+    public class RequestContext
+    {
+        public RequestContext()
+        {
+        }
+
+        public RequestContext(global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx p0, System.Web.HttpContext current)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for Ufida.T.EAP.Aop.ImageUploadHelper, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Aop
+{
+    public class ImageUploadHelper
+    {
+        public string OFileName { get; set; }
+        public int Size { get; set; }
+
+        public void UpLoadIMG(System.Web.HttpPostedFile file)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

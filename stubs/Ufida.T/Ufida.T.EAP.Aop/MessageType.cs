@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.EAP.Aop.MessageType, which no part holds: written from its callers.
+
+namespace Ufida.T.EAP.Aop
+{
+    public enum MessageType
+    {
+        COCOC,
+        Email
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Ufida.T.EAP.Aop.SelectOption, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Aop
+{
+    public class SelectOption
+    {
+        public string Title { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the namespace Ufida.T.EAP.DBLayer.SimpleQuery, which no part holds: an empty anchor, so that the files' using of it compiles.
+
+namespace Ufida.T.EAP.DBLayer.SimpleQuery
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

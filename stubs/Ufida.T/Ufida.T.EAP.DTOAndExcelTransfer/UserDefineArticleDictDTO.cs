@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.DTOAndExcelTransfer.UserDefineArticleDictDTO, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.DTOAndExcelTransfer
+{
+    public class UserDefineArticleDictDTO
+    {
+        public string Name { get; set; }
+        public dynamic ClassArticleId { get; set; }
+        public string MenuCode { get; set; }
+    }
+}

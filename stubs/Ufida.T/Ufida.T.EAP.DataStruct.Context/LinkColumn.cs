@@ -1,0 +1,38 @@
+// Stand-in for Ufida.T.EAP.DataStruct.Context.LinkColumn, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.DataStruct.Context
+{
+    public class LinkColumn
+    {
+        public LinkColumn()
+        {
+        }
+
+        public LinkColumn(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string LinkText { get; set; }
+        public string OnClientClick { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
+        public string ColumnName { get; set; }
+        public bool AllowZero { get; set; }
+        public string MaxValue { get; set; }
+        public string MinValue { get; set; }
+        public string Name { get; set; }
+        public bool ReadOnly { get; set; }
+        public string RefDataSource { get; set; }
+        public string RefLinkField { get; set; }
+
+        public dynamic Fluent(System.Action<dynamic> p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string FieldName { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HorizontalAlign HorizontalAlign { get; set; }
+        public bool Visible { get; set; }
+    }
+}

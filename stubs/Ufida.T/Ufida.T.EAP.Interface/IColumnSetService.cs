@@ -1,0 +1,22 @@
+// Stand-in for Ufida.T.EAP.Interface.IColumnSetService, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.Interface
+{
+    public interface IColumnSetService
+    {
+        Ufida.T.EAP.Data.UFTable GetColumnSetSolutionTable(string p0, string strUserID, bool p2, string strDBAccount, int idSearchPlan);
+
+        Ufida.T.EAP.Data.UFTable GetColumnSetSolutionTable(string p0, string strUserID, bool p2, string strDBAccount);
+
+        void UpdateColumnSolutionAndColumnSetTable(Ufida.T.EAP.Data.UFTable ufTableGet, Ufida.T.EAP.Data.UFTable ufTable, string userName, string strDBAccount, int idSearchPlan);
+
+        void UpdateColumnSolutionAndColumnSetTable(Ufida.T.EAP.Data.UFTable ufTableGet, Ufida.T.EAP.Data.UFTable ufTable, string userName, string strDBAccount);
+
+        void UpdateDropDownGridColumnSetTable(Ufida.T.EAP.Data.UFTable uFTable, string strDBAccount);
+
+        Ufida.T.EAP.Data.UFTable GetColumnSetTable(object p0, string strUserID, bool p2, string strDBAccount, bool p4, string strBussCode, bool p6, int idSearchPlan, string sourceVoucherType);
+
+        void ClearColumnSetCache();
+    }
+}

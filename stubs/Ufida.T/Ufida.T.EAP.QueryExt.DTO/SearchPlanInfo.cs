@@ -1,0 +1,17 @@
+// Stand-in for Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo: a saved search plan, its search and the items it shows.
+using System.Collections.Generic;
+
+namespace Ufida.T.EAP.QueryExt.DTO
+{
+    public class SearchPlanInfo
+    {
+        public string ID { get; set; }
+        public SearchInfo SearchInfo { get; set; }
+        public SearchStyle SearchStyle { get; set; }
+        public int MaxItemCount { get; set; }
+        public List<SearchPlanItem> SearchPlanItems { get; set; } = new List<SearchPlanItem>();
+
+        public string UserID { get; set; }
+        public string PlanName { get; set; }
+    }
+}

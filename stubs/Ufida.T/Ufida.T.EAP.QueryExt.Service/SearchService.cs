@@ -1,0 +1,96 @@
+// Stand-in for the platform's search service (ISearchService): search plans and the items of each search, kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ufida.T.EAP.QueryExt.DTO;
+using Ufida.T.EAP.QueryExt.Interface;
+
+namespace Ufida.T.EAP.QueryExt.Service
+{
+    public class SearchService : ISearchService
+    {
+        private readonly object sync = new object();
+        private readonly Dictionary<string, SearchPlanInfo> plans = new Dictionary<string, SearchPlanInfo>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, SearchItemCollection> items = new Dictionary<string, SearchItemCollection>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> systemDefaults = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Keeps a plan; where it is the system's, it becomes the default of its search and style for the menu.</summary>
+        public void SavePlan(SearchPlanInfo plan, bool isSystemDefault, string menuCode)
+        {
+            lock (sync)
+            {
+                plans[plan.ID] = plan;
+                if (isSystemDefault)
+                {
+                    systemDefaults[DefaultKey(plan.SearchInfo.Name, plan.SearchStyle, menuCode)] = plan.ID;
+                }
+            }
+        }
+
+        /// <summary>Keeps the items of a search.</summary>
+        public void SaveItems(string searchId, SearchItemCollection searchItems)
+        {
+            lock (sync)
+            {
+                items[searchId] = searchItems;
+            }
+        }
+
+        public SearchPlanInfo GetSearchPlanInfoByID(string planId)
+        {
+            lock (sync)
+            {
+                SearchPlanInfo plan;
+                return planId != null && plans.TryGetValue(planId, out plan) ? plan : null;
+            }
+        }
+
+        public SearchItemCollection GetSearchItemListBySearchID(string searchId, string menuCode)
+        {
+            lock (sync)
+            {
+                SearchItemCollection found;
+                var list = new SearchItemCollection();
+                if (searchId != null && items.TryGetValue(searchId, out found))
+                {
+                    list.AddRange(found);
+                }
+                return list;
+            }
+        }
+
+        public SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, SearchStyle style, string menuCode)
+        {
+            lock (sync)
+            {
+                string planId;
+                return systemDefaults.TryGetValue(DefaultKey(searchName, style, menuCode), out planId) ? GetSearchPlanInfoByID(planId) : null;
+            }
+        }
+
+        public Ufida.T.UIP.Base.ExceptionHandler.SearchPlanInfo GetCurrentSearchPlan(string p0, object normal)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetCurrentSearchPlanSQLWhere(string p0, object dialog)
+        {
+            throw new NotImplementedException();
+        }
+
+        private static string DefaultKey(string searchName, SearchStyle style, string menuCode)
+        {
+            return searchName + "|" + style + "|" + (menuCode ?? string.Empty);
+        }
+
+        public string GetSearchPlanSQLWhere(object searchPlanInfoForMessage)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetCurrentSearchPlan(string p0, Ufida.T.EAP.QueryExt.DTO.SearchStyle common, object userID)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

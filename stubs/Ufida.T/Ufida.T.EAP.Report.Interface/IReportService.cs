@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.Report.Interface.IReportService, the report service: written from its callers.
+using System.Collections.Generic;
+
+namespace Ufida.T.EAP.Report.Interface
+{
+    public interface IReportService
+    {
+        void ExpressionSyntaxCheck(string sValue, out string result);
+
+        List<string> GetObjFromSession<T>(string sessionID);
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for Ufida.T.EAP.SystemObject.VoucherInfo, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.SystemObject
+{
+    public class VoucherInfo : Ufida.T.EAP.Domains.DTO
+    {
+        public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TongGrid.TableInfo> Tables { get; set; }
+        public System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo> LabelControls { get; set; }
+
+        public string OnValueChange { get; set; }
+
+        public Ufida.T.EAP.Aop.LabelControlInfo FindLabelControl(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string Title { get; set; }
+        public string Name { get; set; }
+        public int VoucherStyle { get; set; }
+        public bool IsAllowUDI { get; set; }
+        public int ColCount { get; set; }
+        public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TabInfo> Tabs { get; set; }
+        public string DtoName { get; set; }
+        public System.Data.DataTable DynamicPropertyKeys { get; set; }
+        public object ID { get; set; }
+        public dynamic DynPropertyString { get; set; }
+        public int Left { get; set; }
+        public int Top { get; set; }
+        public dynamic Width { get; set; }
+
+        public object GetDynamicFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void RemoveDynamicFieldValue(string each)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDynamicFieldValue(string p0, object temp)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SaveDynPropertyToField(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void LoadDynPropertyFromField(string p0, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Xml.XmlNode GetFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.Generic.IList<Ufida.T.EAP.WebController.WebControlInfo> WebControls { get; set; }
+    }
+}

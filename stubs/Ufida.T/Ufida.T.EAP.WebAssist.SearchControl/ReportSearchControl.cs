@@ -1,0 +1,17 @@
+// Stand-in for Ufida.T.EAP.WebAssist.SearchControl.ReportSearchControl, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.WebAssist.SearchControl
+{
+    public class ReportSearchControl
+    {
+        public string ID { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
+
+        public void AddStyle(string p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

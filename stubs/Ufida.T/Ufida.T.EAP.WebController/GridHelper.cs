@@ -1,0 +1,30 @@
+// Stand-in for Ufida.T.EAP.WebController.GridHelper, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.WebController
+{
+    public class GridHelper
+    {
+        public GridHelper()
+        {
+        }
+
+        public GridHelper(global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl divGrid, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic TableInfo { get; set; }
+        public event System.Action AfterLoadTableInfo;
+
+        public void LoadTableInfo()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDtoList(System.Collections.Generic.IList<Ufida.T.EAP.Domains.DTO> dataSource)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

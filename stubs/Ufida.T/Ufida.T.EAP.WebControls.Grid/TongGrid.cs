@@ -1,0 +1,237 @@
+// Stand-in for Ufida.T.EAP.WebControls.Grid.TongGrid, the platform's grid, which no part holds: holds its data as a table
+// (a bound list becomes one, a column a property) and renders it as an HTML table, a hidden column as hidden cells.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Web.UI;
+
+namespace Ufida.T.EAP.WebControls.Grid
+{
+    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.Control
+    {
+        public AttributeCollection Attributes { get; set; } = new AttributeCollection(new StateBag());
+        public string OnValueChange { get; set; }
+        public string OnEnterRow { get; set; }
+        public List<dynamic> Columns { get; set; } = new List<dynamic>();
+        private DataTable dataSource;
+
+        /// <summary>The grid's data: a table as given, or a list of objects as a table of their properties.</summary>
+        public object DataSource
+        {
+            get { return dataSource; }
+            set { dataSource = value as DataTable ?? ToTable(value as IEnumerable); }
+        }
+
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.BorderStyle BorderStyle { get; set; }
+        public bool RowHeaderVisible { get; set; }
+        public bool ReadOnly { get; set; }
+        public bool FillMargins { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }
+        public System.Drawing.Color ActiveCellColor { get; set; }
+        public string ClientRuntimePath { get; set; }
+        public string ContainerID { get; set; }
+        public string CssPath { get; set; }
+        public string CurrentColumnName { get; set; }
+        public int CurrentRowIndex { get; set; }
+        public string FrozenAlternatingCellStyleName { get; set; }
+        public string FrozenAlternatingRowStyleName { get; set; }
+        public string FrozenCellStyleName { get; set; }
+        public string FrozenMultirowHeaderXml { get; set; }
+        public string FrozenRowStyleName { get; set; }
+        public string FrozenTotalCellStyleName { get; set; }
+        public string FrozenTotalRowStyleName { get; set; }
+        public string ImgPath { get; set; }
+        public string MouseOverRowStyleName { get; set; }
+        public string SelectedRowStyleName { get; set; }
+        public bool StatusBarVisible { get; set; }
+        public int PageSize { get; set; }
+        public bool ShowRowCheckBox { get; set; }
+        public bool ColumnSizeable { get; set; }
+        public bool AutoSelect { get; set; }
+        public bool AddCopyData { get; set; }
+        public bool AllowCopyNew { get; set; }
+        public bool AllowAdd { get; set; }
+        public bool AllowDelete { get; set; }
+        public bool AllowSorting { get; set; }
+        public object SelectionMode { get; set; }
+
+        public override void DataBind()
+        {
+            OnDataBinding(EventArgs.Empty);
+        }
+
+        private static DataTable ToTable(IEnumerable items)
+        {
+            if (items == null)
+            {
+                return null;
+            }
+            var table = new DataTable();
+            System.ComponentModel.PropertyDescriptorCollection properties = null;
+            foreach (object item in items)
+            {
+                if (properties == null)
+                {
+                    properties = System.ComponentModel.TypeDescriptor.GetProperties(item);
+                    foreach (System.ComponentModel.PropertyDescriptor property in properties)
+                    {
+                        table.Columns.Add(property.Name, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
+                    }
+                }
+                DataRow row = table.NewRow();
+                foreach (System.ComponentModel.PropertyDescriptor property in properties)
+                {
+                    row[property.Name] = property.GetValue(item) ?? DBNull.Value;
+                }
+                table.Rows.Add(row);
+            }
+            return table;
+        }
+
+        protected override void Render(HtmlTextWriter writer)
+        {
+            writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            writer.RenderBeginTag(HtmlTextWriterTag.Table);
+            writer.RenderBeginTag(HtmlTextWriterTag.Tr);
+            foreach (object c in Columns)
+            {
+                var column = c as TongColumn;
+                if (column != null)
+                {
+                    if (!column.Visible)
+                    {
+                        writer.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
+                    }
+                    writer.AddAttribute("data-column", column.ColumnName);
+                    writer.RenderBeginTag(HtmlTextWriterTag.Th);
+                    writer.WriteEncodedText(column.HeaderText ?? string.Empty);
+                    writer.RenderEndTag();
+                }
+            }
+            writer.RenderEndTag();
+            if (dataSource != null)
+            {
+                foreach (DataRow row in dataSource.Rows)
+                {
+                    if (row.RowState == DataRowState.Deleted)
+                    {
+                        continue;
+                    }
+                    writer.RenderBeginTag(HtmlTextWriterTag.Tr);
+                    foreach (object c in Columns)
+                    {
+                        var column = c as TongColumn;
+                        if (column != null)
+                        {
+                            object value = column.ColumnName != null && dataSource.Columns.Contains(column.ColumnName) ? row[column.ColumnName] : null;
+                            column.RenderCell(writer, value == DBNull.Value ? null : value);
+                        }
+                    }
+                    writer.RenderEndTag();
+                }
+            }
+            writer.RenderEndTag();
+        }
+
+        public void setCellEnable(int p0, string p1, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetColumnVisible(string p0, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsRenderDefaultRow { get; set; }
+        public bool ColumnMovable { get; set; }
+        public bool TotalRowVisible { get; set; }
+        public bool AutoKeepDtoState { get; set; }
+        public object SortOption { get; set; }
+        public int RowHeaderStartIndex { get; set; }
+        public string AfterLoadGrid { get; set; }
+        public bool AllowPaging { get; set; }
+        public string OnColumnResize { get; set; }
+        public Ufida.T.EAP.SystemObject.TongGrid.TableInfo TableInfo { get; set; }
+
+        public TongColumn ColumnFromName(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void LoadTableInfo(Ufida.T.EAP.SystemObject.TongGrid.TableInfo infoDetail)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void InsertColumn(int p0, CheckBoxColumn checkbox)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetColumnEnabled(string columnName, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool AutoGenerateColumns { get; set; }
+        public System.Web.UI.WebControls.Unit RowHeight { get; set; }
+        public int EmptyRowCount { get; set; }
+        public string OnRowClick { get; set; }
+        public string ColumnForSaveOrder { get; set; }
+        public bool Enabled { get; set; }
+        public int ScrollBarRowCount { get; set; }
+        public string OnRowClicked { get; set; }
+        public string OnRowDblClicked { get; set; }
+        public bool ShowPopToolBar { get; set; }
+        public string OnRowDeleting { get; set; }
+        public dynamic FrozenColumns { get; set; }
+
+        public void AddStyle(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AddColumn(object colSelect)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string OnRowDataCheck { get; set; }
+        public string ParentFieldName { get; set; }
+        public string IndentedColumn { get; set; }
+        public string IndentedLevelColumn { get; set; }
+        public int IndentedStartIndex { get; set; }
+        public string AfterClientDTOBind { get; set; }
+        public bool FrozenMultiSelect { get; set; }
+        public string OnRowReturnKeyStroked { get; set; }
+        public string OnComboClick { get; set; }
+
+        public void setEnableCell(int i, string p1, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void LoadTableInfo(Ufida.T.EAP.SystemObject.TableInfo tbTemplate)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string MultirowHeaderXml { get; set; }
+
+        public void Clear()
+        {
+            throw new NotImplementedException();
+        }
+
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit RowHeaderWidth { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit BorderWidth { get; set; }
+        public bool AllowCustomPaging { get; set; }
+
+        public int RowCount { get; set; }
+        public string OnRefClick { get; set; }
+        public int TabIndex { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for Ufida.T.EAP.WebControls.DropDownGrid, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.EAP.WebControls
+{
+    public class DropDownGrid : global::Lanmeria.EAP.TSystem.Web.UI.Control
+    {
+        public string ID { get; set; }
+
+        public bool AllowEdit { get; set; }
+        public string AllRefDropDownFields { get; set; }
+        public bool ShowAddButton { get; set; }
+        public bool ShowEditButton { get; set; }
+        public bool ShowFindButton { get; set; }
+        public bool AutoHover { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
+        public string RefControlID { get; set; }
+        public bool AutoLoadData { get; set; }
+
+        public void AddStyle(string p0)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Ufida.T.EAP.WebControls.EnumDropDownStyle: how a reference combo box drops down.
+namespace Ufida.T.EAP.WebControls
+{
+    public enum EnumDropDownStyle
+    {
+        DropDownList,
+        ComboBox,
+        Combination,
+        Floatable,
+        None
+    }
+}

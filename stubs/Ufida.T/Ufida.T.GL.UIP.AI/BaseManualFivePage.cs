@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.GL.UIP.AI.BaseManualFivePage, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.GL.UIP.AI
+{
+    public class BaseManualFivePage
+    {
+        protected virtual void CollectControls()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

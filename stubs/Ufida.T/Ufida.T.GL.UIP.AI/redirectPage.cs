@@ -1,0 +1,23 @@
+// Stand-in for Ufida.T.GL.UIP.AI.redirectPage, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.GL.UIP.AI
+{
+    public class redirectPage
+    {
+        protected virtual void Page_PreLoad()
+        {
+            throw new NotImplementedException();
+        }
+
+        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected virtual void CollectControls()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in: anchors the namespace Ufida.T.GL.UIP.Controls, which the files name in a using directive.
+namespace Ufida.T.GL.UIP.Controls
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Ufida.T.GL.UIP.SalesCostTransform.SalesCostTransformController_Step2, which no part holds: written from its callers.
+
+namespace Ufida.T.GL.UIP.SalesCostTransform
+{
+    public class SalesCostTransformController_Step2 : Ufida.T.BAP.Web.Base.IController
+    {
+    }
+}

@@ -1,8 +1,0 @@
-// Stand-in for Ufida.T.MP.DTO.RDRecordDTO, which no part holds: written from its callers.
-
-namespace Ufida.T.MP.DTO
-{
-    public class RDRecordDTO
-    {
-    }
-}

@@ -1,0 +1,84 @@
+// Stand-in for Ufida.T.SA.BE.SaleOption, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.SA.BE
+{
+    public class SaleOption
+    {
+        public static object SystemInuseDate { get; set; }
+        public static dynamic IsValidateOrigPrice { get; set; }
+        public static dynamic IsValidateUserdefdecm { get; set; }
+        public static dynamic OrderUsingQuantityControlTime { get; set; }
+
+        public static decimal? GetCreditValue(Ufida.T.SA.DTO.CreditOccupancyDTO p0, bool isControlBySave)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetProperty(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static System.Collections.IList GetCustomerInventoryList(string idCustomer, IList<string> idsInvIds, IList<string> idsunitIds, string p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SyncReferenceProperties(List<Ufida.T.EAP.Domains.DTO> p0, string p1, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsDSTNeedLowestPriceControl()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsAmountBySaleDelivery()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsNotNull(object sourceVoucherDetailId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static DateTime GetRecivingMaturity(Ufida.T.SA.DTO.SaleInvoiceDTO currentDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SaveDraft(Ufida.T.SA.DTO.SaleOrderDTO saleOrder)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool NeedAudit(object saleOrder)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void Submit(object saleOrder, Ufida.T.SA.DTO.SaleOrderDTO saleOrder2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool GetBoolAccValue(object sA, object isValidateOrigPrice)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SendMessage(string bizCode, object sendToMaker, Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static DateTime GetRecivingMaturity(Ufida.T.SA.DTO.SaleDeliveryDTO currentDTO)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

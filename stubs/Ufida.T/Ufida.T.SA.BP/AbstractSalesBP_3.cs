@@ -1,0 +1,425 @@
+// Stand-in for Ufida.T.SA.BP.AbstractSalesBP<T1,T2,T3>, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.SA.BP
+{
+    public class AbstractSalesBP<T1, T2, T3> : System.Web.UI.Page
+    {
+        public dynamic SCMCollaborate { get; set; }
+        public dynamic log { get; set; }
+        public dynamic VoucherSettleState { get; set; }
+        public bool isAmountBySaleDelivery { get; set; }
+        public dynamic SaleDeliveryUnAccountedWarehouse { get; set; }
+        public dynamic SCMVoucherCode { get; set; }
+        public dynamic AutoGenerateSaleOutHolder { get; set; }
+        public dynamic SDBookKeepingHolder { get; set; }
+        public dynamic AutoGenerateInvoiceHolder { get; set; }
+        public dynamic CollaborateState { get; set; }
+        public dynamic Be { get; set; }
+        public dynamic TransportDistributionGenVoucherSv { get; set; }
+        public bool isAutoAuditSaleOut { get; set; }
+        public string voucherTypeId { get; set; }
+        public dynamic saleDispatchSvc { get; set; }
+        public dynamic DistributionMode { get; set; }
+        public dynamic SCMAutoStockRequest { get; set; }
+        public dynamic SCMPriceStrategy { get; set; }
+        public dynamic SCMPriceStretegy { get; set; }
+        public List<dynamic> nonIntegralCustomers { get; set; }
+        public dynamic Session { get; set; }
+        public dynamic ProjectForPM { get; set; }
+        public dynamic SCMDB { get; set; }
+        public dynamic SCMLMHelp { get; set; }
+        public dynamic DynamicProp { get; set; }
+        public dynamic SCMOpenEcologInteVoucher { get; set; }
+        public dynamic AccCode { get; set; }
+        public bool HasAuditProcess { get; set; }
+        public dynamic BusinessContext { get; set; }
+        public dynamic UserInfo { get; set; }
+
+        public virtual Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectFields, string aggregateField)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected virtual string ReplaceWhereOql(string whereOql)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected virtual string ReplaceSelectFields(string selectFields)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void CreateBatch(IList<T2> dtos, Dictionary<string, object> param)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Create(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Update(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Delete(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Audit(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Unaudit(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Open(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Close(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual Ufida.T.EAP.Data.UFTable FindTable(string fields, string whereOql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual int FindCurrentIndex(T2 dto, string whereOql, out int totalCount)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void ValidateUpdate(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual T2 Copy(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void OffEffectiveValidate(T3 saleDeliveryDetail, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckSingleUnitQuantity(T3 saleDeliveryDetailDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DeleteDraft(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void IsLowestSalePriceControlPass(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetRefPriceCollection(T2 result)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.IList FindList(string where)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SyncReferenceProperty(bool p0, object saleInvoiceDTO, object oldSaleInvoiceDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SyncReferenceProperty(bool p0, object saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable FindDetailTable(string p0, string condition)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetVal_Inventory(T2 so)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SaveStockSalesReport(T2 so)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Deletes(IList<T2> waitDeleteDTOs)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.SA.DTO.SaleDeliveryDetailDTO[] FindDetailList(string p0, string oql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.IList FindDetailList(Ufida.T.EAP.Dal.DBSession dBSession, string sql, string whereSql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.IList FindDetailList(Dictionary<string, string> dctParm)
+        {
+            throw new NotImplementedException();
+        }
+
+        public T2 FindByIdNoAuth(object key)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable[] FindHistoryPrice(string p0, bool bWithTax)
+        {
+            throw new NotImplementedException();
+        }
+
+        public T3 FindDetailById(string label)
+        {
+            throw new NotImplementedException();
+        }
+
+        public T2 FindById(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetPriceTable(List<string> priceWhereOqlList)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string VerifyPM(Ufida.T.SA.DTO.SaleInvoiceDTO currentDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SyncDetailRefernceProperties(T3[] sourceVoucherDetails)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void checkExternalCodeReplication(T2 saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void QuantityAvailableControl(object p0, T2 saleOrderDTO, bool isNeedAudit)
+        {
+            throw new NotImplementedException();
+        }
+
+        public T2 FindHeadDTO(string idSaleOrderDTO, object p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool HasAudit(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CheckDistributionToTMS(object saleDeliveryDTO, object p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CheckDistributionToTMS(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CheckDistributionVoucherStatus(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsALLLaborCostOrRefundDifference(object saleDeliveryDetails)
+        {
+            throw new NotImplementedException();
+        }
+
+        public object FindById(object p0, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetIsAutoGenerateSaleOut(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateAuditedDate(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDefaultSaleInvoiceMediaValue(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ValidMarketingOrgan(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AuditFromAutoGenerationSaleDispatch(object saleDeliveryDTO, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckHadSaleDeliveryFromSaleDispatch(object saleDeliveryDTO, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SaleConcurrencyControl(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void QuantityCurrentStock(object p0, object clone, string p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DeleteMemberIntergral(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DeleteAutoStockRequestTransferPurchaseBase(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AddMemberIntegral(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DoAccount(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ValidateUnaudit(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UnauditStockRequestAutoTransfer(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic FindByCode(string refVoucherCode)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckInvoiceType(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetPreReceiveList(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CreateThisBalanceIntegral(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ValidateSaleInvoiceMedia(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetSaleDeliverySettlementAmount(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetCPMCopartnerInfo(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AuditFromAutoGenerationVoucherAudit(object saleDeliveryDTO, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AutoGenerationSaleDispatchVoucherLocationAccount(object saleDeliveryDTO, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SyncSourceDetailTS(bool p0, bool isBeforeSystemInuse, object saleDelivery)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AutoGenerationSaleDispatchDoCostAndArApExtendAccount(object saleDeliveryDTO, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SendMsg(object saleInvoiceDTO, string p1, string errorMessage)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDynamicScmSourceDetailForSaleOrder(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DoAccountSendOutGoodsBook(object saleDeliveryDTO, object saleDeliveryOldDTO, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetIsAutoGenerateSaleOut(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryOldDTO, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void QuantityAvailableControl(object saleDeliveryOldDTO, object saleDeliveryDTO, object hadAudited, object p3, string p4)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string VerifyPM(Ufida.T.SA.DTO.SaleDeliveryDTO currentDTO)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for Ufida.T.SA.DTO.B2BGetExecuteQuantityBySaleDelivery, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SA.DTO
+{
+    public class B2BGetExecuteQuantityBySaleDelivery
+    {
+        public B2BGetExecuteQuantityBySaleDelivery()
+        {
+        }
+
+        public B2BGetExecuteQuantityBySaleDelivery(object iD)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetOrderDetailList()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateStockQuantity()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

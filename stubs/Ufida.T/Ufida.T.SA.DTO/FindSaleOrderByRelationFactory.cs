@@ -1,0 +1,13 @@
+// Stand-in for Ufida.T.SA.DTO.FindSaleOrderByRelationFactory, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SA.DTO
+{
+    public class FindSaleOrderByRelationFactory
+    {
+        public static Ufida.T.AA.Interface.IFindSaleOrderByRelation GetFindByRelationInstance(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO voucherTypeDTO)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

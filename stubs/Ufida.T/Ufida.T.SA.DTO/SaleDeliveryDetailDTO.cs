@@ -1,0 +1,120 @@
+// Stand-in for Ufida.T.SA.DTO.SaleDeliveryDetailDTO, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace Ufida.T.SA.DTO
+{
+    public class SaleDeliveryDetailDTO : SaDetailDTO
+    {
+        public decimal? OrigTaxPrice { get; set; }
+        public int OrigTaxAmount { get; set; }
+        public int OrigDiscountAmount { get; set; }
+        public int OrigTax { get; set; }
+        public decimal? OrigDiscountPrice { get; set; }
+        public decimal? DiscountPrice { get; set; }
+        public decimal? TaxPrice { get; set; }
+        public int DiscountAmount { get; set; }
+        public int Tax { get; set; }
+        public decimal? TaxAmount { get; set; }
+        public decimal Discount { get; set; }
+        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
+        public dynamic Idunit { get; set; }
+        public decimal? RetailPrice { get; set; }
+        public string Idwarehouse { get; set; }
+        public int Idinventory { get; set; }
+        public Ufida.T.AA.DTO.WarehouseDTO Warehouse { get; set; }
+        public dynamic BaseUnit { get; set; }
+        public dynamic IdbaseUnit { get; set; }
+        public decimal? BaseQuantity { get; set; }
+        public dynamic SubUnit { get; set; }
+        public dynamic IdsubUnit { get; set; }
+        public dynamic SubQuantity { get; set; }
+        public Ufida.T.AA.DTO.UnitDTO Unit { get; set; }
+        public dynamic SaleDelivery { get; set; }
+        public string PartnerInventoryName { get; set; }
+        public string PartnerInventoryCode { get; set; }
+        public int? UnitExchangeRate { get; set; }
+        public decimal? Quantity2 { get; set; }
+        public decimal? Quantity { get; set; }
+        public decimal? TaxRate { get; set; }
+        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
+        public int SourceVoucherDetailId { get; set; }
+        public object ID { get; set; }
+        public dynamic CounteractQuntity { get; set; }
+        public dynamic InvoiceQuantity { get; set; }
+        public dynamic SourceVoucherType { get; set; }
+        public dynamic InvoiceQuantity2 { get; set; }
+        public dynamic CounteractQuntity2 { get; set; }
+        public dynamic SaleOutQuantity { get; set; }
+        public dynamic SaleOutQuantity2 { get; set; }
+        public dynamic LatestPOrigTaxPrice { get; set; }
+        public dynamic LatestSaleOrigTaxPrice { get; set; }
+        public dynamic LowestSalePrice { get; set; }
+        public dynamic LatestCost { get; set; }
+        public IList<InventoryLocationDTO> InventoryLocations { get; set; }
+        public int SNCount { get; set; }
+        public string SerialNumbers { get; set; }
+        public dynamic SNObject { get; set; }
+        public dynamic Unit2 { get; set; }
+        public dynamic Idunit2 { get; set; }
+        public dynamic DetailMemo { get; set; }
+        public dynamic Project { get; set; }
+        public dynamic Idproject { get; set; }
+        public dynamic ReceiveVoucherCode { get; set; }
+        public dynamic ReceiveVoucherDetailId { get; set; }
+        public dynamic ReceiveVoucherId { get; set; }
+        public List<dynamic> ChangedProperty { get; set; }
+        public string InventoryLocation { get; set; }
+        public decimal? VirtualBaseQuantity { get; set; }
+        public dynamic VirtualBaseAmount { get; set; }
+        public dynamic CostPrice { get; set; }
+        public string BoxBarCodes { get; set; }
+        public DateTime? DeliveryDate { get; set; }
+        public dynamic DataSource { get; set; }
+        public bool TaxFlag { get; set; }
+        public object Batch { get; set; }
+        public bool IsPresent { get; set; }
+        public int Price { get; set; }
+        public string PriceStrategyTypeId { get; set; }
+        public string PriceStrategyTypeName { get; set; }
+        public int DiscountRate { get; set; }
+        public decimal OrigDiscount { get; set; }
+        public DataTable SaleDeliverySourceRelations { get; set; }
+        public string Code { get; set; }
+        public dynamic RefundDifferenceFlag { get; set; }
+        public dynamic IsSaleOut { get; set; }
+        public int DistributionQuantity { get; set; }
+        public int SaleOrderDetailId { get; set; }
+        public dynamic OrigInvoiceTaxAmount { get; set; }
+        public string SaleOrderCode { get; set; }
+        public int SaleOrderId { get; set; }
+        public dynamic ChangeRate { get; set; }
+        public dynamic IdsourceVoucherType { get; set; }
+        public dynamic SourceVoucherCode { get; set; }
+
+        public object GetFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public object GetDynamicFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetDynamicFieldValue(string p0, object wareHourse)
+        {
+            throw new NotImplementedException();
+        }
+
+        public decimal? PreDiscountPrice { get; set; }
+        public string PrePriceStrategyTypeId { get; set; }
+        public decimal? PreTaxPrice { get; set; }
+        public dynamic DiscountPriceChange { get; set; }
+        public dynamic TaxPriceChange { get; set; }
+        public bool IsManualCost { get; set; }
+        public dynamic CostAmount { get; set; }
+        public Ufida.T.EAP.Domains.EnumItem ReturnReason { get; set; }
+    }
+}

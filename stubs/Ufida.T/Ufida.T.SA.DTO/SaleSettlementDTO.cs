@@ -1,0 +1,8 @@
+// Stand-in for Ufida.T.SA.DTO.SaleSettlementDTO, which no part holds: written from its callers.
+
+namespace Ufida.T.SA.DTO
+{
+    public class SaleSettlementDTO : SaleOrderSubscriptionDTO
+    {
+    }
+}

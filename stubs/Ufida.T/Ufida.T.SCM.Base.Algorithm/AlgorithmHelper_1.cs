@@ -1,0 +1,59 @@
+// Stand-in for Ufida.T.SCM.Base.Algorithm.AlgorithmHelper<T>, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.Base.Algorithm
+{
+    public class AlgorithmHelper<T>
+    {
+        public AlgorithmHelper()
+        {
+        }
+
+        public AlgorithmHelper(Ufida.T.SA.DTO.ScmDataParam p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsReceipt { get; set; }
+
+        public void SetVoucherDetail(object detailAdapter)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AmountChange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DiscountPriceChange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AmountTaxChange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DiscountTaxPriceChange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DiscountChange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DiscountRateChange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void PriceChange()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for Ufida.T.SCM.Base.SCMAA, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMAA
+    {
+        public static bool IsIndividualPrice(Ufida.T.AA.DTO.InventoryDTO p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.AA.DTO.CurrencyDTO GetNative()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsHeaderQuater(object organId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetInventoryUnitType(Ufida.T.AA.DTO.UnitDTO unit)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsFixChangeRate(Ufida.T.AA.DTO.UnitDTO unit)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.AA.DTO.BusiTypeDTO GetBusiTypeByID(object idBusiType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.AA.DTO.BusiTypeDTO GetBusiTypeByCode(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static decimal? GetUnitExchangeRate(Ufida.T.AA.DTO.InventoryDTO inventoryDTO, string mipMutiSourceRelationDTOUint)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for Ufida.T.SCM.Base.SCMCredit, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMCredit
+    {
+        public static string CreditControlOccasion { get; set; }
+        public static bool IsOrderedButNoSend { get; set; }
+        public static bool IsSendedButNoBalance { get; set; }
+        public static bool IsReceivableAccount { get; set; }
+        public static bool IsRevenueBill { get; set; }
+        public static bool IsPrepay { get; set; }
+        public static bool IsExpenseBill { get; set; }
+        public static bool IsRetailOrder { get; set; }
+        public static bool IsCustomerCreditControl { get; set; }
+        public static bool IsSalerCreditControl { get; set; }
+        public static string CustomerCreditControlPassword { get; set; }
+
+        public static dynamic GetCustomerCreditControlingMode()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetSaleManCreditControlingMode()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.EAP.Domains.EnumItem GetCustomerCreditContolRange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.EAP.Domains.EnumItem GetSalerCreditControlRange()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void CredditValidate(object currentDTO, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,109 @@
+// Stand-in for Ufida.T.SCM.Base.SCMTransportDistributionHelper, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMTransportDistributionHelper
+    {
+        public static bool AppCanReceiveRejection(Ufida.T.SA.DTO.SaleOrderDTO redOrigDto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void ClearBOMField(Ufida.T.SA.DTO.SaleOrderDetailDTO detail)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SetAppGenRedVoucher(Ufida.T.SA.DTO.SaleOrderDTO dtoOk, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SignedCanGenVoucher(Ufida.T.SA.DTO.SaleOrderDTO redOrigDto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetRealTotalAmount(Ufida.T.SA.DTO.SaleOrderDTO redOrigDto)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetDistributionTime(Ufida.T.SA.DTO.DistributionUpdateBackVoucherEntity distributionInfo)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool DistributionBasisIsNeedAudit()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool CannotChangeRouteCarDriver(Ufida.T.SA.DTO.SaleOrderDTO oldDTO, Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool RedCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool BlueCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void UnauditHandleProperty(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool CanNotDeleteUnauditByLogisticsStatus(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static List<string> GetDeletedRedVoucherDetailId(List<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static dynamic GetSignCountInfo(object idSendPerson, object idcustomer)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SaleDeliveryAddMultiDrivers(object saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool CannotChangeRouteCarDriver(Ufida.T.SA.DTO.SaleDeliveryDTO p0, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool RedCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool BlueCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void UnauditHandleProperty(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static List<string> GetDeletedRedVoucherDetailId(IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for Ufida.T.SM.Login.UIP.LoginManager, which no part holds: written from its callers.
+using System;
+
+namespace Ufida.T.SM.Login.UIP
+{
+    public class LoginManager
+    {
+        public void Login(string p0, string userName, string newPWd, DateTime now)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CheckUserOnline()
+        {
+            throw new NotImplementedException();
+        }
+            public string SSOGetAutoLoginUrl(string fromApp)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Data.DataTable SSOGetApps()
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool SSORemoveAssociate(string fromApp)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
