@@ -52,6 +52,7 @@ fi
 if [ -n "$slot" ]; then
     mkdir -p "$web"
     cp "$root/008_LanmeriaEAPRWSUIP/Web.config" "$root/008_LanmeriaEAPRWSUIP/Global.asax" "$web/"
+    rm -rf "$slot/Appserver" && cp -r "$root/Appserver" "$slot/Appserver"
     rm -rf "$web/bin" && cp -r "$slot/bin/Lanmeria.EAP.RWS.UIP/Debug" "$web/bin"
 fi
 nohup fastcgi-mono-server4 /applications=/erp:"$web" /socket=tcp:127.0.0.1:$fcgi_port \

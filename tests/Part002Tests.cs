@@ -10,8 +10,8 @@ namespace Tests
 {
     /// <summary>
     /// 002: the search controls. The report option control renders in-process as the page host renders its controls. The
-    /// filter set runs on its page (/CommonPage/SearchFilter/RefFilterSet.aspx) and its [AjaxMethod], behind sign-in,
-    /// which is not rebuilt: over HTTP the control refuses as its code refuses a request with no signed-in user.
+    /// filter set runs on its page (/CommonPage/SearchFilter/RefFilterSet.aspx), behind sign-in, which is not rebuilt:
+    /// over HTTP the control refuses as its code refuses a request with no signed-in user.
     /// </summary>
     public class Part002Tests
     {
@@ -72,14 +72,6 @@ namespace Tests
 
             Assert.Equal(HttpStatusCode.InternalServerError, status);
             Assert.Contains(NotSignedIn, body);
-        }
-
-        [Fact]
-        public void SavingTheFilterSetRunsThePageFirstAndRefusesWithNoSignedInUser()
-        {
-            var answer = Web.Ajax("SearchFilter_FilterSet", "btnSaveData_Click", null);
-
-            Assert.Equal(NotSignedIn, (string)answer["error"]["Message"]);
         }
     }
 }

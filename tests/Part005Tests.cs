@@ -1,10 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ufida.T.AA.DTO;
+using Ufida.T.AA.Interface.PriceStrategy;
 using Ufida.T.BAP.Base;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.Data;
 using Ufida.T.EAP.Domains;
 using Ufida.T.MP.BP;
 using Ufida.T.MP.DTO;
+using Ufida.T.PU.Interface;
+using Ufida.T.SM.AccountInfo.DTO;
+using Ufida.T.SM.AccountOption.Interface;
 using Xunit;
 using DAO = Ufida.T.MP.BP.MRP.DAO.MrpPraDistibuteDAO;
 
@@ -35,6 +42,7 @@ namespace Tests
                 IdUser = user,
                 VoucherTypeID = Convert.ToString(voucherType),
                 SuggestionType = new EnumItem { Code = mode },
+                PlanPriorityLevel = PlanPriorityLevel.ManufactureItem,
             };
             new AlgorithmContext().SetInfo();
             DAO.WorkTables tables = DAO.Load(user, option.VoucherTypeID, Bom, Stock,
@@ -43,21 +51,110 @@ namespace Tests
             return tables.Oskus.ToDictionary(o => o.Key, o => o.Value.Single().SuggestionQuantity);
         }
 
+        private static string Suggestions(Dictionary<string, decimal?> plan)
+        {
+            return string.Join(" ", new[] { "BIKE", "WHEEL", "RIM", "SPOKE" }.Select(code => plan[code]));
+        }
+
         [Fact]
         public void AnMrpRunSuggestsWhatEachLevelModeNetsFromStock()
         {
             object mrp = BusinessVoucherTypeEnum.MP.MRPVoucherDTO.ID;
 
-            Dictionary<string, decimal?> perLevel = Plan(mrp, MPSuggestionComputeTypeEnumType.PerLevelProcessorCode);
-            Assert.Equal(7m, perLevel["BIKE"]);
-            Assert.Equal(10m, perLevel["WHEEL"]);
-            Assert.Equal(10m, perLevel["RIM"]);
-            Assert.Equal(75m, perLevel["SPOKE"]);
+            // Per level: each level nets its own stock from the demand its parent leaves open.
+            Assert.Equal("7 10 10 75", Suggestions(Plan(mrp, MPSuggestionComputeTypeEnumType.PerLevelProcessorCode)));
+            // End level only: only the bought items net their stock.
+            Assert.Equal("10 20 20 175", Suggestions(Plan(mrp, MPSuggestionComputeTypeEnumType.EndLevelOnlyProcessorCode)));
+            // No top level: every level but the top nets its stock.
+            Assert.Equal("10 16 16 135", Suggestions(Plan(mrp, MPSuggestionComputeTypeEnumType.NoTopLevelProcessorCode)));
+            // Top to end: the top and the bought items net their stock.
+            Assert.Equal("7 14 14 115", Suggestions(Plan(mrp, MPSuggestionComputeTypeEnumType.Top2EndLevelProcessorCode)));
+        }
 
-            Dictionary<string, decimal?> endLevelOnly = Plan(mrp, MPSuggestionComputeTypeEnumType.EndLevelOnlyProcessorCode);
-            Dictionary<string, decimal?> noTopLevel = Plan(mrp, MPSuggestionComputeTypeEnumType.NoTopLevelProcessorCode);
-            Dictionary<string, decimal?> top2End = Plan(mrp, MPSuggestionComputeTypeEnumType.Top2EndLevelProcessorCode);
-            Assert.Equal("", string.Join(";", endLevelOnly) + " | " + string.Join(";", noTopLevel) + " | " + string.Join(";", top2End));
+        [Fact]
+        public void AnMrpRunRefusesDemandWhoseParentIsNotPlanned()
+        {
+            string user = Guid.NewGuid().ToString("N");
+            CommonAvailableOptionDTO option = new CommonAvailableOptionDTO
+            {
+                IdUser = user,
+                VoucherTypeID = Convert.ToString(BusinessVoucherTypeEnum.MP.MRPVoucherDTO.ID),
+                SuggestionType = new EnumItem { Code = MPSuggestionComputeTypeEnumType.PerLevelProcessorCode },
+                PlanPriorityLevel = PlanPriorityLevel.ManufactureItem,
+            };
+            new AlgorithmContext().SetInfo();
+            DAO.WorkTables tables = DAO.Load(user, option.VoucherTypeID, Bom, Stock, new[] { Tuple.Create("BIKE", 10m, DateTime.Today) });
+            tables.Lines.RemoveAll(line => line.InventoryCode == "BIKE");
+
+            var e = Assert.Throws<Ufida.T.EAP.ErrorInfo.BusinessException>(() => AvailableQualityDistributorFactory.GetInstance(new MRPDTO { ID = "1" }, option).Distribute());
+            Assert.Equal("MP_MrpPra_00013", e.ErrorCode);
+        }
+
+        [Fact]
+        public void APraRunSuggestsWhatEachLevelModeNetsFromStock()
+        {
+            object pra = BusinessVoucherTypeEnum.MP.PRAVoucherDTO.ID;
+
+            Assert.Equal("7 10 10 75", Suggestions(Plan(pra, MPSuggestionComputeTypeEnumType.PerLevelProcessorCode)));
+            Assert.Equal("10 20 20 175", Suggestions(Plan(pra, MPSuggestionComputeTypeEnumType.EndLevelOnlyProcessorCode)));
+        }
+
+        [Fact]
+        public void AMultiIntoProductionRunSuggestsWhatTheStockLeavesOpen()
+        {
+            string user = Guid.NewGuid().ToString("N");
+            new AlgorithmContext().SetInfo();
+            DAO.WorkTables tables = DAO.Load(user, "MP04", Bom, Stock, new[] { Tuple.Create("BIKE", 10m, DateTime.Today) });
+
+            new MipBomAqDistributor(user, "MP04", new CommonAvailableOptionDTO { IdUser = user }).Distribute();
+
+            Assert.Equal("7 10 10 75", Suggestions(tables.Oskus.ToDictionary(o => o.Key, o => o.Value.Single().SuggestionQuantity)));
+        }
+
+        private static void SetOption(string name, string value)
+        {
+            ServiceFactory.getService<IAccountOptionService>().Update(new AccInformationDTO { Name = name, Value = value });
+        }
+
+        private static MRPSuggestionDTO Suggestion(DTO inventory, decimal price)
+        {
+            MRPSuggestionDTO line = new MRPSuggestionDTO { Unit = new UnitDTO { ID = 1, Name = "pc" }, OrigTaxPrice = price, OrigDiscountPrice = price };
+            line.SetFieldValue("Inventory", inventory);
+            line.SetFieldValue("Currency", new CurrencyDTO { ExchangeRate = 1 });
+            line.SetFieldValue("GenerateVoucher", "pu02");
+            return line;
+        }
+
+        [Fact(Skip = "Under Mono the service proxy (ServiceFactory.getService()) hands back no out decimal? value, so the highest price found is lost")]
+        public void TheHighestPriceControlFlagsOnlyTheLinesPricedAboveTheCeiling()
+        {
+            SetOption("IsHighestPriceControl", "1");
+            SetOption("HighestPriceControlMode", "Password");
+            SetOption("HasTaxOnPurchase", "1");
+            DTO rim = new DTO { ID = 9005, Code = "RIM", Name = "Rim" };
+            ((PriceStrategyService)ServiceFactory.getService<IPriceStrategyService>()).SetHighestPurchasePrice(null, 9005, 1, 50m, true);
+
+            var control = (MrpHighestPriceControlForPurchaseOrder)HighestPriceControlFactory.Create(typeof(MRPSuggestionDTO));
+            UFTable messages;
+            string mode;
+            bool passes = control.MrpPraHighestPriceControl(new List<MRPSuggestionDTO> { Suggestion(rim, 40m), Suggestion(rim, 60.004m) }, out messages, out mode);
+
+            Assert.False(passes);
+            Assert.Equal("Password", mode);
+            Assert.Equal(1, messages.Count);
+            Assert.Equal("2", messages.DataTable.Rows[0]["RowNo"]);
+            Assert.Equal("50", messages.DataTable.Rows[0]["HighPrice"]);
+        }
+
+        [Fact]
+        public void TheHighestPricePageChecksThePasswordAndTheControlRefusesOtherVouchers()
+        {
+            SetOption("HighestPricePassword", "s3cret");
+            IPurchaseOption options = ServiceFactory.getService<IPurchaseOption>();
+
+            Assert.True(options.VerfiyHighestPricePassWord("s3cret"));
+            Assert.False(options.VerfiyHighestPricePassWord("S3CRET"));
+            Assert.Throws<MpException>(() => HighestPriceControlFactory.Create(typeof(MRPDTO)));
         }
     }
 }

@@ -30,6 +30,7 @@ namespace Tests
             var answer = Web.Ajax("ManageUser", "CheckOnly", new { UserAccountName = "nobody-" + Guid.NewGuid() });
             Assert.True((bool)answer["value"]);
             Assert.Equal("sessionnull", (string)Web.Ajax("ManageUser", "CheckSessionTimeout", null)["value"]);
+            Assert.Equal("sessionnotnull", (string)new WebSession().SignIn("alice").Ajax("ManageUser", "CheckSessionTimeout", null)["value"]);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Tests
 {
-    /// <summary>Requests to the program started by start.sh (ERP_URL, else http://127.0.0.1:8080).</summary>
+    /// <summary>Requests to the program started by start.sh (ERP_URL, else http://127.0.0.1:8080), each in a session of its own.</summary>
     public static class Web
     {
         public static string BaseUrl
@@ -18,6 +18,13 @@ namespace Tests
         public static string Get(string path, out HttpStatusCode status)
         {
             return Send(WebRequest.CreateHttp(BaseUrl + path), null, out status);
+        }
+
+        internal static HttpWebRequest Request(string path, CookieContainer cookies)
+        {
+            HttpWebRequest request = WebRequest.CreateHttp(BaseUrl + path);
+            request.CookieContainer = cookies;
+            return request;
         }
 
         public static string Get(string path)
@@ -34,7 +41,11 @@ namespace Tests
         /// <summary>Calls an [AjaxMethod] through AjaxPro's handler; the JSON that it answers.</summary>
         public static JObject Ajax(string ajaxNamespace, string method, object arguments)
         {
-            HttpWebRequest request = WebRequest.CreateHttp(BaseUrl + "/ajaxpro/" + ajaxNamespace + ".ashx");
+            return Ajax(WebRequest.CreateHttp(BaseUrl + "/ajaxpro/" + ajaxNamespace + ".ashx"), method, arguments);
+        }
+
+        internal static JObject Ajax(HttpWebRequest request, string method, object arguments)
+        {
             request.Method = "POST";
             request.ContentType = "application/json";
             request.Headers["X-AjaxPro-Method"] = method;
@@ -42,7 +53,7 @@ namespace Tests
             return JObject.Parse(Send(request, JsonConvert.SerializeObject(arguments ?? new object()), out status));
         }
 
-        private static string Send(HttpWebRequest request, string body, out HttpStatusCode status)
+        internal static string Send(HttpWebRequest request, string body, out HttpStatusCode status)
         {
             request.Timeout = 60000;
             if (body != null)
@@ -68,6 +79,35 @@ namespace Tests
                 status = response.StatusCode;
                 return reader.ReadToEnd();
             }
+        }
+    }
+
+    /// <summary>One browser session, under the application's own path /erp (where its session cookie holds): its cookies
+    /// go with each request; SignIn signs it in through the sign-in stand-in.</summary>
+    public class WebSession
+    {
+        private readonly CookieContainer cookies = new CookieContainer();
+
+        public WebSession SignIn(string user)
+        {
+            Get("/signin.ashx?user=" + Uri.EscapeDataString(user));
+            return this;
+        }
+
+        public string Get(string path)
+        {
+            HttpStatusCode status;
+            string body = Web.Send(Web.Request("/erp" + path, cookies), null, out status);
+            if (status != HttpStatusCode.OK)
+            {
+                throw new InvalidOperationException(path + " answered " + (int)status + ": " + body);
+            }
+            return body;
+        }
+
+        public JObject Ajax(string ajaxNamespace, string method, object arguments)
+        {
+            return Web.Ajax(Web.Request("/erp/ajaxpro/" + ajaxNamespace + ".ashx", cookies), method, arguments);
         }
     }
 }

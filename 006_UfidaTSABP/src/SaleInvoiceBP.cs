@@ -47,6 +47,7 @@ using Ufida.T.ST.Interface;
 
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     public partial class SaleInvoiceBP : AbstractSalesBP<SaleInvoice, SaleInvoiceDTO, SaleInvoiceDetailDTO>
     {
 

@@ -201,7 +201,7 @@ namespace Ufida.T.SA.BP
                         (dto as SaleOrderDTO).EntruckingTime = null;
                     }
 
-                    var result = bp.Create(dto as SaleOrderDTO);
+                    bp.Create(dto as SaleOrderDTO);
                        
                     //对象建立的是否直接审核提交都需要根据用户是否指定审核人为自己
                     VoucherAuditSubmit(dto);

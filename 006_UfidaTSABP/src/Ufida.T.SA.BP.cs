@@ -550,7 +550,7 @@ namespace Ufida.T.SA.BP
             }
 
             // 参数不允许分期售卖时，收款方式为分期售卖则报错提示。
-            if (!AccInformation.AccInformation.GetBoolSaleOrderInstallmentPlan)
+            if (!Ufida.T.SCM.Base.AccInformation.AccInformation.GetBoolSaleOrderInstallmentPlan)
             {
                 // Instalment receiving is allowed only when the account option enables sale order
                 // instalment plans; a missing receive type passes.

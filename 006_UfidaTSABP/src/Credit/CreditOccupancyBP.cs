@@ -43,7 +43,7 @@ using Ufida.T.PU.DTO;
 
 namespace Ufida.T.SA.BP.Credit
 {
-    public class CreditOccupancyBP
+    public class CreditOccupancyBP : ICreditOccupancyService
     {
         /// <summary>
         /// 创建赊销占用

@@ -7,6 +7,7 @@ using System.Web.Security;
 using System.Web.UI;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.Privilege.DTO;
+using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
 using Ufida.T.EAP.WF.DTO;
 using Ufida.T.EAP.WF.Interface;
 using Ufida.T.EAP.WebControls.Grid;

@@ -54,7 +54,7 @@ namespace AjaxPro
                     {
                         types = e.Types.Where(t => t != null).ToArray();
                     }
-                    foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && t.GetMethods().Any(m => m.IsDefined(typeof(AjaxMethodAttribute), true))))
+                    foreach (Type t in types.Where(HasAjaxMethods))
                     {
                         found[GetClientNamespace(t)] = t;
                     }
@@ -64,6 +64,18 @@ namespace AjaxPro
             Type type;
             classes.TryGetValue(clientNamespace, out type);
             return type;
+        }
+
+        private static bool HasAjaxMethods(Type t)
+        {
+            try
+            {
+                return t.IsClass && !t.IsAbstract && t.GetMethods().Any(m => m.IsDefined(typeof(AjaxMethodAttribute), true));
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         /// <summary>Runs the named [AjaxMethod] of the class on a new instance with the arguments of a JSON object; the result as AjaxPro's JSON.</summary>
@@ -120,7 +132,7 @@ namespace AjaxPro
                 string clientNamespace = Path.GetFileNameWithoutExtension(context.Request.Path);
                 string methodName = context.Request.Headers["X-AjaxPro-Method"];
                 string body;
-                using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding))
+                using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding, false, 1024, true))
                 {
                     body = reader.ReadToEnd();
                 }

@@ -1,18 +1,24 @@
-// Stand-in for AjaxPro.AjaxHelper, which no part holds: written from its callers.
+// Stand-in for AjaxPro.AjaxHelper: registers a page's class for AjaxPro.
 using System;
 
 namespace AjaxPro
 {
     public class AjaxHelper
     {
+        /// <summary>Registers the page's class for AjaxPro, as Utility_RWS does.</summary>
         public static void Register(System.Web.UI.Page p0)
         {
-            throw new NotImplementedException();
+            Utility_RWS.RegisterTypeForAjax(p0.GetType());
         }
 
+        /// <summary>Registers the class of the page that handles the request.</summary>
         public static void Register()
         {
-            throw new NotImplementedException();
+            var page = System.Web.HttpContext.Current == null ? null : System.Web.HttpContext.Current.Handler as System.Web.UI.Page;
+            if (page != null)
+            {
+                Register(page);
+            }
         }
     }
 }

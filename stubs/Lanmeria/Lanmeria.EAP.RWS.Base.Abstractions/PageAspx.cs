@@ -33,6 +33,15 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             }
         }
 
+        private bool? postBack;
+
+        /// <summary>Whether the request posts the page back; an [AjaxMethod] that runs a postback's handler sets it.</summary>
+        public new bool IsPostBack
+        {
+            get { return postBack ?? base.IsPostBack; }
+            set { postBack = value; }
+        }
+
         /// <summary>The theme whose style sheets the page's markup names.</summary>
         public virtual string ThemeName
         {
@@ -72,7 +81,15 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             {
                 control = handle.Target;
             }
-            if (control != null && !form.Controls.Contains(control))
+            if (control is System.Web.UI.HtmlControls.HtmlForm)
+            {
+                // A page's own form renders beside the host's: System.Web renders no form inside another.
+                if (!Controls.Contains(control))
+                {
+                    Controls.Add(control);
+                }
+            }
+            else if (control != null && !form.Controls.Contains(control))
             {
                 form.Controls.Add(control);
             }
@@ -111,6 +128,11 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
 
         protected override void OnInit(EventArgs e)
         {
+            // No markup file compiles the page: its path is the request's, against which its controls resolve "~/" URLs.
+            if (AppRelativeVirtualPath == null && Context != null)
+            {
+                AppRelativeVirtualPath = Request.AppRelativeCurrentExecutionFilePath;
+            }
             Controls.Add(form);
             base.OnInit(e);
         }
@@ -167,9 +189,21 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             writer.RenderEndTag();
         }
 
-        public dynamic BusinessContext { get; set; }
         public dynamic ColumnSetHelp { get; set; }
-        public dynamic HelpControl { get; set; }
+        /// <summary>The page's help: PutContainer puts the page's help link into the container.</summary>
+        public dynamic HelpControl { get; set; } = new PageHelp();
+
+        public class PageHelp
+        {
+            public void PutContainer(Control container, string url, bool visible)
+            {
+                var link = new System.Web.UI.HtmlControls.HtmlInputHidden { ID = "helpUrl", Value = url };
+                if (container != null && container.FindControl(link.ID) == null)
+                {
+                    container.Controls.Add(link);
+                }
+            }
+        }
 
         /// <summary>
         /// For an [AjaxMethod]: runs the page on the request (its lifecycle, as when it is opened, the output left
@@ -182,7 +216,8 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             {
                 try
                 {
-                    http.Server.Execute(this, System.IO.TextWriter.Null, true);
+                    // The body is the method's JSON arguments, not the page's form.
+                    http.Server.Execute(this, System.IO.TextWriter.Null, false);
                 }
                 catch (System.Web.HttpException e) when (e.InnerException != null)
                 {
@@ -217,7 +252,6 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             }
         }
 
-        public dynamic SCMSession { get; set; }
         public dynamic GetSystemOption { get; set; }
 
         public void InitToVoucherForDI20(ref IList<object> toVoucherItemSource)
@@ -258,5 +292,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         }
 
         public dynamic ScrollBars { get; set; }
+
+        public dynamic EnumEditState { get; set; }
     }
 }

@@ -23,7 +23,7 @@ namespace Lanmeria.EAP.RWS.Base.Hosting
             {
                 throw new HttpException(404, "No page class for " + path);
             }
-            return (IHttpHandler)Activator.CreateInstance(pageType);
+            return new PageHandler((IHttpHandler)Activator.CreateInstance(pageType));
         }
 
         public void ReleaseHandler(IHttpHandler handler)
@@ -73,6 +73,28 @@ namespace Lanmeria.EAP.RWS.Base.Hosting
                 pages = found;
             }
             return pages;
+        }
+    
+        /// <summary>Runs the page with the browser session's state, as a compiled page has it.</summary>
+        private class PageHandler : IHttpHandler, System.Web.SessionState.IRequiresSessionState
+        {
+            private readonly IHttpHandler page;
+
+            public PageHandler(IHttpHandler page)
+            {
+                this.page = page;
+            }
+
+            public bool IsReusable
+            {
+                get { return false; }
+            }
+
+            public void ProcessRequest(HttpContext context)
+            {
+                context.Handler = page;
+                page.ProcessRequest(context);
+            }
         }
     }
 }

@@ -3,9 +3,8 @@ using System;
 
 namespace Lanmeria.EAP.RWS.Base
 {
-    public class BaseUploadPage : System.Web.UI.Page
+    public class BaseUploadPage : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public bool IsPostBack { get; set; }
         public object SearchControl { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.PlaceHolder GridHeader { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl GridContainer { get; set; }
@@ -39,29 +38,8 @@ namespace Lanmeria.EAP.RWS.Base
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Label UsedCountFifth { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Panel BaseInfoFifth { get; set; }
 
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
         protected virtual void CollectControls()
         {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(object baseInfo)
-        {
-            throw new NotImplementedException();
-        }
-
-        public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<dynamic> p0)
-        {
-            throw new NotImplementedException();
         }
 
         public void ProcessData(string docReceivableType)
@@ -71,7 +49,6 @@ namespace Lanmeria.EAP.RWS.Base
 
         public void ConvertToResult(object ctx)
         {
-            throw new NotImplementedException();
         }
 
         public dynamic GetGridData(string docType, int p1, int maxValue)

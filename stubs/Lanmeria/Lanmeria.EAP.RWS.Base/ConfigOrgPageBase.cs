@@ -7,7 +7,6 @@ namespace Lanmeria.EAP.RWS.Base
     {
         public dynamic ClientScript { get; set; }
         public bool IsAccountManager { get; set; }
-        public dynamic HtmlTextWriterStyle { get; set; }
         public bool IsPostBack { get; set; }
 
         protected virtual void Page_PreLoad()

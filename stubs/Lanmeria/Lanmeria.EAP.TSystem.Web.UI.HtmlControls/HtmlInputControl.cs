@@ -8,5 +8,28 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
             : base(type)
         {
         }
+
+        /// <summary>A hidden field, as the platform's input control: its value is the field's.</summary>
+        public static explicit operator HtmlInputControl(System.Web.UI.HtmlControls.HtmlInputHidden hidden)
+        {
+            return hidden == null ? null : new Of(hidden);
+        }
+
+        private sealed class Of : HtmlInputControl
+        {
+            private readonly System.Web.UI.HtmlControls.HtmlInputControl target;
+
+            public Of(System.Web.UI.HtmlControls.HtmlInputControl target)
+                : base(target.Type)
+            {
+                this.target = target;
+            }
+
+            public override string Value
+            {
+                get { return target.Value; }
+                set { target.Value = value; }
+            }
+        }
     }
 }

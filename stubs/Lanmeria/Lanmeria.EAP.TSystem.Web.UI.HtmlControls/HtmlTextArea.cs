@@ -7,7 +7,8 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
     {
         public void AddStyle(string p0)
         {
-            throw new NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
     }
 }

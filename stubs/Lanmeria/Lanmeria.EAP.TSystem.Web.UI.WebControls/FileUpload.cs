@@ -3,5 +3,28 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class FileUpload : System.Web.UI.WebControls.FileUpload
     {
+        private string fileName;
+        private Lanmeria.EAP.TSystem.Web.HttpPostedFile postedFile;
+
+        /// <summary>The posted file's name; a page may set it to a file that it took from the request itself.</summary>
+        public new string FileName
+        {
+            get { return fileName ?? base.FileName; }
+            set { fileName = value; }
+        }
+
+        /// <summary>The file that a page set from the request (the platform's posted file).</summary>
+        public new Lanmeria.EAP.TSystem.Web.HttpPostedFile PostedFile
+        {
+            get
+            {
+                if (postedFile == null && base.PostedFile != null)
+                {
+                    postedFile = new Lanmeria.EAP.TSystem.Web.HttpPostedFile(base.PostedFile.FileName, base.PostedFile.ContentType, base.PostedFile.InputStream);
+                }
+                return postedFile;
+            }
+            set { postedFile = value; }
+        }
     }
 }

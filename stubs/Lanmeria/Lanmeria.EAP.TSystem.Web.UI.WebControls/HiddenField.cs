@@ -3,5 +3,11 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class HiddenField : System.Web.UI.WebControls.HiddenField
     {
+        public dynamic Font { get; set; }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

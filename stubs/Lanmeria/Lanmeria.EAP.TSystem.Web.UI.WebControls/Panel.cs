@@ -5,7 +5,8 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
     {
         public void AddStyle(string p0)
         {
-            throw new System.NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
     }
 }

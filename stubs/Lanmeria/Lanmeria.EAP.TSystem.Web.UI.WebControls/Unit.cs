@@ -52,7 +52,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 
         public static System.Web.UI.WebControls.Unit Parse(string p0)
         {
-            throw new System.NotImplementedException();
+            return System.Web.UI.WebControls.Unit.Parse(p0);
         }
 
         public Unit(double p0, UnitType pixel)

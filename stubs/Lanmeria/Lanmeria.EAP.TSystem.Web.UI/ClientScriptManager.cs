@@ -52,6 +52,14 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             }
         }
 
+        public void RegisterClientScriptInclude(Type type, string key, string url)
+        {
+            if (page != null)
+            {
+                page.RegisterClientScriptInclude(type, key, url);
+            }
+        }
+
         public void RegisterClientScriptBlock(Type type, string key, string script, bool addScriptTags)
         {
             if (page != null)
@@ -76,6 +84,11 @@ namespace Lanmeria.EAP.TSystem.Web.UI
         public void RegisterClientScriptBlock(Type type, string key, string script)
         {
             RegisterClientScriptBlock(type, key, script, false);
+        }
+
+        public bool IsStartupScriptRegistered(Type p0, string p1)
+        {
+            throw new NotImplementedException();
         }
     }
 }

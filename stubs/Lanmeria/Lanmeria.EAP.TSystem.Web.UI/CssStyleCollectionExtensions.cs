@@ -7,5 +7,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI
         {
             style.Add((System.Web.UI.HtmlTextWriterStyle)key, value);
         }
+
+        public static void Remove(this System.Web.UI.CssStyleCollection style, HtmlTextWriterStyle key)
+        {
+            style.Remove((System.Web.UI.HtmlTextWriterStyle)key);
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI
         Overflow = (int)System.Web.UI.HtmlTextWriterStyle.Overflow,
         Padding = (int)System.Web.UI.HtmlTextWriterStyle.Padding,
         PaddingLeft = (int)System.Web.UI.HtmlTextWriterStyle.PaddingLeft,
+        Visibility = (int)System.Web.UI.HtmlTextWriterStyle.Visibility,
         Width = (int)System.Web.UI.HtmlTextWriterStyle.Width,
     }
 }

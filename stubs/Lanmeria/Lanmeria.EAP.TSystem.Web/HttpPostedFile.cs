@@ -1,6 +1,5 @@
-// Stand-in for Lanmeria.EAP.TSystem.Web.HttpPostedFile, which no part holds: written from its callers.
-using System;
-
+// Stand-in for Lanmeria.EAP.TSystem.Web.HttpPostedFile, the platform's posted file (System.Web's is sealed): a file
+// that a request sent, by its name, content type and stream.
 namespace Lanmeria.EAP.TSystem.Web
 {
     public class HttpPostedFile
@@ -9,9 +8,28 @@ namespace Lanmeria.EAP.TSystem.Web
         {
         }
 
-        public HttpPostedFile(string fileName, string p1, System.IO.Stream inputStream)
+        public HttpPostedFile(string fileName, string contentType, System.IO.Stream inputStream)
         {
-            throw new NotImplementedException();
+            FileName = fileName;
+            ContentType = contentType;
+            InputStream = inputStream;
+        }
+
+        public string FileName { get; set; }
+        public string ContentType { get; set; }
+        public System.IO.Stream InputStream { get; set; }
+
+        public int ContentLength
+        {
+            get { return InputStream == null ? 0 : (int)InputStream.Length; }
+        }
+
+        public void SaveAs(string filename)
+        {
+            using (var file = System.IO.File.Create(filename))
+            {
+                InputStream.CopyTo(file);
+            }
         }
     }
 }

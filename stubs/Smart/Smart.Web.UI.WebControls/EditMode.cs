@@ -5,6 +5,7 @@ namespace Smart.Web.UI.WebControls
     public enum EditMode
     {
         ClickOnce,
-        ReadOnly
+        ReadOnly,
+        Unlock
     }
 }

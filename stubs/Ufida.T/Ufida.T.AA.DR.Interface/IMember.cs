@@ -12,7 +12,7 @@ namespace Ufida.T.AA.DR.Interface
 
         bool ExtendExpiryDateMoreDays(string realIds, int moreDays);
 
-        bool ExtendExpiryDateToDate(string realIds, string p1);
+        bool ExtendExpiryDateToDate(string realIds, DateTime p1);
 
         List<Ufida.T.EAP.Aop.MemberColumnImportSetting> GetMemberColumnImportSettings();
 

@@ -21,7 +21,7 @@ namespace Ufida.T.AA.DTO
 
         public System.Collections.Generic.List<InventoryPriceDTO> InventoryPriceDTOs { get; set; }
         public dynamic IdunitGroup { get; set; }
-        public System.Collections.Generic.List<Ufida.T.MP.DTO.InvUnitPriceDTO> InvUnitPriceDTOs { get; set; }
+        public System.Collections.Generic.List<Ufida.T.AA.DTO.InvUnitPriceDTO> InvUnitPriceDTOs { get; set; }
         public bool IsBatch { get; set; }
         public bool IsQualityPeriod { get; set; }
 
@@ -72,5 +72,7 @@ namespace Ufida.T.AA.DTO
         {
             throw new NotImplementedException();
         }
+
+        public dynamic Idpartner { get; set; }
     }
 }

@@ -15,5 +15,8 @@ namespace Ufida.T.AA.DTO
         public dynamic TaxRate { get; set; }
         public Ufida.T.SA.DTO.LogisticsNetworkDTO LogisticsNetwork { get; set; }
         public Ufida.T.EAP.Domains.EnumItem LogisticsSettleStyle { get; set; }
+
+        public Ufida.T.EAP.Domains.DTO SaleDepartment { get; set; }
+        public string Code { get; set; }
     }
 }

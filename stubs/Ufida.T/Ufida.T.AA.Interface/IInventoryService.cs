@@ -40,5 +40,7 @@ namespace Ufida.T.AA.Interface
         System.Collections.Generic.List<dynamic> FindUnitPriceDTOs(string p0);
 
         Ufida.T.AA.DTO.InventoryDTO FindByIdNoAuth(int idinventory);
+
+        System.Collections.ArrayList FindList(string p0, string p1);
     }
 }

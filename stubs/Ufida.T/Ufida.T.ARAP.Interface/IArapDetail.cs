@@ -7,5 +7,7 @@ namespace Ufida.T.ARAP.Interface
     public interface IArapDetail
     {
         void GetReceivePlanInfo(List<Ufida.T.SA.DTO.ReceivePlanInfo> planInfos);
+
+        void GetReceivePlanInfo(List<Ufida.T.ARAP.DTO.ReceivePlanInfo> plainList);
     }
 }

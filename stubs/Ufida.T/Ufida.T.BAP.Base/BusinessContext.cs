@@ -1,10 +1,22 @@
-// Stand-in for Ufida.T.BAP.Base.BusinessContext, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Base.BusinessContext, which no part holds: the context of the current request; its user is
+// the one signed in (TPContext), an empty one (no UserID) where nobody is.
 using System;
 
 namespace Ufida.T.BAP.Base
 {
     public class BusinessContext
     {
-        public static dynamic Current { get; set; }
+        private static dynamic current;
+
+        public static dynamic Current
+        {
+            get { return current ?? new BusinessContext(); }
+            set { current = value; }
+        }
+
+        public Ufida.T.EAP.DataStruct.Context.UserInfo UserInfo
+        {
+            get { return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User ?? new Ufida.T.EAP.DataStruct.Context.UserInfo(); }
+        }
     }
 }

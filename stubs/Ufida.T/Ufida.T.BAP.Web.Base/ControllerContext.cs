@@ -8,7 +8,7 @@ namespace Ufida.T.BAP.Web.Base
     {
         public TongPage View { get; set; }
         public Ufida.T.BAP.Web.Config.ModuleElement ConfigModule { get; set; }
-        public object ConfigSubsystem { get; set; }
+        public Ufida.T.BAP.Web.Config.SubsystemElement ConfigSubsystem { get; set; }
         public Ufida.T.BAP.Web.Config.ControllerElement ConfigController { get; set; }
         public SubsystemsSection ConfigSubsystemsSection { get; set; }
         public dynamic ConfigPage { get; set; }

@@ -15,7 +15,18 @@ namespace Ufida.T.BAP.Web.Base
             get { return GetType().Name; }
         }
 
-        public dynamic Loader { get; set; }
+        /// <summary>Loads the objects that a page names by type and assembly ("Type, Assembly").</summary>
+        public ObjectLoader Loader { get; set; } = new ObjectLoader();
+
+        public class ObjectLoader
+        {
+            /// <summary>A new object of the named type; none where the type's assembly can't be had.</summary>
+            public T LoadObjectByType<T>(string typeName) where T : class
+            {
+                Type type = Type.GetType(typeName, false);
+                return type == null ? null : Activator.CreateInstance(type) as T;
+            }
+        }
         public dynamic OnButton1Click { get; set; }
 
         /// <summary>The controller that GetController gave on load (null where none can be had).</summary>
@@ -95,5 +106,8 @@ namespace Ufida.T.BAP.Web.Base
             AddControls((object)onlineTips);
             AddControls((object)advi);
         }
+
+        public dynamic ProessBarStatus { get; set; }
+        public dynamic UserButtonScope { get; set; }
     }
 }

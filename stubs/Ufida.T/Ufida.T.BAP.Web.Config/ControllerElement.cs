@@ -5,6 +5,7 @@ namespace Ufida.T.BAP.Web.Config
 {
     public class ControllerElement
     {
+        public string Id { get; set; }
         public string ViewName { get; set; }
 
         public System.Configuration.KeyValueConfigurationCollection ControllerProperties { get; set; }

@@ -1,11 +1,15 @@
-// Stand-in for Ufida.T.BAP.Web.Config.ModuleElement, which no part holds: written from its callers.
-using System;
+// Stand-in for Ufida.T.BAP.Web.Config.ModuleElement, one module of the platform's configuration: its controllers.
 using System.Collections.Generic;
 
 namespace Ufida.T.BAP.Web.Config
 {
     public class ModuleElement
     {
-        public List<ControllerElement> Controllers { get; set; }
+        public ModuleElement()
+        {
+            Controllers = new ControllerElementCollection();
+        }
+
+        public ControllerElementCollection Controllers { get; set; }
     }
 }

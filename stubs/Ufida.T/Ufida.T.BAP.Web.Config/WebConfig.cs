@@ -5,14 +5,15 @@ namespace Ufida.T.BAP.Web.Config
 {
     public class WebConfig
     {
+        /// <summary>The platform's subsystem configuration, which no part holds: a section with none.</summary>
         public static Ufida.T.BAP.Web.Base.SubsystemsSection GetSubsystemSectionByDB(string sysId, string mid, string viewName)
         {
-            throw new NotImplementedException();
+            return new Ufida.T.BAP.Web.Base.SubsystemsSection();
         }
 
         public static Ufida.T.BAP.Web.Base.SubsystemsSection GetSubsystemSection()
         {
-            throw new NotImplementedException();
+            return new Ufida.T.BAP.Web.Base.SubsystemsSection();
         }
     }
 }

@@ -40,5 +40,25 @@ namespace Ufida.T.BAP.Web.Manager
         {
             throw new NotImplementedException();
         }
+
+        public T FindFilterControlByName<T>(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.WebControls.RefComboBox[] FindBetweenControl<T>(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetBetweenControlValue(string p0, object[] objsResult)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetControlState(string p0, object hide)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

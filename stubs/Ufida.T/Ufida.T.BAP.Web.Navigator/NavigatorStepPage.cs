@@ -7,6 +7,11 @@ namespace Ufida.T.BAP.Web.Navigator
 {
     public class NavigatorStepPage : Ufida.T.BAP.Web.Base.TongPage
     {
-        public string Type { get; set; }
+        public virtual string Type { get; set; }
+
+        public virtual void LoadRecursive()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Ufida.T.EAP.Aop.JsonHelper, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.JsonHelper: the platform's JSON helper, handed on to Newtonsoft.Json.
 using System;
 using System.Collections.Generic;
 
@@ -6,9 +6,10 @@ namespace Ufida.T.EAP.Aop
 {
     public class JsonHelper
     {
-        public static List<object> DeSerializeList<T>(string jsonStr)
+        /// <summary>The list of T that the JSON array holds.</summary>
+        public static List<T> DeSerializeList<T>(string jsonStr)
         {
-            throw new NotImplementedException();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(jsonStr);
         }
     }
 }

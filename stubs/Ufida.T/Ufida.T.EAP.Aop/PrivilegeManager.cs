@@ -28,5 +28,15 @@ namespace Ufida.T.EAP.Aop
 
         public static string CurrentUserName { get; set; }
         public static dynamic CurrentUserID { get; set; }
+
+        public string GetAuthString(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool HasPrivilegeByOperation(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -16,11 +16,15 @@ namespace Ufida.T.EAP.Aop
         private static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
         private static List<Type> candidates;
 
-        /// <summary>The registered implementation of T; a proxy that names the missing one when none is registered.</summary>
+        /// <summary>The registered implementation of T; where none is, for an interface a proxy that names the missing one, else null.</summary>
         public static T getService<T>() where T : class
         {
             object service = Resolve(typeof(T));
-            return service != null ? (T)service : (T)new ServiceProxy().GetTransparentProxy();
+            if (service == null && typeof(T).IsInterface)
+            {
+                service = new ServiceProxy().GetTransparentProxy();
+            }
+            return service as T;
         }
 
         /// <summary>One object that casts to any service interface and hands each call to that interface's implementation.</summary>
@@ -87,11 +91,22 @@ namespace Ufida.T.EAP.Aop
                 {
                     types = e.Types.Where(t => t != null).ToArray();
                 }
-                candidates.AddRange(types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
-                    && t.GetInterfaces().Length > 0 && t.GetConstructor(Type.EmptyTypes) != null
-                    && !typeof(System.Web.UI.Control).IsAssignableFrom(t)));
+                candidates.AddRange(types.Where(IsCandidate));
             }
             return candidates;
+        }
+
+        private static bool IsCandidate(Type t)
+        {
+            try
+            {
+                return t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && !typeof(System.Web.UI.Control).IsAssignableFrom(t)
+                    && t.GetInterfaces().Length > 0 && t.GetConstructor(Type.EmptyTypes) != null;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         /// <summary>The object that getService() answers: each call goes to the implementation of the called method's interface.</summary>
@@ -153,17 +168,25 @@ namespace Ufida.T.EAP.Aop
             return getService();
         }
 
-        public static object getService(Type p0)
+        /// <summary>The implementation of the service type; for an interface with none, the proxy that names it.</summary>
+        public static object getService(Type serviceType)
         {
-            throw new NotImplementedException();
+            return Resolve(serviceType) ?? (serviceType.IsInterface ? getService() : null);
         }
 
-        public static void Async(System.Action p0)
+        /// <summary>Runs the work on a thread of the pool.</summary>
+        public static void Async(System.Action work)
         {
-            throw new NotImplementedException();
+            System.Threading.Tasks.Task.Run(work);
         }
 
-        public static object getService(CallParas p0)
+        /// <summary>The services for a call with parameters: the object that getService() answers.</summary>
+        public static object getService(CallParas paras)
+        {
+            return getService();
+        }
+
+        public static dynamic AsyncByThread(System.Action p0)
         {
             throw new NotImplementedException();
         }

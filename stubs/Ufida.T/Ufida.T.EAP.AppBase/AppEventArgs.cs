@@ -1,5 +1,6 @@
-// Stand-in for Ufida.T.EAP.AppBase.AppEventArgs, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.AppBase.AppEventArgs: what an extension point is raised with, and what its handlers give back.
 using System;
+using System.Collections.Generic;
 
 namespace Ufida.T.EAP.AppBase
 {
@@ -7,11 +8,16 @@ namespace Ufida.T.EAP.AppBase
     {
         public AppEventArgs()
         {
+            Children = new List<dynamic>();
         }
 
-        public AppEventArgs(object vInfo)
+        public AppEventArgs(object vInfo) : this()
         {
-            throw new NotImplementedException();
+            Info = vInfo;
         }
+
+        public object Info { get; private set; }
+
+        public List<dynamic> Children { get; private set; }
     }
 }

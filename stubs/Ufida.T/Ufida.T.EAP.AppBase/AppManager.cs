@@ -1,11 +1,13 @@
-// Stand-in for Ufida.T.EAP.AppBase.AppManager, which no part holds: written from its callers.
-using System;
-using System.Data;
-
+// Stand-in for Ufida.T.EAP.AppBase.AppManager: the application's extension points; Web holds the web's, by name.
 namespace Ufida.T.EAP.AppBase
 {
-    public class AppManager
+    public static class AppManager
     {
-        public static DataRow Web { get; set; }
+        private static readonly AppExtensions web = new AppExtensions();
+
+        public static AppExtensions Web
+        {
+            get { return web; }
+        }
     }
 }

@@ -10,6 +10,7 @@ namespace Ufida.T.EAP.Cache.Interface
         DTO,
         Object,
         Inner,
-        DataTable
+        DataTable,
+        Attach
     }
 }

@@ -33,9 +33,15 @@ namespace Ufida.T.EAP.Data
             }
         }
 
+        /// <summary>The inventories that the table's DTO column holds.</summary>
         public System.Collections.Generic.List<Ufida.T.AA.DTO.InventoryDTO> getDTOs(Ufida.T.AA.DTO.InventoryDTO rInventory, int p1)
         {
-            throw new System.NotImplementedException();
+            var list = new System.Collections.Generic.List<Ufida.T.AA.DTO.InventoryDTO>();
+            foreach (DataRow row in DataTable.Rows)
+            {
+                list.Add((Ufida.T.AA.DTO.InventoryDTO)row["DTO"]);
+            }
+            return list;
         }
 
         public object getDTO_Ext(object p0, int p1)

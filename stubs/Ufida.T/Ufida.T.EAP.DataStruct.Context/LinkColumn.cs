@@ -34,5 +34,8 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string FieldName { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HorizontalAlign HorizontalAlign { get; set; }
         public bool Visible { get; set; }
+
+        public dynamic EditMode { get; set; }
+        public string ColumnType { get; set; }
     }
 }

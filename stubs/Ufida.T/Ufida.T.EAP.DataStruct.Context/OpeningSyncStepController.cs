@@ -4,9 +4,10 @@ using System.Collections.Generic;
 
 namespace Ufida.T.EAP.DataStruct.Context
 {
-    public class OpeningSyncStepController
+    public class OpeningSyncStepController : Ufida.T.BAP.Web.Base.IController
     {
-        public dynamic FunctionState { get; set; }
+        /// <summary>The state that the step set for each of the wizard's buttons, by name.</summary>
+        public Dictionary<string, Ufida.T.BAP.Web.Navigator.FunctionState> NavigatorButtonStates = new Dictionary<string, Ufida.T.BAP.Web.Navigator.FunctionState>();
         public bool IsPostBack { get; set; }
         public string Action { get; set; }
         public bool IsBack { get; set; }
@@ -41,9 +42,9 @@ namespace Ufida.T.EAP.DataStruct.Context
             throw new NotImplementedException();
         }
 
-        public void SetNavigatorButtonState(string p0, object disable)
+        public void SetNavigatorButtonState(string p0, Ufida.T.BAP.Web.Navigator.FunctionState disable)
         {
-            throw new NotImplementedException();
+            NavigatorButtonStates[p0] = disable;
         }
     }
 }

@@ -10,19 +10,30 @@ namespace Ufida.T.EAP.Domains
         public dynamic Name { get; set; }
         public bool Disabled { get; set; }
 
+        // Fields that the DTO's class does not declare, by name.
+        private readonly System.Collections.Generic.Dictionary<string, object> dynamicFields = new System.Collections.Generic.Dictionary<string, object>(System.StringComparer.OrdinalIgnoreCase);
+
         public object GetDynamicFieldValue(string p0)
         {
-            throw new System.NotImplementedException();
+            object value;
+            return dynamicFields.TryGetValue(p0, out value) ? value : null;
         }
 
         public void SetDynamicFieldValue(string p0, System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<string>> returnResult)
         {
-            throw new System.NotImplementedException();
+            dynamicFields[p0] = returnResult;
         }
 
+        /// <summary>The value of the property of the name, else of the dynamic field.</summary>
         public object GetFieldValue(string p0)
         {
-            throw new System.NotImplementedException();
+            System.Reflection.PropertyInfo property = Property(p0);
+            return property != null ? property.GetValue(this, null) : GetDynamicFieldValue(p0);
+        }
+
+        private System.Reflection.PropertyInfo Property(string name)
+        {
+            return System.Linq.Enumerable.FirstOrDefault(GetType().GetProperties(), p => string.Equals(p.Name, name, System.StringComparison.OrdinalIgnoreCase) && p.GetIndexParameters().Length == 0);
         }
 
         public object Clone()
@@ -32,12 +43,21 @@ namespace Ufida.T.EAP.Domains
 
         public void SetFieldValue(string p0, string p1)
         {
-            throw new System.NotImplementedException();
+            SetFieldValue(p0, (object)p1);
         }
 
+        /// <summary>Sets the property of the name, else the dynamic field.</summary>
         public void SetFieldValue(string p0, object isAutoNewCode)
         {
-            throw new System.NotImplementedException();
+            System.Reflection.PropertyInfo property = Property(p0);
+            if (property != null && property.CanWrite)
+            {
+                property.SetValue(this, isAutoNewCode, null);
+            }
+            else
+            {
+                dynamicFields[p0] = isAutoNewCode;
+            }
         }
 
         public dynamic Status { get; set; }
@@ -45,7 +65,12 @@ namespace Ufida.T.EAP.Domains
 
         public void SetDynamicFieldValue(string p0, object p1)
         {
-            throw new System.NotImplementedException();
+            dynamicFields[p0] = p1;
         }
+
+        public bool IsSingleUnit { get; set; }
+        public bool IsBatch { get; set; }
+        public dynamic IsMadeSelf { get; set; }
+        public dynamic IsMadeRequest { get; set; }
     }
 }

@@ -4,11 +4,11 @@ namespace Ufida.T.EAP.Domains
 {
     public enum DTOStatus
     {
-        Deleted,
+        Unchanged,
         Modified,
         Updated,
         New,
-        Unchanged,
+        Deleted,
         UnModified,
         Added,
         Delete,

@@ -1,18 +1,19 @@
-// Stand-in for Ufida.T.EAP.Excel.AspExcel, which no part holds: written from its callers.
-using System;
-
+// Stand-in for Ufida.T.EAP.Excel.AspExcel, the platform's Excel export: a workbook whose sheets the caller fills, saved as a
+// file.
 namespace Ufida.T.EAP.Excel
 {
     public class AspExcel
     {
-        public Ufida.T.EAP.Aop.Worksheet AddSheet(string sheetName)
+        private readonly Aspose.Cells.Workbook book = new Aspose.Cells.Workbook();
+
+        public Aspose.Cells.Worksheet AddSheet(string sheetName)
         {
-            throw new NotImplementedException();
+            return book.Worksheets.Add(sheetName);
         }
 
         public void Save(string fileName)
         {
-            throw new NotImplementedException();
+            book.Save(fileName);
         }
     }
 }

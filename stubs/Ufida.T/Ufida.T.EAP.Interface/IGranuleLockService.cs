@@ -7,6 +7,8 @@ namespace Ufida.T.EAP.Interface
     {
         bool IsLocked(string lockCode, ref string lockType);
 
+        bool IsLocked(string key, out string uuid, bool unused = false);
+
         void AddLock(string lockCode, string lockType);
 
         void ReleaseLock(string lockCode);

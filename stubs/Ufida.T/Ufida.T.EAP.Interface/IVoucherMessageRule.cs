@@ -5,12 +5,14 @@ namespace Ufida.T.EAP.Interface
 {
     public interface IVoucherMessageRule
     {
-        void SendMessage(string p0, Ufida.T.MP.DTO.SendState submit, Ufida.T.MP.DTO.ManufactureReportDTO manufactureReportDTO);
+        void SendMessage(string p0, Ufida.T.SM.MessageCenter.DTO.SendState submit, Ufida.T.MP.DTO.ManufactureReportDTO manufactureReportDTO);
 
         void CheckBeforeSendMessage(string p0, object aliName, object code, out string mailSMSs);
 
-        void SendMessage(string vchCode_ManufactureReport, Ufida.T.MP.DTO.SendState unSubmit, string p2, string inMailSMSs);
+        void SendMessage(string vchCode_ManufactureReport, Ufida.T.SM.MessageCenter.DTO.SendState unSubmit, string p2, string inMailSMSs);
 
         void SendMessageToThirdAsync(string p0, object delete, object saleInvoiceDTO);
+
+        void SendMessage(string p0, Ufida.T.SM.MessageCenter.DTO.SendState create, Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO);
     }
 }

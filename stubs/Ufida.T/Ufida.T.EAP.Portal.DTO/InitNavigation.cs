@@ -18,5 +18,6 @@ namespace Ufida.T.EAP.Portal.DTO
         public string FreeItemRightCode { get; set; }
         public bool IsImport { get; set; }
         public bool ImportEnable { get; set; }
+        public bool IsFinish { get; set; }
     }
 }

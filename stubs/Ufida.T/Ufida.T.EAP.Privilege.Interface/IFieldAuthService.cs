@@ -7,5 +7,9 @@ namespace Ufida.T.EAP.Privilege.Interface
         dynamic GetBusinessFieldAuth(string userID, string treeId, System.Collections.Generic.IList<string> menuCodes);
 
         dynamic GetBusinessFieldAuth(string userID, System.Collections.Generic.IList<string> menuCodes);
+
+        string GetNotAuthFieldStringForCustom(string userId, string p1, int p2);
+
+        string GetNotAuthFieldString(string userId, string p1);
     }
 }

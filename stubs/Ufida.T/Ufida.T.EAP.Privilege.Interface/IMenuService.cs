@@ -5,7 +5,7 @@ namespace Ufida.T.EAP.Privilege.Interface
 {
     public interface IMenuService
     {
-        Ufida.T.EAP.Privilege.MenuDTO GetMenuNameByCode(string menuId);
+        Ufida.T.EAP.Privilege.Interface.MenuDTO GetMenuNameByCode(string menuId);
 
         void SetMenuVisibility(string p0, bool isInit);
 

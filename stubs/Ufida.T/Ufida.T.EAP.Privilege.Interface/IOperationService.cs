@@ -10,5 +10,7 @@ namespace Ufida.T.EAP.Privilege.Interface
         void ResetOperationCache();
 
         Ufida.T.EAP.Data.UFTable GetOperation(string menuCode, int p1);
+
+        void SetBtnDefaultAction(string menuCode, int p1, string p2, string p3);
     }
 }

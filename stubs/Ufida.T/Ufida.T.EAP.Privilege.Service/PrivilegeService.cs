@@ -10,7 +10,7 @@ using Ufida.T.EAP.Privilege.Interface;
 
 namespace Ufida.T.EAP.Privilege.Service
 {
-    public class PrivilegeService : IUserService, IGroupService
+    public class PrivilegeService : IUserService, IGroupService, IFunctionAuthService
     {
         /// <summary>The group whose members manage the account set.</summary>
         public const string AccountManagerGroupId = "5";
@@ -197,14 +197,37 @@ namespace Ufida.T.EAP.Privilege.Service
             throw new NotImplementedException();
         }
 
+        /// <summary>Deletes the user or the group of the DTO's ID (a group's memberships with it); false when none has it.</summary>
         public bool Delete(Ufida.T.EAP.Privilege.UserDTO p0)
         {
-            throw new NotImplementedException();
+            string id = p0 == null ? null : p0.ID;
+            lock (users)
+            {
+                int removed = users.RemoveAll(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
+                foreach (DataRow row in groups.Select().Where(r => string.Equals(Convert.ToString(r["id"]), id, StringComparison.OrdinalIgnoreCase)))
+                {
+                    groups.Rows.Remove(row);
+                    removed++;
+                    foreach (string member in groupOfUser.Where(m => m.Value == id).Select(m => m.Key).ToList())
+                    {
+                        groupOfUser.Remove(member);
+                    }
+                }
+                if (id != null)
+                {
+                    groupOfUser.Remove(id);
+                }
+                return removed > 0;
+            }
         }
 
+        /// <summary>True when the group has members.</summary>
         public bool CheckUser(string groupNum)
         {
-            throw new NotImplementedException();
+            lock (users)
+            {
+                return groupOfUser.Values.Any(g => string.Equals(g, groupNum, StringComparison.OrdinalIgnoreCase));
+            }
         }
 
         public Ufida.T.EAP.Data.UFTable ConstructUserMenu()
@@ -223,6 +246,27 @@ namespace Ufida.T.EAP.Privilege.Service
         }
 
         public int GetAccCountByUserMobile(string mobile)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>True when the account set runs with marketing organisations: the system option IsSetupMarketOrgan is 1.</summary>
+        public bool IsSetupMarketOrgan()
+        {
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.Interface.ISystemOptionService>().GetValue("IsSetupMarketOrgan") == "1";
+        }
+
+        public string GetFilterCantAuth(string actorID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetFinanceMultiOrganMenueAuthSql(string actorID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic MulitOrgOptionValues()
         {
             throw new NotImplementedException();
         }

@@ -13,5 +13,9 @@ namespace Ufida.T.EAP.QueryExt.DTO
         public static dynamic HTable { get; set; }
         public static dynamic Vertical { get; set; }
         public static dynamic CaptionAndControl { get; set; }
+
+        public static dynamic MultiControlSingleField { get; set; }
+        public static dynamic LeftRight { get; set; }
+        public static dynamic Block { get; set; }
     }
 }

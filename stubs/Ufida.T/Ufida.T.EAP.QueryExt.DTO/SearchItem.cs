@@ -12,5 +12,7 @@ namespace Ufida.T.EAP.QueryExt.DTO
         public SearchItemCtrlInfo CtrlInfo { get; set; } = new SearchItemCtrlInfo();
 
         public string FieldName { get; set; }
+
+        public string BeginDefault { get; set; }
     }
 }

@@ -24,5 +24,13 @@ namespace Ufida.T.EAP.QueryExt.DTO
         LOGIC,
         QueryPlan,
         SimpleSearch,
+        NormalSearch,
+        NoSysDefined,
+        ReportSearch,
+        ExecSearch,
+        DetailGrid,
+        ExtendedSearchStyle,
+        QuickSearchStyle,
+        UserDefined,
     }
 }

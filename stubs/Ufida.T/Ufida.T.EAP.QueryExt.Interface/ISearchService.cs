@@ -6,7 +6,7 @@ namespace Ufida.T.EAP.QueryExt.Interface
 {
     public interface ISearchService
     {
-        Ufida.T.UIP.Base.ExceptionHandler.SearchPlanInfo GetCurrentSearchPlan(string p0, object normal);
+        SearchPlanInfo GetCurrentSearchPlan(string p0, object normal);
 
         string GetCurrentSearchPlanSQLWhere(string p0, object dialog);
 

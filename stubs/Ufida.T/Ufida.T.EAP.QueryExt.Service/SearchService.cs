@@ -68,7 +68,7 @@ namespace Ufida.T.EAP.QueryExt.Service
             }
         }
 
-        public Ufida.T.UIP.Base.ExceptionHandler.SearchPlanInfo GetCurrentSearchPlan(string p0, object normal)
+        public SearchPlanInfo GetCurrentSearchPlan(string p0, object normal)
         {
             throw new NotImplementedException();
         }

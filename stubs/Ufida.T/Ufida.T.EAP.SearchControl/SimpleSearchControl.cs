@@ -20,9 +20,12 @@ namespace Ufida.T.EAP.SearchControl
         public int LayoutColumns { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit ControlWidth { get; set; }
 
+        public System.Web.UI.AttributeCollection Attributes { get; } = new System.Web.UI.AttributeCollection(new System.Web.UI.StateBag());
+
         public void AddStyle(string p0)
         {
-            throw new NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
         public event EventHandler AfterBindSearchPlan;
@@ -41,9 +44,13 @@ namespace Ufida.T.EAP.SearchControl
             throw new NotImplementedException();
         }
 
+        /// <summary>Binds the control's search plan (none is kept here) and tells those that wait for it.</summary>
         public void LoadSearchPlan()
         {
-            throw new NotImplementedException();
+            if (AfterBindSearchPlan != null)
+            {
+                AfterBindSearchPlan(this, EventArgs.Empty);
+            }
         }
 
         public void SetAsCurrentPlan()

@@ -17,5 +17,18 @@ namespace Ufida.T.EAP.SystemObject.TongGrid
         {
             throw new System.NotImplementedException();
         }
+
+        public bool AllowAdd { get; set; }
+        public bool AllowCopyNew { get; set; }
+        public bool AllowDelete { get; set; }
+        public bool AllowInsert { get; set; }
+        public int EmptyRowCount { get; set; }
+        public string OnEnterRow { get; set; }
+        public string OnRefCboClick { get; set; }
+
+        public void SetFieldValue(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -66,5 +66,8 @@ namespace Ufida.T.EAP.SystemObject
         }
 
         public System.Collections.Generic.List<dynamic> Expression { get; set; }
+
+        public string DropDownWhere { get; set; }
+        public string RefWhere { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Ufida.T.EAP.SystemObject.TableInfo, a voucher table's layout (its columns), which no part holds.
 namespace Ufida.T.EAP.SystemObject
 {
-    public class TableInfo
+    public class TableInfo : Ufida.T.EAP.Domains.DTO
     {
         public System.Collections.Generic.List<dynamic> ColumnGroups { get; set; }
         public System.Collections.Generic.List<dynamic> Columns { get; set; }

@@ -60,5 +60,8 @@ namespace Ufida.T.EAP.SystemObject
         }
 
         public System.Collections.Generic.IList<Ufida.T.EAP.WebController.WebControlInfo> WebControls { get; set; }
+
+        public string OnRefChanged { get; set; }
+        public string OnRefClick { get; set; }
     }
 }

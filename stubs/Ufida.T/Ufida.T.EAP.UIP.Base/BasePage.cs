@@ -6,19 +6,41 @@ namespace Ufida.T.EAP.UIP.Base
         public dynamic BorderStyle { get; set; }
         public dynamic HttpGetter { get; set; }
 
+        /// <summary>The pages' cache: values by a name and a key, kept across requests (an import's result for the page that polls for it).</summary>
+        private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>> cache =
+            new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>>();
+
         public void RemoveCache(string cacheNameKey, string p1, bool p2)
         {
-            throw new System.NotImplementedException();
+            lock (cache)
+            {
+                System.Collections.Generic.Dictionary<string, object> values;
+                if (cache.TryGetValue(cacheNameKey, out values))
+                {
+                    values.Remove(p1);
+                }
+            }
         }
 
         public void RemoveCache(string _cacheDataKey, bool p1)
         {
-            throw new System.NotImplementedException();
+            lock (cache)
+            {
+                cache.Remove(_cacheDataKey);
+            }
         }
 
         public void SetCache(string _cacheDataKey, string _cacheDataKey2, object p2, bool p3)
         {
-            throw new System.NotImplementedException();
+            lock (cache)
+            {
+                System.Collections.Generic.Dictionary<string, object> values;
+                if (!cache.TryGetValue(_cacheDataKey, out values))
+                {
+                    cache[_cacheDataKey] = values = new System.Collections.Generic.Dictionary<string, object>();
+                }
+                values[_cacheDataKey2] = p2;
+            }
         }
 
         public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<dynamic> p0)
@@ -26,20 +48,30 @@ namespace Ufida.T.EAP.UIP.Base
             return base.ProcessPostData(p0);
         }
 
+        /// <summary>Registers the platform controls' style sheet on the page.</summary>
         public void RegCtlCss(object p0)
         {
-            throw new System.NotImplementedException();
+            var page = p0 as System.Web.UI.Page;
+            if (page != null)
+            {
+                page.ClientScript.RegisterClientScriptBlock(typeof(BasePage), "CtlCss",
+                    "<link rel=\"stylesheet\" type=\"text/css\" href=\"" + System.Web.VirtualPathUtility.ToAbsolute("~/Themes/Default/Controls.css") + "\" />", false);
+            }
         }
 
         public object GetCache(string _cacheDataKey, string _cacheDataKey2, bool p2)
         {
-            throw new System.NotImplementedException();
+            lock (cache)
+            {
+                System.Collections.Generic.Dictionary<string, object> values;
+                object value;
+                return cache.TryGetValue(_cacheDataKey, out values) && values.TryGetValue(_cacheDataKey2, out value) ? value : null;
+            }
         }
 
         public dynamic VoucherType { get; set; }
         public dynamic ArticleType { get; set; }
 
-        public dynamic HtmlTextWriterStyle { get; set; }
 
         public dynamic Aop { get; set; }
         public dynamic CacheInstance { get; set; }
@@ -68,5 +100,7 @@ namespace Ufida.T.EAP.UIP.Base
         }
 
         public dynamic ScrollBars { get; set; }
+
+        public dynamic EnumEditState { get; set; }
     }
 }

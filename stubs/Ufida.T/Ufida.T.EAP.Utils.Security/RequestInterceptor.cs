@@ -11,14 +11,15 @@ namespace Ufida.T.EAP.Utils.Security
             return !string.IsNullOrEmpty(value) && Regex.IsMatch(value, @"^[\w\-\.@]+$");
         }
 
+        /// <summary>The text that a client sent encoded as Base64 in the given encoding.</summary>
         public static string Base64Decode(string sValue, System.Text.Encoding uTF8)
         {
-            throw new System.NotImplementedException();
+            return uTF8.GetString(System.Convert.FromBase64String(sValue));
         }
 
         public static string Base64Decode(string defprinter)
         {
-            throw new System.NotImplementedException();
+            return Base64Decode(defprinter, System.Text.Encoding.UTF8);
         }
     }
 }

@@ -11,6 +11,7 @@ namespace Ufida.T.EAP.VCache
         L,
         GlobalLong,
         Default,
-        WebSession
+        WebSession,
+        L1
     }
 }

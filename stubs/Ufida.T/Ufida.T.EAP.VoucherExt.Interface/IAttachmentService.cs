@@ -12,5 +12,33 @@ namespace Ufida.T.EAP.VoucherExt.Interface
         bool IsPublishCloud();
 
         void OuterAttachmentCollaborate(string p0, string p1, string voucherID, System.Collections.Generic.List<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> attachmentInfos);
+
+        int DeleteAttachment(object delIdList);
+
+        bool IsNewAddOrDel(string hfNewCellIdValue);
+
+        void Copy(string hfDetailIdValue, string hfNewCellIdValue, System.Collections.Generic.List<string> delIdList);
+
+        int UpdateAttStatus(System.Collections.Generic.List<string> delIdList);
+
+        System.Collections.Generic.IList<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> GetAttachmentListByAssociateID(string value);
+
+        Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo GetAttachment(string id);
+
+        object CreateFileContentStream(Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo att, bool p1);
+
+        int ReadFileContent(object streamID, byte[] buffer, int p2, int bufferLength);
+
+        void UpdateDownloadCount(object p0);
+
+        void CloseFileContentStream(object streamID);
+
+        void UpdateViewCount(object p0);
+
+        byte[] GetAttachmentFileContent(object p0);
+
+        void UploadAttachment(Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo att);
+
+        void WriteFileContent(object streamID, byte[] buffer, int p2, int size);
     }
 }

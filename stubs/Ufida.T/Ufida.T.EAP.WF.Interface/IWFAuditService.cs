@@ -12,7 +12,7 @@ namespace Ufida.T.EAP.WF.Interface
 
         IList<Ufida.T.EAP.WF.DTO.WFAuditLog> GetWFAuditLogs_All(string bizCode, string dtoID);
 
-        List<dynamic> GetUnHandledWFTasks(string bizCode, string dtoID);
+        IList<Ufida.T.EAP.Aop.WFTask> GetUnHandledWFTasks(string bizCode, string dtoID);
 
         bool IsEnableWF(string bizCode);
 
@@ -24,9 +24,9 @@ namespace Ufida.T.EAP.WF.Interface
 
         IList<Ufida.T.EAP.Aop.WFTask> GetInProcessUnHandledWFTasks(string bizCode);
 
-        int GetNextAvailableNodeCount(string bizCode, string entityID, object tmpAction);
+        int GetNextAvailableNodeCount(string bizCode, string entityID, Ufida.T.EAP.WF.DTO.WFAuditAction tmpAction);
 
-        dynamic GetNextAvailableNode(string bizCode, string entityID, object tmpAction);
+        IList<Ufida.T.EAP.WF.DTO.WFUserSelNodeInfo> GetNextAvailableNode(string bizCode, string entityID, Ufida.T.EAP.WF.DTO.WFAuditAction tmpAction);
 
         bool CheckHasUnHandledWFTasksByUserID(string userId);
 

@@ -3,15 +3,15 @@ using System;
 
 namespace Ufida.T.EAP.WebAssist.SearchControl
 {
-    public class ReportSearchControl
+    public class ReportSearchControl : System.Web.UI.WebControls.WebControl
     {
-        public string ID { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
 
         public void AddStyle(string p0)
         {
-            throw new NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
     }
 }

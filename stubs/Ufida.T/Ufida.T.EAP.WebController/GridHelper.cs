@@ -26,5 +26,12 @@ namespace Ufida.T.EAP.WebController
         {
             throw new NotImplementedException();
         }
+
+        public GridHelper(global::Lanmeria.EAP.TSystem.Web.UI.Control gridContainer, string tableTemplateName, string businessCode)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.WebControls.Grid.TongGrid TongGrid { get; set; }
     }
 }

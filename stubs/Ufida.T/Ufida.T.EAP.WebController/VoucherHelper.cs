@@ -66,5 +66,12 @@ namespace Ufida.T.EAP.WebController
         {
             throw new NotImplementedException();
         }
+
+        public dynamic EditState { get; set; }
+
+        public void LoadVoucher(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -25,6 +25,8 @@ namespace Ufida.T.EAP.WebControls.Grid
         public string OnClientClick { get; set; }
         public bool AllowSorting { get; set; }
         public string ColumnType { get; set; }
+        public int MaxLength { get; set; }
+        public string UserPrompt { get; set; }
 
 
         public dynamic Fluent(System.Action<dynamic> p0)

@@ -6,6 +6,7 @@ namespace Ufida.T.EAP.WebControls.Grid
     public class TextBoxColumn : TongColumn
     {
         public bool AllowZero { get; set; }
+        public bool AllowEdit { get; set; }
         public string MaxValue { get; set; }
         public string MinValue { get; set; }
         public string Name { get; set; }

@@ -58,5 +58,8 @@ namespace Ufida.T.EAP.WebControls.Grid
         public string RefLinkField { get; set; }
         public string Title { get; set; }
         public bool AllowSorting { get; set; }
+
+        public int MaxLength { get; set; }
+        public string Format { get; set; }
     }
 }

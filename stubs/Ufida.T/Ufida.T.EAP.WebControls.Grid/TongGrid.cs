@@ -191,7 +191,8 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         public void AddStyle(string p0)
         {
-            throw new NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
         public void AddColumn(object colSelect)
@@ -233,5 +234,8 @@ namespace Ufida.T.EAP.WebControls.Grid
         public int RowCount { get; set; }
         public string OnRefClick { get; set; }
         public int TabIndex { get; set; }
+
+        public bool AllowCopy { get; set; }
+        public string OnRowCopied { get; set; }
     }
 }

@@ -3,8 +3,7 @@ using System;
 
 namespace Ufida.T.EAP.WebControls
 {
-    public class Calculator
+    public class Calculator : System.Web.UI.WebControls.WebControl
     {
-        public string ID { get; set; }
     }
 }

@@ -18,9 +18,12 @@ namespace Ufida.T.EAP.WebControls
         public string RefControlID { get; set; }
         public bool AutoLoadData { get; set; }
 
+        public System.Web.UI.AttributeCollection Attributes { get; } = new System.Web.UI.AttributeCollection(new System.Web.UI.StateBag());
+
         public void AddStyle(string p0)
         {
-            throw new NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
     }
 }

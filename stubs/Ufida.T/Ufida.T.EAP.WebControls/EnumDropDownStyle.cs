@@ -7,6 +7,7 @@ namespace Ufida.T.EAP.WebControls
         ComboBox,
         Combination,
         Floatable,
-        None
+        None,
+        日志样式
     }
 }

@@ -11,11 +11,26 @@ namespace Ufida.T.EAP.WebControls
         }
 
         public int SelectedIndex { get; set; }
-        public System.Collections.Generic.List<dynamic> PageViews { get; set; }
+        /// <summary>The pages that it holds, rendered inside it in order.</summary>
+        public System.Collections.Generic.List<dynamic> PageViews { get; set; } = new System.Collections.Generic.List<dynamic>();
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            base.RenderContents(writer);
+            foreach (object item in PageViews)
+            {
+                Control control = item as Control;
+                if (control != null)
+                {
+                    control.RenderControl(writer);
+                }
+            }
+        }
 
         public void AddStyle(string p0)
         {
-            throw new System.NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
         public bool MustRenderHtml { get; set; }

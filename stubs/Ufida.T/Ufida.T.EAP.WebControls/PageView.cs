@@ -12,7 +12,8 @@ namespace Ufida.T.EAP.WebControls
 
         public void AddStyle(string p0)
         {
-            throw new System.NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
         public bool Selected { get; set; }

@@ -10,7 +10,21 @@ namespace Ufida.T.EAP.WebControls
         {
         }
 
-        public System.Collections.Generic.List<dynamic> Tabs { get; set; }
+        /// <summary>The tabs that it holds, rendered inside it in order.</summary>
+        public System.Collections.Generic.List<dynamic> Tabs { get; set; } = new System.Collections.Generic.List<dynamic>();
+
+        protected override void RenderContents(HtmlTextWriter writer)
+        {
+            base.RenderContents(writer);
+            foreach (object item in Tabs)
+            {
+                Control control = item as Control;
+                if (control != null)
+                {
+                    control.RenderControl(writer);
+                }
+            }
+        }
         public bool MustRenderHtml { get; set; }
         public string Skin { get; set; }
         public string MultiPageID { get; set; }
@@ -23,9 +37,12 @@ namespace Ufida.T.EAP.WebControls
 
         public void AddStyle(string p0)
         {
-            throw new System.NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
         public bool ClickSelectedTab { get; set; }
+
+        public dynamic SelectedTab { get; set; }
     }
 }

@@ -3,11 +3,10 @@ using System;
 
 namespace Ufida.T.GL.UIP.AI
 {
-    public class BaseManualFivePage
+    public class BaseManualFivePage : global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
         protected virtual void CollectControls()
         {
-            throw new NotImplementedException();
         }
     }
 }

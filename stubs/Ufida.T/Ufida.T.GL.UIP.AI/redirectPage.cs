@@ -3,21 +3,10 @@ using System;
 
 namespace Ufida.T.GL.UIP.AI
 {
-    public class redirectPage
+    public class redirectPage : global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
         protected virtual void CollectControls()
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Ufida.T.MP.BP.MRP.DAO
         };
 
         private static readonly Dictionary<string, WorkTables> runs = new Dictionary<string, WorkTables>();
-        private readonly string key;
+        private string key;
 
         public MrpPraDistibuteDAO()
         {
@@ -111,6 +111,9 @@ namespace Ufida.T.MP.BP.MRP.DAO
             foreach (string code in level.OrderBy(l => l.Value).Select(l => l.Key))
             {
                 tables.Lines.Add(new InventoryLine { InventoryCode = code, InventoryName = code });
+                // The item's archive: made where it has a BOM, else bought.
+                bool made = bom.Any(b => b.Parent == code);
+                new Ufida.T.EAP.Domains.NewDTOPersister().SaveMultilayer(new Ufida.T.AA.DTO.InventoryDTO { ID = InventoryId(code), Code = code, Name = code, IsMadeSelf = made, IsPurchase = !made });
             }
             return tables;
         }
@@ -121,7 +124,7 @@ namespace Ufida.T.MP.BP.MRP.DAO
             return new OpeationSku
             {
                 ID = id,
-                IdInventory = code,
+                IdInventory = InventoryId(code),
                 IdSku = code,
                 IdComputeVoucher = 1,
                 IdSourceDetailId = id,
@@ -138,9 +141,20 @@ namespace Ufida.T.MP.BP.MRP.DAO
             };
         }
 
+        /// <summary>The inventory's ID: a number that its code gives.</summary>
+        public static int InventoryId(string code)
+        {
+            int id = 17;
+            foreach (char c in code)
+            {
+                id = unchecked(id * 31 + c);
+            }
+            return id & 0x7fffffff;
+        }
+
         private static void Expand(WorkTables tables, OpeationSku osku, int depth, Dictionary<string, int> level, IList<BomLine> bom, ref int id)
         {
-            string code = Convert.ToString(osku.IdInventory);
+            string code = Convert.ToString(osku.IdSku);
             int known;
             level[code] = level.TryGetValue(code, out known) ? Math.Max(known, depth) : depth;
             List<OpeationSku> list;
@@ -164,9 +178,11 @@ namespace Ufida.T.MP.BP.MRP.DAO
             return Run.Lines.Select(l => new InventoryLine { InventoryCode = l.InventoryCode, InventoryName = l.InventoryName }).ToList();
         }
 
+        /// <summary>The user's lines of the voucher type; this DAO's later calls read the same run.</summary>
         public List<InventoryLine> QueryInventoryLines(string idUser, string voucherTypeCode)
         {
-            return Tables(idUser, voucherTypeCode).Lines.ToList();
+            key = Key(idUser, voucherTypeCode);
+            return QueryInventoryLines();
         }
 
         public int CountByOsku()
@@ -197,7 +213,8 @@ namespace Ufida.T.MP.BP.MRP.DAO
 
         public List<OpeationSku> QueryOperationSkus(Sku sku, string idUser, string voucherTypeCode)
         {
-            return OperationSkus(Tables(idUser, voucherTypeCode), sku);
+            key = Key(idUser, voucherTypeCode);
+            return OperationSkus(Run, sku);
         }
 
         private static List<OpeationSku> OperationSkus(WorkTables tables, Sku sku)
@@ -239,7 +256,7 @@ namespace Ufida.T.MP.BP.MRP.DAO
             WorkTables tables = Run;
             foreach (OpeationSku osku in oskus.Where(o => o != null))
             {
-                List<OpeationSku> list = tables.Oskus[Convert.ToString(osku.IdInventory)];
+                List<OpeationSku> list = tables.Oskus[Convert.ToString(osku.IdSku)];
                 int index = list.FindIndex(o => Convert.ToString(o.ID) == Convert.ToString(osku.ID));
                 list[index] = osku;
             }

@@ -15,5 +15,10 @@ namespace Ufida.T.MP.DTO
         public object ID { get; set; }
         public dynamic BluePrint { get; set; }
         public dynamic TechRequirements { get; set; }
+
+        public dynamic Idmanufactureplant { get; set; }
+        public object Code { get; set; }
+        public object Name { get; set; }
+        public object Version { get; set; }
     }
 }

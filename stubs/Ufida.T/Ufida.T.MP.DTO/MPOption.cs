@@ -10,14 +10,17 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>The account set's price precision.</summary>
         public static dynamic GetUnitPriceDecimalDigits()
         {
-            throw new NotImplementedException();
+            return Ufida.T.SCM.Base.SCMFormat.GetPricePrecision();
         }
 
+        /// <summary>True where purchase prices include tax (the account option HasTaxOnPurchase is 1 or true).</summary>
         public static bool HasTaxOnPurchase(object idPartner)
         {
-            throw new NotImplementedException();
+            string value = Convert.ToString(Ufida.T.SCM.Base.SCMFormat.AccountOption("HasTaxOnPurchase"));
+            return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
         }
     }
 }

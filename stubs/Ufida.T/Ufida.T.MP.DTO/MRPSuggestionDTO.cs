@@ -47,10 +47,6 @@ namespace Ufida.T.MP.DTO
         public decimal? UnitExchangeRate { get; set; }
         public object Inventory { get; set; }
 
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
 
         public string GetDynamicFieldValue(string p0)
         {
@@ -62,10 +58,6 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
-        public void SetFieldValue(string field, object value)
-        {
-            throw new NotImplementedException();
-        }
 
         public object Clone()
         {

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
+using Ufida.T.SCM.DTO;
+
 namespace Ufida.T.MP.DTO
 {
     public class ManufactureReportDetailDTO : Ufida.T.EAP.Domains.DTO
@@ -188,10 +190,6 @@ namespace Ufida.T.MP.DTO
         public decimal? QualifiedQuantity2 { get; set; }
         public dynamic ProcessSubUnit { get; set; }
 
-        public dynamic GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
 
         public void SetDynamicFieldValue(string p0, string p1)
         {
@@ -208,10 +206,6 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
-        public void SetFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
 
         public void SetDynamicFieldValue(string p0, object snList)
         {

@@ -11,8 +11,12 @@ namespace Ufida.T.MP.DTO
 
         public MpCommonProcessDTO(string idUser, string voucherTypeCode)
         {
-            throw new NotImplementedException();
+            IdUser = idUser;
+            VoucherTypeCode = voucherTypeCode;
         }
+
+        public string IdUser { get; set; }
+        public string VoucherTypeCode { get; set; }
 
         public int StatusFlag { get; set; }
         public int Step { get; set; }

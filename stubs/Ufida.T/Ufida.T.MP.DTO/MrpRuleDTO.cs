@@ -18,5 +18,7 @@ namespace Ufida.T.MP.DTO
         public bool IsPartnerNotAllowNull { get; set; }
         public bool IsPhurchaseLots { get; set; }
         public bool IsRefetchLevelPrice { get; set; }
+
+        public string IdUser { get; set; }
     }
 }

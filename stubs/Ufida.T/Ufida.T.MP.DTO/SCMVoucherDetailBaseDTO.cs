@@ -16,14 +16,6 @@ namespace Ufida.T.MP.DTO
         public decimal? ChangeRate { get; set; }
         public decimal? UnitExchangeRate { get; set; }
 
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
 
-        public void SetFieldValue(string p0, decimal? nativePrice)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -16,6 +16,10 @@ namespace Ufida.T.MP.DTO
         Manufactor,
         ManuFactSchedule,
         AssignApply,
-        KanbanSaleOrder
+        KanbanSaleOrder,
+        Order,
+        Maker,
+        Stock,
+        PurchaseRequisition
     }
 }

@@ -8,5 +8,7 @@ namespace Ufida.T.OM.Interface
         void HighestPriceControlForGZQ(Ufida.T.EAP.Domains.DTO dto);
 
         void HighestPriceControl(Ufida.T.EAP.Domains.DTO dto, out Ufida.T.EAP.Data.UFTable rtnTable, out string sRtn);
+
+        bool VerfiyHighestPricePassWord(string password);
     }
 }

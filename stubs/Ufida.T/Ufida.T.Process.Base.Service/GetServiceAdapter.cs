@@ -5,7 +5,7 @@ namespace Ufida.T.Process.Base.Service
 {
     public class GetServiceAdapter
     {
-        public dynamic IEnumService { get; set; }
+        public dynamic IEnumService { get { return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>(); } }
         public dynamic OMCommService { get; set; }
         public dynamic IOMPriceStrategy { get; set; }
         public dynamic IDepartmentService { get; set; }

@@ -6,7 +6,7 @@ namespace Ufida.T.SA.BE.FutureGrossProfitVoucher
 {
     public class FutureGrossProfitVoucher
     {
-        public int Account { get; set; }
+        public decimal? Account { get; set; }
         public dynamic SourceVoucherCode { get; set; }
         public dynamic CostMode { get; set; }
         public List<dynamic> FutureGrossProfitVoucherDetails { get; set; }

@@ -7,8 +7,8 @@ namespace Ufida.T.SA.BE.FutureGrossProfitVoucher
     {
         public dynamic Inventory { get; set; }
         public decimal? Quantity { get; set; }
-        public dynamic DiscountAccount { get; set; }
+        public decimal? DiscountAccount { get; set; }
         public decimal? CostAccount { get; set; }
-        public int? Account { get; set; }
+        public decimal? Account { get; set; }
     }
 }

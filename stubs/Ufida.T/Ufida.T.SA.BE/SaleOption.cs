@@ -6,7 +6,7 @@ namespace Ufida.T.SA.BE
 {
     public class SaleOption
     {
-        public static object SystemInuseDate { get; set; }
+        public static DateTime SystemInuseDate { get; set; }
         public static dynamic IsValidateOrigPrice { get; set; }
         public static dynamic IsValidateUserdefdecm { get; set; }
         public static dynamic OrderUsingQuantityControlTime { get; set; }
@@ -31,9 +31,12 @@ namespace Ufida.T.SA.BE
             throw new NotImplementedException();
         }
 
+        /// <summary>The option whether lines from the online shop connector fall under the lowest price control (off until set).</summary>
+        public static bool DSTNeedLowestPriceControl { get; set; }
+
         public static bool IsDSTNeedLowestPriceControl()
         {
-            throw new NotImplementedException();
+            return DSTNeedLowestPriceControl;
         }
 
         public static bool IsAmountBySaleDelivery()

@@ -9,7 +9,7 @@ namespace Ufida.T.SA.DTO.Credit
         public object VoucherID { get; set; }
         public int CreditQuote { get; set; }
         public object DataSource { get; set; }
-        public object VoucherDate { get; set; }
+        public DateTime VoucherDate { get; set; }
         public string ControlCreditIsContinue { get; set; }
     }
 }

@@ -12,14 +12,14 @@ namespace Ufida.T.SA.DTO
         public decimal? OrderUnOutAmountForAudit { get; set; }
         public decimal? OutUnSettleAmount { get; set; }
         public decimal? OutUnSettleAmountForAudit { get; set; }
-        public int SaleSettleAmount { get; set; }
-        public int SaleSettleAmountForAudit { get; set; }
-        public decimal ReceiveUnCancelAmount { get; set; }
+        public decimal? SaleSettleAmount { get; set; }
+        public decimal? SaleSettleAmountForAudit { get; set; }
+        public decimal? ReceiveUnCancelAmount { get; set; }
         public decimal? ReceiveUnCancelAmountForAudit { get; set; }
-        public int IncomeUnSettleAmount { get; set; }
-        public int IncomeUnSettleAmountForAudit { get; set; }
-        public int ExpenseSettleAmount { get; set; }
-        public int ExpenseSettleAmountForAudit { get; set; }
+        public decimal? IncomeUnSettleAmount { get; set; }
+        public decimal? IncomeUnSettleAmountForAudit { get; set; }
+        public decimal? ExpenseSettleAmount { get; set; }
+        public decimal? ExpenseSettleAmountForAudit { get; set; }
         public decimal? RetailOrderSettleAmount { get; set; }
         public decimal? RetailOrderSettleAmountForAudit { get; set; }
         public DateTime Updated { get; set; }

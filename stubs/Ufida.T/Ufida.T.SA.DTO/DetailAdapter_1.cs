@@ -5,8 +5,8 @@ namespace Ufida.T.SA.DTO
 {
     public class DetailAdapter<T>
     {
-        public int OrigTaxPrice { get; set; }
-        public int OrigDiscountPrice { get; set; }
+        public decimal? OrigTaxPrice { get; set; }
+        public decimal? OrigDiscountPrice { get; set; }
         public bool TaxFlag { get; set; }
     }
 }

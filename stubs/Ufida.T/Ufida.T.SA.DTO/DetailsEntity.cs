@@ -9,9 +9,9 @@ namespace Ufida.T.SA.DTO
     {
         public string DetailID { get; set; }
         public dynamic IsScanInv { get; set; }
-        public decimal Quantity2 { get; set; }
+        public decimal? Quantity2 { get; set; }
         public int InventoryID { get; set; }
-        public int Amount { get; set; }
+        public decimal? Amount { get; set; }
         public dynamic Price { get; set; }
         public List<List<object>> FreeItems { get; set; }
         public dynamic CustomItems { get; set; }
@@ -19,12 +19,12 @@ namespace Ufida.T.SA.DTO
         public dynamic InventoryBarCode { get; set; }
         public dynamic Idproject { get; set; }
         public string WarehouseID { get; set; }
-        public int Quantity { get; set; }
+        public decimal? Quantity { get; set; }
         public decimal? OrigPrice { get; set; }
         public bool IsPresent { get; set; }
         public dynamic UnitID { get; set; }
         public dynamic DetailMemo { get; set; }
-        public int PriceStrategyTypeId { get; set; }
+        public decimal? PriceStrategyTypeId { get; set; }
         public dynamic IsPromotionPresent { get; set; }
         public dynamic PromotionSingleVoucherID { get; set; }
         public DataTable PromotionPresentTypeID { get; set; }

@@ -5,6 +5,8 @@ namespace Ufida.T.SA.DTO
 {
     public interface IOrderShareVoucherInfo
     {
+        System.Collections.Generic.IList<string> TemplateInfo { set; }
+
         Ufida.T.SA.DTO.MB.MBState FindInfo(SaleOrderDTO saleOrderDTO);
     }
 }

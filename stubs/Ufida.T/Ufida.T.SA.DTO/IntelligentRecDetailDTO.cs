@@ -14,11 +14,5 @@ namespace Ufida.T.SA.DTO
         public int IdInventory { get; set; }
         public int Idunit { get; set; }
         public bool IsVoucherGenerate { get; set; }
-        public dynamic ID { get; set; }
-
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -5,11 +5,11 @@ namespace Ufida.T.SA.DTO
 {
     public class MBCustomerDebtStatement
     {
-        public object VoucherDate { get; set; }
+        public DateTime VoucherDate { get; set; }
         public object VoucherCode { get; set; }
-        public object RorigAmount { get; set; }
+        public decimal? RorigAmount { get; set; }
         public string CurrencyName { get; set; }
-        public object SaleAmount { get; set; }
-        public object ReceivablesDate { get; set; }
+        public decimal? SaleAmount { get; set; }
+        public DateTime ReceivablesDate { get; set; }
     }
 }

@@ -6,9 +6,9 @@ namespace Ufida.T.SA.DTO
     public class PriceParamEntity
     {
         public bool PromotionKey { get; set; }
-        public decimal Quantity { get; set; }
+        public decimal? Quantity { get; set; }
         public string PromotionSingleGroupID { get; set; }
-        public decimal DiscountValue { get; set; }
+        public decimal? DiscountValue { get; set; }
         public string InventoryID { get; set; }
         public string UnitID { get; set; }
         public dynamic WarehouseID { get; set; }

@@ -9,7 +9,7 @@ namespace Ufida.T.SA.DTO
         public string SaleOrderID { get; set; }
         public dynamic BeginDate { get; set; }
         public DateTime EndDate { get; set; }
-        public int? PrepayAmount { get; set; }
-        public int? SettleAmount { get; set; }
+        public decimal? PrepayAmount { get; set; }
+        public decimal? SettleAmount { get; set; }
     }
 }

@@ -12,8 +12,12 @@ namespace Ufida.T.SA.DTO
 
         public SAProcess(SADTO dto, string voucherTypeCode)
         {
-            throw new NotImplementedException();
+            Dto = dto;
+            VoucherTypeCode = voucherTypeCode;
         }
+
+        /// <summary>The voucher that the process fills.</summary>
+        protected SADTO Dto { get; set; }
 
         public dynamic VoucherSettleState { get; set; }
         public string VoucherTypeCode { get; set; }

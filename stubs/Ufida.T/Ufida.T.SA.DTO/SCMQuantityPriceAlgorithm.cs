@@ -9,7 +9,12 @@ namespace Ufida.T.SA.DTO
         {
         }
 
-        public SCMQuantityPriceAlgorithm(Dto dto, string voucherTypeCode, object p2, object p3)
+        public SCMQuantityPriceAlgorithm(Ufida.T.EAP.Domains.DTO dto, string voucherTypeCode, Func<Ufida.T.EAP.Domains.DTO, System.Collections.IEnumerable> p2, Func<dynamic, dynamic> p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Algorithm()
         {
             throw new NotImplementedException();
         }

@@ -5,39 +5,30 @@ namespace Ufida.T.SA.DTO
 {
     public class SaDetailDTO : Ufida.T.EAP.Domains.DTO
     {
+        public object IdPromotion { get; set; }
+        public new System.Collections.Generic.List<string> ChangedProperty { get; set; }
         public decimal? TaxRate { get; set; }
         public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
-        public object Idinventory { get; set; }
+        public int Idinventory { get; set; }
         public Ufida.T.AA.DTO.UnitDTO Unit2 { get; set; }
         public Ufida.T.AA.DTO.UnitDTO Unit { get; set; }
         public object Idunit2 { get; set; }
-        public object Idunit { get; set; }
+        public int Idunit { get; set; }
         public string CompositionQuantity { get; set; }
         public decimal? UnitExchangeRate { get; set; }
-        public dynamic Quantity2 { get; set; }
-        public dynamic DiscountPrice { get; set; }
-        public dynamic TaxPrice { get; set; }
-        public dynamic OrigDiscountPrice { get; set; }
-        public dynamic OrigTaxPrice { get; set; }
+        public decimal? Quantity2 { get; set; }
+        public decimal? DiscountPrice { get; set; }
+        public decimal? TaxPrice { get; set; }
+        public decimal? OrigDiscountPrice { get; set; }
+        public decimal? OrigTaxPrice { get; set; }
         public bool IsPresent { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public decimal? Quantity { get; set; }
-        public dynamic OrigPrice { get; set; }
-        public int DiscountRate { get; set; }
+        public decimal? OrigPrice { get; set; }
+        public decimal? DiscountRate { get; set; }
         public dynamic CostPriceGetType { get; set; }
         public DateTime ProductionDate { get; set; }
         public DateTime ExpiryDate { get; set; }
-        public dynamic ID { get; set; }
-        public dynamic Code { get; set; }
-
-        public void SetFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
+        public string Code { get; set; }
     }
 }

@@ -8,5 +8,10 @@ namespace Ufida.T.SA.DTO
         public bool IsPassed { get; set; }
         public string ErrorMessage { get; set; }
         public ControlMode ControlMode { get; set; }
+
+        public dynamic GetDynamicFieldValue(string p0)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

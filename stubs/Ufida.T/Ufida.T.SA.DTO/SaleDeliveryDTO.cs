@@ -9,7 +9,7 @@ namespace Ufida.T.SA.DTO
         public List<SaleDeliveryDetailDTO> SaleDeliveryDetails { get; set; }
 
         public List<dynamic> DynamicPropertyKeys { get; set; }
-        public decimal DiscountRate { get; set; }
+        public decimal? DiscountRate { get; set; }
         public Ufida.T.AA.DTO.BusiTypeDTO BusinessType { get; set; }
         public Ufida.T.EAP.Domains.EnumItem InvoiceType { get; set; }
         public List<dynamic> DynamicPropertyValues { get; set; }
@@ -22,7 +22,7 @@ namespace Ufida.T.SA.DTO
         public string Idwarehouse { get; set; }
         public dynamic Warehouse { get; set; }
         public bool IsModifiedCode { get; set; }
-        public object VoucherDate { get; set; }
+        public DateTime VoucherDate { get; set; }
         public string Address { get; set; }
         public string LinkMan { get; set; }
         public string ContactPhone { get; set; }
@@ -33,11 +33,11 @@ namespace Ufida.T.SA.DTO
         public object IdsettleCustomer { get; set; }
         public bool IsCounteractDelivery { get; set; }
         public bool HasRecordCredit { get; set; }
-        public decimal OrigPreReceiveAmount { get; set; }
+        public decimal? OrigPreReceiveAmount { get; set; }
         public object Idclerk { get; set; }
         public Ufida.T.AA.DTO.PersonDTO Clerk { get; set; }
         public decimal? OrigSettleAmount { get; set; }
-        public int? OrigAllowances { get; set; }
+        public decimal? OrigAllowances { get; set; }
         public dynamic VoucherState { get; set; }
         public string Auditor { get; set; }
         public DateTime AuditedDate { get; set; }
@@ -52,9 +52,9 @@ namespace Ufida.T.SA.DTO
         public string VehiclesName { get; set; }
         public Ufida.T.AA.DTO.TruckDTO TransVehicle { get; set; }
         public string TransDocNo { get; set; }
-        public decimal OrigTaxAmount { get; set; }
+        public decimal? OrigTaxAmount { get; set; }
         public dynamic IsSaleOut { get; set; }
-        public int OrigAmount { get; set; }
+        public decimal? OrigAmount { get; set; }
         public dynamic DeliveryCode { get; set; }
         public dynamic LogisticsNetwork { get; set; }
         public object IdLogisticsNetwork { get; set; }
@@ -81,7 +81,7 @@ namespace Ufida.T.SA.DTO
         public List<dynamic> SaleDeliveryPreReceives { get; set; }
         public dynamic IdMember { get; set; }
         public dynamic Member { get; set; }
-        public decimal ThisBalanceIntegral { get; set; }
+        public decimal? ThisBalanceIntegral { get; set; }
         public object IdCollaborateUpVoucher { get; set; }
         public bool IsDstRDDelivery { get; set; }
         public bool IsDistributionBlueGenRed { get; set; }
@@ -104,7 +104,7 @@ namespace Ufida.T.SA.DTO
         public Ufida.T.AA.DTO.DepartmentDTO Department { get; set; }
         public object Iddepartment { get; set; }
         public dynamic Memo { get; set; }
-        public int? PreReceiveAmount { get; set; }
+        public decimal? PreReceiveAmount { get; set; }
         public decimal? SettleAmount { get; set; }
         public string ExternalCode { get; set; }
         public string FailSaleOutReason { get; set; }

@@ -7,22 +7,15 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleDeliveryDetailDTO : SaDetailDTO
     {
-        public decimal? OrigTaxPrice { get; set; }
-        public int OrigTaxAmount { get; set; }
-        public int OrigDiscountAmount { get; set; }
-        public int OrigTax { get; set; }
-        public decimal? OrigDiscountPrice { get; set; }
-        public decimal? DiscountPrice { get; set; }
-        public decimal? TaxPrice { get; set; }
-        public int DiscountAmount { get; set; }
-        public int Tax { get; set; }
+        public decimal? OrigTaxAmount { get; set; }
+        public decimal? OrigDiscountAmount { get; set; }
+        public decimal? OrigTax { get; set; }
+        public decimal? DiscountAmount { get; set; }
+        public decimal? Tax { get; set; }
         public decimal? TaxAmount { get; set; }
-        public decimal Discount { get; set; }
-        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
-        public dynamic Idunit { get; set; }
+        public decimal? Discount { get; set; }
         public decimal? RetailPrice { get; set; }
         public string Idwarehouse { get; set; }
-        public int Idinventory { get; set; }
         public Ufida.T.AA.DTO.WarehouseDTO Warehouse { get; set; }
         public dynamic BaseUnit { get; set; }
         public dynamic IdbaseUnit { get; set; }
@@ -30,17 +23,10 @@ namespace Ufida.T.SA.DTO
         public dynamic SubUnit { get; set; }
         public dynamic IdsubUnit { get; set; }
         public dynamic SubQuantity { get; set; }
-        public Ufida.T.AA.DTO.UnitDTO Unit { get; set; }
         public dynamic SaleDelivery { get; set; }
         public string PartnerInventoryName { get; set; }
         public string PartnerInventoryCode { get; set; }
-        public int? UnitExchangeRate { get; set; }
-        public decimal? Quantity2 { get; set; }
-        public decimal? Quantity { get; set; }
-        public decimal? TaxRate { get; set; }
-        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public int SourceVoucherDetailId { get; set; }
-        public object ID { get; set; }
         public dynamic CounteractQuntity { get; set; }
         public dynamic InvoiceQuantity { get; set; }
         public dynamic SourceVoucherType { get; set; }
@@ -57,7 +43,6 @@ namespace Ufida.T.SA.DTO
         public string SerialNumbers { get; set; }
         public dynamic SNObject { get; set; }
         public dynamic Unit2 { get; set; }
-        public dynamic Idunit2 { get; set; }
         public dynamic DetailMemo { get; set; }
         public dynamic Project { get; set; }
         public dynamic Idproject { get; set; }
@@ -73,40 +58,22 @@ namespace Ufida.T.SA.DTO
         public DateTime? DeliveryDate { get; set; }
         public dynamic DataSource { get; set; }
         public bool TaxFlag { get; set; }
-        public object Batch { get; set; }
-        public bool IsPresent { get; set; }
-        public int Price { get; set; }
+        public string Batch { get; set; }
+        public decimal? Price { get; set; }
         public string PriceStrategyTypeId { get; set; }
         public string PriceStrategyTypeName { get; set; }
-        public int DiscountRate { get; set; }
-        public decimal OrigDiscount { get; set; }
+        public decimal? OrigDiscount { get; set; }
         public DataTable SaleDeliverySourceRelations { get; set; }
-        public string Code { get; set; }
         public dynamic RefundDifferenceFlag { get; set; }
         public dynamic IsSaleOut { get; set; }
-        public int DistributionQuantity { get; set; }
-        public int SaleOrderDetailId { get; set; }
+        public decimal? DistributionQuantity { get; set; }
+        public object SaleOrderDetailId { get; set; }
         public dynamic OrigInvoiceTaxAmount { get; set; }
         public string SaleOrderCode { get; set; }
         public int SaleOrderId { get; set; }
         public dynamic ChangeRate { get; set; }
         public dynamic IdsourceVoucherType { get; set; }
         public dynamic SourceVoucherCode { get; set; }
-
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public object GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetDynamicFieldValue(string p0, object wareHourse)
-        {
-            throw new NotImplementedException();
-        }
 
         public decimal? PreDiscountPrice { get; set; }
         public string PrePriceStrategyTypeId { get; set; }

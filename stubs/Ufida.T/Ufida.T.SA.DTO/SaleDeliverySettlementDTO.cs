@@ -15,7 +15,7 @@ namespace Ufida.T.SA.DTO
         public dynamic Ts { get; set; }
         public dynamic ID { get; set; }
         public decimal? OrigAmount { get; set; }
-        public int Amount { get; set; }
+        public decimal? Amount { get; set; }
         public dynamic ProjectAmount { get; set; }
         public dynamic OrigProjectAmount { get; set; }
         public dynamic IdsaleDeliveryDTO { get; set; }

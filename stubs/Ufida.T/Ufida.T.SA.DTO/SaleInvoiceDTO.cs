@@ -19,7 +19,7 @@ namespace Ufida.T.SA.DTO
         public bool HasRecordCredit { get; set; }
         public dynamic Idcurrency { get; set; }
         public dynamic OrigSettleAmount { get; set; }
-        public int ExchangeRate { get; set; }
+        public decimal? ExchangeRate { get; set; }
         public dynamic OrigPreReceiveAmount { get; set; }
         public dynamic OrigAllowances { get; set; }
         public dynamic Idclerk { get; set; }
@@ -31,7 +31,6 @@ namespace Ufida.T.SA.DTO
         public dynamic Warehouse { get; set; }
         public dynamic Idwarehouse { get; set; }
         public dynamic ReciveType { get; set; }
-        public dynamic Idcustomer { get; set; }
         public dynamic Iddepartment { get; set; }
         public object IdsourceVoucherType { get; set; }
         public dynamic SettleCustomer { get; set; }
@@ -39,9 +38,8 @@ namespace Ufida.T.SA.DTO
         public dynamic IsCancel { get; set; }
         public Ufida.T.EAP.Domains.EnumItem InvoiceType { get; set; }
         public dynamic Currency { get; set; }
-        public int DiscountRate { get; set; }
+        public decimal? DiscountRate { get; set; }
         public dynamic IdsettleCustomer { get; set; }
-        public dynamic Customer { get; set; }
 
         public string SaleInvoiceNo { get; set; }
     }

@@ -5,7 +5,7 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleInvoiceSettlementDTO
     {
-        public int OrigAmount { get; set; }
-        public decimal Amount { get; set; }
+        public decimal? OrigAmount { get; set; }
+        public decimal? Amount { get; set; }
     }
 }

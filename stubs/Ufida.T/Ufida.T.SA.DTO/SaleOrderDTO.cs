@@ -12,7 +12,6 @@ namespace Ufida.T.SA.DTO
         public bool HasRecordCredit { get; set; }
         public dynamic Idclerk { get; set; }
         public dynamic VoucherState { get; set; }
-        public object ID { get; set; }
         public dynamic LogisticsStatus { get; set; }
         public dynamic DistributionMode { get; set; }
         public string DriversName { get; set; }
@@ -21,9 +20,9 @@ namespace Ufida.T.SA.DTO
         public string VehiclesName { get; set; }
         public Ufida.T.AA.DTO.TruckDTO TransVehicle { get; set; }
         public string TransDocNo { get; set; }
-        public object VoucherDate { get; set; }
+        public DateTime VoucherDate { get; set; }
         public DateTime AuditedDate { get; set; }
-        public int OrigAmount { get; set; }
+        public decimal? OrigAmount { get; set; }
         public decimal? OrigTaxAmount { get; set; }
         public decimal? DiscountRate { get; set; }
         public LogisticsNetworkDTO LogisticsNetwork { get; set; }
@@ -36,10 +35,7 @@ namespace Ufida.T.SA.DTO
         public dynamic Idcurrency { get; set; }
         public string Idwarehouse { get; set; }
         public dynamic Warehouse { get; set; }
-        public dynamic Customer { get; set; }
-        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public bool IsModifiedCode { get; set; }
-        public object Idcustomer { get; set; }
         public string Address { get; set; }
         public string LinkMan { get; set; }
         public string ContactPhone { get; set; }
@@ -68,7 +64,6 @@ namespace Ufida.T.SA.DTO
         public DateTime DeliveryDate { get; set; }
         public string Memo { get; set; }
         public dynamic SourceVoucherType { get; set; }
-        public string Code { get; set; }
         public List<object> ChangedProperty { get; set; }
         public string SourceVoucherCode { get; set; }
         public dynamic IdReceiveWarehouse { get; set; }
@@ -108,7 +103,6 @@ namespace Ufida.T.SA.DTO
         public dynamic CloseDate { get; set; }
         public dynamic CollaborateState { get; set; }
         public dynamic DirectCallSource { get; set; }
-        public dynamic MarketingOrgan { get; set; }
         public dynamic Changer { get; set; }
         public DataTable ChangerId { get; set; }
         public dynamic ChangeDate { get; set; }
@@ -141,22 +135,7 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
-        public void SetFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetDynamicFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
         public List<SaleOrderDetailDTO> GetDetails()
-        {
-            throw new NotImplementedException();
-        }
-
-        public object GetFieldValue(string p0)
         {
             throw new NotImplementedException();
         }

@@ -13,7 +13,7 @@ namespace Ufida.T.SA.DTO
         public bool CustomerCreditSubmit { get; set; }
         public bool ClerkCreditSubmit { get; set; }
         public string SelNextNodeID { get; set; }
-        public decimal EarnestMoney { get; set; }
+        public decimal? EarnestMoney { get; set; }
         public dynamic IdsettleStyle { get; set; }
         public dynamic IdbankAccount { get; set; }
         public string VoucherDate { get; set; }
@@ -24,7 +24,7 @@ namespace Ufida.T.SA.DTO
         public string Idclerk { get; set; }
         public string Iddepartment { get; set; }
         public DateTime DeliveryDate { get; set; }
-        public int TotalAmount { get; set; }
+        public decimal? TotalAmount { get; set; }
         public string WarehouseID { get; set; }
         public List<DetailsEntity> Details { get; set; }
         public dynamic CustomItems { get; set; }

@@ -7,43 +7,30 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleOrderDetailDTO : SaDetailDTO
     {
-        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
-        public DataTable Idinventory { get; set; }
         public dynamic ExistingQuantity { get; set; }
         public dynamic AvailableQuantity { get; set; }
         public dynamic ExistingCompositionQuantity { get; set; }
         public dynamic AvailableCompositionQuantity { get; set; }
-        public object ID { get; set; }
         public SaleOrderDTO SaleOrder { get; set; }
-        public Ufida.T.AA.DTO.UnitDTO Unit { get; set; }
-        public int Quantity { get; set; }
         public List<dynamic> ChangedProperty { get; set; }
-        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
-        public int TaxAmount { get; set; }
-        public int? DeliveryQuantity { get; set; }
-        public int? SaleOutQuantity { get; set; }
+        public decimal? TaxAmount { get; set; }
+        public decimal? DeliveryQuantity { get; set; }
+        public decimal? SaleOutQuantity { get; set; }
         public bool IsClose { get; set; }
-        public decimal? TaxPrice { get; set; }
-        public int ExecutedQuantity { get; set; }
-        public int? OrigDiscountPrice { get; set; }
-        public decimal? OrigTaxPrice { get; set; }
-        public int OrigDiscountAmount { get; set; }
-        public int OrigTaxAmount { get; set; }
-        public dynamic Idunit { get; set; }
+        public decimal? ExecutedQuantity { get; set; }
+        public decimal? OrigDiscountAmount { get; set; }
+        public decimal? OrigTaxAmount { get; set; }
         public string Idwarehouse { get; set; }
         public dynamic Warehouse { get; set; }
-        public decimal? DiscountRate { get; set; }
-        public bool IsPresent { get; set; }
-        public decimal? OrigPrice { get; set; }
         public dynamic Price { get; set; }
-        public int PreDiscountPrice { get; set; }
+        public decimal? PreDiscountPrice { get; set; }
         public dynamic PrePriceStrategyTypeId { get; set; }
         public dynamic PreTaxPrice { get; set; }
         public dynamic DiscountPriceChange { get; set; }
         public dynamic TaxPriceChange { get; set; }
         public dynamic CostPrice { get; set; }
         public dynamic CostAmount { get; set; }
-        public int PriceStrategyTypeId { get; set; }
+        public decimal? PriceStrategyTypeId { get; set; }
         public dynamic LatestPOrigTaxPrice { get; set; }
         public dynamic LatestSaleOrigTaxPrice { get; set; }
         public dynamic LowestSalePrice { get; set; }
@@ -51,7 +38,6 @@ namespace Ufida.T.SA.DTO
         public dynamic Idproject { get; set; }
         public string Ts { get; set; }
         public dynamic InventoryBarCode { get; set; }
-        public dynamic Quantity2 { get; set; }
         public dynamic IdsaleOrderDTO { get; set; }
         public dynamic Idreceivewarehouse { get; set; }
         public dynamic DetailMemo { get; set; }
@@ -69,7 +55,6 @@ namespace Ufida.T.SA.DTO
         public dynamic PromotionPriceBatchType { get; set; }
         public dynamic PromotionSingleTypeID { get; set; }
         public dynamic PromotionSingleGroupID { get; set; }
-        public string Code { get; set; }
         public string PromotionPresentVoucherCode { get; set; }
         public string PromotionVoucherCodes { get; set; }
         public string PriceStrategySchemeIds { get; set; }
@@ -80,24 +65,21 @@ namespace Ufida.T.SA.DTO
         public dynamic SourceVoucherId { get; set; }
         public dynamic SaleOrderSourceRelations { get; set; }
         public dynamic IdbaseUnit { get; set; }
-        public decimal? UnitExchangeRate { get; set; }
-        public int PurchaseQuantity { get; set; }
-        public int PurchaseQuantity2 { get; set; }
-        public int ManufactureQuantity { get; set; }
-        public int ManufactureQuantity2 { get; set; }
+        public decimal? PurchaseQuantity { get; set; }
+        public decimal? PurchaseQuantity2 { get; set; }
+        public decimal? ManufactureQuantity { get; set; }
+        public decimal? ManufactureQuantity2 { get; set; }
         public bool HasPRA { get; set; }
         public bool HasMRP { get; set; }
         public dynamic Unit2 { get; set; }
-        public decimal? DiscountPrice { get; set; }
-        public object Batch { get; set; }
-        public decimal? TaxRate { get; set; }
+        public string Batch { get; set; }
         public Ufida.T.EAP.Domains.EnumItem ReturnReason { get; set; }
         public bool IsPlanCostMarkup { get; set; }
         public dynamic Closer { get; set; }
         public dynamic CloseDate { get; set; }
         public dynamic SourceVoucherType { get; set; }
-        public decimal DistributionQuantity { get; set; }
-        public decimal DistributionQuantity2 { get; set; }
+        public decimal? DistributionQuantity { get; set; }
+        public decimal? DistributionQuantity2 { get; set; }
         public dynamic DataSource { get; set; }
         public dynamic DiscountAmount { get; set; }
 
@@ -106,24 +88,16 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
-        public void SetFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
         public dynamic GetDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
-        }
-
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
+            return (dynamic)base.GetDynamicFieldValue(p0);
         }
 
         public void RemoveDynamicFieldValue(string p0)
         {
             throw new NotImplementedException();
         }
+
+        public dynamic DeliveryQuantity2 { get; set; }
     }
 }

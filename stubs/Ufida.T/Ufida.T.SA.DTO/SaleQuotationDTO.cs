@@ -6,7 +6,7 @@ using Ufida.T.AA.DTO;
 
 namespace Ufida.T.SA.DTO
 {
-    public class SaleQuotationDTO : Ufida.T.EAP.Domains.DTO
+    public class SaleQuotationDTO : SADTO
     {
         public dynamic Status { get; set; }
         public List<SaleQuotationDetailDTO> SaleQuotationDetails { get; set; }
@@ -17,8 +17,6 @@ namespace Ufida.T.SA.DTO
         }
 
         public decimal? ExchangeRate { get; set; }
-        public object Idcustomer { get; set; }
-        public dynamic Customer { get; set; }
         public dynamic BusinessType { get; set; }
         public dynamic Idcurrency { get; set; }
         public DateTime VoucherDate { get; set; }
@@ -37,9 +35,9 @@ namespace Ufida.T.SA.DTO
         public dynamic Department { get; set; }
         public object Idproject { get; set; }
         public dynamic Project { get; set; }
-        public decimal OrigAmount { get; set; }
+        public decimal? OrigAmount { get; set; }
         public dynamic Memo { get; set; }
-        public int DiscountRate { get; set; }
+        public decimal? DiscountRate { get; set; }
         public bool IsModifiedCode { get; set; }
         public System.Data.DataTable MakerId { get; set; }
         public dynamic Maker { get; set; }
@@ -53,7 +51,7 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
-        public int OrigTaxAmount { get; set; }
+        public decimal? OrigTaxAmount { get; set; }
         public dynamic CustomerMemo { get; set; }
     }
 }

@@ -28,5 +28,24 @@ namespace Ufida.T.SA.DTO
         {
             throw new NotImplementedException();
         }
+
+        public static Ufida.T.EAP.Domains.DTO MaterialDispatch { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ProductReceive { get; set; }
+        public static Ufida.T.EAP.Domains.DTO OtherReceive { get; set; }
+        public static Ufida.T.EAP.Domains.DTO OtherDispatchVoucher { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ArapReceive { get; set; }
+        public static Ufida.T.EAP.Domains.DTO IncomeVoucher { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ExpenseVoucher { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ArapPreReciveToRecive { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ArapReciveToPayment { get; set; }
+        public static Ufida.T.EAP.Domains.DTO PurchaseArrival { get; set; }
+        public static Ufida.T.EAP.Domains.DTO PurchaseInvoice { get; set; }
+        public static Ufida.T.EAP.Domains.DTO PurchaseReceive { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ArapPayment { get; set; }
+        public static Ufida.T.EAP.Domains.DTO ArapPrePaymentToPayment { get; set; }
+        public static dynamic DelegateDispatchVoucher { get; set; }
+        public static dynamic DelegateReceiveVoucher { get; set; }
+        public static dynamic ArapReciveToRecive { get; set; }
+        public static dynamic ArapPaymentToPayment { get; set; }
     }
 }

@@ -12,5 +12,7 @@ namespace Ufida.T.SA.Interface
         void UpdateBackDistributionSaleVoucherInfo(object partCodes, Ufida.T.SA.DTO.DistributionUpdateBackVoucherEntity distributionInfo);
 
         bool IsExecuting(object orgInv);
+
+        Ufida.T.EAP.Data.UFTable[] FindHistoryPrice(string p0, bool isWithTax);
     }
 }

@@ -12,5 +12,11 @@ namespace Ufida.T.SA.Interface
         bool IsAmountBySaleDelivery();
 
         dynamic GetRecivingMaturity(object hostDTO);
+
+        dynamic GetUserID();
+
+        bool IsSAPriceQueryFromSaleDelivery();
+
+        dynamic GetLoginDate();
     }
 }

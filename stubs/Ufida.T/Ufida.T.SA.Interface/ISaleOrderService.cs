@@ -12,5 +12,11 @@ namespace Ufida.T.SA.Interface
         void IsExecuted(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO);
 
         Ufida.T.SA.DTO.SaleOrderDTO FindByCode(string code);
+
+        dynamic FindDetailTableForSaleOrderTrack(string selectFields, string whereOql, string orderSqlWithCreateTime, bool isIncludeExecuteComplete, bool isIncludeNotVoucherDetail);
+
+        dynamic FindDetailTableNoID(string colums, string where);
+
+        dynamic FindHeadDTO(object soid);
     }
 }

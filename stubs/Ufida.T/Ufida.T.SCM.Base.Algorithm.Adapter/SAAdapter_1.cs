@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.SCM.Base.Algorithm.Adapter
 {
-    public class SAAdapter<T>
+    public class SAAdapter<T> : Ufida.T.SA.DTO.DetailAdapter<T>
     {
         public SAAdapter()
         {

@@ -10,12 +10,12 @@ namespace Ufida.T.SCM.Base
         {
         }
 
-        public CheckCrossSerialNumberBase(string businessCode, List<Ufida.T.MP.DTO.ManufactureReportDetailDTO> reportDetailList, Ufida.T.MP.DTO.ManufactureReportDetailDTO currentManufactureReportDetail, List<Ufida.T.MP.DTO.SnAccountDetailDTO> currentSnAccountDetailList)
+        public CheckCrossSerialNumberBase(string businessCode, List<Ufida.T.MP.DTO.ManufactureReportDetailDTO> reportDetailList, Ufida.T.MP.DTO.ManufactureReportDetailDTO currentManufactureReportDetail, List<Ufida.T.SCM.DTO.SnAccountDetailDTO> currentSnAccountDetailList)
         {
             throw new NotImplementedException();
         }
 
-        public CheckCrossSerialNumberBase(Ufida.T.MP.DTO.ManufactureReportDTO dto, List<Ufida.T.MP.DTO.SnAccountDetailDTO> checkSnAccountDetailList)
+        public CheckCrossSerialNumberBase(Ufida.T.MP.DTO.ManufactureReportDTO dto, List<Ufida.T.SCM.DTO.SnAccountDetailDTO> checkSnAccountDetailList)
         {
             throw new NotImplementedException();
         }

@@ -43,7 +43,7 @@ namespace Ufida.T.SCM.Base
 
         public static decimal? ToDecimal(decimal substituteQuantity, int p1)
         {
-            throw new NotImplementedException();
+            return substituteQuantity;
         }
 
         public static T GetFieldValue<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1)

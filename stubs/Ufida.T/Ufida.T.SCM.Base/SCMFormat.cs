@@ -5,7 +5,7 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMFormat
     {
-        /// <summary>The account set's quantity precision (the option QuantityPrecision; 2 where none is set).</summary>
+        /// <summary>The account set's quantity precision (the account option QuantityPrecision; 2 where none is set).</summary>
         public static dynamic GetQuantityPrecision()
         {
             return Precision("QuantityPrecision");
@@ -13,22 +13,29 @@ namespace Ufida.T.SCM.Base
 
         internal static int Precision(string option)
         {
-            Ufida.T.SM.Interface.ISystemOptionService options = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.Interface.ISystemOptionService>();
-            string value = options == null ? null : options.GetValue(option);
-            return string.IsNullOrEmpty(value) ? 2 : Convert.ToInt32(value);
+            object value = AccountOption(option);
+            return value == null || Convert.ToString(value) == "" ? 2 : Convert.ToInt32(value);
+        }
+
+        /// <summary>The value of the account option of the name, or null.</summary>
+        public static object AccountOption(string name)
+        {
+            var info = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().GetAccountInfo(name);
+            return info == null ? null : info.Value;
         }
 
         public static decimal? FormatPrice(decimal origTaxPriceValue)
         {
-            throw new NotImplementedException();
+            return Math.Round((decimal)origTaxPriceValue, GetPricePrecision(), MidpointRounding.AwayFromZero);
         }
 
+        /// <summary>The quantity (0 where there is none) rounded half away from zero to the quantity precision.</summary>
         public static decimal FormatQuantity(object quantity)
         {
-            throw new NotImplementedException();
+            return Math.Round(quantity == null ? 0m : Convert.ToDecimal(quantity), (int)GetQuantityPrecision(), MidpointRounding.AwayFromZero);
         }
 
-        /// <summary>The account set's price precision (the option PricePrecision; 2 where none is set).</summary>
+        /// <summary>The account set's price precision (the account option PricePrecision; 2 where none is set).</summary>
         public static int GetPricePrecision()
         {
             return Precision("PricePrecision");
@@ -41,7 +48,7 @@ namespace Ufida.T.SCM.Base
 
         public static decimal? FormatPrice(decimal? p0)
         {
-            throw new NotImplementedException();
+            return p0.HasValue ? Math.Round(p0.Value, GetPricePrecision(), MidpointRounding.AwayFromZero) : p0;
         }
 
         public static dynamic FormatQuantityIsControlQuantityValidDecimal(decimal p0)
@@ -70,6 +77,11 @@ namespace Ufida.T.SCM.Base
         }
 
         public static dynamic FormatPriceIsControlPriceValidDecimal(decimal? p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static decimal? FormatInvoicePrice(decimal? p0)
         {
             throw new NotImplementedException();
         }

@@ -21,19 +21,29 @@ namespace Ufida.T.SCM.Base
         public static bool IsSerialNumberManage { get; set; }
         public static string CalculateTypeOfDrawMaterial { get; set; }
 
+        /// <summary>Whether manufacturing is enabled (the account option Manufacture is 1 or true).</summary>
         public static bool? Manufacture()
         {
-            throw new NotImplementedException();
+            return IsSet("Manufacture");
         }
 
+        private static bool IsSet(string accountOption)
+        {
+            string value = Convert.ToString(SCMFormat.AccountOption(accountOption));
+            return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Whether outsourcing is enabled (the account option OutSource is 1 or true).</summary>
         public static bool? OutSource()
         {
-            throw new NotImplementedException();
+            return IsSet("OutSource");
         }
 
-        public static string GetAccValue(string p0, string p1)
+        /// <summary>The account set's option of the name (the group names its module), from the account option service; null where none is set.</summary>
+        public static string GetAccValue(string group, string name)
         {
-            throw new NotImplementedException();
+            object value = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().GetAccValue(group, name);
+            return value == null ? null : Convert.ToString(value);
         }
 
         public static bool GetBoolAccValue(string p0, string p1)
@@ -71,9 +81,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether negative closing quantities are raised to 0 (the account option of this name is 1 or true).</summary>
         public static bool IsControlClosingQuantityNegativeToZero()
         {
-            throw new NotImplementedException();
+            return IsSet("IsControlClosingQuantityNegativeToZero");
         }
 
         public static bool HaveUsedPhantom()
@@ -174,6 +185,16 @@ namespace Ufida.T.SCM.Base
         }
 
         public static int GetDeliveryWarningDays()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool PS()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool StdIERP()
         {
             throw new NotImplementedException();
         }

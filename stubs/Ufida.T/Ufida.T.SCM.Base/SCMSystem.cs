@@ -6,14 +6,18 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMSystem
     {
+        private static readonly System.Collections.Generic.Dictionary<string, object> cache = new System.Collections.Generic.Dictionary<string, object>();
+
+        /// <summary>Keeps the value under the cache's key and the name, in memory.</summary>
         public static void SetCacheValue(string keyCache, string p1, object oskuTotalCount)
         {
-            throw new NotImplementedException();
+            lock (cache) cache[keyCache + "|" + p1] = oskuTotalCount;
         }
 
         public static object GetCacheValue(string keyCache, string p1)
         {
-            throw new NotImplementedException();
+            object value;
+            lock (cache) return cache.TryGetValue(keyCache + "|" + p1, out value) ? value : null;
         }
 
         public static DataTable GetUserID()
@@ -57,6 +61,21 @@ namespace Ufida.T.SCM.Base
         }
 
         public static bool CompareId(object iD, object iD2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static bool IsNullOrEmpty(object valueObj)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void RemoveCacheValue(string uniqueKey, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetSqlByRefCode(string defaultWhereOql)
         {
             throw new NotImplementedException();
         }

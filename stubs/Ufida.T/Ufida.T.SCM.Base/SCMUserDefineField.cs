@@ -5,7 +5,7 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMUserDefineField
     {
-        public static string GetUserDefineFields(string p0, string p1, string p2, string p3, Ufida.T.MP.DTO.UserDefineFieldsEnum p4, bool p5, bool p6)
+        public static string GetUserDefineFields(string p0, string p1, string p2, string p3, Ufida.T.SCM.Base.UserDefineFieldsEnum p4, bool p5, bool p6)
         {
             throw new NotImplementedException();
         }
@@ -26,6 +26,11 @@ namespace Ufida.T.SCM.Base
         }
 
         public static void CopyBomDtoUserDefineDynamicPop(Ufida.T.MP.DTO.BOMDTO bom, Ufida.T.MP.DTO.ManufactureOrderDetailDTO detail, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetUserDefineFields(string p0, string p1, string p2, string p3, UserDefineFieldsEnum aLL)
         {
             throw new NotImplementedException();
         }

@@ -5,7 +5,7 @@ namespace Ufida.T.SCM.Base
 {
     public class WFParameter
     {
-        public WFAuditAction Action { get; set; }
+        public Ufida.T.EAP.WF.DTO.WFAuditAction Action { get; set; }
         public string BizCode { get; set; }
         public int ClientFlag { get; set; }
         public Ufida.T.EAP.Domains.DTO Entity { get; set; }

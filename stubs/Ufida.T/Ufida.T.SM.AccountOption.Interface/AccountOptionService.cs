@@ -7,14 +7,19 @@ namespace Ufida.T.SM.AccountOption.Interface
 {
     public class AccountOptionService : IAccountOptionService
     {
+        private readonly Dictionary<string, Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> options =
+            new Dictionary<string, Ufida.T.SM.AccountInfo.DTO.AccInformationDTO>(System.StringComparer.OrdinalIgnoreCase);
+
         public IList<string> GetSetName(IList<string> enabledNames)
         {
             return (enabledNames ?? new List<string>()).Distinct().ToList();
         }
 
+        /// <summary>True where the password is the highest price password (the option HighestPricePassword) set for the account set.</summary>
         public bool IsValidOfHPPassword(string passWord)
         {
-            throw new System.NotImplementedException();
+            object password = GetAccValue(null, "HighestPricePassword");
+            return password != null && Equals(System.Convert.ToString(password), passWord);
         }
 
         public string EncryptToHash(string password)
@@ -22,9 +27,11 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>The value of the option of the name, or null where none is set.</summary>
         public object GetAccValue(object p0, string p1)
         {
-            throw new System.NotImplementedException();
+            var info = GetAccountInfo(null, p1);
+            return info == null ? null : info.Value;
         }
 
         public object GetAccValue<T>(string p0)
@@ -32,9 +39,19 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>The option of the name as last updated; else, where the application's settings name it, that value; else null.</summary>
         public Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetAccountInfo(string sysID, string name)
         {
-            throw new System.NotImplementedException();
+            lock (options)
+            {
+                Ufida.T.SM.AccountInfo.DTO.AccInformationDTO info;
+                if (name != null && options.TryGetValue(name, out info))
+                {
+                    return info;
+                }
+            }
+            string value = name == null ? null : System.Configuration.ConfigurationManager.AppSettings[name];
+            return value == null ? null : new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = sysID, Name = name, Value = value };
         }
 
         public int GetPriceDecimalDigits(string p0)
@@ -49,12 +66,15 @@ namespace Ufida.T.SM.AccountOption.Interface
 
         public Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetAccountInfo(string p0)
         {
-            throw new System.NotImplementedException();
+            return GetAccountInfo(null, p0);
         }
 
         public void Update(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO dtoInfo)
         {
-            throw new System.NotImplementedException();
+            lock (options)
+            {
+                options[dtoInfo.Name] = dtoInfo;
+            }
         }
 
         public dynamic GetAccountInfoByName(string empty, string p1)

@@ -16,7 +16,7 @@ namespace Ufida.T.SM.AccountOption.Interface
 
         bool IsHasAuth(string userID, string p1, string p2);
 
-        IList<global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx> GetInitNavigationInfoListByParentCode(string parentCode);
+        IList<Ufida.T.EAP.Portal.DTO.InitNavigation> GetInitNavigationInfoListByParentCode(string parentCode);
 
         bool? IsHasDownloadTemplateAuth(string userID);
 

@@ -3,7 +3,7 @@ using Ufida.T.EAP.DataStruct.Context;
 
 namespace Ufida.T.SM.DTO
 {
-    public class ProductBuildInfo
+    public class ProductBuildInfo : Ufida.T.SA.Interface.IProductBuildInfo
     {
         public VersionTypeEnum VersionType { get; set; }
 

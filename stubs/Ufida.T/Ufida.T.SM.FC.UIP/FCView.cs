@@ -4,43 +4,25 @@ using System.Collections.Generic;
 
 namespace Ufida.T.SM.FC.UIP
 {
-    public class FCView
+    public class FCView : Ufida.T.BAP.Web.Base.TongPage
     {
-        public dynamic BusinessContext { get; set; }
 
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control> CollectControls()
-        {
-            throw new NotImplementedException();
-        }
 
         protected virtual Ufida.T.BAP.Web.Base.IController CreateController()
         {
-            throw new NotImplementedException();
+            return null;
         }
 
-        public string GetGlobalResourceObject(string p0, string p1)
+        /// <summary>The control that the page collected under the name, else the page's control with that ID.</summary>
+        public new global::Lanmeria.EAP.TSystem.Web.UI.Control FindControl(string controlName)
         {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(object pageTitle)
-        {
-            throw new NotImplementedException();
-        }
-
-        public global::Lanmeria.EAP.TSystem.Web.UI.Control FindControl(string controlName)
-        {
-            throw new NotImplementedException();
+            global::Lanmeria.EAP.TSystem.Web.UI.Control control;
+            if (ViewControls != null && ViewControls.TryGetValue(controlName, out control))
+            {
+                return control;
+            }
+            System.Web.UI.Control found = base.FindControl(controlName);
+            return found as global::Lanmeria.EAP.TSystem.Web.UI.Control ?? found as System.Web.UI.WebControls.WebControl ?? (global::Lanmeria.EAP.TSystem.Web.UI.Control)(found as System.Web.UI.HtmlControls.HtmlControl);
         }
     }
 }

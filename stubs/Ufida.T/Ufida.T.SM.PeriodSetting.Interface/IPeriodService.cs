@@ -40,5 +40,9 @@ namespace Ufida.T.SM.PeriodSetting.Interface
         Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetLatestTerminalPeriodByMarketingOrgan(string p0, int _selectedMarketingOrganId);
 
         Ufida.T.EAP.Data.UFTable GetPeriodInfoByMarketingOrgan(string dataSource, int currentYear, int currentMarketingID);
+
+        Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetPreNumPeriodInfo(Ufida.T.SM.PeriodSetting.DTO.PeriodDTO lastPeriodDTO, int p1);
+
+        System.Collections.Generic.IList<Ufida.T.SM.PeriodSetting.DTO.PeriodDTO> GetIntervalPeriod(object p0, object p1);
     }
 }

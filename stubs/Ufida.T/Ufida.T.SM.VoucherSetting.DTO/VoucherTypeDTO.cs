@@ -8,7 +8,7 @@ namespace Ufida.T.SM.VoucherSetting.DTO
     {
         public object ID { get; set; }
         public string Code { get; set; }
-        public object Name { get; set; }
+        public string Name { get; set; }
 
         public dynamic GetDynamicFieldValue(string p0)
         {

@@ -5,10 +5,10 @@ namespace Ufida.T.ST.DTO
 {
     public class RDRecordDetailDTO
     {
-        public object Quantity { get; set; }
-        public object Quantity2 { get; set; }
-        public object BaseQuantity { get; set; }
-        public object UnitExchangeRate { get; set; }
+        public decimal? Quantity { get; set; }
+        public decimal? Quantity2 { get; set; }
+        public decimal? BaseQuantity { get; set; }
+        public decimal? UnitExchangeRate { get; set; }
         public object Idinventory { get; set; }
         public object Idunit { get; set; }
         public object Idunit2 { get; set; }
@@ -21,9 +21,9 @@ namespace Ufida.T.ST.DTO
         public dynamic RDRecord { get; set; }
         public object ID { get; set; }
         public object Unit { get; set; }
-        public object CumulativeSaleDispatchQuantity { get; set; }
+        public decimal? CumulativeSaleDispatchQuantity { get; set; }
         public decimal? TaxSalePrice { get; set; }
-        public int? TaxSaleAmount { get; set; }
+        public decimal? TaxSaleAmount { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public dynamic SourceVoucherType { get; set; }
         public string Idwarehouse { get; set; }

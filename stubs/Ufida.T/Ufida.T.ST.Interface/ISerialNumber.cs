@@ -6,7 +6,7 @@ namespace Ufida.T.ST.Interface
 {
     public interface ISerialNumber
     {
-        List<Ufida.T.MP.DTO.SnAccountDetailDTO> GetSnList(string p0, string detailID);
+        List<Ufida.T.SCM.DTO.SnAccountDetailDTO> GetSnList(string p0, string detailID);
 
         Ufida.T.EAP.Data.UFTable ManufactureReportGenerate(object mODetailID, object mODetailProcessID, object busiTypeCode, string p3);
 

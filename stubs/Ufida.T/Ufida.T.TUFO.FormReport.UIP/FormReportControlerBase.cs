@@ -1,29 +1,17 @@
-// Stand-in for Ufida.T.TUFO.FormReport.UIP.FormReportControlerBase, which no part holds: written from its callers.
+// Stand-in for Ufida.T.TUFO.FormReport.UIP.FormReportControlerBase, the form reports' page base, which no part holds: an RWS page,
+// written from its callers.
 using System;
 
 namespace Ufida.T.TUFO.FormReport.UIP
 {
-    public class FormReportControlerBase : System.Web.UI.UserControl
+    public class FormReportControlerBase : global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public dynamic Server { get; set; }
         public dynamic ScrollBars { get; set; }
         public dynamic HttpGetter { get; set; }
         public dynamic CurrentUser { get; set; }
-        public System.Web.UI.Page Page { get; set; }
-
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
 
         protected virtual void InitForm()
         {
-            throw new NotImplementedException();
         }
 
         public string GetResourceName(string p0)
@@ -32,16 +20,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
         }
 
         public void HandleException()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Panel panelLog)
-        {
-            throw new NotImplementedException();
-        }
-
-        public string GetGlobalResourceObject(string p0, string p1)
         {
             throw new NotImplementedException();
         }
@@ -61,8 +39,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
         public dynamic TPDeployment { get; set; }
         public dynamic ControlType { get; set; }
         public string CellName { get; set; }
-        public string Title { get; set; }
-        public dynamic ClientScript { get; set; }
 
         public dynamic VeryFormula(string formula, int curCols, int curRows)
         {
@@ -110,11 +86,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
         }
 
         public void getQueryValue(string key, System.Collections.Generic.Dictionary<string, string> keysData)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(object drpIndustryType)
         {
             throw new NotImplementedException();
         }

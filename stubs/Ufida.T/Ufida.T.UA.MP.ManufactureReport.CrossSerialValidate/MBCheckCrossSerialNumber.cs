@@ -10,7 +10,7 @@ namespace Ufida.T.UA.MP.ManufactureReport.CrossSerialValidate
         {
         }
 
-        public MBCheckCrossSerialNumber(string businessCode, List<Ufida.T.MP.DTO.ManufactureReportDetailDTO> reportDetailList, Ufida.T.MP.DTO.ManufactureReportDetailDTO currentManufactureReportDetail, List<Ufida.T.MP.DTO.SnAccountDetailDTO> currentSnAccountDetailList)
+        public MBCheckCrossSerialNumber(string businessCode, List<Ufida.T.MP.DTO.ManufactureReportDetailDTO> reportDetailList, Ufida.T.MP.DTO.ManufactureReportDetailDTO currentManufactureReportDetail, List<Ufida.T.SCM.DTO.SnAccountDetailDTO> currentSnAccountDetailList)
         {
             throw new NotImplementedException();
         }

@@ -9,7 +9,7 @@ namespace Ufida.T.UA.MP
         {
         }
 
-        public SendVoucherMessage(Ufida.T.EAP.Domains.DTO key, string value, Ufida.T.MP.DTO.SendState generate, string empty)
+        public SendVoucherMessage(Ufida.T.EAP.Domains.DTO key, string value, Ufida.T.SM.MessageCenter.DTO.SendState generate, string empty)
         {
             throw new NotImplementedException();
         }

@@ -5,7 +5,7 @@ using System.Web.UI;
 
 namespace Ufida.T.UIP.Base.ExceptionHandler
 {
-    public class ExceptionHandler
+    public class ExceptionHandler : IExceptionHandler
     {
         private readonly Exception exception;
 
@@ -25,7 +25,13 @@ namespace Ufida.T.UIP.Base.ExceptionHandler
 
         public string GetMessage()
         {
-            throw new NotImplementedException();
+            return exception.Message;
+        }
+
+        /// <summary>Shows the error on the page that holds the terminal process control.</summary>
+        public void Handle(Ufida.T.BAP.Base.TerminalProcess.TerminalProcessController p0)
+        {
+            Handle((Page)p0.Page);
         }
     }
 }

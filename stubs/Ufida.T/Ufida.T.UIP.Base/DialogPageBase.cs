@@ -10,7 +10,6 @@ namespace Ufida.T.UIP.Base
         public dynamic Title { get; set; }
         public dynamic Stock_RestartInventoryCosting_AfterBindSearchPlan { get; set; }
         public dynamic ColumnSetHelp { get; set; }
-        public dynamic HtmlTextWriterStyle { get; set; }
         public dynamic Server { get; set; }
         public string MenuCode { get; set; }
         public string RequestUrl { get; set; }

@@ -9,5 +9,25 @@ namespace Ufida.T.UIP.Util
         {
             throw new NotImplementedException();
         }
+
+        public static Ufida.T.AA.DTO.PersonDTO GetPersonDTO(string idPerson)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.AA.DTO.PartnerDTO GetPartnerDTO(string idPartner)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.EAP.Domains.DTO GetDepartmentDTO(object idmanufactureplant)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static Ufida.T.AA.DTO.PartnerDTO GetPartner(object idpartner)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

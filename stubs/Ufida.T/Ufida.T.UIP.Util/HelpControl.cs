@@ -1,5 +1,7 @@
-// Stand-in for Ufida.T.UIP.Util.HelpControl, which no part holds: written from its callers.
-using System;
+// Stand-in for Ufida.T.UIP.Util.HelpControl: puts the container of a page's online help into its form, a div that names
+// the page's address.
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
 
 namespace Ufida.T.UIP.Util
 {
@@ -7,7 +9,14 @@ namespace Ufida.T.UIP.Util
     {
         public static void PutContainer(object form, string p1)
         {
-            throw new NotImplementedException();
+            Control container = form as Control;
+            if (container == null)
+            {
+                return;
+            }
+            var help = new HtmlGenericControl("div") { ID = "helpContainer" };
+            help.Attributes["data-help"] = p1;
+            container.Controls.Add(help);
         }
     }
 }

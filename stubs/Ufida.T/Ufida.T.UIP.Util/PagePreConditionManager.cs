@@ -9,5 +9,7 @@ namespace Ufida.T.UIP.Util
         {
             throw new NotImplementedException();
         }
+
+        public static string OnbeforcreatetabTemplate { get; set; }
     }
 }

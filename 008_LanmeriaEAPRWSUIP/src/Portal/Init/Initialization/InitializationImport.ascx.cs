@@ -19,7 +19,6 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization
     using Ufida.T.EAP.DTS.DTO;
     using Ufida.T.EAP.DTS.Interface;
     using Ufida.T.EAP.ErrorInfo;
-    using OperateLogs = Ufida.T.EAP.ErrorInfo.OperateLogs;
     using VoucherInfo = Ufida.T.EAP.SystemObject.VoucherInfo;
     using Ufida.T.EAP.Interface;
     using Ufida.T.EAP.SystemObject;

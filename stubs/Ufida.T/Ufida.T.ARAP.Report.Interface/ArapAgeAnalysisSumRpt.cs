@@ -1,0 +1,43 @@
+// Stand-in for the receivables and payables age analysis report's IArapAgeAnalysisSumRpt, which no part holds: keeps
+// each side's day boundaries in memory and names each interval from them.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Ufida.T.ARAP.Report.Interface
+{
+    public class ArapAgeAnalysisSumRpt : IArapAgeAnalysisSumRpt
+    {
+        private readonly Dictionary<int, ArrayList> intervals = new Dictionary<int, ArrayList>();
+
+        public void UpdateInterval(ArrayList arList, int isArFlag)
+        {
+            lock (intervals)
+            {
+                intervals[isArFlag] = new ArrayList(arList ?? new ArrayList());
+            }
+        }
+
+        public ArrayList GetInterval(int isArFlag)
+        {
+            lock (intervals)
+            {
+                ArrayList days;
+                return intervals.TryGetValue(isArFlag, out days) ? new ArrayList(days) : new ArrayList();
+            }
+        }
+
+        /// <summary>"1-30", "31-60", ...: each interval runs from the day after the boundary before it to its own.</summary>
+        public ArrayList GetIntervalName(ArrayList daysList)
+        {
+            var names = new ArrayList();
+            int from = 1;
+            foreach (object day in daysList)
+            {
+                int to = System.Convert.ToInt32(day);
+                names.Add(from + "-" + to);
+                from = to + 1;
+            }
+            return names;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for Ufida.T.EAP.DataStruct.LoginInfoHelper, which no part holds: the signed-in user's facts (TPContext).
+using System;
+
+using Ufida.T.BAP.Base.Util;
+
+namespace Ufida.T.EAP.DataStruct
+{
+    public class LoginInfoHelper
+    {
+        /// <summary>The ID of the signed-in user; null where nobody is signed in.</summary>
+        public static dynamic GetUserID()
+        {
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user == null ? null : user.UserID;
+        }
+
+        public static Ufida.T.EAP.DataStruct.Context.VersionTypeEnum GetVersionType()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static DateTime GetLoginDate()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the platform's sign-in service, which is not rebuilt: /signin.ashx?user=NAME[&account=NUM] signs the browser
+// session in as the user that it names (the user service's user of that name where there is one), without a password;
+// /signin.ashx?out=1 signs it out.
+using System;
+using System.Web;
+using System.Web.SessionState;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.EAP.Privilege;
+using Ufida.T.EAP.Privilege.Interface;
+
+namespace Ufida.T.EAP.Host
+{
+    public class SignInHandler : IHttpHandler, IRequiresSessionState
+    {
+        public bool IsReusable
+        {
+            get { return false; }
+        }
+
+        public void ProcessRequest(HttpContext context)
+        {
+            string name = context.Request.QueryString["user"];
+            if (context.Request.QueryString["out"] == "1" || string.IsNullOrEmpty(name))
+            {
+                TPContext.Current.SetUser(null);
+                context.Response.Write("signed out");
+                return;
+            }
+            UserDTO known = ServiceFactory.getService<IUserService>().GetUserByName(name).Find(u => true);
+            TPContext.Current.SetUser(new UserInfo
+            {
+                UserID = known != null ? known.ID : name,
+                UserName = name,
+                PersonName = known != null ? known.PersonName : name,
+                SessionID = context.Session.SessionID,
+                AccountNum = context.Request.QueryString["account"] ?? "001",
+                IsLogin = true,
+                LoginDate = DateTime.Now
+            });
+            context.Response.Write("signed in: " + name);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+// Stand-in for the platform's enumeration service (IEnumService): keeps the enumerations' items in memory. An item is
+// registered the first time it is asked for by its enumeration and code, and gets the next numeric Id.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ufida.T.EAP.Domains;
+
+namespace Ufida.T.EAP.Interface
+{
+    public class EnumService : IEnumService
+    {
+        private readonly List<EnumItem> items = new List<EnumItem>();
+
+        public EnumItem GetEnumItembyCode(string enumName, string code)
+        {
+            lock (items)
+            {
+                EnumItem item = items.FirstOrDefault(i => i.EnumId == enumName && i.Code == code);
+                if (item == null)
+                {
+                    item = new EnumItem { Id = (items.Count + 1).ToString(), EnumId = enumName, Code = code, Name = code };
+                    items.Add(item);
+                }
+                return item;
+            }
+        }
+
+        public EnumItem getEnumValue(string enumName, string code)
+        {
+            return GetEnumItembyCode(enumName, code);
+        }
+
+        public dynamic getEnumItem(object id)
+        {
+            lock (items)
+            {
+                return items.FirstOrDefault(i => i.Id == Convert.ToString(id));
+            }
+        }
+
+        public EnumItem[] getEnumValues(object enumName)
+        {
+            lock (items)
+            {
+                return items.Where(i => i.EnumId == Convert.ToString(enumName)).ToArray();
+            }
+        }
+
+        public EnumItem[] getEnumValuesByName(string enumName, bool p1)
+        {
+            return getEnumValues(enumName);
+        }
+
+        public EnumItem[] GetEnumItems(string enumName, int p1)
+        {
+            return getEnumValues(enumName);
+        }
+
+        public dynamic getEnumByName(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void RefreshEnumCache(object p0)
+        {
+        }
+
+        public dynamic getEnumItembyEnumNameItemName(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public EnumObj[] getShowEnums()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Ufida.T.MP.DTO.PraGeneratePurchaseRequisitionRuleDTO, which no part holds: written from its callers.
+
+namespace Ufida.T.MP.DTO
+{
+    public class PraGeneratePurchaseRequisitionRuleDTO
+    {
+    }
+}

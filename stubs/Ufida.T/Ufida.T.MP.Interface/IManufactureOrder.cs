@@ -1,0 +1,25 @@
+// Stand-in for Ufida.T.MP.Interface.IManufactureOrder, which no part holds: written from its callers.
+using System;
+using System.Collections.Generic;
+
+using Ufida.T.EAP.Interface;
+
+namespace Ufida.T.MP.Interface
+{
+    public interface IManufactureOrder
+    {
+        dynamic FindDetailById(object detailId);
+
+        void UpdateBack(Ufida.T.MP.DTO.ManufactureReportDTO dto, Ufida.T.MP.DTO.ManufactureReportDTO oldDto, string operationType);
+
+        Ufida.T.EAP.Data.UFTable FindProcessorDetailTable(string p0, string p1);
+
+        List<dynamic> FindDetailList(string p0, string p1);
+
+        void AutoCreate(Ufida.T.SA.DTO.SaleDeliveryDTO sa);
+
+        void AutoDelete(Ufida.T.SA.DTO.SaleDeliveryDTO dto);
+
+        Ufida.T.EAP.Data.UFTable FindDetailTable(string findOql, string searchOql, bool p2);
+    }
+}

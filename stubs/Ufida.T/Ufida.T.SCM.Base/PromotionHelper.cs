@@ -1,0 +1,39 @@
+// Stand-in for Ufida.T.SCM.Base.PromotionHelper, which no part holds: written from its callers.
+using System;
+
+using Ufida.T.EAP.DataStruct.Context;
+
+namespace Ufida.T.SCM.Base
+{
+    public class PromotionHelper
+    {
+        /// <summary>
+        /// Whether a line's price falls under the lowest price control: a line whose price a promotion set is
+        /// left to the promotion.
+        /// </summary>
+        public static bool IsControlLowPriceForPromotion(Ufida.T.SA.DTO.SaDetailDTO detail)
+        {
+            return detail.IdPromotion == null || string.IsNullOrEmpty(detail.IdPromotion.ToString()) || detail.IdPromotion.ToString() == "0";
+        }
+
+        public static string GetPromotionBatchMemo(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static string GetPromotionField()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void UpdateUsePromotionTimes(object saleDeliveryDTO, object oldDTO, string p2, object p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void SetPromotionBatchMemo(Ufida.T.SA.DTO.SaleOrderDetailDTO saleOrderDetailDTO)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for the account set's start-up navigation service (IInitNavigation): its items, and whether each step is
+// finished, kept in memory; the product's table of items is not in this repository, so the list starts empty. The
+// rights checks have no privilege data behind them and are not rebuilt.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ufida.T.EAP.Portal.DTO;
+
+namespace Ufida.T.SM.AccountOption.Interface
+{
+    public class InitNavigationService : IInitNavigation
+    {
+        private readonly List<InitNavigation> items = new List<InitNavigation>();
+        private readonly Dictionary<string, string> popOptions = new Dictionary<string, string>();
+
+        public IList<InitNavigation> GetInitNavigationInfoList()
+        {
+            lock (items)
+            {
+                return items.ToList();
+            }
+        }
+
+        public IList<InitNavigation> GetInitNavigationInfoListByParentCode(string parentCode)
+        {
+            // The parent codes come as a SQL list: 'BaseArch','PeriodData'.
+            var codes = (parentCode ?? "").Split(',').Select(c => c.Trim().Trim('\'')).ToList();
+            lock (items)
+            {
+                return items.Where(i => codes.Contains(Convert.ToString(i.ParentCode))).ToList();
+            }
+        }
+
+        public void UpdateIsFinishByCode(string code, bool isFinish)
+        {
+            lock (items)
+            {
+                foreach (InitNavigation item in items.Where(i => i.Code == code))
+                {
+                    item.IsFinish = isFinish;
+                }
+            }
+        }
+
+        public Dictionary<string, string> GetPopOptionDic()
+        {
+            lock (items)
+            {
+                return new Dictionary<string, string>(popOptions);
+            }
+        }
+
+        public bool IsHasOptionSettingEditAuth(string userID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsHasAuth(string userID, string p1, string p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool? IsHasDownloadTemplateAuth(string userID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool? IsHasDataImportAuth(string userID)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

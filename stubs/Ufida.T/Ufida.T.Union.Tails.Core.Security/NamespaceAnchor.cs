@@ -1,0 +1,8 @@
+// Stand-in for the namespace Ufida.T.Union.Tails.Core.Security, which no part holds: an empty anchor, so that the files' using of it compiles.
+
+namespace Ufida.T.Union.Tails.Core.Security
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Net;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// 008's business module pages (B2BMall, BaseInfo, DR, ST, ...): each opens through the page handler, and one of its
+    /// [AjaxMethod]s runs through AjaxPro on the platform's services. Nobody is signed in over HTTP.
+    /// </summary>
+    public class PagesBusinessTests
+    {
+        private static string Page(string path)
+        {
+            string html = Web.Get(path);
+            Assert.Contains("id=\"results\"", html);
+            return html;
+        }
+
+        [Fact]
+        public void B2BMallManualSyncPageStartsTheUploadWhoseProgressItsAjaxMethodReads()
+        {
+            // J23: opening the page starts a manual upload when none runs; GetProgress reads it through the stock service.
+            Page("/B2BMall/ManualSync.aspx");
+            Assert.Equal(100, (int)Web.Ajax("B2BMall_ManualSync", "GetProgress", null)["value"]);
+            Page("/B2BMall/PartnerPriceSync.aspx");
+            Assert.Equal(100, (int)Web.Ajax("B2BMall_PartnerPriceSync", "GetProgress", null)["value"]["Item1"]);
+            Assert.Contains("id=\"openBtn\"", Page("/B2BMall/OpenAccount.aspx"));
+        }
+
+        [Fact]
+        public void B2BMallCustomerOrderPageOpens()
+        {
+            // J24
+            Page("/B2BMall/CustomerOrder/CustomerOrder.aspx");
+        }
+
+        [Fact]
+        public void MemberAccuracyQueryPageOpensAndReadsAnAccountOption()
+        {
+            // J43: the query's input boxes; GetICAccinformation reads an option through the account option service.
+            string html = Page("/DR/Member/MemberAccuracyQuery/MemberAccuracyQuery.aspx");
+            Assert.Contains("id=\"codeno\"", html);
+            Assert.Contains("id=\"cellphone\"", html);
+            Assert.Equal("1", (string)Web.Ajax("MemberAccuracyQuery", "GetICAccinformation", new { sysID = "SM", name = "UseRWS" })["value"]);
+            // No condition given: no member is looked up, and the list is empty.
+            Assert.Empty(Web.Ajax("MemberAccuracyQuery", "GetMemberRes", new { codeno = "", cardno = "", cellphone = "" })["value"]);
+            // Nobody signed in holds no function right.
+            Assert.False((bool)Web.Ajax("MemberAccuracyQuery", "GetHoldFunctionAuth", new { menucode = "ME06", functionName = "AccuracyQuery" })["value"]);
+        }
+
+        [Fact]
+        public void RetailBranchStrikeBalancePageOpensWithItsGrid()
+        {
+            // J45
+            Assert.Contains("id=\"grid\"", Page("/DR/Retail/BranchStrikeBalance/BranchStrikeBalance.aspx"));
+        }
+
+        [Fact]
+        public void SafeStockStepPagesOpen()
+        {
+            // J102
+            Page("/ST/StockTools/SafeStockSetpTwo.aspx");
+            Page("/ST/StockTools/SafeStockSetpFour.aspx");
+        }
+
+        [Fact]
+        public void BaseInfoPagesOpen()
+        {
+            // J27, J31
+            Page("/BaseInfo/DownLoadWmsUploadedFileLog.aspx");
+            HttpStatusCode status;
+            Web.Get("/BaseInfo/UserDefineArticle/UDAExportData.aspx", out status);
+            Assert.Equal(HttpStatusCode.OK, status);
+        }
+        [Fact]
+        public void MemberExpiryDatePageOpensAndRefusesAnEmptyMemberList()
+        {
+            // J28: the day count and date boxes; no member chosen is refused as ProIntIds refuses it, before the service.
+            string html = Page("/BaseInfo/DR/Member/ExtendExpiryDate.aspx");
+            Assert.Contains("id=\"txt_moreDays\"", html);
+            Assert.Contains("id=\"dd_toDate\"", html);
+            var answer = Web.Ajax("ExtendExpiryDate", "ExtendExpiryDateMoreDays", new { ids = "", moreDays = 3 });
+            Assert.Equal("System.Exception", (string)answer["error"]["Type"]);
+        }
+
+        [Fact]
+        public void DataCheckPagesOpenedWithoutTheCheckedRowsAreRefused()
+        {
+            // J42, J59: the rows to show are stored in the session by the check that opens the page; none, and it refuses.
+            foreach (string path in new[] { "/DR/Distributor/Common/DataCheck.aspx", "/MP/Common/HighestPriceControl.aspx" })
+            {
+                HttpStatusCode status;
+                string body = Web.Get(path, out status);
+                Assert.Equal(HttpStatusCode.InternalServerError, status);
+                Assert.Contains("Session Control Is Null", body);
+            }
+        }
+
+        [Fact]
+        public void ManufacturingPagesOpen()
+        {
+            // J59, J61, J62
+            string html = Page("/MP/Common/AvailableOptionPage/MRPAvailableOption.aspx");
+            Assert.Contains("id=\"voucherContainer\"", html);
+            Assert.Contains("id=\"lblInventory\"", Page("/MP/MrpPra/Wizard/MRP/ProgressBar.aspx"));
+            Page("/MP/Report/ManufactureOrderTraceTool/ManufactureOrderTraceBody.aspx");
+        }
+
+        [Fact]
+        public void RebuildCreditPageOpensWithItsButtons()
+        {
+            // J75
+            string html = Page("/SA/Common/RebuildCredit.aspx");
+            Assert.Contains("id=\"btn_RebuildCredit\"", html);
+            Assert.Contains("id=\"btn_RebuilCheckCC\"", html);
+        }
+        [Fact]
+        public void IntervalSettingShowsTheIntervalsThatItsAjaxMethodSaved()
+        {
+            // J33: UpdateInterval keeps the bounds of a report's field; the page lists each with its name.
+            string report = "Report-" + Guid.NewGuid();
+            Web.Ajax("IntervalSet", "UpdateInterval", new { arList = new[] { 30, 60 }, ReportName = report, FieldName = "VisitCount" });
+            string html = Page("/CM/Report/IntervalSet.aspx?ReportName=" + report + "&marketingAchievingData=VisitCount&devValue=1");
+            Assert.Contains("<td data-column=\"Interval\">0-30</td><td data-column=\"values\">30</td>", html);
+            Assert.Contains("<td data-column=\"Interval\">30-60</td><td data-column=\"values\">60</td>", html);
+        }
+
+        [Fact]
+        public void PriceQueryAndProcessDispatchPagesOpen()
+        {
+            // J64, J104
+            Assert.Contains("id=\"lblHighestPrice\"", Page("/OM/PriceSearch/PriceQuery.aspx"));
+            Assert.Contains("id=\"RadioButton1\"", Page("/SW/ProcessDispatch/NewClose.aspx"));
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// 008's common pages (BAPView, CommonPage, Voucher): each job's page through the page handler, an [AjaxMethod] of it
+    /// through AjaxPro, on the platform's stand-ins, which keep what earlier calls gave them.
+    /// </summary>
+    public class PagesCommonTests
+    {
+        [Fact]
+        public void BapViewImagePageOpens()
+        {
+            Assert.Contains("id=\"results\"", Web.Get("/BAPView/ImageToPDF.aspx"));
+        }
+
+        [Fact]
+        public void CardDesignerSalaryItemSequencePageOpensWithItsGrid()
+        {
+            Assert.Contains("id=\"gridItem\"", Web.Get("/CommonPage/CardDesigner/SetSalaryItemSequence.aspx"));
+        }
+
+        [Fact]
+        public void LocalPrintSaveAsKeepsTheTemplateNameAndTitleAndEncodesNames()
+        {
+            Assert.Contains("id=\"results\"", Web.Get("/CommonPage/LocalPrintservices/BillOnePrint/DataSource.aspx"));
+
+            var saved = Web.Ajax("printservices_SaveAsDialog", "SaveAsTemplate",
+                new { templateName = "t1", templateTile = "SaleOrder", selectIndex = "2", describ = "d" });
+            Assert.Equal("t1,SaleOrder", (string)saved["value"]);
+            Assert.Equal("&lt;b&gt;", (string)Web.Ajax("printservices_SaveAsDialog", "GetSafeName", new { name = "<b>" })["value"]);
+            // An empty name is answered as empty, not encoded.
+            Assert.Equal("", (string)Web.Ajax("printservices_SaveAsDialog", "GetSafeName", new { name = "" })["value"]);
+        }
+
+        [Fact]
+        public void FreeItemsEditKeepsAControlsSettingAndIgnoresAnEmptyControlId()
+        {
+            Assert.Contains("id=\"btnSaveData\"", Web.Get("/CommonPage/VoucherExt/FreeItemsEdit.aspx"));
+
+            string control = "cb" + Guid.NewGuid().ToString("N");
+            Assert.False((bool)Web.Ajax("AppAjax", "ReadSettings", new { controlID = control })["value"]);
+            Web.Ajax("AppAjax", "SaveSettings", new { controlID = control, newValue = "1" });
+            Assert.True((bool)Web.Ajax("AppAjax", "ReadSettings", new { controlID = control })["value"]);
+            Web.Ajax("AppAjax", "SaveSettings", new { controlID = control, newValue = "false" });
+            Assert.False((bool)Web.Ajax("AppAjax", "ReadSettings", new { controlID = control })["value"]);
+
+            // No setting is stored under an empty control ID.
+            Web.Ajax("AppAjax", "SaveSettings", new { controlID = "", newValue = "1" });
+            Assert.False((bool)Web.Ajax("AppAjax", "ReadSettings", new { controlID = "" })["value"]);
+        }
+
+        [Fact]
+        public void PrintServicesDialogOpensAndANewTemplateTitleIsFree()
+        {
+            string html = Web.Get("/CommonPage/printservices/AddDetailDialog.aspx");
+            Assert.Contains("id=\"ok_btn\"", html);
+            Assert.Contains("id=\"interdiv\"", Web.Get("/CommonPage/printservices/Import.aspx"));
+
+            var free = Web.Ajax("CommonPage_printservices_Import", "notExistTemplateTitle",
+                new { voucherName = "SaleOrder", title = "t" + Guid.NewGuid().ToString("N"), isNeprint = false });
+            Assert.True((bool)free["value"]);
+        }
+
+        [Fact]
+        public void FreeItemGridPageOpensWithItsContainer()
+        {
+            Assert.Contains("id=\"gridContainer\"", Web.Get("/Voucher/FreeItem2DInput_GridPage.aspx"));
+        }
+    }
+}

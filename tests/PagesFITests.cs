@@ -1,0 +1,108 @@
+using System;
+using System.Text;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Part 008's finance pages (FI), J47 to J56: through the page handler and AjaxPro.</summary>
+    public class PagesFITests
+    {
+        private static int NewFlag()
+        {
+            return new Random().Next(1000, int.MaxValue);
+        }
+
+        [Fact]
+        public void J47_AssetUniqueCodeSettingsAreSavedAndShown()
+        {
+            string caption = "caption-" + Guid.NewGuid();
+            var rows = new[] { new { Order = "1", Name = "AssetCode", Caption = caption, IsSelected = true } };
+            Assert.True((bool)Web.Ajax("AM_AssetUCSettingSet", "UpdateSettingAndGenUCAndARCode", new { cardIDs = "7,8", rowValues = rows })["value"]);
+            string html = Web.Get("/FI/AM/Asset/AssetUCSettingSet.aspx?CardIDs=7,8");
+            Assert.Contains("id=\"gridAssetUCSetting\"", html);
+            Assert.Contains(caption, html);
+            Assert.Contains("value=\"7,8\"", html);
+            Assert.Contains("id=\"tabMsg\"", Web.Get("/FI/AM/Asset/frm_DeleteAlert.aspx?IDs=7,8&Codes=A7,A8&VoucherType=AM"));
+        }
+
+        [Fact]
+        public void J48_ArapAgeIntervalsAreNamedFromTheSavedDays()
+        {
+            int flag = NewFlag();
+            Assert.Null(Web.Ajax("ARAP_ArapAgeAnalysisIntervalSet", "UpdateInterval", new { arList = new[] { 30, 60 }, isArFlag = flag })["error"]);
+            string html = Web.Get("/FI/ARAP/Report/SumRpt/AnalysisRpt/ArapAgeAnalysisIntervalSet.aspx?isArFlag=" + flag);
+            Assert.Contains("id=\"sgLanMuSet\"", html);
+            Assert.Contains("1-30", html);
+            Assert.Contains("31-60", html);
+        }
+
+        [Fact]
+        public void J49_J50_BatchVoucherResultShowsTheLogOnlyForItsVoucherType()
+        {
+            Assert.Contains("BankToRecPayVoucherLog.txt", Web.Get("/FI/BEI/BEIVoucherCheckAccount/BatchVoucherResult.aspx?FromVoucherTypeFlag=BEIBankAccountStatement"));
+            Assert.DoesNotContain("BankToRecPayVoucherLog.txt", Web.Get("/FI/BEI/BEIVoucherCheckAccount/BatchVoucherResult.aspx?FromVoucherTypeFlag=Other"));
+            Assert.Contains("ExpenseAgreementBatchVoucherLog.txt", Web.Get("/FI/EM/Batchvoucher/BatchVoucherResult.aspx"));
+        }
+
+        [Fact]
+        public void J51_OpeningSyncFirstStepOpens()
+        {
+            string html = Web.Get("/FI/FC/PeriodBeginSync/OpeningSyncStep1.aspx");
+            Assert.Contains("id=\"chkCashBank\"", html);
+            Assert.Contains("id=\"chkAM\"", html);
+        }
+
+        [Fact]
+        public void J52_GLAgeIntervalsAreNamedFromTheSavedDays()
+        {
+            int flag = NewFlag();
+            Assert.Null(Web.Ajax("GLAgeAnalysisIntervalSet", "UpdateInterval", new { arList = new[] { 15, 45, 90 }, flag = flag })["error"]);
+            string html = Web.Get("/FI/GL/Report/ArapAccountRpt/GLAgeAnalysisIntervalSet/GLAgeAnalysisIntervalSet.aspx?Flag=" + flag);
+            Assert.Contains("16-45", html);
+            Assert.Contains("46-90", html);
+        }
+
+        [Fact]
+        public void J53_InterReconciliationSettlementSettingOpens()
+        {
+            string html = Web.Get("/FI/IR/IRInteReconciliation/IRInteReconciliationSettlementInfoSetting.aspx");
+            Assert.Contains("id=\"voucherContainer\"", html);
+            Assert.Contains("id=\"Ok\"", html);
+        }
+
+        [Fact]
+        public void J54_LabourPriceFormulaIsCheckedAndItsPageOpens()
+        {
+            Assert.Contains("id=\"RadioButton2\"", Web.Get("/FI/PBC/PriceSetting/BatchUpdateLabourPrice.aspx"));
+            Assert.Equal("", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = Base64("LabourPrice*(1+0.1)") })["value"]);
+        }
+
+        [Fact]
+        public void J54_BadFormulasAreRefusedAsTheCodeRefusesThem()
+        {
+            Assert.Equal("公式不合法!", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = Base64("1;drop table x") })["value"]);
+            Assert.Equal("公式解析失败!", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = "%%not base64%%" })["value"]);
+            Assert.NotEqual("", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = Base64("LabourPrice*(1+") })["value"]);
+        }
+
+        [Fact]
+        public void J55_DeleteTeamPersonDialogOffersItsChoices()
+        {
+            string html = Web.Get("/FI/PW/DeleteProcessTeamPersonConfirmDialog.aspx");
+            Assert.Contains("删除选中行", html);
+            Assert.Contains("id=\"radio2\"", html);
+        }
+
+        [Fact]
+        public void J56_ImportPageOpensAndNoResultIsWaitingBeforeAnImport()
+        {
+            Assert.Contains("id=\"UpLoadControl1\"", Web.Get("/FI/WA/AccumulatedSpecialAD/ImportData.aspx"));
+            Assert.Equal("", (string)Web.Ajax("ImportData", "GetUploadResult", null)["value"]);
+        }
+
+        private static string Base64(string text)
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Part 008's root, DST, GZQ, Portal, UA, UFAQD and WorkFlow pages through the page handler and AjaxPro.</summary>
+    public class PagesPortalTests
+    {
+        private static string Unique()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 10);
+        }
+
+        [Fact]
+        public void RootPagesOpenAndTheLogLevelIsSet()
+        {
+            Assert.Contains("id=\"OutPutInfo\"", Web.Get("/cache_statistic.aspx"));
+            Assert.Contains("id=\"Resources.Login.Login1043\"", Web.Get("/ChangePassword.aspx"));
+            var answer = Web.Ajax("cache", "SetDailyLevel", new { logLevel = "3" })["value"];
+            Assert.Equal("0", (string)answer["Code"]);
+            Assert.Equal("日志等级设置为3", (string)answer["Data"]);
+        }
+
+        [Fact]
+        public void LogLevelOutsideZeroToFiveOrNotANumberIsRefused()
+        {
+            Assert.Equal("请输入0-5之间的数字！", (string)Web.Ajax("cache", "SetDailyLevel", new { logLevel = "9" })["value"]["Message"]);
+            Assert.Equal("请输入数字", (string)Web.Ajax("cache", "SetDailyLevel", new { logLevel = "x" })["value"]["Message"]);
+        }
+
+        [Fact]
+        public void DstPageOpensAndAnswersWhetherItIsOpened()
+        {
+            Assert.Contains("id=\"aDst2\"", Web.Get("/DST/OpenDSTTWO.aspx"));
+            Assert.False((bool)Web.Ajax("DSTTWOAjax", "IsOpenedDST", null)["value"]);
+        }
+
+        [Fact]
+        public void GzqPagesOpenAndAnUnknownReportStatusHasNoRemainingDays()
+        {
+            Assert.Contains("id=\"hidfrommenu\"", Web.Get("/GZQ/SubscribeRpt.aspx"));
+            Assert.Contains("id=\"divErrorDes\"", Web.Get("/GZQ/StartOrgRetF.aspx"));
+            Assert.Equal("0", (string)Web.Ajax("SubscribeRpt", "GetRptRemainderDays", new { rptStatus = 0 })["value"]);
+        }
+
+        [Fact]
+        public void PortalSettingPagesOpenAndAnEmptyPendingCodeIsAnsweredAsGiven()
+        {
+            Assert.Contains("id=\"cmbAllModules\"", Web.Get("/Portal/Setting.aspx"));
+            Assert.Contains("id=\"tabRelaReport\"", Web.Get("/Portal/WorkPlanForm/ListSetting.aspx"));
+            Assert.Contains("id=\"results\"", Web.Get("/Portal/IDesktop/Appmarket.aspx"));
+            Assert.Equal("", (string)Web.Ajax("_PendingBiz", "GetCode", new { mId = "" })["value"]);
+        }
+
+        [Fact]
+        public void AuditSettingKeepsWhatItSaved()
+        {
+            Assert.Contains("id=\"label1\"", Web.Get("/UA/CommonPage/MultiBatch.aspx"));
+            Assert.Contains("id=\"results\"", Web.Get("/UA/VoucherTypeSetting/AuditSetting.aspx"));
+            string biz = "BIZ" + Unique();
+            string json = JsonConvert.SerializeObject(new { CanUpdateVoucher = "1" });
+            Assert.True((bool)Web.Ajax("AuditSetting", "SaveSetting", new { bizCode = biz, json })["value"]);
+            Assert.True((bool)Web.Ajax("AuditSetting", "CanUpdateVoucher", new { bizCode = biz })["value"]);
+            Assert.False((bool)Web.Ajax("AuditSetting", "CanUpdateVoucherDelRows", new { bizCode = biz })["value"]);
+        }
+
+        [Fact]
+        public void AuditSettingWithSettingsThatAreNotJsonIsRefused()
+        {
+            Assert.NotNull(Web.Ajax("AuditSetting", "SaveSetting", new { bizCode = "BIZ" + Unique(), json = "not json" })["error"]);
+        }
+
+        private static object Key(string keyId, string lockToAdmin)
+        {
+            return new
+            {
+                KeyID = keyId, tKeySign = "", tUserName = "u", AdminKey = "", tURL = "", tServURL = "", tBookSelect = "", tBookCode = "",
+                LockToComputer = "", LockToAdmin = lockToAdmin, LockToAccount = "", LockToUser = "", BookSelectUser = "", VersionNo = "v1"
+            };
+        }
+
+        [Fact]
+        public void KeyIsRegisteredAndItsAdminRightCannotBeTakenAway()
+        {
+            Assert.Contains("id=\"results\"", Web.Get("/UFAQD/KeyRegister.aspx"));
+            string keyId = Unique();
+            Assert.Equal("1", (string)Web.Ajax("KeyRegister", "SaveKeyInfo", Key(keyId, "true"))["value"]["Code"]);
+            var refused = Web.Ajax("KeyRegister", "SaveEditKeyInfo", Key(keyId, ""))["value"];
+            Assert.Equal("0", (string)refused["Code"]);
+            Assert.Equal("请先注册一个有企业管理员盾功能的盾！", (string)refused["Message"]);
+        }
+
+        [Fact]
+        public void WorkFlowPagesOpenAndTheVoucherListWantsItsBusinessCode()
+        {
+            Assert.Contains("id=\"lblDes2\"", Web.Get("/WorkFlow/BatchAudit.aspx"));
+            Assert.Contains("id=\"grid\"", Web.Get("/WorkFlow/AuditProgressList.aspx"));
+            System.Net.HttpStatusCode status;
+            Assert.Contains("No Argument: BizCode", Web.Get("/WorkFlow/AuditingVoucherList.aspx", out status));
+        }
+    }
+}
