@@ -73,5 +73,13 @@ namespace Tests
             Assert.Equal(HttpStatusCode.InternalServerError, status);
             Assert.Contains(NotSignedIn, body);
         }
+
+        [Fact]
+        public void FilterSetPageOfASignedInUserLooksThePlanUpAndRefusesAnUnknownOne()
+        {
+            var error = Assert.Throws<InvalidOperationException>(() =>
+                new WebSession().SignIn("alice").Get("/CommonPage/SearchFilter/RefFilterSet.aspx?planId=no-such-plan"));
+            Assert.Contains("Cache has no item key:no-such-plan", error.Message);
+        }
     }
 }
