@@ -68,5 +68,14 @@ namespace Tests
         {
             Assert.Contains("id=\"gridContainer\"", Web.Get("/Voucher/FreeItem2DInput_GridPage.aspx"));
         }
+
+        [Fact]
+        public void PrintTemplateSelectPageOpensWithItsDoubleSelectList()
+        {
+            // The user control's lists, laid out by its own RenderControl, under the control's naming container.
+            string html = Web.Get("/CommonPage/printservices/TemplateSelect.aspx");
+            Assert.Contains("id=\"DoubleSelectList1_leftList\"", html);
+            Assert.Contains("id=\"DoubleSelectList1_rightList\"", html);
+        }
     }
 }

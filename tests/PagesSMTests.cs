@@ -88,5 +88,21 @@ namespace Tests
         {
             Opens("/SM/MessageCenter/SearchTemplate.aspx", "Fliter", "SimpleSearch", "btCancle");
         }
-    }
+
+        [Fact]
+        public void ExportOperateLogOpensForAnExportSession()
+        {
+            Opens("/SM/DTS/ExportOperateLog.aspx?sid=" + Guid.NewGuid().ToString("N"), "PanelLog", "ButtDownFile", "BtnLog");
+        }
+    
+        [Fact]
+        public void J87EnumPagesOpenForASignedInUser()
+        {
+            var session = new WebSession().SignIn("alice");
+            string html = session.Get("/SM/Enum/RefFreeEnumFiles.aspx");
+            Assert.Contains("id=\"tgEnumValues\"", html);
+            Assert.Contains("id=\"divPager\"", html);
+            Assert.DoesNotContain("Exception", html);
+        }
+}
 }

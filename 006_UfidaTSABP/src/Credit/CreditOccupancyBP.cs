@@ -711,7 +711,7 @@ namespace Ufida.T.SA.BP.Credit
         /// <param name="newDTO">新DTO</param>
         /// <param name="operationType">操作类型</param>
         /// <param name="list">返回</param>
-        public void CalcVariance(Ufida.T.EAP.Domains.DTO oldDTO, Ufida.T.EAP.Domains.DTO newDTO, EnumItem operationType, List<CreditOccupancyDTO> list, CreditCalcOpportunity creditCalcOpportunity, bool isFromSearch)
+        public void CalcVariance(Ufida.T.EAP.Domains.DTO oldDTO, Ufida.T.EAP.Domains.DTO newDTO, EnumItem operationType, List<CreditOccupancyDTO> list, CreditCalcOpportunity creditCalcOpportunity, bool isFromSearch = false)
         {
             if (LoginInfoHelper.GetVersionType() == VersionTypeEnum.GroupVersion)
             {

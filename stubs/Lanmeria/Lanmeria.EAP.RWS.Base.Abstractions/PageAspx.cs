@@ -235,6 +235,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             return context;
         }
 
+        /// <summary>The same, for an action written with a typed context.</summary>
+        public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext> p0)
+        {
+            return ProcessPostData((System.Action<dynamic>)(c => p0((global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext)c)));
+        }
+
         /// <summary>Adds a control, or each control of an array of them, to those that the host renders.</summary>
         public void AddControls(object sgLanMuSet)
         {

@@ -16,5 +16,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
             string style = Attributes["style"];
             Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
+
+        public bool MustRenderHtml { get; set; }
     }
 }

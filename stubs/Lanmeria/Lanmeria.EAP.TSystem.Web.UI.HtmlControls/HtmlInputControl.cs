@@ -15,6 +15,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
             return hidden == null ? null : new Of(hidden);
         }
 
+        /// <summary>A text box, as the platform's input control: its value and name are the box's.</summary>
+        public static explicit operator HtmlInputControl(System.Web.UI.HtmlControls.HtmlInputText text)
+        {
+            return text == null ? null : new Of(text);
+        }
+
         private sealed class Of : HtmlInputControl
         {
             private readonly System.Web.UI.HtmlControls.HtmlInputControl target;
@@ -29,6 +35,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
             {
                 get { return target.Value; }
                 set { target.Value = value; }
+            }
+
+            public override string Name
+            {
+                get { return target.Name; }
+                set { target.Name = value; }
             }
         }
     }

@@ -9,6 +9,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
+        public new Lanmeria.EAP.TSystem.Web.UI.ClientIDMode ClientIDMode
+        {
+            get { return (Lanmeria.EAP.TSystem.Web.UI.ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
+
         public new TextAlign TextAlign
         {
             get { return (TextAlign)base.TextAlign; }

@@ -8,5 +8,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             string style = Attributes["style"];
             Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
+
+        public bool MustRenderHtml { get; set; }
     }
 }

@@ -33,6 +33,11 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             return For(control);
         }
 
+        public static implicit operator Control(System.Web.UI.UserControl control)
+        {
+            return For(control);
+        }
+
         public static implicit operator Control(System.Web.UI.WebControls.Literal control)
         {
             return For(control);

@@ -10,6 +10,6 @@ namespace Ufida.T.AA.DTO
         public dynamic Unit { get; set; }
         public object Idunit { get; set; }
 
-        public object RateOfExchange { get; set; }
+        public decimal? RateOfExchange { get; set; }
     }
 }

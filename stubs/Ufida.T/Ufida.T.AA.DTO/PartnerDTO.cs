@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.AA.DTO
 {
-    public class PartnerDTO
+    public class PartnerDTO : Ufida.T.EAP.Domains.DTO
     {
         public dynamic ID { get; set; }
         public string Name { get; set; }

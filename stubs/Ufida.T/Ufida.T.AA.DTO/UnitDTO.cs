@@ -6,7 +6,7 @@ namespace Ufida.T.AA.DTO
     public class UnitDTO
     {
         public dynamic ChangeType1 { get; set; }
-        public object Name { get; set; }
+        public string Name { get; set; }
 
         public dynamic ID { get; set; }
         public string Code { get; set; }

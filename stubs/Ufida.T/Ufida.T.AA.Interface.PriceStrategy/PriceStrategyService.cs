@@ -95,9 +95,24 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             throw new NotImplementedException();
         }
 
+        private readonly List<HighestPrice> lowestSalePrices = new List<HighestPrice>();
+
+        /// <summary>Sets the lowest sale price of the inventory in the unit, for the customer (null: for any customer).</summary>
+        public void SetLowestSalePrice(object idCustomer, object idInventory, object idUnit, decimal price)
+        {
+            lock (lowestSalePrices)
+            {
+                lowestSalePrices.Add(new HighestPrice { Partner = idCustomer, Inventory = idInventory, Unit = idUnit, Price = price });
+            }
+        }
+
+        /// <summary>Which lowest price applies: 1 the customer's own where one is set, else 0 the one for any customer.</summary>
         public int GetLowestSalePriceTarget(object idCustomer, object idDepartment)
         {
-            throw new NotImplementedException();
+            lock (lowestSalePrices)
+            {
+                return idCustomer != null && lowestSalePrices.Any(p => p.Partner != null && Same(p.Partner, idCustomer)) ? 1 : 0;
+            }
         }
 
         public System.Data.DataTable FindInvPriceDTOValue(string p0)
@@ -115,14 +130,25 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             throw new NotImplementedException();
         }
 
+        /// <summary>The lowest sale price set for the inventory and unit, for the customer where the target is 1, else for
+        /// any customer; false where none is set.</summary>
         public bool GetLowestSalePriceByTarget(object departmentDTO, object partnerDTO, Ufida.T.AA.DTO.InventoryDTO inventoryDTO, Ufida.T.AA.DTO.UnitDTO unitDTO, int lowestPriceControlPar, out decimal? lowestPriceTemp, out string compare)
         {
-            throw new NotImplementedException();
+            object idCustomer = partnerDTO is Ufida.T.AA.DTO.PartnerDTO ? (object)((Ufida.T.AA.DTO.PartnerDTO)partnerDTO).ID : null;
+            lock (lowestSalePrices)
+            {
+                HighestPrice found = lowestSalePrices.LastOrDefault(p => Same(p.Inventory, inventoryDTO == null ? null : inventoryDTO.ID) && Same(p.Unit, unitDTO == null ? null : unitDTO.ID)
+                    && (lowestPriceControlPar == 1 ? p.Partner != null && Same(p.Partner, idCustomer) : p.Partner == null));
+                lowestPriceTemp = found == null ? null : (decimal?)found.Price;
+                compare = found == null ? null : "<";
+                return found != null;
+            }
         }
 
+        /// <summary>As above; the warehouse and batch don't change the lowest price here.</summary>
         public bool GetLowestSalePriceByTarget(object departmentDTO, object partnerDTO, Ufida.T.AA.DTO.InventoryDTO inventoryDTO, Ufida.T.AA.DTO.UnitDTO unitDTO, int lowestPriceControlPar, object idWareHouse, out decimal? lowestPriceTemp, out string compare, object idBatchNumValue)
         {
-            throw new NotImplementedException();
+            return GetLowestSalePriceByTarget(departmentDTO, partnerDTO, inventoryDTO, unitDTO, lowestPriceControlPar, out lowestPriceTemp, out compare);
         }
 
         public Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO GetSalePrice(object department, object customer, Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, object voucherDate, decimal quantity, object idmarketingOrgan, string idwarehouse, object batch)

@@ -11,5 +11,9 @@ namespace Ufida.T.EAP.Account.Interface
         void BackupDatabaseWithImpersonation(string dsName, string destFileName, string shortName, string p3);
 
         void InsertBackup(string dsName, DateTime time, string accName, string shortName, string backPath, string p5, int p6);
+
+        Ufida.T.EAP.Data.UFTable GetBackupFile(string empty);
+
+        dynamic GetAdditionalInfo(string dsName);
     }
 }

@@ -11,6 +11,7 @@ namespace Ufida.T.EAP.Cache.Interface
         Object,
         Inner,
         DataTable,
-        Attach
+        Attach,
+        String
     }
 }

@@ -71,5 +71,17 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
         bool CheckIfExistAccount(string accountNum, string strVersion);
 
         bool IsCarryPerioded(string versionType, int p1);
+
+        dynamic GetKeyValue();
+
+        Ufida.T.EAP.Data.UFTable GetVersionAllAccount(string version);
+
+        Ufida.T.EAP.Data.UFTable GetVersionAccount(int p0, string version);
+
+        string GetRemoteDownLoadFile(string downLoadFileName, string dataBaseServer);
+
+        Ufida.T.EAP.DataStruct.Context.AccountStruct GetAccountByAccNum(string ss);
+
+        string GetDBServerVersion(string accnum);
     }
 }

@@ -13,5 +13,8 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string AccountName { get; set; }
         public string VersionNum { get; set; }
         public string AccountID { get; set; }
+
+        public dynamic Year { get; set; }
+        public int State { get; set; }
     }
 }

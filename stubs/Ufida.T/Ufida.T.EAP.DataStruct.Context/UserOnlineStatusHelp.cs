@@ -38,5 +38,10 @@ namespace Ufida.T.EAP.DataStruct.Context
                 return signedIn.Contains(userId ?? string.Empty);
             }
         }
+
+        public static void DeleteUserOnlineInfBySessionId(string sessionID)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

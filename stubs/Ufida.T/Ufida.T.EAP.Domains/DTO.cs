@@ -61,7 +61,7 @@ namespace Ufida.T.EAP.Domains
         }
 
         public dynamic Status { get; set; }
-        public dynamic ChangedProperty { get; set; }
+        public System.Collections.Generic.List<string> ChangedProperty { get; set; }
 
         public void SetDynamicFieldValue(string p0, object p1)
         {
@@ -72,5 +72,7 @@ namespace Ufida.T.EAP.Domains
         public bool IsBatch { get; set; }
         public dynamic IsMadeSelf { get; set; }
         public dynamic IsMadeRequest { get; set; }
+
+        public string WeakTypeDtoName { get; set; }
     }
 }

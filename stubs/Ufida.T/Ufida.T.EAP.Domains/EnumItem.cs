@@ -15,5 +15,8 @@ namespace Ufida.T.EAP.Domains
         public int IsDelete { get; set; }
 
         public string DefaultValue { get; set; }
+
+        public int IsExtend { get; set; }
+        public int Position { get; set; }
     }
 }

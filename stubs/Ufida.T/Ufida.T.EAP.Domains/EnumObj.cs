@@ -7,7 +7,7 @@ namespace Ufida.T.EAP.Domains
     public class EnumObj
     {
         public List<EnumItem> Items { get; set; }
-        public object Id { get; set; }
+        public string Id { get; set; }
 
         public string Title { get; set; }
         public string Name { get; set; }

@@ -74,5 +74,45 @@ namespace Ufida.T.EAP.Interface
         {
             throw new NotImplementedException();
         }
+
+        public Ufida.T.EAP.Domains.EnumObj getEnumByEnumName(string strEnumName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetMaxPosition(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetNewEnumCode(object id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void addEnumValue(object id, Ufida.T.EAP.Domains.EnumItem newItem)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Domains.EnumItem getEnumValue(string strEnumName, string code, bool p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Domains.EnumObj getEnum(object id, bool p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic getEnum(string enumid)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsFreeValuebyEnumId(string enumid)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

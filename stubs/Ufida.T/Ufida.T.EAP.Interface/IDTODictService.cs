@@ -10,5 +10,7 @@ namespace Ufida.T.EAP.Interface
         Ufida.T.EAP.Aop.DTORelation[] getRelations(Ufida.T.EAP.Domains.DTOInfo dtoInfo);
 
         Ufida.T.EAP.Domains.DTOInfo getTreeDto(object idToDto);
+
+        Ufida.T.EAP.Domains.DTOPropertyInfo[] getDtoProperties(Ufida.T.EAP.Domains.DTOInfo dtoinfo);
     }
 }

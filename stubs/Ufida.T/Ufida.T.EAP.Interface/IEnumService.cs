@@ -24,5 +24,21 @@ namespace Ufida.T.EAP.Interface
         dynamic getEnumItembyEnumNameItemName(string p0, string p1);
 
         Ufida.T.EAP.Domains.EnumObj[] getShowEnums();
+
+        Ufida.T.EAP.Domains.EnumObj getEnumByEnumName(string strEnumName);
+
+        int GetMaxPosition(object id);
+
+        string GetNewEnumCode(object id);
+
+        void addEnumValue(object id, Ufida.T.EAP.Domains.EnumItem newItem);
+
+        Ufida.T.EAP.Domains.EnumItem getEnumValue(string strEnumName, string code, bool p2);
+
+        Ufida.T.EAP.Domains.EnumObj getEnum(object id, bool p1);
+
+        dynamic getEnum(string enumid);
+
+        bool IsFreeValuebyEnumId(string enumid);
     }
 }

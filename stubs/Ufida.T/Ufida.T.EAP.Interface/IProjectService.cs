@@ -6,5 +6,7 @@ namespace Ufida.T.EAP.Interface
     public interface IProjectService
     {
         dynamic FindById(object idProject);
+
+        void AutoGenProject(int p0, object p1, object p2, object p3, string id);
     }
 }

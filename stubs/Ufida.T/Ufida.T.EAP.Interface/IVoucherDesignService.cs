@@ -34,5 +34,7 @@ namespace Ufida.T.EAP.Interface
         Ufida.T.EAP.Data.UFTable GetFreeItemInfoListTable(int p0);
 
         void SaveFreeItems(IList<Ufida.T.EAP.Aop.FreeItemInfo> items, object p1);
+
+        dynamic GetFreeItemInfoByName(string tablename);
     }
 }

@@ -7,6 +7,8 @@ namespace Ufida.T.EAP.Logging
 
         void Warn(object message);
 
+        void Warn(object message, System.Exception exception);
+
         void Error(object message);
 
         void Error(object message, System.Exception exception);

@@ -35,6 +35,11 @@ namespace Ufida.T.EAP.Logging
                 Write("WARN", message);
             }
 
+            public void Warn(object message, Exception exception)
+            {
+                Write("WARN", message + Environment.NewLine + exception);
+            }
+
             public void Error(object message)
             {
                 Write("ERROR", message);

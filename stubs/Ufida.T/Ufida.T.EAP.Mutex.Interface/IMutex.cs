@@ -24,5 +24,7 @@ namespace Ufida.T.EAP.Mutex.Interface
         void RegisterFunction(string url, string accNum, string functionTag);
 
         void LogoutFunction(string url, string accNum, string functionTag);
+
+        void ClearApplyAsRefresh(string sessionID);
     }
 }

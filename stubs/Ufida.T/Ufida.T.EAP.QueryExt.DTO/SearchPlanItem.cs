@@ -10,5 +10,10 @@ namespace Ufida.T.EAP.QueryExt.DTO
         public string BeginText { get; set; }
         public string BeginValue { get; set; }
         public dynamic Ts { get; set; }
+
+        public dynamic EndValue { get; set; }
+        public dynamic EndText { get; set; }
+        public dynamic RealValue { get; set; }
+        public dynamic Selected { get; set; }
     }
 }

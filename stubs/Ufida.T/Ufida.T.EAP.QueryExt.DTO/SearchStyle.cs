@@ -32,5 +32,6 @@ namespace Ufida.T.EAP.QueryExt.DTO
         ExtendedSearchStyle,
         QuickSearchStyle,
         UserDefined,
+        SearchCondition,
     }
 }

@@ -22,5 +22,9 @@ namespace Ufida.T.EAP.QueryExt.Interface
         string GetSearchPlanSQLWhere(object searchPlanInfoForMessage);
 
         Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetCurrentSearchPlan(string p0, Ufida.T.EAP.QueryExt.DTO.SearchStyle common, object userID);
+
+        Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle searchStyple);
+
+        string GetVoucherListSearchInfoName(object voucherType);
     }
 }

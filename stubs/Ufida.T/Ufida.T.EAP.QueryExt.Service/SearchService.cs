@@ -92,5 +92,15 @@ namespace Ufida.T.EAP.QueryExt.Service
         {
             throw new NotImplementedException();
         }
+
+        public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle searchStyple)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetVoucherListSearchInfoName(object voucherType)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -72,5 +72,7 @@ namespace Ufida.T.EAP.SearchControl
         {
             throw new NotImplementedException();
         }
+
+        public event EventHandler BeforeBindSearchPlan;
     }
 }

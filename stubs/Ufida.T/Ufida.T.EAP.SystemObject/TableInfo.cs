@@ -45,5 +45,8 @@ namespace Ufida.T.EAP.SystemObject
         {
             throw new System.NotImplementedException();
         }
+
+        public int TabIndex { get; set; }
+        public string ChildFieldName { get; set; }
     }
 }

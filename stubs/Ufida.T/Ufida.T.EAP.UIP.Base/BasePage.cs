@@ -102,5 +102,7 @@ namespace Ufida.T.EAP.UIP.Base
         public dynamic ScrollBars { get; set; }
 
         public dynamic EnumEditState { get; set; }
+
+        public dynamic RSServer { get; set; }
     }
 }

@@ -66,6 +66,16 @@ namespace Ufida.T.EAP.VCache
             {
                 values.Add(key, value);
             }
+
+            public void Remove(object key)
+            {
+                values.Remove(key);
+            }
+
+            public void Clear()
+            {
+                values.Clear();
+            }
         }
 
         public static void ClearAll()

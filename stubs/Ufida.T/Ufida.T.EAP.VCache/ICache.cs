@@ -10,5 +10,9 @@ namespace Ufida.T.EAP.VCache
         bool Contains(object key);
 
         void Add(object key, object value);
+
+        void Remove(object key);
+
+        void Clear();
     }
 }

@@ -237,5 +237,7 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         public bool AllowCopy { get; set; }
         public string OnRowCopied { get; set; }
+
+        public bool GridSizeable { get; set; }
     }
 }

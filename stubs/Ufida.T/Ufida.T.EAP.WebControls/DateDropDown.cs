@@ -17,5 +17,7 @@ namespace Ufida.T.EAP.WebControls
             get { DateTime value; return DateTime.TryParse(Text, out value) ? value : DateTime.MinValue; }
             set { Text = value.ToString("yyyy-MM-dd"); }
         }
+
+        public string OnValueChange { get; set; }
     }
 }

@@ -3,8 +3,38 @@ using System;
 
 namespace Ufida.T.SA.DTO
 {
-    public class AbstractSaleInvoiceUpdateSourceBackBP<T1, T2>
+    public class AbstractSaleInvoiceUpdateSourceBackBP<T1, T2> : IUpdateBack<SaleInvoiceDTO>
     {
+        public virtual void Delete(object saleDeliveryOldDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void DeleteSetSourceRelation(object clone)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void CreateSetSourceRelation(object saleDelivery)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Create(object saleDelivery)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void UpdateSetSourceRelation(object updateOldDTO, object saleDeliveryOldDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual void Update(object updateOldDTO, object oldDto)
+        {
+            throw new NotImplementedException();
+        }
+
         protected virtual string[] ExecuteExceedValidatePropertiess { get; set; }
         protected virtual int[] Flag { get; set; }
         protected virtual string ExecuteProperty { get; set; }

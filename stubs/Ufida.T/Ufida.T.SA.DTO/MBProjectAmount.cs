@@ -6,6 +6,6 @@ namespace Ufida.T.SA.DTO
     public class MBProjectAmount
     {
         public string Key { get; set; }
-        public decimal? Value { get; set; }
+        public decimal Value { get; set; }
     }
 }

@@ -5,6 +5,8 @@ namespace Ufida.T.SA.DTO
 {
     public class SaDetailDTO : Ufida.T.EAP.Domains.DTO
     {
+        /// <summary>The line's ID, an object as the voucher's lines hold it.</summary>
+        public new object ID { get { return base.ID; } set { base.ID = value; } }
         public object IdPromotion { get; set; }
         public new System.Collections.Generic.List<string> ChangedProperty { get; set; }
         public decimal? TaxRate { get; set; }

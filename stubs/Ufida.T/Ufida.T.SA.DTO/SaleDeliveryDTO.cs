@@ -28,7 +28,7 @@ namespace Ufida.T.SA.DTO
         public string ContactPhone { get; set; }
         public string CustomerPhone { get; set; }
         public dynamic DeliveryMode { get; set; }
-        public object RecivingMaturity { get; set; }
+        public DateTime RecivingMaturity { get; set; }
         public dynamic ReciveType { get; set; }
         public object IdsettleCustomer { get; set; }
         public bool IsCounteractDelivery { get; set; }

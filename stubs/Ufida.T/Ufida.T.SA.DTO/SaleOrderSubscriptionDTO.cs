@@ -10,7 +10,7 @@ namespace Ufida.T.SA.DTO
         public dynamic Amount { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public object IdsettleStyle { get; set; }
-        public decimal? IdbankAccount { get; set; }
+        public object IdbankAccount { get; set; }
         public dynamic IdsaleOrderDTO { get; set; }
         public Ufida.T.AA.DTO.SettleStyleDTO SettleStyle { get; set; }
         public Ufida.T.AA.DTO.BankAccountDTO BankAccount { get; set; }

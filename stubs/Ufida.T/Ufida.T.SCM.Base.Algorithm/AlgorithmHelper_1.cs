@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.SCM.Base.Algorithm
 {
-    public class AlgorithmHelper<T>
+    public class AlgorithmHelper<T> : IAlgorithmHelper<T>
     {
         public AlgorithmHelper()
         {
@@ -15,6 +15,11 @@ namespace Ufida.T.SCM.Base.Algorithm
         }
 
         public bool IsReceipt { get; set; }
+
+        void IAlgorithmHelper<T>.SetVoucherDetail(Ufida.T.SA.DTO.DetailAdapter<T> saDetailAdapter)
+        {
+            SetVoucherDetail((object)saDetailAdapter);
+        }
 
         public void SetVoucherDetail(object detailAdapter)
         {

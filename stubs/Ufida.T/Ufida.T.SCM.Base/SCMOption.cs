@@ -124,9 +124,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether prices are reported with tax (the account option PriceReportingWithTax is 1 or true).</summary>
         public static bool IsPriceReportingWithTax()
         {
-            throw new NotImplementedException();
+            return IsSet("PriceReportingWithTax");
         }
 
         public static bool ContactPhoneGetMobilePhone()
@@ -159,9 +160,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether multiple currencies are enabled (the account option MultiCurrency is 1 or true).</summary>
         public static bool HasMultiCurrency()
         {
-            throw new NotImplementedException();
+            return IsSet("MultiCurrency");
         }
 
         public static bool App_lanmeria_ApprovalFlow()

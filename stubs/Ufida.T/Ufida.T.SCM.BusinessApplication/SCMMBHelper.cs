@@ -8,7 +8,7 @@ namespace Ufida.T.SCM.BusinessApplication
 {
     public class SCMMBHelper
     {
-        public Dictionary<string, dynamic> GetFreeItemsByInventoryIDs(List<string> invIds)
+        public Dictionary<string, List<Ufida.T.MB.DTO.FreeItemEntity>> GetFreeItemsByInventoryIDs(List<string> invIds)
         {
             throw new NotImplementedException();
         }

@@ -30,5 +30,11 @@ namespace Ufida.T.SM.Interface
         void AddOrUpdateSyncUserFuncAuthData(int actorIdx, IList<string> funcMenuCodes, int p2);
 
         Ufida.T.AA.Interface.UserDefineArticle.OpenAppUser GetOpenUser();
+
+        bool IsOpenBCRetailByDsName(string dsName);
+
+        bool IsOpenXCBX(string dsName);
+
+        bool IsOpenTransportDistribution(string dsName);
     }
 }

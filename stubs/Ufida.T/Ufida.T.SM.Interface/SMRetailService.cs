@@ -64,5 +64,20 @@ namespace Ufida.T.SM.Interface
         {
             throw new System.NotImplementedException();
         }
+
+        public bool IsOpenBCRetailByDsName(string dsName)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool IsOpenXCBX(string dsName)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool IsOpenTransportDistribution(string dsName)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

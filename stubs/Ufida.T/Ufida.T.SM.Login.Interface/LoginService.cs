@@ -30,5 +30,30 @@ namespace Ufida.T.SM.Login.Interface
         {
             throw new System.NotImplementedException();
         }
+
+        public Ufida.T.EAP.DataStruct.Context.UserInfo SSOGetUserInfo(string accNum, string p1, string esn_uid)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool SimulationLoginByEns(ref Ufida.T.EAP.DataStruct.Context.UserInfo esnui, string accNum, string esnsessionid, string esn_ts, string esn_sign, string ui_sessionid)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public dynamic SimulationLoginByAccNum(string userCode, string password, object p2, string p3, string uid)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool SimulationLogin(ref Ufida.T.EAP.DataStruct.Context.UserInfo esnui)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void UnRegister()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -31,5 +31,9 @@ namespace Ufida.T.SM.VoucherSetting.Interface
         dynamic FindTable(string p0);
 
         IList<Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO> getUsedPrefixion(string p0);
+
+        dynamic GetVoucherTypeByVoucherName(string voucherName);
+
+        int GetOrdinalNumberLength(string p0);
     }
 }

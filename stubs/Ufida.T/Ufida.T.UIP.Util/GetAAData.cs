@@ -29,5 +29,15 @@ namespace Ufida.T.UIP.Util
         {
             throw new NotImplementedException();
         }
+
+        public static dynamic GetInventoryDTO(object inventoryID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static int GetBomDepthWithoutPhantom(object p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -162,7 +162,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Enum
                     if (myEnum == null)
                     {
                         context.Code = "101";
-                        context.Message = Lanmeria.EAP.RWS.Base.ResourceHelper.GetResourceValue("Voucher", "Voucher8087");
+                        context.Message = Ufida.T.EAP.Aop.ResourceHelper.GetResourceValue("Voucher", "Voucher8087");
                         return context;
                     }
 

@@ -1,0 +1,10 @@
+// Stand-in for Ufida.T.EAP.Domains.FieldType, which no part holds: written from its callers.
+
+namespace Ufida.T.EAP.Domains
+{
+    public enum FieldType
+    {
+        RECID,
+        OLAP_DIM
+    }
+}
