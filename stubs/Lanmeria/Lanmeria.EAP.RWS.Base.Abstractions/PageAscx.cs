@@ -97,15 +97,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         /// <summary>The control's text for a key of a global resource class; the key itself where the resource holds none.</summary>
         protected new string GetGlobalResourceObject(string classKey, string resourceKey)
         {
-            object value = null;
-            try
-            {
-                value = System.Web.HttpContext.GetGlobalResourceObject(classKey, resourceKey);
-            }
-            catch (Exception)
-            {
-            }
-            return value != null ? value.ToString() : resourceKey;
+            return PageAspx.ResourceHelper.GetResourceValue(classKey, resourceKey);
         }
 
         /// <summary>The controls' access to the global resources by class and key (the key itself where none holds it).</summary>
@@ -113,15 +105,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         {
             public static string GetResourceValue(string classKey, string resourceKey)
             {
-                object value = null;
-                try
-                {
-                    value = System.Web.HttpContext.GetGlobalResourceObject(classKey, resourceKey);
-                }
-                catch (Exception)
-                {
-                }
-                return value != null ? value.ToString() : resourceKey;
+                return PageAspx.ResourceHelper.GetResourceValue(classKey, resourceKey);
             }
         }
 

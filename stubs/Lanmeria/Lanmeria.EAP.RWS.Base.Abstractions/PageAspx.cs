@@ -95,9 +95,8 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             }
         }
 
-        /// <summary>The page's text for a key of a global resource class; the key itself where the resource holds none.</summary>
         /// <summary>The pages' access to the global resources by class and key (the key itself where none holds it).</summary>
-        protected static class ResourceHelper
+        protected internal static class ResourceHelper
         {
             public static string GetResourceValue(string classKey, string resourceKey)
             {
@@ -113,17 +112,10 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             }
         }
 
+        /// <summary>The page's text for a key of a global resource class; the key itself where the resource holds none.</summary>
         protected new string GetGlobalResourceObject(string classKey, string resourceKey)
         {
-            object value = null;
-            try
-            {
-                value = System.Web.HttpContext.GetGlobalResourceObject(classKey, resourceKey);
-            }
-            catch (Exception)
-            {
-            }
-            return value != null ? value.ToString() : resourceKey;
+            return ResourceHelper.GetResourceValue(classKey, resourceKey);
         }
 
         protected override void OnInit(EventArgs e)
