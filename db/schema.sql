@@ -16,3 +16,42 @@ CREATE TABLE IF NOT EXISTS tapiroutes (
     assemblyPath varchar(500) NOT NULL,
     versionNo varchar(50)
 );
+
+-- 006 SaleOrderBP (ValidDetailBOM, GetVoucherIDByExternVoucherCode): sale orders, their lines, BOMs and inventories.
+CREATE TABLE IF NOT EXISTS SA_SaleOrder (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    ExternalVoucherCode varchar(200)
+);
+CREATE TABLE IF NOT EXISTS SA_SaleOrder_b (
+    id bigint PRIMARY KEY,
+    idSaleOrderDTO bigint,
+    idinventory bigint,
+    idbom bigint
+);
+CREATE TABLE IF NOT EXISTS AA_BOM (
+    id bigint PRIMARY KEY,
+    idinventory bigint
+);
+CREATE TABLE IF NOT EXISTS AA_Inventory (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200)
+);
+
+-- 006 SaleDeliveryForCyvaRia (GetCyvariaSearchPlanId, GetNormalSearchPlanId; the sale workbench pages): the search
+-- plans of the query screens, and the screens by name.
+CREATE TABLE IF NOT EXISTS EAP_SearchInfo_Ext (
+    id bigint PRIMARY KEY,
+    Name varchar(200)
+);
+CREATE TABLE IF NOT EXISTS EAP_SearchPlanInfo_Ext (
+    ID bigint PRIMARY KEY,
+    SearchId bigint,
+    PlanName varchar(200),
+    IsPublicPlan int,
+    IsDefault int,
+    SearchStyle int,
+    SourcePlanId bigint,
+    UserId varchar(100)
+);

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -132,6 +133,76 @@ namespace Tests
             // J64, J104
             Assert.Contains("id=\"lblHighestPrice\"", Page("/OM/PriceSearch/PriceQuery.aspx"));
             Assert.Contains("id=\"RadioButton1\"", Page("/SW/ProcessDispatch/NewClose.aspx"));
+        }
+
+        [Fact]
+        public void CharacterCentrePagesOpenWithTheirReferenceBoxes()
+        {
+            // J26: the partner and inventory reference boxes, marked as DTO fields for the browser's script.
+            Assert.Contains("<select name=\"refCoustomer\" id=\"refCoustomer\" fieldType=\"DTO\">", Page("/BaseInfo/CharacterCentre/CustomerCentre.aspx"));
+            Assert.Contains("<select name=\"refInventory\" id=\"refInventory\" fieldType=\"DTO\">", Page("/BaseInfo/CharacterCentre/InventoryCentre.aspx"));
+        }
+
+        [Fact]
+        public void GenerateDetailPriceReadsThePricePrecisionAndRefusesAnEndBeforeTheStart()
+        {
+            // J30: the price precision is the account option; a period that ends before it starts is refused.
+            Assert.Contains("id=\"txtAgreementPrice\"", Page("/BaseInfo/PriceStrategy/GenerateDetailPrice.aspx?mId=aa4009"));
+            const string ns = "BaseInfo_PriceStrategy_GenerateDetailPrice";
+            Assert.Equal(2, (int)Web.Ajax(ns, "GetPriceDecimalDigits", null)["value"]);
+            var answer = Web.Ajax(ns, "Execute1", new { priceType = 0, agreementPrice = "1", agreementPriceHidden = "", agreementDiscount = 1, transactionPrice = "", transactionPriceHidden = "", dtStartDate = "2026-02-01", dtEndDate = "2026-01-01", updateAll = 1 });
+            Assert.Equal("AA_PriceDetail_DateError", (string)answer["value"]);
+        }
+
+        [Fact]
+        public void LogisticsPagesOpen()
+        {
+            // J58
+            Assert.Contains("id=\"lstWljg\"", Page("/LM/LMTrace/LMTrace.aspx"));
+            Assert.Contains("id=\"EBusinessID\"", Page("/LM/LMTrace/LMPrintElecOrder.aspx"));
+        }
+
+        [Fact]
+        public void PurchasePagesOpen()
+        {
+            // J65, J66
+            Assert.Contains("id=\"GridDoc1\"", Page("/PU/Common/OrderTracking.aspx"));
+            Assert.Contains("id=\"combRefInventory\"", Page("/PU/PurchaseOrder/SelectMatchPurchase.aspx"));
+        }
+
+        [Fact]
+        public void InspectProjectDetailOpensAndAnswersNoProjectForAnEmptyId()
+        {
+            // J74: an empty project ID is answered with none, before the service is asked.
+            Assert.Contains("id=\"btnSaveData\"", Page("/QM/QualityInspect/Page/InspectProjectDetail.aspx"));
+            Assert.Equal(JTokenType.Null, Web.Ajax("InspectProjectDetailsAjax", "GetInspectProjectDTOByID", new { idInspectProject = "" })["value"].Type);
+        }
+
+        [Fact]
+        public void AgeAnalysisIntervalSetListsTheIntervalsThatItsAjaxMethodSaved()
+        {
+            // J100: UpdateInterval keeps one side's day boundaries; the page names each interval.
+            int side = new Random().Next(1000, 1000000);
+            Web.Ajax("AgeAnalysisIntervalSet", "UpdateInterval", new { arList = new[] { 30, 60 }, isArFlag = side, taskSessionID = "", solutionID = "" });
+            string html = Page("/ST/Report/AgeAnalysisIntervalSet.aspx?isArFlag=" + side);
+            Assert.Contains("<td data-column=\"Interval\">1-30</td><td data-column=\"Days\">30</td>", html);
+            Assert.Contains("<td data-column=\"Interval\">31-60</td><td data-column=\"Days\">60</td>", html);
+        }
+
+        [Fact]
+        public void StockCheckPagesOpen()
+        {
+            // J101: the inventory class picker needs a signed-in user.
+            Assert.Contains("id=\"Label1\"", Page("/ST/StockInnerProcess/CheckVoucherGuide.aspx"));
+            Assert.Contains("id=\"hdSelectedInventoryClass\"", new WebSession().SignIn("st-" + Guid.NewGuid()).Get("/ST/StockInnerProcess/SelectInventoryClass.aspx"));
+        }
+
+        [Fact]
+        public void ProcessDispatchListPagesOpen()
+        {
+            // J103, J105: the platform's list controller isn't here; the pages open with their grid's container.
+            Assert.Contains("id=\"gridContainer\"", Page("/SW/BatchProcessDispatch/BatchProcessDispatch.aspx"));
+            Assert.Contains("id=\"gridContainer\"", Page("/SW/ProcessDispatchWorkbench/ProcessDispatchWorkbench.aspx"));
         }
     }
 }

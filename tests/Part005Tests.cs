@@ -7,6 +7,7 @@ using Ufida.T.BAP.Base;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.Data;
 using Ufida.T.EAP.Domains;
+using Ufida.T.EAP.ErrorInfo;
 using Ufida.T.MP.BP;
 using Ufida.T.MP.DTO;
 using Ufida.T.PU.Interface;
@@ -125,7 +126,7 @@ namespace Tests
             return line;
         }
 
-        [Fact(Skip = "Under Mono the service proxy (ServiceFactory.getService()) hands back no out decimal? value, so the highest price found is lost")]
+        [Fact]
         public void TheHighestPriceControlFlagsOnlyTheLinesPricedAboveTheCeiling()
         {
             SetOption("IsHighestPriceControl", "1");
@@ -155,6 +156,78 @@ namespace Tests
             Assert.True(options.VerfiyHighestPricePassWord("s3cret"));
             Assert.False(options.VerfiyHighestPricePassWord("S3CRET"));
             Assert.Throws<MpException>(() => HighestPriceControlFactory.Create(typeof(MRPDTO)));
+        }
+
+        [Fact]
+        public void AnIntendSaleOrderIsSavedLoadedAuditedAndClosedAndRefusesWhatItsStateForbids()
+        {
+            IntendSaleOrderBP bp = new IntendSaleOrderBP();
+            IntendSaleOrderDTO order = new IntendSaleOrderDTO
+            {
+                Code = Guid.NewGuid().ToString("N"),
+                VoucherDate = DateTime.Today,
+                IntendSaleOrderDetails = new List<IntendSaleOrderDetailDTO> { new IntendSaleOrderDetailDTO { Status = DTOStatus.New } },
+            };
+            bp.Create(order);
+            IntendSaleOrderDTO loaded = bp.FindById(order.ID);
+            Assert.Equal(order.Code, loaded.Code);
+
+            // An unaudited order can't be closed; a closed one can't be deleted.
+            Assert.Equal("MP_IntendSaleOrder_00008", Assert.Throws<BusinessException>(() => bp.Close(loaded)).ErrorCode);
+            bp.Audit(loaded);
+            bp.Close(loaded);
+            Assert.Equal("02", bp.FindById(order.ID).VoucherState.Code);
+            Assert.Equal("MP_UA_00035", Assert.Throws<BusinessException>(() => bp.Delete(loaded)).ErrorCode);
+        }
+
+        [Fact]
+        public void AManufactureOrderIsSavedAndLoadedAndAuditedOnlyWithMaterialOnEachLine()
+        {
+            ManufactureOrderBP bp = new ManufactureOrderBP();
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = Guid.NewGuid().ToString("N"), ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>() };
+            foreach (int materials in new[] { 1, 0 })
+            {
+                order.ManufactureOrderDetails.Add(new ManufactureOrderDetailDTO { ManufactureOrderMaterialDetails = Enumerable.Range(0, materials).Select(m => new ManufactureOrderMaterialDetailDTO()).ToList() });
+            }
+            bp.Create(order);
+            ManufactureOrderDTO loaded = bp.FindById(order.ID);
+
+            BusinessException e = Assert.Throws<BusinessException>(() => bp.Audit(loaded));
+            Assert.Equal("MP_ManufactureOrder_00003", e.ErrorCode);
+            Assert.Equal("2", e.Message);
+            loaded.ManufactureOrderDetails[1].ManufactureOrderMaterialDetails.Add(new ManufactureOrderMaterialDetailDTO());
+            bp.Audit(loaded);
+            Assert.Equal("01", bp.FindById(order.ID).VoucherState.Code);
+        }
+
+        private static List<OpeationSku> Substitute(string strategy)
+        {
+            Ufida.T.EAP.Interface.IEnumService enums = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
+            string run = Guid.NewGuid().ToString("N");
+            // The main item needs 10 and has none; substitute A is used 1 for 1 and has 4, B 2 for 1 and has 14.
+            List<OpeationSku> oskus = new List<OpeationSku>
+            {
+                new OpeationSku { IdSku = run + "M", GrossDemand = 10, ActualDemand = 10, OpeningQuantity = 0, MainSubstitutionStrategy = enums.GetEnumItembyCode("SubstitutionStrategy", strategy).Id },
+                new OpeationSku { IdSku = run + "A", OpeningQuantity = 4, SubMainItemQuantity = 1, SubSubItemQuantity = 1 },
+                new OpeationSku { IdSku = run + "B", OpeningQuantity = 14, SubMainItemQuantity = 1, SubSubItemQuantity = 2 },
+            };
+            new AlgorithmContext().SetInfo();
+            DistributeSubstitutesGeneratorFactory.GetInstance(oskus[0], oskus.Skip(1).ToList()).DistributeSubstitutes();
+            return oskus;
+        }
+
+        [Fact]
+        public void SubstitutesTakeTheWholeDemandOnlyWhereOneCoversItAndShareItWhereThePartStrategyAllows()
+        {
+            // Whole batch: neither substitute alone covers the demand (B would need 20), so the main item keeps it.
+            List<OpeationSku> whole = Substitute("AllSubstitution");
+            Assert.Null(whole[0].SubstituteQuantity);
+            Assert.Equal(6m, whole[2].ActualDemand);
+
+            // Part: A gives its 4, B covers the 6 left with 12 of its own.
+            List<OpeationSku> part = Substitute("PartSubstitution");
+            Assert.Equal(10m, part[0].SubstituteQuantity);
+            Assert.Equal(new decimal?[] { 4, 12 }, part.Skip(1).Select(o => o.DistributeQuantity).ToArray());
         }
     }
 }

@@ -21,6 +21,8 @@ using Ufida.T.EAP.Domains;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.DTOPersister;
 using Ufida.T.CS.Interface;
+using Ufida.T.CS.Interface.IExpenseVoucher;
+using Ufida.T.CS.Interface.IIncomeVoucher;
 using Ufida.T.ST.Interface;
 using Ufida.T.AA.Interface;
 using Ufida.T.PU.Interface;

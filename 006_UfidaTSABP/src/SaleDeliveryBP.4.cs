@@ -63,6 +63,7 @@ using Ufida.T.ARAP.Interface;
 using Ufida.T.LM.Interface;
 using Ufida.T.ME.Interface;
 using Ufida.T.SCM.BusinessApplication.Voucher;
+using BusinessVoucherTypeEnum = Ufida.T.EAP.DataStruct.Entity.BusinessVoucherTypeEnum;
 
 namespace Ufida.T.SA.BP
 {

@@ -43,6 +43,7 @@ using System.Data;
 using System.Linq;
 namespace Ufida.T.SA.BP
 {
+    using DTO = Ufida.T.EAP.Domains.DTO;
     /// <summary>
     /// 销售订单BP服务
     /// </summary>

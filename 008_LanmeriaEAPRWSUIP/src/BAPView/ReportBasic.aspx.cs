@@ -8,6 +8,7 @@ using System.Drawing;
 using Ufida.T.BAP.Web.Base;
 using Ufida.T.EAP.Report.Control;
 using Ufida.T.EAP.WebControls;
+using Unit = Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit;
 
 using Lanmeria.EAP.TSystem.Web.UI;
 using Ufida.T.BAP.Base.Services;

@@ -14,5 +14,6 @@ namespace Aspose.Cells
         public string Name { get; private set; }
 
         public Cells Cells { get; private set; }
+
     }
 }

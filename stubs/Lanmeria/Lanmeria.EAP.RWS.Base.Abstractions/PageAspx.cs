@@ -10,10 +10,14 @@ using Lanmeria.EAP.RWS.Base.Results;
 
 namespace Lanmeria.EAP.RWS.Base.Abstractions
 {
-    public abstract class PageAspx : Lanmeria.EAP.TSystem.Web.UI.Page
+    // The page takes the session's state as a compiled page does: the host hands the request to the page itself, and
+    // System.Web releases the session's lock at the end only where the handler then requires the session's state.
+    public abstract class PageAspx : Lanmeria.EAP.TSystem.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
     {
         private readonly HtmlForm form = new HtmlForm { ID = "form1" };
         private readonly PageLoadContext loadContext = new PageLoadContext();
+        // The page's head (Page.Header), where a page adds its style sheets and title; rendered in the host's head.
+        private readonly HtmlHead header = new HtmlHead();
 
         protected PageAspx()
         {
@@ -125,6 +129,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             {
                 AppRelativeVirtualPath = Request.AppRelativeCurrentExecutionFilePath;
             }
+            Controls.Add(header);
             Controls.Add(form);
             base.OnInit(e);
         }
@@ -148,7 +153,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                 }
                 catch (TargetInvocationException ex)
                 {
-                    throw ex.InnerException;
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
                 }
             }
         }
@@ -159,16 +164,32 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             Page_LoadComplete(loadContext);
         }
 
+        /// <summary>What the page answers besides its HTML: Code "302" sends the browser to Data.</summary>
+        public Ufida.T.BAP.Web.Base.Payload ReturnPayload { get; } = new Ufida.T.BAP.Web.Base.Payload();
+
         protected override void Render(HtmlTextWriter writer)
         {
+            if (ReturnPayload.Code == "302")
+            {
+                Response.Redirect(Convert.ToString(ReturnPayload.Data), false);
+                return;
+            }
             writer.WriteLine("<!DOCTYPE html>");
             writer.RenderBeginTag(HtmlTextWriterTag.Html);
             writer.RenderBeginTag(HtmlTextWriterTag.Head);
             writer.RenderBeginTag(HtmlTextWriterTag.Title);
-            writer.WriteEncodedText(GetType().Name);
+            writer.WriteEncodedText(string.IsNullOrEmpty(header.Title) ? GetType().Name : header.Title);
             writer.RenderEndTag();
+            foreach (Control control in header.Controls)
+            {
+                if (!(control is HtmlTitle))
+                {
+                    control.RenderControl(writer);
+                }
+            }
             writer.RenderEndTag();
             writer.RenderBeginTag(HtmlTextWriterTag.Body);
+            header.Visible = false;
             base.Render(writer);
             writer.AddAttribute(HtmlTextWriterAttribute.Id, "results");
             writer.RenderBeginTag(HtmlTextWriterTag.Div);
@@ -193,6 +214,21 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                 if (container != null && container.FindControl(link.ID) == null)
                 {
                     container.Controls.Add(link);
+                }
+            }
+
+            public void PutContainer(Control container, string url)
+            {
+                PutContainer(container, url, 0);
+            }
+
+            /// <summary>The help link with the icon's offset in pixels, which the browser places; looked for among the
+            /// container's own controls (a page may hold a form of its own under the host form's ID).</summary>
+            public void PutContainer(Control container, string url, int offset)
+            {
+                if (container != null && !System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<Control>(container.Controls), c => c.ID == "helpUrl"))
+                {
+                    container.Controls.Add(new System.Web.UI.HtmlControls.HtmlInputHidden { ID = "helpUrl", Value = url });
                 }
             }
         }
@@ -261,36 +297,18 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         {
             throw new NotImplementedException();
         }
-
-        public dynamic TPDeployment { get; set; }
-        public dynamic MessagePriority { get; set; }
-        public dynamic TypeTransfer { get; set; }
-        public dynamic ReturnPayload { get; set; }
-        public dynamic BatchNoReference { get; set; }
-        public dynamic UnitChangeType { get; set; }
-        public dynamic HttpGetter { get; set; }
-        public dynamic SyncType { get; set; }
         public string ParentCode { get; set; }
         public bool IsFinish { get; set; }
-        public dynamic RightCode { get; set; }
         public bool Enable { get; set; }
         public bool DownloadTemplateEnabled { get; set; }
         public bool IsImport { get; set; }
         public string Code { get; set; }
         public string ImportVoucherName { get; set; }
-        public dynamic ClientType { get; set; }
-
-        public dynamic Aop { get; set; }
-        public dynamic PrintTemplateSource { get; set; }
-        public dynamic TPrintCtrl { get; set; }
 
         public IList<object> GetDataSourceDTO(string refDataSourceKey, string refValues)
         {
             throw new NotImplementedException();
         }
 
-        public dynamic ScrollBars { get; set; }
-
-        public dynamic EnumEditState { get; set; }
     }
 }

@@ -26,5 +26,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             }
             set { postedFile = value; }
         }
+
+        public void AddStyle(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -10,5 +10,11 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
         }
 
         public bool MustRenderHtml { get; set; }
+
+        public new ScrollBars ScrollBars
+        {
+            get { return (ScrollBars)base.ScrollBars; }
+            set { base.ScrollBars = (System.Web.UI.WebControls.ScrollBars)value; }
+        }
     }
 }

@@ -9,6 +9,18 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             set { base.TextMode = (System.Web.UI.WebControls.TextBoxMode)value; }
         }
 
+        public new AutoCompleteType AutoCompleteType
+        {
+            get { return (AutoCompleteType)base.AutoCompleteType; }
+            set { base.AutoCompleteType = (System.Web.UI.WebControls.AutoCompleteType)value; }
+        }
+
+        public new global::Lanmeria.EAP.TSystem.Web.UI.ClientIDMode ClientIDMode
+        {
+            get { return (global::Lanmeria.EAP.TSystem.Web.UI.ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
+
         public void AddStyle(string p0)
         {
             string style = Attributes["style"];

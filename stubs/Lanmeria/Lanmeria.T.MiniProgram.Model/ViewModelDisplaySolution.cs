@@ -6,6 +6,6 @@ namespace Lanmeria.T.MiniProgram.Model
 {
     public class ViewModelDisplaySolution
     {
-        public List<dynamic> items { get; set; }
+        public List<ViewModelDisplayItem> items { get; set; }
     }
 }

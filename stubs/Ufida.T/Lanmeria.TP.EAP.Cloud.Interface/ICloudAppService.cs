@@ -20,5 +20,9 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
         string GetCloudOrgName();
 
         void SyncCloudOrgName(string dataSource);
+
+        void AfterRestoreAccount(string dsName);
+
+        void BeforeRestoreAccount(string dsName);
     }
 }

@@ -6,5 +6,7 @@ namespace Ufida.T.AA.DR.Interface
     public interface IStore
     {
         Ufida.T.EAP.Domains.DTO FindById(string id);
+
+        System.Collections.IList Query(object p0);
     }
 }

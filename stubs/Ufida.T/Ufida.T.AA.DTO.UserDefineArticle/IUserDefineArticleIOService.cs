@@ -6,5 +6,7 @@ namespace Ufida.T.AA.DTO.UserDefineArticle
     public interface IUserDefineArticleIOService
     {
         Ufida.T.EAP.SystemObject.TongGrid.TableInfo GetArticleTableInfo(string name);
+
+        System.Collections.Generic.IList<Ufida.T.EAP.DTOAndExcelTransfer.UserDefineArticleDictDTO> GetNewArticleDict();
     }
 }

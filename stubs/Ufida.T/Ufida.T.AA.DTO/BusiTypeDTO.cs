@@ -6,6 +6,5 @@ namespace Ufida.T.AA.DTO
     public class BusiTypeDTO : Ufida.T.EAP.Domains.DTO
     {
         public string Code { get; set; }
-        public int ID { get; set; }
     }
 }

@@ -29,7 +29,7 @@ namespace Ufida.T.AA.Interface.PriceStrategy
 
         int GetLowestSalePriceTarget(object idCustomer, object idDepartment);
 
-        System.Data.DataTable FindInvPriceDTOValue(string p0);
+        Ufida.T.EAP.Data.UFTable FindInvPriceDTOValue(string p0);
 
         decimal? GetCustomerInventoryDiscount(object customer, Ufida.T.AA.DTO.InventoryDTO inventory);
 

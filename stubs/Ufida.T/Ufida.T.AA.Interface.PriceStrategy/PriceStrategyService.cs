@@ -115,7 +115,7 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             }
         }
 
-        public System.Data.DataTable FindInvPriceDTOValue(string p0)
+        public Ufida.T.EAP.Data.UFTable FindInvPriceDTOValue(string p0)
         {
             throw new NotImplementedException();
         }

@@ -6,5 +6,7 @@ namespace Ufida.T.AA.Interface
     public interface IDataTransfer
     {
         Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(Ufida.T.EAP.Domains.DTO metaData, string voucherName, System.Collections.IList dtos, bool isImportStopped);
+
+        Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(Ufida.T.EAP.Domains.DTO metaData, string voucherName, System.Collections.IList dtos, bool isImportStopped, bool p4);
     }
 }

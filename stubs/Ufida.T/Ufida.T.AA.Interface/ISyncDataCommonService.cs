@@ -8,5 +8,7 @@ namespace Ufida.T.AA.Interface
         void SyncDataForImport(string voucherTitle);
 
         void NewSingleArchiveSyncTableAllSolution(string p0);
+
+        void ValidateCanDelete(string dTOName, string p1);
     }
 }

@@ -6,8 +6,6 @@ namespace Ufida.T.ARAP.Interface
 {
     public interface IArapDetail
     {
-        void GetReceivePlanInfo(List<Ufida.T.SA.DTO.ReceivePlanInfo> planInfos);
-
         void GetReceivePlanInfo(List<Ufida.T.ARAP.DTO.ReceivePlanInfo> plainList);
     }
 }

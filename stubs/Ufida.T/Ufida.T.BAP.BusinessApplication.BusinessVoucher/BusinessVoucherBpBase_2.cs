@@ -1,4 +1,7 @@
 // Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherBpBase<T1,T2>, which no part holds: written from its callers.
+// Its voucher entity (Be) keeps the vouchers in memory; the finds and the voucher operations hand on to it, each after
+// the module's reserved entry point for it (a BP's own method CheckCreate, CheckDelete, ... of the voucher), where the BP
+// writes one.
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +14,7 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         public dynamic FindSelectionFacade { get; set; }
         public dynamic HistoryDataFacade { get; set; }
         public dynamic UpdateBackFacade { get; set; }
-        public BusinessVoucherTemplate<T2> Be { get; set; }
+        public BusinessVoucherTemplate<T2> Be { get; set; } = new BusinessVoucherTemplate<T2>();
         public dynamic SCMValidate { get; set; }
         public bool HasWFAuditProcess { get; set; }
         public dynamic UnitType { get; set; }
@@ -52,12 +55,12 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public virtual T2 FindByIdNoAuth(object id)
         {
-            throw new NotImplementedException();
+            return Be.FindById(Convert.ToString(id), false);
         }
 
         public virtual T2 FindById(object id)
         {
-            throw new NotImplementedException();
+            return Be.FindById(Convert.ToString(id), true);
         }
 
         public virtual Ufida.T.EAP.Data.UFTable FindDetailTable(string selectedFields, string whereOql)
@@ -77,37 +80,46 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public virtual void Create(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("SetDefaultValueForCreate", dto);
+            Reserved("CheckCreate", dto);
+            Be.Create(dto);
         }
 
         public virtual void Delete(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckDelete", dto);
+            Be.Delete(dto);
         }
 
         public virtual void Update(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("SetDefaultValueForUpdate", dto);
+            Reserved("CheckUpdate", dto);
+            Be.Update(dto);
         }
 
         public virtual void Audit(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckAudit", dto);
+            Be.Audit(dto);
         }
 
         public virtual void Unaudit(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckUnaudit", dto);
+            Be.Unaudit(dto);
         }
 
         public virtual void Close(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckClose", dto);
+            Be.Close(dto);
         }
 
         public virtual void Open(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckOpen", dto);
+            Be.Open(dto);
         }
 
         public virtual void ValidateUpdate(T2 dto)
@@ -202,27 +214,27 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public void CheckAudit(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckAudit", dto);
         }
 
         public void SetDefaultValueForCreate(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("SetDefaultValueForCreate", dto);
         }
 
         public void CheckCreate(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckCreate", dto);
         }
 
         public void SetDefaultValueForUpdate(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("SetDefaultValueForUpdate", dto);
         }
 
         public void CheckUpdate(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckUpdate", dto);
         }
 
         public void AutoUpdateVoucher(T2 dto)
@@ -232,17 +244,39 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public T2 SetDefaultValueForDelete(T2 dto)
         {
-            throw new NotImplementedException();
+            object result = Reserved("SetDefaultValueForDelete", dto);
+            return result is T2 ? (T2)result : dto;
+        }
+
+        /// <summary>Runs the BP's own method of the name that takes the voucher, where it writes one; its refusal goes to the caller as it is.</summary>
+        private object Reserved(string name, T2 dto)
+        {
+            foreach (System.Reflection.MethodInfo hook in GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            {
+                System.Reflection.ParameterInfo[] parameters = hook.GetParameters();
+                if (hook.Name == name && hook.DeclaringType != typeof(BusinessVoucherBpBase<T1, T2>) && parameters.Length == 1 && parameters[0].ParameterType == typeof(T2))
+                {
+                    try
+                    {
+                        return hook.Invoke(this, new object[] { dto });
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    }
+                }
+            }
+            return null;
         }
 
         public void CheckDelete(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckDelete", dto);
         }
 
         public void CheckUnaudit(T2 dto)
         {
-            throw new NotImplementedException();
+            Reserved("CheckUnaudit", dto);
         }
 
         public void CheckConcurrency(T2 dto)

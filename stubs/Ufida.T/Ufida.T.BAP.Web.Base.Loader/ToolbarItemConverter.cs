@@ -10,5 +10,10 @@ namespace Ufida.T.BAP.Web.Base.Loader
         {
             throw new NotImplementedException();
         }
+
+        public string Serialize(List<Ufida.T.BAP.Web.Base.ObjectInfo.ToolbarItemInfo> recordsetMenus)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -12,5 +12,7 @@ namespace Ufida.T.BAP.Web.Base.ObjectInfo
         public bool Visible { get; set; }
 
         public System.Collections.Generic.List<ToolbarItemInfo> Items { get; set; }
+
+        public string ShortKey { get; set; }
     }
 }

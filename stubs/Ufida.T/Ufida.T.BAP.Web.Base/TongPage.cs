@@ -26,6 +26,12 @@ namespace Ufida.T.BAP.Web.Base
                 Type type = Type.GetType(typeName, false);
                 return type == null ? null : Activator.CreateInstance(type) as T;
             }
+
+            /// <summary>A new object of the named type; none where the type's assembly can't be had.</summary>
+            public object LoadObjectByType(string typeName)
+            {
+                return LoadObjectByType<object>(typeName);
+            }
         }
         public dynamic OnButton1Click { get; set; }
 
@@ -53,7 +59,14 @@ namespace Ufida.T.BAP.Web.Base
 
         protected virtual ControllerContext GetControllerContext()
         {
-            return new ControllerContext { View = this };
+            // The platform's page configuration isn't here: a page runs with empty module, subsystem and controller settings.
+            return new ControllerContext
+            {
+                View = this,
+                ConfigModule = new Ufida.T.BAP.Web.Config.ModuleElement(),
+                ConfigSubsystem = new Ufida.T.BAP.Web.Config.SubsystemElement(),
+                ConfigController = new Ufida.T.BAP.Web.Config.ControllerElement()
+            };
         }
 
         protected virtual IController GetController(ControllerContext ctx)

@@ -8,6 +8,6 @@ namespace Ufida.T.BAP.Web.Config
         public string Id { get; set; }
         public string ViewName { get; set; }
 
-        public System.Configuration.KeyValueConfigurationCollection ControllerProperties { get; set; }
+        public System.Configuration.KeyValueConfigurationCollection ControllerProperties { get; set; } = new System.Configuration.KeyValueConfigurationCollection();
     }
 }

@@ -14,5 +14,10 @@ namespace Ufida.T.BAP.Web.ExceptionHandler
         {
             throw new NotImplementedException();
         }
+
+        public static void RenderPageMessage(System.Exception ex, Ufida.T.EAP.Aop.VoucherManualSendController p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

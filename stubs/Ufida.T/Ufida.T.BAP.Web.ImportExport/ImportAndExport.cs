@@ -79,5 +79,20 @@ namespace Ufida.T.BAP.Web.ImportExport
         {
             throw new NotImplementedException();
         }
+
+        public string TransferDTOToExcel(object meta, System.Collections.IList dtoWithIDs, VoucherType type)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string TransferDTOToExcel(object meta, System.Collections.IList dtoWithIDs, VoucherType type, int i)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string CombineExcel(object meta, System.Collections.Generic.List<string> excelFileNames)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

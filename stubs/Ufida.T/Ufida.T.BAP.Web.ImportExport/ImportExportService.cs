@@ -29,5 +29,10 @@ namespace Ufida.T.BAP.Web.ImportExport
         {
             throw new NotImplementedException();
         }
+
+        public int ExportTimes(string templateName, string condition, bool isExportStopped)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

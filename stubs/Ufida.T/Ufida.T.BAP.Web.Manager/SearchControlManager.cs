@@ -60,5 +60,10 @@ namespace Ufida.T.BAP.Web.Manager
         {
             throw new NotImplementedException();
         }
+
+        public SearchControlManager(Ufida.T.EAP.Aop.SearchPlanControl ctr, Ufida.T.EAP.QueryExt.DTO.SearchStyle simple)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

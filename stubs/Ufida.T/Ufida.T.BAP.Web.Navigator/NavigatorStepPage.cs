@@ -7,7 +7,11 @@ namespace Ufida.T.BAP.Web.Navigator
 {
     public class NavigatorStepPage : Ufida.T.BAP.Web.Base.TongPage
     {
-        public virtual string Type { get; set; }
+        /// <summary>The step's controller, by type and assembly ("Type, Assembly"), which the steps override; none here.</summary>
+        protected virtual string Type
+        {
+            get { return null; }
+        }
 
         public virtual void LoadRecursive()
         {

@@ -6,5 +6,7 @@ namespace Ufida.T.CS.Interface.IExpenseVoucher
     public interface IExpenseVoucherForOuterService
     {
         void UpdateRelation(object saleDeliveryDTO);
+
+        void DeleteRelation(object saleDeliveryDTO);
     }
 }

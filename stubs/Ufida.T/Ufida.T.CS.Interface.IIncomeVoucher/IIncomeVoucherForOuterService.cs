@@ -6,5 +6,7 @@ namespace Ufida.T.CS.Interface.IIncomeVoucher
     public interface IIncomeVoucherForOuterService
     {
         void UpdateRelation(object saleDeliveryDTO);
+
+        void DeleteRelation(object saleDeliveryDTO);
     }
 }

@@ -15,9 +15,10 @@ namespace Ufida.T.EAP.Aop.Session
             throw new NotImplementedException();
         }
 
-        public static System.Data.DataTable GetUserInfo()
+        /// <summary>The signed-in user.</summary>
+        public static Ufida.T.EAP.DataStruct.Context.UserInfo GetUserInfo()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
         }
     }
 }

@@ -11,5 +11,10 @@ namespace Ufida.T.EAP.Aop
         {
             return Newtonsoft.Json.JsonConvert.DeserializeObject<List<T>>(jsonStr);
         }
+
+        public static object AjaxProDeSerialize(string jsonStr, Type p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

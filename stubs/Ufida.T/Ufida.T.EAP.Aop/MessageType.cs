@@ -5,6 +5,10 @@ namespace Ufida.T.EAP.Aop
     public enum MessageType
     {
         COCOC,
-        Email
+        Email,
+        UFOfficialMessage,
+        SMS,
+        Mail,
+        InternalMessage
     }
 }

@@ -9,9 +9,16 @@ namespace Ufida.T.EAP.Aop
         {
         }
 
-        public MsgBody(object clear, string[] p1, string[] p2, string empty, string empty2, string empty3)
+        /// <summary>A cache synchronisation message: what to do, with which keys of which cache.</summary>
+        public MsgBody(SyncType syncType, string[] ids, string[] keys, string ruleId, string name, string keyType)
         {
-            throw new NotImplementedException();
+            MsgType = syncType;
+            ID = ids;
+            Keys = keys;
+            RuleID = ruleId;
+            Name = name;
+            KeyType = keyType;
+            Createtime = DateTime.Now;
         }
 
         public object RuleID { get; set; }

@@ -18,5 +18,8 @@ namespace Ufida.T.EAP.Aop
         public bool Visible { get; set; }
         public string DataType { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
+
+        public bool AllowNull { get; set; }
+        public bool AllowEdit { get; set; }
     }
 }

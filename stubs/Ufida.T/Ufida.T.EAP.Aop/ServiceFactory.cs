@@ -141,12 +141,38 @@ namespace Ufida.T.EAP.Aop
                 try
                 {
                     object result = method.Invoke(service, args);
+                    BoxNullableOutArgs(method, args);
                     return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
                 }
                 catch (TargetInvocationException e)
                 {
                     return new ReturnMessage(e.InnerException, call);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Mono copies an out or ref argument back from the bytes of its box, and a boxed Nullable is its bare value, so
+        /// HasValue would stay false: such a value goes back in a box of the Nullable type itself, with both its fields set.
+        /// </summary>
+        private static void BoxNullableOutArgs(MethodInfo method, object[] args)
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                return;
+            }
+            ParameterInfo[] parameters = method.GetParameters();
+            for (int i = 0; i < parameters.Length && i < args.Length; i++)
+            {
+                Type nullable = parameters[i].ParameterType.IsByRef ? parameters[i].ParameterType.GetElementType() : null;
+                if (args[i] == null || nullable == null || Nullable.GetUnderlyingType(nullable) == null)
+                {
+                    continue;
+                }
+                object box = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(nullable);
+                nullable.GetField("value", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, args[i]);
+                nullable.GetField("hasValue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(box, true);
+                args[i] = box;
             }
         }
 

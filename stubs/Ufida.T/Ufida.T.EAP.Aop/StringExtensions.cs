@@ -9,5 +9,10 @@ namespace Ufida.T.EAP.Aop
         {
             throw new NotImplementedException();
         }
+
+        public static object RWSURLToAxpUrl(this string source)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -6,5 +6,9 @@ namespace Ufida.T.EAP.AppStore.Interface
     public interface IAppStoreService
     {
         object GetSDKParamAdmin();
+
+        object GetSDKParam();
+
+        void AfterRecoveryAccount(string dataSource);
     }
 }

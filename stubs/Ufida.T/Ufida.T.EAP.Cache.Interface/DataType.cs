@@ -12,6 +12,7 @@ namespace Ufida.T.EAP.Cache.Interface
         Inner,
         DataTable,
         Attach,
-        String
+        String,
+        Entity
     }
 }

@@ -21,6 +21,14 @@ namespace Ufida.T.EAP.CommonDTO
         T_UFO,
         Manage,
         System,
-        WinClient
+        WinClient,
+        Enter,
+        Route,
+        Both,
+        None,
+        OpenUI,
+        Business,
+        UFOP_ADDLOG_EVENT,
+        Operation
     }
 }

@@ -9,6 +9,12 @@ namespace Ufida.T.EAP.CommonDTO
         NoDisplay,
         Succeed,
         OK,
-        TRUE
+        TRUE,
+        info,
+        error,
+        KeepHit,
+        UnAction,
+        UOFP_ADDLOG_SUCCESS,
+        Information
     }
 }

@@ -1,38 +1,21 @@
-// Stand-in for Ufida.T.EAP.CommonInterface.SystemManagement.AccountInfo, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.CommonInterface.SystemManagement.AccountInfo, the account set's option service (an interface:
+// the pages get it from ServiceFactory and cast): written from its callers; AccountInfoService implements it.
 using System;
 
 namespace Ufida.T.EAP.CommonInterface.SystemManagement
 {
-    public class AccountInfo
+    public interface AccountInfo
     {
-        public Ufida.T.EAP.DataStruct.Context.AccountInfoDTO GetAccountInfo(string empty, string p1)
-        {
-            throw new NotImplementedException();
-        }
+        Ufida.T.EAP.DataStruct.Context.AccountInfoDTO GetAccountInfo(string empty, string p1);
 
-        public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetFirstNoTerminalProcessedPeriod()
-        {
-            throw new NotImplementedException();
-        }
+        Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetFirstNoTerminalProcessedPeriod();
 
-        public void Update(Ufida.T.EAP.DataStruct.Context.AccountInfoDTO dto)
-        {
-            throw new NotImplementedException();
-        }
+        void Update(Ufida.T.EAP.DataStruct.Context.AccountInfoDTO dto);
 
-        public int GetQuantityDecimalDigits(string p0)
-        {
-            throw new NotImplementedException();
-        }
+        int GetQuantityDecimalDigits(string p0);
 
-        public int GetConRateDecimalDigits(string p0)
-        {
-            throw new NotImplementedException();
-        }
+        int GetConRateDecimalDigits(string p0);
 
-        public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO getChildDto(object p0)
-        {
-            throw new NotImplementedException();
-        }
+        Ufida.T.SM.PeriodSetting.DTO.PeriodDTO getChildDto(object p0);
     }
 }

@@ -83,5 +83,25 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
         Ufida.T.EAP.DataStruct.Context.AccountStruct GetAccountByAccNum(string ss);
 
         string GetDBServerVersion(string accnum);
+
+        bool CloudBackUpAndUpload(Ufida.T.SM.DTO.AccountInfo.CloudBackUpInfo buInfo, ref string tips);
+
+        Ufida.T.EAP.Data.UFTable GetTenantVersionAllAccount(string tId, string productFlag, bool p2, bool p3);
+
+        string RestoreFromOss(string id, string p1);
+
+        void CreateAccount(Ufida.T.EAP.Aop.BackupFileAdditionalInfo accInfom);
+
+        void DeleteAccountDB(string dsName);
+
+        void UpdateAccount(string accountNum, Ufida.T.EAP.Aop.BackupFileAdditionalInfo accInfom);
+
+        void UpdateProductLine(string dsName);
+
+        bool CheckIfExistAccount(string accountNum);
+
+        bool HasWriteRight(string path);
+
+        void GetFreeSpaceTips(string fileFullPath, out string msg);
     }
 }

@@ -8,5 +8,8 @@ namespace Ufida.T.EAP.DTOAndExcelTransfer
         public string Name { get; set; }
         public dynamic ClassArticleId { get; set; }
         public string MenuCode { get; set; }
+
+        public dynamic ID { get; set; }
+        public dynamic Title { get; set; }
     }
 }

@@ -57,9 +57,10 @@ namespace Ufida.T.EAP.Dal
         public IDbCommand Command { get; set; }
         public dynamic Conn { get; set; }
 
+        /// <summary>The rows that the SQL selects.</summary>
         public Ufida.T.EAP.Data.UFTable findTable(string sql)
         {
-            throw new System.NotImplementedException();
+            return new Ufida.T.EAP.Data.UFTable(findDataTable(sql));
         }
 
         public object executeScalar(string p0, bool p1)
@@ -82,9 +83,11 @@ namespace Ufida.T.EAP.Dal
             throw new System.NotImplementedException();
         }
 
-        public object findValue(string p0)
+        /// <summary>The first column of the first row that the SQL selects, or null.</summary>
+        public object findValue(string sql)
         {
-            throw new System.NotImplementedException();
+            object value = executeScalar(sql);
+            return value == System.DBNull.Value ? null : value;
         }
 
         public int getCount(string p0, string p1)

@@ -14,6 +14,12 @@ namespace Ufida.T.EAP.Data
             DataTable = dataTable;
         }
 
+        /// <summary>A table over the rows of another.</summary>
+        public UFTable(UFTable table)
+        {
+            DataTable = table == null ? null : table.DataTable;
+        }
+
         public DataTable DataTable { get; set; }
 
         public int Count
@@ -31,6 +37,12 @@ namespace Ufida.T.EAP.Data
             {
                 throw new System.NotImplementedException();
             }
+        }
+
+        /// <summary>The column's value in the first row; null where the table has no row.</summary>
+        public object this[string column]
+        {
+            get { return Count == 0 ? null : DataTable.Rows[0][column]; }
         }
 
         /// <summary>The inventories that the table's DTO column holds.</summary>

@@ -10,6 +10,10 @@ namespace Ufida.T.EAP.DataStruct.Context.TPDeployment
         Cloud,
         YMS,
         PublicCloud,
-        Midas
+        Midas,
+        OnLine,
+        SingleMachine,
+        SAAS = Saas,
+        SaaS = Saas
     }
 }

@@ -37,5 +37,7 @@ namespace Ufida.T.EAP.DataStruct.Context
 
         public dynamic EditMode { get; set; }
         public string ColumnType { get; set; }
+
+        public string HeaderText { get; set; }
     }
 }

@@ -13,5 +13,10 @@ namespace Ufida.T.EAP.DataStruct.Context
         {
             throw new NotImplementedException();
         }
+
+        public MessageAddress(string phoneNumber)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -9,10 +9,14 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string Subject { get; set; }
         public string Body { get; set; }
         public Ufida.T.EAP.Aop.MessageType Type { get; set; }
-        public dynamic Priority { get; set; }
+        public Ufida.T.EAP.MessageCenter.Interface.MessagePriority Priority { get; set; }
         public bool IsBodyHtml { get; set; }
         public string Category { get; set; }
         public MessageAddress From { get; set; }
         public List<dynamic> To { get; set; }
+
+        public bool IsNeedReply { get; set; }
+        public DateTime SendedDateTime { get; set; }
+        public string DsName { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.EAP.DataStruct.Context
 {
-    public class UserInfo
+    public class UserInfo : Ufida.T.EAP.Privilege.Interface.IUser
     {
         public string UserID { get; set; }
 
@@ -69,5 +69,15 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string CardNo { get; set; }
 
         public string TenantId { get; set; }
+    
+        /// <summary>A copy of the user's information.</summary>
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+
+        public string Account { get; set; }
+        public object AccountantYear { get; set; }
+        public dynamic AccountType { get; set; }
     }
 }

@@ -5,6 +5,12 @@ namespace Ufida.T.EAP.DataStruct.DataCache
 {
     public class DataCache
     {
-        public static dynamic DropDownColumnSetCache { get; set; }
+        /// <summary>The drop-down grids' column sets, by "dropdowngrid_" and the DTO's name in lower case.</summary>
+        public static class DropDownColumnSetCache
+        {
+            public static readonly System.Collections.Generic.Dictionary<string, string> RefDropDownColumns = new System.Collections.Generic.Dictionary<string, string>();
+            public static readonly System.Collections.Generic.Dictionary<string, string> RefDropDownMatchModes = new System.Collections.Generic.Dictionary<string, string>();
+            public static readonly System.Collections.Generic.Dictionary<string, string> RefSortFields = new System.Collections.Generic.Dictionary<string, string>();
+        }
     }
 }

@@ -14,12 +14,19 @@ namespace Ufida.T.EAP.DataStruct
             return user == null ? null : user.UserID;
         }
 
+        /// <summary>The edition of the signed-in user's account set; the first edition where nobody is signed in.</summary>
         public static Ufida.T.EAP.DataStruct.Context.VersionTypeEnum GetVersionType()
+        {
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user == null ? default(Ufida.T.EAP.DataStruct.Context.VersionTypeEnum) : user.VersionType;
+        }
+
+        public static DateTime GetLoginDate()
         {
             throw new NotImplementedException();
         }
 
-        public static DateTime GetLoginDate()
+        public static bool IsCarriedForward()
         {
             throw new NotImplementedException();
         }

@@ -24,5 +24,7 @@ namespace Ufida.T.EAP.Domains
         public List<dynamic> Items { get; set; }
         public string Title { get; set; }
         public object ControlEditor { get; set; }
+
+        public bool AllowNull { get; set; }
     }
 }

@@ -31,14 +31,51 @@ namespace Ufida.T.EAP.Domains
             return property != null ? property.GetValue(this, null) : GetDynamicFieldValue(p0);
         }
 
+        /// <summary>The field's value as T; T's default where the field holds none.</summary>
+        public T GetFieldValue<T>(string name)
+        {
+            object value = GetFieldValue(name);
+            return value == null ? default(T) : (T)System.Convert.ChangeType(value, typeof(T));
+        }
+
         private System.Reflection.PropertyInfo Property(string name)
         {
             return System.Linq.Enumerable.FirstOrDefault(GetType().GetProperties(), p => string.Equals(p.Name, name, System.StringComparison.OrdinalIgnoreCase) && p.GetIndexParameters().Length == 0);
         }
 
+        /// <summary>A copy of the DTO, its dynamic fields and its lists of DTOs (each item copied); other references are shared.</summary>
         public object Clone()
         {
-            throw new System.NotImplementedException();
+            DTO copy = (DTO)MemberwiseClone();
+            System.Reflection.FieldInfo fields = typeof(DTO).GetField("dynamicFields", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            fields.SetValue(copy, new System.Collections.Generic.Dictionary<string, object>(dynamicFields, System.StringComparer.OrdinalIgnoreCase));
+            foreach (System.Reflection.PropertyInfo property in GetType().GetProperties())
+            {
+                if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0 || !property.PropertyType.IsGenericType)
+                {
+                    continue;
+                }
+                System.Collections.IList items = property.GetValue(this, null) as System.Collections.IList;
+                System.Type itemType = property.PropertyType.GetGenericArguments()[0];
+                System.Type listType = typeof(System.Collections.Generic.List<>).MakeGenericType(itemType);
+                if (items == null || !typeof(DTO).IsAssignableFrom(itemType) || !property.PropertyType.IsAssignableFrom(listType))
+                {
+                    continue;
+                }
+                System.Collections.IList copies = (System.Collections.IList)System.Activator.CreateInstance(listType);
+                foreach (object item in items)
+                {
+                    copies.Add(item == null ? null : ((DTO)item).Clone());
+                }
+                property.SetValue(copy, copies, null);
+            }
+            return copy;
+        }
+
+        /// <summary>Removes the dynamic field of the name.</summary>
+        public void RemoveDynamicFieldValue(string name)
+        {
+            dynamicFields.Remove(name);
         }
 
         public void SetFieldValue(string p0, string p1)
@@ -61,7 +98,7 @@ namespace Ufida.T.EAP.Domains
         }
 
         public dynamic Status { get; set; }
-        public System.Collections.Generic.List<string> ChangedProperty { get; set; }
+        public System.Collections.Generic.List<string> ChangedProperty { get; set; } = new System.Collections.Generic.List<string>();
 
         public void SetDynamicFieldValue(string p0, object p1)
         {
@@ -74,5 +111,10 @@ namespace Ufida.T.EAP.Domains
         public dynamic IsMadeRequest { get; set; }
 
         public string WeakTypeDtoName { get; set; }
+
+        public System.Collections.Generic.List<dynamic> GetChildList(string parentFieldName)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -8,5 +8,10 @@ namespace Ufida.T.EAP.ErrorInfo
         public SessionException() : base("The session has timed out.")
         {
         }
+
+        public SessionException(string message)
+            : base(message)
+        {
+        }
     }
 }

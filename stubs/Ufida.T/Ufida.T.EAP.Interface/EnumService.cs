@@ -114,5 +114,20 @@ namespace Ufida.T.EAP.Interface
         {
             throw new NotImplementedException();
         }
+
+        public System.Data.DataTable GetUserAddEnumList()
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Data.DataTable GetFreeItemEnumList()
+        {
+            throw new NotImplementedException();
+        }
+
+        public IList<Ufida.T.EAP.Domains.EnumItem> GetEnumItems(string p0)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

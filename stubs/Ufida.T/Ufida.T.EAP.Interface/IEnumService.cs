@@ -40,5 +40,11 @@ namespace Ufida.T.EAP.Interface
         dynamic getEnum(string enumid);
 
         bool IsFreeValuebyEnumId(string enumid);
+
+        System.Data.DataTable GetUserAddEnumList();
+
+        System.Data.DataTable GetFreeItemEnumList();
+
+        System.Collections.Generic.IList<Ufida.T.EAP.Domains.EnumItem> GetEnumItems(string p0);
     }
 }

@@ -6,5 +6,9 @@ namespace Ufida.T.EAP.Interface
     public interface IFindDataService
     {
         string FindDetailPropName(Ufida.T.EAP.Domains.DTO dto, string tabletablename);
+
+        string GetWhereSQLByWF(string condition, string voucherType);
+
+        dynamic IsQueryVersion(string dataSource, string menuCode);
     }
 }

@@ -13,5 +13,23 @@ namespace Ufida.T.EAP.Interface
         Ufida.T.EAP.Aop.UserDefineItemInfo GetUserDefineItemInfoByName(string fieldName, int p1);
 
         IList<Ufida.T.EAP.Aop.UserDefineItemInfo> GetUserDefineItems(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, object dtoName);
+
+        void SaveUserDefineItems(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, object userDefineItemList);
+
+        void SaveUserDefineItems(Ufida.T.EAP.SystemObject.VoucherInfo voucherAssInfo, string dtoName, object userDefineItemList, bool p3);
+
+        void ClearCurSession();
+
+        bool IsDateTime(string idDto, string fldName);
+
+        List<Ufida.T.EAP.Aop.UserDefineItemInfo> GetPubUserDefineItems(int p0);
+
+        bool GetPropertyCustomuse(string dtoName, string fieldName);
+
+        bool IsUserDefItemHasData(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, string fieldName, string type);
+
+        bool IsDefItemsUsedInOthers(string dtoName, string fieldName);
+
+        string IsDefItemsUsedInRptExp(string voucherName, string dtoName, string fieldName);
     }
 }

@@ -14,5 +14,17 @@ namespace Ufida.T.EAP.Interface
         void SendMessageToThirdAsync(string p0, object delete, object saleInvoiceDTO);
 
         void SendMessage(string p0, Ufida.T.SM.MessageCenter.DTO.SendState create, Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO);
+
+        void Create(Ufida.T.AA.DTO.VoucherMessageRuleDTO voucherMessageRuleDTO);
+
+        void UpdateForManualSendRule(Ufida.T.AA.DTO.VoucherMessageRuleDTO voucherMessageRuleDTO);
+
+        void CreateBeforeDelete(Ufida.T.AA.DTO.VoucherMessageRuleDTO voucherMessageRuleDTO);
+
+        System.Collections.Generic.IList<string> GetSumPrintTptIdList(System.Collections.Generic.IList<Ufida.T.EAP.Print.DTO.PrintTemplateDTO> tptList);
+
+        System.Collections.Generic.Dictionary<string, string> GetAccReceiversByMsgObjId(object p0);
+
+        void SendMessage(object p0, string formatStr);
     }
 }

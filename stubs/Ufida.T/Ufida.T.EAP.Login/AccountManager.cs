@@ -5,7 +5,7 @@ using Ufida.T.SM.Interface;
 
 namespace Ufida.T.EAP.Login
 {
-    public static class AccountManager
+    public class AccountManager
     {
         public static VersionTypeEnum GetSetupVersion()
         {
@@ -15,6 +15,21 @@ namespace Ufida.T.EAP.Login
         public static string GPath { get; set; }
 
         public static string GetHostAndPort()
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public string GetDsName(string accNum)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public string GetNewDsName(string accountNumStr)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public static string GetPatchVersionNum()
         {
             throw new System.NotImplementedException();
         }

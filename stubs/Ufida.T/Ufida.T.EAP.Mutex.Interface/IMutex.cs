@@ -26,5 +26,11 @@ namespace Ufida.T.EAP.Mutex.Interface
         void LogoutFunction(string url, string accNum, string functionTag);
 
         void ClearApplyAsRefresh(string sessionID);
+
+        void ClearApplyAsUser();
+
+        void CheckUserFunction(string accNum);
+
+        void RefreshTaskTime(string accountNum, string userId, Ufida.T.EAP.DataStruct.Context.VersionTypeEnum versionType);
     }
 }

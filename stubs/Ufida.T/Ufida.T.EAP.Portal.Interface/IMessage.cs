@@ -6,5 +6,7 @@ namespace Ufida.T.EAP.Portal.Interface
     public interface IMessage
     {
         string GetCodeByBizCode(string mId);
+
+        string GetMessageTypeByCode(string messageObject);
     }
 }

@@ -98,5 +98,7 @@ namespace Ufida.T.EAP.Print.Interface
         void SetDefaultTemplateChangeSys(string p0);
 
         IList<Ufida.T.EAP.Print.DTO.PrintTemplateDTO> GetLableTemplateList(string name, string str, object p2, string userID);
+
+        dynamic GetTemplatesByName(string p0);
     }
 }

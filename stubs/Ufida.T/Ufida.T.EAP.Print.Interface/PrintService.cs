@@ -264,5 +264,10 @@ namespace Ufida.T.EAP.Print.Interface
         {
             throw new NotImplementedException();
         }
+
+        public dynamic GetTemplatesByName(string p0)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

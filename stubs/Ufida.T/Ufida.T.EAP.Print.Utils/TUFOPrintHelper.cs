@@ -5,9 +5,11 @@ namespace Ufida.T.EAP.Print.Utils
 {
     public class TUFOPrintHelper
     {
+        /// <summary>Whether the request comes from the product's own desktop browser, a host program that is not rebuilt:
+        /// never; the pages take a plain browser's path.</summary>
         public static bool IsTplusBrowser()
         {
-            throw new NotImplementedException();
+            return false;
         }
     }
 }

@@ -2,7 +2,7 @@
 // (Ufida.T.EAP.Privilege.UserDTO) are of this kind, so that its callers' casts hold.
 namespace Ufida.T.EAP.Privilege.DTO
 {
-    public class UserDTO
+    public class UserDTO : Ufida.T.EAP.Domains.DTO
     {
         public string ID { get; set; }
 

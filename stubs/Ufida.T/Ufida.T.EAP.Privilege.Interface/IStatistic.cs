@@ -5,6 +5,6 @@ namespace Ufida.T.EAP.Privilege.Interface
 {
     public interface IStatistic
     {
-        dynamic RecordAction(string actionId, Ufida.T.EAP.DataStruct.Context.UserInfo userinfo, object iOS, int p3);
+        dynamic RecordAction(string actionId, Ufida.T.EAP.DataStruct.Context.UserInfo userinfo, ClientType clientType, int p3);
     }
 }

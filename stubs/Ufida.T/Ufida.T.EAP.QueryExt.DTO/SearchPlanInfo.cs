@@ -13,5 +13,10 @@ namespace Ufida.T.EAP.QueryExt.DTO
 
         public string UserID { get; set; }
         public string PlanName { get; set; }
+
+        public bool IsDisplay { get; set; }
+        public int SourcePlanId { get; set; }
+        public Dictionary<string, dynamic> Attributes { get; set; }
+        public dynamic GroupItemInfos { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace Ufida.T.EAP.Report.Interface
         void ExpressionSyntaxCheck(string sValue, out string result);
 
         List<string> GetObjFromSession<T>(string sessionID);
+
+        Ufida.T.EAP.Aop.ReportSolution GetReportSolution(string reportId, string empty);
     }
 }

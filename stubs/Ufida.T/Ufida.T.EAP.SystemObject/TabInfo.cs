@@ -17,5 +17,7 @@ namespace Ufida.T.EAP.SystemObject
         {
             throw new NotImplementedException();
         }
+
+        public bool IsAllowUDI { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.EAP.SystemObject
 {
-    public class TableColumnGroupInfo
+    public class TableColumnGroupInfo : Ufida.T.EAP.SystemObject.TongGrid.TableColumnGroupInfo
     {
         public string Name { get; set; }
         public string ID { get; set; }

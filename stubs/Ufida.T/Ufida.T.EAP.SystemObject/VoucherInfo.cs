@@ -63,5 +63,7 @@ namespace Ufida.T.EAP.SystemObject
 
         public string OnRefChanged { get; set; }
         public string OnRefClick { get; set; }
+
+        public bool IsAllowUDIForMultiTabs { get; set; }
     }
 }

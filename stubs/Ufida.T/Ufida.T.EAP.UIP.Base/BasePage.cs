@@ -4,7 +4,7 @@ namespace Ufida.T.EAP.UIP.Base
     public class BasePage : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
         public dynamic BorderStyle { get; set; }
-        public dynamic HttpGetter { get; set; }
+        public dynamic HttpGetter { get; set; } = new StaticMembers(typeof(Ufida.T.EAP.UFWeb.UI.HttpGetter));
 
         /// <summary>The pages' cache: values by a name and a key, kept across requests (an import's result for the page that polls for it).</summary>
         private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>> cache =
@@ -99,10 +99,29 @@ namespace Ufida.T.EAP.UIP.Base
             throw new System.NotImplementedException();
         }
 
-        public dynamic ScrollBars { get; set; }
 
-        public dynamic EnumEditState { get; set; }
 
         public dynamic RSServer { get; set; }
+
+
+        public void RegisterJSResource(string[] strJSResource)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public object GetCache(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void RemoveCache(string p0, string p1)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void SetCache(string p0, string p1, object p2)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

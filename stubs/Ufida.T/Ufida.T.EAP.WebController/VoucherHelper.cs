@@ -17,9 +17,10 @@ namespace Ufida.T.EAP.WebController
         public Ufida.T.EAP.SystemObject.VoucherInfo Voucher { get; set; }
         public dynamic WebVoucher { get; set; }
 
+        /// <summary>Fills the drop-down grids' column cache (DataCache.DropDownColumnSetCache) from the saved column
+        /// sets: nothing here saves one, so the cache keeps what it holds (empty at start).</summary>
         public static void InitDropDownGridColumns()
         {
-            throw new NotImplementedException();
         }
 
         public static void Refresh()

@@ -53,5 +53,7 @@ namespace Ufida.T.EAP.WebControls.Grid
             writer.RenderBeginTag(System.Web.UI.HtmlTextWriterTag.Input);
             writer.RenderEndTag();
         }
+
+        public bool Disabled { get; set; }
     }
 }

@@ -156,9 +156,18 @@ namespace Ufida.T.EAP.WebControls.Grid
         public string OnColumnResize { get; set; }
         public Ufida.T.EAP.SystemObject.TongGrid.TableInfo TableInfo { get; set; }
 
+        /// <summary>The grid's column of the name; null where it has none.</summary>
         public TongColumn ColumnFromName(string p0)
         {
-            throw new NotImplementedException();
+            foreach (object c in Columns)
+            {
+                var column = c as TongColumn;
+                if (column != null && column.ColumnName == p0)
+                {
+                    return column;
+                }
+            }
+            return null;
         }
 
         public void LoadTableInfo(Ufida.T.EAP.SystemObject.TongGrid.TableInfo infoDetail)
@@ -239,5 +248,10 @@ namespace Ufida.T.EAP.WebControls.Grid
         public string OnRowCopied { get; set; }
 
         public bool GridSizeable { get; set; }
+
+        public string SelectedRows { get; set; }
+        public System.Drawing.Color MouseOverCellColor { get; set; }
+        public dynamic TableID { get; set; }
+        public string BeforeCellEdit { get; set; }
     }
 }

@@ -19,5 +19,7 @@ namespace Ufida.T.EAP.WebControls
         }
 
         public string OnValueChange { get; set; }
+
+        public DateTime? Date { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace Ufida.T.EAP.WebControls
         Combination,
         Floatable,
         None,
-        日志样式
+        日志样式,
+        ListItemWrap
     }
 }

@@ -12,7 +12,7 @@ namespace Ufida.T.EAP.WebControls
         {
         }
 
-        public List<EnumItem> EnumItems { get; set; }
+        public IList<EnumItem> EnumItems { get; set; }
 
         public string EnumName { get; set; }
 
@@ -86,9 +86,10 @@ namespace Ufida.T.EAP.WebControls
         public string OnComboClick { get; set; }
         public string RefSelectFields { get; set; }
 
+        /// <summary>An attribute that the browser's script reads from the rendered control.</summary>
         public void AddExtendAttribute(string p0, string p1)
         {
-            throw new System.NotImplementedException();
+            Attributes[p0] = p1;
         }
 
         public void AddItem(string p0, string p1)
@@ -97,5 +98,10 @@ namespace Ufida.T.EAP.WebControls
         }
 
         public bool AutoFilter { get; set; }
+
+        public string BeforeDropDown { get; set; }
+        public string Skin { get; set; }
+        public string SkinsPath { get; set; }
+        public string OnSelectItem { get; set; }
     }
 }

@@ -30,5 +30,9 @@ namespace Ufida.T.EAP.WebControls
         {
             throw new System.NotImplementedException();
         }
+
+        public string OnRefClick { get; set; }
+        public string RefShowField { get; set; }
+        public bool ReadOnly { get; set; }
     }
 }

@@ -37,5 +37,7 @@ namespace Ufida.T.LM.Interface
         void HandleDistributionMode(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO);
 
         void Create(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO);
+
+        void DeliveryStatusToB2B(Ufida.T.SA.DTO.DistributionLogisticsStatusSyncB2B status);
     }
 }

@@ -8,7 +8,7 @@ namespace Ufida.T.MP.BE
     {
         public static void SyncReferenceProperty(object dto, object p1)
         {
-            throw new NotImplementedException();
+            // The archives that a voucher refers to are not kept apart here: its references travel whole with it.
         }
 
         public static void SyncReferenceProperty(object dto)

@@ -10,7 +10,7 @@ namespace Ufida.T.MP.BP
         public decimal? OpeningQuantity { get; set; }
         public decimal? OpeningQuantitytemp { get; set; }
         public string Code { get; set; }
-        public decimal GrossDemand { get; set; }
+        public decimal? GrossDemand { get; set; }
         public int SortNo { get; set; }
         public decimal? ClosingQuantity { get; set; }
         public OpeationSku Parent { get; set; }
@@ -23,13 +23,13 @@ namespace Ufida.T.MP.BP
         public string DistributeMemo { get; set; }
         public decimal SubSubItemQuantity { get; set; }
         public decimal SubMainItemQuantity { get; set; }
-        public decimal SubMainGrossDemand { get; set; }
+        public decimal? SubMainGrossDemand { get; set; }
         public decimal? ActualDemand { get; set; }
         public decimal? SuggestionQuantity { get; set; }
-        public decimal SubMainSubstituteQuantity { get; set; }
+        public decimal? SubMainSubstituteQuantity { get; set; }
         public decimal? DistributeQuantity { get; set; }
         public int SubDistributeIndex { get; set; }
-        public decimal SubstituteQuantity { get; set; }
+        public decimal? SubstituteQuantity { get; set; }
         public object MainSubstitutionStrategy { get; set; }
         public dynamic RequiredQuantity { get; set; }
         public dynamic ProduceQuantity { get; set; }

@@ -16,11 +16,6 @@ namespace Ufida.T.MP.DTO
             return Round(taxPrice, Ufida.T.SCM.Base.SCMFormat.GetPricePrecision());
         }
 
-        public decimal FormatQuantity(decimal p0)
-        {
-            return Round(p0, (int)Ufida.T.SCM.Base.SCMFormat.GetQuantityPrecision()).Value;
-        }
-
         public decimal? FormatQuantity(decimal? p0)
         {
             return Round(p0, (int)Ufida.T.SCM.Base.SCMFormat.GetQuantityPrecision());

@@ -2,7 +2,7 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class IntendSaleOrderSysncReference : AbstractSyncReference
+    public class IntendSaleOrderSysncReference : Ufida.T.UA.MP.AbstractSyncReference
     {
     }
 }

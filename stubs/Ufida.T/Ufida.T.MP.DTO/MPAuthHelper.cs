@@ -23,9 +23,10 @@ namespace Ufida.T.MP.DTO
             }
         }
 
+        /// <summary>The OQL condition of the rows that the user may see: no row rights are kept here, so every row.</summary>
         public static string DataAuth(string p0, string p1)
         {
-            throw new NotImplementedException();
+            return "1=1";
         }
 
         public static string GetRowAuthByArchiveName(string p0)
@@ -33,9 +34,10 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>The OQL condition of the vouchers of the type that the user may see: no row rights are kept here, so every voucher.</summary>
         public static string GetVoucherAuthString(object voucherTypeCode)
         {
-            throw new NotImplementedException();
+            return "1=1";
         }
     }
 }

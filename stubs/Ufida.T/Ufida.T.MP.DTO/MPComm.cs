@@ -18,7 +18,7 @@ namespace Ufida.T.MP.DTO
 
         public static void SetBarCodeInfo(object dto, string p1)
         {
-            throw new NotImplementedException();
+            // The vouchers' bar and QR codes are the platform's print feature, not rebuilt: a voucher keeps none here.
         }
 
         public static object getPRAUser()

@@ -6,7 +6,7 @@ namespace Ufida.T.MP.DTO
     public class MRPDetailDTO
     {
         public object Idbom { get; set; }
-        public BOMDTO Bom { get; set; }
+        public Ufida.T.AA.DTO.BOMDTO Bom { get; set; }
         public object SourceVoucherDetailId { get; set; }
         public object SourceVoucherId { get; set; }
         public object IdsourceVoucherType { get; set; }

@@ -36,27 +36,7 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
-        public void SetDynamicFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
         public object CloneHead()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
-        public object GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool GetFieldValue(string p0)
         {
             throw new NotImplementedException();
         }

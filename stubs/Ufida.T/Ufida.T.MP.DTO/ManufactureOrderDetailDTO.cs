@@ -7,7 +7,7 @@ namespace Ufida.T.MP.DTO
     public class ManufactureOrderDetailDTO : SCMVoucherDetailBaseDTO
     {
         public IList<ManufactureOrderMaterialDetailDTO> ManufactureOrderMaterialDetails { get; set; }
-        public BOMDTO Bom { get; set; }
+        public Ufida.T.AA.DTO.BOMDTO Bom { get; set; }
         public object Idbom { get; set; }
         public dynamic BluePrint { get; set; }
         public dynamic TechRequirements { get; set; }

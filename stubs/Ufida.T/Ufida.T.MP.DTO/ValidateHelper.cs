@@ -7,7 +7,7 @@ namespace Ufida.T.MP.DTO
     {
         public static void CheckVoucherDate(object dto)
         {
-            throw new NotImplementedException();
+            // The accounting periods and their closing are not rebuilt: no period refuses a voucher's date here.
         }
 
         public static void ValidateInventoryUnitErrorForMaterial(Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, object unit2)

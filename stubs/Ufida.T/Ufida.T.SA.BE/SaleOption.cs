@@ -16,9 +16,11 @@ namespace Ufida.T.SA.BE
             throw new NotImplementedException();
         }
 
-        public static Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetProperty(string p0, string p1)
+        /// <summary>The account set's sales option of the name; one with no value where none is set.</summary>
+        public static Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetProperty(string sysID, string name)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().GetAccountInfo(sysID, name)
+                ?? new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = sysID, Name = name };
         }
 
         public static System.Collections.IList GetCustomerInventoryList(string idCustomer, IList<string> idsInvIds, IList<string> idsunitIds, string p3)
@@ -59,9 +61,11 @@ namespace Ufida.T.SA.BE
             throw new NotImplementedException();
         }
 
-        public static bool NeedAudit(object saleOrder)
+        /// <summary>Whether vouchers of the type (its code, or the voucher type itself) wait for an audit.</summary>
+        public static bool NeedAudit(object voucherType)
         {
-            throw new NotImplementedException();
+            string code = voucherType as string ?? System.Convert.ToString(((dynamic)voucherType).Code);
+            return Ufida.T.SCM.Base.SCMOption.IsNeedAudit(code);
         }
 
         public static void Submit(object saleOrder, Ufida.T.SA.DTO.SaleOrderDTO saleOrder2)

@@ -4,8 +4,15 @@ using System.Collections.Generic;
 
 namespace Ufida.T.SA.BP
 {
-    public class AbstractSalesBP<T1, T2, T3> : System.Web.UI.Page
+    public class AbstractSalesBP<T1, T2, T3>
     {
+        public AbstractSalesBP()
+        {
+            Be = new Ufida.T.SA.BE.VoucherBE<T2>();
+            SCMCollaborate = new Ufida.T.SCM.Base.SCMCollaborate();
+            SCMVoucherCode = new Ufida.T.SCM.Base.SCMVoucherCode();
+        }
+
         public dynamic SCMCollaborate { get; set; }
         public dynamic log { get; set; }
         public dynamic VoucherSettleState { get; set; }
@@ -57,9 +64,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>What every sales voucher's create starts with: a new voucher.</summary>
         public virtual void Create(T2 saleOrderDTO)
         {
-            throw new NotImplementedException();
+            ((dynamic)saleOrderDTO).Status = Ufida.T.EAP.Domains.DTOStatus.New;
         }
 
         public virtual void Update(T2 saleOrderDTO)
@@ -137,9 +145,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved vouchers that meet the where.</summary>
         public System.Collections.IList FindList(string where)
         {
-            throw new NotImplementedException();
+            return Be.FindList(where);
         }
 
         public void SyncReferenceProperty(bool p0, object saleInvoiceDTO, object oldSaleInvoiceDTO)
@@ -202,9 +211,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved voucher of the ID, or null.</summary>
         public T2 FindById(object id)
         {
-            throw new NotImplementedException();
+            return Be.FindById(id);
         }
 
         public Ufida.T.EAP.Data.UFTable GetPriceTable(List<string> priceWhereOqlList)
@@ -227,9 +237,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+                /// <summary>Available-quantity control: the stock module's available quantities are not here, so nothing is held back.</summary>
         public void QuantityAvailableControl(object p0, T2 saleOrderDTO, bool isNeedAudit)
         {
-            throw new NotImplementedException();
         }
 
         public T2 FindHeadDTO(string idSaleOrderDTO, object p1)
@@ -412,9 +422,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
-        public void QuantityAvailableControl(object saleDeliveryOldDTO, object saleDeliveryDTO, object hadAudited, object p3, string p4)
+                /// <summary>Available-quantity control: the stock module's available quantities are not here, so nothing is held back.</summary>
+        public void QuantityAvailableControl(object saleDeliveryOldDTO, object saleDeliveryDTO, object hadAudited, object p3, object p4)
         {
-            throw new NotImplementedException();
         }
 
         public string VerifyPM(Ufida.T.SA.DTO.SaleDeliveryDTO currentDTO)

@@ -1,11 +1,33 @@
-// Stand-in for Ufida.T.SA.DTO.Credit.AbstractCreditOccupancy<T>, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.Credit.AbstractCreditOccupancy<T>, which no part holds: the base of each voucher's credit
+// occupancy (written from its callers): the variance of a voucher is its customers' entries then its clerks', each with
+// the voucher's special amounts added.
 using System;
 using System.Collections.Generic;
 
 namespace Ufida.T.SA.DTO.Credit
 {
-    public class AbstractCreditOccupancy<T>
+    public class AbstractCreditOccupancy<T> : ICreditOccupancyOperate
     {
+        /// <summary>Whether the variance is to be saved (else only looked at).</summary>
+        protected bool IsSave { get; private set; }
+
+        public void SetIsSave(bool isSave)
+        {
+            IsSave = isSave;
+        }
+
+        /// <summary>The credit variance of the operation: by customer, then by clerk.</summary>
+        public List<Ufida.T.SA.DTO.CreditOccupancyDTO> GetCreditOccupancyVarianceValue(Ufida.T.EAP.Domains.EnumItem operationType)
+        {
+            Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO> byCustomer = GetCreditValueByCustomer(operationType);
+            SpecialCaculateCreditValue(byCustomer, operationType);
+            Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO> byClerk = GetCreditValueByClerk(operationType);
+            SpecialCaculateCreditValue(byClerk, operationType);
+            List<Ufida.T.SA.DTO.CreditOccupancyDTO> variance = new List<Ufida.T.SA.DTO.CreditOccupancyDTO>(byCustomer.Values);
+            variance.AddRange(byClerk.Values);
+            return variance;
+        }
+
         public Ufida.T.EAP.Domains.EnumItem VoucherOperationType { get; set; }
         public bool HasAuditProcess { get; set; }
         public dynamic SCMOperation { get; set; }
@@ -13,19 +35,21 @@ namespace Ufida.T.SA.DTO.Credit
         public T OldDTO { get; set; }
         public T CurrentDTO { get; set; }
 
+        /// <summary>The variance by customer: none, where a voucher type does not say.</summary>
         protected virtual Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO> GetCreditValueByCustomer(Ufida.T.EAP.Domains.EnumItem operationType)
         {
-            throw new NotImplementedException();
+            return new Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO>();
         }
 
+        /// <summary>The variance by clerk: none, where a voucher type does not say.</summary>
         protected virtual Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO> GetCreditValueByClerk(Ufida.T.EAP.Domains.EnumItem operationType)
         {
-            throw new NotImplementedException();
+            return new Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO>();
         }
 
+        /// <summary>The voucher type's own amounts: none, where it does not say.</summary>
         public virtual void SpecialCaculateCreditValue(Dictionary<string, Ufida.T.SA.DTO.CreditOccupancyDTO> creditValue, Ufida.T.EAP.Domains.EnumItem operationType)
         {
-            throw new NotImplementedException();
         }
 
         public string GetUpdateStatus(T dto)
@@ -43,9 +67,14 @@ namespace Ufida.T.SA.DTO.Credit
             throw new NotImplementedException();
         }
 
+        /// <summary>What happens to the voucher: created (no old one), deleted (no current one), else updated.</summary>
         public string GetOperationStatus()
         {
-            throw new NotImplementedException();
+            if (OldDTO == null)
+            {
+                return "CreateOperation";
+            }
+            return CurrentDTO == null ? "DeleteOperation" : "UpdateOperation";
         }
 
         public void SetCreditDTOVariance(Ufida.T.SA.DTO.CreditOccupancyDTO creditOccupancyDTO, object zero, object outUnSettleAmount, object prereceiveAmount, object advancesReceiveAmount, string creditCaculateOccasion, bool flag)
@@ -69,11 +98,6 @@ namespace Ufida.T.SA.DTO.Credit
         }
 
         public decimal? ConvertQuantityToSource(object unit, object unit2, decimal? quantity)
-        {
-            throw new NotImplementedException();
-        }
-
-        public decimal? ConvertQuantityToSource(Ufida.T.AA.DTO.UnitDTO unit, object unit2, object quantity)
         {
             throw new NotImplementedException();
         }

@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.SA.DTO
 {
-    public class B2BGetExecuteQuantityBySaleDelivery
+    public class B2BGetExecuteQuantityBySaleDelivery : B2BGetRetrunOrderExecuteQuantity
     {
         public B2BGetExecuteQuantityBySaleDelivery()
         {
@@ -15,11 +15,6 @@ namespace Ufida.T.SA.DTO
         }
 
         public void GetOrderDetailList()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void UpdateStockQuantity()
         {
             throw new NotImplementedException();
         }

@@ -7,6 +7,6 @@ namespace Ufida.T.SA.DTO
     {
         public string refVoucherCode { get; set; }
         public dynamic refVoucherId { get; set; }
-        public object ts { get; set; }
+        public string ts { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Ufida.T.SA.DTO
 {
-    public class PurchaseArrivalDTO
+    public class PurchaseArrivalDTO : Ufida.T.EAP.Domains.DTO
     {
         public dynamic Project { get; set; }
         public List<dynamic> Details { get; set; }

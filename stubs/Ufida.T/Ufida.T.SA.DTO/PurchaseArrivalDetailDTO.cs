@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Ufida.T.SA.DTO
 {
-    public class PurchaseArrivalDetailDTO
+    public class PurchaseArrivalDetailDTO : Ufida.T.EAP.Domains.DTO
     {
         public List<dynamic> InvLocationDetails { get; set; }
         public dynamic ID { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.SA.DTO.SCMWMS, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.SCMWMS, which no part holds: hands vouchers to an outside warehouse system (WMS); none is
+// connected here, so there is nothing to hand them to.
 using System;
 
 namespace Ufida.T.SA.DTO
@@ -7,12 +8,10 @@ namespace Ufida.T.SA.DTO
     {
         public void ExecuteWMSOpt(SaleOrderDTO saleOrderDTO, string p1, string p2)
         {
-            throw new NotImplementedException();
         }
 
         public void ExecuteWMSOpt(SaleOrderDTO saleOrderDTO, Ufida.T.EAP.Domains.EnumItem saleOrder, Ufida.T.EAP.Domains.EnumItem delete)
         {
-            throw new NotImplementedException();
         }
     }
 }

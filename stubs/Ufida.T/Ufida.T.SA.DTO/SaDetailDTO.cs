@@ -8,7 +8,7 @@ namespace Ufida.T.SA.DTO
         /// <summary>The line's ID, an object as the voucher's lines hold it.</summary>
         public new object ID { get { return base.ID; } set { base.ID = value; } }
         public object IdPromotion { get; set; }
-        public new System.Collections.Generic.List<string> ChangedProperty { get; set; }
+        public new System.Collections.Generic.List<string> ChangedProperty { get; set; } = new System.Collections.Generic.List<string>();
         public decimal? TaxRate { get; set; }
         public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
         public int Idinventory { get; set; }

@@ -6,7 +6,7 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleDeliveryDTO : SADTO
     {
-        public List<SaleDeliveryDetailDTO> SaleDeliveryDetails { get; set; }
+        public IList<SaleDeliveryDetailDTO> SaleDeliveryDetails { get; set; }
 
         public List<dynamic> DynamicPropertyKeys { get; set; }
         public decimal? DiscountRate { get; set; }

@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.SA.DTO
 {
-    public class SaleDeliveryPreReceiveDTO
+    public class SaleDeliveryPreReceiveDTO : Ufida.T.EAP.Domains.DTO
     {
         public dynamic IdvoucherType { get; set; }
         public dynamic VoucherID { get; set; }

@@ -7,7 +7,9 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleOrderDTO : SADTO
     {
-        public IList<SaleOrderDetailDTO> SaleOrderDetails { get; set; }
+        /// <summary>The order's ID, an object as the vouchers hold it.</summary>
+        public new object ID { get { return base.ID; } set { base.ID = value; } }
+        public IList<SaleOrderDetailDTO> SaleOrderDetails { get; set; } = new List<SaleOrderDetailDTO>();
         public dynamic BusinessType { get; set; }
         public bool HasRecordCredit { get; set; }
         public dynamic Idclerk { get; set; }
@@ -49,7 +51,7 @@ namespace Ufida.T.SA.DTO
         public VoucherDeliveryState IsSaleDelivery { get; set; }
         public string IdsettleCustomer { get; set; }
         public dynamic SettleCustomer { get; set; }
-        public List<SaleOrderSubscriptionDTO> Subscriptions { get; set; }
+        public List<SaleOrderSubscriptionDTO> Subscriptions { get; set; } = new List<SaleOrderSubscriptionDTO>();
         public decimal? EarnestMoney { get; set; }
         public string ExternalCode { get; set; }
         public object Idproject { get; set; }
@@ -64,7 +66,7 @@ namespace Ufida.T.SA.DTO
         public DateTime DeliveryDate { get; set; }
         public string Memo { get; set; }
         public dynamic SourceVoucherType { get; set; }
-        public List<object> ChangedProperty { get; set; }
+        public List<object> ChangedProperty { get; set; } = new List<object>();
         public string SourceVoucherCode { get; set; }
         public dynamic IdReceiveWarehouse { get; set; }
         public dynamic Agency { get; set; }
@@ -132,7 +134,7 @@ namespace Ufida.T.SA.DTO
 
         public object GetDynamicFieldValue(object p0)
         {
-            throw new NotImplementedException();
+            return base.GetDynamicFieldValue(Convert.ToString(p0));
         }
 
         public List<SaleOrderDetailDTO> GetDetails()
@@ -140,9 +142,9 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
-        public void RemoveDynamicFieldValue(string p0)
+        public new void RemoveDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            base.RemoveDynamicFieldValue(p0);
         }
 
         public object CloneHead()

@@ -82,10 +82,17 @@ namespace Ufida.T.SA.DTO
         public decimal? DistributionQuantity2 { get; set; }
         public dynamic DataSource { get; set; }
         public dynamic DiscountAmount { get; set; }
+        public decimal? SubQuantity { get; set; }
+        public Ufida.T.AA.DTO.UnitDTO BaseUnit { get; set; }
+        public Ufida.T.AA.DTO.UnitDTO SubUnit { get; set; }
+        public decimal? OrigTax { get; set; }
+        public decimal? OrigDiscount { get; set; }
+        public decimal? Tax { get; set; }
+        public decimal? Discount { get; set; }
 
         public void SetDynamicFieldValue(object p0, object deliveryCount)
         {
-            throw new NotImplementedException();
+            base.SetDynamicFieldValue(Convert.ToString(p0), deliveryCount);
         }
 
         public dynamic GetDynamicFieldValue(string p0)
@@ -93,9 +100,9 @@ namespace Ufida.T.SA.DTO
             return (dynamic)base.GetDynamicFieldValue(p0);
         }
 
-        public void RemoveDynamicFieldValue(string p0)
+        public new void RemoveDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            base.RemoveDynamicFieldValue(p0);
         }
 
         public dynamic DeliveryQuantity2 { get; set; }

@@ -1,16 +1,16 @@
-// Stand-in for Ufida.T.SA.DTO.VoucherType, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.VoucherType, which no part holds: the voucher types by name (written from its callers); the sales ones with their codes.
 using System;
 
 namespace Ufida.T.SA.DTO
 {
     public class VoucherType
     {
-        public static dynamic SaleOrder { get; set; }
+        public static dynamic SaleOrder { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = 43, Code = "SA03", Name = "SaleOrder" };
         public static dynamic OrigSaleDelivery { get; set; }
-        public static dynamic SaleDelivery { get; set; }
+        public static dynamic SaleDelivery { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "SA04", Name = "SaleDelivery" };
         public static dynamic OrigSaleOut { get; set; }
         public static Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO SaleOut { get; set; }
-        public static dynamic SaleInvoice { get; set; }
+        public static dynamic SaleInvoice { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "SA05", Name = "SaleInvoice" };
         public static dynamic PackBox { get; set; }
         public static dynamic ManufactureOrder { get; set; }
         public static dynamic OutSourceOrder { get; set; }
@@ -20,7 +20,7 @@ namespace Ufida.T.SA.DTO
         public static dynamic PurchaseOrder { get; set; }
         public static dynamic PurchaseRequisition { get; set; }
         public static dynamic PraVoucher { get; set; }
-        public static dynamic SaleQuotation { get; set; }
+        public static dynamic SaleQuotation { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "SA01", Name = "SaleQuotation" };
 
         public static object StockSalesReport { get; set; }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.SA.Interface
 {
-    public interface ISaleOrderService
+    public interface ISaleOrderService : Ufida.T.EAP.Privilege.Interface.IEntityService<Ufida.T.SA.DTO.SaleOrderDTO>
     {
         System.Collections.IList FindDetailList(string strOql, string p1);
 

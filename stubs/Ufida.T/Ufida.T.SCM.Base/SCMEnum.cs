@@ -146,9 +146,12 @@ namespace Ufida.T.SCM.Base
             throw new System.NotImplementedException();
         }
 
-        public static bool CompareOrdinalIgnoreCase(object returnOrderType, string p1, string p2)
+        /// <summary>Whether the value is the item of the enumeration with the code given, case aside.</summary>
+        public static bool CompareOrdinalIgnoreCase(object value, string enumName, string code)
         {
-            throw new System.NotImplementedException();
+            EnumItem item = value as EnumItem;
+            return item != null && (item.EnumId == null || string.Equals(item.EnumId, enumName, System.StringComparison.OrdinalIgnoreCase))
+                && string.Equals(item.Code, code, System.StringComparison.OrdinalIgnoreCase);
         }
     }
 }

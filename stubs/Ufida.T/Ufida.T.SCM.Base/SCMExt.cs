@@ -41,9 +41,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
-        public static decimal? ToDecimal(decimal substituteQuantity, int p1)
+        /// <summary>The value, or the default where it is null.</summary>
+        public static decimal ToDecimal(decimal? substituteQuantity, decimal p1)
         {
-            return substituteQuantity;
+            return substituteQuantity ?? p1;
         }
 
         public static T GetFieldValue<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1)

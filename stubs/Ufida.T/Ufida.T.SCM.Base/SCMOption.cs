@@ -46,9 +46,11 @@ namespace Ufida.T.SCM.Base
             return value == null ? null : Convert.ToString(value);
         }
 
+        /// <summary>Whether the account set's option of the name is set (1 or true).</summary>
         public static bool GetBoolAccValue(string p0, string p1)
         {
-            throw new NotImplementedException();
+            string value = GetAccValue(p0, p1);
+            return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
         }
 
         public static bool QT()
@@ -155,9 +157,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
-        public static bool IsNeedAudit(string p0)
+        /// <summary>Whether vouchers of the type wait for an audit (the voucher type's setting).</summary>
+        public static bool IsNeedAudit(string voucherTypeCode)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().IsNeedAudit(voucherTypeCode);
         }
 
         /// <summary>Whether multiple currencies are enabled (the account option MultiCurrency is 1 or true).</summary>

@@ -25,7 +25,7 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
-        public static void CopyBomDtoUserDefineDynamicPop(Ufida.T.MP.DTO.BOMDTO bom, Ufida.T.MP.DTO.ManufactureOrderDetailDTO detail, bool p2)
+        public static void CopyBomDtoUserDefineDynamicPop(Ufida.T.AA.DTO.BOMDTO bom, Ufida.T.MP.DTO.ManufactureOrderDetailDTO detail, bool p2)
         {
             throw new NotImplementedException();
         }

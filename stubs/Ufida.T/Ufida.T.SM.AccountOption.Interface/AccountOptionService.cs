@@ -54,14 +54,21 @@ namespace Ufida.T.SM.AccountOption.Interface
             return value == null ? null : new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = sysID, Name = name, Value = value };
         }
 
+        /// <summary>The digits that the option of the name (PricePrecision, PriceIntegeration) sets; an option that isn't set is refused.</summary>
         public int GetPriceDecimalDigits(string p0)
         {
-            throw new System.NotImplementedException();
+            object value = GetAccValue(null, p0);
+            if (value == null)
+            {
+                throw new System.InvalidOperationException("The account option " + p0 + " is not set.");
+            }
+            return System.Convert.ToInt32(value);
         }
 
+        /// <summary>The digits that the option of the name (QuantityPrecision) sets; an option that isn't set is refused.</summary>
         public int GetQuantityDecimalDigits(string p0)
         {
-            throw new System.NotImplementedException();
+            return GetPriceDecimalDigits(p0);
         }
 
         public Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetAccountInfo(string p0)
@@ -75,6 +82,16 @@ namespace Ufida.T.SM.AccountOption.Interface
             {
                 options[dtoInfo.Name] = dtoInfo;
             }
+        }
+
+        /// <summary>Keeps each of the options given; true once all are kept.</summary>
+        public bool Update(List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> infos)
+        {
+            foreach (Ufida.T.SM.AccountInfo.DTO.AccInformationDTO info in infos)
+            {
+                Update(info);
+            }
+            return true;
         }
 
         public dynamic GetAccountInfoByName(string empty, string p1)
@@ -118,6 +135,21 @@ namespace Ufida.T.SM.AccountOption.Interface
         }
 
         public bool UpdateForAdmin(string accountDSName, Ufida.T.SM.AccountInfo.DTO.AccInformationDTO info_glarap)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void UpdateAccInformation(string dataSource, Ufida.T.SM.AccountInfo.DTO.AccInformationDTO accountInfo, bool p2)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool AccValidatFunctionEnabled(string p0)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public bool AccValidat(string accCode)
         {
             throw new System.NotImplementedException();
         }

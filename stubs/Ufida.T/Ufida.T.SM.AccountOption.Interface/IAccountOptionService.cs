@@ -25,6 +25,8 @@ namespace Ufida.T.SM.AccountOption.Interface
 
         void Update(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO dtoInfo);
 
+        bool Update(List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> infos);
+
         dynamic GetAccountInfoByName(string empty, string p1);
 
         void ClearAccountInfoCache(string dataSource);
@@ -42,5 +44,11 @@ namespace Ufida.T.SM.AccountOption.Interface
         Ufida.T.SM.AccountInfo.DTO.AccInformationDTO FindRowForAdmin(string p0, string p1);
 
         bool UpdateForAdmin(string accountDSName, Ufida.T.SM.AccountInfo.DTO.AccInformationDTO info_glarap);
+
+        void UpdateAccInformation(string dataSource, Ufida.T.SM.AccountInfo.DTO.AccInformationDTO accountInfo, bool p2);
+
+        bool AccValidatFunctionEnabled(string p0);
+
+        bool AccValidat(string accCode);
     }
 }

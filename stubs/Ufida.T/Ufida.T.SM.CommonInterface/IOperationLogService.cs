@@ -16,5 +16,9 @@ namespace Ufida.T.SM.CommonInterface
         void SaveLogParaInf(Ufida.T.EAP.Aop.OperationLogBakParaInf param);
 
         void StartRunLogProcessTask();
+
+        void ResetLogBakPathAuto(string dataSource);
+
+        void AddLog(Ufida.T.EAP.CommonDTO.BringType uFOP_ADDLOG_EVENT, string p1, string p2, string strContent, Ufida.T.EAP.CommonDTO.Status uOFP_ADDLOG_SUCCESS, string p5, string p6, string machineName);
     }
 }

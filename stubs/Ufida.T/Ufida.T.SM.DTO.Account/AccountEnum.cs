@@ -19,6 +19,9 @@ namespace Ufida.T.SM.DTO.Account
         Account,
         BusinessProcess,
         BusinessInfo,
-        BUSINESS_INFO
+        BUSINESS_INFO,
+        Function,
+        Sys,
+        AccountCoding
     }
 }

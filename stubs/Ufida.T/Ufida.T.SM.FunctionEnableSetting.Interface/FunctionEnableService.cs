@@ -25,5 +25,10 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
         {
             throw new System.NotImplementedException();
         }
+
+        public System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindList()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -12,5 +12,7 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
         System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindListNoValidator();
 
         bool IsEnable(string p0);
+
+        System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindList();
     }
 }

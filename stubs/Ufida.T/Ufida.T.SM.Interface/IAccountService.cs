@@ -20,5 +20,11 @@ namespace Ufida.T.SM.Interface
         void DeleteAccountInfo(object p0, object p1, bool p2, bool p3);
 
         bool IsMultiOrgan();
+
+        void AutoCreateBackupPlan(int accNum, string _accountName);
+
+        void AccountProcessor(string dsName, string p1, string p2);
+
+        void UpdateUnOpenBCRetail(string datasource);
     }
 }

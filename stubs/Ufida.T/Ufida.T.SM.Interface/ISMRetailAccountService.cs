@@ -10,5 +10,7 @@ namespace Ufida.T.SM.Interface
         void UpdateCCAccount(string recordOrgId);
 
         string CCRequest(string p0, string retailIDs);
+
+        System.Collections.Generic.Dictionary<string, string> CCAccountUploadRestore(string tempPath, string cCBackupId, string datasource, string accountName, object p4);
     }
 }

@@ -6,5 +6,7 @@ namespace Ufida.T.SM.Interface
     public interface IVersionUpdate
     {
         void SetUserInfo(Ufida.T.EAP.DataStruct.Context.UserInfo p0);
+
+        int CheckFileIsValidate(string serverFilePath);
     }
 }

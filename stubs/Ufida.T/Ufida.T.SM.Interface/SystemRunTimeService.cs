@@ -90,5 +90,20 @@ namespace Ufida.T.SM.Interface
         {
             throw new NotImplementedException();
         }
+
+        public void AutoCreateBackupPlan(int accNum, string _accountName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AccountProcessor(string dsName, string p1, string p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateUnOpenBCRetail(string datasource)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

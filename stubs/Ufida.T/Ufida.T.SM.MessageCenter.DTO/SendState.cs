@@ -14,6 +14,8 @@ namespace Ufida.T.SM.MessageCenter.DTO
         SendToAuditor,
         Create,
         Approve,
-        Complete
+        Complete,
+        Save,
+        Audit
     }
 }

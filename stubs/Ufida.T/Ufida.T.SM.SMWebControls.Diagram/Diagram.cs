@@ -1,12 +1,23 @@
-// Stand-in for Ufida.T.SM.SMWebControls.Diagram.Diagram, which no part holds: written from its callers.
-using System;
+// Stand-in for Ufida.T.SM.SMWebControls.Diagram.Diagram, the module diagram control (a renderer that draws the named
+// diagram of its XML file, which is not in this repository): a div that names the diagram and file.
+using System.Web.UI;
 
 namespace Ufida.T.SM.SMWebControls.Diagram
 {
-    public class Diagram
+    public class Diagram : System.Web.UI.WebControls.WebControl
     {
-        public string ID { get; set; }
+        public Diagram() : base(HtmlTextWriterTag.Div)
+        {
+        }
+
         public string ConfigPath { get; set; }
         public string DiagramName { get; set; }
+
+        protected override void AddAttributesToRender(HtmlTextWriter writer)
+        {
+            base.AddAttributesToRender(writer);
+            writer.AddAttribute("data-config", ConfigPath);
+            writer.AddAttribute("data-diagram", DiagramName ?? "");
+        }
     }
 }

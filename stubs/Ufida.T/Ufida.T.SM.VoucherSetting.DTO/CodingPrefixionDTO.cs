@@ -9,5 +9,7 @@ namespace Ufida.T.SM.VoucherSetting.DTO
         public DataTable ID { get; set; }
         public dynamic PrefixionLength { get; set; }
         public string Name { get; set; }
+
+        public object Code { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using System.Data;
 
 namespace Ufida.T.SM.VoucherSetting.DTO
 {
-    public class VoucherTypeDTO
+    public class VoucherTypeDTO : Ufida.T.EAP.Domains.DTO
     {
         public object ID { get; set; }
         public string Code { get; set; }
@@ -19,5 +19,7 @@ namespace Ufida.T.SM.VoucherSetting.DTO
         public bool IsNeedGzqAudit { get; set; }
         public bool IsNeedAudit { get; set; }
         public bool IsEnableWFEmail { get; set; }
+
+        public dynamic StartOrdenalNumber { get; set; }
     }
 }

@@ -35,5 +35,17 @@ namespace Ufida.T.SM.VoucherSetting.Interface
         dynamic GetVoucherTypeByVoucherName(string voucherName);
 
         int GetOrdinalNumberLength(string p0);
+
+        List<Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO> GetPrefixionByVoucher(string nodeValue);
+
+        int GetGLVoucherCount();
+
+        void SaveCodeRule(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto);
+
+        string GetMaxSerialNumber(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto);
+
+        Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindFirst(out int resultCount, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO p1, string p2, int p3);
+
+        dynamic FindByCode(string menuCode);
     }
 }

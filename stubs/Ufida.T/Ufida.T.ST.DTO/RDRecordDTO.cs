@@ -2,7 +2,7 @@
 
 namespace Ufida.T.ST.DTO
 {
-    public class RDRecordDTO
+    public class RDRecordDTO : Ufida.T.EAP.Domains.DTO
     {
         public dynamic SourceVoucherType { get; set; }
         public dynamic VoucherType { get; set; }

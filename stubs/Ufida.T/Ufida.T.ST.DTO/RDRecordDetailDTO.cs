@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.ST.DTO
 {
-    public class RDRecordDetailDTO
+    public class RDRecordDetailDTO : Ufida.T.EAP.Domains.DTO
     {
         public decimal? Quantity { get; set; }
         public decimal? Quantity2 { get; set; }

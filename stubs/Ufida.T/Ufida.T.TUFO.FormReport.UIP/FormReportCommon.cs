@@ -15,9 +15,10 @@ namespace Ufida.T.TUFO.FormReport.UIP
             throw new NotImplementedException();
         }
 
-        public static System.Collections.Generic.List<dynamic> DealId(string reportId)
+        /// <summary>The ids of a comma-separated list, empty ones left out.</summary>
+        public static System.Collections.Generic.List<string> DealId(string reportId)
         {
-            throw new NotImplementedException();
+            return new System.Collections.Generic.List<string>((reportId ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         public static string CreateKeyReportName(System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO> keyList)

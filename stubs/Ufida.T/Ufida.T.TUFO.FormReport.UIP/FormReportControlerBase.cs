@@ -8,27 +8,67 @@ namespace Ufida.T.TUFO.FormReport.UIP
     {
         public dynamic ScrollBars { get; set; }
         public dynamic HttpGetter { get; set; }
-        public dynamic CurrentUser { get; set; }
+        /// <summary>The signed-in user; none before sign-in.</summary>
+        public global::Ufida.T.EAP.DataStruct.Context.UserInfo CurrentUser
+        {
+            get { return global::Ufida.T.EAP.DataStruct.Context.TPContext.Current.User; }
+        }
 
         protected virtual void InitForm()
         {
         }
 
+        /// <summary>The form reports' text for a resource name (the name itself where the resources hold none).</summary>
         public string GetResourceName(string p0)
         {
-            throw new NotImplementedException();
+            return ResourceHelper.GetResourceValue("FormReport", p0);
         }
 
+        /// <summary>Where a page finds no signed-in user: the request ends refused (sign-in is not rebuilt).</summary>
         public void HandleException()
         {
-            throw new NotImplementedException();
+            throw new System.Web.HttpException(401, "No user is signed in.");
         }
 
-        public dynamic CurrentOperatorType { get; set; }
-        public dynamic OperatorType { get; set; }
+        /// <summary>What the page works on (a template, a report, its data) and how (new, edit, view, import, export).</summary>
+        public enum OperatorType
+        {
+            Template,
+            ReportTemplate,
+            ReportData,
+            Report,
+            New,
+            Edit,
+            View,
+            ShowList,
+            ShowTemplate,
+            IMPORT,
+            EXPORT,
+            IsReportOperator,
+            IsTemplateOperator
+        }
+
+        private OperatorType? currentOperatorType;
+
+        /// <summary>The operator type that the page set, else the one that the request names under OperateTypeParaName
+        /// (any case); Template where it names none.</summary>
+        public OperatorType CurrentOperatorType
+        {
+            get
+            {
+                OperatorType named;
+                if (currentOperatorType.HasValue)
+                {
+                    return currentOperatorType.Value;
+                }
+                return Enum.TryParse(global::Ufida.T.EAP.UFWeb.UI.HttpGetter.GetString(OperateTypeParaName), true, out named) ? named : OperatorType.Template;
+            }
+            set { currentOperatorType = value; }
+        }
         public string ThemeName { get; set; }
         public string CurrentSubSys { get; set; }
-        public string OperateTypeParaName { get; set; }
+        /// <summary>The request parameter that names the operator type.</summary>
+        public string OperateTypeParaName { get; set; } = "OperatorType";
         public string templeFileRoot { get; set; }
         public dynamic UnZipFlag { get; set; }
         public dynamic UploadParam { get; set; }
@@ -36,7 +76,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
         public dynamic UniquePathType { get; set; }
         public string extendScript { get; set; }
         public dynamic ThisUser { get; set; }
-        public dynamic TPDeployment { get; set; }
         public dynamic ControlType { get; set; }
         public string CellName { get; set; }
 

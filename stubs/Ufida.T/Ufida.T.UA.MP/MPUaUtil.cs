@@ -11,12 +11,12 @@ namespace Ufida.T.UA.MP
             throw new NotImplementedException();
         }
 
-        public static Ufida.T.MP.DTO.BOMDTO GetBomByInventoryAndMustInputFreeitem(Ufida.T.MP.DTO.ManufactureOrderDetailDTO manufactureOrderDetailDTO)
+        public static Ufida.T.AA.DTO.BOMDTO GetBomByInventoryAndMustInputFreeitem(Ufida.T.MP.DTO.ManufactureOrderDetailDTO manufactureOrderDetailDTO)
         {
             throw new NotImplementedException();
         }
 
-        public static void SetBomDictionary(ref Dictionary<object, object> bomDictionary, Ufida.T.MP.DTO.ManufactureOrderDetailDTO detail, Ufida.T.MP.DTO.BOMDTO bom, string p3)
+        public static void SetBomDictionary(ref Dictionary<object, object> bomDictionary, Ufida.T.MP.DTO.ManufactureOrderDetailDTO detail, Ufida.T.AA.DTO.BOMDTO bom, string p3)
         {
             throw new NotImplementedException();
         }

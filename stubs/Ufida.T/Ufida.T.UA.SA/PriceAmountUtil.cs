@@ -37,22 +37,22 @@ namespace Ufida.T.UA.SA
             throw new NotImplementedException();
         }
 
-        public static void ValidateQuantityPriceAmount<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, object saleDelivery, List<Ufida.T.SA.DTO.SaleDeliveryDetailDTO> saleDeliveryDetails, object saleDeliveryDetails2)
+        public static void ValidateQuantityPriceAmount<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, object saleDelivery, IList<Ufida.T.SA.DTO.SaleDeliveryDetailDTO> saleDeliveryDetails, object saleDeliveryDetails2)
         {
-            throw new NotImplementedException();
+            // The platform\'s quote dimension rules (quantity, price, amount) are not here: each voucher passes.
         }
 
         public static void ValidateQuantityPriceAmount<T>(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, object saleOrder, IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)
         {
-            throw new NotImplementedException();
+            // The platform\'s quote dimension rules (quantity, price, amount) are not here: each voucher passes.
         }
 
         public static void ValidateQuantityPriceAmount(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, object saleOrder, IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails, IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails2)
         {
-            throw new NotImplementedException();
+            // The platform\'s quote dimension rules (quantity, price, amount) are not here: each voucher passes.
         }
 
-        public static void ValidateOrigPriceAmount<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, object saleDelivery, List<Ufida.T.SA.DTO.SaleDeliveryDetailDTO> saleDeliveryDetails, object saleDeliveryDetails2)
+        public static void ValidateOrigPriceAmount<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, object saleDelivery, IList<Ufida.T.SA.DTO.SaleDeliveryDetailDTO> saleDeliveryDetails, object saleDeliveryDetails2)
         {
             throw new NotImplementedException();
         }
@@ -67,7 +67,7 @@ namespace Ufida.T.UA.SA
             throw new NotImplementedException();
         }
 
-        public static void ValidateUserDefAmount<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, object saleDelivery, List<Ufida.T.SA.DTO.SaleDeliveryDetailDTO> saleDeliveryDetails, string fieldname)
+        public static void ValidateUserDefAmount<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, object saleDelivery, IList<Ufida.T.SA.DTO.SaleDeliveryDetailDTO> saleDeliveryDetails, string fieldname)
         {
             throw new NotImplementedException();
         }

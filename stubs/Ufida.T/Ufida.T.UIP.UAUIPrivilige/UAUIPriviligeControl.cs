@@ -5,9 +5,11 @@ namespace Ufida.T.UIP.UAUIPrivilige
 {
     public class UAUIPriviligeControl
     {
+        /// <summary>Whether the signed-in user holds the right (operation) on the function (menu code); nobody signed in holds none.</summary>
         public static bool HavePrevilige(string p0, string p1)
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user != null && Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IHoldFunctionAuthService>().IsHasAuth(user.UserID, p0, p1);
         }
     }
 }

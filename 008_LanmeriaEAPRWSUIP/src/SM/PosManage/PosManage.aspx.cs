@@ -10,7 +10,7 @@ using System.Web.UI.WebControls;
 using Label = Lanmeria.EAP.TSystem.Web.UI.WebControls.Label;
 using Button = Lanmeria.EAP.TSystem.Web.UI.WebControls.Button;
 using Unit = Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit;
-using TextBox = Ufida.T.EAP.WebControls.TextBox;
+using TextBox = Lanmeria.EAP.TSystem.Web.UI.WebControls.TextBox;
 using Ufida.T.BAP.Foundation.Unit.Entities;
 using Ufida.T.EAP.Aop;
 using Ufida.T.BAP.Foundation.Person.Entities;

@@ -1,0 +1,8 @@
+// Stand-in for the namespace Ufida.T.EAP.UIP.Control, which no part holds: an empty anchor, so that the files' using of it compiles; kept out of the Ufida.T stand-ins, where the namespace would hide the name Control from the code inside its parent namespace (part 007 names Virbox's Common from inside Ufida.T.EAP).
+
+namespace Ufida.T.EAP.UIP.Control
+{
+    internal static class NamespaceAnchor
+    {
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the supply chain's voucher numbering: a voucher without a code gets its voucher type's code, the day
+// and the next number of that type and day ({type}-{yyyyMMdd}-{0001}), kept in memory; a code given by hand stays.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.SCM.Base
+{
+    public class SCMVoucherCode
+    {
+        private static readonly Dictionary<string, int> lastNumbers = new Dictionary<string, int>();
+
+        /// <summary>The next code of the voucher type for the voucher's day.</summary>
+        public string GetVoucherCodeByDTO(string voucherTypeCode, object dto)
+        {
+            object date = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, "VoucherDate");
+            string day = (date is DateTime ? (DateTime)date : DateTime.Today).ToString("yyyyMMdd");
+            string key = voucherTypeCode + "-" + day;
+            lock (lastNumbers)
+            {
+                int last;
+                lastNumbers.TryGetValue(key, out last);
+                lastNumbers[key] = ++last;
+                return key + "-" + last.ToString("0000");
+            }
+        }
+
+        /// <summary>Gives a new voucher without a code the next code of its type.</summary>
+        public void SetVoucherCodeForCreate(string voucherTypeCode, object dto)
+        {
+            dynamic voucher = dto;
+            if (string.IsNullOrEmpty(Convert.ToString(voucher.Code)))
+            {
+                voucher.Code = GetVoucherCodeByDTO(voucherTypeCode, dto);
+            }
+        }
+
+        /// <summary>A changed voucher keeps its code; one whose code was cleared gets the next.</summary>
+        public void SetVoucherCodeForUpdate(string voucherTypeCode, object dto)
+        {
+            SetVoucherCodeForCreate(voucherTypeCode, dto);
+        }
+
+        /// <summary>A deleted voucher's code is not given again.</summary>
+        public void SetVoucherCodeForDelete(string voucherTypeCode, object dto)
+        {
+        }
+    }
+}
