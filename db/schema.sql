@@ -17,12 +17,14 @@ CREATE TABLE IF NOT EXISTS tapiroutes (
     versionNo varchar(50)
 );
 
--- 006 SaleOrderBP (ValidDetailBOM, GetVoucherIDByExternVoucherCode): sale orders, their lines, BOMs and inventories.
+-- 006 SaleOrderBP (ValidDetailBOM, GetVoucherIDByExternVoucherCode, UpdateHasRecordCreditValue): sale orders, their lines, BOMs and inventories.
 CREATE TABLE IF NOT EXISTS SA_SaleOrder (
     id bigint PRIMARY KEY,
     code varchar(100),
-    ExternalVoucherCode varchar(200)
+    ExternalVoucherCode varchar(200),
+    HasRecordCredit int
 );
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS HasRecordCredit int;
 CREATE TABLE IF NOT EXISTS SA_SaleOrder_b (
     id bigint PRIMARY KEY,
     idSaleOrderDTO bigint,
@@ -54,4 +56,16 @@ CREATE TABLE IF NOT EXISTS EAP_SearchPlanInfo_Ext (
     SearchStyle int,
     SourcePlanId bigint,
     UserId varchar(100)
+);
+
+-- 006 SaleOrderInstallmentPlanBP.DeleteInstallmentPlan: an order's instalment plan.
+CREATE TABLE IF NOT EXISTS SA_SaleOrderInstallmentPlan (
+    id bigint PRIMARY KEY,
+    idsaleOrderDTO bigint
+);
+
+-- 006 *LowestPriceControlBP.Execute: whether any unit is a multiple unit.
+CREATE TABLE IF NOT EXISTS AA_Unit (
+    id bigint PRIMARY KEY,
+    isSingleUnit int
 );

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008's common pages (BAPView, CommonPage, Voucher): each job's page through the page handler, an [AjaxMethod] of it
+    /// 008's common pages (BAPView, CommonPage, TUFO/FormReport, Voucher): each job's page through the page handler, an [AjaxMethod] of it
     /// through AjaxPro, on the platform's stand-ins, which keep what earlier calls gave them.
     /// </summary>
     public class PagesCommonTests
@@ -67,6 +67,36 @@ namespace Tests
         public void FreeItemGridPageOpensWithItsContainer()
         {
             Assert.Contains("id=\"gridContainer\"", Web.Get("/Voucher/FreeItem2DInput_GridPage.aspx"));
+        }
+
+        [Fact]
+        public void ImagePreviewShowsTheImageItIsGiven()
+        {
+            Assert.Contains("<img id=\"ifr\" src=\"/erp/files/a.png\"", Web.Get("/CommonPage/imgpreview.aspx?img=/erp/files/a.png"));
+        }
+
+        [Fact]
+        public void FormReportExportCountsTheReportsAndWarnsWhenNoneIsChosen()
+        {
+            var session = new WebSession().SignIn("alice");
+            string html = session.Get("/TUFO/FormReport/Export.aspx?OperatorType=EXPORT&ReportId=r1,r2,,r3");
+            Assert.Contains("<span id=\"exportResult\" data-result=\"ReplaceText\">3个FP0117FP0119", html);
+            Assert.Contains(">EXPORT</span>", html);
+            Assert.Contains("alert('FP0053')", session.Get("/TUFO/FormReport/Export.aspx?OperatorType=EXPORT"));
+        }
+
+        [Fact]
+        public void FormReportTemplateImportedFromTheCloudDownloadsAsItCameAndAnEmptyOneIsRefused()
+        {
+            var session = new WebSession().SignIn("alice");
+            Assert.Contains("id=\"reportType\"", session.Get("/TUFO/FormReport/GetData.aspx"));
+
+            string data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("template " + Guid.NewGuid()));
+            string imported = (string)session.Ajax("CloudImport", "ImportTemplate", new { templateName = "t.cll", BillData = data, templateTypeId = "ty" })["value"];
+            Assert.StartsWith("1&", imported);
+            Assert.Equal(data, (string)session.Ajax("Refmain", "Download", new { ID = imported.Substring(2), OperatorType = "Template" })["value"]);
+            // A template of one byte counts as empty: it is not imported.
+            Assert.StartsWith("0&", (string)session.Ajax("CloudImport", "ImportTemplate", new { templateName = "t.cll", BillData = "AA==", templateTypeId = "ty" })["value"]);
         }
 
         [Fact]

@@ -23,6 +23,7 @@ namespace Tests
             Assert.Contains(caption, html);
             Assert.Contains("value=\"7,8\"", html);
             Assert.Contains("id=\"tabMsg\"", Web.Get("/FI/AM/Asset/frm_DeleteAlert.aspx?IDs=7,8&Codes=A7,A8&VoucherType=AM"));
+            Assert.Contains("id=\"hf_IsBegin\" type=\"hidden\" value=\"1\"", Web.Get("/FI/AM/Asset/frm_AssetChooseSortList.aspx?IsBegin=1"));
         }
 
         [Fact]
@@ -34,6 +35,15 @@ namespace Tests
             Assert.Contains("id=\"sgLanMuSet\"", html);
             Assert.Contains("1-30", html);
             Assert.Contains("31-60", html);
+        }
+
+        [Fact]
+        public void J48_WriteOffSearchSavesItsCriteriaAndTellsSearchFromAppend()
+        {
+            const string ns = "Lanmeria.EAP.RWS.UIP.FI.ARAP.ArapCancel.ArapCancelSetSearch";
+            Assert.Contains("id=\"Append\"", Web.Get("/FI/ARAP/ArapCancel/ArapCancelSetSearch.aspx"));
+            Assert.Contains("returnValue='ok'", (string)Web.Ajax(ns, "Search_Click", null)["value"]["Data"][0]);
+            Assert.Contains("returnValue='append'", (string)Web.Ajax(ns, "Append_Click", null)["value"]["Data"][0]);
         }
 
         [Fact]
@@ -50,6 +60,10 @@ namespace Tests
             string html = Web.Get("/FI/FC/PeriodBeginSync/OpeningSyncStep1.aspx");
             Assert.Contains("id=\"chkCashBank\"", html);
             Assert.Contains("id=\"chkAM\"", html);
+            Assert.Contains("id=\"TongGrid4\"", Web.Get("/FI/FC/PBSCheckAccount/UIPBSCheckAccount.aspx"));
+            var session = new WebSession().SignIn("fc-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("id=\"gridContainer\"", session.Get("/FI/FC/FcWizard/FcWizardStep1.aspx"));
+            Assert.Contains("id=\"EntryOrder\"", session.Get("/FI/FC/FcWizard/FcWizardStep3.aspx"));
         }
 
         [Fact]
@@ -60,6 +74,17 @@ namespace Tests
             string html = Web.Get("/FI/GL/Report/ArapAccountRpt/GLAgeAnalysisIntervalSet/GLAgeAnalysisIntervalSet.aspx?Flag=" + flag);
             Assert.Contains("16-45", html);
             Assert.Contains("46-90", html);
+        }
+
+        [Fact]
+        public void J52_OpeningBalanceCheckShowsTheLoginYearAndPassesEachCheck()
+        {
+            var session = new WebSession().SignIn("gl-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("id=\"lebPeriodShow\">" + DateTime.Now.Year + ".01<", session.Get("/FI/GL/PeriodBegin/AccountPeriodBegin/AccountCheckInfo.aspx"));
+            var value = session.Ajax("Lanmeria.EAP.RWS.UIP.FI.GL.PeriodBegin.AccountPeriodBegin.AccountCheckInfo", "btnAccountCheck_Click", null)["value"];
+            Assert.Equal("0", (string)value["Code"]);
+            Assert.Equal("../../PeriodEnd/Common/checked.gif", (string)value["Data"]["AuxaccPeriodAndAuxDetailSource"]);
+            Assert.False((bool)value["Data"]["btnDisplayErrorEnabled"]);
         }
 
         [Fact]
@@ -74,6 +99,7 @@ namespace Tests
         public void J54_LabourPriceFormulaIsCheckedAndItsPageOpens()
         {
             Assert.Contains("id=\"RadioButton2\"", Web.Get("/FI/PBC/PriceSetting/BatchUpdateLabourPrice.aspx"));
+            Assert.Contains("var strFormula='LabourPrice*2\\u0027x';", Web.Get("/FI/PBC/PriceSetting/ExpressionComputeForBatchUpdate.aspx?formula=LabourPrice*2%27x"));
             Assert.Equal("", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = Base64("LabourPrice*(1+0.1)") })["value"]);
         }
 

@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -42,6 +45,10 @@ namespace Tests
             Assert.Contains("id=\"hidfrommenu\"", Web.Get("/GZQ/SubscribeRpt.aspx"));
             Assert.Contains("id=\"divErrorDes\"", Web.Get("/GZQ/StartOrgRetF.aspx"));
             Assert.Equal("0", (string)Web.Ajax("SubscribeRpt", "GetRptRemainderDays", new { rptStatus = 0 })["value"]);
+            Assert.Contains("开通失败，未知错误", Web.Get("/GZQ/RegistOrgRetF.aspx"));
+            Assert.Contains("id=\"divLastConnectTime\"", Web.Get("/GZQ/ConfigOrg.aspx"));
+            // The collaboration cloud can't be reached here: the check answers unconnected, with no time.
+            Assert.Equal(new[] { "0", "" }, Web.Ajax("ConfigOrg", "GetCheckConnectionRet", null)["value"].ToObject<string[]>());
         }
 
         [Fact]
@@ -58,6 +65,7 @@ namespace Tests
         {
             Assert.Contains("id=\"label1\"", Web.Get("/UA/CommonPage/MultiBatch.aspx"));
             Assert.Contains("id=\"results\"", Web.Get("/UA/VoucherTypeSetting/AuditSetting.aspx"));
+            Assert.Contains("id=\"gridAudit\"", Web.Get("/UA/VoucherTypeSetting/VoucherAuding.aspx"));
             string biz = "BIZ" + Unique();
             string json = JsonConvert.SerializeObject(new { CanUpdateVoucher = "1" });
             Assert.True((bool)Web.Ajax("AuditSetting", "SaveSetting", new { bizCode = biz, json })["value"]);
@@ -98,6 +106,55 @@ namespace Tests
             Assert.Contains("id=\"grid\"", Web.Get("/WorkFlow/AuditProgressList.aspx"));
             System.Net.HttpStatusCode status;
             Assert.Contains("No Argument: BizCode", Web.Get("/WorkFlow/AuditingVoucherList.aspx", out status));
+        }
+
+        [Fact]
+        public void InitNavigationShowsWhetherItOpensAtSignInAsSet()
+        {
+            var session = new WebSession().SignIn("admin");
+            Assert.True((bool)session.Ajax("_InitNavigation", "IsShowInit", new { isShow = false })["value"]);
+            Assert.DoesNotContain("checked", Regex.Match(session.Get("/Portal/Init/InitNavigation.aspx"), "<input[^>]*cbx_IsShowInit[^>]*>").Value);
+            Assert.True((bool)session.Ajax("_InitNavigation", "IsShowInit", new { isShow = true })["value"]);
+            Assert.Contains("checked", Regex.Match(session.Get("/Portal/Init/InitNavigation.aspx"), "<input[^>]*cbx_IsShowInit[^>]*>").Value);
+            Assert.Equal(JTokenType.Null, session.Ajax("_InitNavigation", "GetItem", new { ItemName = "NoSuchStep" })["value"].Type);
+        }
+
+        [Fact]
+        public void InitializationImportShowsTheTabsOfItsVoucherAndRefusesAnImportWithoutAFile()
+        {
+            var session = new WebSession().SignIn("admin");
+            string page = session.Get("/Portal/Init/Initialization/InitializationImportExprot.aspx?VoucherName=AccountPeriodBegin");
+            Assert.Contains("id=\"InitializationDown3_voucherName\" type=\"hidden\" value=\"AccountAuxPeriodBeginDetail\"", page);
+            var refused = session.Ajax("Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization.InitializationImport", "ButtImport_Click", null)["value"];
+            Assert.Equal("999", (string)refused["Code"]);
+            Assert.Equal("至少上传一个文件！", (string)refused["Message"]);
+        }
+
+        [Fact]
+        public void BusinessDiagramsFollowTheEditionAndModule()
+        {
+            var session = new WebSession().SignIn("admin");
+            Assert.Contains("data-diagram=\"cgtstd_busi\"", session.Get("/Portal/Modules/BusiDiagrame.aspx?VersionType=cgtstd"));
+            Assert.Contains("data-diagram=\"QM\"", session.Get("/Portal/Modules/SpecificBusiDiagrame.aspx?Code=qm"));
+            var lists = (JObject)session.Ajax("_SpecificBusiDiagrame", "GetWorkPlanForm", new { name = "sa" })["value"];
+            Assert.Equal(new[] { "Basic", "Voucher", "Report" }, lists.Properties().Select(p => p.Name));
+        }
+
+        [Fact]
+        public void BusinessDiagramWithAnUnknownModuleOrAFilteredNameIsRefused()
+        {
+            var session = new WebSession().SignIn("admin");
+            Assert.Throws<InvalidOperationException>(() => session.Get("/Portal/Modules/SpecificBusiDiagrame.aspx?Code=nosuch"));
+            Assert.NotNull(session.Ajax("_SpecificBusiDiagrame", "GetWorkPlanForm", new { name = "sa';--" })["error"]);
+        }
+
+        [Fact]
+        public void ImportDataOpensWithItsUploadForTheVoucher()
+        {
+            // Its import's result waits in the pages' cache under the key that FI's ImportData polls too (J56): not run here.
+            string page = new WebSession().SignIn("admin").Get("/UA/ImportExport/ImportData.aspx?voucherName=Inventory");
+            Assert.Contains("id=\"UpLoadControl1\"", page);
+            Assert.Contains("id=\"btnImport\"", page);
         }
     }
 }

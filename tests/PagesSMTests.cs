@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -40,6 +41,7 @@ namespace Tests
             Opens("/SM/PosManage/PosManage.aspx", "Account", "Store", "Status", "grid");
             Opens("/SM/PrintSetting/PrintSetting.aspx", "SettingGrid", "Calculator", "Resources.Voucher.Voucher8135");
             Opens("/SM/SetupAccount/FunctionEnabledSet.aspx", "FunctionEnabledGrid", "ButtonCancel");
+            Opens("/SM/SetupAccount/BusinessProcess.aspx", "radSAWorkflow_Divide", "radPUWorkflow_Divide", "ButtSave");
         }
 
         [Fact]
@@ -103,6 +105,79 @@ namespace Tests
             Assert.Contains("id=\"tgEnumValues\"", html);
             Assert.Contains("id=\"divPager\"", html);
             Assert.DoesNotContain("Exception", html);
+        }
+        [Fact]
+        public void J82BackupPlanIsAddedAndAMissingFolderRefused()
+        {
+            var session = new WebSession().SignIn("hsm-planner");
+            Assert.Contains("id=\"tbPlanID\"", session.Get("/SM/BackUpRestore/editplan.aspx"));
+            int number = new Random().Next(100000, 999999);
+            string id = (string)session.Ajax("EditPlan", "AddPlan", new
+            {
+                planid = number, planname = "nightly", path = "/tmp", period = "", scheduleType = "daily", occursDays = 1,
+                year = 2026, month = 1, day = 2, hour = 3, minute = 4, second = 0, occursHours = 0, saveDays = 7, isActive = true
+            })["value"];
+            Assert.True((bool)session.Ajax("EditPlan", "CheckExistID", new { id })["value"]);
+            Assert.True((bool)session.Ajax("EditPlan", "CheckExistPlanNum", new { num = number.ToString() })["value"]);
+            Assert.False((bool)session.Ajax("EditPlan", "CheckExistPlanNum", new { num = (number + 1).ToString() })["value"]);
+            // A backup folder that does not exist on the (local) backup server is refused with the page's message.
+            Assert.Equal("Account1456", (string)session.Ajax("EditPlan", "CheckPath", new { path = "/no/such/folder" })["value"]);
+        }
+
+        [Fact]
+        public void J85DataImportPagesOpenAndAFileOutsideTemplatesIsLeft()
+        {
+            Opens("/SM/DTS/DownLoadTemplate.aspx", "ButtOk", "ButtCancel");
+            Opens("/SM/DTS/ImportOperateLog.aspx", "PanelLog", "BtnDownLog", "BtnClose");
+            string outside = System.IO.Path.GetTempFileName();
+            Assert.Null(Web.Ajax("DTS_ImportOperateLog", "DeleteFileName", new { fileName = outside })["error"]);
+            Assert.True(System.IO.File.Exists(outside));
+            System.IO.File.Delete(outside);
+        }
+
+        [Fact]
+        public void J89SmsIsNotSentWithoutSmsSettingsAndTheTemplateCardOpens()
+        {
+            var session = new WebSession().SignIn("hsm-sms");
+            Assert.Contains("id=\"txtReceivedPhoneNo\"", session.Get("/SM/MessageCenter/SMSTemplate/SendSMS.aspx"));
+            Assert.Equal("1:msgcenter0167", (string)session.Ajax("SendSMS", "SendMsg", new { phoneNo = "13800000000", content = "hello" })["value"]);
+            // The template card takes the first of the comma-separated values that it is opened with.
+            string card = session.Get("/SM/MessageCenter/TemplateSetting.aspx?Flag=add,edit&id=7");
+            Assert.Contains("<span id=\"this.flag\" data-result=\"ReplaceText\">add</span>", card);
+            Assert.Contains("id=\"templateContent\"", card);
+        }
+
+        [Fact]
+        public void J87PagesOpenOneAfterAnotherInOneSession()
+        {
+            // Each page releases the session's lock when it ends: a second page of the same session does not wait for it.
+            var session = new WebSession().SignIn("hsm-enum");
+            Assert.Contains("<form", session.Get("/SM/Enum/AddFreeEnumFile.aspx"));
+            Assert.Contains("id=\"tgEnumValues\"", session.Get("/SM/Enum/RefFreeEnumFiles.aspx"));
+        }
+        [Fact]
+        public void J82J96BackupFoldersAndFilesOnTheServerAreListed()
+        {
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hsm-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "empty"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "full"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "full", "note.txt"), "x");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "001.zip"), "x");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "readme.txt"), "x");
+            try
+            {
+                // The backup path tree: each folder, a leaf where it holds nothing.
+                var folders = Web.Ajax("SettingBackup", "LoadTreeNodes", new { value = root })["value"];
+                Assert.Equal(new[] { "empty:True", "full:False" }, folders.Select(n => n["Text"] + ":" + n["IsLeaf"]).ToArray());
+                // The upgrade's backup file choice: the folders, and the backup (zip) files as leaves.
+                var files = Web.Ajax("BackupFileOnServer", "LoadTreeNode", new { backpath = root })["value"];
+                Assert.Equal(new[] { "empty", "full", "001.zip" }, files.Select(n => (string)n["Text"]).ToArray());
+                Assert.True((bool)files.Last()["IsLeaf"]);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(root, true);
+            }
         }
 }
 }

@@ -181,21 +181,27 @@ namespace Tests
         }
 
         [Fact]
-        public void AManufactureOrderIsSavedAndLoadedAndAuditedOnlyWithMaterialOnEachLine()
+        public void AManufactureOrderIsSavedOnlyWithMaterialOnEachLineThenLoadedAndAudited()
         {
             ManufactureOrderBP bp = new ManufactureOrderBP();
-            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = Guid.NewGuid().ToString("N"), ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>() };
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>() };
             foreach (int materials in new[] { 1, 0 })
             {
-                order.ManufactureOrderDetails.Add(new ManufactureOrderDetailDTO { ManufactureOrderMaterialDetails = Enumerable.Range(0, materials).Select(m => new ManufactureOrderMaterialDetailDTO()).ToList() });
+                order.ManufactureOrderDetails.Add(new ManufactureOrderDetailDTO
+                {
+                    Code = Convert.ToString(order.ManufactureOrderDetails.Count), Quantity = 5, PreStartDate = DateTime.Today.AddDays(1),
+                    ManufactureOrderMaterialDetails = Enumerable.Range(0, materials).Select(m => new ManufactureOrderMaterialDetailDTO()).ToList(),
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                });
             }
+
+            // Without an audit process the save itself wants material on each line: line 2 has none.
+            BusinessException e = Assert.Throws<BusinessException>(() => bp.Create(order));
+            Assert.Equal("MP_ManufactureOrder_00001", e.ErrorCode);
+            Assert.Equal("2", e.Message);
+            order.ManufactureOrderDetails[1].ManufactureOrderMaterialDetails.Add(new ManufactureOrderMaterialDetailDTO());
             bp.Create(order);
             ManufactureOrderDTO loaded = bp.FindById(order.ID);
-
-            BusinessException e = Assert.Throws<BusinessException>(() => bp.Audit(loaded));
-            Assert.Equal("MP_ManufactureOrder_00003", e.ErrorCode);
-            Assert.Equal("2", e.Message);
-            loaded.ManufactureOrderDetails[1].ManufactureOrderMaterialDetails.Add(new ManufactureOrderMaterialDetailDTO());
             bp.Audit(loaded);
             Assert.Equal("01", bp.FindById(order.ID).VoucherState.Code);
         }

@@ -6,9 +6,11 @@ using Ufida.T.SA.BE;
 using Ufida.T.SA.BP;
 using Ufida.T.SA.BP.Credit;
 using Ufida.T.SA.DTO;
+using Ufida.T.SA.DTO.Credit;
 using Ufida.T.SA.Interface;
 using Ufida.T.SCM.Base;
 using Xunit;
+using OperationType = Ufida.T.SA.DTO.OperationType;
 
 namespace Tests
 {
@@ -20,6 +22,63 @@ namespace Tests
         {
             Assert.Equal("DE7C9B85B8B78AA6BC8A7A36F70A90701C9DB4D9",
                 HMACHelper.Encryption("The quick brown fox jumps over the lazy dog", "key"));
+        }
+
+        private static SaleOrderDTO Order(params SaleOrderDetailDTO[] lines)
+        {
+            return new SaleOrderDTO { IdsettleCustomer = Guid.NewGuid().ToString("N"), SaleOrderDetails = new List<SaleOrderDetailDTO>(lines) };
+        }
+
+        [Fact]
+        public void ASaleOrderIsCreatedAuditedAndDeletedThroughTheSaleOrderService()
+        {
+            ISaleOrderService service = ServiceFactory.getService() as ISaleOrderService;
+            SaleOrderDTO order = Order(new SaleOrderDetailDTO { Quantity = 2, TaxPrice = 10m, TaxAmount = 20m });
+
+            service.Create(order);
+            Assert.StartsWith("SA03-" + DateTime.Today.ToString("yyyyMMdd") + "-", order.Code);
+            SaleOrderDTO saved = service.FindByCode(order.Code);
+            Assert.Same(order, saved);
+
+            service.Audit(saved);
+            Assert.Equal("01", saved.VoucherState.Code);
+            // An audited order is unaudited before it is deleted.
+            BusinessException refused = Assert.Throws<BusinessException>(() => service.Delete(saved));
+            Assert.Equal("SA03031", refused.ErrorCode);
+
+            service.Unaudit(saved);
+            Assert.Equal("00", saved.VoucherState.Code);
+            service.Delete(saved);
+            Assert.Null(service.FindByCode(order.Code));
+        }
+
+        [Fact]
+        public void ARefundOnlyReturnOrderWithAGiftLineIsNotCreated()
+        {
+            ISaleOrderService service = ServiceFactory.getService() as ISaleOrderService;
+            SaleOrderDTO order = Order(new SaleOrderDetailDTO { Quantity = 1, TaxAmount = 5m, IsPresent = true });
+            order.ReturnOrderType = SCMEnum.GetEnumValue("ReturnOrderType", "00");
+
+            BusinessException refused = Assert.Throws<BusinessException>(() => service.Create(order));
+
+            Assert.Equal("SA31006", refused.ErrorCode);
+            Assert.Null(order.Code);
+        }
+
+        [Fact]
+        public void ASaleOrderOccupiesItsCustomersCreditByWhatIsNotYetExecuted()
+        {
+            // Without an audit step the order occupies its amount at once; closed and executed parts occupy nothing.
+            SaleOrderDTO order = Order(
+                new SaleOrderDetailDTO { Quantity = 1, TaxAmount = 113m },
+                new SaleOrderDetailDTO { Quantity = 5, TaxPrice = 10m, TaxAmount = 50m, ExecutedQuantity = 2 },
+                new SaleOrderDetailDTO { Quantity = 4, TaxPrice = 10m, TaxAmount = 40m, IsClose = true });
+
+            CreditOccupancyDTO added = Assert.Single(CreditOccupancyFactory.Instance.Create(null, order, OperationType.Add).GetCreditOccupancyVarianceValue(OperationType.Add));
+
+            Assert.Equal(order.IdsettleCustomer, added.Idcustomer);
+            Assert.Equal(143m, added.OrderUnOutAmount);
+            Assert.Equal(143m, added.OrderUnOutAmountForAudit);
         }
 
         [Fact]

@@ -21,7 +21,7 @@ using Ufida.T.EAP.Aop;
 
 namespace Ufida.T.SA.BP
 {
-    partial class SaleOrderBP
+    partial class SaleOrderBP : Ufida.T.SA.Interface.ISaleOrderService
     {
     }
 }

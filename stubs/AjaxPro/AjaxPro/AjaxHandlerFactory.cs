@@ -16,7 +16,7 @@ namespace AjaxPro
 {
     public class AjaxHandlerFactory : IHttpHandlerFactory
     {
-        private static Dictionary<string, Type> classes;
+        private static Dictionary<string, List<Type>> classes;
 
         public IHttpHandler GetHandler(HttpContext context, string requestType, string url, string pathTranslated)
         {
@@ -33,12 +33,15 @@ namespace AjaxPro
             return attribute != null ? attribute.ClientNamespace : type.FullName;
         }
 
-        /// <summary>The class whose [AjaxNamespace] (or full name) is the given name, or null.</summary>
-        public static Type FindClass(string clientNamespace)
+        /// <summary>
+        /// The class whose [AjaxNamespace] (or full name) is the given name, or null; where several classes share the
+        /// name, the one that holds an [AjaxMethod] of the given method name.
+        /// </summary>
+        public static Type FindClass(string clientNamespace, string methodName = null)
         {
             if (classes == null)
             {
-                var found = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+                var found = new Dictionary<string, List<Type>>(StringComparer.OrdinalIgnoreCase);
                 // In the web application, its bin/; elsewhere (a test), the assemblies loaded.
                 IEnumerable<Assembly> assemblies = HttpRuntime.AppDomainAppId != null
                     ? BuildManager.GetReferencedAssemblies().Cast<Assembly>()
@@ -56,14 +59,22 @@ namespace AjaxPro
                     }
                     foreach (Type t in types.Where(HasAjaxMethods))
                     {
-                        found[GetClientNamespace(t)] = t;
+                        string name = GetClientNamespace(t);
+                        if (!found.ContainsKey(name))
+                        {
+                            found[name] = new List<Type>();
+                        }
+                        found[name].Add(t);
                     }
                 }
                 classes = found;
             }
-            Type type;
-            classes.TryGetValue(clientNamespace, out type);
-            return type;
+            List<Type> named;
+            if (!classes.TryGetValue(clientNamespace, out named))
+            {
+                return null;
+            }
+            return named.FirstOrDefault(t => t.GetMethods().Any(m => m.Name == methodName && m.IsDefined(typeof(AjaxMethodAttribute), true))) ?? named[0];
         }
 
         private static bool HasAjaxMethods(Type t)
@@ -83,7 +94,7 @@ namespace AjaxPro
         {
             try
             {
-                Type type = FindClass(clientNamespace);
+                Type type = FindClass(clientNamespace, methodName);
                 if (type == null)
                 {
                     throw new ArgumentException("No class answers to " + clientNamespace);

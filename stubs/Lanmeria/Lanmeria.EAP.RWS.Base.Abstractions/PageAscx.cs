@@ -17,6 +17,16 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
 
         protected PageAscx()
         {
+            // A control that AjaxPro's handler creates for an [AjaxMethod] stands on no page: it takes a page of the
+            // request's context, so that its Request, Response and Session are those of the call.
+            System.Web.HttpContext current = System.Web.HttpContext.Current;
+            if (current != null && current.Handler != null && current.Handler.GetType().Namespace == "AjaxPro")
+            {
+                var page = new Lanmeria.EAP.TSystem.Web.UI.Page();
+                typeof(System.Web.UI.Page).GetMethod("SetContext", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Web.HttpContext) }, null)
+                    ?.Invoke(page, new object[] { current });
+                base.Page = page;
+            }
             // The control's fields are declared and not assigned: the host fills each with a control whose ID is the field's name.
             for (Type type = GetType(); type != typeof(PageAscx); type = type.BaseType)
             {
@@ -43,6 +53,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         public new Lanmeria.EAP.TSystem.Web.UI.Page Page
         {
             get { return base.Page as Lanmeria.EAP.TSystem.Web.UI.Page; }
+        }
+
+        /// <summary>A cast of the control to the platform's page: the page that holds it (whose Title a page sets so).</summary>
+        public static explicit operator Lanmeria.EAP.TSystem.Web.UI.Page(PageAscx control)
+        {
+            return control == null ? null : control.Page;
         }
 
         public new Lanmeria.EAP.TSystem.Web.UI.ClientIDMode ClientIDMode

@@ -21,6 +21,14 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
 
         protected PageAspx()
         {
+            // A page that AjaxPro's handler creates for an [AjaxMethod] is not run by System.Web: it takes the request's
+            // context, so that its Request, Response and Session are those of the call.
+            System.Web.HttpContext current = System.Web.HttpContext.Current;
+            if (current != null)
+            {
+                typeof(System.Web.UI.Page).GetMethod("SetContext", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Web.HttpContext) }, null)
+                    ?.Invoke(this, new object[] { current });
+            }
             // The page's control fields are declared and not assigned: the host fills each with a control whose ID is the field's name.
             for (Type type = GetType(); type != typeof(PageAspx); type = type.BaseType)
             {
@@ -201,7 +209,6 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             writer.RenderEndTag();
             writer.RenderEndTag();
         }
-
         public dynamic ColumnSetHelp { get; set; }
         /// <summary>The page's help: PutContainer puts the page's help link into the container.</summary>
         public dynamic HelpControl { get; set; } = new PageHelp();
@@ -288,7 +295,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
 
         public dynamic GetSystemOption { get; set; }
 
-        public void InitToVoucherForDI20(ref IList<object> toVoucherItemSource)
+        public void InitToVoucherForDI20<T>(ref IList<T> toVoucherItemSource)
         {
             throw new NotImplementedException();
         }

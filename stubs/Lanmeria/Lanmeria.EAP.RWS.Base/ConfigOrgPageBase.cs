@@ -1,42 +1,29 @@
-// Stand-in for Lanmeria.EAP.RWS.Base.ConfigOrgPageBase, which no part holds: written from its callers.
+// Stand-in for Lanmeria.EAP.RWS.Base.ConfigOrgPageBase, the RWS page base of the collaboration cloud's set-up page: the cloud
+// (its connection, last connect time and sign-in address) is a server that can't be had here, so it is never reached.
 using System;
 
 namespace Lanmeria.EAP.RWS.Base
 {
-    public class ConfigOrgPageBase : System.Web.UI.Page
+    public class ConfigOrgPageBase : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public dynamic ClientScript { get; set; }
+        /// <summary>Whether the signed-in user manages the account set in the cloud; no cloud says so here.</summary>
         public bool IsAccountManager { get; set; }
-        public bool IsPostBack { get; set; }
-
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.Control[] p0)
-        {
-            throw new NotImplementedException();
-        }
 
         public string GetRedirectUrl()
         {
             throw new NotImplementedException();
         }
 
+        /// <summary>When the cloud application last connected: never.</summary>
         public DateTime? GetCSPLastConnectTime()
         {
-            throw new NotImplementedException();
+            return null;
         }
 
+        /// <summary>Whether the cloud application answers: it can't be reached.</summary>
         public bool CheckCSPAppConnection()
         {
-            throw new NotImplementedException();
+            return false;
         }
     }
 }

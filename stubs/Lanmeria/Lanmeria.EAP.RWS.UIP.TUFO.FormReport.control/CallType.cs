@@ -1,9 +1,11 @@
-// Stand-in for Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control.CallType, which no part holds: written from its callers.
+// Stand-in for Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control.CallType, which no part holds: the formula control's callbacks.
 
 namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
 {
     public enum CallType
     {
-        Search
+        Search,
+        FuncType,
+        Verify
     }
 }

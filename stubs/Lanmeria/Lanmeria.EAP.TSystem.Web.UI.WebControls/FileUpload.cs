@@ -27,6 +27,15 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             set { postedFile = value; }
         }
 
+        private bool? hasFile;
+
+        /// <summary>Whether a file was posted; a page that took the file from the request itself sets it.</summary>
+        public new bool HasFile
+        {
+            get { return hasFile ?? base.HasFile; }
+            set { hasFile = value; }
+        }
+
         public void AddStyle(string p0)
         {
             throw new System.NotImplementedException();

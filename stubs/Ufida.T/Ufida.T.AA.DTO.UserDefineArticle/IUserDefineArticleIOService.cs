@@ -7,6 +7,6 @@ namespace Ufida.T.AA.DTO.UserDefineArticle
     {
         Ufida.T.EAP.SystemObject.TongGrid.TableInfo GetArticleTableInfo(string name);
 
-        System.Collections.Generic.IList<Ufida.T.EAP.DTOAndExcelTransfer.UserDefineArticleDictDTO> GetNewArticleDict();
+        System.Collections.Generic.IList<Ufida.T.AA.DTO.UserDefineArticle.UserDefineArticleDictDTO> GetNewArticleDict();
     }
 }

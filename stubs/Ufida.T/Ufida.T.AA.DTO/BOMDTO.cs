@@ -19,7 +19,7 @@ namespace Ufida.T.AA.DTO
         public dynamic Idmanufactureplant { get; set; }
         public object Code { get; set; }
         public object Name { get; set; }
-        public object Version { get; set; }
+        public string Version { get; set; }
 
         public bool IsDefaultBom { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }

@@ -6,5 +6,7 @@ namespace Ufida.T.AA.FI.DTO
     public class AssetPropDTO
     {
         public dynamic ID { get; set; }
+        public string Code { get; set; }
+        public string Name { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherBpBase<T1,T2>, which no part holds: written from its callers.
-// Its voucher entity (Be) keeps the vouchers in memory; the finds and the voucher operations hand on to it, each after
-// the module's reserved entry point for it (a BP's own method CheckCreate, CheckDelete, ... of the voucher), where the BP
-// writes one.
+// Its voucher entity (Be) keeps the vouchers in memory; the finds and the voucher operations hand on to it. The module's
+// reserved entry points (SetDefaultValueForCreate, CheckCreate, CheckDelete, ...) run the BP's own method of that name
+// where it writes one; Create runs those of a new voucher before it saves it.
 using System;
 using System.Collections.Generic;
 
@@ -87,38 +87,31 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public virtual void Delete(T2 dto)
         {
-            Reserved("CheckDelete", dto);
             Be.Delete(dto);
         }
 
         public virtual void Update(T2 dto)
         {
-            Reserved("SetDefaultValueForUpdate", dto);
-            Reserved("CheckUpdate", dto);
             Be.Update(dto);
         }
 
         public virtual void Audit(T2 dto)
         {
-            Reserved("CheckAudit", dto);
             Be.Audit(dto);
         }
 
         public virtual void Unaudit(T2 dto)
         {
-            Reserved("CheckUnaudit", dto);
             Be.Unaudit(dto);
         }
 
         public virtual void Close(T2 dto)
         {
-            Reserved("CheckClose", dto);
             Be.Close(dto);
         }
 
         public virtual void Open(T2 dto)
         {
-            Reserved("CheckOpen", dto);
             Be.Open(dto);
         }
 

@@ -1,18 +1,26 @@
-// Stand-in for Ufida.T.BAP.Web.Base.TToolbarUiFunction, which no part holds: written from its callers.
-using System;
+// Stand-in for Ufida.T.BAP.Web.Base.TToolbarUiFunction, a page's toolbar: the buttons of a function code, which the
+// platform's function metadata holds. That metadata isn't here, so a function loads with no buttons, and the script
+// that the client's toolbar is made from lists none.
+using System.Collections.Generic;
 
 namespace Ufida.T.BAP.Web.Base
 {
     public class TToolbarUiFunction : IUiFunction
     {
+        private readonly List<Dictionary<string, object>> buttons = new List<Dictionary<string, object>>();
+
+        public string FunctionCode { get; private set; }
+
         public void LoadFunction(string p0, int p1)
         {
-            throw new NotImplementedException();
+            FunctionCode = p0;
+            buttons.Clear();
         }
 
+        /// <summary>The loaded buttons, as the JSON array that the client's toolbar is made from.</summary>
         public string GetScript()
         {
-            throw new NotImplementedException();
+            return Newtonsoft.Json.JsonConvert.SerializeObject(buttons);
         }
     }
 }

@@ -1,17 +1,8 @@
-// Stand-in for Ufida.T.EAP.Aop.Formula_ClickFuncTypeEventHandler_New, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.Formula_ClickFuncTypeEventHandler_New, which no part holds: the formula guide's choice of a
+// function type (the page that holds the guide answers with the type's definitions as XML).
 using System;
 
 namespace Ufida.T.EAP.Aop
 {
-    public class Formula_ClickFuncTypeEventHandler_New
-    {
-        public Formula_ClickFuncTypeEventHandler_New()
-        {
-        }
-
-        public Formula_ClickFuncTypeEventHandler_New(Func<object, string> guider_clickFuncTypeEventHandler)
-        {
-            throw new NotImplementedException();
-        }
-    }
+    public delegate string Formula_ClickFuncTypeEventHandler_New(object id);
 }

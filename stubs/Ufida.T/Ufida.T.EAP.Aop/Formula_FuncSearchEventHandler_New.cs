@@ -1,17 +1,8 @@
-// Stand-in for Ufida.T.EAP.Aop.Formula_FuncSearchEventHandler_New, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.Formula_FuncSearchEventHandler_New, which no part holds: the formula guide's search of functions
+// by name or title (the page that holds the guide answers it: [0] the list, [1] the definitions' XML).
 using System;
 
 namespace Ufida.T.EAP.Aop
 {
-    public class Formula_FuncSearchEventHandler_New
-    {
-        public Formula_FuncSearchEventHandler_New()
-        {
-        }
-
-        public Formula_FuncSearchEventHandler_New(Func<string, string[]> guider_funcSearchEventHandler)
-        {
-            throw new NotImplementedException();
-        }
-    }
+    public delegate string[] Formula_FuncSearchEventHandler_New(string nameOrTitile);
 }

@@ -1,17 +1,8 @@
-// Stand-in for Ufida.T.EAP.Aop.Formula_VerifyFormulaEventHandler_New, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.Formula_VerifyFormulaEventHandler_New, which no part holds: the formula guide's check of a
+// formula (the page that holds the guide answers with the check's message).
 using System;
 
 namespace Ufida.T.EAP.Aop
 {
-    public class Formula_VerifyFormulaEventHandler_New
-    {
-        public Formula_VerifyFormulaEventHandler_New()
-        {
-        }
-
-        public Formula_VerifyFormulaEventHandler_New(Func<string, string> guider_verifyFormulaEventHandler)
-        {
-            throw new NotImplementedException();
-        }
-    }
+    public delegate string Formula_VerifyFormulaEventHandler_New(string formula);
 }

@@ -5,9 +5,11 @@ namespace Ufida.T.EAP.Aop
 {
     public class PageCommon
     {
+        /// <summary>The element id of the form reports' spreadsheet control in the page (the appSettings TUFOCellName, else
+        /// "Cell1"); the control itself is a browser plug-in, not rebuilt.</summary>
         public static string GetCellName()
         {
-            throw new NotImplementedException();
+            return System.Configuration.ConfigurationManager.AppSettings["TUFOCellName"] ?? "Cell1";
         }
 
         public dynamic GetDefaulYear()
@@ -30,9 +32,11 @@ namespace Ufida.T.EAP.Aop
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the text is a GUID.</summary>
         public static bool IsGuidValidate(string infoId)
         {
-            throw new NotImplementedException();
+            Guid guid;
+            return Guid.TryParse(infoId, out guid);
         }
 
         public static object GetRgb(string red, string green, string blue)

@@ -1,10 +1,14 @@
-// Stand-in for Ufida.T.EAP.Aop.ReverserInfo, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.ReverserInfo, which no part holds: the direction in which a Reverser sorts.
 using System;
 
 namespace Ufida.T.EAP.Aop
 {
     public class ReverserInfo
     {
-        public static dynamic Direction { get; set; }
+        public enum Direction
+        {
+            ASC,
+            DESC
+        }
     }
 }

@@ -10,21 +10,27 @@ using System.Runtime.Remoting.Proxies;
 
 namespace Ufida.T.EAP.Aop
 {
-    public static class ServiceFactory
+    public class ServiceFactory
     {
         private static readonly object sync = new object();
         private static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
         private static List<Type> candidates;
 
         /// <summary>The registered implementation of T; where none is, for an interface a proxy that names the missing one, else null.</summary>
-        public static T getService<T>() where T : class
+        public static T getService<T>()
         {
             object service = Resolve(typeof(T));
             if (service == null && typeof(T).IsInterface)
             {
                 service = new ServiceProxy().GetTransparentProxy();
             }
-            return service as T;
+            return service is T ? (T)service : default(T);
+        }
+
+        /// <summary>The same, on an instance.</summary>
+        public T GetService<T>()
+        {
+            return getService<T>();
         }
 
         /// <summary>One object that casts to any service interface and hands each call to that interface's implementation.</summary>

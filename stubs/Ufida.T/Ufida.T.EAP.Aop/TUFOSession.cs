@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.Aop.TUFOSession, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.TUFOSession, which no part holds: the form reports' values kept for one session, by name
+// (none where nothing was kept under the name).
 using System;
 using System.Collections.Generic;
 
@@ -6,21 +7,33 @@ namespace Ufida.T.EAP.Aop
 {
     public class TUFOSession
     {
-        public List<Ufida.T.TUFO.FormReport.DTO.ReportDataDTO> this[string name]
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public object this[string name]
         {
             get
             {
-                throw new NotImplementedException();
+                object value;
+                lock (values)
+                {
+                    return values.TryGetValue(name, out value) ? value : null;
+                }
             }
             set
             {
-                throw new NotImplementedException();
+                lock (values)
+                {
+                    values[name] = value;
+                }
             }
         }
 
         public void Remove(string p0)
         {
-            throw new NotImplementedException();
+            lock (values)
+            {
+                values.Remove(p0);
+            }
         }
     }
 }

@@ -26,9 +26,11 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string RefDataSource { get; set; }
         public string RefLinkField { get; set; }
 
-        public dynamic Fluent(System.Action<dynamic> p0)
+        /// <summary>Runs the action on the column (a page sets its captions so); the column itself.</summary>
+        public LinkColumn Fluent(System.Action<LinkColumn> p0)
         {
-            throw new NotImplementedException();
+            p0(this);
+            return this;
         }
 
         public string FieldName { get; set; }
@@ -39,5 +41,6 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string ColumnType { get; set; }
 
         public string HeaderText { get; set; }
+        public string Title { get; set; }
     }
 }

@@ -11,12 +11,21 @@ namespace Ufida.T.EAP.DataStruct.Context
 
         public MessageAddress(string userID, string userName, string userID2)
         {
-            throw new NotImplementedException();
+            UserID = userID;
+            UserName = userName;
+            Address = userID2;
         }
 
+        /// <summary>An address that is only a phone number or mail address.</summary>
         public MessageAddress(string phoneNumber)
         {
-            throw new NotImplementedException();
+            Address = phoneNumber;
         }
+
+        public string UserID { get; set; }
+
+        public string UserName { get; set; }
+
+        public string Address { get; set; }
     }
 }

@@ -1,36 +1,20 @@
-// Stand-in for Ufida.T.EAP.DataStruct.Context.RegistOrgRetPageBase, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.DataStruct.Context.RegistOrgRetPageBase, the RWS page base of the collaboration cloud's answers
+// to an organisation's registration: the cloud is a server that can't be had here, so it is never reached.
 using System;
 
 namespace Ufida.T.EAP.DataStruct.Context
 {
-    public class RegistOrgRetPageBase : System.Web.UI.Page
+    public class RegistOrgRetPageBase : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public dynamic Request { get; set; }
-        public bool IsPostBack { get; set; }
-
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.Control[] p0)
-        {
-            throw new NotImplementedException();
-        }
-
         public string GetErrorMsg(string errorCode)
         {
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the cloud answers: it can't be reached.</summary>
         public bool CheckConnection()
         {
-            throw new NotImplementedException();
+            return false;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Ufida.T.EAP.DataStruct.Context
         public bool IsBodyHtml { get; set; }
         public string Category { get; set; }
         public MessageAddress From { get; set; }
-        public List<dynamic> To { get; set; }
+        public List<dynamic> To { get; set; } = new List<dynamic>();
 
         public bool IsNeedReply { get; set; }
         public DateTime SendedDateTime { get; set; }

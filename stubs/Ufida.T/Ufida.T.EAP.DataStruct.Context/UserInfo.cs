@@ -37,7 +37,7 @@ namespace Ufida.T.EAP.DataStruct.Context
             fields[name] = value;
         }
 
-        public dynamic IsAccountAdmin { get; set; }
+        public bool IsAccountAdmin { get; set; }
         public dynamic CurrentMarketOrg { get; set; }
 
         public string OrgId { get; set; }
@@ -77,7 +77,7 @@ namespace Ufida.T.EAP.DataStruct.Context
         }
 
         public string Account { get; set; }
-        public object AccountantYear { get; set; }
+        public int AccountantYear { get; set; }
         public dynamic AccountType { get; set; }
     }
 }

@@ -5,7 +5,24 @@ namespace Ufida.T.EAP.DataStruct
 {
     public class TPDateTime
     {
-        public static dynamic ToStringStyle { get; set; }
+        /// <summary>The forms in which ToString writes a date.</summary>
+        public enum ToStringStyle
+        {
+            Date,
+            DateOnly,
+            DateTime24HourSecond,
+            DefaultV2_0,
+            ShortDateStyle,
+            ShortDateStyle2,
+            Simple,
+            Standard,
+            Stander,
+            TimeZoneFormat,
+            TypeDate,
+            TypeLastDate,
+            YMD,
+            type1
+        }
         public static dynamic ToSQLStyle { get; set; }
         public static dynamic ToDateTimeStyle { get; set; }
 
@@ -34,9 +51,19 @@ namespace Ufida.T.EAP.DataStruct
             throw new NotImplementedException();
         }
 
+        /// <summary>The date in the form: DateOnly as year-month-day, Standard as that and the time of day to the second.</summary>
         public static string ToString(object availableQuantityDate, object simple)
         {
-            throw new NotImplementedException();
+            DateTime date = Convert.ToDateTime(availableQuantityDate);
+            switch (simple is ToStringStyle ? (ToStringStyle)simple : (ToStringStyle)(-1))
+            {
+                case ToStringStyle.DateOnly:
+                    return date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                case ToStringStyle.Standard:
+                    return date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                default:
+                    throw new NotImplementedException();
+            }
         }
 
         public static dynamic ToSQL(DateTime currentMonthStartDate, object firstSecondOfDay)

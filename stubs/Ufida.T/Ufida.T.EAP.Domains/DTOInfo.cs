@@ -6,7 +6,7 @@ namespace Ufida.T.EAP.Domains
 {
     public class DTOInfo
     {
-        public List<Ufida.T.EAP.Aop.DTOPropertyInfo> propertyList { get; set; }
+        public List<Ufida.T.EAP.Domains.DTOPropertyInfo> propertyList { get; set; }
         public string Name { get; set; }
         public string Id { get; set; }
         public string Title { get; set; }

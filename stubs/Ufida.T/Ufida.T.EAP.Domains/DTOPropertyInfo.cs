@@ -9,5 +9,7 @@ namespace Ufida.T.EAP.Domains
         public string FieldName { get; set; }
         public string Id { get; set; }
         public string Name { get; set; }
+        public string Title { get; set; }
+        public string IdDto { get; set; }
     }
 }

@@ -5,6 +5,18 @@ namespace Ufida.T.EAP.Domains
     public enum FieldType
     {
         RECID,
-        OLAP_DIM
+        OLAP_DIM,
+        String,
+        Int,
+        Integer,
+        Decimal,
+        Number,
+        Money,
+        DateTime,
+        Enum,
+        DTO,
+        Refer,
+        Reference,
+        Grid
     }
 }

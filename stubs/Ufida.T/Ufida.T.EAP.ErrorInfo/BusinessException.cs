@@ -4,8 +4,28 @@ using System.Collections.Generic;
 
 namespace Ufida.T.EAP.ErrorInfo
 {
+    [Serializable]
     public class BusinessException : Exception
     {
+        /// <summary>A refusal as it crosses a service proxy: its code, value and variables travel with it.</summary>
+        protected BusinessException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+            ErrorCode = info.GetString("ErrorCode");
+            OperatingValue = info.GetValue("OperatingValue", typeof(object));
+            Variables = (IList<string>)info.GetValue("Variables", typeof(IList<string>));
+            DetailMessage = info.GetString("DetailMessage");
+        }
+
+        public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ErrorCode", ErrorCode);
+            info.AddValue("OperatingValue", OperatingValue is System.Runtime.Serialization.ISerializable || OperatingValue == null || OperatingValue.GetType().IsSerializable ? OperatingValue : Convert.ToString(OperatingValue));
+            info.AddValue("Variables", Variables, typeof(IList<string>));
+            info.AddValue("DetailMessage", DetailMessage);
+        }
+
         public BusinessException(string errorCode)
             : this(errorCode, errorCode, null)
         {
@@ -36,9 +56,11 @@ namespace Ufida.T.EAP.ErrorInfo
 
         public string DetailMessage { get; set; }
 
-        public BusinessException(string p0, object name)
+        /// <summary>A refusal with its code and the value that the refused operation named.</summary>
+        public BusinessException(string errorCode, object operatingValue)
+            : this(errorCode, errorCode, null)
         {
-            throw new NotImplementedException();
+            OperatingValue = operatingValue;
         }
     }
 }

@@ -1,30 +1,13 @@
-// Stand-in for Ufida.T.EAP.GZQ.UIP.SendInvitationPageBase, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.GZQ.UIP.SendInvitationPageBase, the RWS page base of the collaboration cloud's invitations: the
+// cloud is a server that can't be had here, so it is never reached; the users and people to invite are not rebuilt.
 using System;
 using System.Collections.Generic;
 using System.Data;
 
 namespace Ufida.T.EAP.GZQ.UIP
 {
-    public class SendInvitationPageBase : System.Web.UI.Page
+    public class SendInvitationPageBase : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public dynamic Request { get; set; }
-        public bool IsPostBack { get; set; }
-
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.Control[] p0)
-        {
-            throw new NotImplementedException();
-        }
-
         public DataTable GetDataSource()
         {
             throw new NotImplementedException();
@@ -35,9 +18,10 @@ namespace Ufida.T.EAP.GZQ.UIP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the cloud answers: it can't be reached.</summary>
         public bool CheckConnection()
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public void Invitation(List<Ufida.T.EAP.Privilege.UserDTO> users, bool isPerson)

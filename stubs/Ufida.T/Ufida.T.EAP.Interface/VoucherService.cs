@@ -16,7 +16,7 @@ namespace Ufida.T.EAP.Interface
 
         public void DataCheck(string p0, object dto)
         {
-            throw new NotImplementedException();
+            // The voucher designer's field rules (required, non-zero) are not rebuilt: none refuses a voucher here.
         }
 
         public Ufida.T.EAP.SystemObject.TableInfo GetTableInfo(string voucherName, string voucherTableName)

@@ -14,9 +14,11 @@ namespace Ufida.T.EAP.Login
 
         public static string GPath { get; set; }
 
+        /// <summary>The host and port of the application server: the one that answers the current request.</summary>
         public static string GetHostAndPort()
         {
-            throw new System.NotImplementedException();
+            System.Web.HttpContext http = System.Web.HttpContext.Current;
+            return http == null ? "localhost" : http.Request.Url.Authority;
         }
 
         public string GetDsName(string accNum)

@@ -6,5 +6,7 @@ namespace Ufida.T.EAP.Privilege.Interface
     public interface IHoldFieldAuthService
     {
         bool IsHasFieldAuth(object p0, string p1, string p2);
+
+        int GetFieldAuthType(string userId, string businessCode, string fieldName);
     }
 }

@@ -9,7 +9,7 @@ namespace Ufida.T.EAP.QueryExt.DTO
         public SearchInfo SearchInfo { get; set; }
         public SearchStyle SearchStyle { get; set; }
         public int MaxItemCount { get; set; }
-        public List<SearchPlanItem> SearchPlanItems { get; set; } = new List<SearchPlanItem>();
+        public SearchPlanItemCollection SearchPlanItems { get; set; } = new SearchPlanItemCollection();
 
         public string UserID { get; set; }
         public string PlanName { get; set; }

@@ -68,9 +68,23 @@ namespace Ufida.T.EAP.QueryExt.Service
             }
         }
 
+        private readonly Dictionary<string, SearchPlanInfo> currentPlans = new Dictionary<string, SearchPlanInfo>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Keeps the plan as its user's current plan of the search and style.</summary>
+        public void SavePlanAsCurrent(string searchName, SearchStyle style, SearchPlanInfo plan)
+        {
+            lock (sync)
+            {
+                plans[plan.ID] = plan;
+                currentPlans[DefaultKey(searchName, style, plan.UserID)] = plan;
+            }
+        }
+
+        /// <summary>The signed-in user's current plan of the search and style, or null.</summary>
         public SearchPlanInfo GetCurrentSearchPlan(string p0, object normal)
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return normal is SearchStyle ? GetCurrentSearchPlan(p0, (SearchStyle)normal, user != null ? user.UserID : null) : null;
         }
 
         public string GetCurrentSearchPlanSQLWhere(string p0, object dialog)
@@ -88,9 +102,14 @@ namespace Ufida.T.EAP.QueryExt.Service
             throw new NotImplementedException();
         }
 
+        /// <summary>The user's current plan of the search and style, or null.</summary>
         public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetCurrentSearchPlan(string p0, Ufida.T.EAP.QueryExt.DTO.SearchStyle common, object userID)
         {
-            throw new NotImplementedException();
+            lock (sync)
+            {
+                SearchPlanInfo plan;
+                return currentPlans.TryGetValue(DefaultKey(p0, common, userID as string), out plan) ? plan : null;
+            }
         }
 
         public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle searchStyple)

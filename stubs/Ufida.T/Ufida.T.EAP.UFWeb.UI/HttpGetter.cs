@@ -12,18 +12,36 @@ namespace Ufida.T.EAP.UFWeb.UI
             return (http == null ? null : http.Request[p0]) ?? string.Empty;
         }
 
-        public static dynamic HttpMethod { get; set; }
+        /// <summary>Where a parameter is read from: the query string (Get) or the posted form (Post, Form).</summary>
+        public enum HttpMethod
+        {
+            Get,
+            Post,
+            Form
+        }
 
         /// <summary>The request's parameter of the name as a number; 0 where it has none or it is not one.</summary>
         public static int GetInt(string p0)
         {
-            int value;
-            return int.TryParse(GetString(p0), out value) ? value : 0;
+            return GetInt(p0, 0);
         }
 
-        public static string GetString(string p0, object form)
+        /// <summary>The request's parameter of the name as a number; the default where it has none or it is not one.</summary>
+        public static int GetInt(string p0, int defaultValue)
         {
-            throw new NotImplementedException();
+            int value;
+            return int.TryParse(GetString(p0), out value) ? value : defaultValue;
+        }
+
+        /// <summary>The request's parameter of the name, from the query string or the posted form; "" where it has none.</summary>
+        public static string GetString(string p0, HttpMethod form)
+        {
+            System.Web.HttpContext http = System.Web.HttpContext.Current;
+            if (http == null)
+            {
+                return string.Empty;
+            }
+            return (form == HttpMethod.Get ? http.Request.QueryString[p0] : http.Request.Form[p0]) ?? string.Empty;
         }
     }
 }

@@ -5,9 +5,15 @@ namespace Ufida.T.EAP.Utils.Security
 {
     public class RequestChecker
     {
+        /// <summary>The client's file name, trimmed ("" where none is given); a name with characters that no path may hold is refused.</summary>
         public static string GetCleanFileName(string clientSideExcelName)
         {
-            throw new NotImplementedException();
+            string name = (clientSideExcelName ?? string.Empty).Trim();
+            if (name.IndexOfAny(System.IO.Path.GetInvalidPathChars()) >= 0 || name.IndexOfAny(new[] { '<', '>', '|', '"', '*', '?' }) >= 0)
+            {
+                throw new ArgumentException("The file name holds characters that a path may not hold.", "clientSideExcelName");
+            }
+            return name;
         }
 
         public static void CheckIfFileNamePenetrate(string fileName)

@@ -3,7 +3,7 @@ namespace Ufida.T.EAP.VCache
 {
     public interface ICache
     {
-        object this[object key] { get; set; }
+        dynamic this[object key] { get; set; }
 
         System.Collections.ICollection Keys { get; }
 

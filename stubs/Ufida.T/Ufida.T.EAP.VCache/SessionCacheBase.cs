@@ -1,19 +1,29 @@
-// Stand-in for Ufida.T.EAP.VCache.SessionCacheBase, which no part holds: written from its callers.
-using System;
+// Stand-in for Ufida.T.EAP.VCache.SessionCacheBase, a cache of values by name (the signed-in browser session's, through
+// SessionCacheHelper.UserCache), which no part holds: written from its callers. A name that holds nothing reads as null.
+using System.Collections.Generic;
 
 namespace Ufida.T.EAP.VCache
 {
     public class SessionCacheBase
     {
-        public string this[string name]
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public object this[string name]
         {
             get
             {
-                throw new NotImplementedException();
+                lock (values)
+                {
+                    object value;
+                    return values.TryGetValue(name, out value) ? value : null;
+                }
             }
             set
             {
-                throw new NotImplementedException();
+                lock (values)
+                {
+                    values[name] = value;
+                }
             }
         }
     }

@@ -15,7 +15,7 @@ namespace Ufida.T.EAP.WebController
         }
 
         public dynamic TableInfo { get; set; }
-        public event System.Action AfterLoadTableInfo;
+        public event TongGridEventHandle AfterLoadTableInfo;
 
         public void LoadTableInfo()
         {

@@ -1,17 +1,5 @@
-// Stand-in for Ufida.T.EAP.WebController.TongGridEventHandle, which no part holds: written from its callers.
-using System;
-
+// Stand-in for Ufida.T.EAP.WebController.TongGridEventHandle, which no part holds: what a grid helper calls once it has loaded its grid's table layout.
 namespace Ufida.T.EAP.WebController
 {
-    public class TongGridEventHandle
-    {
-        public TongGridEventHandle()
-        {
-        }
-
-        public TongGridEventHandle(System.Action<Ufida.T.EAP.WebControls.Grid.TongGrid, Ufida.T.EAP.SystemObject.TongGrid.TableInfo> gh_AfterLoadTableInfo)
-        {
-            throw new NotImplementedException();
-        }
-    }
+    public delegate void TongGridEventHandle(Ufida.T.EAP.WebControls.Grid.TongGrid grid, Ufida.T.EAP.SystemObject.TongGrid.TableInfo tableInfo);
 }

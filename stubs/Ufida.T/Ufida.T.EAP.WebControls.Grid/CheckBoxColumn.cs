@@ -29,9 +29,11 @@ namespace Ufida.T.EAP.WebControls.Grid
         public string UserPrompt { get; set; }
 
 
-        public dynamic Fluent(System.Action<dynamic> p0)
+        /// <summary>Runs the action on the column (a page sets its captions so); the column itself.</summary>
+        public CheckBoxColumn Fluent(System.Action<CheckBoxColumn> p0)
         {
-            throw new NotImplementedException();
+            p0(this);
+            return this;
         }
 
         public string FieldName { get; set; }

@@ -35,5 +35,12 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         public string FieldName { get; set; }
         public bool IsMergeColumn { get; set; }
+
+        /// <summary>Runs the action on the column (a page sets its captions so); the column itself.</summary>
+        public TextBoxColumn Fluent(System.Action<TextBoxColumn> p0)
+        {
+            p0(this);
+            return this;
+        }
     }
 }

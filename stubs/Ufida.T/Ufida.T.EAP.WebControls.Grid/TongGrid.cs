@@ -204,9 +204,10 @@ namespace Ufida.T.EAP.WebControls.Grid
             Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
 
+        /// <summary>Adds a column after the grid's others.</summary>
         public void AddColumn(object colSelect)
         {
-            throw new NotImplementedException();
+            Columns.Add(colSelect);
         }
 
         public string OnRowDataCheck { get; set; }

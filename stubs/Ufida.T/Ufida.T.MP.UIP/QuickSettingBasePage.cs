@@ -1,29 +1,14 @@
-// Stand-in for Ufida.T.MP.UIP.QuickSettingBasePage, which no part holds: written from its callers.
-using System;
-
+// Stand-in for Ufida.T.MP.UIP.QuickSettingBasePage, the manufacturing module's quick-setting dialog page (a voucher
+// area, a tip, OK and Cancel), which no part holds: a TongPage whose controls the page deriving from it makes in
+// Page_PreLoad.
 namespace Ufida.T.MP.UIP
 {
-    public class QuickSettingBasePage
+    public class QuickSettingBasePage : Ufida.T.BAP.Web.Base.TongPage
     {
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField voucherContainer { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField form1 { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField lblTipTitle { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField btnOK { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField btnCancle { get; set; }
-
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void OnInit(EventArgs e)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HiddenField txtLoginDate)
-        {
-            throw new NotImplementedException();
-        }
+        public global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlForm form1 { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl voucherContainer { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Label lblTipTitle { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnOK { get; set; }
+        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnCancle { get; set; }
     }
 }

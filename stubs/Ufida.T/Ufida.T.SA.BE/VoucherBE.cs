@@ -13,15 +13,21 @@ namespace Ufida.T.SA.BE
 
         private readonly NewDTOPersister persister = new NewDTOPersister();
 
-        /// <summary>Saves a new voucher, with a new ID where it has none.</summary>
+        /// <summary>Saves a new voucher, unaudited, with a new ID where it has none.</summary>
         public void Create(T dto)
         {
             DTO voucher = dto as DTO;
+            NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Unaudit);
             if (voucher.ID == null || Convert.ToString(voucher.ID) == string.Empty)
             {
                 voucher.ID = System.Threading.Interlocked.Increment(ref lastId);
             }
             persister.SaveMultilayer(dto);
+        }
+
+        /// <summary>Which free items a voucher must fill: the free item settings are not here, so none.</summary>
+        public void SetFreeItemMustInput(T dto)
+        {
         }
 
         /// <summary>Saves the changed voucher in place of the saved one.</summary>
@@ -30,15 +36,17 @@ namespace Ufida.T.SA.BE
             persister.SaveMultilayer(dto);
         }
 
-        /// <summary>Saves the audited voucher.</summary>
+        /// <summary>Saves the voucher, audited: in effect.</summary>
         public void Audit(T dto)
         {
+            NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Effective);
             persister.SaveMultilayer(dto);
         }
 
-        /// <summary>Saves the voucher whose audit is undone.</summary>
+        /// <summary>Saves the voucher whose audit is undone: unaudited again.</summary>
         public void Unaudit(T dto)
         {
+            NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Unaudit);
             persister.SaveMultilayer(dto);
         }
 

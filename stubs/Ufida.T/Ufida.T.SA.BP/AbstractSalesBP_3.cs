@@ -1,6 +1,7 @@
 // Stand-in for Ufida.T.SA.BP.AbstractSalesBP<T1,T2,T3>, which no part holds: written from its callers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.SA.BP
 {
@@ -135,9 +136,14 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Refuses the voucher (SA11011) where its lowest price control does not pass.</summary>
         public void IsLowestSalePriceControlPass(T2 saleOrderDTO)
         {
-            throw new NotImplementedException();
+            System.Data.DataTable table;
+            if (!new Ufida.T.SA.DTO.SaleControlBP().LowestPriceControl(saleOrderDTO as Ufida.T.SA.DTO.SADTO, out table).IsPassed)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("SA11011");
+            }
         }
 
         public void SetRefPriceCollection(T2 result)
@@ -151,14 +157,29 @@ namespace Ufida.T.SA.BP
             return Be.FindList(where);
         }
 
+        /// <summary>Fills the voucher's references from their ids (the vouchers here come with their references, so this fills only those that are empty).</summary>
         public void SyncReferenceProperty(bool p0, object saleInvoiceDTO, object oldSaleInvoiceDTO)
         {
-            throw new NotImplementedException();
+            SyncReferenceProperty(p0, saleInvoiceDTO);
         }
 
+        /// <summary>Fills the voucher's empty references that have an id (a reference of that id).</summary>
         public void SyncReferenceProperty(bool p0, object saleOrderDTO)
         {
-            throw new NotImplementedException();
+            Ufida.T.EAP.Domains.DTO dto = saleOrderDTO as Ufida.T.EAP.Domains.DTO;
+            if (dto == null)
+            {
+                return;
+            }
+            Dictionary<string, string> references = new Dictionary<string, string>();
+            foreach (System.Reflection.PropertyInfo property in dto.GetType().GetProperties())
+            {
+                if (typeof(Ufida.T.EAP.Domains.DTO).IsAssignableFrom(property.PropertyType) && !references.ContainsKey(property.PropertyType.Name + property.Name))
+                {
+                    references.Add(property.PropertyType.Name + property.Name, property.Name);
+                }
+            }
+            new Ufida.T.SA.DTO.AbstractSyncReference().SyncReferenceProperty(new List<Ufida.T.EAP.Domains.DTO> { dto }, references);
         }
 
         public Ufida.T.EAP.Data.UFTable FindDetailTable(string p0, string condition)
@@ -181,7 +202,7 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
-        public Ufida.T.SA.DTO.SaleDeliveryDetailDTO[] FindDetailList(string p0, string oql)
+        public T3[] FindDetailList(string p0, string oql)
         {
             throw new NotImplementedException();
         }
@@ -242,14 +263,26 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>The voucher's head: the saved voucher of the ID, or null.</summary>
+        public dynamic FindHeadDTO(object id)
+        {
+            return FindById(id);
+        }
+
+        public dynamic FindDetailTableNoID(string columns, string where)
+        {
+            throw new NotImplementedException();
+        }
+
         public T2 FindHeadDTO(string idSaleOrderDTO, object p1)
         {
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether deliveries wait for an audit (the voucher type's setting).</summary>
         public bool HasAudit(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            return Ufida.T.SCM.Base.SCMOption.IsNeedAudit("SA04");
         }
 
         public bool CheckDistributionToTMS(object saleDeliveryDTO, object p1)
@@ -277,9 +310,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the delivery makes its sale-out at once: an option of the stock module, off here.</summary>
         public void SetIsAutoGenerateSaleOut(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public void UpdateAuditedDate(object saleDeliveryDTO)
@@ -287,9 +320,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher's invoice medium where none is given: the customers' invoice settings are not here, so it stays as given.</summary>
         public void SetDefaultSaleInvoiceMediaValue(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public void ValidMarketingOrgan(object saleDeliveryDTO)
@@ -302,9 +335,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether a sale dispatch already made this delivery: sale dispatches (stock module) are not here.</summary>
         public void CheckHadSaleDeliveryFromSaleDispatch(object saleDeliveryDTO, string p1)
         {
-            throw new NotImplementedException();
         }
 
         public void SaleConcurrencyControl(object saleDeliveryDTO)
@@ -352,14 +385,14 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the voucher's invoice type fits its customer: the customers' invoice settings are not here, so any does.</summary>
         public void CheckInvoiceType(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>The advance receipts the delivery may settle against: the receivables module is not here, so none.</summary>
         public void GetPreReceiveList(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public void CreateThisBalanceIntegral(object saleDeliveryDTO)
@@ -367,14 +400,21 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the invoice medium fits the customer: the customers' invoice settings are not here, so any does.</summary>
         public void ValidateSaleInvoiceMedia(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>The delivery's settled amounts: the sums of its settlements, where it has any.</summary>
         public void SetSaleDeliverySettlementAmount(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            Ufida.T.SA.DTO.SaleDeliveryDTO delivery = saleDeliveryDTO as Ufida.T.SA.DTO.SaleDeliveryDTO;
+            if (delivery == null || delivery.SaleDeliverySettlements.Count == 0)
+            {
+                return;
+            }
+            delivery.OrigSettleAmount = delivery.SaleDeliverySettlements.FindAll(x => x.Status != Ufida.T.EAP.Domains.DTOStatus.Delete).ConvertAll(x => x.OrigAmount ?? 0m).Sum();
+            delivery.SettleAmount = delivery.SaleDeliverySettlements.FindAll(x => x.Status != Ufida.T.EAP.Domains.DTOStatus.Delete).ConvertAll(x => x.Amount ?? 0m).Sum();
         }
 
         public void SetCPMCopartnerInfo(object saleDeliveryDTO)

@@ -7,12 +7,12 @@ namespace Ufida.T.SA.DTO
 {
     public class OperationType
     {
-        public static dynamic Add { get; set; } = SCMEnum.GetEnumValue("OperationType", "Add");
-        public static dynamic Edit { get; set; } = SCMEnum.GetEnumValue("OperationType", "Edit");
-        public static dynamic Delete { get; set; } = SCMEnum.GetEnumValue("OperationType", "Delete");
-        public static dynamic Audit { get; set; } = SCMEnum.GetEnumValue("OperationType", "Audit");
-        public static dynamic UnAudit { get; set; } = SCMEnum.GetEnumValue("OperationType", "UnAudit");
-        public static dynamic Close { get; set; } = SCMEnum.GetEnumValue("OperationType", "Close");
-        public static dynamic Open { get; set; } = SCMEnum.GetEnumValue("OperationType", "Open");
+        public static Ufida.T.EAP.Domains.EnumItem Add { get; set; } = SCMEnum.GetEnumValue("OperationType", "Add");
+        public static Ufida.T.EAP.Domains.EnumItem Edit { get; set; } = SCMEnum.GetEnumValue("OperationType", "Edit");
+        public static Ufida.T.EAP.Domains.EnumItem Delete { get; set; } = SCMEnum.GetEnumValue("OperationType", "Delete");
+        public static Ufida.T.EAP.Domains.EnumItem Audit { get; set; } = SCMEnum.GetEnumValue("OperationType", "Audit");
+        public static Ufida.T.EAP.Domains.EnumItem UnAudit { get; set; } = SCMEnum.GetEnumValue("OperationType", "UnAudit");
+        public static Ufida.T.EAP.Domains.EnumItem Close { get; set; } = SCMEnum.GetEnumValue("OperationType", "Close");
+        public static Ufida.T.EAP.Domains.EnumItem Open { get; set; } = SCMEnum.GetEnumValue("OperationType", "Open");
     }
 }

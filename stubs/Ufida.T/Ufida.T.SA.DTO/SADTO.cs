@@ -10,7 +10,7 @@ namespace Ufida.T.SA.DTO
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public string Code { get; set; }
         public dynamic MarketingOrgan { get; set; }
-        public static dynamic ISNEEDAUDIT { get; set; }
+        public static string ISNEEDAUDIT { get; set; } = Ufida.T.SCM.Base.SCMEnum.IsNeedAudit;
         public static dynamic HASAUDIT { get; set; }
 
         public void SetDynamicFieldValue(string p0, bool p1)

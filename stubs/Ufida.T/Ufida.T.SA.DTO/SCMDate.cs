@@ -25,14 +25,15 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the month of the date is closed: no month is closed here.</summary>
         public static bool IsMonthClose(DateTime voucherDate)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public static bool IsMonthClose(object voucherDate)
         {
-            throw new NotImplementedException();
+            return false;
         }
     }
 }

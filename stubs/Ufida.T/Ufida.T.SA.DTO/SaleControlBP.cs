@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.SA.DTO.SaleControlBP, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.SaleControlBP, which no part holds: written from its callers; the lowest price control
+// hands on to the voucher type's control (006's *LowestPriceControlBP).
 using System;
 using System.Data;
 
@@ -6,9 +7,13 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleControlBP
     {
-        public dynamic LowestPriceControl(SADTO p0, out DataTable dt)
+        /// <summary>The lowest price control of the voucher's type (the ILowestPriceControlBP named after it) on the voucher.</summary>
+        public SaleControlParameterDTO LowestPriceControl(SADTO voucher, out DataTable dt)
         {
-            throw new NotImplementedException();
+            string name = voucher.GetType().Name.Substring(0, voucher.GetType().Name.Length - "DTO".Length) + "LowestPriceControlBP";
+            Type control = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.SelectMany(AppDomain.CurrentDomain.GetAssemblies(), a => a.IsDynamic ? Type.EmptyTypes : a.GetTypes()),
+                t => t.Name == name && typeof(Ufida.T.AA.Interface.PriceStrategy.ILowestPriceControlBP).IsAssignableFrom(t));
+            return ((Ufida.T.AA.Interface.PriceStrategy.ILowestPriceControlBP)Activator.CreateInstance(control)).Execute(voucher, out dt);
         }
 
         public object GetCustomerMinRecivingMaturity(object settleCustomerId, object p1)

@@ -6,7 +6,7 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleDeliveryDTO : SADTO
     {
-        public IList<SaleDeliveryDetailDTO> SaleDeliveryDetails { get; set; }
+        public IList<SaleDeliveryDetailDTO> SaleDeliveryDetails { get; set; } = new List<SaleDeliveryDetailDTO>();
 
         public List<dynamic> DynamicPropertyKeys { get; set; }
         public decimal? DiscountRate { get; set; }
@@ -62,7 +62,7 @@ namespace Ufida.T.SA.DTO
         public string IdmarketingOrgan { get; set; }
         public string Ts { get; set; }
         public bool IsBeforeSystemInuse { get; set; }
-        public List<SaleDeliverySettlementDTO> SaleDeliverySettlements { get; set; }
+        public List<SaleDeliverySettlementDTO> SaleDeliverySettlements { get; set; } = new List<SaleDeliverySettlementDTO>();
         public dynamic ReceiveWarehouse { get; set; }
         public dynamic IsCancel { get; set; }
         public bool IsAutoGenerateSaleOut { get; set; }
@@ -78,7 +78,7 @@ namespace Ufida.T.SA.DTO
         public List<dynamic> MultiDrivers { get; set; }
         public dynamic DeliveryTime { get; set; }
         public dynamic BackToWarehouseTime { get; set; }
-        public List<dynamic> SaleDeliveryPreReceives { get; set; }
+        public List<dynamic> SaleDeliveryPreReceives { get; set; } = new List<dynamic>();
         public dynamic IdMember { get; set; }
         public dynamic Member { get; set; }
         public decimal? ThisBalanceIntegral { get; set; }
@@ -113,9 +113,12 @@ namespace Ufida.T.SA.DTO
         public Ufida.T.AA.DTO.RoutePlanDTO DistributionLine { get; set; }
         public object IdTransVehicle { get; set; }
 
+        /// <summary>A copy of the delivery without its lines.</summary>
         public SaleDeliveryDTO CloneHead()
         {
-            throw new NotImplementedException();
+            SaleDeliveryDTO head = (SaleDeliveryDTO)Clone();
+            head.SaleDeliveryDetails = new List<SaleDeliveryDetailDTO>();
+            return head;
         }
 
         public bool GetFromPDADy()

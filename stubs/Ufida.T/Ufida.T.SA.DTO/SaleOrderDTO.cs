@@ -147,9 +147,12 @@ namespace Ufida.T.SA.DTO
             base.RemoveDynamicFieldValue(p0);
         }
 
+        /// <summary>A copy of the order without its lines.</summary>
         public object CloneHead()
         {
-            throw new NotImplementedException();
+            SaleOrderDTO head = (SaleOrderDTO)Clone();
+            head.SaleOrderDetails = new List<SaleOrderDetailDTO>();
+            return head;
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.SA.DTO.SaleOrderValidate, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.SaleOrderValidate, which no part holds: gathers the refusals that checks add and raises the
+// first; whether downstream vouchers executed an order is SaleOrderBP.IsExecuted's check, against their tables.
 using System;
 using System.Collections.Generic;
 
@@ -11,19 +12,25 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        private readonly List<KeyValuePair<string, object[]>> errors = new List<KeyValuePair<string, object[]>>();
+
+        /// <summary>Nothing to add: the downstream vouchers' tables are what SaleOrderBP.IsExecuted reads.</summary>
         public void IsExecuted(SaleOrderDTO saleOrderDTO)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>Raises the first refusal added, if any.</summary>
         public void Validate()
         {
-            throw new NotImplementedException();
+            if (errors.Count > 0)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException(errors[0].Key, errors[0].Value == null || errors[0].Value.Length == 0 ? null : errors[0].Value[0]);
+            }
         }
 
         public void AddErrMessage(string p0, object[] p1)
         {
-            throw new NotImplementedException();
+            errors.Add(new KeyValuePair<string, object[]>(p0, p1));
         }
     }
 }

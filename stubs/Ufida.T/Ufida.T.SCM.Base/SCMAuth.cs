@@ -55,9 +55,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
-        public static bool IsHaveFieldAuth(string p0, string p1)
+        /// <summary>Whether the user may see the voucher type's field: no field rights are set up here, so every field is seen.</summary>
+        public static bool IsHaveFieldAuth(string voucherTypeCode, string field)
         {
-            throw new NotImplementedException();
+            return true;
         }
 
         public static bool IsHasEditFieldAuth(string voucherTypeCode, string p1)

@@ -16,9 +16,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher's field as T; T's default where it holds none.</summary>
         public static T GetFieldValue<T>(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, string p1)
         {
-            throw new NotImplementedException();
+            return saleOrderDTO.GetFieldValue<T>(p1);
         }
 
         public static bool IsNullOrEmpty(object code)
@@ -47,9 +48,10 @@ namespace Ufida.T.SCM.Base
             return substituteQuantity ?? p1;
         }
 
+        /// <summary>The voucher's field as T; T's default where it holds none.</summary>
         public static T GetFieldValue<T>(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1)
         {
-            throw new NotImplementedException();
+            return saleDeliveryDTO.GetFieldValue<T>(p1);
         }
     }
 }

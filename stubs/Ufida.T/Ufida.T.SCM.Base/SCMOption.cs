@@ -58,9 +58,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>When outsourcing's highest price control runs (SAVE or AUDIT): the OM option of the name; none where it is not set.</summary>
         public static string GetHPPriceControlOccasionOutSource()
         {
-            throw new NotImplementedException();
+            return GetAccValue("OM", "HPPriceControlOccasionOutSource");
         }
 
         public static string GetNoProductArrivalQIStockInQuantityControlMode()
@@ -94,9 +95,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
-        public static string GetUseTaskRebuildCurrentStock()
+        /// <summary>Whether the current stock is rebuilt as a background task (the account option UseTaskRebuildCurrentStock is 1 or true).</summary>
+        public static bool GetUseTaskRebuildCurrentStock()
         {
-            throw new NotImplementedException();
+            return IsSet("UseTaskRebuildCurrentStock");
         }
 
         public static string LSPriceControlOccasion { get; set; }

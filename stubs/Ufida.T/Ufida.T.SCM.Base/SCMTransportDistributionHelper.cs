@@ -46,19 +46,21 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether logistics forbids the voucher's unaudit or delete: only a voucher in a distribution, which isn't used here.</summary>
         public static bool RedCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
+        /// <summary>Whether logistics forbids the voucher's unaudit or delete: only a voucher in a distribution, which isn't used here.</summary>
         public static bool BlueCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
+        /// <summary>Resets a distributed voucher's logistics properties on unaudit: only a voucher in a distribution has them.</summary>
         public static void UnauditHandleProperty(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, string p1)
         {
-            throw new NotImplementedException();
         }
 
         public static bool CanNotDeleteUnauditByLogisticsStatus(object id)
@@ -86,19 +88,21 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether logistics forbids the voucher's unaudit or delete: only a voucher in a distribution, which isn't used here.</summary>
         public static bool RedCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
+        /// <summary>Whether logistics forbids the voucher's unaudit or delete: only a voucher in a distribution, which isn't used here.</summary>
         public static bool BlueCannotDeleteUnaudit(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
+        /// <summary>Resets a distributed voucher's logistics properties on unaudit: only a voucher in a distribution has them.</summary>
         public static void UnauditHandleProperty(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1)
         {
-            throw new NotImplementedException();
         }
 
         public static List<string> GetDeletedRedVoucherDetailId(IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)

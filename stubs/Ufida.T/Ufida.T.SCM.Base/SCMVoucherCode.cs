@@ -13,7 +13,7 @@ namespace Ufida.T.SCM.Base
         public string GetVoucherCodeByDTO(string voucherTypeCode, object dto)
         {
             object date = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, "VoucherDate");
-            string day = (date is DateTime ? (DateTime)date : DateTime.Today).ToString("yyyyMMdd");
+            string day = (date is DateTime && (DateTime)date != DateTime.MinValue ? (DateTime)date : DateTime.Today).ToString("yyyyMMdd");
             string key = voucherTypeCode + "-" + day;
             lock (lastNumbers)
             {

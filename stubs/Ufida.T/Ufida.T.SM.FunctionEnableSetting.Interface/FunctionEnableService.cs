@@ -11,9 +11,12 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
             return string.Empty;
         }
 
+        /// <summary>The enabling of the function of the name (StdAccount, Ledger): the account option of that name, with its
+        /// value "1" and its period where the function is enabled; a function whose option isn't set is not enabled ("0").</summary>
         public Ufida.T.SM.AccountInfo.DTO.AccInformationDTO GetAccountInfo(string empty, string p1)
         {
-            throw new System.NotImplementedException();
+            var options = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
+            return (options != null ? options.GetAccountInfo(empty, p1) : null) ?? new AccInformationDTO { SysID = empty, Name = p1, Value = "0" };
         }
 
         public System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindListNoValidator()

@@ -14,7 +14,7 @@ namespace Ufida.T.SM.PeriodSetting.DTO
         public dynamic ICurrentYear { get; set; }
         public dynamic IID { get; set; }
 
-        public object EndDate { get; set; }
+        public System.DateTime EndDate { get; set; }
 
         public int FiTerminalState { get; set; }
 

@@ -27,7 +27,7 @@ namespace Ufida.T.SM.PeriodSetting.Interface
 
         int GetPeriod(object loginDate);
 
-        int GetPeriodInfo(int p0, int p1, ref Ufida.T.SM.PeriodSetting.DTO.PeriodDTO aPeriodInfo);
+        int GetPeriodInfo(int p0, int p1, out Ufida.T.SM.PeriodSetting.DTO.PeriodDTO aPeriodInfo);
 
         Ufida.T.SM.PeriodSetting.DTO.PeriodDTO FindDTOByID(string accountDSName, string value);
 

@@ -11,7 +11,7 @@ namespace Ufida.T.TUFO.FormReport.DTO
         public DateTime CreateDate { get; set; }
         public dynamic Createor { get; set; }
         public string Memo { get; set; }
-        public List<ReportKeyWordsDataDTO> ReportFlag { get; set; }
+        public ReportFlagDTO ReportFlag { get; set; }
         public dynamic SubSysId { get; set; }
         public string TemplateId { get; set; }
         public string TypeID { get; set; }

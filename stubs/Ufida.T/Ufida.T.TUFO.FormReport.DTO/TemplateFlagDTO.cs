@@ -1,12 +1,13 @@
-// Stand-in for Ufida.T.TUFO.FormReport.DTO.TemplateFlagDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.TUFO.FormReport.DTO.TemplateFlagDTO, which no part holds: what a form report template is (as
+// ReportFlagDTO says what a report is).
 using System;
 
 namespace Ufida.T.TUFO.FormReport.DTO
 {
-    public class TemplateFlagDTO
+    public enum TemplateFlagDTO
     {
-        public static dynamic TemplateFlag { get; set; }
-        public static dynamic UserTemplate { get; set; }
-        public static dynamic ExceldataedLocked { get; set; }
+        TemplateFlag,
+        UserTemplate,
+        ExceldataedLocked
     }
 }

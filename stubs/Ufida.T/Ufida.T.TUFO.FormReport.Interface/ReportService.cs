@@ -10,6 +10,7 @@ namespace Ufida.T.TUFO.FormReport.Interface
     public class ReportService : IReportInterface
     {
         private readonly List<ReportBasicDTO> reports = new List<ReportBasicDTO>();
+        private readonly Dictionary<string, List<ReportKeyWordsDataDTO>> keyWords = new Dictionary<string, List<ReportKeyWordsDataDTO>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<ReportDataDTO>> data = new Dictionary<string, List<ReportDataDTO>>(StringComparer.OrdinalIgnoreCase);
 
         public dynamic GetReportId()
@@ -53,8 +54,9 @@ namespace Ufida.T.TUFO.FormReport.Interface
             }
             lock (reports)
             {
-                updateDTO.ReportFlag = keyList ?? new List<ReportKeyWordsDataDTO>();
+                updateDTO.ReportFlag = flag;
                 reports.Add(updateDTO);
+                keyWords[updateDTO.ReportID] = keyList ?? new List<ReportKeyWordsDataDTO>();
                 data[updateDTO.ReportID] = detailList ?? new List<ReportDataDTO>();
             }
             return true;

@@ -11,6 +11,7 @@ namespace Ufida.T.TUFO.FormReport.Interface
     {
         private readonly List<ReportTemplateBasicDTO> templates = new List<ReportTemplateBasicDTO>();
         private readonly Dictionary<string, ReportTemplateFormatDTO> formats = new Dictionary<string, ReportTemplateFormatDTO>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<ReportTemplateFormulasDTO>> formulas = new Dictionary<string, List<ReportTemplateFormulasDTO>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<ReportTemplateModelDTO>> models = new Dictionary<string, List<ReportTemplateModelDTO>>(StringComparer.OrdinalIgnoreCase);
 
         public dynamic GetTemplateId()
@@ -70,9 +71,26 @@ namespace Ufida.T.TUFO.FormReport.Interface
             return true;
         }
 
+        /// <summary>Keeps each sheet's formulas under its template; refused where a template isn't kept.</summary>
         public bool CreateTemplateFormulas(List<ReportTemplateFormulasDTO> reportTemplateFormulasDtos)
         {
-            throw new NotImplementedException();
+            lock (templates)
+            {
+                foreach (ReportTemplateFormulasDTO item in reportTemplateFormulasDtos ?? new List<ReportTemplateFormulasDTO>())
+                {
+                    if (GetTemplateBasicByID(item.TemplateID) == null)
+                    {
+                        return false;
+                    }
+                    List<ReportTemplateFormulasDTO> list;
+                    if (!formulas.TryGetValue(item.TemplateID, out list))
+                    {
+                        formulas[item.TemplateID] = list = new List<ReportTemplateFormulasDTO>();
+                    }
+                    list.Add(item);
+                }
+            }
+            return true;
         }
 
         public bool UpgradeTemplateFormula(string templateId)
@@ -82,7 +100,11 @@ namespace Ufida.T.TUFO.FormReport.Interface
 
         public List<ReportTemplateFormulasDTO> GetTemplateFormulasByID(string templateId)
         {
-            throw new NotImplementedException();
+            List<ReportTemplateFormulasDTO> list;
+            lock (templates)
+            {
+                return formulas.TryGetValue(templateId ?? string.Empty, out list) ? new List<ReportTemplateFormulasDTO>(list) : new List<ReportTemplateFormulasDTO>();
+            }
         }
 
         public List<ReportFormulaCheckDTO> GetReportCheckFormula(string pageId)

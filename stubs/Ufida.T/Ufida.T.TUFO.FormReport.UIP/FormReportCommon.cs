@@ -5,6 +5,15 @@ namespace Ufida.T.TUFO.FormReport.UIP
 {
     public class FormReportCommon
     {
+        /// <summary>A cell of a report sheet as the page's script takes it: row, column, formula and text.</summary>
+        public class DataItem
+        {
+            public string R { get; set; }
+            public string C { get; set; }
+            public string F { get; set; }
+            public string T { get; set; }
+        }
+
         public static bool IsNumberic(object p0)
         {
             throw new NotImplementedException();

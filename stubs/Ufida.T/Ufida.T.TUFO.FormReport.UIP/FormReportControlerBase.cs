@@ -6,8 +6,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
 {
     public class FormReportControlerBase : global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public dynamic ScrollBars { get; set; }
-        public dynamic HttpGetter { get; set; }
         /// <summary>The signed-in user; none before sign-in.</summary>
         public global::Ufida.T.EAP.DataStruct.Context.UserInfo CurrentUser
         {
@@ -66,11 +64,25 @@ namespace Ufida.T.TUFO.FormReport.UIP
             set { currentOperatorType = value; }
         }
         public string ThemeName { get; set; }
-        public string CurrentSubSys { get; set; }
+        private string currentSubSys;
+
+        /// <summary>The form reports' subsystem that the page works in: the one set, else the request's SubSysId ("" where none).</summary>
+        public string CurrentSubSys
+        {
+            get { return currentSubSys ?? global::Ufida.T.EAP.UFWeb.UI.HttpGetter.GetString("SubSysId"); }
+            set { currentSubSys = value; }
+        }
         /// <summary>The request parameter that names the operator type.</summary>
         public string OperateTypeParaName { get; set; } = "OperatorType";
         public string templeFileRoot { get; set; }
-        public dynamic UnZipFlag { get; set; }
+        /// <summary>What an uploaded import file turned out to be, and how far its unzipping went.</summary>
+        public enum UnZipFlag
+        {
+            IsZipFile,
+            IsCllOrExcelFile,
+            Unziping,
+            UnzipSuccess
+        }
         public dynamic UploadParam { get; set; }
         public dynamic UploadPosition { get; set; }
         public dynamic UniquePathType { get; set; }
@@ -136,7 +148,7 @@ namespace Ufida.T.TUFO.FormReport.UIP
 
         public void SetSubSys(string subSysId)
         {
-            throw new NotImplementedException();
+            CurrentSubSys = subSysId;
         }
 
         public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(Func<global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext> button1_Click)

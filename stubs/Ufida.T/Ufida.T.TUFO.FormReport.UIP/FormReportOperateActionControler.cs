@@ -1,18 +1,10 @@
-// Stand-in for Ufida.T.TUFO.FormReport.UIP.FormReportOperateActionControler, which no part holds: written from its callers.
+// Stand-in for Ufida.T.TUFO.FormReport.UIP.FormReportOperateActionControler, which no part holds: the form reports' page for
+// an operation (a form report page, written from its callers).
 using System;
 
 namespace Ufida.T.TUFO.FormReport.UIP
 {
-    public class FormReportOperateActionControler
+    public class FormReportOperateActionControler : FormReportControlerBase
     {
-        protected virtual void Page_PreLoad()
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

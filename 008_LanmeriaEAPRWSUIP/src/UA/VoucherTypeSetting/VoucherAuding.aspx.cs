@@ -5,6 +5,7 @@ using Lanmeria.EAP.TSystem.Web.UI;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
 using Lanmeria.EAP.TSystem.Web.UI.HtmlControls;
 using Ufida.T.UIP.Base;
+using DialogPageBase = Lanmeria.EAP.RWS.UIP.App_Code.DialogPageBase;
 using Ufida.T.SM.VoucherSetting.DTO;
 using Ufida.T.SM.VoucherSetting.Interface;
 using Ufida.T.EAP.UIP.ImportExport;

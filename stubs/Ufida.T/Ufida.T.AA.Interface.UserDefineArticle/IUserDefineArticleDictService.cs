@@ -1,7 +1,7 @@
-// Stand-in for Ufida.T.AA.DTO.UserDefineArticle.IUserDefineArticleDictService, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.Interface.UserDefineArticle.IUserDefineArticleDictService, which no part holds: written from its callers.
 using System;
 
-namespace Ufida.T.AA.DTO.UserDefineArticle
+namespace Ufida.T.AA.Interface.UserDefineArticle
 {
     public interface IUserDefineArticleDictService
     {

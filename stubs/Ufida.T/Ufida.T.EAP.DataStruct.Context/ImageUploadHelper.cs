@@ -1,7 +1,7 @@
-// Stand-in for Ufida.T.EAP.Aop.ImageUploadHelper, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.DataStruct.Context.ImageUploadHelper, which no part holds: written from its callers.
 using System;
 
-namespace Ufida.T.EAP.Aop
+namespace Ufida.T.EAP.DataStruct.Context
 {
     public class ImageUploadHelper
     {

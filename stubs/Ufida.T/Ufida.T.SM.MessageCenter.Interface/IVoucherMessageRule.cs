@@ -1,11 +1,13 @@
-// Stand-in for Ufida.T.EAP.Interface.IVoucherMessageRule, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SM.MessageCenter.Interface.IVoucherMessageRule, which no part holds: written from its callers.
 using System;
 
-namespace Ufida.T.EAP.Interface
+namespace Ufida.T.SM.MessageCenter.Interface
 {
     public interface IVoucherMessageRule
     {
         void SendMessage(string p0, Ufida.T.SM.MessageCenter.DTO.SendState submit, Ufida.T.MP.DTO.ManufactureReportDTO manufactureReportDTO);
+
+        void SendMessage(string p0, Ufida.T.SM.MessageCenter.DTO.SendState complete, string voucherID);
 
         void CheckBeforeSendMessage(string p0, object aliName, object code, out string mailSMSs);
 

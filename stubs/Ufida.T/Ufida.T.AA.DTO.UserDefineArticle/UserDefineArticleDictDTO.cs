@@ -1,7 +1,7 @@
-// Stand-in for Ufida.T.EAP.DTOAndExcelTransfer.UserDefineArticleDictDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.DTO.UserDefineArticle.UserDefineArticleDictDTO, which no part holds: written from its callers.
 using System;
 
-namespace Ufida.T.EAP.DTOAndExcelTransfer
+namespace Ufida.T.AA.DTO.UserDefineArticle
 {
     public class UserDefineArticleDictDTO
     {

@@ -1,24 +1,23 @@
-// Stand-in for Ufida.T.EAP.Domains.ComboColumn, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.WebControls.Grid.ComboColumn: a drop-down column of the platform's grid (the pages name it from
+// Ufida.T.EAP.WebControls.Grid, which each of them imports).
 using System;
 using System.Collections.Generic;
 
-namespace Ufida.T.EAP.Domains
+namespace Ufida.T.EAP.WebControls.Grid
 {
-    public class ComboColumn
+    public class ComboColumn : TongColumn
     {
         public ComboColumn()
         {
         }
 
         public ComboColumn(string p0, string p1)
+            : base(p0, p1)
         {
-            throw new NotImplementedException();
+            Name = p0;
+            Title = p1;
         }
 
-        public bool ReadOnly { get; set; }
-        public bool Visible { get; set; }
-        public string DataType { get; set; }
-        public int Width { get; set; }
         public string Name { get; set; }
         public string IDColumn { get; set; }
         public List<dynamic> Items { get; set; }

@@ -1,0 +1,147 @@
+// Stand-in for the platform's backup service (IBack), whose server backs SQL Server databases up and can't be had: it keeps
+// the backup plans in memory and reports that backups go to this server (IsLocal). Backing up and restoring are not rebuilt.
+using System;
+using System.Data;
+using System.Linq;
+using Ufida.T.EAP.Data;
+
+namespace Ufida.T.EAP.Account.Interface
+{
+    public class BackService : IBack
+    {
+        private readonly DataTable plans = NewPlanTable();
+
+        private static DataTable NewPlanTable()
+        {
+            var table = new DataTable("BackupPlan");
+            table.Columns.Add("plan_ID", typeof(string));
+            table.Columns.Add("planID", typeof(int));
+            table.Columns.Add("planname", typeof(string));
+            table.Columns.Add("scheduleType", typeof(string));
+            table.Columns.Add("period", typeof(string));
+            table.Columns.Add("occursDays", typeof(int));
+            table.Columns.Add("startDay", typeof(DateTime));
+            table.Columns.Add("startTime", typeof(DateTime));
+            table.Columns.Add("occursHours", typeof(int));
+            table.Columns.Add("path", typeof(string));
+            table.Columns.Add("saveDays", typeof(int));
+            table.Columns.Add("isActive", typeof(bool));
+            table.Columns.Add("isAdmin", typeof(bool));
+            return table;
+        }
+
+        /// <summary>The backup server's settings: backups go to this server.</summary>
+        public DataTable GetConfigTable()
+        {
+            var table = new DataTable("BackupConfig");
+            table.Columns.Add("IsLocal", typeof(bool));
+            table.Columns.Add("DatabaseServer", typeof(string));
+            table.Rows.Add(true, string.Empty);
+            return table;
+        }
+
+        public void GetPathConfig()
+        {
+        }
+
+        public void AddBackupPlan(string planId, string planname, string scheduleType, string period, int day, DateTime startDay, DateTime startTime, int hours, string path, int saveDays, bool isActive, int planid, bool isAdmin)
+        {
+            lock (plans)
+            {
+                plans.Rows.Add(planId, planid, planname, scheduleType, period, day, startDay, startTime, hours, path, saveDays, isActive, isAdmin);
+            }
+        }
+
+        public void UpdateBackupPlan(string p0, string planname, string scheduleType, string period, int day, DateTime startDay, DateTime startTime, int hours, string path, int saveDays, bool isActive)
+        {
+            lock (plans)
+            {
+                foreach (DataRow row in Rows(p0))
+                {
+                    row["planname"] = planname;
+                    row["scheduleType"] = scheduleType;
+                    row["period"] = period;
+                    row["occursDays"] = day;
+                    row["startDay"] = startDay;
+                    row["startTime"] = startTime;
+                    row["occursHours"] = hours;
+                    row["path"] = path;
+                    row["saveDays"] = saveDays;
+                    row["isActive"] = isActive;
+                }
+            }
+        }
+
+        public UFTable GetBackupPlan()
+        {
+            lock (plans)
+            {
+                return new UFTable(plans.Copy());
+            }
+        }
+
+        public UFTable GetBackupPlan(string id)
+        {
+            lock (plans)
+            {
+                DataTable table = plans.Clone();
+                foreach (DataRow row in Rows(id))
+                {
+                    table.ImportRow(row);
+                }
+                return new UFTable(table);
+            }
+        }
+
+        /// <summary>Whether a plan has the number.</summary>
+        public bool CheckExistValue(string num)
+        {
+            lock (plans)
+            {
+                return plans.Rows.Cast<DataRow>().Any(row => Convert.ToString(row["planID"]) == num);
+            }
+        }
+
+        public bool CheckExistID(string id)
+        {
+            lock (plans)
+            {
+                return Rows(id).Any();
+            }
+        }
+
+        private System.Collections.Generic.IEnumerable<DataRow> Rows(string id)
+        {
+            return plans.Rows.Cast<DataRow>().Where(row => string.Equals(Convert.ToString(row["plan_ID"]), id, StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
+        public System.Collections.Generic.List<string> BackupDatabaseWithImpersonation(string dsName, string destFileName, string shortName, string p3) { throw new NotImplementedException(); }
+        public void InsertBackup(string dsName, DateTime time, string accName, string shortName, string backPath, string p5, int p6) { throw new NotImplementedException(); }
+        public UFTable GetBackupFile(string empty) { throw new NotImplementedException(); }
+        public dynamic GetAdditionalInfo(string dsName) { throw new NotImplementedException(); }
+        public string GetDataId(string empty) { throw new NotImplementedException(); }
+        public void UpdatePrintAdditionalInfo(string ds_Code, string text, string text2, int num) { throw new NotImplementedException(); }
+        public UFTable GetPrintAdditionalInfoByDsName(string dataSource) { throw new NotImplementedException(); }
+        public UFTable GetPrintAdditionalInfo() { throw new NotImplementedException(); }
+        public UFTable GetBackupFileAsDBName(string dbName) { throw new NotImplementedException(); }
+        public UFTable GetBackupFileAsDBNameForOss(string dbName) { throw new NotImplementedException(); }
+        public UFTable GetBackupFile(string p0, string p1, string tenantId) { throw new NotImplementedException(); }
+        public UFTable GetBackupFileForOss(string p0, string p1, string tenantId) { throw new NotImplementedException(); }
+        public void RestoreDatabaseForCreate(string databaseName, System.IO.Stream file, string name, string accountNum, string actName, bool p5) { throw new NotImplementedException(); }
+        public void AfterRestoreDatabaseForCreate(Ufida.T.EAP.Aop.BackupFileAdditionalInfo accountInfo) { throw new NotImplementedException(); }
+        public void RestoreDatabaseForWebCreateZid(string datasource, string p1, string filePath, string orgPath, string zid) { throw new NotImplementedException(); }
+        public void UpdatePrintAdditionalInfoForNewAcount(string dsName) { throw new NotImplementedException(); }
+        public void RestoreDatabaseForWebCreate(string datasource1, string backPath, string tempPath, string backName, string p4) { throw new NotImplementedException(); }
+        public void RestoreDatabaseWithoutDel(string datasource, string tempPath, string backName) { throw new NotImplementedException(); }
+        public void DeleteBackup(string backPath, string accountName, string backName) { throw new NotImplementedException(); }
+        public void DeleteOssBackUp(string backPath, string accountName, string backName) { throw new NotImplementedException(); }
+        public dynamic CheckPreviewValueAsAccount(int p0) { throw new NotImplementedException(); }
+        public dynamic CheckNextValueAsAccount(int p0) { throw new NotImplementedException(); }
+        public UFTable GetBackupPlans(string id) { throw new NotImplementedException(); }
+        public UFTable GetNextID() { throw new NotImplementedException(); }
+        public void DeleteBackupPlans(string planid, string cacc_Id) { throw new NotImplementedException(); }
+        public void AddBackupPlansForOss(string planId, string cacc_Id, bool uploadToOss) { throw new NotImplementedException(); }
+        public dynamic CheckPreviewValue(int p0) { throw new NotImplementedException(); }
+        public dynamic CheckNextValue(int p0) { throw new NotImplementedException(); }
+    }
+}
