@@ -90,6 +90,9 @@ namespace Tests
         {
             var session = new WebSession().SignIn("alice");
             Assert.Contains("id=\"reportType\"", session.Get("/TUFO/FormReport/GetData.aspx"));
+            // A cell name takes 1-9, A-Z and a-z only: a '0' is refused.
+            Assert.True((bool)session.Ajax("ReportPage", "CheckCell", new { strCell = "1A2", reportId = "r1" })["value"]);
+            Assert.False((bool)session.Ajax("ReportPage", "CheckCell", new { strCell = "1A0", reportId = "r1" })["value"]);
 
             string data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("template " + Guid.NewGuid()));
             string imported = (string)session.Ajax("CloudImport", "ImportTemplate", new { templateName = "t.cll", BillData = data, templateTypeId = "ty" })["value"];

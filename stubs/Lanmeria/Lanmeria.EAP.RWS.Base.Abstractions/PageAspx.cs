@@ -209,7 +209,60 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             writer.RenderEndTag();
             writer.RenderEndTag();
         }
-        public dynamic ColumnSetHelp { get; set; }
+        /// <summary>A user's column sets, kept in memory per user and set name: the widths the user gave the grid's columns.
+        /// Pages call it as ColumnSetHelp.X; Smart.Web.UI.WebControls.ColumnSetHelp derives from it. A set records no field
+        /// choice or sort, so the select fields are all (empty) and the sort clause is none.</summary>
+        public class ColumnSetHelp
+        {
+            private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, Dictionary<string, int>> Sets =
+                new System.Collections.Concurrent.ConcurrentDictionary<string, Dictionary<string, int>>();
+
+            private static Dictionary<string, int> Set(object user, string setName)
+            {
+                return Sets.GetOrAdd(user + "|" + setName, k => new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase));
+            }
+
+            /// <summary>Gives the grid's columns the widths saved in the user's set; with none saved the grid keeps its own.</summary>
+            public static void SetGridColumns(object grid, object user, string dtoName, string setName, string p4, string p5, string businessCode)
+            {
+                Dictionary<string, int> set = Set(user, string.IsNullOrEmpty(setName) ? dtoName : setName);
+                foreach (string list in new[] { "Columns", "FrozenColumns" })
+                {
+                    var columns = grid == null ? null : grid.GetType().GetProperty(list)?.GetValue(grid) as System.Collections.IEnumerable;
+                    foreach (object column in columns ?? new object[0])
+                    {
+                        PropertyInfo name = column.GetType().GetProperty("ColumnName") ?? column.GetType().GetProperty("Name");
+                        PropertyInfo width = column.GetType().GetProperty("Width");
+                        int saved;
+                        if (name == null || width == null || !width.CanWrite || !set.TryGetValue(name.GetValue(column) + string.Empty, out saved))
+                        {
+                            continue;
+                        }
+                        MethodInfo pixel = width.PropertyType.GetMethod("Pixel", new[] { typeof(int) });
+                        width.SetValue(column, pixel != null ? pixel.Invoke(null, new object[] { saved }) : Convert.ChangeType(saved, width.PropertyType));
+                    }
+                }
+            }
+
+            public static void ChangeGridColumnWidth(object user, string setName, string columnName, int width)
+            {
+                Dictionary<string, int> set = Set(user, setName);
+                lock (set)
+                {
+                    set[columnName] = width;
+                }
+            }
+
+            public static string GetSelectFieldsByColumnSet(string dtoName, string setName, string p2)
+            {
+                return string.Empty;
+            }
+
+            public static string GetSortClauseFromColumnSet(object user, string setName)
+            {
+                return string.Empty;
+            }
+        }
         /// <summary>The page's help: PutContainer puts the page's help link into the container.</summary>
         public dynamic HelpControl { get; set; } = new PageHelp();
 

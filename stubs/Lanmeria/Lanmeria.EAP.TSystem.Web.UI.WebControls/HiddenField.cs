@@ -5,6 +5,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
     {
         public dynamic Font { get; set; }
 
+        public new Lanmeria.EAP.TSystem.Web.UI.ClientIDMode ClientIDMode
+        {
+            get { return (Lanmeria.EAP.TSystem.Web.UI.ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
+
         public void AddStyle(string p0)
         {
             throw new System.NotImplementedException();

@@ -1,13 +1,7 @@
-// Stand-in for Smart.Web.UI.WebControls.ColumnSetHelp, which no part holds: written from its callers.
-using System;
-
+// Stand-in for Smart.Web.UI.WebControls.ColumnSetHelp, which no part holds: the page base's column sets under this name.
 namespace Smart.Web.UI.WebControls
 {
-    public class ColumnSetHelp
+    public class ColumnSetHelp : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx.ColumnSetHelp
     {
-        public static void SetGridColumns(object gridDoc1, string p1, string p2, string p3, string p4, string p5, string p6)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -11,6 +11,9 @@ namespace Ufida.T.EAP.WebControls.Grid
         {
         }
 
+        /// <summary>The client function that a click on the column's drop-down calls.</summary>
+        public string OnComboClick { get; set; }
+
         public ComboColumn(string p0, string p1)
             : base(p0, p1)
         {

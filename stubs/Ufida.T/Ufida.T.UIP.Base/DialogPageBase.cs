@@ -1,52 +1,19 @@
-// Stand-in for Ufida.T.UIP.Base.DialogPageBase, which no part holds: written from its callers.
+// Stand-in for Ufida.T.UIP.Base.DialogPageBase, which no part holds: a dialog page like the project's App_Code.DialogPageBase.
 using System;
 
 namespace Ufida.T.UIP.Base
 {
-    public class DialogPageBase : System.Web.UI.Page
+    public class DialogPageBase : Ufida.T.EAP.UIP.Base.BasePage
     {
-        public dynamic ClientIDMode { get; set; }
-        public dynamic Request { get; set; }
-        public dynamic Title { get; set; }
-        public dynamic Stock_RestartInventoryCosting_AfterBindSearchPlan { get; set; }
-        public dynamic ColumnSetHelp { get; set; }
-        public dynamic Server { get; set; }
+        /// <summary>The menu code the parent window handed on.</summary>
         public string MenuCode { get; set; }
+
+        /// <summary>The requested URL.</summary>
         public string RequestUrl { get; set; }
-        public dynamic Page { get; set; }
-        public bool IsPostBack { get; set; }
-        public dynamic ClientScript { get; set; }
 
-        protected virtual void Page_PreLoad()
+        /// <summary>Runs after the restart-costing search plan is bound; the page reads the plan itself.</summary>
+        protected virtual void Stock_RestartInventoryCosting_AfterBindSearchPlan(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
         }
-
-        protected virtual void Page_LoadComplete(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
-        {
-            throw new NotImplementedException();
-        }
-
-        protected virtual void OnLoadComplete(EventArgs e)
-        {
-            throw new NotImplementedException();
-        }
-
-        public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<dynamic> p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public object GetGlobalResourceObject(string p0, string errorCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AddControls(object comboxPanel)
-        {
-            throw new NotImplementedException();
-        }
-
-        public dynamic HelpControl { get; set; }
     }
 }

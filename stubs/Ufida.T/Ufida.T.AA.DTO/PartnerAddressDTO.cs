@@ -1,10 +1,12 @@
-// Stand-in for Ufida.T.SA.DTO.PartnerAddressDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.DTO.PartnerAddressDTO, a partner's address, which no part holds: written from its callers.
 using System;
 
-namespace Ufida.T.SA.DTO
+namespace Ufida.T.AA.DTO
 {
-    public class PartnerAddressDTO
+    public class PartnerAddressDTO : Ufida.T.EAP.Domains.DTO
     {
+        public string Idpartner { get; set; }
+        public string Ts { get; set; }
         public bool IsDefaultAddress { get; set; }
         public string MobilePhone { get; set; }
         public string Contact { get; set; }
