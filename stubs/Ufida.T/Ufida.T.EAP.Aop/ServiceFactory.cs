@@ -200,6 +200,12 @@ namespace Ufida.T.EAP.Aop
             return getService();
         }
 
+        public static T getAyncService<T>(object p0)
+        {
+            // The asynchronous form: the same services, whose calls here run to their end before they return.
+            return getService<T>();
+        }
+
         /// <summary>The implementation of the service type; for an interface with none, the proxy that names it.</summary>
         public static object getService(Type serviceType)
         {

@@ -21,5 +21,9 @@ namespace Ufida.T.MP.Interface
         Ufida.T.MP.DTO.MipRuleDTO FindRule(object userID);
 
         void SaveRule(object p0);
+
+        void RunFirstStep(string userID, Ufida.T.MP.DTO.CommonAvailableOptionDTO option);
+
+        void RunThridStep(string userID, int pageSize, Ufida.T.MP.DTO.MipRuleDTO rule);
     }
 }

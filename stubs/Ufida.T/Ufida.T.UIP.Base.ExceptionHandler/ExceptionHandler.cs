@@ -21,7 +21,14 @@ namespace Ufida.T.UIP.Base.ExceptionHandler
             page.ClientScript.RegisterStartupScript(typeof(ExceptionHandler), "error", script, true);
         }
 
-        public static dynamic ExceptionHandlerFactory { get; set; }
+        /// <summary>The factory under the name pages use where ExceptionHandler names this class.</summary>
+        public static class ExceptionHandlerFactory
+        {
+            public static ExceptionHandler GetExceptionHandler(Exception exception)
+            {
+                return global::Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(exception);
+            }
+        }
 
         public string GetMessage()
         {

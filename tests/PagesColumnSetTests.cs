@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Pages that run through the user's column sets and the dialog page base, signed in.</summary>
+    public class PagesColumnSetTests
+    {
+        [Fact]
+        public void OrderTrackingAndRestartCurrentStockPagesOpen()
+        {
+            var session = new WebSession().SignIn("colset");
+            string tracking = session.Get("/SA/Common/OrderTracking.aspx");
+            Assert.Contains("id=\"GridDoc1\"", tracking);
+            Assert.DoesNotContain("alert(", tracking);
+            Assert.Contains("id=\"results\"", session.Get("/ST/StockTools/RestartCurrentStock.aspx"));
+        }
+    }
+}
