@@ -204,5 +204,35 @@ namespace Tests
             Assert.Contains("id=\"gridContainer\"", Page("/SW/BatchProcessDispatch/BatchProcessDispatch.aspx"));
             Assert.Contains("id=\"gridContainer\"", Page("/SW/ProcessDispatchWorkbench/ProcessDispatchWorkbench.aspx"));
         }
+
+        [Fact]
+        public void PlatformVoucherListAndSearchPagesOpen()
+        {
+            // J25: the platform's list and search controllers aren't here; the pages open with the grid's container and buttons.
+            Assert.Contains("id=\"gridContainer\"", Page("/BAPView/OpenList.aspx"));
+            Assert.Contains("id=\"Search1\"", Page("/BAPView/Search.aspx"));
+        }
+
+        [Fact]
+        public void PriceDetailReportsShowTheirSearchWhenNoQueryRan()
+        {
+            // J67, J80: no query script registered, so the search stays shown beside the two grids.
+            foreach (string path in new[] { "/PU/Report/PurchasePriceDetailRpt.aspx", "/SA/SalePriceQuery/SalePriceDetailRpt.aspx" })
+            {
+                string html = Page(path);
+                Assert.Contains("id=\"grid2\"", html);
+                Assert.Contains("id=\"searchContainerVisible\" data-result=\"ReplaceText\">block<", html);
+            }
+        }
+
+        [Fact]
+        public void ToVoucherOffersTheTargetsOfTheSourceTypeAndChoosesTheFirst()
+        {
+            // J102: a production order goes on to a material issue or a finished goods receipt; nothing remembered, the first.
+            string html = new WebSession().SignIn("tv-" + Guid.NewGuid().ToString("N")).Get("/ST/StockTools/ToVoucher.aspx?voucherTypeCode=MP05&voucherCode=A%201");
+            Assert.Matches("value=\"ST1022\" checked=\"checked\"", html);
+            Assert.Contains("value=\"ST1002\"", html);
+            Assert.DoesNotContain("value=\"ST1024\"", html);
+        }
     }
 }

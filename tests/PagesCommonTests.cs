@@ -64,6 +64,15 @@ namespace Tests
         }
 
         [Fact]
+        public void CustomFileReferenceOpensAndOffersNoPropertiesForAnEmptyArchiveName()
+        {
+            Assert.Contains("id=\"rcbBaseFiles\"", Web.Get("/CommonPage/CardDesigner/RefCustomFiles.aspx"));
+            Assert.Empty(Web.Ajax("RefCustomFiles", "GetRcbBasePropsItems", new { DtoName = "UDA" + Guid.NewGuid().ToString("N"), strVoucherName = "", rcbBaseFilesText = "t" })["value"]);
+            // An empty archive name is answered with no list at all.
+            Assert.Equal(Newtonsoft.Json.Linq.JTokenType.Null, Web.Ajax("RefCustomFiles", "GetRcbBasePropsItems", new { DtoName = "", strVoucherName = "", rcbBaseFilesText = "" })["value"].Type);
+        }
+
+        [Fact]
         public void FreeItemGridPageOpensWithItsContainer()
         {
             Assert.Contains("id=\"gridContainer\"", Web.Get("/Voucher/FreeItem2DInput_GridPage.aspx"));

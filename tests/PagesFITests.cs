@@ -88,6 +88,19 @@ namespace Tests
         }
 
         [Fact]
+        public void J52_DeficitListLetsTheVoucherGoOnWhereTheAccountSetOnlyWarnsAndSummarySetOpens()
+        {
+            var session = new WebSession().SignIn("gl-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/FI/GL/GLDoc/DeficitControlList.aspx");
+            Assert.Contains("id=\"TongGrid1\"", html);
+            Assert.Contains("id=\"lstAccount\"", session.Get("/FI/GL/GLDoc/SummarySet.aspx"));
+            Assert.Contains("accesskey=\"Y\"", html);
+            string report = Web.Get("/FI/GL/GLDoc/SummarySetForReport.aspx");
+            Assert.Contains("id=\"lstSummary\"", report);
+            Assert.Contains("id=\"ThemeName\" name=\"ThemeName\" value=\"Ufida\"", report);
+        }
+
+        [Fact]
         public void J53_InterReconciliationSettlementSettingOpens()
         {
             string html = Web.Get("/FI/IR/IRInteReconciliation/IRInteReconciliationSettlementInfoSetting.aspx");

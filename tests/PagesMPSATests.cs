@@ -85,5 +85,19 @@ namespace Tests
             // J75
             Page("/SA/Common/QuotationPriceQuery.aspx");
         }
+
+        [Fact]
+        public void ProductionSplitOpensAndGivesTheBomChangeOfALineWithNoBom()
+        {
+            // J61: the split dialog's hidden fields; a line with no BOM expands one level and keeps its code; a BOM id
+            // that isn't a number is looked up nowhere.
+            Assert.Contains("id=\"isMadeSelf\"", Page("/MP/MrpPra/Wizard/MultiIntoProduction/MipSplit.aspx"));
+            JToken line = Web.Ajax("MipSplitHelper", "GetBomChangeDTO", new { id = "", code = "L-1" })["value"][0];
+            Assert.Equal("L-1", (string)line["Code"]);
+            Assert.Equal("SingleLevel", (string)line["BomExpandType"]["Name"]);
+            Assert.Equal(JTokenType.Null, line["Bom"].Type);
+            Assert.Empty(Web.Ajax("MipSplitHelper", "GetProduceTypeEnumTypeChangeData",
+                new { produceTypeEnumType = "ProduceTypeEnumType.00", idBom = "1x", idInventory = "" })["value"]);
+        }
     }
 }

@@ -57,6 +57,7 @@ namespace Tests
             Assert.Contains("id=\"cmbAllModules\"", Web.Get("/Portal/Setting.aspx"));
             Assert.Contains("id=\"tabRelaReport\"", Web.Get("/Portal/WorkPlanForm/ListSetting.aspx"));
             Assert.Contains("id=\"results\"", Web.Get("/Portal/IDesktop/Appmarket.aspx"));
+            Assert.Contains("id=\"TongGrid1\"", Web.Get("/Portal/PendingBiz.aspx"));
             Assert.Equal("", (string)Web.Ajax("_PendingBiz", "GetCode", new { mId = "" })["value"]);
         }
 
@@ -106,6 +107,30 @@ namespace Tests
             Assert.Contains("id=\"grid\"", Web.Get("/WorkFlow/AuditProgressList.aspx"));
             System.Net.HttpStatusCode status;
             Assert.Contains("No Argument: BizCode", Web.Get("/WorkFlow/AuditingVoucherList.aspx", out status));
+        }
+
+        [Fact]
+        public void AuditPageShowsAnEntitysHistoryAndRefusesOneWithoutItsEntity()
+        {
+            string biz = "BIZ" + Unique();
+            Assert.Contains("id=\"hidEntityID\" type=\"hidden\" value=\"e1\"", Web.Get("/WorkFlow/Audit.aspx?bizCode=" + biz + "&entityID=e1"));
+            // No workflow is defined for the business type: no next node to choose.
+            Assert.Equal(0, (int)Web.Ajax("Audit", "GetNextSelNodeIDCount", new { bizCode = biz, entityID = "e1", action = 1 })["value"]);
+            System.Net.HttpStatusCode status;
+            Assert.Contains("WF_rand7", Web.Get("/WorkFlow/Audit.aspx?bizCode=" + biz, out status));
+            Assert.Equal(System.Net.HttpStatusCode.InternalServerError, status);
+        }
+
+        [Fact]
+        public void AssociatedSaleOrderOpensTheTrackingOfSeveralOrdersAsAStockVoucher()
+        {
+            var request = Web.Request("/UA/CommonPage/AssociateSaleOrder.aspx?SaleOrderCode=SO" + Unique()
+                + "&SaleOrderID=7,8&IsMultiSaleOrder=true&SourceVoucherType=SA8006&VoucherType=", new System.Net.CookieContainer());
+            request.AllowAutoRedirect = false;
+            System.Net.HttpStatusCode status;
+            string body = Web.Send(request, null, out status);
+            Assert.Equal(System.Net.HttpStatusCode.Found, status);
+            Assert.Contains("VoucherTracking.aspx?sysId=SA&mId=SA03&RelationName=SA03_associate&SourceVoucherType=ST1001&SourceVoucherID=7,8&", body);
         }
 
         [Fact]

@@ -179,5 +179,37 @@ namespace Tests
                 System.IO.Directory.Delete(root, true);
             }
         }
+        [Fact]
+        public void J97FinanceTerminalProcessOpensAndRefusesWithNoUser()
+        {
+            Opens("/SM/TerminalProcess/FITerminalProcess.aspx", "gridPeriodData", "ddlYear", "lblFirstNoTerminalPeriod", "btnExit");
+            // With no user in the session its check answers "6" before any period is read.
+            Assert.Equal("6", (string)Web.Ajax("CommonPage_TerminalProcess_FITerminalProcess", "FITerminalProcessCheck",
+                new { IsTerminal = true, marketingOrgId = 1 })["value"]);
+        }
+
+        [Fact]
+        public void J96AccountDownloadRefusesAnEmptyChoice()
+        {
+            var session = new WebSession().SignIn("hsm-download");
+            // A user who is no administrator: the page ends before its controls.
+            Assert.DoesNotContain("id=\"AccountGrid\"", session.Get("/SM/SetupAccount/DownloadAccount.aspx"));
+            Assert.Equal("AtleastChoiceAnAccount", (string)session.Ajax("DownloadAccount", "DownLoadAccount", new { accounts = " " })["value"]);
+            Assert.Equal("", (string)session.Ajax("DownloadAccount", "GetResult", null)["value"]);
+        }
+        [Fact]
+        public void J88FreeItemDesignOpensAndAsksAnAnonymousCallerToSignIn()
+        {
+            // With no user the page opens with its controls and an alert to sign in; a signed-in user gets none.
+            string anonymous = Web.Get("/SM/FreeItem/CustomVoucherAdvanceDesign.aspx");
+            Assert.Contains("id=\"RadTabStrip1\"", anonymous);
+            Assert.Contains("Common1001", anonymous);
+            var session = new WebSession().SignIn("hsm-freeitem");
+            string page = session.Get("/SM/FreeItem/CustomVoucherAdvanceDesign.aspx");
+            Assert.Contains("id=\"btnSave\"", page);
+            Assert.DoesNotContain("Common1001", page);
+            // No other session holds the design: its mutex check answers no error.
+            Assert.Equal("", (string)session.Ajax("CommonPage_CardDesigner_CustomVoucherAdvanceDesign", "GetMutexError", null)["value"]);
+        }
 }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
 using Ufida.T.EAP.ErrorInfo;
 using Ufida.T.SA.BE;
 using Ufida.T.SA.BP;
@@ -50,6 +51,30 @@ namespace Tests
             Assert.Equal("00", saved.VoucherState.Code);
             service.Delete(saved);
             Assert.Null(service.FindByCode(order.Code));
+        }
+
+        [Fact]
+        public void ASaleDeliveryFromAnOrderIsSavedAuditedAndExecutesTheOrdersLine()
+        {
+            if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", SessionID = "sa-" + Guid.NewGuid() });
+            ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
+            SaleOrderDetailDTO ordered = new SaleOrderDetailDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Quantity = 5, TaxPrice = 10m, TaxAmount = 50m };
+            SaleOrderDTO order = Order(ordered);
+            orders.Create(order);
+            orders.Audit(order);
+            var delivery = new SaleDeliveryDTO { IdsettleCustomer = order.IdsettleCustomer };
+            delivery.SaleDeliveryDetails.Add(new SaleDeliveryDetailDTO { Quantity = 2, TaxPrice = 10m, TaxAmount = 20m, SourceVoucherType = SCMVoucherType.GetVoucherType("SA03"), IdsourceVoucherType = "SA03", SourceVoucherCode = order.Code, SourceVoucherDetailId = (int)ordered.ID });
+            var bp = new SaleDeliveryBP();
+
+            bp.Create(delivery);
+            Assert.StartsWith("SA04-" + DateTime.Today.ToString("yyyyMMdd") + "-", delivery.Code);
+            Assert.Equal(2m, orders.FindByCode(order.Code).SaleOrderDetails[0].ExecutedQuantity);
+
+            bp.Audit(delivery);
+            Assert.Equal("01", delivery.VoucherState.Code);
+            // An audited delivery is not audited twice.
+            BusinessException refused = Assert.Throws<BusinessException>(() => bp.Audit(delivery));
+            Assert.Equal("UA_Common_Biz_Voucher_007", refused.ErrorCode);
         }
 
         [Fact]

@@ -6,11 +6,13 @@ namespace Lanmeria.EAP.RWS.Base.Contexts
 {
     public class PageLoadContext
     {
-        private readonly List<IResult> results = new List<IResult>();
+        private ResultList results = new ResultList();
 
-        public IList<IResult> Results
+        /// <summary>The results added; a page may put a list of its own in their place.</summary>
+        public ResultList Results
         {
             get { return results; }
+            set { results = value ?? new ResultList(); }
         }
 
         public void AddResults(params IResult[] added)

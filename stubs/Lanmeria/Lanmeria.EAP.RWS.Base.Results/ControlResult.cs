@@ -7,6 +7,12 @@ namespace Lanmeria.EAP.RWS.Base.Results
     {
         public Control Control { get; set; }
 
+        /// <summary>The control's id.</summary>
+        public virtual string Id
+        {
+            get { return Control == null ? null : Control.ID; }
+        }
+
         /// <summary>The control, rendered as ASP.NET renders it, inside an element that names the result.</summary>
         public virtual void Render(HtmlTextWriter writer)
         {

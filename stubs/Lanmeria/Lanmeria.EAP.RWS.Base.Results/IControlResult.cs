@@ -3,5 +3,7 @@ namespace Lanmeria.EAP.RWS.Base.Results
 {
     public interface IControlResult : IResult
     {
+        /// <summary>The id of the element that the result stands for.</summary>
+        string Id { get; }
     }
 }

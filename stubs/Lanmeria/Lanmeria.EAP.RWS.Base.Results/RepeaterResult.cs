@@ -4,7 +4,7 @@ using System.Web.UI;
 
 namespace Lanmeria.EAP.RWS.Base.Results
 {
-    public class RepeaterResult : IResult
+    public class RepeaterResult : IControlResult
     {
         public string Id { get; set; }
         public System.Collections.IEnumerable DataSource { get; set; }

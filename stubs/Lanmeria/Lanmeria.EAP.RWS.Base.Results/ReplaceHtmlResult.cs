@@ -3,8 +3,10 @@ using System;
 
 namespace Lanmeria.EAP.RWS.Base.Results
 {
-    public class ReplaceHtmlResult : IResult
+    public class ReplaceHtmlResult : IControlResult
     {
+        public string Id { get; set; }
+
         public void Render(System.Web.UI.HtmlTextWriter writer)
         {
             throw new NotImplementedException();

@@ -3,7 +3,7 @@ using System.Web.UI;
 
 namespace Lanmeria.EAP.RWS.Base.Results
 {
-    public class ReplaceTextResult : IResult
+    public class ReplaceTextResult : IControlResult
     {
         public string Id { get; set; }
 

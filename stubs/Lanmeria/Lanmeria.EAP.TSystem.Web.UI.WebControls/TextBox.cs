@@ -3,6 +3,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class TextBox : System.Web.UI.WebControls.TextBox
     {
+        /// <summary>The text box's style, by System.Web's or the platform's style names.</summary>
+        public new CssStyleCollectionBridge Style
+        {
+            get { return new CssStyleCollectionBridge(base.Style); }
+        }
+
         public new TextBoxMode TextMode
         {
             get { return (TextBoxMode)base.TextMode; }

@@ -19,10 +19,20 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             this.page = page;
         }
 
-        /// <summary>The startup scripts registered, in order.</summary>
-        public List<string> Scripts
+        private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
+
+        /// <summary>The startup scripts registered, in order; each also found by the key it was registered under.</summary>
+        public ClientScriptList Scripts
         {
-            get { return new List<string>(scripts.Values); }
+            get
+            {
+                var list = new ClientScriptList();
+                foreach (KeyValuePair<string, string> script in scripts)
+                {
+                    list.Add(keys[script.Key], script.Value);
+                }
+                return list;
+            }
         }
 
         public void RegisterStartupScript(Type type, string key, string script)
@@ -37,6 +47,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             if (!scripts.ContainsKey(name))
             {
                 scripts[name] = script;
+                keys[name] = key;
             }
             if (page != null)
             {

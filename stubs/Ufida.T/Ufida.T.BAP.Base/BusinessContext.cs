@@ -6,9 +6,9 @@ namespace Ufida.T.BAP.Base
 {
     public class BusinessContext
     {
-        private static dynamic current;
+        private static BusinessContext current;
 
-        public static dynamic Current
+        public static BusinessContext Current
         {
             get { return current ?? new BusinessContext(); }
             set { current = value; }
@@ -17,6 +17,12 @@ namespace Ufida.T.BAP.Base
         public Ufida.T.EAP.DataStruct.Context.UserInfo UserInfo
         {
             get { return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User ?? new Ufida.T.EAP.DataStruct.Context.UserInfo(); }
+        }
+
+        /// <summary>The account set's information, read from the account option service.</summary>
+        public BusinessAccountInfo AccountInfo
+        {
+            get { return new BusinessAccountInfo(); }
         }
     }
 }

@@ -11,7 +11,12 @@ namespace Ufida.T.BAP.Web.MVC
 
         public RequestContext(global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx p0, System.Web.HttpContext current)
         {
-            throw new NotImplementedException();
+            Page = p0;
+            HttpContext = current;
         }
+
+        public global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx Page { get; private set; }
+
+        public System.Web.HttpContext HttpContext { get; private set; }
     }
 }

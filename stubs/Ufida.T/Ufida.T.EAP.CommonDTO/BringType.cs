@@ -29,6 +29,7 @@ namespace Ufida.T.EAP.CommonDTO
         OpenUI,
         Business,
         UFOP_ADDLOG_EVENT,
-        Operation
+        Operation,
+        CARDCHARGE
     }
 }

@@ -15,6 +15,7 @@ namespace Ufida.T.EAP.CommonDTO
         KeepHit,
         UnAction,
         UOFP_ADDLOG_SUCCESS,
-        Information
+        Information,
+        SUCCESS
     }
 }

@@ -103,5 +103,9 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
         bool HasWriteRight(string path);
 
         void GetFreeSpaceTips(string fileFullPath, out string msg);
+
+        System.Data.DataTable GetAccountsByCardNo(string cardNo);
+
+        string GetDBInstance(string doInstanceID);
     }
 }

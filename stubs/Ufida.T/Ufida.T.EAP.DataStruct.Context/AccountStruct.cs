@@ -16,5 +16,7 @@ namespace Ufida.T.EAP.DataStruct.Context
 
         public dynamic Year { get; set; }
         public int State { get; set; }
+
+        public string IDDBInstance { get; set; }
     }
 }

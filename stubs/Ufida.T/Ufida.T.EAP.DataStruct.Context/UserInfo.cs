@@ -79,5 +79,7 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string Account { get; set; }
         public int AccountantYear { get; set; }
         public dynamic AccountType { get; set; }
+
+        public string Password { get; set; }
     }
 }

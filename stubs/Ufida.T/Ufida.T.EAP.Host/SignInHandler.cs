@@ -1,6 +1,6 @@
 // Stand-in for the platform's sign-in service, which is not rebuilt: /signin.ashx?user=NAME[&account=NUM] signs the browser
 // session in as the user that it names (the user service's user of that name where there is one), without a password;
-// /signin.ashx?out=1 signs it out.
+// [&skin=THEME] sets the session's theme; /signin.ashx?out=1 signs it out.
 using System;
 using System.Web;
 using System.Web.SessionState;
@@ -38,6 +38,8 @@ namespace Ufida.T.EAP.Host
                 IsLogin = true,
                 LoginDate = DateTime.Now
             });
+            // The session's theme, which the pages read as the sign-in left it ("Ufida", the pages' own default).
+            TPContext.Current.Session["Skin"] = context.Request.QueryString["skin"] ?? "Ufida";
             context.Response.Write("signed in: " + name);
         }
     }

@@ -20,7 +20,7 @@ namespace Ufida.T.EAP.SystemObject
         public int VoucherStyle { get; set; }
         public bool IsAllowUDI { get; set; }
         public int ColCount { get; set; }
-        public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TabInfo> Tabs { get; set; }
+        public Ufida.T.EAP.SystemObject.TabInfoList Tabs { get; set; }
         public string DtoName { get; set; }
         public System.Data.DataTable DynamicPropertyKeys { get; set; }
         public object ID { get; set; }

@@ -1,5 +1,6 @@
 // Stand-in for Ufida.T.EAP.WebControls.Grid.TongGrid, the platform's grid, which no part holds: holds its data as a table
 // (a bound list becomes one, a column a property) and renders it as an HTML table, a hidden column as hidden cells.
+// A web control, as its callers cast it: its width and height are the web control's.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,9 +9,9 @@ using System.Web.UI;
 
 namespace Ufida.T.EAP.WebControls.Grid
 {
-    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.Control
+    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl
     {
-        public AttributeCollection Attributes { get; set; } = new AttributeCollection(new StateBag());
+        public new AttributeCollection Attributes { get; set; } = new AttributeCollection(new StateBag());
         public string OnValueChange { get; set; }
         public string OnEnterRow { get; set; }
         public List<dynamic> Columns { get; set; } = new List<dynamic>();
@@ -23,12 +24,20 @@ namespace Ufida.T.EAP.WebControls.Grid
             set { dataSource = value as DataTable ?? ToTable(value as IEnumerable); }
         }
 
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.BorderStyle BorderStyle { get; set; }
         public bool RowHeaderVisible { get; set; }
         public bool ReadOnly { get; set; }
         public bool FillMargins { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }
+        public new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width
+        {
+            get { return base.Width; }
+            set { base.Width = value; }
+        }
+
+        public new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height
+        {
+            get { return base.Height; }
+            set { base.Height = value; }
+        }
         public System.Drawing.Color ActiveCellColor { get; set; }
         public string ClientRuntimePath { get; set; }
         public string ContainerID { get; set; }
@@ -140,9 +149,14 @@ namespace Ufida.T.EAP.WebControls.Grid
             throw new NotImplementedException();
         }
 
+        /// <summary>Shows or hides the grid's column of the name; a grid without that column is left as it is.</summary>
         public void SetColumnVisible(string p0, bool p1)
         {
-            throw new NotImplementedException();
+            TongColumn column = ColumnFromName(p0);
+            if (column != null)
+            {
+                column.Visible = p1;
+            }
         }
 
         public bool IsRenderDefaultRow { get; set; }
@@ -190,7 +204,7 @@ namespace Ufida.T.EAP.WebControls.Grid
         public int EmptyRowCount { get; set; }
         public string OnRowClick { get; set; }
         public string ColumnForSaveOrder { get; set; }
-        public bool Enabled { get; set; }
+        public new bool Enabled { get; set; }
         public int ScrollBarRowCount { get; set; }
         public string OnRowClicked { get; set; }
         public string OnRowDblClicked { get; set; }
@@ -238,12 +252,12 @@ namespace Ufida.T.EAP.WebControls.Grid
         }
 
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit RowHeaderWidth { get; set; }
-        public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit BorderWidth { get; set; }
+        public new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit BorderWidth { get; set; }
         public bool AllowCustomPaging { get; set; }
 
         public int RowCount { get; set; }
         public string OnRefClick { get; set; }
-        public int TabIndex { get; set; }
+        public new int TabIndex { get; set; }
 
         public bool AllowCopy { get; set; }
         public string OnRowCopied { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.WebControls.PendingBizController, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.WebControls.PendingBizController, the portal's pending-business controller, which no part
+// holds: the platform's MVC host is not rebuilt, so it binds no pending business to the page (its grid stays empty).
 using System;
 
 namespace Ufida.T.EAP.WebControls
@@ -7,7 +8,6 @@ namespace Ufida.T.EAP.WebControls
     {
         public void Execute(Ufida.T.BAP.Web.MVC.RequestContext requestContext)
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -20,5 +20,11 @@ namespace Ufida.T.LM.DTO.TransportDistribution
         {
             Handed.Add(new object[] { "HandleRedVoucherProperty", saleOrderDTO, p1 });
         }
+
+        /// <summary>The same for a delivery.</summary>
+        public void HandleRedVoucherProperty(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, string p1, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO2)
+        {
+            Handed.Add(new object[] { "HandleRedVoucherProperty", saleDeliveryDTO, p1 });
+        }
     }
 }

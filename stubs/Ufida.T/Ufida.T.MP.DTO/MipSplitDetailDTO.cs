@@ -9,9 +9,11 @@ namespace Ufida.T.MP.DTO
         public Ufida.T.EAP.Domains.EnumItem BomExpandType { get; set; }
         public string Code { get; set; }
 
+        /// <summary>The value of the detail's property of the name; null where it has none.</summary>
         public object GetFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            System.Reflection.PropertyInfo property = GetType().GetProperty(p0);
+            return property == null ? null : property.GetValue(this, null);
         }
     }
 }

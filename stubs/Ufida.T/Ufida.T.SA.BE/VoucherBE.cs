@@ -25,6 +25,13 @@ namespace Ufida.T.SA.BE
             persister.SaveMultilayer(dto);
         }
 
+        /// <summary>Saves the voucher of the changed line (its head, named after the voucher).</summary>
+        public void UpdateBack(object detail)
+        {
+            object head = detail is T ? detail : NewDTOPersister.GetValue(detail, typeof(T).Name.Replace("DTO", string.Empty));
+            persister.SaveMultilayer(head);
+        }
+
         /// <summary>Which free items a voucher must fill: the free item settings are not here, so none.</summary>
         public void SetFreeItemMustInput(T dto)
         {
@@ -48,6 +55,16 @@ namespace Ufida.T.SA.BE
         {
             NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Unaudit);
             persister.SaveMultilayer(dto);
+        }
+
+        /// <summary>Marks the saved voucher of the ID as having its credit recorded (any value but DoNotRecordCredit) or not.</summary>
+        public void UpdateHasRecordCreditValue(int id, Ufida.T.SCM.Base.SCMOption.HasRecordCredit hasRecordCredit)
+        {
+            T saved = FindById(id);
+            if (saved != null)
+            {
+                NewDTOPersister.SetValue(saved, "HasRecordCredit", hasRecordCredit != Ufida.T.SCM.Base.SCMOption.HasRecordCredit.DoNotRecordCredit);
+            }
         }
 
         /// <summary>Removes the voucher.</summary>

@@ -12,17 +12,15 @@ namespace Ufida.T.SA.BP
             Be = new Ufida.T.SA.BE.VoucherBE<T2>();
             SCMCollaborate = new Ufida.T.SCM.Base.SCMCollaborate();
             SCMVoucherCode = new Ufida.T.SCM.Base.SCMVoucherCode();
+            TransportDistributionGenVoucherSv = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.LM.DTO.TransportDistribution.ITransportDistributionGenVoucher>();
         }
 
         public dynamic SCMCollaborate { get; set; }
         public dynamic log { get; set; }
         public dynamic VoucherSettleState { get; set; }
         public bool isAmountBySaleDelivery { get; set; }
-        public dynamic SaleDeliveryUnAccountedWarehouse { get; set; }
         public dynamic SCMVoucherCode { get; set; }
         public dynamic AutoGenerateSaleOutHolder { get; set; }
-        public dynamic SDBookKeepingHolder { get; set; }
-        public dynamic AutoGenerateInvoiceHolder { get; set; }
         public dynamic CollaborateState { get; set; }
         public dynamic Be { get; set; }
         public dynamic TransportDistributionGenVoucherSv { get; set; }
@@ -36,7 +34,6 @@ namespace Ufida.T.SA.BP
         public List<dynamic> nonIntegralCustomers { get; set; }
         public dynamic Session { get; set; }
         public dynamic ProjectForPM { get; set; }
-        public dynamic SCMDB { get; set; }
         public dynamic SCMLMHelp { get; set; }
         public dynamic DynamicProp { get; set; }
         public dynamic SCMOpenEcologInteVoucher { get; set; }
@@ -290,9 +287,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the delivery is handed to the transport management server (TMS): that server is not here, so never.</summary>
         public bool CheckDistributionToTMS(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public bool CheckDistributionVoucherStatus(object saleDeliveryDTO)
@@ -325,9 +323,9 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>The header's marketing organ against the user's warehouses: marketing organs (collaboration) are not here, so none is checked.</summary>
         public void ValidMarketingOrgan(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public void AuditFromAutoGenerationSaleDispatch(object saleDeliveryDTO, bool p1)
@@ -340,14 +338,14 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>Guards the sources that two users execute at once: the vouchers are held in this one process's memory, with no row versions to compare, so nothing is in conflict.</summary>
         public void SaleConcurrencyControl(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>The stock module's current stock of the voucher's goods: the stock module is not here, so nothing is updated.</summary>
         public void QuantityCurrentStock(object p0, object clone, string p2)
         {
-            throw new NotImplementedException();
         }
 
         public void DeleteMemberIntergral(object saleDeliveryDTO)
@@ -365,9 +363,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The receivables' book of the delivery: the receivables module is not here, so nothing is booked.</summary>
         public void DoAccount(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public void ValidateUnaudit(object saleDeliveryDTO)
@@ -417,9 +415,9 @@ namespace Ufida.T.SA.BP
             delivery.SettleAmount = delivery.SaleDeliverySettlements.FindAll(x => x.Status != Ufida.T.EAP.Domains.DTOStatus.Delete).ConvertAll(x => x.Amount ?? 0m).Sum();
         }
 
+        /// <summary>The voucher's copartner (CPM) details: the copartner module is not here, so none are set.</summary>
         public void SetCPMCopartnerInfo(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public void AuditFromAutoGenerationVoucherAudit(object saleDeliveryDTO, bool p1)
@@ -432,9 +430,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The sources' row versions: vouchers are held in memory here, without row versions, so none is synchronised.</summary>
         public void SyncSourceDetailTS(bool p0, bool isBeforeSystemInuse, object saleDelivery)
         {
-            throw new NotImplementedException();
         }
 
         public void AutoGenerationSaleDispatchDoCostAndArApExtendAccount(object saleDeliveryDTO, bool p1)

@@ -5,9 +5,9 @@ namespace Ufida.T.SA.DTO
 {
     public class AbstactUpdateBackByNoSourceRelation
     {
+        /// <summary>The goods' sold and returned counts: the holders' SQL reads the delivery tables, which the in-memory vouchers don't fill, so nothing is counted here.</summary>
         public static void UpdateBackInventory(object p0, object saleDeliveryDTO, string p2)
         {
-            throw new NotImplementedException();
         }
 
         protected virtual void Create(SaleDeliveryDTO dto)

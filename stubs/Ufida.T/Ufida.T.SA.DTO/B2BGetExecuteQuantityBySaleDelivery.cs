@@ -11,7 +11,6 @@ namespace Ufida.T.SA.DTO
 
         public B2BGetExecuteQuantityBySaleDelivery(object iD)
         {
-            throw new NotImplementedException();
         }
 
         public void GetOrderDetailList()

@@ -5,9 +5,9 @@ namespace Ufida.T.SA.DTO
 {
     public class B2BGetRetrunOrderExecuteQuantity
     {
+        /// <summary>Hands the executed quantities of the voucher's B2B mall orders to the mall: the mall's orders are not here, so there are none.</summary>
         public void UpdateStockQuantity()
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -5,9 +5,13 @@ namespace Ufida.T.SA.DTO
 {
     public class SCMLog
     {
+        /// <summary>Writes the step (where it ran, whether it is enabled, what it says) to the trace.</summary>
         public static void WriteLog(string p0, bool p1, string p2)
         {
-            throw new NotImplementedException();
+            if (p1)
+            {
+                System.Diagnostics.Trace.WriteLine(p0 + ": " + p2);
+            }
         }
     }
 }

@@ -15,9 +15,13 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>Checks a returning (red) delivery against what it returns: no business type is red here (SCMVoucher.IsRedVoucher_New), so there is none to check.</summary>
         public void ValidateSaleReturn(object saleDeliveryDTO, string p1)
         {
-            throw new NotImplementedException();
+            if (Ufida.T.SCM.Base.SCMVoucher.IsRedVoucher_New(((dynamic)saleDeliveryDTO).IdbusinessType))
+            {
+                throw new NotImplementedException();
+            }
         }
 
         public void IsExecuting(object saleDeliveryDTO)

@@ -17,8 +17,8 @@ namespace Ufida.T.SA.DTO
         public static dynamic MrpVoucher { get; set; }
         public static dynamic TransVoucher { get; set; }
         public static dynamic Distribution { get; set; }
-        public static dynamic PurchaseOrder { get; set; }
-        public static dynamic PurchaseRequisition { get; set; }
+        public static dynamic PurchaseOrder { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "PU02", Name = "PurchaseOrder" };
+        public static dynamic PurchaseRequisition { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "PU01", Name = "PurchaseRequisition" };
         public static dynamic PraVoucher { get; set; }
         public static dynamic SaleQuotation { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "SA01", Name = "SaleQuotation" };
 

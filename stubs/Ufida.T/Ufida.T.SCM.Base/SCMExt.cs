@@ -6,9 +6,10 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMExt
     {
+        /// <summary>The value's text; empty where it holds none.</summary>
         public static string ToStr(object refreshSrc)
         {
-            throw new NotImplementedException();
+            return ToStr(refreshSrc, string.Empty);
         }
 
         public static dynamic ValueOf(DataRow p0, string p1)
@@ -22,19 +23,23 @@ namespace Ufida.T.SCM.Base
             return saleOrderDTO.GetFieldValue<T>(p1);
         }
 
+        /// <summary>Whether the value is null, DBNull or empty text.</summary>
         public static bool IsNullOrEmpty(object code)
         {
-            throw new NotImplementedException();
+            return code == null || code is DBNull || code.ToString().Length == 0;
         }
 
+        /// <summary>The value as an int; the default where it holds none or no number.</summary>
         public static dynamic ToInt(object p0, int p1)
         {
-            throw new NotImplementedException();
+            int value;
+            return p0 != null && int.TryParse(p0.ToString(), out value) ? value : p1;
         }
 
+        /// <summary>The value's text; the default where it holds none.</summary>
         public static dynamic ToStr(object p0, string empty)
         {
-            throw new NotImplementedException();
+            return p0 == null || p0 is DBNull ? empty : p0.ToString();
         }
 
         public static DateTime ToDate(object startTime, DateTime minValue)

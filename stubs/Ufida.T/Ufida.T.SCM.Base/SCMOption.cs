@@ -123,9 +123,10 @@ namespace Ufida.T.SCM.Base
         public static bool LMDeliverFromSaleOrder { get; set; }
         public static object SelectCount { get; set; }
 
+        /// <summary>Whether the sales flow is merged (deliveries do their own stock-out): the account set's HasSAProcessMerge.</summary>
         public static bool HasSAProcessMerge()
         {
-            throw new NotImplementedException();
+            return new Ufida.T.BAP.Base.BusinessAccountInfo().HasSAProcessMerge;
         }
 
         /// <summary>Whether prices are reported with tax (the account option PriceReportingWithTax is 1 or true).</summary>

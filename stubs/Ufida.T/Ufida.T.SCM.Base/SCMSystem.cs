@@ -20,9 +20,10 @@ namespace Ufida.T.SCM.Base
             lock (cache) return cache.TryGetValue(keyCache + "|" + p1, out value) ? value : null;
         }
 
-        public static DataTable GetUserID()
+        /// <summary>The signed-in user's id; null before sign-in.</summary>
+        public static dynamic GetUserID()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.DataStruct.LoginInfoHelper.GetUserID();
         }
 
         public static dynamic GetUserName()

@@ -78,9 +78,9 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Records the delivery's drivers with the transport module: that module is not here, so none is recorded.</summary>
         public static void SaleDeliveryAddMultiDrivers(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         public static bool CannotChangeRouteCarDriver(Ufida.T.SA.DTO.SaleDeliveryDTO p0, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)

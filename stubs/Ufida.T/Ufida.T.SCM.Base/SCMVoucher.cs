@@ -6,9 +6,10 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMVoucher
     {
+        /// <summary>Whether the business type makes red (returning) vouchers: the account's business types and their directions are not here, so none does.</summary>
         public static bool IsRedVoucher_New(object idbusinessType)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public static bool IsRedVoucher(string idbusinessType)

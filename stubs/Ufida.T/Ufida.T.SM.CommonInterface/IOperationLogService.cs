@@ -20,5 +20,7 @@ namespace Ufida.T.SM.CommonInterface
         void ResetLogBakPathAuto(string dataSource);
 
         void AddLog(Ufida.T.EAP.CommonDTO.BringType uFOP_ADDLOG_EVENT, string p1, string p2, string strContent, Ufida.T.EAP.CommonDTO.Status uOFP_ADDLOG_SUCCESS, string p5, string p6, string machineName);
+
+        void AddLogInf(Ufida.T.EAP.CommonDTO.BringType cARDCHARGE, string p1, string p2, string p3, Ufida.T.EAP.CommonDTO.Status sUCCESS, string p5, string p6);
     }
 }

@@ -32,5 +32,10 @@ namespace Ufida.T.SM.CommonInterface
         public void SaveLogParaInf(Ufida.T.EAP.Aop.OperationLogBakParaInf param) { throw new NotImplementedException(); }
         public void StartRunLogProcessTask() { throw new NotImplementedException(); }
         public void ResetLogBakPathAuto(string dataSource) { throw new NotImplementedException(); }
+
+        public void AddLogInf(Ufida.T.EAP.CommonDTO.BringType cARDCHARGE, string p1, string p2, string p3, Ufida.T.EAP.CommonDTO.Status sUCCESS, string p5, string p6)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -26,5 +26,7 @@ namespace Ufida.T.SM.Interface
         void AccountProcessor(string dsName, string p1, string p2);
 
         void UpdateUnOpenBCRetail(string datasource);
+
+        void UpdateEnterpriseUniqId(string dsName, string cardNo);
     }
 }

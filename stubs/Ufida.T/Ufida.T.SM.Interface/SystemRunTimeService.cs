@@ -105,5 +105,10 @@ namespace Ufida.T.SM.Interface
         {
             throw new NotImplementedException();
         }
+
+        public void UpdateEnterpriseUniqId(string dsName, string cardNo)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -30,7 +30,7 @@ using Ufida.T.UIP.Base.ExceptionHandler;
 namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 {
     [AjaxNamespace("CommonPage_SetupAccount_Dialog")]
-    public class Dialog : BasePage
+    public class Dialog : App_Code.BasePage
     {
 
         protected override void Page_PreLoad()

@@ -54,7 +54,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
     /// </summary>
     /// 
     [AjaxPro.AjaxNamespace("DownloadAccount")]
-    public class DownloadAccount : BasePage
+    public class DownloadAccount : App_Code.BasePage
     {
         #region 变量定义
         private readonly Label Label1;

@@ -1,0 +1,78 @@
+// Stand-in for the platform's mutex service (IMutex), which no part holds: in memory, a function (by its code, within an
+// account where one is named) is held by the session that registered it until that session logs it out; another
+// session that registers it is refused with a MutexException. Callers with no signed-in user count as one session.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.EAP.Mutex.Interface
+{
+    public class MutexService : IMutex
+    {
+        private static readonly Dictionary<string, string> holders = new Dictionary<string, string>();
+
+        /// <summary>The signed-in user's session; callers with no user count as one.</summary>
+        private static string Session
+        {
+            get
+            {
+                var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+                return user != null && user.SessionID != null ? user.SessionID : string.Empty;
+            }
+        }
+
+        public void RegisterFunction(string rawUrl, string p1)
+        {
+            RegisterFunction(rawUrl, string.Empty, p1);
+        }
+
+        public void RegisterFunction(string url, string accNum, string functionTag)
+        {
+            string key = accNum + "/" + functionTag;
+            lock (holders)
+            {
+                string holder;
+                if (holders.TryGetValue(key, out holder) && holder != Session)
+                {
+                    throw new Ufida.T.EAP.ErrorInfo.MutexException { MutexMessage = functionTag };
+                }
+                holders[key] = Session;
+            }
+        }
+
+        public void LogoutFunction(string rawUrl, string p1)
+        {
+            LogoutFunction(rawUrl, string.Empty, p1);
+        }
+
+        public void LogoutFunction(string url, string accNum, string functionTag)
+        {
+            string key = accNum + "/" + functionTag;
+            lock (holders)
+            {
+                string holder;
+                if (holders.TryGetValue(key, out holder) && holder == Session)
+                {
+                    holders.Remove(key);
+                }
+            }
+        }
+
+        public void ClearApplyAsFunctions(string requestUrl, List<string> functionCodes)
+        {
+            foreach (string code in functionCodes)
+            {
+                LogoutFunction(requestUrl, code);
+            }
+        }
+
+        public List<string> GetFunctionCodes(string menuCode) { throw new NotImplementedException(); }
+        public void RegisterFunctionByTask(string p0, string p1, string title) { throw new NotImplementedException(); }
+        public void ClearMutex(string title, string p1) { throw new NotImplementedException(); }
+        public dynamic GetMyTasks() { throw new NotImplementedException(); }
+        public void ClearMutex(string taskID) { throw new NotImplementedException(); }
+        public void ClearApplyAsRefresh(string sessionID) { throw new NotImplementedException(); }
+        public void ClearApplyAsUser() { throw new NotImplementedException(); }
+        public void CheckUserFunction(string accNum) { throw new NotImplementedException(); }
+        public void RefreshTaskTime(string accountNum, string userId, Ufida.T.EAP.DataStruct.Context.VersionTypeEnum versionType) { throw new NotImplementedException(); }
+    }
+}
