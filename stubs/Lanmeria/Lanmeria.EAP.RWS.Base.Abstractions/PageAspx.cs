@@ -108,7 +108,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         }
 
         /// <summary>The pages' access to the global resources by class and key (the key itself where none holds it).</summary>
-        protected internal static class ResourceHelper
+        public static class ResourceHelper
         {
             public static string GetResourceValue(string classKey, string resourceKey)
             {
@@ -270,11 +270,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         {
             public void PutContainer(Control container, string url, bool visible)
             {
-                var link = new System.Web.UI.HtmlControls.HtmlInputHidden { ID = "helpUrl", Value = url };
-                if (container != null && container.FindControl(link.ID) == null)
-                {
-                    container.Controls.Add(link);
-                }
+                PutContainer(container, url, 0);
             }
 
             public void PutContainer(Control container, string url)

@@ -19,11 +19,7 @@ namespace Ufida.T.EAP.Aop
         /// <summary>The registered implementation of T; where none is, for an interface a proxy that names the missing one, else null.</summary>
         public static T getService<T>()
         {
-            object service = Resolve(typeof(T));
-            if (service == null && typeof(T).IsInterface)
-            {
-                service = new ServiceProxy().GetTransparentProxy();
-            }
+            object service = getService(typeof(T));
             return service is T ? (T)service : default(T);
         }
 
