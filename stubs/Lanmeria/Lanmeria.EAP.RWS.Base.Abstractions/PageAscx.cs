@@ -3,7 +3,6 @@
 // writes the added controls through the platform's RenderControl, then the results.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Web.UI;
 using Lanmeria.EAP.RWS.Base.Contexts;
 using Lanmeria.EAP.RWS.Base.Results;
@@ -23,24 +22,10 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             if (current != null && current.Handler != null && current.Handler.GetType().Namespace == "AjaxPro")
             {
                 var page = new Lanmeria.EAP.TSystem.Web.UI.Page();
-                typeof(System.Web.UI.Page).GetMethod("SetContext", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Web.HttpContext) }, null)
-                    ?.Invoke(page, new object[] { current });
+                RwsHost.BindToRequest(page, current);
                 base.Page = page;
             }
-            // The control's fields are declared and not assigned: the host fills each with a control whose ID is the field's name.
-            for (Type type = GetType(); type != typeof(PageAscx); type = type.BaseType)
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (typeof(System.Web.UI.Control).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(this) == null
-                        && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                    {
-                        var control = (System.Web.UI.Control)Activator.CreateInstance(field.FieldType);
-                        control.ID = field.Name;
-                        field.SetValue(this, control);
-                    }
-                }
-            }
+            RwsHost.FillControlFields(this, typeof(PageAscx));
         }
 
         /// <summary>The size that the control declares.</summary>
@@ -138,19 +123,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            MethodInfo pageLoad = GetType().GetMethod("Page_Load", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-                null, new[] { typeof(object), typeof(EventArgs) }, null);
-            if (pageLoad != null)
-            {
-                try
-                {
-                    pageLoad.Invoke(this, new object[] { this, e });
-                }
-                catch (TargetInvocationException ex)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-                }
-            }
+            RwsHost.RunPageLoad(this, e);
         }
 
         protected override void OnPreRender(EventArgs e)

@@ -26,23 +26,9 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             System.Web.HttpContext current = System.Web.HttpContext.Current;
             if (current != null)
             {
-                typeof(System.Web.UI.Page).GetMethod("SetContext", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(System.Web.HttpContext) }, null)
-                    ?.Invoke(this, new object[] { current });
+                RwsHost.BindToRequest(this, current);
             }
-            // The page's control fields are declared and not assigned: the host fills each with a control whose ID is the field's name.
-            for (Type type = GetType(); type != typeof(PageAspx); type = type.BaseType)
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (typeof(Control).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(this) == null
-                        && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                    {
-                        Control control = (Control)Activator.CreateInstance(field.FieldType);
-                        control.ID = field.Name;
-                        field.SetValue(this, control);
-                    }
-                }
-            }
+            RwsHost.FillControlFields(this, typeof(PageAspx));
         }
 
         private bool? postBack;
@@ -151,19 +137,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            MethodInfo pageLoad = GetType().GetMethod("Page_Load", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-                null, new[] { typeof(object), typeof(EventArgs) }, null);
-            if (pageLoad != null)
-            {
-                try
-                {
-                    pageLoad.Invoke(this, new object[] { this, e });
-                }
-                catch (TargetInvocationException ex)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-                }
-            }
+            RwsHost.RunPageLoad(this, e);
         }
 
         protected override void OnLoadComplete(EventArgs e)

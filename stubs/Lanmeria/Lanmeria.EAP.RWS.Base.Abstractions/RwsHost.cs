@@ -1,0 +1,55 @@
+// Part of the RWS page host stand-in: what PageAspx (a page) and PageAscx (a user control) both do to the page or
+// control that the host runs.
+using System;
+using System.Reflection;
+using System.Web;
+using System.Web.UI;
+
+namespace Lanmeria.EAP.RWS.Base.Abstractions
+{
+    internal static class RwsHost
+    {
+        /// <summary>Binds a page that System.Web doesn't run to the request, so that its Request, Response and Session are the call's.</summary>
+        public static void BindToRequest(Page page, HttpContext current)
+        {
+            typeof(Page).GetMethod("SetContext", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(HttpContext) }, null)
+                ?.Invoke(page, new object[] { current });
+        }
+
+        /// <summary>The control fields are declared and not assigned: fills each with a control whose ID is the field's name.</summary>
+        public static void FillControlFields(Control owner, Type hostType)
+        {
+            for (Type type = owner.GetType(); type != hostType; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(Control).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(owner) == null
+                        && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        var control = (Control)Activator.CreateInstance(field.FieldType);
+                        control.ID = field.Name;
+                        field.SetValue(owner, control);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Runs the owner's Page_Load(object, EventArgs) where it has one, throwing its own exception.</summary>
+        public static void RunPageLoad(Control owner, EventArgs e)
+        {
+            MethodInfo pageLoad = owner.GetType().GetMethod("Page_Load", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                null, new[] { typeof(object), typeof(EventArgs) }, null);
+            if (pageLoad != null)
+            {
+                try
+                {
+                    pageLoad.Invoke(owner, new object[] { owner, e });
+                }
+                catch (TargetInvocationException ex)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                }
+            }
+        }
+    }
+}
