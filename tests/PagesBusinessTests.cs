@@ -234,5 +234,81 @@ namespace Tests
             Assert.Contains("value=\"ST1002\"", html);
             Assert.DoesNotContain("value=\"ST1024\"", html);
         }
+
+        [Fact]
+        public void RatioDispatchShowsTheSignedInUserAndSizesTheQuantityByItsPrecision()
+        {
+            // J99: the quantity box takes nine integer digits plus the quantity precision's decimals.
+            string user = "rd-" + Guid.NewGuid().ToString("N");
+            string html = new WebSession().SignIn(user).Get("/ST/ReceiveAndDispatch/RatioDispatch.aspx");
+            Assert.Contains("id=\"txtQuantity\" fieldType=\"Decimal\" precision=\"2\" maxLength=\"11\"", html);
+            Assert.Contains("id=\"UserID\" data-result=\"ReplaceText\">" + user + "<", html);
+            Assert.DoesNotContain("alert(", html);
+        }
+
+        [Fact]
+        public void PurchasePriceSettingsHidesTheLinksTheUserHoldsNoRightForAndItsPreCheckRefuses()
+        {
+            // J29: links found among the page's controls as TSystem controls; with no right held, each is hidden.
+            var session = new WebSession().SignIn("pp-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/BaseInfo/PriceSettings/PUPriceSettings.aspx");
+            Assert.Contains("id=\"CurrentSkin\"", html);
+            Assert.DoesNotContain("id=\"hl_AA4004\"", html);
+            var args = new { requestUrl = "BaseInfo/PriceStrategy/PriceStrategy.aspx", menuCode = "AA4004" };
+            Assert.Equal("NoFunctionAuth", (string)session.Ajax("UA_PriceSettings_PUPriceSettings", "PagePreCheck", args)["value"]);
+            Assert.Equal("SessionError", (string)Web.Ajax("UA_PriceSettings_PUPriceSettings", "PagePreCheck", args)["value"]);
+        }
+
+        [Fact]
+        public void GuidePagesFindTheirLinksAmongThePagesControls()
+        {
+            // J44: without the retail options or the rights, the promotion links are disabled; J42's guide opens with its links.
+            var session = new WebSession().SignIn("pg-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("class=\"aspNetDisabled\" id=\"hl_PR0509_01_04_01\">PR0509_01_04_01<", session.Get("/DR/Promotion/PromotionGuide/PRPromotionGuide.aspx"));
+            Assert.Contains("id=\"hl_PU02_01_01\"", session.Get("/DR/Distributor/DistributorGuide/DIDistributorGuide.aspx"));
+        }
+
+        [Fact]
+        public void ReferenceHistoryDataOffersThePeriodsSinceTheEnablePeriodAndStartsThreeBeforeTheVoucherDate()
+        {
+            // J60: the account set is enabled in 2025-03 (Web.config); the range ends one period before the voucher date's.
+            var session = new WebSession().SignIn("rh-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/MP/IntendSaleOrder/ReferenceHistoryData.aspx?VoucherDate=2026-05-10");
+            Assert.Matches("id=\"Period_Begin\">\\s*<option value=\"2025-03\">", html);
+            Assert.Contains("value=\"2026-02\" selected=\"selected\"", html);
+            Assert.Contains("value=\"2026-04\" selected=\"selected\"", html);
+            Assert.Contains("id=\"ReferenceType\"", html);
+            // Within a year of the enable period there is no history to refer to by type.
+            Assert.DoesNotContain("id=\"ReferenceType\"", session.Get("/MP/IntendSaleOrder/ReferenceHistoryData.aspx?VoucherDate=2025-06-10"));
+            Assert.Equal(202602, (int)session.Ajax("MP_ReferenceHistoryData", "GetBeginPeriod", new { o = "2026-05-20" })["value"]["ID"]);
+            // Three periods before 2025-02 fall before the account set's first year: the enable period instead.
+            Assert.Equal(202503, (int)session.Ajax("MP_ReferenceHistoryData", "GetBeginPeriod", new { o = "2025-02-10" })["value"]["ID"]);
+            // OK hands the filters' values back to the order as JSON, and closes the dialog.
+            Assert.StartsWith("window.returnValue ='{", (string)session.Ajax("MP_ReferenceHistoryData", "btnOK_Click", null)["value"]["Data"][0]);
+        }
+
+        [Fact]
+        public void OptionSettingUpdateLoadsItsLayoutWithTheClearingFlowAndRefusesAnEmptyFlow()
+        {
+            // J32: the head's controls come from the voucher layout CMOptionSetting; the page adds the flow that clears.
+            var session = new WebSession().SignIn("os-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/CM/OptionSetting/OptionSettingUpdate.aspx");
+            Assert.Matches("<option value=\"Clear\">\\s*CM_OptionSetting_FlowAddItem", html);
+            Assert.Contains("id=\"rbtnUpdateSelected\"", html);
+            var data = session.Ajax("Lanmeria.EAP.RWS.UIP.CM.OptionSetting.OptionSettingUpdate", "SimpleSearchButton_Click", null)["value"]["Data"];
+            Assert.Equal("MessageBox.Alert('d','CM_RouteBatchUpdateError01');", (string)data[0]);
+        }
+
+        [Fact]
+        public void RoutePlanBatchUpdateLoadsItsLayoutAndRefusesAnUpdateWithoutItemOrClerk()
+        {
+            // J34: the head's controls come from the voucher layout RoutePlanBatchUpdate.
+            var session = new WebSession().SignIn("rp-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/CM/RoutePlan/RoutePlanBatchUpdate.aspx");
+            Assert.Contains("id=\"UpdateItem\"", html);
+            Assert.Contains("id=\"Clerk\"", html);
+            var data = session.Ajax("Lanmeria.EAP.RWS.UIP.CM.RoutePlan.RoutePlanBatchUpdate", "SimpleSearchButton_Click", null)["value"]["Data"];
+            Assert.Equal("MessageBox.Alert('d','CM_RouteBatchUpdateError01');", (string)data[0]);
+        }
     }
 }

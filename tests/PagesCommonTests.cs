@@ -112,6 +112,35 @@ namespace Tests
         }
 
         [Fact]
+        public void FormReportPageEndsUnrenderedWithoutAnIdAndReadsNoCellsFromAFormulaFreeTemplate()
+        {
+            var session = new WebSession().SignIn("alice");
+            // With no report or template id the page ends before it renders anything.
+            Assert.Equal("", session.Get("/TUFO/FormReport/ReportPage.aspx"));
+
+            string data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("template " + Guid.NewGuid()));
+            string id = ((string)session.Ajax("CloudImport", "ImportTemplate", new { templateName = "t.cll", BillData = data, templateTypeId = "ty" })["value"]).Substring(2);
+            // One entry per sheet; the imported sheet holds no formula, so no cells are read.
+            Assert.Equal(new[] { "" }, session.Ajax("ReportPage", "GetReportTemplateFormulas", new { infoId = id })["value"].ToObject<string[]>());
+            // An update check on a page id that isn't a GUID answers false.
+            Assert.False((bool)session.Ajax("ReportPage", "HasUpdated", new { thisUpdateId = "1", pageId = id + "x", operateType = "ReportData" })["value"]);
+        }
+
+        [Fact]
+        public void PrintBusinessSettingsKeepTheChosenGroupFieldAndSaveNothingWhenNothingIsChosen()
+        {
+            var session = new WebSession().SignIn("alice");
+            string template = "t" + Guid.NewGuid().ToString("N");
+            string page = "/CommonPage/printservices/BillOnePrint/PrintBusSetting.aspx?voucherName=CMOptionSetting&PrintClass=p&templateid=";
+            session.Ajax("PrintBusSettingPage", "ok_Click", new { userId = "", voucherName = "CMOptionSetting", templateid = template, pageCtrls = "", checkString = "IDD_dpGroupField,Head:Code:String;", printClass = "p" });
+            Assert.Contains("var groupword = 'head:code:string'", session.Get(page + template));
+
+            // With nothing chosen, nothing is saved: another template keeps no group field.
+            session.Ajax("PrintBusSettingPage", "ok_Click", new { userId = "", voucherName = "CMOptionSetting", templateid = template + "x", pageCtrls = "", checkString = "", printClass = "p" });
+            Assert.Contains("var groupword = ''", session.Get(page + template + "x"));
+        }
+
+        [Fact]
         public void PrintTemplateSelectPageOpensWithItsDoubleSelectList()
         {
             // The user control's lists, laid out by its own RenderControl, under the control's naming container.

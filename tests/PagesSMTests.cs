@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -211,5 +212,67 @@ namespace Tests
             // No other session holds the design: its mutex check answers no error.
             Assert.Equal("", (string)session.Ajax("CommonPage_CardDesigner_CustomVoucherAdvanceDesign", "GetMutexError", null)["value"]);
         }
-}
+
+        [Fact]
+        public void J91PeriodCarryForwardOpensWithNoAccountSetAndRefusesAShortAccount()
+        {
+            var session = new WebSession().SignIn("hsm-carry");
+            string page = session.Get("/SM/PeriodCarryForward/PeriodCarryForward.aspx");
+            // No account set: the one item says so, and the new account number is as long as the service's numbers.
+            Assert.Contains("<option value=\"0\">", page);
+            Assert.Contains("maxlength=\"3\" name=\"tbNewAccountCode\"", page);
+            Assert.DoesNotContain("alert(", page);
+            // The page cleared the carry-forward state: no message, not done, no fault.
+            Assert.Equal(",False,False", (string)session.Ajax("CommonPage_CarryForward_CarryForward", "GetStateMessage", null)["value"]);
+            Assert.False((bool)session.Ajax("CommonPage_CarryForward_CarryForward", "ValidateCancelCarryForward", new { accountInfo = "001,a" })["value"]);
+        }
+
+        [Fact]
+        public void J86BaseFilesSetOpensAndRefusesAnUnknownTabType()
+        {
+            var session = new WebSession().SignIn("hsm-docset");
+            string page = session.Get("/SM/DocSet/BaseFilesSet.aspx");
+            Assert.Contains("id=\"rcbBaseFiles\"", page);
+            Assert.Contains("id=\"RadTabStrip1\"", page);
+            Assert.Equal("", (string)session.Ajax("DragDesign_BaseFilesSet", "GetMutexError", null)["value"]);
+            var refused = session.Ajax("DragDesign_BaseFilesSet", "GetVoucherMetaData", new { voucherName = "Inventory", tabName = "t", tabType = "Other" });
+            Assert.Equal(JTokenType.Null, refused["value"].Type);
+        }
+
+        [Fact]
+        public void J82J96AdministratorPagesPassTheirCheckAndAPlainUserIsRefused()
+        {
+            // The sign-in makes the user named admin the system's administrator; the pages refuse anyone else.
+            var admin = new WebSession().SignIn("admin");
+            Assert.Contains("id=\"AccountGrid\"", admin.Get("/SM/SetupAccount/DownloadAccount.aspx"));
+            Assert.Contains("id=\"btnOk\"", admin.Get("/SM/BackUpRestore/AccBackTip.aspx"));
+            Assert.False((bool)admin.Ajax("AccBackTip", "IsDechRds", null)["value"]);
+            var plain = new WebSession().SignIn("hsm-plain");
+            Assert.DoesNotContain("id=\"AccountGrid\"", plain.Get("/SM/SetupAccount/DownloadAccount.aspx"));
+            Assert.Equal("Ufida.T.EAP.ErrorInfo.SessionException", (string)plain.Ajax("AccBackTip", "IsDechRds", null)["error"]["Type"]);
+        }
+
+        [Fact]
+        public void J96SetupWizardPagesOpenAndThePagesAfterTheOptionsAdvanceByOne()
+        {
+            var session = new WebSession().SignIn("hsm-wizard");
+            Assert.Contains("id=\"StartDate\"", session.Get("/SM/SetupAccount/CreateAccount/CreateAccountDurationEdit.aspx"));
+            Assert.Contains("id=\"ButtonPre\"", session.Get("/SM/SetupAccount/FunctionEnabledFinishPage.aspx"));
+            Assert.Equal("", (string)session.Ajax("FunctionEnabledFinishPage", "GetResult", null)["value"]);
+            Assert.Equal(6, (int)session.Ajax("FunctionEnabledMain", "GetNextPageNum", new { pageNum = 5 })["value"]);
+        }
+
+        [Fact]
+        public void J89MassModifyReceiversOpensAndTellsWhetherTheSessionHasAUser()
+        {
+            Assert.Contains("id=\"txtNewEmail\"", Web.Get("/SM/MessageCenter/MassModifyReceivers/MassModifyReceivers.aspx"));
+            Assert.Equal("sessionnull", (string)Web.Ajax("MassModifyReceivers", "CheckSessionTimeout", null)["value"]);
+            var session = new WebSession().SignIn("hsm-receivers");
+            Assert.Equal("sessionnotnull", (string)session.Ajax("MassModifyReceivers", "CheckSessionTimeout", null)["value"]);
+            // The message card opens empty, with its priority list and title.
+            string card = session.Get("/SM/MessageCenter/InternalMessageCard.aspx");
+            Assert.Contains("id=\"rcbMessagePriority\"", card);
+            Assert.Contains("id=\"txtMessageTitle\"", card);
+        }
+    }
 }

@@ -206,6 +206,72 @@ namespace Tests
             Assert.Equal("01", bp.FindById(order.ID).VoucherState.Code);
         }
 
+        /// <summary>A new manufacture order of one line of 10 (whose ID is the run's), and a report of 4 on it by worker 7, 3 of them qualified.</summary>
+        private static ManufactureReportDTO OrderAndReport(string run, ManufactureOrderBP orders)
+        {
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = run, VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            {
+                new ManufactureOrderDetailDTO
+                {
+                    ID = run, Code = "0", Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
+                    ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                },
+            } };
+            orders.Create(order);
+            ManufactureReportDetailDTO line = new ManufactureReportDetailDTO
+            {
+                Code = "0", Quantity = 4, QualifiedQuantity = 3, UnQualifiedQuantity = 0, IdPerson = 7, Unit = new UnitDTO { IsSingleUnit = true },
+                ManufactureOrderId = order.ID, ManufactureOrderDetailId = run,
+            };
+            return new ManufactureReportDTO { Code = run, VoucherDate = DateTime.Today, BusinessType = new BusiTypeDTO { Code = "PO01" }, ManufactureReportDetails = new List<ManufactureReportDetailDTO> { line } };
+        }
+
+        private static decimal? Reported(ManufactureOrderBP orders, ManufactureReportDTO report)
+        {
+            return orders.FindById(report.ManufactureReportDetails[0].ManufactureOrderId).ManufactureOrderDetails[0].TotalReportQuantity;
+        }
+
+        [Fact]
+        public void AManufactureReportIsCheckedSavedAndAuditedAndReportsItsQualifiedQuantityBackToItsOrder()
+        {
+            ManufactureOrderBP orders = new ManufactureOrderBP();
+            ManufactureReportBP bp = new ManufactureReportBP();
+            ManufactureReportDTO report = OrderAndReport(Guid.NewGuid().ToString("N"), orders);
+
+            // 3 qualified and none unqualified don't make up the 4 reported on line 1.
+            BusinessException e = Assert.Throws<BusinessException>(() => bp.Create(report));
+            Assert.Equal("MP_ManufactureReportQuantityValidate", e.ErrorCode);
+            Assert.Equal("1", e.Message);
+            report.ManufactureReportDetails[0].UnQualifiedQuantity = 1;
+            bp.Create(report);
+
+            ManufactureReportDTO loaded = bp.FindById(report.ID);
+            bp.Audit(loaded);
+            Assert.Equal("01", bp.FindById(report.ID).VoucherState.Code);
+            // The line's worker is its team; only the 3 qualified count as reported on the order's line.
+            Assert.Equal(7, loaded.ManufactureReportDetails[0].ManufactureReportTeamDetails.Single().IdPerson);
+            Assert.Equal(3m, Reported(orders, report));
+        }
+
+        [Fact]
+        public void ARevisedManufactureReportReportsOnlyItsChangeBackToItsOrder()
+        {
+            ManufactureOrderBP orders = new ManufactureOrderBP();
+            ManufactureReportBP bp = new ManufactureReportBP();
+            ManufactureReportDTO report = OrderAndReport(Guid.NewGuid().ToString("N"), orders);
+            report.ManufactureReportDetails[0].UnQualifiedQuantity = 1;
+            bp.Create(report);
+
+            // All 4 turn out qualified: the order's line goes from 3 reported to 4, not 7.
+            ManufactureReportDTO revised = (ManufactureReportDTO)report.Clone();
+            revised.ManufactureReportDetails[0].QualifiedQuantity = 4;
+            revised.ManufactureReportDetails[0].UnQualifiedQuantity = 0;
+            revised.SetFieldValue("IsChanged", true);
+            bp.Update(revised);
+            Assert.Equal(4m, Reported(orders, report));
+        }
+
         private static List<OpeationSku> Substitute(string strategy)
         {
             Ufida.T.EAP.Interface.IEnumService enums = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();

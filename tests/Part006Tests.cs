@@ -147,5 +147,63 @@ namespace Tests
             shopLine.SetFieldValue("DataSource", DataSource.DianShangTong);
             Assert.True(bp.IsNotNeedLowestPriceControl(shopLine));
         }
-    }
+    
+
+        [Fact]
+        public void ASaleInvoiceIsSavedWithItsCodeAuditedOnceAndDeletedThroughTheSaleInvoiceService()
+        {
+            var service = ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService;
+            var invoice = new SaleInvoiceDTO { IdsettleCustomer = Guid.NewGuid().ToString("N"), SaleInvoiceDetails = new List<SaleInvoiceDetailDTO> { new SaleInvoiceDetailDTO { Quantity = 3, TaxAmount = 30m } } };
+
+            service.Create(invoice);
+            Assert.StartsWith("SA05-" + DateTime.Today.ToString("yyyyMMdd") + "-", invoice.Code);
+            Assert.Same(invoice, service.FindByCode(invoice.Code));
+
+            service.Audit(invoice);
+            Assert.Equal("01", invoice.VoucherState.Code);
+            // An audited invoice is not audited twice.
+            BusinessException refused = Assert.Throws<BusinessException>(() => service.Audit(invoice));
+            Assert.Equal("UA_Common_Biz_Voucher_007", refused.ErrorCode);
+
+            service.Unaudit(invoice);
+            service.Delete(invoice);
+            Assert.Null(service.FindByCode(invoice.Code));
+        }
+
+        [Fact]
+        public void AnInvoiceOfMoreThanItsDeliveryLineHoldsIsRefusedAndNotSaved()
+        {
+            if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", SessionID = "sa-" + Guid.NewGuid() });
+            var delivered = new SaleDeliveryDetailDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Quantity = 2, TaxPrice = 10m, TaxAmount = 20m };
+            var delivery = new SaleDeliveryDTO { IdsettleCustomer = Guid.NewGuid().ToString("N") };
+            delivery.SaleDeliveryDetails.Add(delivered);
+            new SaleDeliveryBP().Create(delivery);
+            var service = ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService;
+            var invoice = new SaleInvoiceDTO { SaleInvoiceDetails = new List<SaleInvoiceDetailDTO> { new SaleInvoiceDetailDTO { Quantity = 3, TaxAmount = 30m, SourceVoucherDetailId = delivered.ID } } };
+
+            BusinessException refused = Assert.Throws<BusinessException>(() => service.Create(invoice));
+
+            Assert.Equal("UpdateBack_ExecuteExceed", refused.ErrorCode);
+            Assert.Equal(0m, (decimal)(delivered.InvoiceQuantity ?? 0m));
+            Assert.Null(service.FindByCode(invoice.Code));
+        }
+
+        [Fact]
+        public void TheMobileAppReadsASavedOrderWithItsLinesStockAndRefusesAnUnknownOne()
+        {
+            ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
+            SaleOrderDTO order = Order(new SaleOrderDetailDTO { Quantity = 5, TaxPrice = 10m, TaxAmount = 50m, Inventory = new Ufida.T.AA.DTO.InventoryDTO(), Unit = new Ufida.T.AA.DTO.UnitDTO() });
+            orders.Create(order);
+            var mobile = new MBSaleOrderBP();
+            SaleOrderDTO read;
+
+            mobile.GetDetailAvailable(order.ID, out read);
+            Assert.Equal(order.Code, read.Code);
+            Assert.Equal(Ufida.T.EAP.Domains.DTOStatus.Unchanged, read.SaleOrderDetails[0].Status);
+            Assert.Equal(0m, read.SaleOrderDetails[0].AvailableQuantity);
+
+            BusinessException refused = Assert.Throws<BusinessException>(() => mobile.GetDetailAvailable(-1, out read));
+            Assert.Equal("SA_MB00012", refused.ErrorCode);
+        }
+}
 }

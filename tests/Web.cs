@@ -109,5 +109,26 @@ namespace Tests
         {
             return Web.Ajax(Web.Request("/erp/ajaxpro/" + ajaxNamespace + ".ashx", cookies), method, arguments);
         }
+
+        /// <summary>Sends a file to an [AjaxMethod] as a browser's upload form does (multipart, its field named as given); the JSON that it answers.</summary>
+        public JObject Upload(string ajaxPath, string method, string field, string fileName, byte[] file)
+        {
+            HttpWebRequest request = Web.Request("/erp/ajaxpro/" + ajaxPath, cookies);
+            string boundary = Guid.NewGuid().ToString("N");
+            request.Method = "POST";
+            request.ContentType = "multipart/form-data; boundary=" + boundary;
+            request.Headers["X-AjaxPro-Method"] = method;
+            byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName
+                + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
+            byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
+            using (Stream stream = request.GetRequestStream())
+            {
+                stream.Write(head, 0, head.Length);
+                stream.Write(file, 0, file.Length);
+                stream.Write(tail, 0, tail.Length);
+            }
+            HttpStatusCode status;
+            return JObject.Parse(Web.Send(request, null, out status));
+        }
     }
 }

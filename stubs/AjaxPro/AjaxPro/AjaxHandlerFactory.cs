@@ -1,6 +1,7 @@
 // Stand-in for AjaxPro's handler: a POST to /ajaxpro/{AjaxNamespace}.ashx with the method's name in the
 // X-AjaxPro-Method header and its arguments as a JSON object runs that [AjaxMethod] on a new instance of the class
-// and answers {"value": result}; an exception answers {"error": {...}}.
+// and answers {"value": result}; an exception answers {"error": {...}}. A multipart form (a file's upload) gives the
+// arguments from its fields, and its files in HttpContext.Current.Request.Files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +35,7 @@ namespace AjaxPro
         }
 
         /// <summary>
-        /// The class whose [AjaxNamespace] (or full name) is the given name, or null; where several classes share the
+        /// The class whose [AjaxNamespace] or full name is the given name, or null; where several classes share the
         /// name, the one that holds an [AjaxMethod] of the given method name.
         /// </summary>
         public static Type FindClass(string clientNamespace, string methodName = null)
@@ -57,14 +58,18 @@ namespace AjaxPro
                     {
                         types = e.Types.Where(t => t != null).ToArray();
                     }
+                    // A class answers to its [AjaxNamespace] and, as in AjaxPro's own URLs, to its full name (which tells apart
+                    // two pages that share an [AjaxNamespace]).
                     foreach (Type t in types.Where(HasAjaxMethods))
                     {
-                        string name = GetClientNamespace(t);
-                        if (!found.ContainsKey(name))
+                        foreach (string name in new[] { GetClientNamespace(t), t.FullName }.Distinct())
                         {
-                            found[name] = new List<Type>();
+                            if (!found.ContainsKey(name))
+                            {
+                                found[name] = new List<Type>();
+                            }
+                            found[name].Add(t);
                         }
-                        found[name].Add(t);
                     }
                 }
                 classes = found;
@@ -143,9 +148,24 @@ namespace AjaxPro
                 string clientNamespace = Path.GetFileNameWithoutExtension(context.Request.Path);
                 string methodName = context.Request.Headers["X-AjaxPro-Method"];
                 string body;
-                using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding, false, 1024, true))
+                if ((context.Request.ContentType ?? string.Empty).StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
                 {
-                    body = reader.ReadToEnd();
+                    // A form that sends files (an import's upload): its fields are the arguments, and its files stay in
+                    // Request.Files, read now, while the request lasts, for the method (or the work it starts) to take.
+                    var fields = new JObject();
+                    foreach (string key in context.Request.Form.AllKeys.Where(k => k != null))
+                    {
+                        fields[key] = context.Request.Form[key];
+                    }
+                    HttpFileCollection files = context.Request.Files;
+                    body = fields.ToString();
+                }
+                else
+                {
+                    using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding, false, 1024, true))
+                    {
+                        body = reader.ReadToEnd();
+                    }
                 }
                 context.Response.ContentType = "application/json";
                 context.Response.Write(Invoke(clientNamespace, methodName, body));

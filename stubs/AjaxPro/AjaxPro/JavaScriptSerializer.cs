@@ -13,7 +13,7 @@ namespace AjaxPro
 
         public static string Serialize(object result)
         {
-            throw new System.NotImplementedException();
+            return JsonConvert.SerializeObject(result);
         }
 
         public static string SerializeCustomObject(object distributionInfo)

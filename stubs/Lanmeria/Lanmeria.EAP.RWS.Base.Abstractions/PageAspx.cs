@@ -31,13 +31,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             RwsHost.FillControlFields(this, typeof(PageAspx));
         }
 
-        private bool? postBack;
-
-        /// <summary>Whether the request posts the page back; an [AjaxMethod] that runs a postback's handler sets it.</summary>
+        /// <summary>Whether the request posts the page back; an [AjaxMethod] that runs a postback's handler sets it
+        /// (the platform's page holds it, so that a control's Page sets the same).</summary>
         public new bool IsPostBack
         {
-            get { return postBack ?? base.IsPostBack; }
-            set { postBack = value; }
+            get { return base.IsPostBack; }
+            set { base.IsPostBack = value; }
         }
 
         /// <summary>The theme whose style sheets the page's markup names.</summary>
@@ -71,6 +70,15 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         {
         }
 
+        private Lanmeria.EAP.TSystem.Web.UI.ControlCollection controls;
+
+        /// <summary>The page's controls as the platform's: those that it added, each a TSystem Control. (The host's form
+        /// and head, in which System.Web renders them, are System.Web's Controls.)</summary>
+        public new Lanmeria.EAP.TSystem.Web.UI.ControlCollection Controls
+        {
+            get { return controls ?? (controls = new Lanmeria.EAP.TSystem.Web.UI.ControlCollection(AddControls)); }
+        }
+
         /// <summary>Adds a control to those that the host renders.</summary>
         protected void AddControls(Control control)
         {
@@ -79,12 +87,18 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             {
                 control = handle.Target;
             }
+            Controls.Record(control);
             if (control is System.Web.UI.HtmlControls.HtmlForm)
             {
-                // A page's own form renders beside the host's: System.Web renders no form inside another.
-                if (!Controls.Contains(control))
+                // A page's own form renders beside the host's: System.Web renders no form inside another. Where it has
+                // the host form's ID, the host's takes another, so that the page's FindControl finds one of each ID.
+                if (control.ID == form.ID)
                 {
-                    Controls.Add(control);
+                    form.ID = "rwsForm";
+                }
+                if (!base.Controls.Contains(control))
+                {
+                    base.Controls.Add(control);
                 }
             }
             else if (control != null && !form.Controls.Contains(control))
@@ -96,6 +110,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         /// <summary>The pages' access to the global resources by class and key (the key itself where none holds it).</summary>
         public static class ResourceHelper
         {
+            /// <summary>The same, for a key that a refusal carries as its operating value.</summary>
+            public static string GetResourceValue(string classKey, object resourceKey)
+            {
+                return GetResourceValue(classKey, Convert.ToString(resourceKey));
+            }
+
             public static string GetResourceValue(string classKey, string resourceKey)
             {
                 object value = null;
@@ -123,8 +143,8 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             {
                 AppRelativeVirtualPath = Request.AppRelativeCurrentExecutionFilePath;
             }
-            Controls.Add(header);
-            Controls.Add(form);
+            base.Controls.Add(header);
+            base.Controls.Add(form);
             base.OnInit(e);
         }
 
@@ -316,8 +336,6 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             }
         }
 
-        public dynamic GetSystemOption { get; set; }
-
         public void InitToVoucherForDI20<T>(ref IList<T> toVoucherItemSource)
         {
             throw new NotImplementedException();
@@ -339,6 +357,5 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         {
             throw new NotImplementedException();
         }
-
     }
 }

@@ -9,7 +9,7 @@ namespace Lanmeria.EAP.RWS.Base.Results
         public string Id { get; set; }
         public List<dynamic> Columns { get; set; }
         public int PageIndex { get; set; }
-        public List<object> DataSource { get; set; }
+        public System.Collections.IEnumerable DataSource { get; set; }
 
         public void DataBind()
         {

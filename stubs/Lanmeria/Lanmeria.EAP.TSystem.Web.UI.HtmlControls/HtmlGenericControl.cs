@@ -18,5 +18,17 @@ namespace Lanmeria.EAP.TSystem.Web.UI.HtmlControls
         }
 
         public bool MustRenderHtml { get; set; }
+
+        /// <summary>The control's style, by System.Web's or the platform's names.</summary>
+        public new Lanmeria.EAP.TSystem.Web.UI.WebControls.CssStyleCollectionBridge Style
+        {
+            get { return new Lanmeria.EAP.TSystem.Web.UI.WebControls.CssStyleCollectionBridge(base.Style); }
+        }
+
+        /// <summary>The platform's page that holds the control, or null.</summary>
+        public new Lanmeria.EAP.TSystem.Web.UI.Page Page
+        {
+            get { return base.Page as Lanmeria.EAP.TSystem.Web.UI.Page; }
+        }
     }
 }

@@ -3,5 +3,10 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 {
     public class CheckBoxList : System.Web.UI.WebControls.CheckBoxList
     {
+        public new RepeatDirection RepeatDirection
+        {
+            get { return (RepeatDirection)base.RepeatDirection; }
+            set { base.RepeatDirection = (System.Web.UI.WebControls.RepeatDirection)value; }
+        }
     }
 }

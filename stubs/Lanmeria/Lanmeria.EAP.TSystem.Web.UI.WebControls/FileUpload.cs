@@ -36,6 +36,19 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             set { hasFile = value; }
         }
 
+        /// <summary>Saves the file that a page set from the request (else the posted one), making its folder where there is none
+        /// (a path may be written with the platform's backslashes).</summary>
+        public new void SaveAs(string filename)
+        {
+            if (postedFile == null)
+            {
+                base.SaveAs(filename);
+                return;
+            }
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filename.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
+            postedFile.SaveAs(filename);
+        }
+
         public void AddStyle(string p0)
         {
             throw new System.NotImplementedException();

@@ -12,6 +12,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
         {
         }
 
+        /// <summary>The control's style, by System.Web's or the platform's names.</summary>
+        public new CssStyleCollectionBridge Style
+        {
+            get { return new CssStyleCollectionBridge(base.Style); }
+        }
+
         public new BorderStyle BorderStyle
         {
             get { return (BorderStyle)base.BorderStyle; }

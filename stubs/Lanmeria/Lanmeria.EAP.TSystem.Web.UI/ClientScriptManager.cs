@@ -1,4 +1,4 @@
-// Stand-in for Lanmeria.EAP.TSystem.Web.UI.ClientScriptManager: the page's scripts, kept as a list (Scripts) that an [AjaxMethod]
+// Stand-in for Lanmeria.EAP.TSystem.Web.UI.ClientScriptManager: the page's scripts (startup scripts and blocks), kept as a list (Scripts) that an [AjaxMethod]
 // answers, and handed on to System.Web's manager of the page, which renders them, where there is one.
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI
 
         private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
 
-        /// <summary>The startup scripts registered, in order; each also found by the key it was registered under.</summary>
+        /// <summary>The scripts registered (startup scripts and blocks), in order; each also found by the key it was registered under.</summary>
         public ClientScriptList Scripts
         {
             get
@@ -71,8 +71,15 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             }
         }
 
+        /// <summary>Registers a script block; once a type and key. An [AjaxMethod] answers it among the Scripts too.</summary>
         public void RegisterClientScriptBlock(Type type, string key, string script, bool addScriptTags)
         {
+            string name = type.FullName + "|" + key;
+            if (!scripts.ContainsKey(name))
+            {
+                scripts[name] = script;
+                keys[name] = key;
+            }
             if (page != null)
             {
                 page.RegisterClientScriptBlock(type, key, script, addScriptTags);

@@ -18,6 +18,12 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             return control == null ? null : new Control { Target = control, ID = control.ID };
         }
 
+        /// <summary>A control as the platform's: itself where it is one, else a Control that stands for it.</summary>
+        public static Control Of(System.Web.UI.Control control)
+        {
+            return control as Control ?? For(control);
+        }
+
         public static implicit operator Control(System.Web.UI.WebControls.WebControl control)
         {
             return For(control);

@@ -16,6 +16,15 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             set { clientScript = value; }
         }
 
+        private bool? postBack;
+
+        /// <summary>Whether the request posts the page back; an [AjaxMethod] that runs a postback's handler sets it.</summary>
+        public new bool IsPostBack
+        {
+            get { return postBack ?? base.IsPostBack; }
+            set { postBack = value; }
+        }
+
         public new ClientIDMode ClientIDMode
         {
             get { return (ClientIDMode)base.ClientIDMode; }

@@ -19,5 +19,9 @@ namespace Ufida.T.AA.DR.Interface
         System.Collections.IList FindList(string p0, string p1);
 
         void ClearTokenWhenRestoreAccount(string dataSource);
+
+        bool CheckPwd(Ufida.T.AA.DR.DTO.MemberDTO memberDTO);
+
+        Ufida.T.AA.DR.DTO.MemberDTO ChangePwd(Ufida.T.AA.DR.DTO.MemberDTO memberDTO);
     }
 }

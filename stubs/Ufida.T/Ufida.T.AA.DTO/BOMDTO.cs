@@ -17,7 +17,7 @@ namespace Ufida.T.AA.DTO
         public dynamic TechRequirements { get; set; }
 
         public dynamic Idmanufactureplant { get; set; }
-        public object Code { get; set; }
+        public string Code { get; set; }
         public object Name { get; set; }
         public string Version { get; set; }
 

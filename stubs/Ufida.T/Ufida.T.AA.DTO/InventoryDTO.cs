@@ -63,6 +63,11 @@ namespace Ufida.T.AA.DTO
             throw new NotImplementedException();
         }
 
+        public void SetFieldValue(string p0, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
         public void SetDynamicFieldValue(string p0, string p1)
         {
             throw new NotImplementedException();

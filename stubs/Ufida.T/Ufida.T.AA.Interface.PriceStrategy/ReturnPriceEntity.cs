@@ -9,7 +9,7 @@ namespace Ufida.T.AA.Interface.PriceStrategy
         public dynamic PromotionKey { get; set; }
         public string PromotionSingleVoucherID { get; set; }
         public string Quantity { get; set; }
-        public decimal Price { get; set; }
+        public string Price { get; set; }
         public string Amount { get; set; }
         public string PriceStrategyTypeId { get; set; }
         public dynamic PromotionSingleGroupID { get; set; }

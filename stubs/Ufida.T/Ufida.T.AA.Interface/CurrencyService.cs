@@ -28,6 +28,11 @@ namespace Ufida.T.AA.Interface
             throw new System.NotImplementedException();
         }
 
+        public Ufida.T.AA.DTO.CurrencyDTO FindById(string idcurrency)
+        {
+            throw new System.NotImplementedException();
+        }
+
         public Ufida.T.AA.DTO.CurrencyDTO GetNative()
         {
             throw new System.NotImplementedException();

@@ -9,6 +9,8 @@ namespace Ufida.T.AA.Interface
 
         Ufida.T.AA.DTO.CurrencyDTO FindById(int idcurrency);
 
+        Ufida.T.AA.DTO.CurrencyDTO FindById(string idcurrency);
+
         Ufida.T.AA.DTO.CurrencyDTO GetNative();
     }
 }

@@ -272,14 +272,19 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             Reserved("CheckUnaudit", dto);
         }
 
+        /// <summary>A saved voucher that is no longer kept (deleted by another meanwhile) is refused; a new one has nothing to clash with.</summary>
         public void CheckConcurrency(T2 dto)
         {
-            throw new NotImplementedException();
+            object id = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, "ID");
+            if (!string.IsNullOrEmpty(Convert.ToString(id)) && new Ufida.T.EAP.Domains.NewDTOPersister().SearchByID(dto, id, new Ufida.T.EAP.Domains.OqlCommand()) == null)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("BAP_ConcurrencyException");
+            }
         }
 
+        /// <summary>Refuses lines beyond the quantity that process transfers handed over: no process transfers are kept here, so no line draws on one.</summary>
         public void CheckQuantityControlByTransfer(T2 dto)
         {
-            throw new NotImplementedException();
         }
 
         public IList<Ufida.T.EAP.Domains.DTO> CheckManufactureReportSourceQuantityControl(T2 dto)

@@ -14,5 +14,7 @@ namespace Ufida.T.BAP.Web.Base.ObjectInfo
         public System.Collections.Generic.List<ToolbarItemInfo> Items { get; set; }
 
         public string ShortKey { get; set; }
+
+        public int UID { get; set; }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.BAP.Web.ExceptionHandler.ExceptionHandlerEngine, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Web.ExceptionHandler.ExceptionHandlerEngine, which no part holds: shows a page's error as the
+// pages' exception handler does (an alert).
 using System;
 
 namespace Ufida.T.BAP.Web.ExceptionHandler
@@ -12,7 +13,7 @@ namespace Ufida.T.BAP.Web.ExceptionHandler
 
         public static void RenderPageMessage(System.Exception exc, global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx p1)
         {
-            throw new NotImplementedException();
+            Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(exc).Handle(p1);
         }
 
         public static void RenderPageMessage(System.Exception ex, Ufida.T.EAP.Aop.VoucherManualSendController p1)

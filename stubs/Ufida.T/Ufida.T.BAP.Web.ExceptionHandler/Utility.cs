@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.BAP.Web.ExceptionHandler.Utility, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Web.ExceptionHandler.Utility, which no part holds: written from its callers. Registers a page's
+// [AjaxMethod]s as AjaxPro's Utility_RWS does.
 using System;
 
 namespace Ufida.T.BAP.Web.ExceptionHandler
@@ -7,12 +8,12 @@ namespace Ufida.T.BAP.Web.ExceptionHandler
     {
         public static void RegisterTypeForAjax(Type p0)
         {
-            throw new NotImplementedException();
+            AjaxPro.Utility_RWS.RegisterTypeForAjax(p0);
         }
 
         public static void RegisterTypeForAjaxNonDefaultScript(Type p0)
         {
-            throw new NotImplementedException();
+            AjaxPro.Utility_RWS.RegisterTypeForAjaxNonDefaultScript(p0);
         }
     }
 }

@@ -5,9 +5,14 @@ namespace Ufida.T.BAP.Web.ImportExport
 {
     public class ImportExportFactory
     {
+        /// <summary>The engine that moves an archive's rows between its workbooks and DTOs (the other kinds aren't rebuilt).</summary>
         public static ImportAndExport GetImportExportService(Ufida.T.BAP.Web.ImportExport.VoucherType vType, string voucherName)
         {
-            throw new NotImplementedException();
+            if (vType != VoucherType.Archive)
+            {
+                throw new NotImplementedException();
+            }
+            return new ImportAndExport();
         }
 
         public static Ufida.T.AA.Interface.IDataTransfer GetImportExportService()

@@ -18,6 +18,9 @@ namespace Ufida.T.BAP.Web.ImportExport
         PraVoucher,
         OutSourceOrder,
         ManufactureOrder,
-        StockSalesReport
+        StockSalesReport,
+        Archive,
+        Emp,
+        VoucherType_Field
     }
 }

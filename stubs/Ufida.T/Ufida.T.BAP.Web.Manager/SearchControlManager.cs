@@ -52,14 +52,58 @@ namespace Ufida.T.BAP.Web.Manager
             throw new NotImplementedException();
         }
 
-        public void SetItemValue(string p0, string p1, string p2)
+        /// <summary>The filter of the field name (its controls), or null where the search has none of it.</summary>
+        private Ufida.T.EAP.Aop.FilterControl Filter(string name)
         {
-            throw new NotImplementedException();
+            var controls = simpleControl != null ? simpleControl.FilterControls : null;
+            dynamic filter;
+            return controls != null && controls.TryGetValue(name, out filter) ? (Ufida.T.EAP.Aop.FilterControl)filter : null;
         }
 
+        private System.Collections.Generic.IEnumerable<System.Web.UI.Control> ControlsOf(string name)
+        {
+            var filter = Filter(name);
+            if (filter == null)
+            {
+                throw new ArgumentException("The search " + searchName + " has no filter " + name + ".");
+            }
+            foreach (object control in new[] { filter.SearcherControl1, filter.SearcherControl2 })
+            {
+                if (control != null)
+                {
+                    yield return (System.Web.UI.Control)control;
+                }
+            }
+        }
+
+        /// <summary>Gives the filter's control(s) the text and value.</summary>
+        public void SetItemValue(string p0, string p1, string p2)
+        {
+            foreach (var control in ControlsOf(p0))
+            {
+                SetValue(control, p1, p2);
+            }
+        }
+
+        private static void SetValue(System.Web.UI.Control control, string text, string value)
+        {
+            var edit = control as Ufida.T.EAP.WebControls.EditControl;
+            if (edit != null)
+            {
+                edit.Text = text;
+                edit.Value = value;
+            }
+            else
+            {
+                ((System.Web.UI.WebControls.TextBox)control).Text = value;
+            }
+        }
+
+        /// <summary>The value of the filter's (first) control, as T.</summary>
         public T GetFilterItemValue<T>(string p0)
         {
-            throw new NotImplementedException();
+            string value = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(System.Linq.Enumerable.First(ControlsOf(p0)));
+            return string.IsNullOrEmpty(value) ? default(T) : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string GetSeachSql(string p0, object passport)
@@ -67,24 +111,55 @@ namespace Ufida.T.BAP.Web.Manager
             throw new NotImplementedException();
         }
 
+        /// <summary>The filter's (first) control.</summary>
         public T FindFilterControlByName<T>(string p0)
         {
-            throw new NotImplementedException();
+            return (T)(object)System.Linq.Enumerable.First(ControlsOf(p0));
         }
 
+        /// <summary>The two controls of a range filter: its begin and its end.</summary>
         public Ufida.T.EAP.WebControls.RefComboBox[] FindBetweenControl<T>(string p0)
         {
-            throw new NotImplementedException();
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<Ufida.T.EAP.WebControls.RefComboBox>(ControlsOf(p0)));
         }
 
+        /// <summary>Gives the range's begin and end each its value: an item (selected) or a list of items (offered).</summary>
         public void SetBetweenControlValue(string p0, object[] objsResult)
         {
-            throw new NotImplementedException();
+            var controls = FindBetweenControl<Ufida.T.EAP.WebControls.RefComboBox>(p0);
+            for (int i = 0; i < controls.Length && i < objsResult.Length; i++)
+            {
+                var item = objsResult[i] as Ufida.T.EAP.Domains.EnumItem;
+                var items = objsResult[i] as System.Collections.Generic.IEnumerable<Ufida.T.EAP.Domains.EnumItem>;
+                if (item != null)
+                {
+                    SetValue(controls[i], item.Name, item.Id);
+                }
+                else if (items != null)
+                {
+                    controls[i].EnumItems = System.Linq.Enumerable.ToList(items);
+                }
+            }
         }
 
+        /// <summary>Hides the filter's controls, or makes them read-only.</summary>
         public void SetControlState(string p0, object hide)
         {
-            throw new NotImplementedException();
+            foreach (var control in ControlsOf(p0))
+            {
+                if (Equals(hide, ControlState.Hide))
+                {
+                    control.Visible = false;
+                }
+                else if (control is Ufida.T.EAP.WebControls.RefComboBox)
+                {
+                    ((Ufida.T.EAP.WebControls.RefComboBox)control).ReadOnly = true;
+                }
+                else
+                {
+                    ((System.Web.UI.WebControls.TextBox)control).ReadOnly = true;
+                }
+            }
         }
 
         public SearchControlManager(Ufida.T.EAP.Aop.SearchPlanControl ctr, Ufida.T.EAP.QueryExt.DTO.SearchStyle simple)

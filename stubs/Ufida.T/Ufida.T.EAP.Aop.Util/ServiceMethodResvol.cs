@@ -7,7 +7,7 @@ namespace Ufida.T.EAP.Aop.Util
     {
         public static void UserCtrlCommitTrans()
         {
-            throw new NotImplementedException();
+            // The vouchers are kept in memory and saved as each call makes them: there is no open transaction to commit.
         }
 
         public static void UserCtrlRollBackTrans()

@@ -9,10 +9,30 @@ namespace Ufida.T.EAP.Aop
         public bool ShowSysField { get; set; }
         public string DropDownWhere { get; set; }
 
+        private readonly System.Collections.Generic.Dictionary<string, object> fieldValues = new System.Collections.Generic.Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Sets a setting of the label control: its property of the name, else a setting kept by name.</summary>
         public void SetFieldValue(string p0, bool p1)
         {
-            throw new NotImplementedException();
+            var property = GetType().GetProperty(p0);
+            if (property != null && property.PropertyType == typeof(bool))
+            {
+                property.SetValue(this, p1, null);
+            }
+            else
+            {
+                fieldValues[p0] = p1;
+            }
         }
+
+        /// <summary>The enumeration whose items a combo box offers.</summary>
+        public string EnumName { get; set; }
+
+        /// <summary>The archive (DTO) that a reference combo box refers to.</summary>
+        public string RefObject { get; set; }
+
+        /// <summary>The group of a radio button.</summary>
+        public string GroupName { get; set; }
 
         public object ID { get; set; }
         public int CtlIndex { get; set; }
@@ -44,9 +64,10 @@ namespace Ufida.T.EAP.Aop
             throw new NotImplementedException();
         }
 
-        public object GetDynamicFieldValue(string p0)
+        public new object GetDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            object value;
+            return fieldValues.TryGetValue(p0, out value) ? value : null;
         }
 
         public void SetDynamicFieldValue(string p0, string downloadMode)

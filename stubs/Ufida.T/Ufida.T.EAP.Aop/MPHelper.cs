@@ -5,9 +5,10 @@ namespace Ufida.T.EAP.Aop
 {
     public class MPHelper
     {
+        /// <summary>Keeps a value for the session under the key (the page that a dialog returns to reads it).</summary>
         public static void SetCacheValue(string p0, string searchPlanSQLWhere)
         {
-            throw new NotImplementedException();
+            Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session[p0] = searchPlanSQLWhere;
         }
 
         public static global::Lanmeria.EAP.RWS.Base.Contexts.MrpPraWizardContex<Ufida.T.MP.DTO.PraVoucherDTO> GetCacheValue(string p0)

@@ -39,9 +39,11 @@ namespace Ufida.T.EAP.Aop
             return Guid.TryParse(infoId, out guid);
         }
 
+        /// <summary>The colour value that the spreadsheet control takes for red, green and blue (each 0-255): red + green * 256
+        /// + blue * 65536.</summary>
         public static object GetRgb(string red, string green, string blue)
         {
-            throw new NotImplementedException();
+            return Convert.ToInt32(red) + Convert.ToInt32(green) * 256 + Convert.ToInt32(blue) * 65536;
         }
 
         public static AccountType GetAccountType()

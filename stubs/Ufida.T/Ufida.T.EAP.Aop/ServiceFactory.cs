@@ -122,7 +122,8 @@ namespace Ufida.T.EAP.Aop
 
             public bool CanCastTo(Type fromType, object o)
             {
-                return fromType.IsInterface;
+                // Not the binder's own interface: a dynamic argument would have it bind through the proxy forever.
+                return fromType.IsInterface && fromType != typeof(System.Dynamic.IDynamicMetaObjectProvider);
             }
 
             public override IMessage Invoke(IMessage msg)

@@ -16,6 +16,6 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
 
         int GetConRateDecimalDigits(string p0);
 
-        Ufida.T.SM.PeriodSetting.DTO.PeriodDTO getChildDto(object p0);
+        Ufida.T.SM.CarryForward.DTO.PeriodDTO getChildDto(Ufida.T.SM.PeriodSetting.DTO.PeriodDTO period);
     }
 }

@@ -41,9 +41,22 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             throw new NotImplementedException();
         }
 
-        public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO getChildDto(object p0)
+        /// <summary>The carry-forward's period of the same values as the period.</summary>
+        public Ufida.T.SM.CarryForward.DTO.PeriodDTO getChildDto(Ufida.T.SM.PeriodSetting.DTO.PeriodDTO period)
         {
-            throw new NotImplementedException();
+            if (period == null)
+            {
+                return null;
+            }
+            var child = new Ufida.T.SM.CarryForward.DTO.PeriodDTO();
+            foreach (var property in typeof(Ufida.T.SM.PeriodSetting.DTO.PeriodDTO).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(child, property.GetValue(period, null), null);
+                }
+            }
+            return child;
         }
     }
 }

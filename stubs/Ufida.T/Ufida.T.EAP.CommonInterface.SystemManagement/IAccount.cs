@@ -40,7 +40,7 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
 
         dynamic GetAttachInfo();
 
-        dynamic GetExistAccount();
+        Ufida.T.EAP.Data.UFTable GetExistAccount();
 
         string GetRemoteDBDataPath(string serverName);
 
@@ -64,9 +64,9 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
 
         string GetDBServerVersion();
 
-        dynamic GetVersionAllAccount(string strVersionNo, string strDBServerVersion, string versionID);
+        Ufida.T.EAP.Data.UFTable GetVersionAllAccount(string strVersionNo, string strDBServerVersion, string versionID);
 
-        dynamic GetAccountByDSName(string dsName);
+        AccountStruct GetAccountByDSName(string dsName);
 
         bool CheckIfExistAccount(string accountNum, string strVersion);
 

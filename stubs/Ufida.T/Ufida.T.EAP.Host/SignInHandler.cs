@@ -1,5 +1,6 @@
 // Stand-in for the platform's sign-in service, which is not rebuilt: /signin.ashx?user=NAME[&account=NUM] signs the browser
-// session in as the user that it names (the user service's user of that name where there is one), without a password;
+// session in as the user that it names (the user service's user of that name where there is one; "admin", the system's
+// administrator), without a password;
 // [&skin=THEME] sets the session's theme; /signin.ashx?out=1 signs it out.
 using System;
 using System.Web;
@@ -36,6 +37,8 @@ namespace Ufida.T.EAP.Host
                 SessionID = context.Session.SessionID,
                 AccountNum = context.Request.QueryString["account"] ?? "001",
                 IsLogin = true,
+                // The system's administrator is the user named admin, a name that no user of an account set may take.
+                IsAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase),
                 LoginDate = DateTime.Now
             });
             // The session's theme, which the pages read as the sign-in left it ("Ufida", the pages' own default).

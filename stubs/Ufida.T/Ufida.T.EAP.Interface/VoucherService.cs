@@ -24,9 +24,10 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher's layout, as VoucherHelper reads it (null where none is shipped).</summary>
         public Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string vname)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(vname);
         }
 
         public dynamic GetLabelControlInfo(string p0, string p1)

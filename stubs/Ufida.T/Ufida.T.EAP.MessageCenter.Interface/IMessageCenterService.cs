@@ -5,7 +5,7 @@ namespace Ufida.T.EAP.MessageCenter.Interface
 {
     public interface IMessageCenterService
     {
-        void SendMessage(Ufida.T.EAP.DataStruct.Context.UFMessage msg);
+        void SendMessage(UFMessage msg);
 
         bool CheckSettings(Ufida.T.EAP.Aop.MessageType email);
 
@@ -23,7 +23,7 @@ namespace Ufida.T.EAP.MessageCenter.Interface
 
         string GetEffectiveBusinessSMSCount(Ufida.T.EAP.Aop.SMSettings set);
 
-        string TestSendSms(Ufida.T.EAP.Aop.SMSettings set, Ufida.T.EAP.DataStruct.Context.UFMessage message);
+        string TestSendSms(Ufida.T.EAP.Aop.SMSettings set, UFMessage message);
 
         string GetSmsHistoryUrl(string channelName, int accType);
 
@@ -38,5 +38,7 @@ namespace Ufida.T.EAP.MessageCenter.Interface
         void UpdateMessageTemplate(Ufida.T.EAP.Aop.MessageTemplate messageTemplate);
 
         void AddMessageTemplate(Ufida.T.EAP.Aop.MessageTemplate messageTemplate);
+
+        UFMessage FindById(string msgId);
     }
 }

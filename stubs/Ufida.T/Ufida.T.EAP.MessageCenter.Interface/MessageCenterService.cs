@@ -48,6 +48,10 @@ namespace Ufida.T.EAP.MessageCenter.Interface
         {
             lock (messages)
             {
+                if (string.IsNullOrEmpty(msg.ID))
+                {
+                    msg.ID = Guid.NewGuid().ToString();
+                }
                 messages.Add(msg);
             }
         }
@@ -74,5 +78,14 @@ namespace Ufida.T.EAP.MessageCenter.Interface
         public MessageTemplate GetMessageTemplate(string itemId) { throw new NotImplementedException(); }
         public void UpdateMessageTemplate(MessageTemplate messageTemplate) { throw new NotImplementedException(); }
         public void AddMessageTemplate(MessageTemplate messageTemplate) { throw new NotImplementedException(); }
+
+        /// <summary>The sent message of the id; null where none has it.</summary>
+        public UFMessage FindById(string msgId)
+        {
+            lock (messages)
+            {
+                return messages.Find(m => m.ID == msgId);
+            }
+        }
     }
 }

@@ -66,10 +66,55 @@ namespace Ufida.T.EAP.Mutex.Interface
         }
 
         public List<string> GetFunctionCodes(string menuCode) { throw new NotImplementedException(); }
-        public void RegisterFunctionByTask(string p0, string p1, string title) { throw new NotImplementedException(); }
-        public void ClearMutex(string title, string p1) { throw new NotImplementedException(); }
+        /// <summary>The functions that each task registered (RegisterFunctionByTask), so that ClearMutex can release them.</summary>
+        private static readonly Dictionary<string, HashSet<string>> taskFunctions = new Dictionary<string, HashSet<string>>();
+
+        /// <summary>Registers the function (as RegisterFunction does) on behalf of a task, which ClearMutex releases.</summary>
+        public void RegisterFunctionByTask(string p0, string p1, string title)
+        {
+            RegisterFunction(p0, string.Empty, p1);
+            lock (holders)
+            {
+                HashSet<string> functions;
+                if (!taskFunctions.TryGetValue(title ?? string.Empty, out functions))
+                {
+                    taskFunctions[title ?? string.Empty] = functions = new HashSet<string>();
+                }
+                functions.Add(p1);
+            }
+        }
+
+        /// <summary>Releases the function that the task registered.</summary>
+        public void ClearMutex(string title, string p1)
+        {
+            LogoutFunction(string.Empty, string.Empty, p1);
+            lock (holders)
+            {
+                HashSet<string> functions;
+                if (taskFunctions.TryGetValue(title ?? string.Empty, out functions))
+                {
+                    functions.Remove(p1);
+                }
+            }
+        }
         public dynamic GetMyTasks() { throw new NotImplementedException(); }
-        public void ClearMutex(string taskID) { throw new NotImplementedException(); }
+        /// <summary>Releases every function that the task registered.</summary>
+        public void ClearMutex(string taskID)
+        {
+            HashSet<string> functions;
+            lock (holders)
+            {
+                if (!taskFunctions.TryGetValue(taskID ?? string.Empty, out functions))
+                {
+                    return;
+                }
+                taskFunctions.Remove(taskID ?? string.Empty);
+            }
+            foreach (string function in functions)
+            {
+                LogoutFunction(string.Empty, string.Empty, function);
+            }
+        }
         public void ClearApplyAsRefresh(string sessionID) { throw new NotImplementedException(); }
         public void ClearApplyAsUser() { throw new NotImplementedException(); }
         public void CheckUserFunction(string accNum) { throw new NotImplementedException(); }

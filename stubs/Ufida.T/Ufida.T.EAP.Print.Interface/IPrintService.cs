@@ -83,7 +83,7 @@ namespace Ufida.T.EAP.Print.Interface
 
         string ReadPurePrintBussetting(string userid, string templateid, string empty);
 
-        List<dynamic> GetSelectPintOption(string voucherName, string printClass);
+        List<Ufida.T.EAP.Print.DTO.PrintSelectOptionDTO> GetSelectPintOption(string voucherName, string printClass);
 
         string GetDefaultTemplateId(string userID, string vouchername, string printclass, string p3);
 

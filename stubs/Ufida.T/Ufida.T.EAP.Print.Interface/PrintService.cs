@@ -11,6 +11,9 @@ namespace Ufida.T.EAP.Print.Interface
     {
         private readonly Dictionary<string, List<PrintTemplateDTO>> templates = new Dictionary<string, List<PrintTemplateDTO>>();
 
+        /// <summary>Each user's print options, by user and template.</summary>
+        private readonly Dictionary<string, List<KeyValuePair<string, string>>> busSettings = new Dictionary<string, List<KeyValuePair<string, string>>>();
+
         private List<PrintTemplateDTO> Templates(string voucherName)
         {
             lock (templates)
@@ -210,22 +213,54 @@ namespace Ufida.T.EAP.Print.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The print options that the voucher's print class offers (id, name, title, controlType, val, defval): the
+        /// print designer's option definitions aren't here, so a voucher offers none.</summary>
         public DataTable GetVoucherAllPrintBusOpt(string voucherName, string printClass)
         {
-            throw new NotImplementedException();
+            var table = new DataTable("PrintBusOpt");
+            foreach (string column in new[] { "id", "name", "title", "controlType", "val", "defval" })
+            {
+                table.Columns.Add(column, typeof(string));
+            }
+            return table;
         }
 
+        /// <summary>Keeps a user's print options for a template, given as "name=value&amp;name=value"; they replace the ones kept.</summary>
         public void SaveAndSetPurePrintBussetting(string userID, string templateid, string empty, string busOptString)
         {
-            throw new NotImplementedException();
+            var options = new List<KeyValuePair<string, string>>();
+            foreach (string pair in (busOptString ?? string.Empty).Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = pair.IndexOf('=');
+                options.Add(equals < 0 ? new KeyValuePair<string, string>(pair, string.Empty) : new KeyValuePair<string, string>(pair.Substring(0, equals), pair.Substring(equals + 1)));
+            }
+            lock (busSettings)
+            {
+                busSettings[userID + "\n" + templateid] = options;
+            }
         }
 
+        /// <summary>A user's print options for a template as XML, one element each holding its name and then its value; empty where
+        /// none are kept.</summary>
         public string ReadPurePrintBussetting(string userid, string templateid, string empty)
         {
-            throw new NotImplementedException();
+            List<KeyValuePair<string, string>> options;
+            lock (busSettings)
+            {
+                if (!busSettings.TryGetValue(userid + "\n" + templateid, out options))
+                {
+                    return string.Empty;
+                }
+            }
+            var root = new System.Xml.Linq.XElement("PrintBusSetting");
+            foreach (var option in options)
+            {
+                root.Add(new System.Xml.Linq.XElement("Option", new System.Xml.Linq.XElement("Name", option.Key), new System.Xml.Linq.XElement("Value", option.Value)));
+            }
+            return root.ToString(System.Xml.Linq.SaveOptions.DisableFormatting);
         }
 
-        public List<dynamic> GetSelectPintOption(string voucherName, string printClass)
+        public List<Ufida.T.EAP.Print.DTO.PrintSelectOptionDTO> GetSelectPintOption(string voucherName, string printClass)
         {
             throw new NotImplementedException();
         }

@@ -77,5 +77,10 @@ namespace Ufida.T.EAP.Privilege.Interface
         public void ClearAuthCache(string p0)
         {
         }
+
+        public bool IsHasAnyOneAuth(string userID, string p1, int[] p2)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -20,5 +20,7 @@ namespace Ufida.T.EAP.Privilege.Interface
         bool IsHasAnyFunctionAuth(string p0);
 
         void ClearAuthCache(string p0);
+
+        bool IsHasAnyOneAuth(string userID, string p1, int[] p2);
     }
 }

@@ -5,6 +5,11 @@ namespace Ufida.T.EAP.QueryExt.DTO
 {
     public class Report_ClientExtendDTO
     {
-        public static dynamic ReportExtendType { get; set; }
+        /// <summary>Which view of a report a client extension script is for.</summary>
+        public enum ReportExtendType
+        {
+            ReportView,
+            ReportModifyView
+        }
     }
 }

@@ -5,7 +5,11 @@ namespace Ufida.T.EAP.SearchControl
 {
     public class SimpleSearchControl : global::Lanmeria.EAP.TSystem.Web.UI.Control
     {
-        public string ID { get; set; }
+        public new string ID
+        {
+            get { return base.ID; }
+            set { base.ID = value; }
+        }
         public dynamic LayoutStyle { get; set; }
         public bool IsAutoValidation { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HorizontalAlign Align { get; set; }
@@ -29,10 +33,124 @@ namespace Ufida.T.EAP.SearchControl
         }
 
         public event EventHandler AfterBindSearchPlan;
-        public System.Collections.Generic.Dictionary<string, dynamic> FilterControls { get; set; }
+        private System.Collections.Generic.Dictionary<string, dynamic> filterControls;
+
+        /// <summary>The search's filter items by field name, each a FilterControl holding its control (two for a range),
+        /// built from the search's definition (Appserver/config/Search/{SearchName}.xml); null where the search has none.</summary>
+        public System.Collections.Generic.Dictionary<string, dynamic> FilterControls
+        {
+            get
+            {
+                if (filterControls == null && !string.IsNullOrEmpty(SearchName))
+                {
+                    filterControls = BuildFilterControls();
+                }
+                return filterControls;
+            }
+            set { filterControls = value; }
+        }
+
+        private System.Collections.Generic.Dictionary<string, dynamic> BuildFilterControls()
+        {
+            string path = System.Text.RegularExpressions.Regex.IsMatch(SearchName, "^[A-Za-z0-9_]+$")
+                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Search", SearchName + ".xml")
+                : null;
+            if (path == null || !System.IO.File.Exists(path))
+            {
+                return null;
+            }
+            var controls = new System.Collections.Generic.Dictionary<string, dynamic>();
+            foreach (var item in System.Xml.Linq.XDocument.Load(path).Root.Elements("Item"))
+            {
+                string field = (string)item.Attribute("FieldName");
+                bool between = (bool?)item.Attribute("Between") ?? false;
+                var filter = new Ufida.T.EAP.Aop.FilterControl();
+                filter.SearcherControl1 = NewFilterControl(item, field, between ? "_Begin" : "");
+                filter.SearcherControl2 = between ? NewFilterControl(item, field, "_End") : null;
+                controls[field] = filter;
+            }
+            return controls;
+        }
+
+        /// <summary>The control of an item: a combo box (of its enumeration or reference) or a number box.</summary>
+        private System.Web.UI.Control NewFilterControl(System.Xml.Linq.XElement item, string field, string suffix)
+        {
+            System.Web.UI.Control control;
+            if ((string)item.Attribute("ControlType") == "NumTextBox")
+            {
+                control = new Ufida.T.EAP.WebControls.NumTextBox();
+            }
+            else
+            {
+                control = new Ufida.T.EAP.WebControls.RefComboBox
+                {
+                    EnumName = (string)item.Attribute("EnumName"),
+                    RefObject = (string)item.Attribute("RefObject"),
+                    EnumItems = new System.Collections.Generic.List<Ufida.T.EAP.Domains.EnumItem>()
+                };
+            }
+            control.ID = field.Replace(".", "_") + suffix;
+            Controls.Add(control);
+            return control;
+        }
+
+        /// <summary>The value that a filter's control holds: a combo box's value, a number box's text.</summary>
+        public static string ValueOf(object control)
+        {
+            var combo = control as Ufida.T.EAP.WebControls.EditControl;
+            var text = control as System.Web.UI.WebControls.TextBox;
+            return combo != null ? combo.Value : text != null ? text.Text : null;
+        }
+
+        /// <summary>The condition of the filters that hold a value ("field = 'v'", a range as "field between 'a' and 'b'"),
+        /// joined with and; 1=1 where none holds one.</summary>
+        private string BuildSQLWhere()
+        {
+            var conditions = new System.Collections.Generic.List<string>();
+            foreach (var pair in FilterControls ?? new System.Collections.Generic.Dictionary<string, dynamic>())
+            {
+                var filter = (Ufida.T.EAP.Aop.FilterControl)pair.Value;
+                string first = ValueOf(filter.SearcherControl1);
+                string second = filter.SearcherControl2 == null ? null : ValueOf(filter.SearcherControl2);
+                if (filter.SearcherControl2 != null && !string.IsNullOrEmpty(first) && !string.IsNullOrEmpty(second))
+                {
+                    conditions.Add(pair.Key + " between " + Quote(first) + " and " + Quote(second));
+                }
+                else if (filter.SearcherControl2 == null && !string.IsNullOrEmpty(first))
+                {
+                    conditions.Add(pair.Key + " = " + Quote(first));
+                }
+            }
+            return conditions.Count == 0 ? "1=1" : string.Join(" and ", conditions);
+        }
+
+        private static string Quote(string value)
+        {
+            return "'" + value.Replace("'", "''") + "'";
+        }
+
+        /// <summary>Renders the filters' controls in a div of the control's ID, where its search has a definition.</summary>
+        protected override void Render(System.Web.UI.HtmlTextWriter writer)
+        {
+            if (filterControls == null)
+            {
+                return;
+            }
+            writer.AddAttribute(System.Web.UI.HtmlTextWriterAttribute.Id, ID ?? base.ID);
+            writer.RenderBeginTag(System.Web.UI.HtmlTextWriterTag.Div);
+            RenderChildren(writer);
+            writer.RenderEndTag();
+        }
         public bool Enabled { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit TitleWidth { get; set; }
-        public string SearchPlanSQLWhere { get; set; }
+        private string searchPlanSQLWhere;
+
+        /// <summary>The condition that the filters' values make, unless one was set.</summary>
+        public string SearchPlanSQLWhere
+        {
+            get { return searchPlanSQLWhere ?? BuildSQLWhere(); }
+            set { searchPlanSQLWhere = value; }
+        }
 
         public void ClearFilterControlValue()
         {

@@ -10,9 +10,10 @@ namespace Ufida.T.EAP.SystemObject
 
         public string OnValueChange { get; set; }
 
+        /// <summary>The head's label control of the name, or null.</summary>
         public Ufida.T.EAP.Aop.LabelControlInfo FindLabelControl(string p0)
         {
-            throw new NotImplementedException();
+            return (LabelControls ?? new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>()).Find(c => string.Equals(c.Name, p0, StringComparison.OrdinalIgnoreCase));
         }
 
         public string Title { get; set; }

@@ -69,7 +69,6 @@ namespace Ufida.T.EAP.UIP.Base
             }
         }
 
-        public dynamic VoucherType { get; set; }
         public dynamic ArticleType { get; set; }
 
 
@@ -122,6 +121,5 @@ namespace Ufida.T.EAP.UIP.Base
         public void SetCache(string p0, string p1, object p2)
         {
             throw new System.NotImplementedException();
-        }
-    }
+        }    }
 }

@@ -12,6 +12,7 @@ namespace Ufida.T.EAP.VCache
         GlobalLong,
         Default,
         WebSession,
-        L1
+        L1,
+        L2CacheAndL1Cache
     }
 }

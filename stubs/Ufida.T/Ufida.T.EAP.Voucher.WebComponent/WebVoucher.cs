@@ -1,12 +1,51 @@
-// Stand-in for Ufida.T.EAP.Voucher.WebComponent.WebVoucher, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Voucher.WebComponent.WebVoucher, which no part holds: written from its callers. The voucher
+// control: a div that holds the head's controls that a layout (VoucherHelper.LoadVoucher) gives it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.EAP.Voucher.WebComponent
 {
-    public class WebVoucher
+    public class WebVoucher : System.Web.UI.WebControls.WebControl
     {
-        public string ID { get; set; }
+        public WebVoucher() : base(System.Web.UI.HtmlTextWriterTag.Div)
+        {
+        }
+
+        public new string ID
+        {
+            get { return base.ID; }
+            set { base.ID = value; }
+        }
+
+        private readonly Dictionary<string, System.Web.UI.Control> labelControls = new Dictionary<string, System.Web.UI.Control>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Builds the head's controls of the layout, one per label control: a combo box (of its enumeration's items,
+        /// or of a reference), a radio button (of its group), else an edit box.</summary>
+        public void Build(Ufida.T.EAP.SystemObject.VoucherInfo voucher)
+        {
+            foreach (var info in voucher.LabelControls ?? new List<Ufida.T.EAP.Aop.LabelControlInfo>())
+            {
+                System.Web.UI.Control control;
+                if (info.ControlType == "RadioButton")
+                {
+                    control = new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.RadioButton { GroupName = info.GroupName, Text = info.Title };
+                }
+                else if (info.ControlType == "RefComboBox")
+                {
+                    var items = string.IsNullOrEmpty(info.EnumName) ? new Ufida.T.EAP.Domains.EnumItem[0]
+                        : Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().getEnumValues(info.EnumName);
+                    control = new Ufida.T.EAP.WebControls.RefComboBox { EnumName = info.EnumName, RefObject = info.RefObject, EnumItems = items.ToList() };
+                }
+                else
+                {
+                    control = new Ufida.T.EAP.WebControls.EditControl();
+                }
+                control.ID = info.Name;
+                labelControls[info.Name] = control;
+                Controls.Add(control);
+            }
+        }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Width { get; set; }
         public bool AutoSetFocus { get; set; }
@@ -36,19 +75,21 @@ namespace Ufida.T.EAP.Voucher.WebComponent
         public string AfterLoadVoucherClientEvent { get; set; }
         public string OnValueChange { get; set; }
 
+        /// <summary>The head's control of the field name, or null.</summary>
         public dynamic getLabelControlByID(string p0)
         {
-            throw new NotImplementedException();
+            System.Web.UI.Control control;
+            return labelControls.TryGetValue(p0, out control) ? control : null;
         }
 
-        public object FindControl(string p0)
+        public new object FindControl(string p0)
         {
-            throw new NotImplementedException();
+            return getLabelControlByID(p0);
         }
 
         public dynamic getLabelControl(string p0)
         {
-            throw new NotImplementedException();
+            return getLabelControlByID(p0);
         }
 
         public string OnBodyValueChange { get; set; }

@@ -95,5 +95,30 @@ namespace Ufida.T.EAP.VoucherExt.Interface
         {
             throw new NotImplementedException();
         }
+
+        public bool IsAllowLocalUploadAttFromOption()
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.Generic.IList<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> GetDetailAttList(string detailId, int pageIndex, int pageSize, out int totalCount, out int totalPageCount)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.Generic.IList<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> GetAttachmentList(string conditionstr, int pageIndex, int pageSize, out int totalCount, out int totalPageCount)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Copy(string detailId, string newCellId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void NewAddAtt(Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo attachment, string p1)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

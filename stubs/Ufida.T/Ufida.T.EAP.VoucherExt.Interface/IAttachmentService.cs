@@ -40,5 +40,15 @@ namespace Ufida.T.EAP.VoucherExt.Interface
         void UploadAttachment(Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo att);
 
         void WriteFileContent(object streamID, byte[] buffer, int p2, int size);
+
+        bool IsAllowLocalUploadAttFromOption();
+
+        System.Collections.Generic.IList<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> GetDetailAttList(string detailId, int pageIndex, int pageSize, out int totalCount, out int totalPageCount);
+
+        System.Collections.Generic.IList<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> GetAttachmentList(string conditionstr, int pageIndex, int pageSize, out int totalCount, out int totalPageCount);
+
+        void Copy(string detailId, string newCellId);
+
+        void NewAddAtt(Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo attachment, string p1);
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.WebController.VoucherHelper, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.WebController.VoucherHelper, which no part holds: written from its callers. It loads a
+// voucher's layout (its head's label controls) from Appserver/config/Voucher/{name}.xml into the page's WebVoucher.
 using System;
 
 namespace Ufida.T.EAP.WebController
@@ -9,10 +10,14 @@ namespace Ufida.T.EAP.WebController
         {
         }
 
+        /// <summary>The helper of the page's voucher control, for vouchers of the DTO type.</summary>
         public VoucherHelper(object webVoucher1, object p1)
         {
-            throw new NotImplementedException();
+            WebVoucher = webVoucher1;
+            DtoType = p1 as Type;
         }
+
+        public Type DtoType { get; private set; }
 
         public Ufida.T.EAP.SystemObject.VoucherInfo Voucher { get; set; }
         public dynamic WebVoucher { get; set; }
@@ -28,9 +33,10 @@ namespace Ufida.T.EAP.WebController
             throw new NotImplementedException();
         }
 
+        /// <summary>Loads the layout of the name and builds its controls in the voucher control.</summary>
         public void LoadVoucher(string vname)
         {
-            throw new NotImplementedException();
+            LoadVoucher(getVoucherInfo(vname));
         }
 
         public void LoadVoucher()
@@ -63,16 +69,47 @@ namespace Ufida.T.EAP.WebController
             throw new NotImplementedException();
         }
 
+        /// <summary>The layout of the name: its label controls, read from its file; an error where it has none.</summary>
         public static Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string voucherName)
         {
-            throw new NotImplementedException();
+            string path = voucherName != null && System.Text.RegularExpressions.Regex.IsMatch(voucherName, "^[A-Za-z0-9_]+$")
+                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Voucher", voucherName + ".xml")
+                : null;
+            if (path == null || !System.IO.File.Exists(path))
+            {
+                throw new InvalidOperationException("No voucher layout " + voucherName + ".");
+            }
+            var root = System.Xml.Linq.XDocument.Load(path).Root;
+            var voucher = new Ufida.T.EAP.SystemObject.VoucherInfo
+            {
+                Name = (string)root.Attribute("Name"),
+                DtoName = (string)root.Attribute("DtoName"),
+                LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>()
+            };
+            foreach (var element in root.Elements("LabelControl"))
+            {
+                voucher.LabelControls.Add(new Ufida.T.EAP.Aop.LabelControlInfo
+                {
+                    Name = (string)element.Attribute("Name"),
+                    FieldName = (string)element.Attribute("Name"),
+                    ControlType = (string)element.Attribute("ControlType"),
+                    Title = (string)element.Attribute("Title"),
+                    EnumName = (string)element.Attribute("EnumName"),
+                    RefObject = (string)element.Attribute("RefObject"),
+                    GroupName = (string)element.Attribute("GroupName"),
+                    Visible = true
+                });
+            }
+            return voucher;
         }
 
         public dynamic EditState { get; set; }
 
+        /// <summary>Builds the layout's controls in the voucher control.</summary>
         public void LoadVoucher(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo)
         {
-            throw new NotImplementedException();
+            Voucher = voucherInfo;
+            ((Ufida.T.EAP.Voucher.WebComponent.WebVoucher)WebVoucher).Build(voucherInfo);
         }
     }
 }

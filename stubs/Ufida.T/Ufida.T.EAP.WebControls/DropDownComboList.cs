@@ -18,5 +18,11 @@ namespace Ufida.T.EAP.WebControls
         public string RefControlID { get; set; }
 
         public int DropDownWidth { get; set; }
+
+        /// <summary>Adds CSS declarations ("name: value; ...") to the panel's style.</summary>
+        public void AddStyle(string style)
+        {
+            Style.Value = string.IsNullOrEmpty(Style.Value) ? style : Style.Value.TrimEnd(';') + ";" + style;
+        }
     }
 }

@@ -5,7 +5,12 @@ namespace Ufida.T.EAP.WebControls
 {
     public class DropDownGrid : global::Lanmeria.EAP.TSystem.Web.UI.Control
     {
-        public string ID { get; set; }
+        /// <summary>The control's own ID, so that the page's FindControl finds it.</summary>
+        public new string ID
+        {
+            get { return base.ID; }
+            set { base.ID = value; }
+        }
 
         public bool AllowEdit { get; set; }
         public string AllRefDropDownFields { get; set; }

@@ -4,9 +4,14 @@ using System.Web.UI.WebControls;
 
 namespace Ufida.T.EAP.WebControls
 {
-    public class EditControl : WebControl
+    public class EditControl : Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl
     {
         public EditControl() : base(HtmlTextWriterTag.Input)
+        {
+        }
+
+        /// <summary>An edit control of another tag (a combo box is a select).</summary>
+        protected EditControl(HtmlTextWriterTag tag) : base(tag)
         {
         }
 
@@ -14,11 +19,16 @@ namespace Ufida.T.EAP.WebControls
 
         public string Text { get; set; }
 
-        public string Value { get; set; }
+        public string Value { get; set; } = string.Empty;
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            if (WebTagKey != HtmlTextWriterTag.Input)
+            {
+                base.AddAttributesToRender(writer);
+                return;
+            }
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "text");
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Text ?? string.Empty);
             if (!string.IsNullOrEmpty(Value))

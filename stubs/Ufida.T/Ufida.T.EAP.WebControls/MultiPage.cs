@@ -4,7 +4,7 @@ using System.Web.UI.WebControls;
 
 namespace Ufida.T.EAP.WebControls
 {
-    public class MultiPage : WebControl
+    public class MultiPage : Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl
     {
         public MultiPage() : base(HtmlTextWriterTag.Div)
         {

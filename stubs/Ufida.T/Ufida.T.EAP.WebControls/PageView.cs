@@ -17,5 +17,11 @@ namespace Ufida.T.EAP.WebControls
         }
 
         public bool Selected { get; set; }
+
+        /// <summary>The page's controls as the platform's: Add puts one in the page view.</summary>
+        public new Lanmeria.EAP.TSystem.Web.UI.ControlCollection Controls
+        {
+            get { return new Lanmeria.EAP.TSystem.Web.UI.ControlCollection(base.Controls); }
+        }
     }
 }

@@ -6,7 +6,7 @@ using Ufida.T.EAP.Domains;
 
 namespace Ufida.T.EAP.WebControls
 {
-    public class RefComboBox : WebControl
+    public class RefComboBox : EditControl
     {
         public RefComboBox() : base(HtmlTextWriterTag.Select)
         {
@@ -22,17 +22,7 @@ namespace Ufida.T.EAP.WebControls
 
         public string OnRefChanged { get; set; }
 
-        public string Text { get; set; }
-
-        public string Value { get; set; }
-
         public string Code { get; set; }
-
-        protected override void AddAttributesToRender(HtmlTextWriter writer)
-        {
-            writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
-            base.AddAttributesToRender(writer);
-        }
 
         /// <summary>One option an item, the item whose Id is the Value selected.</summary>
         protected override void RenderContents(HtmlTextWriter writer)
@@ -57,7 +47,6 @@ namespace Ufida.T.EAP.WebControls
         public EnumDropDownStyle DropDownStyle { get; set; }
         public string RefObject { get; set; }
 
-        public bool AllowEdit { get; set; }
         public bool ShowEmptyRow { get; set; }
         public bool RenderInitScript { get; set; }
         public string RefDataSource { get; set; }
@@ -92,9 +81,10 @@ namespace Ufida.T.EAP.WebControls
             Attributes[p0] = p1;
         }
 
+        /// <summary>Adds a choice of the name and value.</summary>
         public void AddItem(string p0, string p1)
         {
-            throw new System.NotImplementedException();
+            (EnumItems = EnumItems ?? new List<EnumItem>()).Add(new EnumItem { Name = p0, Code = p1, Id = p1 });
         }
 
         public bool AutoFilter { get; set; }

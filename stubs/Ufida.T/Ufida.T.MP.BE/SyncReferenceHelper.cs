@@ -13,7 +13,7 @@ namespace Ufida.T.MP.BE
 
         public static void SyncReferenceProperty(object dto)
         {
-            throw new NotImplementedException();
+            SyncReferenceProperty(dto, null);
         }
 
         public static IList<string> GetIdSqlList(List<object> listIds, int p1)

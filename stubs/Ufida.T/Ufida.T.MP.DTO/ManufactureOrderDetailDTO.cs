@@ -28,7 +28,7 @@ namespace Ufida.T.MP.DTO
         public decimal? Quantity2 { get; set; }
         public int TotalStockCount { get; set; }
         public int TotalPackBoxQuantity { get; set; }
-        public dynamic TotalReportQuantity { get; set; }
+        public decimal? TotalReportQuantity { get; set; }
         public int TotalInspectionCount { get; set; }
         public dynamic TotalInspectionQuantity { get; set; }
         public dynamic TotalInspectionQuantity2 { get; set; }

@@ -8,7 +8,7 @@ namespace Ufida.T.MP.DTO
     {
         public List<ManufactureReportDetailDTO> ManufactureReportDetails { get; set; }
         public dynamic BusinessType { get; set; }
-        public int ID { get; set; }
+        public dynamic ID { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public Ufida.T.EAP.Domains.EnumItem DataSource { get; set; }
         public string Ts { get; set; }
@@ -54,27 +54,38 @@ namespace Ufida.T.MP.DTO
 
         public dynamic GetDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return base.GetDynamicFieldValue(p0);
         }
 
         public void SetDynamicFieldValue(string p0, object oldDTO)
         {
-            throw new NotImplementedException();
+            base.SetDynamicFieldValue(p0, oldDTO);
         }
 
         public void SetFieldValue(string p0, object p1)
         {
-            throw new NotImplementedException();
+            base.SetFieldValue(p0, p1);
         }
 
         public dynamic GetFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return base.GetFieldValue(p0);
         }
 
+        /// <summary>
+        /// Fills the head's order, sale order, work shop, partner, inventory and customer from the lines: each takes the
+        /// value that every kept line holds, and none where the lines differ.
+        /// </summary>
         public void SetHeadInfoByDetails()
         {
-            throw new NotImplementedException();
+            List<ManufactureReportDetailDTO> lines = (ManufactureReportDetails ?? new List<ManufactureReportDetailDTO>())
+                .FindAll(d => d.Status != Ufida.T.EAP.Domains.DTOStatus.Deleted && d.Status != Ufida.T.EAP.Domains.DTOStatus.Delete);
+            foreach (string field in new[] { "ManufactureOrderId", "ManufactureOrderCode", "SaleOrderId", "SaleOrderCode", "IdWorkShop", "WorkShop",
+                "IdPartner", "Partner", "Idinventory", "Inventory", "Idcustomer", "Customer" })
+            {
+                object common = lines.Count > 0 ? lines[0].GetFieldValue(field) : null;
+                base.SetFieldValue(field, lines.TrueForAll(d => Equals(d.GetFieldValue(field), common)) ? common : null);
+            }
         }
 
         public object CloneHead()

@@ -20,9 +20,9 @@ namespace Ufida.T.MP.DTO
         public string ID { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public dynamic Ts { get; set; }
-        public DataTable IdPartner { get; set; }
+        public dynamic IdPartner { get; set; }
         public dynamic OutSourceDepartment { get; set; }
-        public DataTable IdOutSourceDepartment { get; set; }
+        public dynamic IdOutSourceDepartment { get; set; }
         public dynamic OutSourcePerson { get; set; }
         public object IdOutSourcePerson { get; set; }
         public dynamic Currency { get; set; }
@@ -30,12 +30,12 @@ namespace Ufida.T.MP.DTO
         public dynamic ExchangeRate { get; set; }
         public dynamic LabourPrice { get; set; }
         public decimal? Amount { get; set; }
-        public DataTable IdWorkShop { get; set; }
+        public dynamic IdWorkShop { get; set; }
         public object IdPerson { get; set; }
         public string TeamPerson { get; set; }
         public dynamic WorkShop { get; set; }
         public dynamic ProcessTeam { get; set; }
-        public DataTable IdProcessTeam { get; set; }
+        public dynamic IdProcessTeam { get; set; }
         public dynamic Person { get; set; }
         public dynamic SalaryType { get; set; }
         public dynamic PieceworkBasis { get; set; }
@@ -62,29 +62,29 @@ namespace Ufida.T.MP.DTO
         public string MultiScrapReason { get; set; }
         public dynamic MultiScrapReasonSelect { get; set; }
         public dynamic ScrapType { get; set; }
-        public dynamic Quantity { get; set; }
-        public dynamic UnQualifiedQuantity { get; set; }
-        public dynamic QualifiedQuantity { get; set; }
+        public decimal? Quantity { get; set; }
+        public decimal? UnQualifiedQuantity { get; set; }
+        public decimal? QualifiedQuantity { get; set; }
         public decimal? QualifiedRate { get; set; }
         public bool IsDistributionByQuantity { get; set; }
         public dynamic IsNeedQualityInspection { get; set; }
         public dynamic IsNeedTransfer { get; set; }
-        public dynamic IsAutoTransfer { get; set; }
+        public bool IsAutoTransfer { get; set; }
         public dynamic Batch { get; set; }
         public dynamic TotalInspectionQuantity { get; set; }
-        public dynamic TotalReportQuantity { get; set; }
-        public dynamic InspectionReturnQuantity { get; set; }
-        public dynamic ScrapQuantity { get; set; }
+        public decimal? TotalReportQuantity { get; set; }
+        public decimal? InspectionReturnQuantity { get; set; }
+        public decimal? ScrapQuantity { get; set; }
         public string FirstQualityInspectionStateCnyCtlField { get; set; }
         public bool IsUseProcessSubUnit { get; set; }
         public dynamic IdProcessSubUnit { get; set; }
         public dynamic ProcessSubUnitExchangeRate { get; set; }
-        public dynamic ProcessSubUnitUnQualifiedQuantity { get; set; }
+        public decimal? ProcessSubUnitUnQualifiedQuantity { get; set; }
         public dynamic ProcessSubUnitLabourPrice { get; set; }
         public dynamic ProcessSubUnitOutSourceOrigPrice { get; set; }
         public dynamic ProcessSubUnitOutSourceOrigTaxPrice { get; set; }
         public dynamic ProcessSubUnitOutSourceOrigDiscountPrice { get; set; }
-        public dynamic ProcessSubUnitQualifiedQuantity { get; set; }
+        public decimal? ProcessSubUnitQualifiedQuantity { get; set; }
         public dynamic ProcessSubUnitInspectionReturnQuantity { get; set; }
         public dynamic ProcessSubUnitScrapQuantity { get; set; }
         public dynamic ProcessSubUnitTotalReportQuantity { get; set; }
@@ -109,26 +109,26 @@ namespace Ufida.T.MP.DTO
         public dynamic ProcessSubUnitProcessWasteQuantity { get; set; }
         public dynamic ProcessSubUnitMaterialWasteQuantity { get; set; }
         public dynamic TimeSheetUnit { get; set; }
-        public int StandardLabourTime { get; set; }
-        public dynamic LabourTime { get; set; }
-        public dynamic StartDate { get; set; }
+        public decimal? StandardLabourTime { get; set; }
+        public decimal? LabourTime { get; set; }
+        public DateTime? StartDate { get; set; }
         public string StartTime { get; set; }
-        public dynamic FinishDate { get; set; }
+        public DateTime? FinishDate { get; set; }
         public string FinishTime { get; set; }
         public SnAccountDTO SNObject { get; set; }
         public dynamic SNCount { get; set; }
         public dynamic SerialNumbers { get; set; }
         public List<ManufactureReportTeamDetailDTO> ManufactureReportTeamDetails { get; set; }
-        public dynamic ManufactureOrderDate { get; set; }
+        public DateTime? ManufactureOrderDate { get; set; }
         public dynamic DocId { get; set; }
         public dynamic WorkCenter { get; set; }
         public dynamic Equipment { get; set; }
-        public DataTable ManufactureOrderProcessDetailId { get; set; }
+        public dynamic ManufactureOrderProcessDetailId { get; set; }
         public dynamic IdsourceVoucherType { get; set; }
         public dynamic SourceVoucherDetailId { get; set; }
         public string FirstQualityInspectionDimensionCheckField { get; set; }
-        public DataTable ManufactureOrderId { get; set; }
-        public DataTable ManufactureOrderDetailId { get; set; }
+        public dynamic ManufactureOrderId { get; set; }
+        public dynamic ManufactureOrderDetailId { get; set; }
         public DateTime CreatedTime { get; set; }
         public Ufida.T.EAP.Domains.EnumItem DataSource { get; set; }
         public dynamic BaseQuantity { get; set; }
@@ -146,7 +146,7 @@ namespace Ufida.T.MP.DTO
         public dynamic IdReportDepartment { get; set; }
         public dynamic IdReportPerson { get; set; }
         public dynamic ReportAmount { get; set; }
-        public dynamic EffectiveReportQuantity { get; set; }
+        public decimal? EffectiveReportQuantity { get; set; }
         public bool IsProcessQualityInspectionFinished { get; set; }
         public dynamic ProcessSubUnitEffectiveReportQuantity { get; set; }
         public dynamic ReportTaxAmount { get; set; }
@@ -193,23 +193,24 @@ namespace Ufida.T.MP.DTO
 
         public void SetDynamicFieldValue(string p0, string p1)
         {
-            throw new NotImplementedException();
+            base.SetDynamicFieldValue(p0, (object)p1);
         }
 
         public string GetDynamicFieldValue(string key)
         {
-            throw new NotImplementedException();
+            object value = base.GetDynamicFieldValue(key);
+            return value == null ? null : Convert.ToString(value);
         }
 
         public ManufactureReportDetailDTO Clone()
         {
-            throw new NotImplementedException();
+            return (ManufactureReportDetailDTO)base.Clone();
         }
 
 
         public void SetDynamicFieldValue(string p0, object snList)
         {
-            throw new NotImplementedException();
+            base.SetDynamicFieldValue(p0, snList);
         }
     }
 }

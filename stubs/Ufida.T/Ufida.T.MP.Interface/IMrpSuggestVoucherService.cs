@@ -23,5 +23,9 @@ namespace Ufida.T.MP.Interface
         void DeleteFromMRPVoucher(Ufida.T.MP.DTO.MRPSuggestionDTO p0);
 
         int FindTotalCount(Ufida.T.MP.DTO.MRPSuggestionDTO p0, string p1);
+
+        IList<Ufida.T.EAP.Domains.EnumItem> GetInventoryClassLev();
+
+        void SaveRule(Ufida.T.MP.DTO.MrpRuleDTO mrpRuleDTO);
     }
 }

@@ -8,7 +8,7 @@ namespace Ufida.T.PR.DTO
     {
         public dynamic ID { get; set; }
         public dynamic CashBackWay { get; set; }
-        public int DiscountValue { get; set; }
+        public decimal? DiscountValue { get; set; }
         public dynamic BasePrice { get; set; }
         public IList<QueryPromotionDetailParameterDTO> QueryParameterList { get; set; }
     }

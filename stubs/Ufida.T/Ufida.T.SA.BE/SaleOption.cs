@@ -41,9 +41,10 @@ namespace Ufida.T.SA.BE
             return DSTNeedLowestPriceControl;
         }
 
+        /// <summary>Whether receivables are booked by the delivery rather than by the invoice (the account option SA IsAmountBySaleDelivery is 1 or true).</summary>
         public static bool IsAmountBySaleDelivery()
         {
-            throw new NotImplementedException();
+            return Ufida.T.SCM.Base.SCMOption.GetBoolAccValue("SA", "IsAmountBySaleDelivery");
         }
 
         public static bool IsNotNull(object sourceVoucherDetailId)

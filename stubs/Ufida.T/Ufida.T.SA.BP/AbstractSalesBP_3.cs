@@ -209,9 +209,27 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The lines of the saved vouchers whose IDs dctParm's whereOql names (`ID in (...)`: no OQL engine is here).</summary>
         public System.Collections.IList FindDetailList(Dictionary<string, string> dctParm)
         {
-            throw new NotImplementedException();
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(dctParm["whereOql"], @"\bID\s+in\s*\(([^)]*)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!m.Success)
+            {
+                throw new NotSupportedException("No OQL engine here: " + dctParm["whereOql"]);
+            }
+            HashSet<string> ids = new HashSet<string>(m.Groups[1].Value.Split(',').Select(id => id.Trim().Trim('\'')));
+            System.Collections.ArrayList found = new System.Collections.ArrayList();
+            foreach (object voucher in FindList(string.Empty))
+            {
+                foreach (System.Reflection.PropertyInfo property in voucher.GetType().GetProperties())
+                {
+                    if (typeof(IEnumerable<T3>).IsAssignableFrom(property.PropertyType))
+                    {
+                        found.AddRange(((IEnumerable<T3>)property.GetValue(voucher, null) ?? new T3[0]).Where(line => ids.Contains(Convert.ToString(((dynamic)line).ID))).ToList());
+                    }
+                }
+            }
+            return found;
         }
 
         public T2 FindByIdNoAuth(object key)
@@ -245,9 +263,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Fills the lines' references: the lines here are held with their references, so there is nothing to fill.</summary>
         public void SyncDetailRefernceProperties(T3[] sourceVoucherDetails)
         {
-            throw new NotImplementedException();
         }
 
         public void checkExternalCodeReplication(T2 saleOrderDTO)

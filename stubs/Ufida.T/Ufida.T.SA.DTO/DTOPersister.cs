@@ -5,9 +5,10 @@ namespace Ufida.T.SA.DTO
 {
     public class DTOPersister
     {
+        /// <summary>Saves the changed line's delivery.</summary>
         public void Update(SaleDeliveryDetailDTO saleDeliveryDetail)
         {
-            throw new NotImplementedException();
+            new Ufida.T.EAP.Domains.NewDTOPersister().SaveMultilayer((object)saleDeliveryDetail.SaleDelivery ?? saleDeliveryDetail);
         }
 
         public static void SaveMultilayer(SaleOrderDTO dto)

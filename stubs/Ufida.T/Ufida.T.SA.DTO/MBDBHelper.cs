@@ -6,7 +6,7 @@ namespace Ufida.T.SA.DTO
 {
     public class MBDBHelper
     {
-        public static IList<MBSaleCustomerReturnDetailDTO> GetEntities<T>(object p0)
+        public static IList<T> GetEntities<T>(object p0)
         {
             throw new NotImplementedException();
         }

@@ -5,8 +5,8 @@ namespace Ufida.T.SA.DTO
 {
     public class PriceParamEntity
     {
-        public bool PromotionKey { get; set; }
-        public decimal? Quantity { get; set; }
+        public string PromotionKey { get; set; }
+        public decimal Quantity { get; set; }
         public string PromotionSingleGroupID { get; set; }
         public decimal? DiscountValue { get; set; }
         public string InventoryID { get; set; }

@@ -42,5 +42,6 @@ namespace Ufida.T.SA.DTO
         public dynamic IdsettleCustomer { get; set; }
 
         public string SaleInvoiceNo { get; set; }
+        public dynamic VoucherState { get; set; }
     }
 }

@@ -6,6 +6,6 @@ namespace Ufida.T.SA.Interface
 {
     public interface IMBAAInventory
     {
-        Dictionary<string, List<Ufida.T.SA.DTO.InventoryImageEntity>> GetInventoryImageList(Dictionary<string, string> invImageDic);
+        Ufida.T.SA.DTO.InventoryImageList GetInventoryImageList(Dictionary<string, string> invImageDic);
     }
 }

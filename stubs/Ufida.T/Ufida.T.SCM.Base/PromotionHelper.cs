@@ -21,9 +21,11 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The promotion fields of a sales voucher line (its properties named Promotion...), for a select list.</summary>
         public static string GetPromotionField()
         {
-            throw new NotImplementedException();
+            return string.Join(",", System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(typeof(Ufida.T.SA.DTO.SaleQuotationDetailDTO).GetProperties(),
+                p => p.Name.StartsWith("Promotion", StringComparison.Ordinal)), p => p.Name));
         }
 
         public static void UpdateUsePromotionTimes(object saleDeliveryDTO, object oldDTO, string p2, object p3)

@@ -51,6 +51,12 @@ namespace Ufida.T.SCM.Base
             return p0.HasValue ? Math.Round(p0.Value, GetPricePrecision(), MidpointRounding.AwayFromZero) : p0;
         }
 
+        /// <summary>A price held as text (empty where there is none), rounded as above.</summary>
+        public static decimal? FormatPrice(string price)
+        {
+            return string.IsNullOrEmpty(price) ? (decimal?)null : FormatPrice(Convert.ToDecimal(price));
+        }
+
         public static dynamic FormatQuantityIsControlQuantityValidDecimal(decimal p0)
         {
             throw new NotImplementedException();

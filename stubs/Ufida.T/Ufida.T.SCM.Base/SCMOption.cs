@@ -53,9 +53,10 @@ namespace Ufida.T.SCM.Base
             return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>Whether quality tracing is enabled (the SM option QT, as the report's checks read it).</summary>
         public static bool QT()
         {
-            throw new NotImplementedException();
+            return GetBoolAccValue("SM", "QT");
         }
 
         /// <summary>When outsourcing's highest price control runs (SAVE or AUDIT): the OM option of the name; none where it is not set.</summary>
@@ -74,9 +75,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether a manufacture report's line amounts are checked against the labour price (the MP option of the name).</summary>
         public static bool ManufactureReportDetailIsCheckAmountLaborPrice()
         {
-            throw new NotImplementedException();
+            return GetBoolAccValue("MP", "ManufactureReportDetailIsCheckAmountLaborPrice");
         }
 
         public static dynamic GetAccInformationDTO(string p0, string p1)

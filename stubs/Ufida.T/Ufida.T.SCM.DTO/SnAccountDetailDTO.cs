@@ -25,7 +25,7 @@ namespace Ufida.T.SCM.DTO
         public dynamic Unit { get; set; }
         public dynamic IdUnit2 { get; set; }
         public dynamic Unit2 { get; set; }
-        public DataTable IdInventory { get; set; }
+        public dynamic IdInventory { get; set; }
         public dynamic Inventory { get; set; }
         public DateTime ProductionDate { get; set; }
         public DateTime ExpiryDate { get; set; }

@@ -153,5 +153,20 @@ namespace Ufida.T.SM.AccountOption.Interface
         {
             throw new System.NotImplementedException();
         }
+
+        public void UpdateAccInformation(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO each)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void UpdateForCreateAccount(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO each, string dataSource)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void SynCache()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

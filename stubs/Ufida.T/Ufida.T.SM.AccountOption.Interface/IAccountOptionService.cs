@@ -50,5 +50,11 @@ namespace Ufida.T.SM.AccountOption.Interface
         bool AccValidatFunctionEnabled(string p0);
 
         bool AccValidat(string accCode);
+
+        void UpdateAccInformation(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO each);
+
+        void UpdateForCreateAccount(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO each, string dataSource);
+
+        void SynCache();
     }
 }

@@ -9,5 +9,7 @@ namespace Ufida.T.SM.AccountOption.Interface
         void ExecuteOptionOperator();
 
         void ExcuteOptExpressions(IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> updatedOptions);
+
+        void ExcuteOptExpressions(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO each);
     }
 }

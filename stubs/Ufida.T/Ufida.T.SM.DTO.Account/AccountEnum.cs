@@ -22,6 +22,10 @@ namespace Ufida.T.SM.DTO.Account
         BUSINESS_INFO,
         Function,
         Sys,
-        AccountCoding
+        AccountCoding,
+        Public,
+        FounctionPublic,
+        Org,
+        MultiOption
     }
 }

@@ -33,5 +33,20 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
         {
             throw new System.NotImplementedException();
         }
+
+        public void Updates(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void ExcuteOptionsOperatorByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void ExcuteOptionsSqlOperationByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -14,5 +14,11 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
         bool IsEnable(string p0);
 
         System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindList();
+
+        void Updates(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions);
+
+        void ExcuteOptionsOperatorByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions);
+
+        void ExcuteOptionsSqlOperationByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions);
     }
 }

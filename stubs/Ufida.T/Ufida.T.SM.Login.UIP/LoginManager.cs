@@ -10,9 +10,11 @@ namespace Ufida.T.SM.Login.UIP
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the session's user is signed in.</summary>
         public bool CheckUserOnline()
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user != null && user.IsLogin;
         }
             public string SSOGetAutoLoginUrl(string fromApp)
         {

@@ -1,14 +1,47 @@
 // Stand-in for the platform's period setting service (IPeriodService), which no part holds: the account set's
-// periods are the months of the calendar year.
+// periods are the months of the calendar year, from January of the year of its enable period (the account option
+// EnablePeriod, yyyy-MM); a period's ID is yyyyMM.
 using System;
 
 namespace Ufida.T.SM.PeriodSetting.Interface
 {
     public class PeriodService : IPeriodService
     {
+        /// <summary>The period in which the account set was enabled: the account option EnablePeriod ("yyyy-MM").</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetEnablePeriodInfo()
         {
-            throw new NotImplementedException();
+            var options = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
+            string text = Convert.ToString(options.GetAccValue(null, "EnablePeriod"));
+            DateTime enabled;
+            if (!DateTime.TryParseExact(text, "yyyy-MM", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out enabled))
+            {
+                throw new InvalidOperationException("The account option EnablePeriod (yyyy-MM) is not set.");
+            }
+            return Period(enabled.Year, enabled.Month);
+        }
+
+        /// <summary>The month of the year as a period; its ID is yyyyMM.</summary>
+        private static Ufida.T.SM.PeriodSetting.DTO.PeriodDTO Period(int year, int month)
+        {
+            var begin = new DateTime(year, month, 1);
+            return new Ufida.T.SM.PeriodSetting.DTO.PeriodDTO
+            {
+                ID = year * 100 + month,
+                CurrentYear = year,
+                CurrentPeriod = month,
+                ICurrentYear = year,
+                IID = month,
+                DBegin = begin,
+                BeginDate = begin,
+                EndDate = begin.AddMonths(1).AddDays(-1)
+            };
+        }
+
+        /// <summary>The period of an ID (yyyyMM), or null where the ID is none.</summary>
+        private static Ufida.T.SM.PeriodSetting.DTO.PeriodDTO PeriodOfId(object id)
+        {
+            int value;
+            return int.TryParse(Convert.ToString(id), out value) && value % 100 >= 1 && value % 100 <= 12 ? Period(value / 100, value % 100) : null;
         }
 
         public bool IsTerminalProcess(DateTime voucherDate, string p1)
@@ -32,9 +65,10 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The period (month) that holds the date.</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetPeriodInfo(DateTime loginDate)
         {
-            throw new NotImplementedException();
+            return Period(loginDate.Year, loginDate.Month);
         }
 
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetPrevPeriodInfo(Ufida.T.SM.PeriodSetting.DTO.PeriodDTO currentPeriodInfo)
@@ -62,9 +96,11 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The period of the year and month: 0 and the period where the month is one (1-12), else -1 and null.</summary>
         public int GetPeriodInfo(int p0, int p1, out Ufida.T.SM.PeriodSetting.DTO.PeriodDTO aPeriodInfo)
         {
-            throw new NotImplementedException();
+            aPeriodInfo = p0 >= 1 && p0 <= 9999 && p1 >= 1 && p1 <= 12 ? Period(p0, p1) : null;
+            return aPeriodInfo == null ? -1 : 0;
         }
 
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO FindDTOByID(string accountDSName, string value)
@@ -97,14 +133,25 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The period the number of periods before the given one; null where that falls before the account set's
+        /// first year (the enable period's), whose periods the account set holds.</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetPreNumPeriodInfo(Ufida.T.SM.PeriodSetting.DTO.PeriodDTO lastPeriodDTO, int p1)
         {
-            throw new NotImplementedException();
+            DateTime month = new DateTime(lastPeriodDTO.CurrentYear, lastPeriodDTO.CurrentPeriod, 1).AddMonths(-p1);
+            return month.Year < GetEnablePeriodInfo().CurrentYear ? null : Period(month.Year, month.Month);
         }
 
+        /// <summary>The periods from the one of the first ID to the one of the second, both included.</summary>
         public System.Collections.Generic.IList<Ufida.T.SM.PeriodSetting.DTO.PeriodDTO> GetIntervalPeriod(object p0, object p1)
         {
-            throw new NotImplementedException();
+            var periods = new System.Collections.Generic.List<Ufida.T.SM.PeriodSetting.DTO.PeriodDTO>();
+            var begin = PeriodOfId(p0);
+            var end = PeriodOfId(p1);
+            for (var period = begin; period != null && end != null && period.DBegin <= end.DBegin; period = Period(period.DBegin.AddMonths(1).Year, period.DBegin.AddMonths(1).Month))
+            {
+                periods.Add(period);
+            }
+            return periods;
         }
     }
 }

@@ -9,6 +9,12 @@ namespace Ufida.T.SM.UIP.Upgrade
         public dynamic Response { get; set; }
         public dynamic Title { get; set; }
 
+        /// <summary>The signed-in user; null where none is.</summary>
+        public Ufida.T.EAP.DataStruct.Context.UserInfo CurrentUserInfo
+        {
+            get { return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo; }
+        }
+
         protected virtual void Page_PreLoad()
         {
             throw new NotImplementedException();

@@ -10,7 +10,12 @@ namespace Ufida.T.TUFO.FormReport.DTO
         public string TemplateID { get; set; }
         public string UpdateID { get; set; }
         public string FormulaText { get; set; }
-        public dynamic UpdateFlag { get; set; }
-        public static dynamic FormulaState { get; set; }
+        public FormulaState UpdateFlag { get; set; }
+
+        /// <summary>What a template's formula row holds: the report template's own formulas.</summary>
+        public enum FormulaState
+        {
+            ReportTemplateFormula
+        }
     }
 }

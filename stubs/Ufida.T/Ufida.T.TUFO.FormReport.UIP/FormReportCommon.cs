@@ -14,6 +14,15 @@ namespace Ufida.T.TUFO.FormReport.UIP
             public string T { get; set; }
         }
 
+        /// <summary>A cell of a report sheet as the newer page script sends it: row, column, formula and type ("f" for a formula).</summary>
+        public class DataItemNew
+        {
+            public string R { get; set; }
+            public string C { get; set; }
+            public string F { get; set; }
+            public string T { get; set; }
+        }
+
         public static bool IsNumberic(object p0)
         {
             throw new NotImplementedException();

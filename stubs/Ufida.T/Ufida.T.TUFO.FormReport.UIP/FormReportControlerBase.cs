@@ -87,7 +87,11 @@ namespace Ufida.T.TUFO.FormReport.UIP
         public dynamic UploadPosition { get; set; }
         public dynamic UniquePathType { get; set; }
         public string extendScript { get; set; }
-        public dynamic ThisUser { get; set; }
+        /// <summary>The signed-in user, as the form-report pages name it.</summary>
+        public global::Ufida.T.EAP.DataStruct.Context.UserInfo ThisUser
+        {
+            get { return CurrentUser; }
+        }
         public dynamic ControlType { get; set; }
         public string CellName { get; set; }
 
@@ -156,9 +160,10 @@ namespace Ufida.T.TUFO.FormReport.UIP
             throw new NotImplementedException();
         }
 
-        public void GetExtendScript(string currentSubSys, string pageId, object reportView)
+        /// <summary>Adds to extendScript the client extension scripts registered for the subsystem's report view:
+        /// the platform's extension store isn't here, so none are registered and extendScript stays as it is.</summary>
+        public void GetExtendScript(string currentSubSys, string pageId, global::Ufida.T.EAP.QueryExt.DTO.Report_ClientExtendDTO.ReportExtendType reportView)
         {
-            throw new NotImplementedException();
         }
     }
 }

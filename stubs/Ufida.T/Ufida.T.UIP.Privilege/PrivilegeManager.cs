@@ -10,9 +10,12 @@ namespace Ufida.T.UIP.Privilege
         {
         }
 
+        /// <summary>The signed-in user's rights on the function (business code): new ones where the function right
+        /// service holds the function for the user.</summary>
         public PrivilegeManager(string p0)
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            HasNewPrivilege = user != null && Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IHoldFunctionAuthService>().IsHasAuth(user.UserID, p0, null);
         }
 
         public bool HasNewPrivilege { get; set; }
@@ -24,17 +27,19 @@ namespace Ufida.T.UIP.Privilege
             return " 1=1";
         }
 
+        /// <summary>The row rights condition on a DTO's rows: as GetDataAuthSql, no row rules are kept, so " 1=1".</summary>
         public string GetRowAuthSql(string p0)
         {
-            throw new NotImplementedException();
+            return GetDataAuthSql(p0);
         }
 
         public static string CurrentUserName { get; set; }
         public static dynamic CurrentUserID { get; set; }
 
+        /// <summary>The rights condition on the rows of a function's archive (241: inventories): as GetDataAuthSql.</summary>
         public string GetAuthString(string p0)
         {
-            throw new NotImplementedException();
+            return GetDataAuthSql(p0);
         }
 
         public bool HasPrivilegeByOperation(string p0, string p1)

@@ -1,5 +1,6 @@
-// Stand-in for Ufida.T.UIP.MutextManager, which no part holds: written from its callers.
-using System;
+// Stand-in for Ufida.T.UIP.MutextManager, which no part holds: a page's hold on a function (by its lock key), through
+// the mutex service; another session that asks for a held function is refused.
+using Ufida.T.EAP.Mutex.Interface;
 
 namespace Ufida.T.UIP
 {
@@ -7,12 +8,12 @@ namespace Ufida.T.UIP
     {
         public static void RegisterMutex(string rawUrl, string _mutextLockKey)
         {
-            throw new NotImplementedException();
+            Ufida.T.EAP.Aop.ServiceFactory.getService<IMutex>().RegisterFunction(rawUrl, _mutextLockKey);
         }
 
         public static void CancelMutex(string rawUrl, string _mutextLockKey)
         {
-            throw new NotImplementedException();
+            Ufida.T.EAP.Aop.ServiceFactory.getService<IMutex>().LogoutFunction(rawUrl, _mutextLockKey);
         }
     }
 }

@@ -252,7 +252,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             {
                 // Checkbox IDs are "chk" plus the trimmed source code. Sources without a matching
                 // control are skipped.
-                Control chkControl = this.FindControl("chk" + item.Code.Trim());
+                var chkControl = this.FindControl("chk" + item.Code.Trim());
                 if (chkControl != null)
                 {
                     CheckBox chk = (CheckBox)chkControl;

@@ -36,6 +36,7 @@ using Ufida.T.EAP.OSS.DTO;
 using Ufida.T.EAP.Utils.Security;
 using Ufida.T.SM.AccountOption.Interface;
 using Ufida.T.SM.VoucherSetting.Interface;
+using ToolbarItemInfo = Ufida.T.BAP.Web.Base.ObjectInfo.ToolbarItemInfo;
 
 namespace Lanmeria.EAP.RWS.UIP.CommonPage.VoucherExt
 {

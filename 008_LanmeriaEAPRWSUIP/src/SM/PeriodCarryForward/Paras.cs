@@ -1,4 +1,5 @@
 using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.SM.CarryForward.DTO;
 
 namespace Lanmeria.EAP.RWS.UIP.SM.PeriodCarryForward
 {

@@ -29,6 +29,7 @@ using Ufida.T.SM.FunctionEnableSetting.Interface;
 using Ufida.T.SM.Interface;
 using Ufida.T.SM.Interface.AccountOption;
 using Ufida.T.UIP.Base.ExceptionHandler;
+using AccountValue = Ufida.T.SM.UIP.AccountValue;
 
 namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 {

@@ -27,6 +27,8 @@ using Ufida.T.SM.DTO.Account;
 using Ufida.T.EAP.Cache.Interface;
 using Ufida.T.EAP.VoucherExt.Interface;
 using System.Web.UI;
+using AccountValue = Ufida.T.SM.UIP.AccountValue;
+using OptionsPage = Ufida.T.SM.UIP.OptionsPage;
 
 namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 {

@@ -39,7 +39,7 @@ namespace Lanmeria.EAP.RWS.UIP.ST.ReceiveAndDispatch
             this.AddControls(this.DropDownGrid3);
             // txtBOM and txtLevel both name DropDownComboList1 as their drop-down panel, so this
             // one absolutely positioned list serves both fields.
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(this.DropDownComboList1, "left: 313px; top: 0px");
+            this.DropDownComboList1.AddStyle("left: 313px; top: 0px");
             this.AddControls(this.DropDownComboList1);
             this.LabInventory.Font.Size = new FontUnit("12px");
             this.AddControls(this.LabInventory);

@@ -25,6 +25,7 @@ using Ufida.T.EAP.QueryExt.Interface;
 using Ufida.T.EAP.QueryExt.DTO;
 using Ufida.T.SM.PeriodSetting.Interface;
 using Ufida.T.EAP.DataStruct.Session;
+using ToolbarItemInfo = Ufida.T.BAP.Web.Base.ObjectInfo.ToolbarItemInfo;
 
 #endregion
 

@@ -54,7 +54,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.WA.WagesSettleVoucher
             {
 				this.btnImport
 			});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(this.LabelRemark, "color: red;");
+			this.LabelRemark.AddStyle("color: red;");
 			this.AddControls(new Control[]
             {
 				this.LabelRemark

@@ -25,6 +25,7 @@ using Ufida.T.UFML;
 using Ufida.T.UIP.Util;
 using Ufida.T.EAP.DataStruct.Context;
 using Ufida.T.EAP.VCache;
+using PagePreConditionManager = Ufida.T.UIP.Util.PagePreConditionManager;
 
   
 namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool

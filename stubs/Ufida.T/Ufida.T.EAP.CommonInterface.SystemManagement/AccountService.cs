@@ -1,0 +1,306 @@
+// Stand-in for the platform's account set service (IAccount), which no part holds: the account sets that it is given,
+// kept in memory (none at the start).
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Ufida.T.EAP.Data;
+using Ufida.T.EAP.DataStruct.Context;
+
+namespace Ufida.T.EAP.CommonInterface.SystemManagement
+{
+    public class AccountService : IAccount
+    {
+        private static readonly List<AccountStruct> Accounts = new List<AccountStruct>();
+
+        /// <summary>The data sources whose account sets have been carried forward to their next year.</summary>
+        private static readonly HashSet<string> CarriedForward = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public void UpdateUserName(string userId, string userName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public UFTable GetCurrentAccount(string accountId, string version)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SetSession(UserInfo user)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<AccountStruct> GetAccountList(string filter)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CheckPartnerByOrgId(string dsName, string action, string orgId)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Whether the account set of the data source has been carried forward to its next year (SetCarryForwardFlag).</summary>
+        public bool IsCarryPerioded(string dataSource)
+        {
+            lock (CarriedForward)
+            {
+                return dataSource != null && CarriedForward.Contains(dataSource);
+            }
+        }
+
+        public bool ChangeSystemPassWord(string userName, string oldPassword, string pwd, string newPassword, string p4)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateAdminLastLogin(string userName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void RegTenant(string domain, string domain2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic GetModifyAccount()
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetAdminEmailAddress()
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool RecoverSystemPassword(string pwdNew)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool VerifySystemPassword(string pwdDes)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool ChangeSystemPwdRecoverSet(string email)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetAccounts()
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic GetAttachInfo()
+        {
+            throw new NotImplementedException();
+        }
+
+        public UFTable GetExistAccount()
+        {
+            return GetVersionAllAccount(null, null, null);
+        }
+
+        public string GetRemoteDBDataPath(string serverName)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>The folder in which the database server keeps the account sets' databases.</summary>
+        public string GetAccountDBPath(string accNum)
+        {
+            return Convert.ToString(Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().executeScalar("show data_directory"));
+        }
+
+        /// <summary>The backup folder that the system is set to (AccountManager.GPath).</summary>
+        public Ufida.T.EAP.DataStruct.Account.DefaultBackUpPathInfo GetDefaultBackUpPath()
+        {
+            return new Ufida.T.EAP.DataStruct.Account.DefaultBackUpPathInfo { BackUpPath = Ufida.T.EAP.Login.AccountManager.GPath };
+        }
+
+        public string CheckDBDataPath(string path)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic CheckRemotePath(string path, string serverName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public object CheckCloudBak(string empty)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Account numbers have three digits ("001").</summary>
+        public int GetAccountCodeLength()
+        {
+            return 3;
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetAccount(string accountCode)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateAccountStatus(string strDsName, string strVersionNo)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Marks the account set of the data source as carried forward to its next year.</summary>
+        public void SetCarryForwardFlag(string strDsName)
+        {
+            lock (CarriedForward)
+            {
+                CarriedForward.Add(strDsName);
+            }
+        }
+
+        /// <summary>The version of the database server that holds the account sets.</summary>
+        public string GetDBServerVersion()
+        {
+            return Convert.ToString(Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().executeScalar("show server_version"));
+        }
+
+        /// <summary>The account sets, one row each (number, name, id, data source, state), in the order of their numbers.</summary>
+        public UFTable GetVersionAllAccount(string strVersionNo, string strDBServerVersion, string versionID)
+        {
+            var table = new DataTable();
+            foreach (string column in new[] { "cAcc_Num", "cAcc_Name", "ID", "dsName", "cState" })
+            {
+                table.Columns.Add(column);
+            }
+            lock (Accounts)
+            {
+                foreach (AccountStruct account in Accounts.OrderBy(a => a.AccountNum))
+                {
+                    table.Rows.Add(account.AccountNum, account.AccountName, account.AccountID, account.DsName, account.State);
+                }
+            }
+            return new UFTable(table);
+        }
+
+        public AccountStruct GetAccountByDSName(string dsName)
+        {
+            lock (Accounts)
+            {
+                return Accounts.FirstOrDefault(a => a.DsName == dsName);
+            }
+        }
+
+        public bool CheckIfExistAccount(string accountNum, string strVersion)
+        {
+            return CheckIfExistAccount(accountNum);
+        }
+
+        public bool IsCarryPerioded(string versionType, int p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic GetKeyValue()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetVersionAllAccount(string version)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetVersionAccount(int p0, string version)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetRemoteDownLoadFile(string downLoadFileName, string dataBaseServer)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.DataStruct.Context.AccountStruct GetAccountByAccNum(string ss)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetDBServerVersion(string accnum)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool CloudBackUpAndUpload(Ufida.T.SM.DTO.AccountInfo.CloudBackUpInfo buInfo, ref string tips)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetTenantVersionAllAccount(string tId, string productFlag, bool p2, bool p3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string RestoreFromOss(string id, string p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CreateAccount(Ufida.T.EAP.Aop.BackupFileAdditionalInfo accInfom)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void DeleteAccountDB(string dsName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateAccount(string accountNum, Ufida.T.EAP.Aop.BackupFileAdditionalInfo accInfom)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateProductLine(string dsName)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Whether an account set has the number ("1" and "001" are one number).</summary>
+        public bool CheckIfExistAccount(string accountNum)
+        {
+            int number;
+            if (!int.TryParse(accountNum, out number))
+            {
+                return false;
+            }
+            lock (Accounts)
+            {
+                return Accounts.Any(a => a.AccountNum == number);
+            }
+        }
+
+        public bool HasWriteRight(string path)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GetFreeSpaceTips(string fileFullPath, out string msg)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Data.DataTable GetAccountsByCardNo(string cardNo)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetDBInstance(string doInstanceID)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

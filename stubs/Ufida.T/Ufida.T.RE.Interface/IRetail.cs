@@ -1,0 +1,9 @@
+// Stand-in for Ufida.T.RE.Interface.IRetail, the retail module's service, which no part holds: written from its callers.
+namespace Ufida.T.RE.Interface
+{
+    public interface IRetail
+    {
+        /// <summary>Whether the retail module holds any voucher.</summary>
+        bool HasVoucherData();
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for the stock module's current stock (ICurrentStock): the stock ledger is not rebuilt here (see
+// CurrentStockContext), so nothing is in stock: a voucher line's existing and available quantities are 0.
+using System;
+using System.Collections.Generic;
+
+namespace Ufida.T.ST.Interface
+{
+    public class CurrentStock : ICurrentStock
+    {
+        public Ufida.T.EAP.Data.UFTable GetCurrentPosition(Ufida.T.ST.DTO.QueryParamDTO queryParmDTO, List<string> invlocationids)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void RebuildCurrentStock(string whereSql)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AddJobRebuildCurrentStock(string taskID, string whereSql)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>The line's existing and available stock, as the ledger holds it: none.</summary>
+        public void GetVoucherCurentStock(Ufida.T.ST.DTO.QueryParamDTO paramDTO)
+        {
+            paramDTO.ExistingQuantity = 0m;
+            paramDTO.AvailableQuantity = 0m;
+            paramDTO.ExistingCompositionQuantity = 0m;
+            paramDTO.AvailableCompositionQuantity = 0m;
+        }
+
+        /// <summary>Each line's existing and available stock, as the ledger holds it: none.</summary>
+        public void GetBatchVoucherCurentStock(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
+        {
+            foreach (Ufida.T.SA.DTO.SaleOrderDetailDTO detail in saleOrderDTO.SaleOrderDetails)
+            {
+                detail.ExistingQuantity = 0m;
+                detail.AvailableQuantity = 0m;
+                detail.ExistingCompositionQuantity = 0m;
+                detail.AvailableCompositionQuantity = 0m;
+            }
+        }
+    }
+}
