@@ -310,5 +310,28 @@ namespace Tests
             var data = session.Ajax("Lanmeria.EAP.RWS.UIP.CM.RoutePlan.RoutePlanBatchUpdate", "SimpleSearchButton_Click", null)["value"]["Data"];
             Assert.Equal("MessageBox.Alert('d','CM_RouteBatchUpdateError01');", (string)data[0]);
         }
+
+        [Fact]
+        public void BatchUpdatesTakeTheChosenValuesAndRefuseUpdatingSelectedRowsWhenNoneIsSelected()
+        {
+            // J32, J34: the values posted with the call reach the head's controls; "selected rows" with none chosen on the list.
+            var session = new WebSession().SignIn("bu-" + Guid.NewGuid().ToString("N"));
+            var flow = session.Ajax("Lanmeria.EAP.RWS.UIP.CM.OptionSetting.OptionSettingUpdate", "SimpleSearchButton_Click",
+                new { VisitFlow = "Clear", rbtnUpdateSelected = true })["value"]["Data"];
+            Assert.Equal("MessageBox.Alert('d','AA_BatchUpdate_NotSelectData！');", (string)flow[0]);
+            var clerk = session.Ajax("Lanmeria.EAP.RWS.UIP.CM.RoutePlan.RoutePlanBatchUpdate", "SimpleSearchButton_Click",
+                new { UpdateItem = "1", Clerk = "7", rbtnUpdateSelected = true })["value"]["Data"];
+            Assert.Equal("MessageBox.Alert('d','AA_BatchUpdate_NotSelectData！');", (string)clerk[0]);
+        }
+
+        [Fact]
+        public void MrpResultHidesTheTabsOfFunctionsNotEnabledAndShowsItsVoucher()
+        {
+            // J61: no PS, manufacture or outsourcing option is set here, so each result tab is hidden.
+            var session = new WebSession().SignIn("mr-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/MP/MrpPra/Wizard/MRP/MrpResult.aspx?voucherID=MRP-7");
+            Assert.Matches("id=\"MRP10Tab\"[^>]*display:none", html);
+            Assert.Matches("id=\"VoucherID\"[^>]*>MRP-7<", html);
+        }
     }
 }

@@ -216,5 +216,14 @@ namespace Tests
         {
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
         }
+
+        [Fact]
+        public void J52_AttachmentsPageOpensAndRefusesAUserOutsideACloudEnterprise()
+        {
+            string html = new WebSession().SignIn("ai-" + Guid.NewGuid().ToString("N")).Get("/FI/GL/AI/Attachments.aspx?AccessState=edit");
+            Assert.Contains("id=\"RadMultiPage1\"", html);
+            Assert.Contains("此功能需要开通云企业才能使用", html);
+            Assert.DoesNotContain("Toolbar.Create", html);
+        }
     }
 }

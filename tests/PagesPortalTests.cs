@@ -181,5 +181,18 @@ namespace Tests
             Assert.Contains("id=\"UpLoadControl1\"", page);
             Assert.Contains("id=\"btnImport\"", page);
         }
+
+        [Fact]
+        public void InitNavigationPopOpensLoadsItsStepsAndMakesNoTemplateForNoVoucher()
+        {
+            const string ns = "Lanmeria.EAP.RWS.UIP.Portal.Init.InitNavigationPop";
+            var session = new WebSession().SignIn("pop-" + Unique());
+            Assert.Contains("id=\"cbx_IsShowInit\"", session.Get("/Portal/Init/InitNavigationPop.aspx"));
+            JToken data = session.Ajax(ns, "LoadAllInfoData", null)["value"];
+            Assert.False((bool)data["IsAccountManager"]);
+            Assert.Equal(new[] { "IsFinishOptionSetting", "IsFinishCreateUser", "IsFinishBaseArch", "IsFinishPeriodData" },
+                ((JObject)data["GetPopLeftMenu"]).Properties().Select(p => p.Name));
+            Assert.Equal("", (string)session.Ajax(ns, "GeneratePopTemplate", new { voucher = "", title = "t" })["value"]);
+        }
     }
 }

@@ -274,5 +274,16 @@ namespace Tests
             Assert.Contains("id=\"rcbMessagePriority\"", card);
             Assert.Contains("id=\"txtMessageTitle\"", card);
         }
+
+        [Fact]
+        public void J98UserDefineItemPagesOpenAndTheNewItemRefusesTextThatIsNotJson()
+        {
+            Opens("/SM/UserDefineItem/UserDefineItems.aspx", "RadTabStrip1", "btnAdd", "btnConfigure", "btnSave");
+            Opens("/SM/UserDefineItem/ExtendUserDefineItem.aspx", "ctTitle", "ctFieldType", "RadioPri");
+            // The item the page edits comes as JSON: other text is refused before any voucher is looked up.
+            var answer = Web.Ajax("CommonPage_CardDesigner_ExtendUserDefineItem", "GetCurrentDTO",
+                new { dtoName = "SaleOrderDTO", voucherName = "SA01", jsonStr = "not json" });
+            Assert.Equal("Newtonsoft.Json.JsonReaderException", (string)answer["error"]["Type"]);
+        }
     }
 }

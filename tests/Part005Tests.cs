@@ -272,6 +272,35 @@ namespace Tests
             Assert.Equal(4m, Reported(orders, report));
         }
 
+        [Fact]
+        public void ADeletedManufactureReportTakesItsQuantityBackFromItsOrder()
+        {
+            ManufactureOrderBP orders = new ManufactureOrderBP();
+            ManufactureReportBP bp = new ManufactureReportBP();
+            ManufactureReportDTO report = OrderAndReport(Guid.NewGuid().ToString("N"), orders);
+            report.ManufactureReportDetails[0].UnQualifiedQuantity = 1;
+            bp.Create(report);
+
+            bp.Delete(bp.FindById(report.ID));
+            Assert.Null(bp.FindByIdNoAuth(report.ID));
+            Assert.Equal(0m, Reported(orders, report));
+        }
+
+        [Fact]
+        public void ANewManufactureReportTakesTheSignedInUserAsMakerAndStartsUnaudited()
+        {
+            if (Ufida.T.EAP.DataStruct.Context.TPContext.Current.User == null)
+            {
+                Ufida.T.EAP.DataStruct.Context.TPContext.Current.SetUser(new Ufida.T.EAP.DataStruct.Context.UserInfo { UserID = "1", UserName = "mp", LoginDate = DateTime.Today });
+            }
+            Ufida.T.EAP.DataStruct.Context.UserInfo user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            ManufactureReportDTO report = new ManufactureReportDTO { Auditor = "someone", AuditedDate = DateTime.Today };
+
+            new SetManufactureReportDefaultHeadProcessor(new Dictionary<string, object> { { "dto", report } }).Execute();
+            Assert.Equal(new object[] { user.UserID, user.UserName, user.LoginDate, null, "00" },
+                new object[] { report.MakerId, report.Maker, report.MadeDate, report.Auditor, report.VoucherState.Code });
+        }
+
         private static List<OpeationSku> Substitute(string strategy)
         {
             Ufida.T.EAP.Interface.IEnumService enums = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();

@@ -205,5 +205,44 @@ namespace Tests
             BusinessException refused = Assert.Throws<BusinessException>(() => mobile.GetDetailAvailable(-1, out read));
             Assert.Equal("SA_MB00012", refused.ErrorCode);
         }
+
+        [Fact]
+        public void ASaleOrderBelowItsLowestPriceIsRefusedAtAuditAndStaysUnaudited()
+        {
+            string inventory = Guid.NewGuid().ToString("N");
+            var prices = ServiceFactory.getService<Ufida.T.AA.Interface.PriceStrategy.IPriceStrategyService>() as Ufida.T.AA.Interface.PriceStrategy.PriceStrategyService;
+            prices.SetLowestSalePrice(null, inventory, "u1", 10m);
+            // The account's price precision, as Web.config sets it for the served program.
+            ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "PricePrecision", Value = "2" });
+            ISaleOrderService service = ServiceFactory.getService() as ISaleOrderService;
+            SaleOrderDTO order = Order(new SaleOrderDetailDTO { Quantity = 2, OrigDiscountPrice = 8m, OrigTaxPrice = 9m, TaxPrice = 9m, TaxAmount = 18m,
+                Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = inventory, Code = "lp", Name = "lp" }, Unit = new Ufida.T.AA.DTO.UnitDTO { ID = "u1", Name = "pc" } });
+            order.MarketingOrgan = new Ufida.T.AA.DTO.MarketingOrganDTO { IsHeaderQuaters = true };
+            service.Create(order);
+
+            // No control mode is set in the account options: the order is vetoed.
+            BusinessException refused = Assert.Throws<BusinessException>(() => service.Audit(order));
+
+            Assert.Equal("SA11011", refused.ErrorCode);
+            Assert.Equal("00", service.FindByCode(order.Code).VoucherState.Code);
+        }
+
+        [Fact]
+        public void ACustomersOwnInventoryCodeIsAddedThenUpdatedAndIgnoredWithoutAnInventory()
+        {
+            string customer = Guid.NewGuid().ToString("N");
+            var processor = new CreateInstanceProcessor();
+            var codes = ServiceFactory.getService() as Ufida.T.AA.Interface.IInventoryMutiCodeStrategyService;
+
+            processor.GetEmptyCustomerInventoryInputData("C-1", "Bolt", customer, "inv1", "u1", "pc");
+            processor.GetEmptyCustomerInventoryInputData("C-2", "Bolt M6", customer, "inv1", "u1", "pc");
+            processor.GetEmptyCustomerInventoryInputData("C-3", "Nut", customer, "", "u1", "pc");
+
+            Ufida.T.AA.DTO.InventoryMutiCodeDTO saved = codes.FindById(codes.GetInventoryMutiCodeExist(customer, "inv1", "u1"));
+            Assert.Equal("C-2", (string)saved.Code);
+            Assert.Equal("inv1", (string)saved.Inventory.ID);
+            Assert.Equal("pc", saved.Unit.Name);
+            Assert.Null(codes.GetInventoryMutiCodeExist(customer, "", "u1"));
+        }
 }
 }

@@ -19,6 +19,9 @@ namespace AjaxPro
     {
         private static Dictionary<string, List<Type>> classes;
 
+        /// <summary>The key in HttpContext.Items of the call's scalar arguments (a Dictionary of name and text).</summary>
+        public const string PostedValuesItem = "AjaxPro.PostedValues";
+
         public IHttpHandler GetHandler(HttpContext context, string requestType, string url, string pathTranslated)
         {
             return new AjaxHandler();
@@ -105,6 +108,13 @@ namespace AjaxPro
                     throw new ArgumentException("No class answers to " + clientNamespace);
                 }
                 JObject arguments = string.IsNullOrWhiteSpace(jsonArguments) ? new JObject() : JObject.Parse(jsonArguments);
+                if (HttpContext.Current != null)
+                {
+                    // The call's arguments as the page's posted values (ProcessPostData gives them to the controls of their IDs).
+                    HttpContext.Current.Items[PostedValuesItem] = arguments.Properties()
+                        .Where(p => p.Value is JValue)
+                        .ToDictionary(p => p.Name, p => Convert.ToString(((JValue)p.Value).Value, System.Globalization.CultureInfo.InvariantCulture));
+                }
                 MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
                     .Where(m => m.Name == methodName && m.IsDefined(typeof(AjaxMethodAttribute), true))
                     .OrderByDescending(m => m.GetParameters().Count(p => arguments[p.Name] != null))

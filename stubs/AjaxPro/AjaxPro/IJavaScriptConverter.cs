@@ -7,5 +7,8 @@ namespace AjaxPro
     public interface IJavaScriptConverter
     {
         string Serialize(List<object> toolbarItems);
+
+        /// <summary>The value as JavaScript (JSON) text.</summary>
+        string Serialize(object o);
     }
 }

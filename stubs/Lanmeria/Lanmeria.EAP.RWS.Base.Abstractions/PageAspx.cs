@@ -307,6 +307,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                     }
                     System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(inner).Throw();
                 }
+                // The values that the browser posts with the call: each to the control of its ID, as a postback's form.
+                var posted = http.Items[AjaxPro.AjaxHandlerFactory.PostedValuesItem] as IDictionary<string, string>;
+                if (posted != null)
+                {
+                    RwsHost.LoadPostedValues(this, posted);
+                }
             }
             var context = new PageLoadContext();
             p0(context);

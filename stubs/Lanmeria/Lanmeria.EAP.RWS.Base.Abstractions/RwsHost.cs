@@ -34,6 +34,40 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             }
         }
 
+        /// <summary>Gives each control under the owner whose ID is a posted name the posted value, as a postback's form
+        /// does: a check box or radio button is checked by "true", "on" or "1"; a list selects the value; any other
+        /// control takes it as its string Value where it has one, else as its Text.</summary>
+        public static void LoadPostedValues(Control owner, System.Collections.Generic.IDictionary<string, string> posted)
+        {
+            foreach (Control control in owner.Controls)
+            {
+                string value;
+                if (control.ID != null && posted.TryGetValue(control.ID, out value))
+                {
+                    var check = control as System.Web.UI.WebControls.CheckBox;
+                    var list = control as System.Web.UI.WebControls.ListControl;
+                    PropertyInfo valueProperty = control.GetType().GetProperty("Value", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
+                    if (check != null)
+                    {
+                        check.Checked = value != null && (value.Equals("true", StringComparison.OrdinalIgnoreCase) || value == "on" || value == "1");
+                    }
+                    else if (list != null)
+                    {
+                        list.SelectedValue = value;
+                    }
+                    else if (valueProperty != null && valueProperty.CanWrite)
+                    {
+                        valueProperty.SetValue(control, value);
+                    }
+                    else if (control is ITextControl)
+                    {
+                        ((ITextControl)control).Text = value;
+                    }
+                }
+                LoadPostedValues(control, posted);
+            }
+        }
+
         /// <summary>Runs the owner's Page_Load(object, EventArgs) where it has one, throwing its own exception.</summary>
         public static void RunPageLoad(Control owner, EventArgs e)
         {

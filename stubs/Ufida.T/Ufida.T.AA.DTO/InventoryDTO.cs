@@ -10,7 +10,7 @@ namespace Ufida.T.AA.DTO
         public bool IsPhantom { get; set; }
         public bool IsPurchase { get; set; }
         public dynamic OrderPolicy { get; set; }
-        public int ID { get; set; }
+        public dynamic ID { get; set; }
         public dynamic Code { get; set; }
         public new string Name { get; set; }
         public object IdSnSolution { get; set; }

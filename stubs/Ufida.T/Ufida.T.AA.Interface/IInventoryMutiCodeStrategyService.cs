@@ -5,7 +5,7 @@ namespace Ufida.T.AA.Interface
 {
     public interface IInventoryMutiCodeStrategyService
     {
-        object FindById(object idInventoryMutiCode);
+        Ufida.T.AA.DTO.InventoryMutiCodeDTO FindById(object idInventoryMutiCode);
 
         object GetInventoryMutiCodeExist(string idPartner, string p1, string p2);
 

@@ -18,8 +18,14 @@ namespace Ufida.T.BAP.Base
             public VoucherTypeDTO MRPVoucherSuggestionOMDTO { get; } = new VoucherTypeDTO { ID = 56, Code = "OM06", Name = "MRPSuggestionOM" };
         }
 
+        /// <summary>The shop-floor module's voucher types.</summary>
+        public class SWVoucherTypes
+        {
+            public VoucherTypeDTO ProcessDispatchDTO { get; } = new VoucherTypeDTO { ID = 57, Name = "ProcessDispatch" };
+        }
+
         public static dynamic MP { get; set; } = new MPVoucherTypes();
-        public static dynamic SW { get; set; }
+        public static dynamic SW { get; set; } = new SWVoucherTypes();
 
         public static dynamic ST { get; set; }
     }

@@ -24,7 +24,6 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         public dynamic SCMColumnSet { get; set; }
         public dynamic GenerateResultHandle { get; set; }
         public dynamic VoucherState { get; set; }
-        public dynamic SCMDate { get; set; }
         public dynamic SCMVoucherCode { get; set; }
         public dynamic BusinessContext { get; set; }
 

@@ -16,6 +16,8 @@ namespace Ufida.T.EAP.Aop
         private static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
         private static List<Type> candidates;
 
+        private static List<Type> loadedTypes;
+
         /// <summary>The registered implementation of T; where none is, for an interface a proxy that names the missing one, else null.</summary>
         public static T getService<T>()
         {
@@ -66,9 +68,15 @@ namespace Ufida.T.EAP.Aop
 
         private static List<Type> Candidates()
         {
-            if (candidates != null)
+            return candidates ?? (candidates = LoadedTypes().Where(IsCandidate).ToList());
+        }
+
+        /// <summary>Every type of the loaded assemblies, bin's assemblies loaded first (once).</summary>
+        internal static List<Type> LoadedTypes()
+        {
+            if (loadedTypes != null)
             {
-                return candidates;
+                return loadedTypes;
             }
             string bin = Path.GetDirectoryName(typeof(ServiceFactory).Assembly.Location);
             foreach (string dll in Directory.GetFiles(bin, "*.dll"))
@@ -81,21 +89,19 @@ namespace Ufida.T.EAP.Aop
                 {
                 }
             }
-            candidates = new List<Type>();
+            List<Type> all = new List<Type>();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
             {
-                Type[] types;
                 try
                 {
-                    types = assembly.GetTypes();
+                    all.AddRange(assembly.GetTypes());
                 }
                 catch (ReflectionTypeLoadException e)
                 {
-                    types = e.Types.Where(t => t != null).ToArray();
+                    all.AddRange(e.Types.Where(t => t != null));
                 }
-                candidates.AddRange(types.Where(IsCandidate));
             }
-            return candidates;
+            return loadedTypes = all;
         }
 
         private static bool IsCandidate(Type t)

@@ -40,24 +40,39 @@ namespace Ufida.T.EAP.Cache.Interface
             throw new NotImplementedException();
         }
 
-        public dynamic Get(string cacheKeyIdPersons, DataType userDefine, object session_Level)
+        /// <summary>Values set through Set, by their key alone: the callers set a key under one data type and level and
+        /// read it under another (a download's url is set as a DataTable in the session and read as a String).</summary>
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        /// <summary>The value set under the key; null when there is none.</summary>
+        public dynamic Get(string key, DataType type, object level)
         {
-            throw new NotImplementedException();
+            return Get(key, type);
         }
 
-        public void Delete(string cacheKeyIdPersons, DataType userDefine, object session_Level)
+        public void Delete(string key, DataType type, object level)
         {
-            throw new NotImplementedException();
+            lock (values)
+            {
+                values.Remove(key);
+            }
         }
 
-        public void Set(string keywords, object p1, DataType @object, object l2CacheAndL1Cache)
+        public void Set(string key, object value, DataType type, object level)
         {
-            throw new NotImplementedException();
+            lock (values)
+            {
+                values[key] = value;
+            }
         }
 
-        public object Get(string reserveDechAccountsKey, DataType dataTable)
+        public object Get(string key, DataType type)
         {
-            throw new NotImplementedException();
+            object value;
+            lock (values)
+            {
+                return key != null && values.TryGetValue(key, out value) ? value : null;
+            }
         }
     }
 }

@@ -224,9 +224,18 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             throw new NotImplementedException();
         }
 
-        public Ufida.T.EAP.DataStruct.Context.AccountStruct GetAccountByAccNum(string ss)
+        /// <summary>The account set of the number (its alias on the pages); null when there is none.</summary>
+        public AccountStruct GetAccountByAccNum(string accountNum)
         {
-            throw new NotImplementedException();
+            int number;
+            if (!int.TryParse(accountNum, out number))
+            {
+                return null;
+            }
+            lock (Accounts)
+            {
+                return Accounts.FirstOrDefault(a => a.AccountNum == number);
+            }
         }
 
         public string GetDBServerVersion(string accnum)

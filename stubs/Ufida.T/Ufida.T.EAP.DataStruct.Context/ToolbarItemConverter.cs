@@ -8,7 +8,13 @@ namespace Ufida.T.EAP.DataStruct.Context
     {
         public string Serialize(List<object> toolbarItems)
         {
-            throw new NotImplementedException();
+            return Serialize((object)toolbarItems);
+        }
+
+        /// <summary>The toolbar's items as a JSON array, which the client's toolbar script is created from.</summary>
+        public string Serialize(object toolbarItems)
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(toolbarItems);
         }
     }
 }

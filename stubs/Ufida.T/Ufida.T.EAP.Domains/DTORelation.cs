@@ -1,4 +1,4 @@
-// Stand-in for Ufida.T.EAP.Domains.DTORelation, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Domains.DTORelation, a relation between two DTOs, which no part holds: written from its callers (one class; Aop named it too, its callers all import Domains).
 using System;
 
 namespace Ufida.T.EAP.Domains
@@ -7,5 +7,6 @@ namespace Ufida.T.EAP.Domains
     {
         public string IdFromProperty { get; set; }
         public string IdProperty { get; set; }
+        public dynamic IdToDto { get; set; }
     }
 }

@@ -18,5 +18,20 @@ namespace Ufida.T.EAP.Domains
 
         public int IsExtend { get; set; }
         public int Position { get; set; }
+
+        /// <summary>Also equal to a value of the enumeration of its EnumId whose position, as two digits, is its Code
+        /// (the callers compare an item with an enum value).</summary>
+        public override bool Equals(object obj)
+        {
+            System.Enum value = obj as System.Enum;
+            if (value == null)
+                return base.Equals(obj);
+            return EnumId == value.GetType().Name && Code == System.Convert.ToInt32(value).ToString("00");
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
     }
 }

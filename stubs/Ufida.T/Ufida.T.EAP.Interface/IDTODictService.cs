@@ -7,7 +7,7 @@ namespace Ufida.T.EAP.Interface
     {
         Ufida.T.EAP.Domains.DTOInfo getDtoByName(string name);
 
-        Ufida.T.EAP.Aop.DTORelation[] getRelations(Ufida.T.EAP.Domains.DTOInfo dtoInfo);
+        Ufida.T.EAP.Domains.DTORelation[] getRelations(Ufida.T.EAP.Domains.DTOInfo dtoInfo);
 
         Ufida.T.EAP.Domains.DTOInfo getTreeDto(object idToDto);
 

@@ -7,14 +7,14 @@ namespace Ufida.T.EAP.Interface
     {
         int IsDefItemsExtending();
 
-        void Config(Ufida.T.EAP.SystemObject.VoucherInfo voucher, string dtoName, Ufida.T.EAP.Aop.UserDefineItemInfo itemInfo, System.Collections.Generic.Dictionary<string, bool> userDict);
+        void Config(Ufida.T.EAP.SystemObject.VoucherInfo voucher, string dtoName, Ufida.T.EAP.SystemObject.UserDefineItemInfo itemInfo, System.Collections.Generic.Dictionary<string, bool> userDict);
 
-        void Create(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, System.Collections.Generic.IList<Ufida.T.EAP.Aop.UserDefineItemInfo> sysUserDefineItemList);
+        void Create(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, System.Collections.Generic.IList<Ufida.T.EAP.SystemObject.UserDefineItemInfo> sysUserDefineItemList);
 
-        void DelProAndOthers(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, System.Collections.Generic.IList<Ufida.T.EAP.Aop.UserDefineItemInfo> userDefineItemList);
+        void DelProAndOthers(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, System.Collections.Generic.IList<Ufida.T.EAP.SystemObject.UserDefineItemInfo> userDefineItemList);
 
-        void Delete(Ufida.T.EAP.SystemObject.VoucherInfo uVoucherInfo, string dtoName, Ufida.T.EAP.Aop.UserDefineItemInfo defItem);
+        void Delete(Ufida.T.EAP.SystemObject.VoucherInfo uVoucherInfo, string dtoName, Ufida.T.EAP.SystemObject.UserDefineItemInfo defItem);
 
-        void CreateDTOProperty(Ufida.T.EAP.SystemObject.VoucherInfo voucher, string dtoName, Ufida.T.EAP.Aop.UserDefineItemInfo userInfo, bool p3);
+        void CreateDTOProperty(Ufida.T.EAP.SystemObject.VoucherInfo voucher, string dtoName, Ufida.T.EAP.SystemObject.UserDefineItemInfo userInfo, bool p3);
     }
 }

@@ -10,9 +10,9 @@ namespace Ufida.T.EAP.Interface
 
         IList<Ufida.T.EAP.Domains.DTOInfo> getBaseDtoList();
 
-        Ufida.T.EAP.Aop.UserDefineItemInfo GetUserDefineItemInfoByName(string fieldName, int p1);
+        Ufida.T.EAP.SystemObject.UserDefineItemInfo GetUserDefineItemInfoByName(string fieldName, int p1);
 
-        IList<Ufida.T.EAP.Aop.UserDefineItemInfo> GetUserDefineItems(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, object dtoName);
+        IList<Ufida.T.EAP.SystemObject.UserDefineItemInfo> GetUserDefineItems(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, object dtoName);
 
         void SaveUserDefineItems(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo, string dtoName, object userDefineItemList);
 
@@ -22,7 +22,7 @@ namespace Ufida.T.EAP.Interface
 
         bool IsDateTime(string idDto, string fldName);
 
-        List<Ufida.T.EAP.Aop.UserDefineItemInfo> GetPubUserDefineItems(int p0);
+        List<Ufida.T.EAP.SystemObject.UserDefineItemInfo> GetPubUserDefineItems(int p0);
 
         bool GetPropertyCustomuse(string dtoName, string fieldName);
 

@@ -19,5 +19,7 @@ namespace Ufida.T.EAP.Portal.DTO
         public bool IsImport { get; set; }
         public bool ImportEnable { get; set; }
         public bool IsFinish { get; set; }
+        public bool DownloadTemplateEnabled { get; set; }
+        public string ImportVoucherName { get; set; }
     }
 }

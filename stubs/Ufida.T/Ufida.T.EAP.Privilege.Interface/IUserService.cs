@@ -25,7 +25,7 @@ namespace Ufida.T.EAP.Privilege.Interface
 
         bool IsUserAccountUsed(string userId);
 
-        Ufida.T.EAP.Privilege.DTO.UserDTO GetCurrentUser();
+        Ufida.T.EAP.Privilege.UserDTO GetCurrentUser();
 
         Ufida.T.EAP.Data.UFTable GetUserMenu(string userID, Ufida.T.EAP.Aop.AccountCharacterEnum accounting);
 

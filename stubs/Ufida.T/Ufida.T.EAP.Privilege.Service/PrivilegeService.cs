@@ -141,7 +141,7 @@ namespace Ufida.T.EAP.Privilege.Service
         }
 
         /// <summary>The signed-in user (TPContext), as the user list holds it.</summary>
-        public Ufida.T.EAP.Privilege.DTO.UserDTO GetCurrentUser()
+        public Ufida.T.EAP.Privilege.UserDTO GetCurrentUser()
         {
             UserInfo user = TPContext.Current.User;
             return user == null ? null : FindById(user.UserID);

@@ -3,7 +3,6 @@ namespace Ufida.T.EAP.UIP.Base
 {
     public class BasePage : Lanmeria.EAP.RWS.Base.Abstractions.PageAspx
     {
-        public dynamic BorderStyle { get; set; }
         public static dynamic HttpGetter { get; set; } = new StaticMembers(typeof(Ufida.T.EAP.UFWeb.UI.HttpGetter));
 
         /// <summary>The pages' cache: values by a name and a key, kept across requests (an import's result for the page that polls for it).</summary>

@@ -44,7 +44,7 @@ namespace Ufida.T.EAP.WebController
             throw new NotImplementedException();
         }
 
-        public object GetDTO()
+        public Ufida.T.EAP.Domains.DTO GetDTO()
         {
             throw new NotImplementedException();
         }

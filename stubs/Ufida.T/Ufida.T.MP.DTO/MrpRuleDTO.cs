@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.MP.DTO
 {
-    public class MrpRuleDTO
+    public class MrpRuleDTO : Ufida.T.EAP.Domains.DTO
     {
         public bool IsGetSubstituteResults { get; set; }
         public object ID { get; set; }

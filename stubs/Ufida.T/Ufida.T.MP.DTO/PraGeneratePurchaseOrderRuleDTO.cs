@@ -2,7 +2,7 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class PraGeneratePurchaseOrderRuleDTO
+    public class PraGeneratePurchaseOrderRuleDTO : Ufida.T.EAP.Domains.DTO
     {
     }
 }

@@ -2,7 +2,7 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class PraGeneratePurchaseRequisitionRuleDTO
+    public class PraGeneratePurchaseRequisitionRuleDTO : Ufida.T.EAP.Domains.DTO
     {
     }
 }

@@ -14,9 +14,7 @@ namespace Ufida.T.SA.DTO.Credit
         {
             Type dtoType = (newDTO ?? oldDTO).GetType();
             Type baseType = typeof(AbstractCreditOccupancy<>).MakeGenericType(dtoType);
-            Type occupancy = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .FirstOrDefault(t => !t.IsAbstract && baseType.IsAssignableFrom(t) && t.GetConstructor(new[] { dtoType, dtoType, typeof(Ufida.T.EAP.Domains.EnumItem) }) != null);
+            Type occupancy = Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes().FirstOrDefault(t => !t.IsAbstract && baseType.IsAssignableFrom(t) && t.GetConstructor(new[] { dtoType, dtoType, typeof(Ufida.T.EAP.Domains.EnumItem) }) != null);
             return occupancy == null ? null : (ICreditOccupancyOperate)Activator.CreateInstance(occupancy, oldDTO, newDTO, operationType);
         }
     }

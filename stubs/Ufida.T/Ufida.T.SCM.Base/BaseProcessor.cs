@@ -1,7 +1,7 @@
 // Stand-in for Ufida.T.SCM.Base.BaseProcessor, which no part holds: written from its callers.
+// A processor is made with its named parameters (paramsDic) and does its step in Execute.
 using System;
 using System.Collections.Generic;
-using System.Data;
 
 namespace Ufida.T.SCM.Base
 {
@@ -9,15 +9,15 @@ namespace Ufida.T.SCM.Base
     {
         public BaseProcessor()
         {
+            paramsDic = new Dictionary<string, object>();
         }
 
         public BaseProcessor(Dictionary<string, object> paramsDic)
         {
-            throw new NotImplementedException();
+            this.paramsDic = paramsDic;
         }
 
-        public DataRow paramsDic { get; set; }
-        public dynamic SCMDate { get; set; }
+        public Dictionary<string, object> paramsDic { get; set; }
 
         public virtual void Execute()
         {

@@ -30,9 +30,13 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the signed-in user holds the function (menu code): the function right service keeps the
+        /// rights that were granted.</summary>
         public static dynamic HaveFucAuth(string vchCode_ManufactureReport, string p1)
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user != null && Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IHoldFunctionAuthService>()
+                .IsHasAuth(user.UserID, vchCode_ManufactureReport, p1);
         }
 
         public static bool HasDataAuth(object p0, object p1)

@@ -179,9 +179,12 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>How a price below the lowest sale price is controlled: the item of MinimumSellingPriceControlMode whose
+        /// code is the SA option LowestSalePriceControlMode ("00" tip, "01" password; where none is set, no item matches
+        /// and the callers veto).</summary>
         public static Ufida.T.EAP.Domains.EnumItem LowestSalePriceControlMode()
         {
-            throw new NotImplementedException();
+            return SCMEnum.GetEnumValue("MinimumSellingPriceControlMode", GetAccValue("SA", "LowestSalePriceControlMode"));
         }
 
         public static dynamic GetInstance()
@@ -199,9 +202,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the account set's function PS is enabled (the account option PS is 1 or true).</summary>
         public static bool PS()
         {
-            throw new NotImplementedException();
+            return IsSet("PS");
         }
 
         public static bool StdIERP()

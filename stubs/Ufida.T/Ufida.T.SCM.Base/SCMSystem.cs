@@ -26,9 +26,11 @@ namespace Ufida.T.SCM.Base
             return Ufida.T.EAP.DataStruct.LoginInfoHelper.GetUserID();
         }
 
+        /// <summary>The signed-in user's name; null before sign-in.</summary>
         public static dynamic GetUserName()
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user == null ? null : user.UserName;
         }
 
         public static bool IsNullOrEmpty(string p0)

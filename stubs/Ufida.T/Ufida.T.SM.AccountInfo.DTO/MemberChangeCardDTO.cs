@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.SM.AccountInfo.DTO
 {
-    public class MemberChangeCardDTO
+    public class MemberChangeCardDTO : Ufida.T.EAP.Domains.DTO
     {
         public string NewCardCode { get; set; }
         public string NewCode { get; set; }

@@ -18,7 +18,7 @@ namespace Ufida.T.SM.VoucherSetting.Interface
 
         Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindById(string id);
 
-        List<string> GetInCodePrefixNames(Ufida.T.EAP.Interface.DTO.GetInCodePrefixNamesParaDTO param);
+        List<string> GetInCodePrefixNames(Ufida.T.SM.DTO.VoucherSetting.GetInCodePrefixNamesParaDTO param);
 
         string GetBizCodeByVoucherName(string templateName);
 

@@ -48,7 +48,7 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             throw new NotImplementedException();
         }
 
-        public List<string> GetInCodePrefixNames(Ufida.T.EAP.Interface.DTO.GetInCodePrefixNamesParaDTO param)
+        public List<string> GetInCodePrefixNames(Ufida.T.SM.DTO.VoucherSetting.GetInCodePrefixNamesParaDTO param)
         {
             throw new NotImplementedException();
         }

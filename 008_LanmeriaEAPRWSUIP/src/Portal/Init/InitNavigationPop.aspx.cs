@@ -59,11 +59,11 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
 
         private readonly HtmlInputCheckBox cbx_IsShowInit = new HtmlInputCheckBox() { ID = "cbx_IsShowInit" };
 
-        private IList<InitNavigation> lstInitNavigation = new List<InitNavigation>();
+        private IList<Ufida.T.EAP.Portal.DTO.InitNavigation> lstInitNavigation = new List<Ufida.T.EAP.Portal.DTO.InitNavigation>();
 
-        private IList<InitNavigation> popBaseArchlist = new List<InitNavigation>();
+        private IList<Ufida.T.EAP.Portal.DTO.InitNavigation> popBaseArchlist = new List<Ufida.T.EAP.Portal.DTO.InitNavigation>();
 
-        private IList<InitNavigation> popPeriodDatalist = new List<InitNavigation>();
+        private IList<Ufida.T.EAP.Portal.DTO.InitNavigation> popPeriodDatalist = new List<Ufida.T.EAP.Portal.DTO.InitNavigation>();
         IOperationLogService oprtLog = (IOperationLogService)ServiceFactory.getService();
 
         private IAcctInfo accountInfoService = (IAcctInfo)ServiceFactory.getService();
@@ -156,7 +156,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
         }
 
         [AjaxPro.AjaxMethod()]
-        public IList<InitNavigation> GetItem(string ItemName)
+        public IList<Ufida.T.EAP.Portal.DTO.InitNavigation> GetItem(string ItemName)
         {
             try
             {
@@ -405,7 +405,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
             liOptionSetting.Visible = accInfo.Value == "1";
         }
        
-        private IList<InitNavigation> RepDataBind(string ItemName)
+        private IList<Ufida.T.EAP.Portal.DTO.InitNavigation> RepDataBind(string ItemName)
         {
             string ParentCode = "'BaseArch','PeriodData'";
             try
@@ -420,7 +420,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
             popPeriodDatalist.Clear();
             if (lstInitNavigation.Count > 0)
             {
-                foreach (InitNavigation item in lstInitNavigation)
+                foreach (Ufida.T.EAP.Portal.DTO.InitNavigation item in lstInitNavigation)
                 {
                     CheckEnable(CurrentUser.UserID, item);
                     if (item.ParentCode.Equals("BaseArch", StringComparison.CurrentCultureIgnoreCase))//基础档案
@@ -436,7 +436,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
                 }
             }
 
-            foreach (InitNavigation item in popBaseArchlist)
+            foreach (Ufida.T.EAP.Portal.DTO.InitNavigation item in popBaseArchlist)
             {
                 if (!item.IsFinish)
                 {
@@ -451,7 +451,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
                 accountInfoService.Update(isFinishBaseArch);
             }
 
-            foreach (InitNavigation item in popPeriodDatalist)
+            foreach (Ufida.T.EAP.Portal.DTO.InitNavigation item in popPeriodDatalist)
             {
                 if (!item.IsFinish)
                 {
@@ -523,7 +523,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
         /// <summary>
         /// 根据权限设置控件的可见性属性
         /// </summary>
-        private void CheckEnable(string userId, InitNavigation item)
+        private void CheckEnable(string userId, Ufida.T.EAP.Portal.DTO.InitNavigation item)
         {
             IPortalSet portalSvc = ServiceFactory.getService() as IPortalSet;
             if (item != null)

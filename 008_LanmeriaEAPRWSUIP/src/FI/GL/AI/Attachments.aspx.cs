@@ -58,6 +58,8 @@ using Ufida.T.FI.Web;
 using Ufida.T.GL.DTO.AI;
 using Ufida.T.GL.DTO.AP;
 using Ufida.T.GL.Interface;
+using ToolbarItemInfo = Ufida.T.EAP.DataStruct.Context.ToolbarItemInfo;
+using ToolbarItemConverter = Ufida.T.EAP.DataStruct.Context.ToolbarItemConverter;
 using Ufida.T.GL.Interface.AI;
 using Ufida.T.IGL.TriggerInterface.AP;
 using Ufida.T.IGL.TriggerInterface.GL;

@@ -1,7 +1,7 @@
-// Stand-in for Ufida.T.EAP.Aop.UserDefineItemInfo, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.SystemObject.UserDefineItemInfo (a user-defined item: field, title, type, where it applies), which no part holds: written from its callers (one class; Aop named it too, its callers all import SystemObject).
 using System;
 
-namespace Ufida.T.EAP.Aop
+namespace Ufida.T.EAP.SystemObject
 {
     public class UserDefineItemInfo
     {

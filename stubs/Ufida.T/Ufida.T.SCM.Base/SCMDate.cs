@@ -1,13 +1,14 @@
-// Stand-in for Ufida.T.SA.DTO.SCMDate, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SCM.Base.SCMDate, which no part holds: written from its callers (each of them imports Ufida.T.SCM.Base).
 using System;
 
-namespace Ufida.T.SA.DTO
+namespace Ufida.T.SCM.Base
 {
     public class SCMDate
     {
+        /// <summary>The date the signed-in user signed in with (TPContext).</summary>
         public static DateTime GetLoginDate()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User.LoginDate;
         }
 
         public static dynamic GetMinDateTime()
