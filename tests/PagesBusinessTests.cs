@@ -30,6 +30,14 @@ namespace Tests
         }
 
         [Fact]
+        public void B2BMallStockConfigTellsASignedInUserWithoutTheRightThatHeHasNone()
+        {
+            // J23: the signed-in user whom no user list holds is still the current user; holding no right, the page says so.
+            WebSession session = new WebSession().SignIn("stockconfig" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("var hasAuth=false;", session.Get("/B2BMall/StockConfig.aspx"));
+        }
+
+        [Fact]
         public void B2BMallCustomerOrderPageOpens()
         {
             // J24

@@ -140,11 +140,12 @@ namespace Ufida.T.EAP.Privilege.Service
             return table;
         }
 
-        /// <summary>The signed-in user (TPContext), as the user list holds it.</summary>
+        /// <summary>The signed-in user (TPContext), as the user list holds it, else as the sign-in gave it.</summary>
         public Ufida.T.EAP.Privilege.UserDTO GetCurrentUser()
         {
             UserInfo user = TPContext.Current.User;
-            return user == null ? null : FindById(user.UserID);
+            return user == null ? null : FindById(user.UserID)
+                ?? new UserDTO { ID = user.UserID, Code = user.UserName, Name = user.UserName, PersonName = user.PersonName, IsAdmin = user.IsAdmin };
         }
 
         public Ufida.T.EAP.Data.UFTable GetUserMenu(string userID, Ufida.T.EAP.Aop.AccountCharacterEnum accounting)
