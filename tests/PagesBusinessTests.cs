@@ -341,5 +341,12 @@ namespace Tests
             Assert.Matches("id=\"MRP10Tab\"[^>]*display:none", html);
             Assert.Matches("id=\"VoucherID\"[^>]*>MRP-7<", html);
         }
+
+        [Fact]
+        public void J75IntelligentIdentityOpensWithItsAttachmentGrid()
+        {
+            string html = new WebSession().SignIn("ii-" + Guid.NewGuid().ToString("N")).Get("/SA/Common/IntelligentIdentity.aspx");
+            Assert.Contains("id=\"GridView1\" data-result=\"GridView\"", html);
+        }
     }
 }

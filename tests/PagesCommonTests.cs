@@ -148,5 +148,16 @@ namespace Tests
             Assert.Contains("id=\"DoubleSelectList1_leftList\"", html);
             Assert.Contains("id=\"DoubleSelectList1_rightList\"", html);
         }
+
+        [Fact]
+        public void J37ColumnSetPagesOpenAndAMissingColumnSetKeyIsRefused()
+        {
+            var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/CommonPage/ColumnSet.aspx");
+            Assert.Contains("id=\"btSystemDefault\"", html);
+            // The page names its columns' set in the URL: without one it stops before any column is read.
+            Assert.Contains("URL缺少参数refColumnSetKey!", html);
+            Assert.Contains("id=\"sgLanMuSetControl\"", session.Get("/CommonPage/DropDownGridColumnSet.aspx"));
+        }
     }
 }

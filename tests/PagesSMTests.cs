@@ -285,5 +285,14 @@ namespace Tests
                 new { dtoName = "SaleOrderDTO", voucherName = "SA01", jsonStr = "not json" });
             Assert.Equal("Newtonsoft.Json.JsonReaderException", (string)answer["error"]["Type"]);
         }
+
+        [Fact]
+        public void J94UserCardOpensAndWarnsAUserWhoDoesNotManageTheAccountSet()
+        {
+            string card = new WebSession().SignIn("uc-" + Guid.NewGuid().ToString("N")).Get("/SM/Privilege/UserCard.aspx");
+            Assert.Contains("id=\"card\"", card);
+            Assert.Contains("$T.Bap.UI.Toolbar.Create('toolbarContainer'", card);
+            Assert.Contains("alert('非法操作')", card);
+        }
     }
 }

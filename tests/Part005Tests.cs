@@ -330,5 +330,32 @@ namespace Tests
             Assert.Equal(10m, part[0].SubstituteQuantity);
             Assert.Equal(new decimal?[] { 4, 12 }, part.Skip(1).Select(o => o.DistributeQuantity).ToArray());
         }
+
+        [Fact]
+        public void ANewManufactureOrderLineNeedsItsMaterialsRatioAndAMaterialQuantityThatMatchesIt()
+        {
+            ManufactureOrderBP bp = new ManufactureOrderBP();
+            ManufactureOrderMaterialDetailDTO material = new ManufactureOrderMaterialDetailDTO { Status = DTOStatus.New, Code = "0", Quantity = 10, Inventory = new InventoryDTO { IsSingleUnit = true } };
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            {
+                new ManufactureOrderDetailDTO
+                {
+                    Status = DTOStatus.New, Code = "0", Quantity = 5, PreStartDate = DateTime.Today.AddDays(1), Idunit = 1, Inventory = new InventoryDTO { Idunit = 1 },
+                    ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { material },
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                },
+            } };
+
+            // A material of a new line without its ratio is refused; with 2 of it to 1 product, 5 products need 10, not 7.
+            Assert.Equal("MP_ConsignManufactureOrder_00025", Assert.Throws<BusinessException>(() => bp.Create(order)).ErrorCode);
+            material.ParentScaleQuantity = 1;
+            material.SonScaleQuantity = 2;
+            material.SonNeededQuantity = 7;
+            BusinessException e = Assert.Throws<BusinessException>(() => bp.Create(order));
+            Assert.Equal(new[] { "MP_ManufactureOrder_00033", "1" }, new[] { e.ErrorCode, e.Message });
+            material.SonNeededQuantity = 10;
+            bp.Create(order);
+            Assert.Equal(10m, bp.FindById(order.ID).ManufactureOrderDetails[0].ManufactureOrderMaterialDetails[0].MainQuantity);
+        }
     }
 }

@@ -244,5 +244,27 @@ namespace Tests
             Assert.Equal("pc", saved.Unit.Name);
             Assert.Null(codes.GetInventoryMutiCodeExist(customer, "", "u1"));
         }
+
+        [Fact]
+        public void AnInvoicesGrossProfitIsItsNormalLinesDiscountedAmountLessTheirReferenceCostRoundedPerLine()
+        {
+            var inventory = new Ufida.T.AA.DTO.InventoryDTO { Code = "gp", Name = "gp", InvSCost = 6.125m };
+            (ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>() as Ufida.T.AA.Interface.InventoryService).Create(inventory);
+            var unit = new Ufida.T.AA.DTO.UnitDTO { Name = "pc", IsSingleUnit = true };
+            (ServiceFactory.getService<Ufida.T.AA.Interface.IUnitService>() as Ufida.T.AA.Interface.UnitService).Create(unit);
+            Func<decimal, dynamic, SaleInvoiceDetailDTO> line = (amount, flag) => new SaleInvoiceDetailDTO { Idinventory = (int)inventory.ID, Idunit = (int)unit.ID,
+                Quantity = 3, DiscountAmount = amount, RefundDifferenceFlag = flag, Status = Ufida.T.EAP.Domains.DTOStatus.Added };
+            var invoice = new SaleInvoiceDTO { IdsettleCustomer = Guid.NewGuid().ToString("N"),
+                SaleInvoiceDetails = new List<SaleInvoiceDetailDTO> { line(30m, RefundDifferenceFlag.Normal), line(5m, RefundDifferenceFlag.RefundDifference) } };
+            (ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService).Create(invoice);
+
+            FutureGrossProfitVoucherDTO voucher = new Ufida.T.SA.HandleSaleInvoiceFutureGrossProfitVoucher().Execute((object)invoice.ID, new FutureGrossProfitVoucherDTO());
+
+            // 30 - 6.125 * 3 = 11.625, rounded away from zero; the price difference line has no cost and adds nothing.
+            Assert.Equal(11.63m, voucher.Account);
+            Assert.Equal(invoice.Code, voucher.SourceVoucherCode);
+            Assert.Equal(18.375m, (decimal?)voucher.FutureGrossProfitVoucherDetailDTOs[0].CostAccount);
+            Assert.Null((decimal?)voucher.FutureGrossProfitVoucherDetailDTOs[1].Account);
+        }
 }
 }

@@ -67,9 +67,10 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>1 where the user has joined the cloud's organisation: no cloud can be reached, so none has (0).</summary>
         public int CheckJoinedCloudOrg(object udto)
         {
-            throw new NotImplementedException();
+            return 0;
         }
 
         public bool HasCloudUser(string newMobile, ref global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserDTO cloudUserDto, bool p2)

@@ -22,6 +22,8 @@ namespace Ufida.T.AA.DTO
         public System.Collections.Generic.List<InventoryPriceDTO> InventoryPriceDTOs { get; set; }
         public dynamic IdunitGroup { get; set; }
         public System.Collections.Generic.List<Ufida.T.AA.DTO.InvUnitPriceDTO> InvUnitPriceDTOs { get; set; }
+        public System.Collections.Generic.List<dynamic> InventoryPriceTraceDTOs { get; set; }
+        public System.Collections.Generic.List<InvBarCodeDTO> InvBarCodeDTOs { get; set; }
         public bool IsBatch { get; set; }
         public bool IsQualityPeriod { get; set; }
 

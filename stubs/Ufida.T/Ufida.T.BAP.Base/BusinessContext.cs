@@ -19,6 +19,14 @@ namespace Ufida.T.BAP.Base
             get { return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User ?? new Ufida.T.EAP.DataStruct.Context.UserInfo(); }
         }
 
+        private static readonly System.Collections.Generic.Dictionary<string, bool> auditProcessTable = new System.Collections.Generic.Dictionary<string, bool>();
+
+        /// <summary>By voucher type code: whether the vouchers generated of that type are audited at once. None is set up here.</summary>
+        public System.Collections.Generic.Dictionary<string, bool> AuditProcessTable
+        {
+            get { return auditProcessTable; }
+        }
+
         /// <summary>The account set's information, read from the account option service.</summary>
         public BusinessAccountInfo AccountInfo
         {

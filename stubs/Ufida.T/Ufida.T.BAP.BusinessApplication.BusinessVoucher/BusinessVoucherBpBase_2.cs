@@ -15,17 +15,16 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         public dynamic HistoryDataFacade { get; set; }
         public dynamic UpdateBackFacade { get; set; }
         public BusinessVoucherTemplate<T2> Be { get; set; } = new BusinessVoucherTemplate<T2>();
-        public dynamic SCMValidate { get; set; }
         public bool HasWFAuditProcess { get; set; }
-        public dynamic UnitType { get; set; }
         public dynamic UpdateBackForProductReceiveVoucher { get; set; }
         public dynamic MetaDataProcessor { get; set; }
         public dynamic ValidateFacade { get; set; }
         public dynamic SCMColumnSet { get; set; }
-        public dynamic GenerateResultHandle { get; set; }
-        public dynamic VoucherState { get; set; }
-        public dynamic SCMVoucherCode { get; set; }
-        public dynamic BusinessContext { get; set; }
+        public Ufida.T.SCM.Base.SCMVoucherCode SCMVoucherCode { get; set; } = new Ufida.T.SCM.Base.SCMVoucherCode();
+        public Ufida.T.BAP.Base.BusinessContext BusinessContext
+        {
+            get { return Ufida.T.BAP.Base.BusinessContext.Current; }
+        }
 
         public virtual T2 GetInstance(object args)
         {

@@ -80,17 +80,29 @@ namespace Ufida.T.EAP.Aop
             throw new NotImplementedException();
         }
 
+        /// <summary>A setting of the label control: its property of the name, else the setting kept by name (null where none).</summary>
         public dynamic GetFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            var property = GetType().GetProperty(p0);
+            object value;
+            return property != null ? property.GetValue(this, null) : fieldValues.TryGetValue(p0, out value) ? value : null;
         }
 
         public string MaxLength { get; set; }
         public string Format { get; set; }
 
+        /// <summary>Sets a setting of the label control: its string property of the name, else a setting kept by name.</summary>
         public void SetFieldValue(string p0, string p1)
         {
-            throw new NotImplementedException();
+            var property = GetType().GetProperty(p0);
+            if (property != null && property.PropertyType == typeof(string))
+            {
+                property.SetValue(this, p1, null);
+            }
+            else
+            {
+                fieldValues[p0] = p1;
+            }
         }
     }
 }

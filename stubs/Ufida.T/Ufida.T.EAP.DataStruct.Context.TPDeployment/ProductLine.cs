@@ -7,6 +7,8 @@ namespace Ufida.T.EAP.DataStruct.Context.TPDeployment
         Himalayan,
         TLanmeriaCare,
         Growup,
-        aliyunLanmeria
+        aliyunLanmeria,
+        DedicatedCloud,
+        DedicatedCloudHost
     }
 }

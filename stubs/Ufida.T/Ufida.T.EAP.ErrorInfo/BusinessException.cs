@@ -12,7 +12,7 @@ namespace Ufida.T.EAP.ErrorInfo
             : base(info, context)
         {
             ErrorCode = info.GetString("ErrorCode");
-            OperatingValue = info.GetValue("OperatingValue", typeof(object));
+            OperatingValue = Convert.ToString(info.GetValue("OperatingValue", typeof(object)));
             Variables = (IList<string>)info.GetValue("Variables", typeof(IList<string>));
             DetailMessage = info.GetString("DetailMessage");
         }
@@ -45,7 +45,7 @@ namespace Ufida.T.EAP.ErrorInfo
         public string ErrorCode { get; set; }
 
         /// <summary>The value that the refused operation named, for the message's placeholder.</summary>
-        public object OperatingValue { get; set; }
+        public string OperatingValue { get; set; }
 
         /// <summary>The values for the placeholders of the error code's message.</summary>
         public IList<string> Variables { get; set; }
@@ -60,7 +60,7 @@ namespace Ufida.T.EAP.ErrorInfo
         public BusinessException(string errorCode, object operatingValue)
             : this(errorCode, errorCode, null)
         {
-            OperatingValue = operatingValue;
+            OperatingValue = Convert.ToString(operatingValue);
         }
     }
 }

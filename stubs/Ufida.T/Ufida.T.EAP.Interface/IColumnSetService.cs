@@ -18,5 +18,19 @@ namespace Ufida.T.EAP.Interface
         Ufida.T.EAP.Data.UFTable GetColumnSetTable(object p0, string strUserID, bool p2, string strDBAccount, bool p4, string strBussCode, bool p6, int idSearchPlan, string sourceVoucherType);
 
         void ClearColumnSetCache();
+
+        Ufida.T.EAP.Data.UFTable GetColumnSetTable(string p0, string strUserID, bool p2, string strDBAccount, bool p4, string strBussCode, bool p6, int idSearchPlan);
+
+        Ufida.T.EAP.Data.UFTable GetColumnSetTable(string p0, string strUserID, bool p2, string strDBAccount, bool p4, string strBussCode, object p6);
+
+        Ufida.T.EAP.Data.UFTable GetColumnSetTable(string p0, string strUserID, bool p2, string strDBAccount, bool p4, string strBussCode);
+
+        Ufida.T.EAP.Data.UFTable GetGridValidFieldsInfor(string empty, string strUserID, string p2, string empty2, string empty3, string strBussCode, bool p6, object idSearchPlan);
+
+        Ufida.T.EAP.Data.UFTable GetGridValidFieldsInfor(string empty, string strUserID, string p2, string empty2, string empty3, string strBussCode, bool p6);
+
+        Ufida.T.EAP.Data.UFTable GetGridValidFieldsInfor(string empty, string strUserID, string p2, string empty2, string empty3, string strBussCode, bool p6, string strSourceVoucherType, int idSearchPlan);
+
+        bool GetColumnSetIsRearch(string p0, string strUserID);
     }
 }

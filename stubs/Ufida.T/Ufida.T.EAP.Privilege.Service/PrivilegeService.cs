@@ -236,9 +236,11 @@ namespace Ufida.T.EAP.Privilege.Service
             throw new NotImplementedException();
         }
 
+        /// <summary>The groups that the retail cloud app concerns: that cloud can't be reached here (SMRetailService), so none.</summary>
         public void GetCCConcernGroupList(out List<string> lcccode, out List<string> lcccodename)
         {
-            throw new NotImplementedException();
+            lcccode = new List<string>();
+            lcccodename = new List<string>();
         }
 
         public DataTable GetActorAllAuth(string id, bool p1)

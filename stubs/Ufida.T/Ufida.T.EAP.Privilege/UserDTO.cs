@@ -18,7 +18,7 @@ namespace Ufida.T.EAP.Privilege
         public bool IsAdmin { get; set; }
 
         public string Mobile { get; set; }
-        public object Email { get; set; }
+        public string Email { get; set; }
 
         public bool IsHeadQuarters { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }

@@ -5,7 +5,9 @@ namespace Ufida.T.EAP.QueryExt.DTO
 {
     public class SearchPlanInfo
     {
-        public string ID { get; set; }
+        /// <summary>The plan's id: callers set it as a string (the form-report search) and read it as an int (the
+        /// column-set pages) or as text.</summary>
+        public dynamic ID { get; set; }
         public SearchInfo SearchInfo { get; set; }
         public SearchStyle SearchStyle { get; set; }
         public int MaxItemCount { get; set; }

@@ -33,5 +33,6 @@ namespace Ufida.T.EAP.QueryExt.DTO
         QuickSearchStyle,
         UserDefined,
         SearchCondition,
+        BillSearch,
     }
 }

@@ -26,5 +26,7 @@ namespace Ufida.T.EAP.QueryExt.Interface
         Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle searchStyple);
 
         string GetVoucherListSearchInfoName(object voucherType);
+
+        Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetDefaultSearchPlan(string strSearchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle lOGIC);
     }
 }

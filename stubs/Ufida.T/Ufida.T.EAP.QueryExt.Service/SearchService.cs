@@ -121,5 +121,13 @@ namespace Ufida.T.EAP.QueryExt.Service
         {
             throw new NotImplementedException();
         }
+
+        /// <summary>The default plan of the search in the style: the signed-in user's current plan, else the system's
+        /// default (for no menu); null where there is neither.</summary>
+        public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetDefaultSearchPlan(string strSearchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle lOGIC)
+        {
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return GetCurrentSearchPlan(strSearchName, lOGIC, user != null ? user.UserID : null) ?? GetSystemDefaultSearchPlan(strSearchName, lOGIC, null);
+        }
     }
 }

@@ -88,8 +88,21 @@ namespace Ufida.T.EAP.UIP.Base
         }
 
         public dynamic VerticalAlign { get; set; }
-        public dynamic jm { get; set; }
-        public dynamic jn { get; set; }
+        private dynamic userManager, groupManager;
+
+        /// <summary>The privilege pages' user manager: the user service (what PrivilegePageBase calls userService).</summary>
+        public dynamic jm
+        {
+            get { return userManager ?? (userManager = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IUserService>()); }
+            set { userManager = value; }
+        }
+
+        /// <summary>The privilege pages' group manager: the group service (what PrivilegePageBase calls groupService).</summary>
+        public dynamic jn
+        {
+            get { return groupManager ?? (groupManager = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IGroupService>()); }
+            set { groupManager = value; }
+        }
         public dynamic ArchieveLevel { get; set; }
 
         public System.Text.StringBuilder SetArchCheck(System.Data.DataTable hxd)

@@ -102,9 +102,11 @@ namespace Ufida.T.EAP.WF.Interface
             return false;
         }
 
+        /// <summary>Hands a user's workflow tasks on to the person now linked to it: no workflow is defined here, so
+        /// there is none to hand on and nothing to report.</summary>
         public string UpdateUser(string p0, string idPerson)
         {
-            throw new NotImplementedException();
+            return string.Empty;
         }
 
         public void WFReSave(Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO, string saleOrder_Type_Code)

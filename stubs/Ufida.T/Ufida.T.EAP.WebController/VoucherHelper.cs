@@ -15,6 +15,11 @@ namespace Ufida.T.EAP.WebController
         {
             WebVoucher = webVoucher1;
             DtoType = p1 as Type;
+            if (p1 is string)
+            {
+                // A name instead of a DTO type names the layout (the user and group cards read its label controls).
+                Voucher = getVoucherInfo((string)p1);
+            }
         }
 
         public Type DtoType { get; private set; }
@@ -39,9 +44,18 @@ namespace Ufida.T.EAP.WebController
             LoadVoucher(getVoucherInfo(vname));
         }
 
+        /// <summary>Builds the loaded layout's controls in the voucher control; where the page gave a plain container
+        /// (the user and group cards), in a voucher control added to it.</summary>
         public void LoadVoucher()
         {
-            throw new NotImplementedException();
+            object container = WebVoucher;
+            var voucher = container as Ufida.T.EAP.Voucher.WebComponent.WebVoucher;
+            if (voucher == null && container is System.Web.UI.Control)
+            {
+                voucher = new Ufida.T.EAP.Voucher.WebComponent.WebVoucher { ID = ((System.Web.UI.Control)container).ID + "_Voucher" };
+                ((System.Web.UI.Control)container).Controls.Add(voucher);
+            }
+            voucher.Build(Voucher);
         }
 
         public Ufida.T.EAP.Domains.DTO GetDTO()
@@ -84,7 +98,8 @@ namespace Ufida.T.EAP.WebController
             {
                 Name = (string)root.Attribute("Name"),
                 DtoName = (string)root.Attribute("DtoName"),
-                LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>()
+                LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>(),
+                WebControls = new System.Collections.Generic.List<Ufida.T.EAP.WebController.WebControlInfo>()
             };
             foreach (var element in root.Elements("LabelControl"))
             {

@@ -28,5 +28,7 @@ namespace Ufida.T.EAP.WebControls.Grid
         public object ControlEditor { get; set; }
 
         public bool AllowNull { get; set; }
+
+        public string ExtendedProperties { get; set; }
     }
 }

@@ -268,5 +268,8 @@ namespace Ufida.T.EAP.WebControls.Grid
         public System.Drawing.Color MouseOverCellColor { get; set; }
         public dynamic TableID { get; set; }
         public string BeforeCellEdit { get; set; }
+
+        public System.Drawing.Color SelectedCellColor { get; set; }
+        public string OnCellDataCheck { get; set; }
     }
 }

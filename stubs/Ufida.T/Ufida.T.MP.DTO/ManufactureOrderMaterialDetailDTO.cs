@@ -35,8 +35,8 @@ namespace Ufida.T.MP.DTO
         public bool IsClose { get; set; }
         public dynamic Closer { get; set; }
         public dynamic CloseDate { get; set; }
-        public dynamic MainQuantity { get; set; }
-        public dynamic SubstituteQuantity { get; set; }
+        public decimal? MainQuantity { get; set; }
+        public decimal? SubstituteQuantity { get; set; }
         public int SonLossQuantity { get; set; }
 
         public object GetDynamicFieldValue(string p0)
@@ -44,9 +44,9 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
-        public object GetFieldValue(string fieldName)
+        public new object GetFieldValue(string fieldName)
         {
-            throw new NotImplementedException();
+            return base.GetFieldValue(fieldName);
         }
 
         public void SetDynamicFieldValue(string p0, string p1)

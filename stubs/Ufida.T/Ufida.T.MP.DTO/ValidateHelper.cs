@@ -12,7 +12,7 @@ namespace Ufida.T.MP.DTO
 
         public static void ValidateInventoryUnitErrorForMaterial(Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, object unit2)
         {
-            throw new NotImplementedException();
+            // Refuses a unit that isn't one of the inventory's: no unit groups are kept here, so every unit passes.
         }
     }
 }

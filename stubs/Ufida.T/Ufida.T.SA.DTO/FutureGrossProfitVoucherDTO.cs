@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.SA.DTO.FutureGrossProfitVoucherDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.FutureGrossProfitVoucherDTO, which no part holds: the expected gross profit voucher's head (total
+// gross profit, the source voucher's code, the cost mode) and its lines (written from its callers).
 using System;
 using System.Collections.Generic;
 
@@ -6,6 +7,9 @@ namespace Ufida.T.SA.DTO
 {
     public class FutureGrossProfitVoucherDTO
     {
-        public List<dynamic> FutureGrossProfitVoucherDetailDTOs { get; set; }
+        public List<dynamic> FutureGrossProfitVoucherDetailDTOs { get; set; } = new List<dynamic>();
+        public decimal? Account { get; set; }
+        public string SourceVoucherCode { get; set; }
+        public dynamic CostMode { get; set; }
     }
 }

@@ -35,6 +35,8 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
     using Ufida.T.SA.Interface;
     using Ufida.T.UIP.Base.ExceptionHandler;
     using Ufida.T.UIP.Base.ViewModels;
+    using ToolbarItemInfo = Ufida.T.EAP.DataStruct.Context.ToolbarItemInfo;
+    using ToolbarItemConverter = Ufida.T.EAP.DataStruct.Context.ToolbarItemConverter;
 
     [AjaxNamespace("IntelligentIdentity")]
     public class IntelligentIdentity : BasePage

@@ -50,6 +50,7 @@ using Ufida.T.SM.FunctionEnableSetting.Interface;
 using Ufida.T.SM.Interface;
 using Ufida.T.SM.Login.Interface;
 using UserDTO = Ufida.T.EAP.Privilege.UserDTO;
+using ToolbarItemInfo = Ufida.T.BAP.Web.Base.ObjectInfo.ToolbarItemInfo;
 
 namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
 {
@@ -1647,7 +1648,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                             afterupdateDto.PersionId = intPId;
                             afterupdateDto.Code = temp.Name;
                             afterupdateDto.PersionName = afterupdateDto.Code.Trim();
-                            afterupdateDto.IdPerson = intPId;
+                            afterupdateDto.IdPerson = intPId.ToString();
                             personChange = true;
                         }
                     }
