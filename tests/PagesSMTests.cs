@@ -294,5 +294,20 @@ namespace Tests
             Assert.Contains("$T.Bap.UI.Toolbar.Create('toolbarContainer'", card);
             Assert.Contains("alert('非法操作')", card);
         }
+
+        [Fact]
+        public void J94GroupAndUserCardsOpenForTheAdministratorWithTheirLayouts()
+        {
+            // The signed-in system administrator manages the account set: both cards pass the privilege pages' check.
+            var admin = new WebSession().SignIn("admin");
+            string group = admin.Get("/SM/Privilege/GroupCard.aspx?Action=add");
+            Assert.Contains("id=\"IsHeadQuarters\"", group);
+            Assert.Contains("<span id=\"action\" data-result=\"ReplaceText\">add</span>", group);
+            // A group that no one holds is refused as the page refuses it.
+            Assert.Contains("该组不存在或已经被删除", admin.Get("/SM/Privilege/GroupCard.aspx?Action=modify&GroupID=g-" + Guid.NewGuid().ToString("N")));
+            string user = admin.Get("/SM/Privilege/UserCard.aspx");
+            Assert.Contains("id=\"IdUserType\"", user);
+            Assert.DoesNotContain("非法操作", user);
+        }
     }
 }

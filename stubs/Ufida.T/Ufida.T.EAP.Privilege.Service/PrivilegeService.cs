@@ -121,9 +121,15 @@ namespace Ufida.T.EAP.Privilege.Service
             return new UFTable(table);
         }
 
+        /// <summary>True for a member of the account managers' group, and for the signed-in system administrator.</summary>
         public bool IsAccountManager(string userId)
         {
             string groupId;
+            UserInfo signedIn = TPContext.Current.User;
+            if (signedIn != null && signedIn.IsAdmin && string.Equals(signedIn.UserID, userId, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
             lock (users)
             {
                 return groupOfUser.TryGetValue(userId ?? string.Empty, out groupId) && groupId == AccountManagerGroupId;

@@ -1,6 +1,7 @@
 // Stand-in for Ufida.T.EAP.WebController.VoucherHelper, which no part holds: written from its callers. It loads a
 // voucher's layout (its head's label controls) from Appserver/config/Voucher/{name}.xml into the page's WebVoucher.
 using System;
+using System.Linq;
 
 namespace Ufida.T.EAP.WebController
 {
@@ -48,7 +49,7 @@ namespace Ufida.T.EAP.WebController
         /// (the user and group cards), in a voucher control added to it.</summary>
         public void LoadVoucher()
         {
-            object container = WebVoucher;
+            object container = Container;
             var voucher = container as Ufida.T.EAP.Voucher.WebComponent.WebVoucher;
             if (voucher == null && container is System.Web.UI.Control)
             {
@@ -63,9 +64,26 @@ namespace Ufida.T.EAP.WebController
             throw new NotImplementedException();
         }
 
+        /// <summary>Shows the DTO's field values in the loaded head's edit boxes (the user and group cards bind theirs).</summary>
         public void SetDTO(object dr)
         {
-            throw new NotImplementedException();
+            var dto = dr as Ufida.T.EAP.Domains.DTO;
+            object container = Container;
+            var voucher = container as Ufida.T.EAP.Voucher.WebComponent.WebVoucher
+                ?? (container as System.Web.UI.Control)?.Controls.OfType<Ufida.T.EAP.Voucher.WebComponent.WebVoucher>().FirstOrDefault();
+            if (dto == null || voucher == null || Voucher == null)
+            {
+                return;
+            }
+            foreach (var info in Voucher.LabelControls)
+            {
+                var edit = voucher.getLabelControlByID(info.Name) as Ufida.T.EAP.WebControls.EditControl;
+                object value = dto.GetFieldValue(info.Name);
+                if (edit != null && value != null)
+                {
+                    edit.Text = value.ToString();
+                }
+            }
         }
 
         public static Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string strVoucherName, object p1)
@@ -119,6 +137,18 @@ namespace Ufida.T.EAP.WebController
         }
 
         public dynamic EditState { get; set; }
+
+        /// <summary>The voucher control or container the page gave; where it gave the platform's handle of a control
+        /// (the cards' DivVoucher), the control itself, which the page renders.</summary>
+        private object Container
+        {
+            get
+            {
+                object container = WebVoucher;
+                var handle = container as global::Lanmeria.EAP.TSystem.Web.UI.Control;
+                return handle != null ? handle.Target : container;
+            }
+        }
 
         /// <summary>Builds the layout's controls in the voucher control.</summary>
         public void LoadVoucher(Ufida.T.EAP.SystemObject.VoucherInfo voucherInfo)

@@ -1,5 +1,6 @@
 // Stand-in for the platform's retail cloud service (ISMRetailService): the retail cloud is a server that can't be had, so
-// there are no printers to synchronise and no cloud menu or domain caches to clear.
+// there are no printers to synchronise and no cloud menu or domain caches to clear,
+// and no retail or distribution app is open on it.
 using System.Collections.Generic;
 
 namespace Ufida.T.SM.Interface
@@ -32,7 +33,7 @@ namespace Ufida.T.SM.Interface
 
         public bool IsOpenCCApp(string empty)
         {
-            throw new System.NotImplementedException();
+            return false;
         }
 
         public void ChangePrinterOrgid(string oriTenantId, string recordOrgId, string empty)
@@ -42,12 +43,12 @@ namespace Ufida.T.SM.Interface
 
         public string GetOpenApps(string empty)
         {
-            throw new System.NotImplementedException();
+            return string.Empty;
         }
 
         public bool IsOpenBCRetail()
         {
-            throw new System.NotImplementedException();
+            return false;
         }
 
         public void AddOrUpdateSyncUserAuthData(int p0, List<int> p1)
