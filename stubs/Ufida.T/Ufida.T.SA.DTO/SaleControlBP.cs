@@ -11,7 +11,7 @@ namespace Ufida.T.SA.DTO
         public SaleControlParameterDTO LowestPriceControl(SADTO voucher, out DataTable dt)
         {
             string name = voucher.GetType().Name.Substring(0, voucher.GetType().Name.Length - "DTO".Length) + "LowestPriceControlBP";
-            Type control = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.SelectMany(AppDomain.CurrentDomain.GetAssemblies(), a => a.IsDynamic ? Type.EmptyTypes : a.GetTypes()),
+            Type control = Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes().Find(
                 t => t.Name == name && typeof(Ufida.T.AA.Interface.PriceStrategy.ILowestPriceControlBP).IsAssignableFrom(t));
             return ((Ufida.T.AA.Interface.PriceStrategy.ILowestPriceControlBP)Activator.CreateInstance(control)).Execute(voucher, out dt);
         }
