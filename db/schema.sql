@@ -69,3 +69,57 @@ CREATE TABLE IF NOT EXISTS AA_Unit (
     id bigint PRIMARY KEY,
     isSingleUnit int
 );
+
+-- 008 SA/Common/PatnerAddress: a partner's delivery addresses and the regions (province, city, district) they name.
+CREATE TABLE IF NOT EXISTS AA_Region (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idparent bigint
+);
+CREATE TABLE IF NOT EXISTS AA_PartnerAddress (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    isDefaultAddress int,
+    IdProvince bigint,
+    IdCity bigint,
+    IdDistrict bigint,
+    shipmentAddress varchar(500),
+    Coordinate varchar(100),
+    idpartner varchar(100),
+    ts varchar(50)
+);
+
+-- 008 CommonPage/VoucherExt/Attachments: the attachments of vouchers and their lines, with their files' contents; the
+-- page lists them with its own condition (TemplateName, DTOProp, AssociateID, SourceType).
+CREATE TABLE IF NOT EXISTS EAP_Attachment (
+    ID varchar(50) PRIMARY KEY,
+    TemplateName varchar(200),
+    DTOProp varchar(200),
+    AssociateID varchar(200),
+    DetailID varchar(200),
+    SourceType varchar(50) DEFAULT '',
+    Creater varchar(200),
+    CreateTime timestamp,
+    FileName varchar(500),
+    FileType varchar(50),
+    FileSize bigint,
+    ViewCount int DEFAULT 0,
+    DownloadCount int DEFAULT 0,
+    UploadPath varchar(500),
+    FileContent bytea
+);
+
+-- 008 MP/MrpPra MrpSplit, MipSplit (GetAAData.GetPersonDTO, GetPartnerDTO): the person and partner archives.
+CREATE TABLE IF NOT EXISTS AA_Person (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    iddepartment bigint,
+    disabled int
+);
+CREATE TABLE IF NOT EXISTS AA_Partner (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200)
+);

@@ -343,6 +343,74 @@ namespace Tests
         }
 
         [Fact]
+        public void ReplenishmentPriorityLevelShowsItsGridAndKeepsTheRowsThatItSaves()
+        {
+            // J42: the grid's columns come from its table layout; without the DI1010 right the page can't be saved from.
+            var session = new WebSession().SignIn("pl-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/DR/Distributor/RRA/PriorityLevel.aspx");
+            Assert.Contains("<th data-column=\"PriorityLevel\">", html);
+            Assert.Contains("disabled=\"disabled\" id=\"btnOK\"", html);
+            int before = ((JArray)session.Ajax("PriorityLevel", "Select", null)["value"]).Count;
+            session.Ajax("PriorityLevel", "Save", new { dtolist = new[] { new { Status = "New" }, new { Status = "New" } } });
+            Assert.True(((JArray)session.Ajax("PriorityLevel", "Select", null)["value"]).Count >= before + 2);
+        }
+
+        [Fact]
+        public void ReplenishmentRuleBatchDeleteShowsTheFiltersOfTheRuleAndRefusesDeletingByNoCondition()
+        {
+            // J42: a store's rule (2116) has no code or description filters; "part of the inventories" needs a condition.
+            var session = new WebSession().SignIn("bd-" + Guid.NewGuid().ToString("N"));
+            string store = session.Get("/DR/Distributor/RRA/BatchDelete.aspx?ReplenishmentRuleObj=2116&flag=store");
+            Assert.Contains("id=\"idinventoryclass\"", store);
+            Assert.DoesNotContain("id=\"Code_Begin\"", store);
+            Assert.Contains("id=\"Code_Begin\"", session.Get("/DR/Distributor/RRA/BatchDelete.aspx?flag=store"));
+            Assert.Contains("id=\"ProductInfo\"", session.Get("/DR/Distributor/RRA/BatchUpdate.aspx?flag=customer"));
+            var data = session.Ajax("BatchDelete", "btnDeleteClick", new { rbtnPartInventory = true })["value"]["Data"];
+            Assert.Equal("MessageBox.Alert('DI1004');", (string)data[0]);
+        }
+
+        [Fact]
+        public void MemberColumnImportOffersTheMemberImportsColumnsAndRefusesNoChoice()
+        {
+            // J28: the columns are the member import's, less its key; a chosen column goes on to the template download.
+            var session = new WebSession().SignIn("mc-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/BaseInfo/DR/Member/MemberColumnImport.aspx");
+            Assert.Contains("<option value=\"CardCode\">", html);
+            Assert.DoesNotContain("<option value=\"Code\">", html);
+            var chosen = session.Ajax("MemberColumnImport", "DownLoadTempButton_Click", new { DropDownList_memberColumn = "CardCode" })["value"];
+            Assert.Equal("302", (string)chosen["Code"]);
+            Assert.Equal("UA/ImportExport/DownloadTemplate.aspx?voucherName=Member", (string)chosen["Data"][0]);
+            var none = session.Ajax("MemberColumnImport", "DownLoadTempButton_Click", null)["value"];
+            Assert.Equal("MessageBox.Alert('提示', '请选择下载列!');", (string)none["Data"][0]);
+            Assert.Contains("id=\"NewCardCode\"", session.Get("/BaseInfo/DR/Member/ChangeCard.aspx"));
+        }
+
+        [Fact]
+        public void TotalCopyBomOpensWithItsLayoutAndRefusesACopyWithoutInventoryBomOrVersion()
+        {
+            // J27
+            var session = new WebSession().SignIn("tc-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/BaseInfo/TotalCopyBOM.aspx");
+            Assert.Contains("id=\"ChildBOM\"", html);
+            Assert.Contains("id=\"NewVersion\"", html);
+            var data = session.Ajax("TotalCopyBOM", "CopyButton_Click", null)["value"]["Data"];
+            Assert.Equal("MessageBox.Alert('d','TotalCopyBOMError01');", (string)data[0]);
+        }
+
+        [Fact]
+        public void ProductDownloadPagesOpenAndADownloadLeavesTheProgramAnswering()
+        {
+            // J27, J45: the download runs after the call, under the caller's user; its end must not stop the program.
+            var session = new WebSession().SignIn("dl-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("id=\"EShop\"", session.Get("/BaseInfo/DownLoadProductFromAlibaba.aspx"));
+            Assert.Contains("id=\"Store\"", session.Get("/DR/Retail/ThirdRetail/DownLoadProductFromMt.aspx"));
+            Assert.Contains("window.close()", session.Ajax("DownLoadProductFromMt", "DownLoadTempButton_Click", new { Store = "1" }).ToString());
+            System.Threading.Thread.Sleep(500);
+            Assert.Contains("id=\"refTxtBoxSrc\"", session.Get("/BaseInfo/InvLocationCopy.aspx"));
+            Assert.Contains("id=\"divGrid_Grid\"", session.Get("/ST/StockTools/PositionInitMultiLocation.aspx?IDWarehouse=1"));
+        }
+
+        [Fact]
         public void J75IntelligentIdentityOpensWithItsAttachmentGrid()
         {
             string html = new WebSession().SignIn("ii-" + Guid.NewGuid().ToString("N")).Get("/SA/Common/IntelligentIdentity.aspx");

@@ -150,6 +150,90 @@ namespace Tests
         }
 
         [Fact]
+        public void J41PrintDesignerTreeShowsTheVouchersTitleAndFallsBackToTheFirstDirectory()
+        {
+            var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
+            string page = "/CommonPage/printservices/BillOnePrint/LeftPrintPland.aspx?vouchername=";
+            string html = session.Get(page + "SaleDelivery");
+            Assert.Contains("var _voucherTitle='销货单'", html);
+            Assert.Contains("\"id\":\"rtSaveAs\"", html);
+            // A voucher without a print directory shows the first one's title.
+            Assert.Contains("var _voucherTitle='销货订单'", session.Get(page + "NoSuchVoucher"));
+            // A directory's title, else the name itself.
+            Assert.Equal("销货单", (string)session.Ajax("CommonPage_printservices_Import", "GetVoucherTieleByName", new { name = "SaleDelivery" })["value"]);
+            Assert.Equal("Nope", (string)session.Ajax("CommonPage_printservices_Import", "GetVoucherTieleByName", new { name = "Nope" })["value"]);
+        }
+
+        [Fact]
+        public void J41NewPrintTemplateWizardListsTheDirectoriesAndTypesALabelTemplate()
+        {
+            var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("<option selected=\"selected\" value=\"SaleInvoice\">销售发票", session.Get("/CommonPage/printservices/CreateNew_s1.aspx?vouchername=SaleInvoice"));
+            Assert.Equal("action=onestepfinished&VoucherName=SaleOrder@#$d@#$3", (string)session.Ajax("printservices_CreateNew_s1", "finish_btn_Click",
+                new { voucherName = "SaleOrder", templateTitle = "t", describ = "d", templtaeType = "标签/条码打印模板" })["value"]);
+            Assert.Equal("action=onestepfinished&VoucherName=SaleOrder@#$d@#$0", (string)session.Ajax("printservices_CreateNew_s1", "finish_btn_Click",
+                new { voucherName = "SaleOrder", templateTitle = "t", describ = "d", templtaeType = "" })["value"]);
+        }
+
+        [Fact]
+        public void J41PrintPageOpensAndRefusesAPrintTaskItNeverStarted()
+        {
+            var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("id=\"_configinf\"", session.Get("/CommonPage/printservices/BillOnePrint/PrintPage.aspx?vouchername=SaleOrder&printclass=voucher&action=print"));
+            // An asynchronous print task that this session never started is refused.
+            Assert.Equal("ERR:不存在的任务", (string)session.Ajax("PrintPage", "GetBillOneTask", new { tparam = new { Async = "1", TaskID = Guid.NewGuid().ToString(), PrintClass = "Voucher" } })["value"]);
+            Assert.Contains("id=\"psw\"", session.Get("/CommonPage/printservices/BillOnePrint/PrintPswCheck.aspx?voucherName=SaleOrder"));
+        }
+
+        [Fact]
+        public void J41PrintHelperGivesTheFactoryFontsWhereNoneIsSet()
+        {
+            var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
+            string help = "Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint.AjaxPrintHelp";
+            // No font is set in the account options: a report prints in the factory's font and size.
+            Assert.Equal(new[] { "微软雅黑", "10" }, session.Ajax(help, "GetDefFontNameSize", new { isVoucher = false })["value"].ToObject<string[]>());
+        }
+
+        [Fact]
+        public void J41PrintDataSourceTreeLeavesOutAFieldTheDesignerHid()
+        {
+            var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
+            string ds = "Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint.DataSource";
+            var tree = new { nodeValue = "CMOptionSetting.Head", voucherName = "CMOptionSetting", templetaID = "", printDirType = "0", isSys = false, taskSessionID = "" };
+            // The page takes the field's name before its ':'.
+            session.Ajax(ds, "setMustShow", new { printDirName = "CMOptionSetting", fieldName = "rbtnUpdateAll:Head", mustShowCode = -1 });
+            Assert.DoesNotContain("rbtnUpdateAll", session.Ajax(ds, "LoadTreeNodes", tree)["value"].ToString());
+            session.Ajax(ds, "setMustShow", new { printDirName = "CMOptionSetting", fieldName = "rbtnUpdateAll", mustShowCode = 0 });
+            Assert.Contains("rbtnUpdateAll", session.Ajax(ds, "LoadTreeNodes", tree)["value"].ToString());
+        }
+
+        [Fact]
+        public void J40AttachmentsKeepAVouchersUploadedFileUntilItIsDeleted()
+        {
+            var session = new WebSession().SignIn("at-" + Guid.NewGuid().ToString("N"));
+            string page = "/CommonPage/VoucherExt/Attachments.aspx?TemplateName=SaleOrder&AccessState=edit&AssociateID=" + Guid.NewGuid().ToString("N");
+            session.UploadToPage(page + "&m=u", "file", "a.txt", "hello");
+            // The list names each file by an ID of its own, which the page maps back to the attachment.
+            string id = System.Text.RegularExpressions.Regex.Match(session.Get(page), "<td>a.txt</td><td>.txt</td><td>([0-9a-f-]{36})</td>").Groups[1].Value;
+            Assert.Equal("hello", session.Get(page + "&m=d&id=" + id));
+            Assert.Equal("删除成功", (string)session.Ajax("Lanmeria.EAP.RWS.UIP.CommonPage.VoucherExt.Attachments", "Del_Click",
+                new { items = new[] { new { AttachmentId = id, TemplateName = "SaleOrder" } }, hfNewCellIdValue = "", hfDetailIdValue = "" })["value"]);
+            Assert.DoesNotContain("a.txt", session.Get(page));
+        }
+
+        [Fact]
+        public void J37ColumnSetOpensAGridsColumnSetAndKeepsTheOnePosted()
+        {
+            var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));
+            string html = session.Get("/CommonPage/ColumnSet.aspx?ColumnSetKey=SaleOrder_Grid&BussCode=SA01");
+            Assert.Contains("id='ColumnSetCtrl0'", html);
+            Assert.DoesNotContain("alert(", html);
+            string columns = "<NewDataSet><T><Field>Code</Field><Title>c</Title><Width>80</Width><colPos>3</colPos><Display>true</Display></T></NewDataSet>";
+            Assert.True((bool)session.Ajax("RefControl_ColumnSet", "UpdateColumnSetData", new { strSaveData = columns, strDBAccount = "", isShowDetail = false,
+                solutionName = "SaleOrder_Grid", isShowDetailControl = true, isShowFistDetailControl = false, bizCode = "SA01", searchName = "" })["value"]);
+        }
+
+        [Fact]
         public void J37ColumnSetPagesOpenAndAMissingColumnSetKeyIsRefused()
         {
             var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));

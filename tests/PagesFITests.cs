@@ -103,6 +103,15 @@ namespace Tests
         }
 
         [Fact]
+        public void J52_MultiColumnSetAndTheTransformGuideOpen()
+        {
+            string html = Web.Get("/FI/GL/Report/MultiColumnSet/MultiColumnSet.aspx?fromWhere=pc");
+            Assert.Contains("id=\"MultiColumnSetColumns\"", html);
+            Assert.Contains("id=\"AutoGenerate\"", html);
+            Assert.Contains("id=\"Control_formulaBox\"", new WebSession().SignIn("gl-" + Guid.NewGuid().ToString("N")).Get("/FI/GL/GLDocTrans/UserDefinedTransform/Guide.aspx"));
+        }
+
+        [Fact]
         public void J53_InterReconciliationSettlementSettingOpens()
         {
             string html = Web.Get("/FI/IR/IRInteReconciliation/IRInteReconciliationSettlementInfoSetting.aspx");

@@ -99,5 +99,81 @@ namespace Tests
             Assert.Empty(Web.Ajax("MipSplitHelper", "GetProduceTypeEnumTypeChangeData",
                 new { produceTypeEnumType = "ProduceTypeEnumType.00", idBom = "1x", idInventory = "" })["value"]);
         }
+
+        [Fact]
+        public void ControlDialogsOpenAndRefuseAControlPasswordThatIsNotTheSetOne()
+        {
+            // J75, J63: the credit dialog opens without a failed check to show; the credit, lowest price and
+            // outsourcing highest price passwords are checked against the account set's, and no other one passes.
+            var session = new WebSession().SignIn("credit-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("id=\"PasswordTextBox\"", session.Get("/SA/Common/CreditContorl.aspx"));
+            var wrong = new { password = "wrong-" + Guid.NewGuid().ToString("N") };
+            Assert.False((bool)Web.Ajax("SAHelper", "CustomerCreditControlValidatePassword", wrong)["value"]);
+            Assert.False((bool)Web.Ajax("SAHelper", "UserCreditControlValidatePassword", wrong)["value"]);
+            Assert.False((bool)Web.Ajax("LowestPriceControl", "LowPriceControlValidatePassword", wrong)["value"]);
+            Assert.False((bool)Web.Ajax("Lanmeria.EAP.RWS.UIP.OM.HighestPriceControl.HighestPriceControl", "PasswordCorrect", wrong)["value"]);
+        }
+
+        [Fact]
+        public void PraRunReportsTheStepsThatItsContextSetUp()
+        {
+            // J61: setting up the run records its five steps, none started, and no step has failed.
+            var session = new WebSession().SignIn("pra-" + Guid.NewGuid().ToString("N"));
+            session.Ajax("PraProgressBar", "SetAlgorithmContext", new { });
+            Assert.Equal("0;0;0;0;0;", (string)session.Ajax("PraProgressBar", "GetStatus", new { })["value"]);
+        }
+
+        [Fact]
+        public void ManufacturingAndPriceDialogsOpen()
+        {
+            // J59: the finish date dialog opens at the login date and checks the dates typed into it.
+            var session = new WebSession().SignIn("mpc-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("id=\"DateDropDown1\"", session.Get("/MP/Common/FinishDate.aspx"));
+            Assert.False((bool)session.Ajax("MP_FinishDate", "ValidateDate", new { date = "2025-02-30" })["value"]);
+            Assert.True((bool)session.Ajax("MP_FinishDate", "ValidateDate", new { date = "2025-02-28" })["value"]);
+            Assert.Contains("id=\"results\"", session.Get("/MP/Common/GetData.aspx?type=1"));
+            // J64: no outsourcing expense voucher holds the inventory, so every figure of its price history is 0;
+            Assert.Contains("id=\"lblHighestPrice\" style=\"color: #FF00FF;\">0.0<",
+                session.Get("/OM/PriceSearch/PriceQuery.aspx?InventoryID=" + Guid.NewGuid().ToString("N") + "&UnitID=1"));
+            // J75: nor does any sale invoice hold a customer of a new name.
+            Assert.Contains("id=\"lblMostPrice\" style=\"color:red;\">0<",
+                session.Get("/SA/Common/SAPriceQuery.aspx?customer=" + Guid.NewGuid().ToString("N") + "&inventory=1&unit=1"));
+        }
+
+        [Fact]
+        public void PartnerAddressesAndTheSplitDialogsReadTheArchives()
+        {
+            // J75: a customer's delivery addresses with their regions, and the cities of a province; J61: the person
+            // that a split line names.
+            long id = 900000000000L + new Random().Next(1, int.MaxValue);
+            string customer = "c" + id;
+            Sql("insert into AA_Region(id, code, name, idparent) values (@id, 'P', 'Province' || @id, -7), (@id + 1, 'C', 'City' || @id, @id);"
+                + "insert into AA_PartnerAddress(id, code, isDefaultAddress, IdProvince, IdCity, shipmentAddress, idpartner) values (@id, '0001', 1, @id, @id + 1, 'Road' || @id, '" + customer + "');"
+                + "insert into AA_Person(id, code, name) values (@id, 'P1', 'Person' || @id)", id);
+            try
+            {
+                var session = new WebSession().SignIn("addr-" + Guid.NewGuid().ToString("N"));
+                string page = session.Get("/SA/Common/PatnerAddress.aspx?customer=" + customer);
+                Assert.Contains("Road" + id, page);
+                Assert.Contains("Province" + id, page);
+                Assert.Equal((id + 1) + "_City" + id, (string)session.Ajax("PatnerAddress", "GetCityList", new { idprovince = id.ToString() })["value"]);
+                Assert.Equal("Person" + id, (string)session.Ajax("MrpSplitHelper", "GetPersonChangeChangeData", new { idPerson = id.ToString() })["value"]["Name"]);
+            }
+            finally
+            {
+                Sql("delete from AA_Region where id in (@id, @id + 1); delete from AA_PartnerAddress where id = @id; delete from AA_Person where id = @id", id);
+            }
+        }
+
+        private static void Sql(string sql, long id)
+        {
+            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
+            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("id", id);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
     }
 }

@@ -194,5 +194,34 @@ namespace Tests
                 ((JObject)data["GetPopLeftMenu"]).Properties().Select(p => p.Name));
             Assert.Equal("", (string)session.Ajax(ns, "GeneratePopTemplate", new { voucher = "", title = "t" })["value"]);
         }
+
+        [Fact]
+        public void SystemPasswordRecoveryKeepsItsAddressShowsItMaskedAndRefusesAWrongPasswordOrCode()
+        {
+            Assert.Contains("id=\"divRecoverSet\"", Web.Get("/RecoverPasswordSet.aspx"));
+            string name = "r" + Unique();
+            Assert.True((bool)Web.Ajax("_RecoverPasswordSet", "ChangeSystemPwdRecoverSet", new { email = name + "@example.com" })["value"]);
+            Assert.Equal(name + "@example.com", (string)Web.Ajax("_RecoverPasswordSet", "GetEmail", null)["value"]);
+            Assert.Equal("r*****example.com", (string)Web.Ajax("_RecoverPassword", "GetEmail", null)["value"]);
+            Assert.False((bool)Web.Ajax("_RecoverPasswordSet", "ValidPwd", new { pwd = "wrong" + Unique() })["value"]);
+            // No code was sent in this session: the code is refused and the password isn't set.
+            Assert.Equal("验证码已失效，请重新获取", (string)Web.Ajax("_RecoverPassword", "ChkVerCode", new { userVerCode = "123456" })["value"]);
+            Assert.False((bool)Web.Ajax("_RecoverPassword", "SetNewPwd", new { userVerCode = "123456", pwdNew = "p" })["value"]);
+        }
+
+        [Fact]
+        public void CollaborationPagesOpenWithNoOrganisationJoined()
+        {
+            var session = new WebSession().SignIn("gzq-" + Unique());
+            // The cloud application isn't enabled: anyone may open it, and the user has joined none.
+            Assert.Contains("var canOpenOrg=1; var isJoined=0;", session.Get("/GZQ/RegistOrg.aspx"));
+            string home = session.Get("/GZQ/CollaborationDefault.aspx");
+            Assert.Contains("id=\"orgName\"", home);
+            Assert.DoesNotContain("hySendInvitation", home);
+            Assert.Contains("id=\"gridInvitationPerson\"", session.Get("/GZQ/SendInvitation.aspx"));
+            // No subscription report is offered or bought here.
+            Assert.Contains("没有可用的报表可以订阅", (string)session.Ajax("SubscribeRpt", "GetWholeDivString", null)["value"]);
+            Assert.Equal(0, (int)session.Ajax("SubscribeRpt", "IsBuyCountMoreThanFunctionAuth", null)["value"]);
+        }
     }
 }

@@ -309,5 +309,71 @@ namespace Tests
             Assert.Contains("id=\"IdUserType\"", user);
             Assert.DoesNotContain("非法操作", user);
         }
+
+        [Fact]
+        public void J87EnumItemIsAddedWithTheNextCodeAndARepeatedCodeOrNameIsRefused()
+        {
+            var session = new WebSession().SignIn("hsm-enumitem");
+            string name = "E" + Guid.NewGuid().ToString("N");
+            // Opening the item card for an enumeration names it; the card's title is the enumeration's.
+            Assert.Matches("<title>\\s*" + name + "\\s*</title>", session.Get("/SM/Enum/RefFreeEnumItemEdit.aspx?EnumName=" + name));
+            var saved = session.Ajax("CommonPage_RefFreeEnumItemEdit", "Save", new { strEnumName = name, rtbCode = "", rtbName = "Red" })["value"];
+            Assert.Equal("0", (string)saved["Code"]);
+            Assert.Contains("strCode='01'", (string)saved["Message"]);
+            Assert.Equal("102", (string)session.Ajax("CommonPage_RefFreeEnumItemEdit", "Save", new { strEnumName = name, rtbCode = "01", rtbName = "Blue" })["value"]["Code"]);
+            // A full-width name is taken as its half-width twin, and compared without case.
+            Assert.Equal("103", (string)session.Ajax("CommonPage_RefFreeEnumItemEdit", "Save", new { strEnumName = name, rtbCode = "", rtbName = "\uFF52\uFF45\uFF44" })["value"]["Code"]);
+            Assert.Equal("101", (string)session.Ajax("CommonPage_RefFreeEnumItemEdit", "Save", new { strEnumName = "no-" + name, rtbCode = "", rtbName = "x" })["value"]["Code"]);
+            // The enumeration list offers it.
+            Assert.Contains(name, session.Get("/SM/Enum/RefEnumFiles.aspx"));
+        }
+
+        [Fact]
+        public void J84CodingRuleIsSavedAndReadBackAndAPageUrlWithoutItsArgumentsIsRefused()
+        {
+            var session = new WebSession().SignIn("hsm-coding");
+            string id = "vt-" + Guid.NewGuid().ToString("N");
+            var rule = new { ID = id, Code = "SA01", Name = "Sale order", StartOrdenalNumber = 5 };
+            Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1", dto = rule })["value"]);
+            var saved = session.Ajax("CodingSetting", "GetCodingTypeDTO", new { nodeValue = id })["value"];
+            Assert.Equal("SA01", (string)saved["Code"]);
+            Assert.Equal(5, (int)saved["StartOrdenalNumber"]);
+            // The lock's key is cut from the page's URL at its last '&': a URL without one is refused with the fault's text.
+            Assert.NotEqual("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx", dto = rule })["value"]);
+        }
+
+        [Fact]
+        public void J94RightsPagesOpenForAnActorAndAnUnpaidAccountSetHasNoUsersToAdd()
+        {
+            var admin = new WebSession().SignIn("admin");
+            string actor = "a-" + Guid.NewGuid().ToString("N");
+            string grid = admin.Get("/SM/Privilege/AuthGrid.aspx?treeId=SA&includeField=0&actorType=user&actorID=" + actor);
+            Assert.Contains("<span id=\"actorID\" data-result=\"ReplaceText\">" + actor + "</span>", grid);
+            Assert.DoesNotContain("alert(", grid);
+            string control = admin.Get("/SM/Privilege/ControlPage.aspx?menucode=SA01&actorType=user&actorID=" + actor);
+            Assert.Contains("<span id=\"menucode\" data-result=\"ReplaceText\">SA01</span>", control);
+            Assert.DoesNotContain("alert(", control);
+            // The rights list names the actor it was opened for, HTML-encoded.
+            Assert.Contains("：&lt;Bob&gt;", admin.Get("/SM/Privilege/UserAuthList.aspx?ID=" + actor + "&text=%3CBob%3E"));
+            // No menu here has a control page of its own.
+            Assert.Equal("-1", (string)admin.Ajax("AuthGrid", "CheckControlPage", new { menuCode = "SA01" })["value"]);
+            // The purchase licenses no user (billing answers unpaid): none can be added.
+            Assert.Equal(0, (int)admin.Ajax("First", "GetUserNum", null)["value"]);
+            Assert.Contains("授权用户数：0个", (string)admin.Ajax("First", "GetUserMsg", null)["value"]);
+        }
+
+        [Fact]
+        public void J93FactorySettingSavesThePrintFontsAndOpensWithThem()
+        {
+            var session = new WebSession().SignIn("hsm-factory");
+            // The fonts are kept as account options ("size;name"); the page opens once they hold one.
+            Assert.Contains("CommonSaveSuccess", (string)session.Ajax("SM_FactorySetting", "Click",
+                new { vouFontName = "1", vouFontSize = "9", rptFontName = "2", rptFontSize = "10" })["value"]);
+            string page = session.Get("/SM/PrintSetting/FactorySetting.aspx");
+            foreach (string id in new[] { "ddl_IF", "ddl_IF_VALUE", "ddl_RF", "ddl_RF_VALUE", "btn_Submit" })
+            {
+                Assert.Contains("id=\"" + id + "\"", page);
+            }
+        }
     }
 }

@@ -110,6 +110,18 @@ namespace Tests
             return Web.Ajax(Web.Request("/erp/ajaxpro/" + ajaxNamespace + ".ashx", cookies), method, arguments);
         }
 
+        /// <summary>Posts a text file to a page as a browser's upload form does (multipart, its field named as given); the page's answer.</summary>
+        public string UploadToPage(string path, string field, string fileName, string text)
+        {
+            HttpWebRequest request = Web.Request("/erp" + path, cookies);
+            string boundary = Guid.NewGuid().ToString("N");
+            request.Method = "POST";
+            request.ContentType = "multipart/form-data; boundary=" + boundary;
+            HttpStatusCode status;
+            return Web.Send(request, "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName
+                + "\"\r\nContent-Type: text/plain\r\n\r\n" + text + "\r\n--" + boundary + "--\r\n", out status);
+        }
+
         /// <summary>Sends a file to an [AjaxMethod] as a browser's upload form does (multipart, its field named as given); the JSON that it answers.</summary>
         public JObject Upload(string ajaxPath, string method, string field, string fileName, byte[] file)
         {

@@ -97,6 +97,23 @@ namespace AjaxPro
             }
         }
 
+        /// <summary>An argument of the type from its JSON; a JSON object's fields that the type doesn't declare reach its
+        /// SetFieldValue(name, value) where it has one (a DTO's dynamic fields, as a voucher card posts them).</summary>
+        private static object ToArgument(JToken token, Type type)
+        {
+            object value = token.ToObject(type);
+            MethodInfo setField = type.GetMethod("SetFieldValue", new[] { typeof(string), typeof(object) });
+            if (value != null && setField != null && token is JObject)
+            {
+                foreach (JProperty field in ((JObject)token).Properties()
+                    .Where(f => !type.GetProperties().Any(d => string.Equals(d.Name, f.Name, StringComparison.OrdinalIgnoreCase))))
+                {
+                    setField.Invoke(value, new object[] { field.Name, field.Value is JValue ? ((JValue)field.Value).Value : field.Value.ToString() });
+                }
+            }
+            return value;
+        }
+
         /// <summary>Runs the named [AjaxMethod] of the class on a new instance with the arguments of a JSON object; the result as AjaxPro's JSON.</summary>
         public static string Invoke(string clientNamespace, string methodName, string jsonArguments)
         {
@@ -126,7 +143,7 @@ namespace AjaxPro
                 }
                 object[] values = method.GetParameters()
                     .Select(p => arguments[p.Name] == null ? (p.HasDefaultValue ? p.DefaultValue : (p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null))
-                        : arguments[p.Name].ToObject(p.ParameterType))
+                        : ToArgument(arguments[p.Name], p.ParameterType))
                     .ToArray();
                 object instance = method.IsStatic ? null : Activator.CreateInstance(type);
                 object result;

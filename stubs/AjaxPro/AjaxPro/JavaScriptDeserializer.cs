@@ -1,5 +1,6 @@
-// Stand-in for AjaxPro.JavaScriptDeserializer, which no part holds: written from its callers.
+// Stand-in for AjaxPro.JavaScriptDeserializer, which no part holds: reads a value from JSON (Newtonsoft.Json).
 using System;
+using Newtonsoft.Json;
 
 namespace AjaxPro
 {
@@ -7,12 +8,12 @@ namespace AjaxPro
     {
         public static T DeserializeFromJson<T>(string param)
         {
-            throw new NotImplementedException();
+            return JsonConvert.DeserializeObject<T>(param);
         }
 
         public static object DeserializeFromJson(string param, Type p1)
         {
-            throw new NotImplementedException();
+            return JsonConvert.DeserializeObject(param, p1);
         }
     }
 }

@@ -294,8 +294,8 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             {
                 try
                 {
-                    // The body is the method's JSON arguments, not the page's form.
-                    http.Server.Execute(this, System.IO.TextWriter.Null, false);
+                    // The page sees the call's query string (its body is the method's JSON arguments, no form).
+                    http.Server.Execute(this, System.IO.TextWriter.Null, true);
                 }
                 catch (System.Web.HttpException e) when (e.InnerException != null)
                 {
@@ -349,7 +349,10 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
 
         public void AddControls(object refTxtBoxSrc, object refTxtBoxTarget, global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnOK, global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnCancel, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlTableCell left, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlTableCell middle, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlTableCell right)
         {
-            throw new NotImplementedException();
+            foreach (object control in new object[] { refTxtBoxSrc, refTxtBoxTarget, btnOK, btnCancel, left, middle, right })
+            {
+                AddControls(control as Control);
+            }
         }
         public string ParentCode { get; set; }
         public bool IsFinish { get; set; }

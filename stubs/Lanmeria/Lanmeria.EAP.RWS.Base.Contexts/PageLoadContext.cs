@@ -20,7 +20,8 @@ namespace Lanmeria.EAP.RWS.Base.Contexts
             results.AddRange(added);
         }
 
-        public System.Data.DataTable ReplaceTextResults { get; set; }
+        /// <summary>Text replacements that a page answers beside its results; empty at first.</summary>
+        public System.Data.DataTable ReplaceTextResults { get; set; } = new System.Data.DataTable();
         public string Code { get; set; }
         public object Data { get; set; }
         public string Message { get; set; }

@@ -49,6 +49,30 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             postedFile.SaveAs(filename);
         }
 
+        private byte[] fileBytes;
+
+        /// <summary>The file's content: as a page set it, else the posted file's.</summary>
+        public new byte[] FileBytes
+        {
+            get
+            {
+                if (fileBytes == null && postedFile == null)
+                {
+                    return base.FileBytes;
+                }
+                if (fileBytes == null)
+                {
+                    using (var buffer = new System.IO.MemoryStream())
+                    {
+                        postedFile.InputStream.CopyTo(buffer);
+                        fileBytes = buffer.ToArray();
+                    }
+                }
+                return fileBytes;
+            }
+            set { fileBytes = value; }
+        }
+
         public void AddStyle(string p0)
         {
             throw new System.NotImplementedException();

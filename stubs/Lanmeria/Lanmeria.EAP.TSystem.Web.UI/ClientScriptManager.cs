@@ -21,18 +21,14 @@ namespace Lanmeria.EAP.TSystem.Web.UI
 
         private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
 
-        /// <summary>The scripts registered (startup scripts and blocks), in order; each also found by the key it was registered under.</summary>
+        private readonly ClientScriptList registered = new ClientScriptList();
+
+        /// <summary>The scripts registered (startup scripts and blocks), in order; each also found by the key it was registered under.
+        /// The list itself, so that a context that holds it (context.Data = ClientScript.Scripts, before the handler registers
+        /// its scripts) answers those registered after.</summary>
         public ClientScriptList Scripts
         {
-            get
-            {
-                var list = new ClientScriptList();
-                foreach (KeyValuePair<string, string> script in scripts)
-                {
-                    list.Add(keys[script.Key], script.Value);
-                }
-                return list;
-            }
+            get { return registered; }
         }
 
         public void RegisterStartupScript(Type type, string key, string script)
@@ -48,6 +44,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             {
                 scripts[name] = script;
                 keys[name] = key;
+                registered.Add(key, script);
             }
             if (page != null)
             {
@@ -79,6 +76,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             {
                 scripts[name] = script;
                 keys[name] = key;
+                registered.Add(key, script);
             }
             if (page != null)
             {

@@ -12,14 +12,16 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
             throw new InvalidOperationException("The cloud sign-in can't be reached.");
         }
 
+        /// <summary>The token of an authorisation code that the cloud gave: no cloud can be reached to take it.</summary>
         public global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO GetCloudUserToken(string authCode)
         {
-            throw new NotImplementedException();
+            throw new InvalidOperationException("The cloud sign-in can't be reached.");
         }
 
+        /// <summary>The cloud accounting tenant of the organisation: no cloud can be reached to ask.</summary>
         public string GetYKJTenantId(string key)
         {
-            throw new NotImplementedException();
+            throw new InvalidOperationException("The cloud sign-in can't be reached.");
         }
 
         public global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserDTO GetCloudUserInfoByToken(string accessToken)
@@ -73,9 +75,10 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
             return 0;
         }
 
+        /// <summary>Whether the cloud has a user of the mobile number: the cloud can't be asked, so this is refused.</summary>
         public bool HasCloudUser(string newMobile, ref global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserDTO cloudUserDto, bool p2)
         {
-            throw new NotImplementedException();
+            throw new InvalidOperationException("The cloud sign-in can't be reached.");
         }
 
         public bool IsInAppManagers(string cloudUserId, string orgId)

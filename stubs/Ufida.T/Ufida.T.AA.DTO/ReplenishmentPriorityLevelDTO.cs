@@ -6,5 +6,6 @@ namespace Ufida.T.AA.DTO
     public class ReplenishmentPriorityLevelDTO
     {
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
+        public string ID { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace Ufida.T.AA.Interface
 {
     public interface IInventoryClassService
     {
-        dynamic FindTable(string p0, string p1);
+        Ufida.T.EAP.Data.UFTable FindTable(string p0, string p1);
 
         string GetInventoryClassRefWhere(bool p0);
     }

@@ -35,11 +35,21 @@ namespace Ufida.T.AA.Interface
             }
         }
 
-        public dynamic FindById(object inventoryId) { throw new NotImplementedException(); }
+        /// <summary>The kept inventory of the ID, or null.</summary>
+        public dynamic FindById(object inventoryId)
+        {
+            int id;
+            return int.TryParse(Convert.ToString(inventoryId), out id) ? FindByIdNoAuth(id) : null;
+        }
 
         public List<string> GetFreeItemUsedCollectionList() { throw new NotImplementedException(); }
 
-        public List<FreeItemsAvailableDTO> GetFreeEnumAvail(string idEnum, string idInventory) { throw new NotImplementedException(); }
+        /// <summary>The values of the free item's enumeration that the inventory may take: all of the enumeration's items.</summary>
+        public List<FreeItemsAvailableDTO> GetFreeEnumAvail(string idEnum, string idInventory)
+        {
+            var enums = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
+            return new List<Ufida.T.EAP.Domains.EnumItem>(enums.getEnumValues(idEnum)).ConvertAll(i => new FreeItemsAvailableDTO { Name = i.Name, IdEnumitem = i.Id });
+        }
 
         public List<FreeItemsAvailableDTO> GetFreeEnumGotten(string idEnum, string idInventory) { throw new NotImplementedException(); }
 
@@ -49,7 +59,20 @@ namespace Ufida.T.AA.Interface
 
         public void SetFreeItemsAvailable(string selectFreeItemValue, string unSelectFreeItemValue, string idEnum, string idInventory) { throw new NotImplementedException(); }
 
-        public string getFinalOldVersion(string invId) { throw new NotImplementedException(); }
+        /// <summary>The inventory's latest BOM version (the greatest of its BOMs' versions, by the BOM service), or empty.</summary>
+        public string getFinalOldVersion(string invId)
+        {
+            var boms = Ufida.T.EAP.Aop.ServiceFactory.getService<IBOMService>().FindList("Version", "BOMDTO.idinventory = '" + invId + "'");
+            string latest = string.Empty;
+            foreach (BOMDTO bom in boms)
+            {
+                if (string.CompareOrdinal(bom.Version ?? string.Empty, latest) > 0)
+                {
+                    latest = bom.Version;
+                }
+            }
+            return latest;
+        }
 
         public TotalCopyBOMDTO FindTotalUpdateParaById(object p0) { throw new NotImplementedException(); }
 
@@ -61,7 +84,12 @@ namespace Ufida.T.AA.Interface
 
         public void GennerateFreeItemGroupAfterImport(System.Collections.IList dtos) { throw new NotImplementedException(); }
 
-        public List<FreeItemsAvailableDTO> GetFreeItemEnumSelected(string p0, string invid) { throw new NotImplementedException(); }
+        /// <summary>The values of the free item chosen for the inventory: they are chosen on BaseInfo/FreeitemsEnum, which isn't
+        /// built, so none is chosen.</summary>
+        public List<FreeItemsAvailableDTO> GetFreeItemEnumSelected(string p0, string invid)
+        {
+            return new List<FreeItemsAvailableDTO>();
+        }
 
         public InventoryDTO FindByIdWithoutRevise(object inventoryID) { throw new NotImplementedException(); }
 

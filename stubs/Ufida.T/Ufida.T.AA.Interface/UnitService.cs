@@ -35,7 +35,8 @@ namespace Ufida.T.AA.Interface
             }
         }
 
-        public UnitDTO FindById(object idUnit) { throw new NotImplementedException(); }
+        /// <summary>The kept unit of the ID, or null (no rights are kept on units).</summary>
+        public UnitDTO FindById(object idUnit) { return FindByIdNoAuth(idUnit); }
 
         public List<dynamic> FindList(string p0, object p1) { throw new NotImplementedException(); }
 

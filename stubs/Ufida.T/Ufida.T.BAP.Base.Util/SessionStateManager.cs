@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.BAP.Base.Util.SessionStateManager, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Base.Util.SessionStateManager, which no part holds: the browser session's values, as
+// Ufida.T.BAP.Util.SessionStateManager keeps them (the signed-in user under "UserInfo").
 using System;
 
 namespace Ufida.T.BAP.Base.Util
@@ -7,7 +8,7 @@ namespace Ufida.T.BAP.Base.Util
     {
         public static T GetSession<T>(string p0)
         {
-            throw new NotImplementedException();
+            return Ufida.T.BAP.Util.SessionStateManager.GetSession<T>(p0);
         }
     }
 }

@@ -6,14 +6,16 @@ namespace Ufida.T.BAP.Web.Base.Loader
 {
     public class ToolbarItemConverter
     {
+        /// <summary>The toolbar's items as the JSON array that the client's toolbar script is created from (as the
+        /// platform's other converter, Ufida.T.EAP.DataStruct.Context.ToolbarItemConverter, writes it).</summary>
         public string Serialize(List<Ufida.T.EAP.DataStruct.Context.ToolbarItemInfo> toolbarItems1)
         {
-            throw new NotImplementedException();
+            return new Ufida.T.EAP.DataStruct.Context.ToolbarItemConverter().Serialize(toolbarItems1);
         }
 
         public string Serialize(List<Ufida.T.BAP.Web.Base.ObjectInfo.ToolbarItemInfo> recordsetMenus)
         {
-            throw new NotImplementedException();
+            return new Ufida.T.EAP.DataStruct.Context.ToolbarItemConverter().Serialize(recordsetMenus);
         }
     }
 }

@@ -88,29 +88,33 @@ namespace Ufida.T.BAP.Web.Base
         {
         }
 
+        /// <summary>The assembly's generic type of the name, made over the given type arguments.</summary>
         public Type GetGenericType(System.Reflection.Assembly baseAssembly, string p1, Type dtoType)
         {
-            throw new NotImplementedException();
+            return GetGenericType(baseAssembly, p1, new[] { dtoType });
         }
 
         public Type GetGenericType(System.Reflection.Assembly webAssembly, string p1, Type srvType, Type dtoType)
         {
-            throw new NotImplementedException();
+            return GetGenericType(webAssembly, p1, new[] { srvType, dtoType });
         }
 
+        /// <summary>The value of the controller's configured property; null where it isn't configured.</summary>
         public string GetControllerPropValue(ControllerContext ctx, string p1)
         {
-            throw new NotImplementedException();
+            System.Configuration.KeyValueConfigurationElement value = ctx.ConfigController.ControllerProperties[p1];
+            return value == null ? null : value.Value;
         }
 
+        /// <summary>The type of the name ("Type, Assembly"); null where none is named or it can't be had.</summary>
         public Type GetTypeByName(string dtoType)
         {
-            throw new NotImplementedException();
+            return string.IsNullOrEmpty(dtoType) ? null : Type.GetType(dtoType);
         }
 
         public Type GetGenericType(System.Reflection.Assembly coreAssembly, string p1, Type[] p2)
         {
-            throw new NotImplementedException();
+            return coreAssembly.GetType(p1, true).MakeGenericType(p2);
         }
 
         public void AddControls(global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl voucherContainer, global::Lanmeria.EAP.TSystem.Web.UI.WebControls.PlaceHolder onlineTips, global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl advi)

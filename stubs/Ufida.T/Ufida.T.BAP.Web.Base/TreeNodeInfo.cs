@@ -9,7 +9,7 @@ namespace Ufida.T.BAP.Web.Base
         public string Text { get; set; }
         public string Value { get; set; }
         public bool IsLeaf { get; set; }
-        public Dictionary<string, object> Attributes { get; set; }
+        public Dictionary<string, object> Attributes { get; set; } = new Dictionary<string, object>();
         public string ImageUrl { get; set; }
         public List<TreeNodeInfo> Items { get; set; }
 

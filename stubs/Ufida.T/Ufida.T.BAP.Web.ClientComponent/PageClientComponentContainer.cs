@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.BAP.Web.ClientComponent.PageClientComponentContainer, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Web.ClientComponent.PageClientComponentContainer, which no part holds: the page that a client
+// component (such as an ImageToolbar) registers its script on.
 using System;
 
 namespace Ufida.T.BAP.Web.ClientComponent
@@ -11,7 +12,9 @@ namespace Ufida.T.BAP.Web.ClientComponent
 
         public PageClientComponentContainer(object page)
         {
-            throw new NotImplementedException();
+            Page = page as System.Web.UI.Page;
         }
+
+        public System.Web.UI.Page Page { get; private set; }
     }
 }

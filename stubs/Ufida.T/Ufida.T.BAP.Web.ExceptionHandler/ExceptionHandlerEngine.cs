@@ -6,9 +6,10 @@ namespace Ufida.T.BAP.Web.ExceptionHandler
 {
     public class ExceptionHandlerEngine
     {
+        /// <summary>The message that the pages' exception handler shows for the error.</summary>
         public static string GetMessage(System.Exception ex)
         {
-            throw new NotImplementedException();
+            return Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).GetMessage();
         }
 
         public static void RenderPageMessage(System.Exception exc, global::Lanmeria.EAP.RWS.Base.Abstractions.PageAspx p1)

@@ -167,5 +167,10 @@ namespace Ufida.T.BAP.Web.ImportExport
         {
             throw new NotImplementedException();
         }
+
+        public string ExportExcelWithAspose(System.Data.DataTable table, string actorName, bool isField)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

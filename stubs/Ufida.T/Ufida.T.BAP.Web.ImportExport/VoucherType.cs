@@ -21,6 +21,11 @@ namespace Ufida.T.BAP.Web.ImportExport
         StockSalesReport,
         Archive,
         Emp,
-        VoucherType_Field
+        VoucherType_Field,
+        BOM,
+        BOMList,
+        BizVoucher,
+        Voucher,
+        ArchiveEnum
     }
 }

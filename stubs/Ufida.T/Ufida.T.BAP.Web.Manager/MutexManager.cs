@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.BAP.Web.Manager.MutexManager, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Web.Manager.MutexManager, which no part holds: written from its callers; it asks the mutex
+// service (MutexService) who holds a function.
 using System;
 
 namespace Ufida.T.BAP.Web.Manager
@@ -9,14 +10,15 @@ namespace Ufida.T.BAP.Web.Manager
         {
         }
 
+        /// <summary>The manager of a function's mutexes (its menu code and title).</summary>
         public MutexManager(string p0, string p1)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>Whether another session holds the function (by its tag), as the mutex service keeps them.</summary>
         public bool ExistMutex(string p0)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Mutex.Interface.MutexService.IsHeldByAnother(p0);
         }
     }
 }

@@ -47,9 +47,10 @@ namespace Ufida.T.BAP.Web.Manager
 
         public dynamic SearchControl { get; set; }
 
+        /// <summary>The condition that the control's filters make (1=1 where none holds a value).</summary>
         public string GetSeachSql()
         {
-            throw new NotImplementedException();
+            return simpleControl != null ? simpleControl.SearchPlanSQLWhere : "1=1";
         }
 
         /// <summary>The filter of the field name (its controls), or null where the search has none of it.</summary>

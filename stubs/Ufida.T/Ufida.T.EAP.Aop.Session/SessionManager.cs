@@ -10,9 +10,10 @@ namespace Ufida.T.EAP.Aop.Session
             throw new NotImplementedException();
         }
 
+        /// <summary>The session of the call (work begun off a request names it by "c_u_i_d"), else of the request.</summary>
         public static UserSession getSession()
         {
-            throw new NotImplementedException();
+            return UserSession.Current();
         }
 
         /// <summary>The signed-in user.</summary>

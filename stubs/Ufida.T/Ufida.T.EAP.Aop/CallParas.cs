@@ -1,4 +1,4 @@
-// Stand-in for Ufida.T.EAP.Aop.CallParas, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Aop.CallParas, the parameters of a call to a service (the application server it goes to), which no part holds: written from its callers.
 using System;
 
 namespace Ufida.T.EAP.Aop
@@ -9,9 +9,12 @@ namespace Ufida.T.EAP.Aop
         {
         }
 
+        /// <summary>The parameters of a call to the application server at the host and port.</summary>
         public CallParas(string hostAndPort)
         {
-            throw new NotImplementedException();
+            HostAndPort = hostAndPort;
         }
+
+        public string HostAndPort { get; private set; }
     }
 }

@@ -8,5 +8,24 @@ namespace Ufida.T.EAP.Aop
         public dynamic PlanItem { get; set; }
         public object SearcherControl1 { get; set; }
         public object SearcherControl2 { get; set; }
+
+        private bool visible = true;
+
+        /// <summary>Whether the filter shows: hiding it hides its controls.</summary>
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                foreach (var control in new[] { SearcherControl1, SearcherControl2 })
+                {
+                    if (control is System.Web.UI.Control)
+                    {
+                        ((System.Web.UI.Control)control).Visible = value;
+                    }
+                }
+            }
+        }
     }
 }

@@ -11,9 +11,10 @@ namespace Ufida.T.EAP.Aop
             Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session[p0] = searchPlanSQLWhere;
         }
 
+        /// <summary>The wizard's context kept for the session under the key, or null where none is kept.</summary>
         public static global::Lanmeria.EAP.RWS.Base.Contexts.MrpPraWizardContex<Ufida.T.MP.DTO.PraVoucherDTO> GetCacheValue(string p0)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session[p0] as global::Lanmeria.EAP.RWS.Base.Contexts.MrpPraWizardContex<Ufida.T.MP.DTO.PraVoucherDTO>;
         }
     }
 }

@@ -27,9 +27,10 @@ namespace Ufida.T.EAP.Aop
             throw new NotImplementedException();
         }
 
+        /// <summary>The account set's first period: its enable period.</summary>
         public static Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetAccountYear()
         {
-            throw new NotImplementedException();
+            return ServiceFactory.getService<Ufida.T.SM.PeriodSetting.Interface.IPeriodService>().GetEnablePeriodInfo();
         }
 
         /// <summary>Whether the text is a GUID.</summary>

@@ -227,9 +227,12 @@ namespace Ufida.T.EAP.Aop
             return getService();
         }
 
-        public static dynamic AsyncByThread(System.Action p0)
+        /// <summary>Runs the work on a thread of its own; the thread started.</summary>
+        public static System.Threading.Thread AsyncByThread(System.Action p0)
         {
-            throw new NotImplementedException();
+            var thread = new System.Threading.Thread(() => p0()) { IsBackground = true };
+            thread.Start();
+            return thread;
         }
     }
 }

@@ -32,9 +32,10 @@ namespace Ufida.T.EAP.CloudAuthentication.Interface
             return null;
         }
 
+        /// <summary>The users that the account set's purchase licenses: none is paid, so 0.</summary>
         public int GetUsers(string accTrueId)
         {
-            throw new NotImplementedException();
+            return 0;
         }
     }
 }

@@ -21,9 +21,10 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             throw new NotImplementedException();
         }
 
+        /// <summary>The account set of the number, as one row (none where no account set has it).</summary>
         public UFTable GetCurrentAccount(string accountId, string version)
         {
-            throw new NotImplementedException();
+            return GetAccount(accountId);
         }
 
         public void SetSession(UserInfo user)
@@ -65,29 +66,57 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             throw new NotImplementedException();
         }
 
+        /// <summary>The account set that the signed-in user works in, as one row (number, name, and its company name: the
+        /// account option CompanyName, empty where unset); no row where the user is in none.</summary>
         public dynamic GetModifyAccount()
         {
-            throw new NotImplementedException();
+            var table = new DataTable();
+            foreach (string column in new[] { "cAcc_Num", "cAcc_Name", "CompanyName" })
+            {
+                table.Columns.Add(column);
+            }
+            UserInfo user = TPContext.Current.User;
+            AccountStruct account = user == null ? null : GetAccountByAccNum(user.AccountNum);
+            if (account != null)
+            {
+                var options = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
+                table.Rows.Add(account.AccountNum, account.AccountName, Convert.ToString(options.GetAccValue(null, "CompanyName")));
+            }
+            return new UFTable(table);
         }
+
+        /// <summary>The system administrator's address for password recovery, as last set (none at the start).</summary>
+        private static string adminEmail = string.Empty;
+
+        /// <summary>The system administrator's password as the pages encode it; null while none is set (the empty one).</summary>
+        private static string systemPassword;
 
         public string GetAdminEmailAddress()
         {
-            throw new NotImplementedException();
+            return adminEmail;
         }
 
         public bool RecoverSystemPassword(string pwdNew)
         {
-            throw new NotImplementedException();
+            systemPassword = pwdNew;
+            return true;
         }
 
         public bool VerifySystemPassword(string pwdDes)
         {
-            throw new NotImplementedException();
+            string password = systemPassword;
+            if (password == null)
+            {
+                var login = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.Login.Interface.ILogin>();
+                password = login.EncodeBase64(login.EncodeMD5(string.Empty));
+            }
+            return password == pwdDes;
         }
 
         public bool ChangeSystemPwdRecoverSet(string email)
         {
-            throw new NotImplementedException();
+            adminEmail = email ?? string.Empty;
+            return true;
         }
 
         public Ufida.T.EAP.Data.UFTable GetAccounts()
@@ -132,9 +161,10 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             throw new NotImplementedException();
         }
 
+        /// <summary>Cloud backup storage is a paid service that can't be had here: no storage is open (false).</summary>
         public object CheckCloudBak(string empty)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         /// <summary>Account numbers have three digits ("001").</summary>
@@ -143,9 +173,21 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             return 3;
         }
 
+        /// <summary>The account set of the number as one row: number, name, id, data source, state, version, and the
+        /// company and master columns that the account list doesn't hold (empty); no row where no account set has it.</summary>
         public Ufida.T.EAP.Data.UFTable GetAccount(string accountCode)
         {
-            throw new NotImplementedException();
+            var table = new DataTable();
+            foreach (string column in new[] { "cAcc_Num", "cAcc_Name", "ID", "dsName", "cState", "VersionNo", "CompanyAbbre", "cAcc_MasterID" })
+            {
+                table.Columns.Add(column);
+            }
+            AccountStruct account = GetAccountByAccNum(accountCode);
+            if (account != null)
+            {
+                table.Rows.Add(account.AccountNum, account.AccountName, account.AccountID, account.DsName, account.State, account.VersionNum);
+            }
+            return new UFTable(table);
         }
 
         public void UpdateAccountStatus(string strDsName, string strVersionNo)
@@ -199,9 +241,11 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             return CheckIfExistAccount(accountNum);
         }
 
+        /// <summary>Whether the account set of the number has been carried forward to its next year.</summary>
         public bool IsCarryPerioded(string versionType, int p1)
         {
-            throw new NotImplementedException();
+            AccountStruct account = GetAccountByAccNum(p1.ToString());
+            return account != null && IsCarryPerioded(account.DsName);
         }
 
         public dynamic GetKeyValue()
@@ -292,9 +336,20 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             }
         }
 
+        /// <summary>Whether this server may write in the folder: a file is made in it and removed.</summary>
         public bool HasWriteRight(string path)
         {
-            throw new NotImplementedException();
+            try
+            {
+                string probe = System.IO.Path.Combine(path, "." + Guid.NewGuid().ToString("N"));
+                System.IO.File.WriteAllText(probe, string.Empty);
+                System.IO.File.Delete(probe);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         public void GetFreeSpaceTips(string fileFullPath, out string msg)

@@ -78,9 +78,21 @@ namespace Ufida.T.EAP.Dal
             throw new System.NotImplementedException();
         }
 
+        /// <summary>The rows that the SQL selects, with the parameters given by name (@name).</summary>
         public Ufida.T.EAP.Data.UFTable findTable(string querySql, System.Collections.Generic.Dictionary<string, object> queryParamaters)
         {
-            throw new System.NotImplementedException();
+            using (NpgsqlConnection connection = Open())
+            using (NpgsqlCommand command = new NpgsqlCommand(querySql, connection))
+            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(command))
+            {
+                foreach (var parameter in queryParamaters ?? new System.Collections.Generic.Dictionary<string, object>())
+                {
+                    command.Parameters.AddWithValue(parameter.Key.TrimStart('@'), parameter.Value ?? System.DBNull.Value);
+                }
+                DataTable table = new DataTable();
+                adapter.Fill(table);
+                return new Ufida.T.EAP.Data.UFTable(table);
+            }
         }
 
         /// <summary>The first column of the first row that the SQL selects, or null.</summary>

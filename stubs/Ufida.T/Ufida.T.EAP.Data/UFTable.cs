@@ -56,14 +56,35 @@ namespace Ufida.T.EAP.Data
             return list;
         }
 
+        /// <summary>The inventory classes of the table's rows (its ID, Name and Idparent columns).</summary>
+        public System.Collections.IList getDTOs(Ufida.T.AA.DTO.InventoryClassDTO p0)
+        {
+            var list = new System.Collections.Generic.List<Ufida.T.AA.DTO.InventoryClassDTO>();
+            foreach (DataRow row in DataTable.Rows)
+            {
+                list.Add(new Ufida.T.AA.DTO.InventoryClassDTO
+                {
+                    ID = row["ID"],
+                    Name = row["Name"],
+                    Idparent = row["Idparent"] == System.DBNull.Value ? null : row["Idparent"]
+                });
+            }
+            return list;
+        }
+
         public object getDTO_Ext(object p0, int p1)
         {
             throw new System.NotImplementedException();
         }
 
+        /// <summary>The print directory of the row, filled into the DTO given (ID, Name, Title columns).</summary>
         public object getDTO(Ufida.T.EAP.Print.DTO.PrintDirDTO p0, int p1, int p2)
         {
-            throw new System.NotImplementedException();
+            DataRow row = DataTable.Rows[p1];
+            p0.ID = row["ID"];
+            p0.Name = (string)row["Name"];
+            p0.Title = (string)row["Title"];
+            return p0;
         }
 
         public System.Collections.IList getDTOs(Ufida.T.SA.DTO.IntelligentRecDetailDTO p0)

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.DataStruct.Context.ImageToolbarItem, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.DataStruct.Context.ImageToolbarItem, which no part holds: one button of an ImageToolbar (its
+// text, the id that the toolbar's click event is given, whether it is enabled and shown).
 using System;
 
 namespace Ufida.T.EAP.DataStruct.Context
@@ -7,17 +8,28 @@ namespace Ufida.T.EAP.DataStruct.Context
     {
         public ImageToolbarItem()
         {
+            Visible = true;
+            Enabled = true;
         }
 
-        public ImageToolbarItem(string p0, string p1)
+        public ImageToolbarItem(string text, string id)
+            : this(text, id, true)
         {
-            throw new NotImplementedException();
         }
 
-        public ImageToolbarItem(string p0, string p1, bool p2)
+        public ImageToolbarItem(string text, string id, bool enabled)
         {
-            throw new NotImplementedException();
+            Text = text;
+            ID = id;
+            Enabled = enabled;
+            Visible = true;
         }
+
+        public string Text { get; set; }
+
+        public string ID { get; set; }
+
+        public bool Enabled { get; set; }
 
         public bool Visible { get; set; }
     }

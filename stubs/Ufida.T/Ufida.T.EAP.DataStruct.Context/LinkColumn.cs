@@ -9,9 +9,11 @@ namespace Ufida.T.EAP.DataStruct.Context
         {
         }
 
+        /// <summary>A column of the field name, headed by the text.</summary>
         public LinkColumn(string p0, string p1)
         {
-            throw new NotImplementedException();
+            ColumnName = Name = FieldName = p0;
+            HeaderText = Title = p1;
         }
 
         public string LinkText { get; set; }

@@ -1,5 +1,5 @@
 // Stand-in for Ufida.T.EAP.DataStruct.Context.TPContext: the signed-in user and the session values of the current
-// browser session (outside a web request, of the process).
+// browser session (outside a web request, of the call's session where the work has one, else of the process).
 using System.Web;
 
 namespace Ufida.T.EAP.DataStruct.Context
@@ -17,7 +17,8 @@ namespace Ufida.T.EAP.DataStruct.Context
                 HttpContext http = HttpContext.Current;
                 if (http == null || http.Session == null)
                 {
-                    return processContext;
+                    // Work begun off a request, under a session of its own (SessionManager.getSession), has that user.
+                    return Ufida.T.EAP.Aop.Session.UserSession.ContextOfCall() ?? processContext;
                 }
                 TPContext context = http.Session[Key] as TPContext;
                 if (context == null)

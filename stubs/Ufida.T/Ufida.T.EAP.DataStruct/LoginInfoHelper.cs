@@ -21,9 +21,10 @@ namespace Ufida.T.EAP.DataStruct
             return user == null ? default(Ufida.T.EAP.DataStruct.Context.VersionTypeEnum) : user.VersionType;
         }
 
+        /// <summary>The date the signed-in user signed in with.</summary>
         public static DateTime GetLoginDate()
         {
-            throw new NotImplementedException();
+            return Ufida.T.SCM.Base.SCMDate.GetLoginDate();
         }
 
         public static bool IsCarriedForward()

@@ -6,7 +6,7 @@ namespace Ufida.T.EAP.Domains
 {
     public class EnumObj
     {
-        public List<EnumItem> Items { get; set; }
+        public List<EnumItem> Items { get; set; } = new List<EnumItem>();
         public string Id { get; set; }
 
         public string Title { get; set; }

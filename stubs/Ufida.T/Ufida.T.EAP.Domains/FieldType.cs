@@ -17,6 +17,12 @@ namespace Ufida.T.EAP.Domains
         DTO,
         Refer,
         Reference,
-        Grid
+        Grid,
+        // A user-defined archive column's types (RefCustomFiles).
+        tString,
+        tDateTime,
+        tRefString,
+        tRefInt,
+        tRefDecimal
     }
 }

@@ -39,6 +39,8 @@ namespace Ufida.T.EAP.Host
                 IsLogin = true,
                 // The system's administrator is the user named admin, a name that no user of an account set may take.
                 IsAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase),
+                // The account set's administrator: the system's administrator, or a user that the user service marks so.
+                IsAccountAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase) || known != null && known.IsAdmin,
                 LoginDate = DateTime.Now
             });
             // The session's theme, which the pages read as the sign-in left it ("Ufida", the pages' own default).

@@ -11,6 +11,22 @@ namespace Ufida.T.EAP.Interface
     {
         private readonly List<EnumItem> items = new List<EnumItem>();
 
+        // The enumerations asked for by name, by name (an enumeration's Id is its name, as its items' EnumId is).
+        private readonly HashSet<string> enums = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The enumeration of the name with its items; null where no call has named it yet.</summary>
+        private EnumObj FindEnum(string name)
+        {
+            lock (items)
+            {
+                string known = enums.FirstOrDefault(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase))
+                    ?? items.Select(i => i.EnumId).FirstOrDefault(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
+                if (known == null)
+                    return null;
+                return new EnumObj { Id = known, Name = known, Title = known, Items = items.Where(i => i.EnumId == known).ToList() };
+            }
+        }
+
         public EnumItem GetEnumItembyCode(string enumName, string code)
         {
             lock (items)
@@ -56,9 +72,14 @@ namespace Ufida.T.EAP.Interface
             return getEnumValues(enumName);
         }
 
+        /// <summary>The enumeration of the name, known from now on (with the items registered so far).</summary>
         public dynamic getEnumByName(string p0)
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                enums.Add(p0);
+            }
+            return FindEnum(p0);
         }
 
         public void RefreshEnumCache(object p0)
@@ -70,49 +91,76 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The enumerations known so far, by name.</summary>
         public EnumObj[] getShowEnums()
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                return enums.Union(items.Select(i => i.EnumId), StringComparer.OrdinalIgnoreCase).OrderBy(n => n).Select(FindEnum).ToArray();
+            }
         }
 
+        /// <summary>The enumeration of the name where one is known, else null (it isn't registered by this call).</summary>
         public Ufida.T.EAP.Domains.EnumObj getEnumByEnumName(string strEnumName)
         {
-            throw new NotImplementedException();
+            return FindEnum(strEnumName);
         }
 
+        /// <summary>The highest position among the enumeration's items, 0 where it has none.</summary>
         public int GetMaxPosition(object id)
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                return items.Where(i => i.EnumId == Convert.ToString(id)).Select(i => i.Position).DefaultIfEmpty(0).Max();
+            }
         }
 
+        /// <summary>One past the highest numeric code among the enumeration's items, in two digits at least.</summary>
         public string GetNewEnumCode(object id)
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                int code;
+                int max = items.Where(i => i.EnumId == Convert.ToString(id)).Select(i => int.TryParse(i.Code, out code) ? code : 0).DefaultIfEmpty(0).Max();
+                return (max + 1).ToString("00");
+            }
         }
 
+        /// <summary>Adds the item to the enumeration, with the next Id.</summary>
         public void addEnumValue(object id, Ufida.T.EAP.Domains.EnumItem newItem)
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                newItem.Id = (items.Count + 1).ToString();
+                newItem.EnumId = Convert.ToString(id);
+                enums.Add(newItem.EnumId);
+                items.Add(newItem);
+            }
         }
 
+        /// <summary>The enumeration's item of the code, null where it has none.</summary>
         public Ufida.T.EAP.Domains.EnumItem getEnumValue(string strEnumName, string code, bool p2)
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                return items.FirstOrDefault(i => string.Equals(i.EnumId, strEnumName, StringComparison.OrdinalIgnoreCase) && i.Code == code);
+            }
         }
 
         public Ufida.T.EAP.Domains.EnumObj getEnum(object id, bool p1)
         {
-            throw new NotImplementedException();
+            return FindEnum(Convert.ToString(id));
         }
 
         public dynamic getEnum(string enumid)
         {
-            throw new NotImplementedException();
+            return FindEnum(enumid);
         }
 
+        /// <summary>False: an enumeration is a free item's only where the free items' design made it, and none is made here.</summary>
         public bool IsFreeValuebyEnumId(string enumid)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public System.Data.DataTable GetUserAddEnumList()

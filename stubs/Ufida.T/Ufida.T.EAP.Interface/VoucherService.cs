@@ -1,6 +1,7 @@
 // Stand-in for the platform's voucher service (IVoucherService): the defaults that a page saves, kept in memory by group
-// and control; the voucher designer's other members are not rebuilt.
+// and control, and the vouchers copied from others; the voucher designer's other members are not rebuilt.
 using System;
+using System.Linq;
 using System.Collections.Concurrent;
 
 namespace Ufida.T.EAP.Interface
@@ -24,10 +25,37 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
-        /// <summary>The voucher's layout, as VoucherHelper reads it (null where none is shipped).</summary>
+        // The vouchers copied from others (CopyVoucherInfoToNewVoucher), by name.
+        private readonly System.Collections.Generic.Dictionary<string, Ufida.T.EAP.SystemObject.VoucherInfo> copies =
+            new System.Collections.Generic.Dictionary<string, Ufida.T.EAP.SystemObject.VoucherInfo>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The voucher's layout: a copy made here, else as VoucherHelper reads it (an error where none is shipped).</summary>
         public Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string vname)
         {
+            lock (copies)
+            {
+                Ufida.T.EAP.SystemObject.VoucherInfo copy;
+                if (vname != null && copies.TryGetValue(vname, out copy))
+                {
+                    return copy;
+                }
+            }
             return Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(vname);
+        }
+
+        /// <summary>Every voucher: the layouts that ship, then the copies made here.</summary>
+        public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.VoucherInfo> AllVouchers()
+        {
+            var all = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.VoucherInfo>();
+            foreach (string name in Ufida.T.EAP.WebController.VoucherHelper.LayoutNames())
+            {
+                all.Add(Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(name));
+            }
+            lock (copies)
+            {
+                all.AddRange(copies.Values);
+            }
+            return all;
         }
 
         public dynamic GetLabelControlInfo(string p0, string p1)
@@ -40,19 +68,43 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Copies the voucher under the new title and a name of its own ({name}Copy{n}); false where there is no
+        /// voucher, no title, or a voucher already has the title.</summary>
         public bool CopyVoucherInfoToNewVoucher(Ufida.T.EAP.SystemObject.VoucherInfo info, string newTitleName)
         {
-            throw new NotImplementedException();
+            if (info == null || string.IsNullOrWhiteSpace(newTitleName))
+            {
+                return false;
+            }
+            lock (copies)
+            {
+                if (IsVoucherTitleExist(newTitleName))
+                {
+                    return false;
+                }
+                var copy = (Ufida.T.EAP.SystemObject.VoucherInfo)info.Clone();
+                int n = 1;
+                while (copies.ContainsKey(info.Name + "Copy" + n))
+                {
+                    n++;
+                }
+                copy.Name = info.Name + "Copy" + n;
+                copy.Title = newTitleName;
+                copies[copy.Name] = copy;
+                return true;
+            }
         }
 
+        /// <summary>Whether a voucher (a layout that ships or a copy) has the title.</summary>
         public bool IsVoucherTitleExist(string voucherTitle)
         {
-            throw new NotImplementedException();
+            return AllVouchers().Any(v => string.Equals(v.Title, voucherTitle, StringComparison.Ordinal));
         }
 
+        /// <summary>The vouchers of the style (p0; -1 for all); the callers give no further condition.</summary>
         public System.Collections.Generic.IList<Ufida.T.EAP.SystemObject.VoucherInfo> getAllVoucher(int p0, string empty)
         {
-            throw new NotImplementedException();
+            return AllVouchers().Where(v => p0 < 0 || v.VoucherStyle == p0).ToList();
         }
 
         public void CheckExpression(string vouchername, string exp, out string isValid)
@@ -75,9 +127,12 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        // The vouchers whose grid is set to download internally (SetGridDownInternal), by name.
+        private readonly ConcurrentDictionary<string, bool> downInternal = new ConcurrentDictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+
         public void SetGridDownInternal(string voucherName, bool isdownInternal)
         {
-            throw new NotImplementedException();
+            downInternal[voucherName ?? string.Empty] = isdownInternal;
         }
 
         public void UpdateVoucherTitle(string voucherName, string voucherTitle)
@@ -90,9 +145,11 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the voucher's grid was last set to download internally; false where it never was.</summary>
         public bool IsDownInternal(string voucherName)
         {
-            throw new NotImplementedException();
+            bool value;
+            return downInternal.TryGetValue(voucherName ?? string.Empty, out value) && value;
         }
 
         public bool GetIsFieldCanSetFormula(string voucherName, string tabName, string methodAliName, string fieldName)
@@ -130,9 +187,11 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the voucher of the business code keeps a column set per search plan: a voucher's setting that no
+        /// voucher here makes, so none does.</summary>
         public bool IsSupportMultiSearchPlan(string bizCode)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, Ufida.T.EAP.WebControls.Grid.GridButtonInfo>> GetGridButtonsInfo(string p0, string p1, string userID, bool p3)

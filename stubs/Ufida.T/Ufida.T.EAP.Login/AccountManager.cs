@@ -21,9 +21,11 @@ namespace Ufida.T.EAP.Login
             return http == null ? "localhost" : http.Request.Url.Authority;
         }
 
+        /// <summary>The data source of the account set of the number; null where no account set has it.</summary>
         public string GetDsName(string accNum)
         {
-            throw new System.NotImplementedException();
+            AccountStruct account = ServiceFactory.getService<Ufida.T.EAP.CommonInterface.SystemManagement.IAccount>().GetAccountByAccNum(accNum);
+            return account == null ? null : account.DsName;
         }
 
         public string GetNewDsName(string accountNumStr)

@@ -1,7 +1,8 @@
 // Stand-in for the platform's message center service. The SMS provider and mail servers can't be had: settings and the
-// messages handed in are kept in memory, and a provider's account or a test message is never confirmed (reported failed).
+// messages and message templates handed in are kept in memory, and a provider's account or a test message is never confirmed (reported failed).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.DataStruct.Context;
 
@@ -71,13 +72,91 @@ namespace Ufida.T.EAP.MessageCenter.Interface
         public int GetSmtpPortFromCfg() { throw new NotImplementedException(); }
         public bool EmailSendCheck(string sendServer, string senderAddress, string senderPassword, int port) { throw new NotImplementedException(); }
         public string GetEffectiveBusinessSMSCount(SMSettings set) { throw new NotImplementedException(); }
-        public string GetSmsHistoryUrl(string channelName, int accType) { throw new NotImplementedException(); }
-        public IList<MessageTemplate> GetMessageTemplateList() { throw new NotImplementedException(); }
-        public void DeleteMessageTemplate(string p0) { throw new NotImplementedException(); }
-        public IList<MessageTemplate> SearchTempletList(string p0) { throw new NotImplementedException(); }
-        public MessageTemplate GetMessageTemplate(string itemId) { throw new NotImplementedException(); }
-        public void UpdateMessageTemplate(MessageTemplate messageTemplate) { throw new NotImplementedException(); }
-        public void AddMessageTemplate(MessageTemplate messageTemplate) { throw new NotImplementedException(); }
+
+        /// <summary>The provider can't be reached: it has no page of sent messages to point at.</summary>
+        public string GetSmsHistoryUrl(string channelName, int accType)
+        {
+            return string.Empty;
+        }
+
+        /// <summary>The message templates, one row each, so that a search's condition selects among them as it would in a table.</summary>
+        private readonly System.Data.DataTable templates = NewTemplateTable();
+
+        private static System.Data.DataTable NewTemplateTable()
+        {
+            var table = new System.Data.DataTable();
+            foreach (string column in new[] { "ID", "Name", "Title", "Content", "Category" })
+            {
+                table.Columns.Add(column);
+            }
+            return table;
+        }
+
+        private static MessageTemplate ToTemplate(System.Data.DataRow row)
+        {
+            return new MessageTemplate
+            {
+                ID = (string)row["ID"], Name = row["Name"] as string, Title = row["Title"] as string,
+                Content = row["Content"] as string, Category = row["Category"] as string
+            };
+        }
+
+        public IList<MessageTemplate> GetMessageTemplateList()
+        {
+            return SearchTempletList("1 = 1");
+        }
+
+        /// <summary>The templates that meet the condition (a table's filter: "Name = 'x'").</summary>
+        public IList<MessageTemplate> SearchTempletList(string p0)
+        {
+            lock (templates)
+            {
+                return templates.Select(string.IsNullOrWhiteSpace(p0) ? null : p0, "Name").Select(ToTemplate).ToList();
+            }
+        }
+
+        public MessageTemplate GetMessageTemplate(string itemId)
+        {
+            lock (templates)
+            {
+                System.Data.DataRow row = templates.Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => (string)r["ID"] == itemId);
+                return row == null ? null : ToTemplate(row);
+            }
+        }
+
+        public void AddMessageTemplate(MessageTemplate messageTemplate)
+        {
+            lock (templates)
+            {
+                messageTemplate.ID = Guid.NewGuid().ToString();
+                templates.Rows.Add(messageTemplate.ID, messageTemplate.Name, messageTemplate.Title, messageTemplate.Content, Convert.ToString(messageTemplate.Category));
+            }
+        }
+
+        public void UpdateMessageTemplate(MessageTemplate messageTemplate)
+        {
+            lock (templates)
+            {
+                foreach (System.Data.DataRow row in templates.Rows)
+                {
+                    if ((string)row["ID"] == messageTemplate.ID)
+                    {
+                        row.ItemArray = new object[] { messageTemplate.ID, messageTemplate.Name, messageTemplate.Title, messageTemplate.Content, Convert.ToString(messageTemplate.Category) };
+                    }
+                }
+            }
+        }
+
+        public void DeleteMessageTemplate(string p0)
+        {
+            lock (templates)
+            {
+                foreach (System.Data.DataRow row in templates.Select().Where(r => (string)r["ID"] == p0))
+                {
+                    templates.Rows.Remove(row);
+                }
+            }
+        }
 
         /// <summary>The sent message of the id; null where none has it.</summary>
         public UFMessage FindById(string msgId)

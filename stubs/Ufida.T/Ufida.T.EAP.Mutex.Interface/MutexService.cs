@@ -97,7 +97,39 @@ namespace Ufida.T.EAP.Mutex.Interface
                 }
             }
         }
-        public dynamic GetMyTasks() { throw new NotImplementedException(); }
+        /// <summary>The functions that the caller's session holds: a row each, its FunctionTag.</summary>
+        public dynamic GetMyTasks()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("FunctionTag", typeof(string));
+            lock (holders)
+            {
+                foreach (KeyValuePair<string, string> held in holders)
+                {
+                    if (held.Value == Session)
+                    {
+                        table.Rows.Add(held.Key.Substring(held.Key.IndexOf('/') + 1));
+                    }
+                }
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
+        }
+
+        /// <summary>Whether another session than the caller's holds the function (in any account).</summary>
+        internal static bool IsHeldByAnother(string functionTag)
+        {
+            lock (holders)
+            {
+                foreach (KeyValuePair<string, string> held in holders)
+                {
+                    if (held.Key.Substring(held.Key.IndexOf('/') + 1) == functionTag && held.Value != Session)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
         /// <summary>Releases every function that the task registered.</summary>
         public void ClearMutex(string taskID)
         {

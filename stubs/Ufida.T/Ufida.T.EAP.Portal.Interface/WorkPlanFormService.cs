@@ -54,9 +54,21 @@ namespace Ufida.T.EAP.Portal.Interface
             return new Ufida.T.EAP.Data.UFTable(shown);
         }
 
+        /// <summary>The workbench's items (Name, Title): those whose lists have been saved (the product's menu table of
+        /// items isn't here).</summary>
         public dynamic GetWorkPlatItems()
         {
-            throw new NotImplementedException();
+            DataTable items = new DataTable();
+            items.Columns.Add("Name");
+            items.Columns.Add("Title");
+            lock (solutions)
+            {
+                foreach (string name in solutions.Keys.OrderBy(k => k))
+                {
+                    items.Rows.Add(name, name);
+                }
+            }
+            return new Ufida.T.EAP.Data.UFTable(items);
         }
 
         public bool SaveWorkPlatFormList(string selItemValue, DataSet dsTemp)

@@ -1,5 +1,6 @@
 // Stand-in for the platform's function right service (IHoldFunctionAuthService): keeps in memory the rights that Auth
 // grants, one per actor and function (menu) code; an actor holds a function where a row granted it (AuthState not "0").
+// It is also the operation right service (IOperationAuthService), whose IsHasAuth asks the same question.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -7,7 +8,7 @@ using System.Linq;
 
 namespace Ufida.T.EAP.Privilege.Interface
 {
-    public class HoldFunctionAuthService : IHoldFunctionAuthService
+    public class HoldFunctionAuthService : IHoldFunctionAuthService, IOperationAuthService
     {
         private readonly HashSet<string> granted = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
@@ -31,12 +32,24 @@ namespace Ufida.T.EAP.Privilege.Interface
 
         public dynamic GetFunctionAuthInfo(string userID, string treeId, IList<string> menuCodes)
         {
-            throw new NotImplementedException();
+            return GetFunctionAuthInfo(userID, menuCodes);
         }
 
+        /// <summary>The operations of the menus (the menu service's), each with the actor's right: AuthState "1" where it holds the
+        /// operation's menu, else empty.</summary>
         public dynamic GetFunctionAuthInfo(string userID, object menuCodes)
         {
-            throw new NotImplementedException();
+            DataTable table = ((Ufida.T.EAP.Data.UFTable)Ufida.T.EAP.Aop.ServiceFactory.getService<IMenuService>().FindOperationList(menuCodes)).DataTable;
+            table.Columns.Add("AuthState");
+            table.Columns.Add("Tag");
+            lock (granted)
+            {
+                foreach (DataRow row in table.Rows)
+                {
+                    row["AuthState"] = granted.Contains(Key(userID, Convert.ToString(row["menuCode"]))) ? (object)"1" : DBNull.Value;
+                }
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
         public bool Auth(string actorID, DataTable dtAuth, bool isControlField)
@@ -79,6 +92,36 @@ namespace Ufida.T.EAP.Privilege.Interface
         }
 
         public bool IsHasAnyOneAuth(string userID, string p1, int[] p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AssistantAuth(string groupId, string userId, bool add, int type)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int IsHasFunctionAuth(string userId, object rightCode, string p2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool AssistantAuth(string suid, string tuserId, bool state, int p3, out string msg)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool AssistantUserAuth(string suid, string suserId, string tuserId, bool state, int p4, out string msg)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool AssistantGroupAuth(string suId, string suTuserId, bool state, int p3, out string msg)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool AssistantBelongGroupAuth(string suserId, string tuserId, bool state, int p3)
         {
             throw new NotImplementedException();
         }

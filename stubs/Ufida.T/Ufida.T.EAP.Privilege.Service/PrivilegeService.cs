@@ -194,14 +194,25 @@ namespace Ufida.T.EAP.Privilege.Service
             throw new NotImplementedException();
         }
 
+        /// <summary>True when the actor sees the head office's data: always without marketing organisations, else where the
+        /// actor is a user of the head office (IsHeadQuarters).</summary>
         public bool IsHeadMarketingOrgan(string actorID)
         {
-            throw new NotImplementedException();
+            if (!IsSetupMarketOrgan())
+            {
+                return true;
+            }
+            Ufida.T.EAP.Privilege.UserDTO user = FindById(actorID) as Ufida.T.EAP.Privilege.UserDTO;
+            return user != null && user.IsHeadQuarters;
         }
 
+        /// <summary>The number of the account set's users in use (not stopped).</summary>
         public int GetUserNum()
         {
-            throw new NotImplementedException();
+            lock (users)
+            {
+                return users.Count(u => !u.IsStoped);
+            }
         }
 
         /// <summary>Deletes the user or the group of the DTO's ID (a group's memberships with it); false when none has it.</summary>
@@ -237,9 +248,26 @@ namespace Ufida.T.EAP.Privilege.Service
             }
         }
 
+        /// <summary>The user tree: each group (Category "Group", no parent), and each user under its group (no parent where it
+        /// has none).</summary>
         public Ufida.T.EAP.Data.UFTable ConstructUserMenu()
         {
-            throw new NotImplementedException();
+            DataTable table = NewTable("Id", "Name", "RealName", "ParentID", "Category", "MarketingName", "isStop");
+            lock (users)
+            {
+                foreach (DataRow group in groups.Rows)
+                {
+                    table.Rows.Add(group["id"], group["name"], DBNull.Value, DBNull.Value, "Group", DBNull.Value, "False");
+                }
+                foreach (UserDTO user in users)
+                {
+                    string groupId;
+                    Ufida.T.EAP.Privilege.UserDTO full = user as Ufida.T.EAP.Privilege.UserDTO;
+                    table.Rows.Add(user.ID, full == null ? null : full.Name, string.IsNullOrEmpty(user.PersionName) ? (object)DBNull.Value : user.PersionName,
+                        groupOfUser.TryGetValue(user.ID, out groupId) ? (object)groupId : DBNull.Value, DBNull.Value, DBNull.Value, user.IsStoped.ToString());
+                }
+            }
+            return new UFTable(table);
         }
 
         /// <summary>The groups that the retail cloud app concerns: that cloud can't be reached here (SMRetailService), so none.</summary>
@@ -249,9 +277,11 @@ namespace Ufida.T.EAP.Privilege.Service
             lcccodename = new List<string>();
         }
 
+        /// <summary>The actor's rights over the operations of all menus (the function right service's).</summary>
         public DataTable GetActorAllAuth(string id, bool p1)
         {
-            throw new NotImplementedException();
+            IList<string> menuCodes = Ufida.T.EAP.Aop.ServiceFactory.getService<IMenuService>().GetMenuCodeList(null);
+            return ((UFTable)Ufida.T.EAP.Aop.ServiceFactory.getService<IHoldFunctionAuthService>().GetFunctionAuthInfo(id, menuCodes)).DataTable;
         }
 
         public int GetAccCountByUserMobile(string mobile)

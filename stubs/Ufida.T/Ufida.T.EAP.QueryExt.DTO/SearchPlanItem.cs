@@ -1,7 +1,7 @@
 // Stand-in for Ufida.T.EAP.QueryExt.DTO.SearchPlanItem: an item that a search plan shows, at its position.
 namespace Ufida.T.EAP.QueryExt.DTO
 {
-    public class SearchPlanItem
+    public class SearchPlanItem : Ufida.T.UIP.Base.ExceptionHandler.PlanItemInfo
     {
         public SearchItem SearchItem { get; set; }
         public int OrderNum { get; set; }

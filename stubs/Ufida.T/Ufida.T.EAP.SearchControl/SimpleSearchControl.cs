@@ -176,9 +176,12 @@ namespace Ufida.T.EAP.SearchControl
             throw new NotImplementedException();
         }
 
+        /// <summary>Binds the search of the name (its definition's filters) in the style given.</summary>
         public void LoadSearchPlan(string searchName, object unionSearch)
         {
-            throw new NotImplementedException();
+            SearchName = searchName;
+            SearchStyle = unionSearch;
+            LoadSearchPlan();
         }
 
         public bool MustRenderHtml { get; set; }
@@ -186,9 +189,34 @@ namespace Ufida.T.EAP.SearchControl
         public event EventHandler PreRenderFilterControl;
         public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo SearchPlan { get; set; }
 
+        /// <summary>Builds a filter item for each item of the control's search plan, in their order: a text box, a check
+        /// box or a combo box, as its control type says.</summary>
         public void DataBind()
         {
-            throw new NotImplementedException();
+            var controls = new System.Collections.Generic.Dictionary<string, dynamic>();
+            var items = new System.Collections.Generic.List<Ufida.T.EAP.QueryExt.DTO.SearchPlanItem>(SearchPlan == null ? new Ufida.T.EAP.QueryExt.DTO.SearchPlanItemCollection() : SearchPlan.SearchPlanItems);
+            items.Sort((x, y) => x.OrderNum.CompareTo(y.OrderNum));
+            foreach (var item in items)
+            {
+                object type = item.SearchItem.CtrlInfo.ControlType;
+                System.Web.UI.Control control = Equals(type, Ufida.T.EAP.QueryExt.DTO.ControlType.FreeText) ? new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.TextBox()
+                    : Equals(type, Ufida.T.EAP.QueryExt.DTO.ControlType.Check) ? new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.CheckBox()
+                    : (System.Web.UI.Control)new Ufida.T.EAP.WebControls.RefComboBox { EnumItems = new System.Collections.Generic.List<Ufida.T.EAP.Domains.EnumItem>() };
+                control.ID = item.SearchItem.FieldName.Replace(".", "_");
+                Controls.Add(control);
+                controls[item.SearchItem.FieldName] = new Ufida.T.EAP.Aop.FilterControl { PlanItem = item, SearcherControl1 = control };
+            }
+            filterControls = controls;
+        }
+
+        /// <summary>Tells those that set up the filters' controls, before they render.</summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (PreRenderFilterControl != null)
+            {
+                PreRenderFilterControl(this, EventArgs.Empty);
+            }
         }
 
         public event EventHandler BeforeBindSearchPlan;

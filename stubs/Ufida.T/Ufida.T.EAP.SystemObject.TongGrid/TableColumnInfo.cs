@@ -1,9 +1,9 @@
-// Stand-in for Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo, a grid column's layout, which no part holds: written from its callers. Ufida.T.EAP.SystemObject.TableColumnInfo derives from it, as its callers convert it.
 using System;
 
 namespace Ufida.T.EAP.SystemObject.TongGrid
 {
-    public class TableColumnInfo
+    public class TableColumnInfo : Ufida.T.EAP.Domains.DTO
     {
         public bool ShowSysField { get; set; }
         public bool AllowUserDef { get; set; }
@@ -12,30 +12,34 @@ namespace Ufida.T.EAP.SystemObject.TongGrid
         public string FieldName { get; set; }
         public string Title { get; set; }
         public string OriginalTitle { get; set; }
-        public object ID { get; set; }
+        public new object ID { get; set; }
         public int ColIndex { get; set; }
-        public object Name { get; set; }
+        public new object Name { get; set; }
         public bool Visible { get; set; }
         public bool AllowNull { get; set; }
         public bool ReadOnly { get; set; }
         public object DefaultValue { get; set; }
         public object Width { get; set; }
         public object SortDirection { get; set; }
-        public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
+        public new Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
 
         public void SetFieldValue(string p0, bool p1)
         {
-            throw new NotImplementedException();
+            SetFieldValue(p0, (object)p1);
         }
+
+        public string ShowRefButton { get; set; }
+        public string ShowComboButton { get; set; }
+        public string RefDataSource { get; set; }
 
         public bool getAllowDefineProp(string p0)
         {
             throw new NotImplementedException();
         }
 
-        public dynamic GetFieldValue(string p0)
+        public new dynamic GetFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return base.GetFieldValue(p0);
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Ufida.T.EAP.SystemObject
 {
     public class VoucherInfo : Ufida.T.EAP.Domains.DTO
     {
-        public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TongGrid.TableInfo> Tables { get; set; }
+        public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo> Tables { get; set; }
         public System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo> LabelControls { get; set; }
 
         public string OnValueChange { get; set; }
@@ -20,29 +20,33 @@ namespace Ufida.T.EAP.SystemObject
         public string Name { get; set; }
         public int VoucherStyle { get; set; }
         public bool IsAllowUDI { get; set; }
+        public bool IsAllowCopy { get; set; }
+        public bool IsAllowDel { get; set; }
+        public bool IsAllowEditTabs { get; set; }
+        public bool IsAllowEditTitle { get; set; }
         public int ColCount { get; set; }
         public Ufida.T.EAP.SystemObject.TabInfoList Tabs { get; set; }
         public string DtoName { get; set; }
-        public System.Data.DataTable DynamicPropertyKeys { get; set; }
+        public System.Collections.ArrayList DynamicPropertyKeys { get; set; }
         public object ID { get; set; }
         public dynamic DynPropertyString { get; set; }
         public int Left { get; set; }
         public int Top { get; set; }
         public dynamic Width { get; set; }
 
-        public object GetDynamicFieldValue(string p0)
+        public new object GetDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return base.GetDynamicFieldValue(p0);
         }
 
-        public void RemoveDynamicFieldValue(string each)
+        public new void RemoveDynamicFieldValue(string each)
         {
-            throw new NotImplementedException();
+            base.RemoveDynamicFieldValue(each);
         }
 
-        public void SetDynamicFieldValue(string p0, object temp)
+        public new void SetDynamicFieldValue(string p0, object temp)
         {
-            throw new NotImplementedException();
+            base.SetDynamicFieldValue(p0, temp);
         }
 
         public void SaveDynPropertyToField(string p0)

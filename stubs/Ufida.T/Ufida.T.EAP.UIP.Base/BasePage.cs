@@ -71,11 +71,7 @@ namespace Ufida.T.EAP.UIP.Base
         public dynamic ArticleType { get; set; }
 
 
-        public dynamic Aop { get; set; }
         public dynamic CacheInstance { get; set; }
-        public dynamic VoucherStyle { get; set; }
-        public dynamic FieldType { get; set; }
-        public dynamic GenericVoucherStyles { get; set; }
 
         public void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
         {
@@ -115,9 +111,10 @@ namespace Ufida.T.EAP.UIP.Base
         public dynamic RSServer { get; set; }
 
 
+        /// <summary>Declares the named resource classes as script objects of the page (ResourceHelper_RWS).</summary>
         public void RegisterJSResource(string[] strJSResource)
         {
-            throw new System.NotImplementedException();
+            Ufida.T.EAP.Aop.ResourceHelper_RWS.RegisterJSResource(this, strJSResource);
         }
 
         public object GetCache(string p0, string p1)

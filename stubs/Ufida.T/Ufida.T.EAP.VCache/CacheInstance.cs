@@ -5,6 +5,6 @@ namespace Ufida.T.EAP.VCache
 {
     public class CacheInstance
     {
-        public static dynamic EnumCache { get; set; }
+        public static EnumCache EnumCache { get; set; } = new EnumCache();
     }
 }

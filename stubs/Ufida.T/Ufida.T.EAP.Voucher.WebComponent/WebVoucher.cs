@@ -1,5 +1,5 @@
 // Stand-in for Ufida.T.EAP.Voucher.WebComponent.WebVoucher, which no part holds: written from its callers. The voucher
-// control: a div that holds the head's controls that a layout (VoucherHelper.LoadVoucher) gives it.
+// control: a div that holds the head's controls and the body's grids that a layout (VoucherHelper.LoadVoucher) gives it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +44,13 @@ namespace Ufida.T.EAP.Voucher.WebComponent
                 control.ID = info.Name;
                 labelControls[info.Name] = control;
                 Controls.Add(control);
+            }
+            // A grid for each of the body's tables, in the layout's order.
+            foreach (var table in voucher.Tables ?? new List<Ufida.T.EAP.SystemObject.TableInfo>())
+            {
+                var grid = new Ufida.T.EAP.WebControls.Grid.TongGrid { ID = table.Name };
+                (Grids = Grids ?? new List<dynamic>()).Add(grid);
+                Controls.Add(grid);
             }
         }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit Height { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.WebController.GridHelper, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.WebController.GridHelper, which no part holds: written from its callers. It reads a grid's
+// table layout (its columns) from Appserver/config/Table/{name}.xml, and builds the grid in the page's container.
 using System;
 
 namespace Ufida.T.EAP.WebController
@@ -9,17 +10,67 @@ namespace Ufida.T.EAP.WebController
         {
         }
 
+        /// <summary>The helper of the grid of the table layout, built in the container.</summary>
         public GridHelper(global::Lanmeria.EAP.TSystem.Web.UI.HtmlControls.HtmlGenericControl divGrid, string p1)
         {
-            throw new NotImplementedException();
+            container = divGrid;
+            TableInfo = LoadTable(p1);
+        }
+
+        private readonly System.Web.UI.Control container;
+
+        /// <summary>The table layout of the name: its columns, read from its file; an error where it has none.</summary>
+        private static Ufida.T.EAP.SystemObject.TongGrid.TableInfo LoadTable(string name)
+        {
+            string path = name != null && System.Text.RegularExpressions.Regex.IsMatch(name, "^[A-Za-z0-9_]+$")
+                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Table", name + ".xml")
+                : null;
+            if (path == null || !System.IO.File.Exists(path))
+            {
+                throw new InvalidOperationException("No table layout " + name + ".");
+            }
+            var root = System.Xml.Linq.XDocument.Load(path).Root;
+            var table = new Ufida.T.EAP.SystemObject.TongGrid.TableInfo
+            {
+                Name = (string)root.Attribute("Name"),
+                DtoName = (string)root.Attribute("DtoName"),
+                Visible = true,
+                Columns = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo>()
+            };
+            foreach (var element in root.Elements("Column"))
+            {
+                table.Columns.Add(new Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo
+                {
+                    Name = (string)element.Attribute("Name"),
+                    FieldName = (string)element.Attribute("Name"),
+                    Title = (string)element.Attribute("Title"),
+                    FieldType = (string)element.Attribute("ColumnType"),
+                    Visible = (bool?)element.Attribute("Visible") ?? true,
+                    ReadOnly = (bool?)element.Attribute("ReadOnly") ?? false
+                });
+            }
+            return table;
         }
 
         public dynamic TableInfo { get; set; }
         public event TongGridEventHandle AfterLoadTableInfo;
 
+        /// <summary>Builds the grid of the layout's columns (as the page set them) in the container, and tells those that
+        /// wait for it.</summary>
         public void LoadTableInfo()
         {
-            throw new NotImplementedException();
+            var table = (Ufida.T.EAP.SystemObject.TongGrid.TableInfo)TableInfo;
+            var grid = new Ufida.T.EAP.WebControls.Grid.TongGrid { ID = container.ID + "_Grid", ReadOnly = table.ReadOnly, AllowDelete = !table.ReadOnly };
+            foreach (var column in table.Columns)
+            {
+                grid.Columns.Add(new Ufida.T.EAP.WebControls.Grid.TongColumn(Convert.ToString(column.Name), column.Title) { Visible = column.Visible, ReadOnly = table.ReadOnly || column.ReadOnly });
+            }
+            container.Controls.Add(grid);
+            TongGrid = grid;
+            if (AfterLoadTableInfo != null)
+            {
+                AfterLoadTableInfo(grid, table);
+            }
         }
 
         public void SetDtoList(System.Collections.Generic.IList<Ufida.T.EAP.Domains.DTO> dataSource)

@@ -34,9 +34,9 @@ namespace Ufida.T.EAP.WebController
         {
         }
 
+        /// <summary>Drops the layouts read so far: none is kept (each load reads its file), so nothing to drop.</summary>
         public static void Refresh()
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>Loads the layout of the name and builds its controls in the voucher control.</summary>
@@ -86,9 +86,11 @@ namespace Ufida.T.EAP.WebController
             }
         }
 
+        /// <summary>The voucher of the name, as the voucher service holds it (a copy made there, else its layout); the
+        /// menu (p1) doesn't change a layout here.</summary>
         public static Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string strVoucherName, object p1)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IVoucherService>().getVoucherInfo(strVoucherName);
         }
 
         public static void ResetVoucher(string voucherName)
@@ -99,6 +101,15 @@ namespace Ufida.T.EAP.WebController
         public static void ResetVoucherByUserID(string p0)
         {
             throw new NotImplementedException();
+        }
+
+        /// <summary>The names of the layouts that ship (Appserver/config/Voucher/{name}.xml).</summary>
+        public static System.Collections.Generic.IEnumerable<string> LayoutNames()
+        {
+            string folder = System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Voucher");
+            return System.IO.Directory.Exists(folder)
+                ? System.IO.Directory.GetFiles(folder, "*.xml").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.OrdinalIgnoreCase).ToList()
+                : new System.Collections.Generic.List<string>();
         }
 
         /// <summary>The layout of the name: its label controls, read from its file; an error where it has none.</summary>
@@ -116,6 +127,9 @@ namespace Ufida.T.EAP.WebController
             {
                 Name = (string)root.Attribute("Name"),
                 DtoName = (string)root.Attribute("DtoName"),
+                Title = (string)root.Attribute("Title"),
+                IsAllowCopy = (bool?)root.Attribute("IsAllowCopy") ?? false,
+                Tabs = new Ufida.T.EAP.SystemObject.TabInfoList(),
                 LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>(),
                 WebControls = new System.Collections.Generic.List<Ufida.T.EAP.WebController.WebControlInfo>()
             };
@@ -132,6 +146,12 @@ namespace Ufida.T.EAP.WebController
                     GroupName = (string)element.Attribute("GroupName"),
                     Visible = true
                 });
+            }
+            // The body's tables (grids), by name.
+            voucher.Tables = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>();
+            foreach (var element in root.Elements("Table"))
+            {
+                voucher.Tables.Add(new Ufida.T.EAP.SystemObject.TableInfo { Name = (string)element.Attribute("Name"), Title = (string)element.Attribute("Title") });
             }
             return voucher;
         }

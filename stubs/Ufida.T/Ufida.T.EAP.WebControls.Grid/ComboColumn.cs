@@ -23,9 +23,10 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         public string Name { get; set; }
         public string IDColumn { get; set; }
-        public List<dynamic> Items { get; set; }
+        public List<dynamic> Items { get; set; } = new List<dynamic>();
         public string Title { get; set; }
-        public object ControlEditor { get; set; }
+        /// <summary>The column's editor: a drop-down list, which the pages fill with the column's items.</summary>
+        public object ControlEditor { get; set; } = new Lanmeria.EAP.TSystem.Web.UI.WebControls.DropDownList();
 
         public bool AllowNull { get; set; }
 

@@ -9,11 +9,9 @@ namespace Ufida.T.EAP.WebControls.Grid
         public bool AllowEdit { get; set; }
         public string MaxValue { get; set; }
         public string MinValue { get; set; }
-        public string Name { get; set; }
         public string OnValueChange { get; set; }
         public string RefDataSource { get; set; }
         public string RefLinkField { get; set; }
-        public string Title { get; set; }
 
         public TextBoxColumn()
         {

@@ -1,24 +1,24 @@
-// Stand-in for Ufida.T.EAP.WebControls.Grid.TongColumn: a column of the platform's grid, bound to a column of its data.
+// Stand-in for Ufida.T.EAP.WebControls.Grid.TongColumn: a column of the platform's grid, bound to a column of its data; a Smart grid column, as the pages cast it.
 using System.Web.UI;
 
 namespace Ufida.T.EAP.WebControls.Grid
 {
-    public class TongColumn
+    public class TongColumn : Smart.Web.UI.WebControls.SmartGridColumn
     {
         public TongColumn()
         {
+            Visible = true;
         }
 
         public TongColumn(string columnName, string headerText)
         {
             ColumnName = columnName;
+            Visible = true;
             HeaderText = headerText;
         }
 
-        public string ColumnName { get; set; }
         public string HeaderText { get; set; }
         public bool ReadOnly { get; set; }
-        public bool Visible { get; set; } = true;
         public System.Web.UI.WebControls.Unit Width { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.HorizontalAlign HorizontalAlign { get; set; }
 
@@ -53,10 +53,22 @@ namespace Ufida.T.EAP.WebControls.Grid
         public bool AllowZero { get; set; }
         public string MaxValue { get; set; }
         public string MinValue { get; set; }
-        public string Name { get; set; }
+        /// <summary>The column's name: the data column that it is bound to (ColumnName), as the pages set it.</summary>
+        public string Name
+        {
+            get { return ColumnName; }
+            set { ColumnName = value; }
+        }
+
         public string RefDataSource { get; set; }
         public string RefLinkField { get; set; }
-        public string Title { get; set; }
+        /// <summary>The column's title: its header (HeaderText), as the pages set it.</summary>
+        public string Title
+        {
+            get { return HeaderText; }
+            set { HeaderText = value; }
+        }
+
         public bool AllowSorting { get; set; }
 
         public int MaxLength { get; set; }

@@ -234,9 +234,20 @@ namespace Ufida.T.EAP.WebControls.Grid
         public string OnRowReturnKeyStroked { get; set; }
         public string OnComboClick { get; set; }
 
+        /// <summary>The cells (row, column) that the page made not editable.</summary>
+        public HashSet<KeyValuePair<int, string>> DisabledCells { get; } = new HashSet<KeyValuePair<int, string>>();
+
+        /// <summary>Makes the cell of the row and column editable or not.</summary>
         public void setEnableCell(int i, string p1, bool p2)
         {
-            throw new NotImplementedException();
+            if (p2)
+            {
+                DisabledCells.Remove(new KeyValuePair<int, string>(i, p1));
+            }
+            else
+            {
+                DisabledCells.Add(new KeyValuePair<int, string>(i, p1));
+            }
         }
 
         public void LoadTableInfo(Ufida.T.EAP.SystemObject.TableInfo tbTemplate)
@@ -246,9 +257,11 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         public string MultirowHeaderXml { get; set; }
 
+        /// <summary>Drops the grid's columns and data.</summary>
         public void Clear()
         {
-            throw new NotImplementedException();
+            Columns.Clear();
+            dataSource = null;
         }
 
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit RowHeaderWidth { get; set; }

@@ -18,14 +18,16 @@ namespace Ufida.T.EAP.WebControls
 
         public dynamic PageView { get; set; }
 
-        public Tab(string p0, string iD)
+        /// <summary>A tab of the text, with the value (the id of what it shows).</summary>
+        public Tab(string p0, string iD) : this()
         {
-            throw new System.NotImplementedException();
+            Text = p0;
+            Value = iD;
         }
 
-        public Tab(string p0)
+        public Tab(string p0) : this()
         {
-            throw new System.NotImplementedException();
+            Text = p0;
         }
 
         public void AddStyle(string p0)

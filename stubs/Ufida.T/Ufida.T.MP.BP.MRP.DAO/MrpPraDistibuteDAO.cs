@@ -391,9 +391,31 @@ namespace Ufida.T.MP.BP.MRP.DAO
             throw new NotSupportedException("The merged results come from stored procedures, which are not rebuilt.");
         }
 
+        private static readonly Dictionary<string, List<MpCommonProcessDTO>> processes = new Dictionary<string, List<MpCommonProcessDTO>>();
+
+        /// <summary>The user's run of the voucher type: its five steps, in order, none started; kept for StepProcesses.</summary>
         public List<MpCommonProcessDTO> InitStepProcess(string idUser, string voucherTypeCode)
         {
-            return new List<MpCommonProcessDTO>();
+            var steps = new List<MpCommonProcessDTO>();
+            for (int step = 1; step <= 5; step++)
+            {
+                steps.Add(new MpCommonProcessDTO(idUser, voucherTypeCode) { Step = step });
+            }
+            lock (processes)
+            {
+                processes[Key(idUser, voucherTypeCode)] = steps;
+            }
+            return steps;
+        }
+
+        /// <summary>The steps of the user's last run of the voucher type, as the run set them; none before a run.</summary>
+        public static List<MpCommonProcessDTO> StepProcesses(object idUser, string voucherTypeCode)
+        {
+            lock (processes)
+            {
+                List<MpCommonProcessDTO> steps;
+                return processes.TryGetValue(Key(idUser, voucherTypeCode), out steps) ? new List<MpCommonProcessDTO>(steps) : new List<MpCommonProcessDTO>();
+            }
         }
 
         public void UpdateStepProcess(MpCommonProcessDTO process)

@@ -10,7 +10,7 @@ namespace Ufida.T.MP.BP
         public static Ufida.T.MP.DTO.SourceTypeEnum sourceVoucherType { get; set; }
         public static bool RunningUpdateBack { get; set; }
         public static string MrpPraErrorCode { get; set; }
-        public static int MrpPraFalseStep { get; set; }
+        public static int MrpPraFalseStep { get; set; } = -1;
         public static Ufida.T.MP.DTO.FormatPrecisionHelper FormatPrecisionHelp { get; set; }
         public static object QuantityPrecision { get; set; }
         public static object ProportionRatePrecision { get; set; }

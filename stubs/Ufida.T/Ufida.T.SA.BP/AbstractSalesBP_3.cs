@@ -237,9 +237,60 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The price history of the saved vouchers' lines that meet the terms before the '+' (`Voucher.Field = 'value'`
+        /// joined by `and`, the line's own terms named by its DTO), given lines with a quantity: one row per price
+        /// (OrigTaxPrice with tax, else OrigDiscountPrice), newest first, at most 10, with the number of lines at it
+        /// (Tracenumber). The inventories' price lists (the terms after the '+') are not kept here: no table.
+        /// </summary>
         public Ufida.T.EAP.Data.UFTable[] FindHistoryPrice(string p0, bool bWithTax)
         {
-            throw new NotImplementedException();
+            string[] terms = System.Text.RegularExpressions.Regex.Split((p0 ?? string.Empty).Split('+')[0].Trim(), @"\s+and\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            string lineName = typeof(T3).Name + ".";
+            var lines = typeof(T2).GetProperties().FirstOrDefault(p => typeof(IEnumerable<T3>).IsAssignableFrom(p.PropertyType));
+            var table = new System.Data.DataTable();
+            table.Columns.Add("OrigDiscountPrice", typeof(decimal));
+            table.Columns.Add("OrigTaxPrice", typeof(decimal));
+            table.Columns.Add("Tracenumber", typeof(int));
+            var rows = new Dictionary<decimal?, System.Data.DataRow>();
+            List<object> vouchers = ((System.Collections.IList)Be.FindList(string.Empty)).Cast<object>().Reverse().ToList();
+            foreach (object voucher in vouchers.Where(v => terms.Where(t => !t.Trim().StartsWith(lineName)).All(t => Meets(v, t))))
+            {
+                foreach (T3 line in (lines == null ? null : (IEnumerable<T3>)lines.GetValue(voucher, null)) ?? new T3[0])
+                {
+                    object quantity = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "Quantity");
+                    if (!terms.Where(t => t.Trim().StartsWith(lineName)).All(t => Meets(line, t))
+                        || true.Equals(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "IsPresent")) || quantity == null || Convert.ToDecimal(quantity) <= 0)
+                    {
+                        continue;
+                    }
+                    var price = (decimal?)Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, bWithTax ? "OrigTaxPrice" : "OrigDiscountPrice");
+                    System.Data.DataRow row;
+                    if (!rows.TryGetValue(price, out row))
+                    {
+                        if (rows.Count == 10)
+                        {
+                            continue;
+                        }
+                        row = table.Rows.Add(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "OrigDiscountPrice") ?? DBNull.Value,
+                            Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "OrigTaxPrice") ?? DBNull.Value, 0);
+                        rows[price] = row;
+                    }
+                    row["Tracenumber"] = (int)row["Tracenumber"] + 1;
+                }
+            }
+            return new[] { new Ufida.T.EAP.Data.UFTable(table), new Ufida.T.EAP.Data.UFTable() };
+        }
+
+        /// <summary>Whether the DTO's field equals the value of the term `Voucher.Field = 'value'` (quotes optional).</summary>
+        private static bool Meets(object dto, string term)
+        {
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(term.Trim(), @"^(?:\w+\.)*(\w+)\s*=\s*'?((?:[^']|'')*?)'?$");
+            if (term.Trim().Length > 0 && !m.Success)
+            {
+                throw new NotSupportedException("No OQL engine here: " + term);
+            }
+            return term.Trim().Length == 0 || Convert.ToString(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, m.Groups[1].Value)) == m.Groups[2].Value.Replace("''", "'");
         }
 
         public T3 FindDetailById(string label)

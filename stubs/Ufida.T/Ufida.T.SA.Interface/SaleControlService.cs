@@ -1,6 +1,6 @@
 // Stand-in for the sales control service (ISaleControlService), which no part holds: credit control weighs a customer's
 // occupied credit against the credit line set for it; no customer has a credit line here, so no voucher is held back.
-// Promotions and the control passwords are not here.
+// The control passwords are the account set's SA options; promotions are not here.
 using System;
 
 namespace Ufida.T.SA.Interface
@@ -31,19 +31,29 @@ namespace Ufida.T.SA.Interface
         {
         }
 
+        /// <summary>True where the password is the customer credit control password (the SA account option
+        /// CustomerCreditControlPassword); where none is set, no password passes.</summary>
         public bool CustomerCreditControlValidatePassword(string password)
         {
-            throw new NotImplementedException();
+            return IsControlPassword("CustomerCreditControlPassword", password);
         }
 
+        /// <summary>True where the password is the salesman credit control password (SaleManCreditControlPassword).</summary>
         public bool UserCreditControlValidatePassword(string password)
         {
-            throw new NotImplementedException();
+            return IsControlPassword("SaleManCreditControlPassword", password);
         }
 
+        /// <summary>True where the password is the lowest sale price control password (LowestSalePriceControlPassword).</summary>
         public bool LowestPriceControlValidatePassword(string password)
         {
-            throw new NotImplementedException();
+            return IsControlPassword("LowestSalePriceControlPassword", password);
+        }
+
+        private static bool IsControlPassword(string option, string password)
+        {
+            string value = Ufida.T.SCM.Base.SCMOption.GetAccValue("SA", option);
+            return !string.IsNullOrEmpty(value) && value == password;
         }
     }
 }

@@ -87,9 +87,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>An invoice's price, rounded as a price (the account set's price precision).</summary>
         public static decimal? FormatInvoicePrice(decimal? p0)
         {
-            throw new NotImplementedException();
+            return FormatPrice(p0);
         }
     }
 }

@@ -73,9 +73,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Forgets the value kept under the key and name.</summary>
         public static void RemoveCacheValue(string uniqueKey, string p1)
         {
-            throw new NotImplementedException();
+            lock (cache) cache.Remove(uniqueKey + "|" + p1);
         }
 
         public static string GetSqlByRefCode(string defaultWhereOql)

@@ -27,11 +27,21 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
-        /// <summary>The value of the option of the name, or null where none is set.</summary>
+        /// <summary>The value of the option of the name, or null where none is set; where the first argument is a type, the
+        /// value as that type.</summary>
         public object GetAccValue(object p0, string p1)
         {
             var info = GetAccountInfo(null, p1);
-            return info == null ? null : info.Value;
+            object value = info == null ? null : info.Value;
+            System.Type type = p0 as System.Type;
+            return value == null || type == null ? value : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Whether the option of the name is on ("1" or "true").</summary>
+        private bool IsOn(string name)
+        {
+            string value = System.Convert.ToString(GetAccValue(null, name));
+            return value == "1" || string.Equals(value, "true", System.StringComparison.OrdinalIgnoreCase);
         }
 
         public object GetAccValue<T>(string p0)
@@ -111,22 +121,22 @@ namespace Ufida.T.SM.AccountOption.Interface
 
         public bool IsClassByProduct(string p0)
         {
-            throw new System.NotImplementedException();
+            return IsOn(p0);
         }
 
         public bool IsClassByUnit(string p0)
         {
-            throw new System.NotImplementedException();
+            return IsOn(p0);
         }
 
         public bool IsCargoManagement(string p0)
         {
-            throw new System.NotImplementedException();
+            return IsOn(p0);
         }
 
         public bool IsHasProtectQualityPeriod(string p0)
         {
-            throw new System.NotImplementedException();
+            return IsOn(p0);
         }
 
         public Ufida.T.SM.AccountInfo.DTO.AccInformationDTO FindRowForAdmin(string p0, string p1)

@@ -55,9 +55,10 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the user holds the function right: the function right service's answer.</summary>
         public bool IsHasAuth(string userID, string p1, string p2)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IHoldFunctionAuthService>().IsHasAuth(userID, p1, p2);
         }
 
         public bool? IsHasDownloadTemplateAuth(string userID)

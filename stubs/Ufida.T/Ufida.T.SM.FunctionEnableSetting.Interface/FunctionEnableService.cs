@@ -6,6 +6,9 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
 {
     public class FunctionEnableService : IFunctionEnable
     {
+        // The names of the functions whose enabling was saved (Updates); their values are the account options of those names.
+        private readonly System.Collections.Generic.List<string> functionNames = new System.Collections.Generic.List<string>();
+
         public string GetDataStatus(AccInformationDTO function, int kind)
         {
             return string.Empty;
@@ -19,9 +22,10 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
             return (options != null ? options.GetAccountInfo(empty, p1) : null) ?? new AccInformationDTO { SysID = empty, Name = p1, Value = "0" };
         }
 
+        /// <summary>The functions whose enabling was saved, each with its value now (starts empty).</summary>
         public System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindListNoValidator()
         {
-            throw new System.NotImplementedException();
+            return FindList();
         }
 
         public bool IsEnable(string p0)
@@ -31,12 +35,27 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
 
         public System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> FindList()
         {
-            throw new System.NotImplementedException();
+            lock (functionNames)
+            {
+                return functionNames.ConvertAll(name => GetAccountInfo(null, name));
+            }
         }
 
+        /// <summary>Saves the functions' enabling as the account options of their names.</summary>
         public void Updates(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)
         {
-            throw new System.NotImplementedException();
+            var options = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
+            lock (functionNames)
+            {
+                foreach (AccInformationDTO function in functions)
+                {
+                    options.Update(function);
+                    if (!functionNames.Contains(function.Name))
+                    {
+                        functionNames.Add(function.Name);
+                    }
+                }
+            }
         }
 
         public void ExcuteOptionsOperatorByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)

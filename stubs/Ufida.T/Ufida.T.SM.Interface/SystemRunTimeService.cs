@@ -66,9 +66,10 @@ namespace Ufida.T.SM.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Cloud backup needs the cloud storage service, which can't be had: not offered.</summary>
         public bool IsShowCloudBackup()
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         public void ChangeStatusMSPLog(string p0)

@@ -11,24 +11,32 @@ namespace Ufida.T.SM.Login.Interface
             return false;
         }
 
+        /// <summary>Checks the password against the user's cloud account and keeps it: no cloud can be reached, so none is accepted.</summary>
         public bool PwdValidAndUpdate(string pwd)
         {
-            throw new System.NotImplementedException();
+            return false;
         }
 
+        /// <summary>The MD5 hash of the text's UTF-8 bytes, in hex: how a password is kept.</summary>
         public string EncodeMD5(string pwdNew)
         {
-            throw new System.NotImplementedException();
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            {
+                byte[] hash = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(pwdNew ?? string.Empty));
+                return System.BitConverter.ToString(hash).Replace("-", string.Empty);
+            }
         }
 
+        /// <summary>The text's UTF-8 bytes in Base64.</summary>
         public string EncodeBase64(string pwdNew)
         {
-            throw new System.NotImplementedException();
+            return System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(pwdNew ?? string.Empty));
         }
 
+        /// <summary>Removes the user's single sign-on association: none is ever made here, so none is removed (false).</summary>
         public bool SSORemoveAssociateForEsn(string uid)
         {
-            throw new System.NotImplementedException();
+            return false;
         }
 
         public Ufida.T.EAP.DataStruct.Context.UserInfo SSOGetUserInfo(string accNum, string p1, string esn_uid)

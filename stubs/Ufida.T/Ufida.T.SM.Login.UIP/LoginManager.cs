@@ -1,4 +1,4 @@
-// Stand-in for Ufida.T.SM.Login.UIP.LoginManager, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SM.Login.UIP.LoginManager, which no part holds: written from its callers. The sign-in and its single sign-on are not rebuilt.
 using System;
 
 namespace Ufida.T.SM.Login.UIP
@@ -16,19 +16,28 @@ namespace Ufida.T.SM.Login.UIP
             var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
             return user != null && user.IsLogin;
         }
-            public string SSOGetAutoLoginUrl(string fromApp)
+        // Single sign-on is part of the sign-in, which is not rebuilt: no other application is ever associated with a user.
+
+        /// <summary>The address that signs the user in to the associated application: none is associated.</summary>
+        public string SSOGetAutoLoginUrl(string fromApp)
         {
-            throw new NotImplementedException();
+            throw new InvalidOperationException("No application is associated through single sign-on: " + fromApp);
         }
 
+        /// <summary>The applications associated with the signed-in user (AppCode, AppName, AppUserID): none.</summary>
         public System.Data.DataTable SSOGetApps()
         {
-            throw new NotImplementedException();
+            var table = new System.Data.DataTable();
+            table.Columns.Add("AppCode");
+            table.Columns.Add("AppName");
+            table.Columns.Add("AppUserID");
+            return table;
         }
 
+        /// <summary>Ends the association with the application: there is none to end.</summary>
         public bool SSORemoveAssociate(string fromApp)
         {
-            throw new NotImplementedException();
+            return false;
         }
     }
 }

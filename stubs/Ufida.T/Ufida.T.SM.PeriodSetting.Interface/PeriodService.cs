@@ -60,9 +60,18 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The account set's years, one row each (column CurrentYear): from the enable period's year to this
+        /// year, or to the enable year where that is later.</summary>
         public dynamic GetYears()
         {
-            throw new NotImplementedException();
+            var table = new System.Data.DataTable();
+            table.Columns.Add("CurrentYear", typeof(int));
+            int first = GetEnablePeriodInfo().CurrentYear;
+            for (int year = first; year <= Math.Max(first, DateTime.Today.Year); year++)
+            {
+                table.Rows.Add(year);
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
         /// <summary>The period (month) that holds the date.</summary>
@@ -81,19 +90,32 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The enable period as "year.period" (2025.3).</summary>
         public string GetEnableYearAndPeriod()
         {
-            throw new NotImplementedException();
+            var enabled = GetEnablePeriodInfo();
+            return enabled.CurrentYear + "." + enabled.CurrentPeriod;
         }
 
+        /// <summary>The periods (months) of the year, each coded by its ID (yyyyMM); none for a year before the account
+        /// set's first (the enable period's).</summary>
         public System.Collections.Generic.IList<Ufida.T.SM.PeriodSetting.DTO.PeriodDTO> GetPeriodOnlyList(object enableYear)
         {
-            throw new NotImplementedException();
+            int year = Convert.ToInt32(enableYear);
+            var periods = new System.Collections.Generic.List<Ufida.T.SM.PeriodSetting.DTO.PeriodDTO>();
+            for (int month = 1; year >= GetEnablePeriodInfo().CurrentYear && year <= 9999 && month <= 12; month++)
+            {
+                var period = Period(year, month);
+                period.Code = period.ID.ToString();
+                periods.Add(period);
+            }
+            return periods;
         }
 
+        /// <summary>The period (month) of the date.</summary>
         public int GetPeriod(object loginDate)
         {
-            throw new NotImplementedException();
+            return Convert.ToDateTime(loginDate).Month;
         }
 
         /// <summary>The period of the year and month: 0 and the period where the month is one (1-12), else -1 and null.</summary>
@@ -103,9 +125,10 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             return aPeriodInfo == null ? -1 : 0;
         }
 
+        /// <summary>The period of the ID (yyyyMM); null where the ID is none.</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO FindDTOByID(string accountDSName, string value)
         {
-            throw new NotImplementedException();
+            return PeriodOfId(value);
         }
 
         public System.Collections.Generic.List<Ufida.T.SM.PeriodSetting.DTO.PeriodDTO> GetTerminalProcessedPeriods(string accountDSName, string periodType)
@@ -113,9 +136,11 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The period (month) after the given one.</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetNextPeriodInfo(string accountDSName, Ufida.T.SM.PeriodSetting.DTO.PeriodDTO p1)
         {
-            throw new NotImplementedException();
+            DateTime next = new DateTime(p1.CurrentYear, p1.CurrentPeriod, 1).AddMonths(1);
+            return Period(next.Year, next.Month);
         }
 
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetFirstNoTerminalPeriodByMarketOrg(string p0, int _selectedMarketingOrganId)

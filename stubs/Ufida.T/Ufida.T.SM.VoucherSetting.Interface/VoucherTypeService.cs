@@ -9,6 +9,10 @@ namespace Ufida.T.SM.VoucherSetting.Interface
     {
         private static readonly Dictionary<string, bool> needAudit = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
+        // The coding rules saved so far (SaveCodeRule), by the voucher type's ID.
+        private static readonly Dictionary<string, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> codeRules =
+            new Dictionary<string, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO>(StringComparer.OrdinalIgnoreCase);
+
         public System.Collections.IList FindList(string p0)
         {
             throw new NotImplementedException();
@@ -43,9 +47,14 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             }
         }
 
+        /// <summary>The voucher type of the ID with the coding rule last saved for it; null where none is saved.</summary>
         public Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindById(string id)
         {
-            throw new NotImplementedException();
+            lock (codeRules)
+            {
+                Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto;
+                return id != null && codeRules.TryGetValue(id, out dto) ? dto : null;
+            }
         }
 
         public List<string> GetInCodePrefixNames(Ufida.T.SM.DTO.VoucherSetting.GetInCodePrefixNamesParaDTO param)
@@ -99,14 +108,24 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The number of general ledger vouchers: the ledger isn't kept here, so there are none.</summary>
         public int GetGLVoucherCount()
         {
-            throw new NotImplementedException();
+            return 0;
         }
 
+        /// <summary>Keeps the voucher type's coding rule, by its ID; a type without an ID is refused.</summary>
         public void SaveCodeRule(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto)
         {
-            throw new NotImplementedException();
+            string id = dto == null ? null : Convert.ToString(dto.ID);
+            if (string.IsNullOrEmpty(id))
+            {
+                throw new ArgumentException("The voucher type has no ID.");
+            }
+            lock (codeRules)
+            {
+                codeRules[id] = dto;
+            }
         }
 
         public string GetMaxSerialNumber(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto)

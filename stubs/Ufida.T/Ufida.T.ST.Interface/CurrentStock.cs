@@ -7,9 +7,18 @@ namespace Ufida.T.ST.Interface
 {
     public class CurrentStock : ICurrentStock
     {
+        /// <summary>The existing quantity in each location (base and sub unit): nothing is in stock, so 0.</summary>
         public Ufida.T.EAP.Data.UFTable GetCurrentPosition(Ufida.T.ST.DTO.QueryParamDTO queryParmDTO, List<string> invlocationids)
         {
-            throw new NotImplementedException();
+            var table = new System.Data.DataTable();
+            table.Columns.Add("IDInvLocation", typeof(string));
+            table.Columns.Add("BaseQuantity", typeof(decimal));
+            table.Columns.Add("SubQuantity", typeof(decimal));
+            foreach (string id in invlocationids ?? new List<string>())
+            {
+                table.Rows.Add(id, 0m, 0m);
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
         public void RebuildCurrentStock(string whereSql)

@@ -12,6 +12,7 @@ namespace Ufida.T.TUFO.FormReport.Interface
         private readonly List<ReportBasicDTO> reports = new List<ReportBasicDTO>();
         private readonly Dictionary<string, List<ReportKeyWordsDataDTO>> keyWords = new Dictionary<string, List<ReportKeyWordsDataDTO>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<ReportDataDTO>> data = new Dictionary<string, List<ReportDataDTO>>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, ReportFormatDTO> formats = new Dictionary<string, ReportFormatDTO>(StringComparer.OrdinalIgnoreCase);
 
         public dynamic GetReportId()
         {
@@ -58,38 +59,132 @@ namespace Ufida.T.TUFO.FormReport.Interface
                 reports.Add(updateDTO);
                 keyWords[updateDTO.ReportID] = keyList ?? new List<ReportKeyWordsDataDTO>();
                 data[updateDTO.ReportID] = detailList ?? new List<ReportDataDTO>();
+                formats[updateDTO.ReportID] = reportFormatDTO;
             }
             return true;
         }
 
+        /// <summary>The report's format (its file); null where the report isn't kept.</summary>
         public ReportFormatDTO GetReportFormatByID(string iD)
         {
-            throw new NotImplementedException();
+            ReportFormatDTO format;
+            lock (reports)
+            {
+                return formats.TryGetValue(iD ?? string.Empty, out format) ? format : null;
+            }
         }
 
+        /// <summary>Whether a report of the template holds every one of the key words with the same value.</summary>
         public bool HasSameReport(string templateId, List<ReportKeyWordsDataDTO> keyList)
         {
-            throw new NotImplementedException();
+            var conditions = (keyList ?? new List<ReportKeyWordsDataDTO>()).Select(k => new KeyValuePair<string, string>(k.KeyName, k.KeyValue ?? string.Empty)).ToList();
+            return GetReportBasicByTemplateID(templateId).Any(r => Holds(r.ReportID, conditions));
         }
 
+        /// <summary>The condition on the key words that hold a value: KeyName='value', joined with and.</summary>
         public string CreateKeyQuery(Dictionary<string, ReportKeyWordsDataDTO> keyDictionary)
         {
-            throw new NotImplementedException();
+            return KeyQuery(keyDictionary, false);
         }
 
+        /// <summary>The condition on all the key words, an empty value too: KeyName='value', joined with and.</summary>
+        public string CreateKeyQueryContainEmpty(Dictionary<string, ReportKeyWordsDataDTO> dictKeywords)
+        {
+            return KeyQuery(dictKeywords, true);
+        }
+
+        private static string KeyQuery(Dictionary<string, ReportKeyWordsDataDTO> keys, bool withEmpty)
+        {
+            return string.Join(" and ", (keys ?? new Dictionary<string, ReportKeyWordsDataDTO>()).Values
+                .Where(k => withEmpty || !string.IsNullOrEmpty(k.KeyValue))
+                .Select(k => k.KeyName + "='" + (k.KeyValue ?? string.Empty).Replace("'", "''") + "'"));
+        }
+
+        /// <summary>The reports that the conditions hold for, in the order they came: the pages' TemplateId='id' and the
+        /// key word conditions of CreateKeyQuery (Name='value' joined with and).</summary>
         public List<ReportBasicDTO> GetReportBasicByWhere(string conditonString, string queryString, string currentSubSys)
         {
-            throw new NotImplementedException();
+            var conditions = System.Text.RegularExpressions.Regex.Matches((conditonString ?? string.Empty) + " and " + (queryString ?? string.Empty), @"(\w+)\s*=\s*'((?:[^']|'')*)'")
+                .Cast<System.Text.RegularExpressions.Match>()
+                .Select(m => new KeyValuePair<string, string>(m.Groups[1].Value, m.Groups[2].Value.Replace("''", "'"))).ToList();
+            string templateId = conditions.Where(c => string.Equals(c.Key, "TemplateId", StringComparison.OrdinalIgnoreCase)).Select(c => c.Value).FirstOrDefault();
+            conditions.RemoveAll(c => string.Equals(c.Key, "TemplateId", StringComparison.OrdinalIgnoreCase));
+            List<ReportBasicDTO> all;
+            lock (reports)
+            {
+                all = reports.ToList();
+            }
+            return all.Where(r => (templateId == null || string.Equals(r.TemplateId, templateId, StringComparison.OrdinalIgnoreCase)) && Holds(r.ReportID, conditions)).ToList();
         }
 
+        /// <summary>Whether the report's key words hold each name with its value (a key word that the report lacks holds
+        /// the empty value).</summary>
+        private bool Holds(string reportId, List<KeyValuePair<string, string>> conditions)
+        {
+            List<ReportKeyWordsDataDTO> kept;
+            lock (reports)
+            {
+                if (!keyWords.TryGetValue(reportId ?? string.Empty, out kept))
+                {
+                    kept = new List<ReportKeyWordsDataDTO>();
+                }
+                return conditions.All(c => (kept.Where(k => string.Equals(k.KeyName, c.Key, StringComparison.OrdinalIgnoreCase)).Select(k => k.KeyValue ?? string.Empty).FirstOrDefault() ?? string.Empty) == c.Value);
+            }
+        }
+
+        /// <summary>Replaces a kept report, its format, data and key words (a format or key words not given stay as they
+        /// were); refused where it isn't kept.</summary>
         public bool UpdateReport(ReportBasicDTO _ReportBasicDTO, ReportFormatDTO _ReportFormatDTO, List<ReportDataDTO> reportDataList, List<ReportKeyWordsDataDTO> keyWordsDataList)
         {
-            throw new NotImplementedException();
+            if (_ReportBasicDTO == null || GetReportBasicByID(_ReportBasicDTO.ReportID) == null)
+            {
+                return false;
+            }
+            lock (reports)
+            {
+                reports.RemoveAll(r => string.Equals(r.ReportID, _ReportBasicDTO.ReportID, StringComparison.OrdinalIgnoreCase));
+                reports.Add(_ReportBasicDTO);
+                keyWords[_ReportBasicDTO.ReportID] = keyWordsDataList ?? keyWords[_ReportBasicDTO.ReportID];
+                data[_ReportBasicDTO.ReportID] = reportDataList ?? new List<ReportDataDTO>();
+                formats[_ReportBasicDTO.ReportID] = _ReportFormatDTO ?? GetReportFormatByID(_ReportBasicDTO.ReportID);
+            }
+            return true;
         }
 
+        /// <summary>The children of a node of the reference tree, one row each (Name, value, isType, TypeLevel, IsEndNode):
+        /// under the top ("0") the report types, under a type its templates (leaves where templates are chosen), under a
+        /// template (valueType "Template") its reports.</summary>
         public Ufida.T.EAP.Data.UFTable GetRefTreeTable(string nodeValue, string valueType, string currentOperatorType)
         {
-            throw new NotImplementedException();
+            var table = new System.Data.DataTable();
+            table.Columns.Add("Name");
+            table.Columns.Add("value");
+            table.Columns.Add("isType", typeof(bool));
+            table.Columns.Add("TypeLevel", typeof(int));
+            table.Columns.Add("IsEndNode", typeof(bool));
+            if (nodeValue == "0")
+            {
+                foreach (ReportTypeDTO type in Ufida.T.EAP.Aop.ServiceFactory.getService<IReportType>().GetAllReportType())
+                {
+                    table.Rows.Add(type.TypeName, type.TypeID, true, 1, false);
+                }
+            }
+            else if (string.Equals(valueType, "Template", StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (ReportBasicDTO report in GetReportBasicByTemplateID(nodeValue))
+                {
+                    table.Rows.Add(report.ReportName, report.ReportID, false, 3, true);
+                }
+            }
+            else
+            {
+                bool templatesChosen = string.Equals(currentOperatorType, "Template", StringComparison.OrdinalIgnoreCase);
+                foreach (ReportTemplateBasicDTO template in (List<ReportTemplateBasicDTO>)Ufida.T.EAP.Aop.ServiceFactory.getService<ITemplateInterface>().GetTemplateBasicByTypeID(null, nodeValue))
+                {
+                    table.Rows.Add(template.Name, template.TemplateID, false, 2, templatesChosen);
+                }
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
         public void GetReportBasicBySubSys(string currentSubSys)
@@ -97,9 +192,16 @@ namespace Ufida.T.TUFO.FormReport.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The messages of the report's check formulas that its data fails. The check formulas are the formula
+        /// engine's, which is not rebuilt, and no template holds one here: a kept report raises none; an unknown one is
+        /// refused.</summary>
         public ICollection<string> CheckReportData(string reportId)
         {
-            throw new NotImplementedException();
+            if (GetReportBasicByID(reportId) == null)
+            {
+                throw new ArgumentException("No report " + reportId + " is kept.");
+            }
+            return new List<string>();
         }
 
         public string GetReportDataByCode(string tepCode, string _keyCode)
@@ -117,9 +219,5 @@ namespace Ufida.T.TUFO.FormReport.Interface
             throw new NotImplementedException();
         }
 
-        public string CreateKeyQueryContainEmpty(Dictionary<string, ReportKeyWordsDataDTO> dictKeywords)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the form reports' template service (ITemplateInterface), which no part holds: keeps the templates that it is
-// given in memory.
+// given in memory. It is also the report type service (IReportType): the platform's catalogue of report types isn't here,
+// so the types are those that the kept templates name (TypeID), each named by its id, in its first template's subsystem.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,12 +8,28 @@ using Ufida.T.TUFO.FormReport.DTO;
 
 namespace Ufida.T.TUFO.FormReport.Interface
 {
-    public class TemplateService : ITemplateInterface
+    public class TemplateService : ITemplateInterface, IReportType
     {
         private readonly List<ReportTemplateBasicDTO> templates = new List<ReportTemplateBasicDTO>();
         private readonly Dictionary<string, ReportTemplateFormatDTO> formats = new Dictionary<string, ReportTemplateFormatDTO>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<ReportTemplateFormulasDTO>> formulas = new Dictionary<string, List<ReportTemplateFormulasDTO>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<ReportTemplateModelDTO>> models = new Dictionary<string, List<ReportTemplateModelDTO>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The types that the kept templates name, in the order they first came.</summary>
+        public List<ReportTypeDTO> GetAllReportType()
+        {
+            lock (templates)
+            {
+                return templates.Where(t => !string.IsNullOrEmpty(t.TypeID)).GroupBy(t => t.TypeID, StringComparer.OrdinalIgnoreCase)
+                    .Select(g => new ReportTypeDTO { TypeID = g.Key, TypeName = g.Key, ParentID = string.Empty, SubSysId = g.First().SubSysId }).ToList();
+            }
+        }
+
+        /// <summary>The type that a kept template names; null where none names it.</summary>
+        public ReportTypeDTO GetReportTypeByID(string typeID)
+        {
+            return GetAllReportType().FirstOrDefault(t => string.Equals(t.TypeID, typeID, StringComparison.OrdinalIgnoreCase));
+        }
 
         public dynamic GetTemplateId()
         {
@@ -93,9 +110,11 @@ namespace Ufida.T.TUFO.FormReport.Interface
             return true;
         }
 
+        /// <summary>Rebuilds the prompt formulas of a template saved by an older version: the formula engine that makes
+        /// them is not rebuilt, so a kept template is left as it is (true); false where the template isn't kept.</summary>
         public bool UpgradeTemplateFormula(string templateId)
         {
-            throw new NotImplementedException();
+            return GetTemplateBasicByID(templateId) != null;
         }
 
         public List<ReportTemplateFormulasDTO> GetTemplateFormulasByID(string templateId)
@@ -107,19 +126,38 @@ namespace Ufida.T.TUFO.FormReport.Interface
             }
         }
 
+        /// <summary>The template's check formulas: they come inside the template's file, which only the formula engine (not
+        /// rebuilt) reads, so no template holds one here.</summary>
         public List<ReportFormulaCheckDTO> GetReportCheckFormula(string pageId)
         {
-            throw new NotImplementedException();
+            return new List<ReportFormulaCheckDTO>();
         }
 
+        /// <summary>Replaces a kept template's basic information, format, formulas and models; refused where it isn't kept.</summary>
         public bool UpdateTemplate(ReportTemplateBasicDTO flag2, ReportTemplateFormatDTO flag3, List<ReportTemplateFormulasDTO> flag4, List<ReportTemplateModelDTO> flag5)
         {
-            throw new NotImplementedException();
+            lock (templates)
+            {
+                if (flag2 == null || GetTemplateBasicByID(flag2.TemplateID) == null)
+                {
+                    return false;
+                }
+                templates[templates.FindIndex(t => string.Equals(t.TemplateID, flag2.TemplateID, StringComparison.OrdinalIgnoreCase))] = flag2;
+                formats[flag2.TemplateID] = flag3;
+                formulas[flag2.TemplateID] = flag4 ?? new List<ReportTemplateFormulasDTO>();
+                models[flag2.TemplateID] = flag5 ?? new List<ReportTemplateModelDTO>();
+            }
+            return true;
         }
 
+        /// <summary>The templates of the type, in the order they came (of the subsystem, where one is named).</summary>
         public object GetTemplateBasicByTypeID(object special, string value)
         {
-            throw new NotImplementedException();
+            string subSys = Convert.ToString(special);
+            lock (templates)
+            {
+                return templates.Where(t => string.Equals(t.TypeID, value, StringComparison.OrdinalIgnoreCase) && (string.IsNullOrEmpty(subSys) || string.Equals(t.SubSysId, subSys, StringComparison.OrdinalIgnoreCase))).ToList();
+            }
         }
     }
 }

@@ -92,7 +92,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
         {
             get { return CurrentUser; }
         }
-        public dynamic ControlType { get; set; }
         public string CellName { get; set; }
 
         public dynamic VeryFormula(string formula, int curCols, int curRows)
@@ -105,19 +104,23 @@ namespace Ufida.T.TUFO.FormReport.UIP
             throw new NotImplementedException();
         }
 
-        public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(object p0)
-        {
-            throw new NotImplementedException();
-        }
-
+        /// <summary>Adds to the list the key words of the template that it doesn't name yet (by name, any case), in their
+        /// order, with the values that the template holds for them.</summary>
         public void SetKeyList(System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO> keyList, string templateTypeId)
         {
-            throw new NotImplementedException();
+            var keyWords = global::Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.TUFO.FormReport.Interface.IKeyWords>();
+            foreach (Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO key in keyWords.GetTemplateKeyWords(templateTypeId))
+            {
+                if (!keyList.Exists(k => string.Equals(k.KeyName, key.KeyName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    keyList.Add(key);
+                }
+            }
         }
 
         public void SetKeyListByTemplateID(System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO> keyWordsDataList, string templateId)
         {
-            throw new NotImplementedException();
+            SetKeyList(keyWordsDataList, templateId);
         }
 
         public bool IsAccountManager()
@@ -153,11 +156,6 @@ namespace Ufida.T.TUFO.FormReport.UIP
         public void SetSubSys(string subSysId)
         {
             CurrentSubSys = subSysId;
-        }
-
-        public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(Func<global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext> button1_Click)
-        {
-            throw new NotImplementedException();
         }
 
         /// <summary>Adds to extendScript the client extension scripts registered for the subsystem's report view:

@@ -11,9 +11,11 @@ namespace Ufida.T.UIP.Util
             return Ufida.T.BAP.Base.BusinessAccountInfo.IsSet("HasInventoryClassified");
         }
 
+        /// <summary>Whether the account set is being transferred (while it is, its settings are read only): the account option
+        /// CurrentAccountTransfer set to "1".</summary>
         public static bool IsCurrentAccountTransfer()
         {
-            throw new NotImplementedException();
+            return Ufida.T.BAP.Base.BusinessAccountInfo.IsSet("CurrentAccountTransfer");
         }
     }
 }

@@ -15,6 +15,7 @@ using Lanmeria.EAP.RWS.UIP.App_Code;
 
 namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
 {
+    using Aop = Ufida.T.EAP.Aop;
     /// <summary>
     /// Dialog that copies a document type's definition under a new title.
     /// </summary>
@@ -30,7 +31,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         /// </summary>
         protected override void Page_PreLoad()
         {
-            Base.Extensions.AddStyle(this.refVoucher, "width: 155px"); 
+            this.refVoucher.AddStyle("width: 155px");
             this.AddControls(new TSystem.Web.UI.Control[] { this.refVoucher });
             this.AddControls(new TSystem.Web.UI.Control[] { this.LabTitle });
             this.AddControls(new TSystem.Web.UI.Control[] { this.Label1 });

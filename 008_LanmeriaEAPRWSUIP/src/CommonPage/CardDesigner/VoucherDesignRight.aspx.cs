@@ -26,6 +26,7 @@ using Ufida.T.SM.DTO.VoucherSetting;
 using Lanmeria.EAP.TSystem.Web;
 using Ufida.T.EAP.Domains;
 using Lanmeria.EAP.RWS.UIP.App_Code;
+using LinkColumn = Ufida.T.EAP.DataStruct.Context.LinkColumn;
 
 namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
 {
@@ -239,24 +240,24 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             AddControls(new Control[] { btnCopy });
             AddControls(new Control[] { btnDel });
             AddControls(new Control[] { btnVoucherTabManage });
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(txtLocation, "width: 150px;");
+            txtLocation.AddStyle("width: 150px;");
             AddControls(new Control[] { txtLocation });
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(btnLocation, "vertical-align: top");
+            btnLocation.AddStyle("vertical-align: top");
             btnLocation.Text = GetGlobalResourceObject("Voucher", "Voucher_ColumnSet_MoveToName");
             AddControls(new Control[] { btnLocation });
             AddControls(new Control[] { RadTabStrip1 });
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(RadMultiPage1, "height:95%;max-height:620px;");
+            RadMultiPage1.AddStyle("height:95%;max-height:620px;");
             AddControls(new Control[] { RadMultiPage1 });
             AddControls(new Control[] { plhMove });
             sumSelectTip.Attributes["class"] = "warm";
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(sumSelectTip, "padding-left:65px;");
+            sumSelectTip.AddStyle("padding-left:65px;");
             AddControls(new Control[] { sumSelectTip });
             AddControls(new Control[] { IsNotDownInternal });
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(btnAdvanceSet, "width:110px;");
+            btnAdvanceSet.AddStyle("width:110px;");
             btnAdvanceSet.Text = GetGlobalResourceObject("Voucher", "Voucher8016");
             btnAdvanceSet.ToolTip = GetGlobalResourceObject("Voucher", "Voucher8016");
             AddControls(new Control[] { btnAdvanceSet });
-            Lanmeria.EAP.RWS.Base.Extensions.AddStyle(btnRefBaseFileProp, "width:138px;");
+            btnRefBaseFileProp.AddStyle("width:138px;");
             AddControls(new Control[] { btnRefBaseFileProp });
             btnSave.Text = GetGlobalResourceObject("Common", "CommonSave");
             btnSave.ToolTip = GetGlobalResourceObject("Common", "CommonSaveTip");

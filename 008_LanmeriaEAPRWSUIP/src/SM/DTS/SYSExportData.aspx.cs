@@ -43,6 +43,7 @@ using Ufida.T.SM.AccountOption.Interface;
 using Ufida.T.SM.CommonInterface;
 using Ufida.T.SM.VoucherSetting.DTO;
 using Ufida.T.SM.VoucherSetting.Interface;
+using IDataTransfer = Ufida.T.AA.Interface.IDataTransfer;
 
 #endregion
 

@@ -50,6 +50,8 @@ using Ufida.T.SM.VoucherSetting.DTO;
 using Ufida.T.SM.VoucherSetting.Interface;
 using Ufida.T.UIP.Base.ExceptionHandler;
 using File = System.IO.File;
+using FileInfo = System.IO.FileInfo;
+using BaseIOData = Ufida.T.EAP.UIP.Base.BaseIOData;
 
 namespace Lanmeria.EAP.RWS.UIP.SM.DTS
 {

@@ -1,7 +1,6 @@
 using AjaxPro;
 using Lanmeria.EAP.RWS.Base.Contexts;
 using Lanmeria.EAP.RWS.UIP.App_Code;
-using Lanmeria.EAP.RWS.UIP.Base;
 using Lanmeria.EAP.TSystem.Web.UI.HtmlControls;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
 using System;

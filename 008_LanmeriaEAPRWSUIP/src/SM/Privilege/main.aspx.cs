@@ -283,26 +283,25 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         private readonly HtmlInputButton Button5;
         /// <summary>
         /// Service handles for menus, function, field and row permissions, users, account options,
-        /// function enabling and the operation log. They start as null, so each must be set before
-        /// any method uses it.
+        /// function enabling and the operation log, from the service factory.
         /// </summary>
-        private IMenuService ms;
-        private IFunctionAuthService functionAuth;
-        private IHoldFunctionAuthService hoa;
-        private IFieldAuthService fas;
-        private IHoldRowAuthService hra;
-        private IRowAuthService dacs;
-        private IAuthControlService rowAuth;
-        private IUserService userSrv;
+        private IMenuService ms = Ufida.T.EAP.Aop.ServiceFactory.getService() as IMenuService;
+        private IFunctionAuthService functionAuth = Ufida.T.EAP.Aop.ServiceFactory.getService() as IFunctionAuthService;
+        private IHoldFunctionAuthService hoa = Ufida.T.EAP.Aop.ServiceFactory.getService() as IHoldFunctionAuthService;
+        private IFieldAuthService fas = Ufida.T.EAP.Aop.ServiceFactory.getService() as IFieldAuthService;
+        private IHoldRowAuthService hra = Ufida.T.EAP.Aop.ServiceFactory.getService() as IHoldRowAuthService;
+        private IRowAuthService dacs = Ufida.T.EAP.Aop.ServiceFactory.getService() as IRowAuthService;
+        private IAuthControlService rowAuth = Ufida.T.EAP.Aop.ServiceFactory.getService() as IAuthControlService;
+        private IUserService userSrv = Ufida.T.EAP.Aop.ServiceFactory.getService() as IUserService;
         /// <summary>
         /// accInfo and acoption have the same service type but are separate fields. Setting one
         /// does not set the other.
         /// </summary>
-        private IAccountOptionService accInfo;
-        private IFunctionEnable ifun;
-        private IAccountOptionService acoption;
-        private IOperationLogService oprtLog;
-        ILog log;
+        private IAccountOptionService accInfo = Ufida.T.EAP.Aop.ServiceFactory.getService() as IAccountOptionService;
+        private IFunctionEnable ifun = Ufida.T.EAP.Aop.ServiceFactory.getService() as IFunctionEnable;
+        private IAccountOptionService acoption = Ufida.T.EAP.Aop.ServiceFactory.getService() as IAccountOptionService;
+        private IOperationLogService oprtLog = Ufida.T.EAP.Aop.ServiceFactory.getService() as IOperationLogService;
+        ILog log = LogManager.GetLogger("Main");
         #region 过程数据
         /// <summary>
         /// Options read for the current account that decide which record sections and filters

@@ -16,6 +16,7 @@ namespace Lanmeria.EAP.RWS.UIP.DR.Member.MemberIntegral
     using Ufida.T.BAP.Base;
     using Ufida.T.EAP.SystemObject;
     using Ufida.T.UIP.Base;
+    using WebControl = System.Web.UI.WebControls.WebControl;
 
     [AjaxNamespace("MemberIntegralClear")]
     public class IntegralClear : PageAspx

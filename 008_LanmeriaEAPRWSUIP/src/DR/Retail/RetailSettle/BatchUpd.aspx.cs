@@ -13,6 +13,7 @@ using Ufida.T.BAP.Web.Base;
 using System.Collections.Generic;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
 using Ufida.T.EAP.SearchControl;
+using Utility = Ufida.T.BAP.Web.ExceptionHandler.Utility;
 
 
 namespace Lanmeria.EAP.RWS.UIP.DR.Retail.RetailSettle

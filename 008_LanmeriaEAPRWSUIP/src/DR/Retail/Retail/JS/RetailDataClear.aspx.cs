@@ -15,6 +15,8 @@ using Ufida.T.UIP.Base.ExceptionHandler;
 using System.Web;
 using System.Web.SessionState;
 using Ufida.T.RE.Interface;
+using Utility = Ufida.T.BAP.Web.ExceptionHandler.Utility;
+using IRetail = Ufida.T.EAP.QueryExt.Interface.IRetail;
 
 namespace Lanmeria.EAP.RWS.UIP.DR.Retail.Retail.JS
 {

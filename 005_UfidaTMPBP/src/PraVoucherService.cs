@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Ufida.T.MP.DTO;
+using Ufida.T.MP.Interface;
+
+namespace Ufida.T.MP.BP
+{
+    /// <summary>
+    /// The PRA voucher service that the run page calls: the run's steps and its failed step are what the algorithm
+    /// records (StepMessageBP, AlgorithmContext). The run's option is kept by the option page's controller, and the
+    /// BOM relations by stored procedures; neither is here.
+    /// </summary>
+    public class PraVoucherService : IPraVoucherService
+    {
+        /// <summary>The steps of a run: inventory lines, available quantities, distribution, results, suggestions.</summary>
+        private const int StepCount = 5;
+
+        public EAP.Domains.DTO FindRule(object p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SaveRule(EAP.Domains.DTO ruleDTO)
+        {
+            throw new NotImplementedException();
+        }
+
+        public PraSourceTypeDTO FindPraSourceType()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Prepares the run's context; no step has failed yet.</summary>
+        public void SetAlgorithmContext()
+        {
+            new AlgorithmContext().SetInfo();
+            AlgorithmContext.MrpPraFalseStep = -1;
+            AlgorithmContext.MrpPraErrorCode = null;
+        }
+
+        /// <summary>Records each step of the run as not started.</summary>
+        public void InitSteps(bool isMrp)
+        {
+            StepMessageBP steps = new StepMessageBP();
+            for (int step = 1; step <= StepCount; step++)
+            {
+                steps.UpdateStepMessage(new StepMessageDTO { Step = step, IsMRP = isMrp ? 1 : 0, StatusFlag = 0, MessageTxt = string.Empty });
+            }
+        }
+
+        /// <summary>The step at which the last run failed (0: a business error), or -1.</summary>
+        public int GetMrpPraErrorStep()
+        {
+            return AlgorithmContext.MrpPraFalseStep;
+        }
+
+        public string GetMrpPraErrorCode()
+        {
+            return AlgorithmContext.MrpPraErrorCode;
+        }
+
+        public List<StepMessageDTO> QuerySteps(bool isMrp)
+        {
+            return new StepMessageBP().QuerySteps(isMrp);
+        }
+
+        public ITimeAqOption FindPraOption()
+        {
+            throw new NotSupportedException("The PRA option is kept by the option page's controller, which is not here.");
+        }
+
+        public void RunAlgorithm(PraVoucherDTO mrpVoucherDTO, SourceTypeEnum sourceType, ITimeAqOption timeAq)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void GenrateBomRelation(object iD)
+        {
+            throw new NotSupportedException("The BOM relations are written by stored procedures, which are not rebuilt.");
+        }
+    }
+}

@@ -1,0 +1,189 @@
+// Stand-in for the platform's user-defined item services (IUserDefineService, IUserDefineExtendService,
+// IUserDefineExtendUIService), which no part holds: the items that the pages save or add are kept in memory, per voucher
+// and DTO (public items also under their type and field name). The DTO dictionary, the vouchers' stored values and the
+// report expressions are the platform's and aren't here: no voucher holds a user-defined value and no report or other
+// archive refers to one.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ufida.T.EAP.SystemObject;
+
+namespace Ufida.T.EAP.Interface
+{
+    public class UserDefineService : IUserDefineService, IUserDefineExtendService, Ufida.T.AA.Interface.UserDefineArticle.IUserDefineExtendUIService
+    {
+        private class Entry
+        {
+            public string VoucherName;
+            public string DtoName;
+            public UserDefineItemInfo Item;
+        }
+
+        private readonly List<Entry> entries = new List<Entry>();
+
+        private static bool Same(object a, object b)
+        {
+            return string.Equals(Convert.ToString(a), Convert.ToString(b), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Keeps the item for the voucher and DTO, in place of the one of its type and field name.</summary>
+        private void Keep(VoucherInfo voucher, string dtoName, UserDefineItemInfo item)
+        {
+            string voucherName = voucher == null ? null : voucher.Name;
+            lock (entries)
+            {
+                entries.RemoveAll(e => Same(e.VoucherName, voucherName) && Same(e.DtoName, dtoName) && e.Item.Type == item.Type && Same(e.Item.FieldName, item.FieldName));
+                entries.Add(new Entry { VoucherName = voucherName, DtoName = dtoName, Item = item });
+            }
+        }
+
+        private List<UserDefineItemInfo> Find(Func<Entry, bool> match)
+        {
+            lock (entries)
+            {
+                return entries.Where(match).Select(e => e.Item).ToList();
+            }
+        }
+
+        public Ufida.T.EAP.Domains.DTOInfo GetRefSetDtoInfoByDtoName(string dtoName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public IList<Ufida.T.EAP.Domains.DTOInfo> getBaseDtoList()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>The public item of the field and type (1 header, 2 lines); null where none is saved.</summary>
+        public UserDefineItemInfo GetUserDefineItemInfoByName(string fieldName, int p1)
+        {
+            return Find(e => e.Item.IsPublic && e.Item.Type == p1 && Same(e.Item.FieldName, fieldName)).LastOrDefault();
+        }
+
+        public IList<UserDefineItemInfo> GetUserDefineItems(VoucherInfo voucherInfo, object dtoName)
+        {
+            string voucherName = voucherInfo == null ? null : voucherInfo.Name;
+            return Find(e => Same(e.VoucherName, voucherName) && Same(e.DtoName, dtoName));
+        }
+
+        public void SaveUserDefineItems(VoucherInfo voucherInfo, string dtoName, object userDefineItemList)
+        {
+            foreach (UserDefineItemInfo item in (IEnumerable<UserDefineItemInfo>)userDefineItemList)
+            {
+                Keep(voucherInfo, dtoName, item);
+            }
+        }
+
+        public void SaveUserDefineItems(VoucherInfo voucherAssInfo, string dtoName, object userDefineItemList, bool p3)
+        {
+            SaveUserDefineItems(voucherAssInfo, dtoName, userDefineItemList);
+        }
+
+        /// <summary>Nothing is cached per session here.</summary>
+        public void ClearCurSession()
+        {
+        }
+
+        /// <summary>Whether a saved item of the field holds dates.</summary>
+        public bool IsDateTime(string idDto, string fldName)
+        {
+            return Find(e => Same(e.Item.FieldName, fldName)).Any(i => Same(i.FieldType, "DateTime"));
+        }
+
+        /// <summary>The public items of the type (-1: of every type).</summary>
+        public List<UserDefineItemInfo> GetPubUserDefineItems(int p0)
+        {
+            return Find(e => e.Item.IsPublic && (p0 == -1 || e.Item.Type == p0));
+        }
+
+        /// <summary>Whether an item of the DTO's field is in use.</summary>
+        public bool GetPropertyCustomuse(string dtoName, string fieldName)
+        {
+            return Find(e => Same(e.DtoName, dtoName) && Same(e.Item.FieldName, fieldName)).Any(i => i.beUsed);
+        }
+
+        /// <summary>No voucher here holds a user-defined value.</summary>
+        public bool IsUserDefItemHasData(VoucherInfo voucherInfo, string dtoName, string fieldName, string type)
+        {
+            return false;
+        }
+
+        /// <summary>No other archive here refers to a user-defined item.</summary>
+        public bool IsDefItemsUsedInOthers(string dtoName, string fieldName)
+        {
+            return false;
+        }
+
+        /// <summary>No report expression here names a user-defined item: no message.</summary>
+        public string IsDefItemsUsedInRptExp(string voucherName, string dtoName, string fieldName)
+        {
+            return string.Empty;
+        }
+
+        public int IsDefItemsExtending()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Config(VoucherInfo voucher, string dtoName, UserDefineItemInfo itemInfo, Dictionary<string, bool> userDict)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Keeps the added (extended) items for the voucher and DTO.</summary>
+        public void Create(VoucherInfo voucherInfo, string dtoName, IList<UserDefineItemInfo> sysUserDefineItemList)
+        {
+            foreach (UserDefineItemInfo item in sysUserDefineItemList)
+            {
+                item.IsExtend = true;
+                Keep(voucherInfo, dtoName, item);
+            }
+        }
+
+        public void DelProAndOthers(VoucherInfo voucherInfo, string dtoName, IList<UserDefineItemInfo> userDefineItemList)
+        {
+            foreach (UserDefineItemInfo item in userDefineItemList.Where(i => i.IsExtend))
+            {
+                Delete(voucherInfo, dtoName, item);
+            }
+        }
+
+        /// <summary>Drops the voucher's and DTO's item of the field.</summary>
+        public void Delete(VoucherInfo uVoucherInfo, string dtoName, UserDefineItemInfo defItem)
+        {
+            string voucherName = uVoucherInfo == null ? null : uVoucherInfo.Name;
+            lock (entries)
+            {
+                entries.RemoveAll(e => Same(e.VoucherName, voucherName) && Same(e.DtoName, dtoName) && Same(e.Item.FieldName, defItem.FieldName));
+            }
+        }
+
+        /// <summary>Adds the item to the DTO as a property of its own (an extended item) of the voucher.</summary>
+        public void CreateDTOProperty(VoucherInfo voucher, string dtoName, UserDefineItemInfo userInfo, bool p3)
+        {
+            Create(voucher, dtoName, new List<UserDefineItemInfo> { userInfo });
+        }
+
+        /// <summary>The number of items added (extended) to the DTO.</summary>
+        public int GetExtendUserDefItemNum(string dtoName)
+        {
+            return Find(e => Same(e.DtoName, dtoName) && e.Item.IsExtend).Select(i => Convert.ToString(i.FieldName).ToLowerInvariant()).Distinct().Count();
+        }
+
+        public int GetMaxExtendedUserDefineItemsCount()
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetNextDefItemTitle(VoucherInfo voucher, string dtoName, object fieldName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetNextDefItemName(VoucherInfo voucher, string dtoName, object fieldName)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

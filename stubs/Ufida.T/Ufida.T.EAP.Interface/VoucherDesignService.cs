@@ -1,0 +1,102 @@
+// Stand-in for the platform's voucher designer service (IVoucherDesignService): lists the vouchers that the voucher service
+// knows (the layouts that ship and the copies made), filtered as its callers ask; the designer's updates are not rebuilt.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace Ufida.T.EAP.Interface
+{
+    public class VoucherDesignService : IVoucherDesignService
+    {
+        /// <summary>The vouchers whose properties match the condition's "A.{property} = {value}" terms (joined by
+        /// "and"). The vouchers aren't grouped in tree nodes here, so every node (p0) lists them all.</summary>
+        public IList<Ufida.T.EAP.SystemObject.VoucherInfo> getAllVoucherTree(int p0, string p1)
+        {
+            var terms = Regex.Matches(p1 ?? string.Empty, @"A\.(\w+)\s*=\s*'?([^'\s]*)'?").Cast<Match>().ToList();
+            var all = ((VoucherService)Ufida.T.EAP.Aop.ServiceFactory.getService<IVoucherService>()).AllVouchers();
+            return all.Where(v => terms.All(t => Matches(v, t.Groups[1].Value, t.Groups[2].Value))).ToList();
+        }
+
+        private static bool Matches(Ufida.T.EAP.SystemObject.VoucherInfo voucher, string property, string value)
+        {
+            object actual = ((Ufida.T.EAP.Domains.DTO)voucher).GetFieldValue(property);
+            if (actual is bool)
+            {
+                return (bool)actual == (value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase));
+            }
+            return string.Equals(actual + string.Empty, value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public void UpdateVoucherTableInfo(object p0, string p1, object dynPropertyString)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateTableColumnInfo(string p0, string p1, object width)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateVoucherInfo(string p0, string p1, object dynPropertyString)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateVoucherInfo(object tabInfo, object lbinfo)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateLabelControlInfoDynProperty(List<Ufida.T.EAP.Aop.LabelControlInfo> lbinfo)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdatTableColumnInfoDynProperty(List<Ufida.T.EAP.SystemObject.TableColumnInfo> modifyTableColumnInfos)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataTable getAllVoucherTreeByNode(int p0, string empty, string value)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void UpdateIsCanParticipatedInVchCode(string voucherName, List<Ufida.T.EAP.Aop.LabelControlInfo> lstLabelControlInfo)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void AllUpdateTitleAndVisable(string dTOProp, string dtoName, string voucherName, string title)
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Aop.FreeItemInfo GetFreeItemInfoByID(string p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ClearCurSession()
+        {
+            throw new NotImplementedException();
+        }
+
+        public Ufida.T.EAP.Data.UFTable GetFreeItemInfoListTable(int p0)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void SaveFreeItems(IList<Ufida.T.EAP.Aop.FreeItemInfo> items, object p1)
+        {
+            throw new NotImplementedException();
+        }
+
+        public dynamic GetFreeItemInfoByName(string tablename)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

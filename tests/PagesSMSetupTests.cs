@@ -1,0 +1,71 @@
+using System;
+using System.Net;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>008's system management pages of the message center, backup and set-up folders (SM), through the page
+    /// handler and AjaxPro, signed in as the administrator where the page asks for a user.</summary>
+    public class PagesSMSetupTests
+    {
+        [Fact]
+        public void J89MessageTemplateIsAddedFoundOpenedAndDeleted()
+        {
+            var admin = new WebSession().SignIn("admin");
+            Assert.Contains("id=\"lanmeria_txtSmsLoginName\"", admin.Get("/SM/MessageCenter/MessageSetting.aspx"));
+            string name = "tpl-" + Guid.NewGuid().ToString("N");
+            // The card's save reads the template's fields from the request, as the card's form posts them.
+            var save = WebRequest.CreateHttp(Web.BaseUrl + "/ajaxpro/TemplateSetting.ashx?Flag=add&templateName=" + name
+                + "&templateTitle=Due&templateContent=Pay%20now");
+            Assert.Null(Web.Ajax(save, "btnOK_Click", null)["value"]["Code"].ToObject<string>());
+            Assert.True((bool)admin.Ajax("MessageTemplateList", "IsExistByName", new { name })["value"]);
+            // The list shows the template under its name; its card opens with its content.
+            Match row = Regex.Match(admin.Get("/SM/MessageCenter/MessageTemplateList.aspx"),
+                "data-column=\"ID\"[^>]*>([^<]+)</td><td data-column=\"Name\">" + name + "</td><td data-column=\"Title\">Due</td>");
+            Assert.True(row.Success);
+            string id = row.Groups[1].Value;
+            Assert.Contains("Pay now</textarea>", admin.Get("/SM/MessageCenter/TemplateSetting.aspx?Flag=edit&id=" + id));
+            Assert.True((bool)admin.Ajax("MessageTemplateList", "Del", new { itemId = id + ";" })["value"]);
+            Assert.False((bool)admin.Ajax("TemplateSetting", "IsExistByName", new { name })["value"]);
+        }
+
+        [Fact]
+        public void J91NewAccountPeriodFollowsTheCarriedForwardPeriod()
+        {
+            var session = new WebSession().SignIn("hsm-period");
+            // The period after December is January of the next year, written year.period with two digits.
+            Assert.Equal("2026.01", (string)session.Ajax("CommonPage_CarryForward_CarryForward", "GetNewAccountPeriod",
+                new { dsName = "UFTData", AccountCarryForwardPeriod = "202512" })["value"]);
+        }
+
+        [Fact]
+        public void J98AnAddedUserDefinedItemCountsForItsDtoAndTellsItsDates()
+        {
+            string dto = "Dto" + Guid.NewGuid().ToString("N");
+            string item = "{\"FieldName\":\"priuserdefnvc9\",\"FieldType\":\"DateTime\",\"Title\":\"Due\"}";
+            // "1" is the page's answer for an item that was added (an error's message otherwise).
+            Assert.Equal("1", (string)Web.Ajax("CommonPage_CardDesigner_ExtendUserDefineItem", "AddUserDefItem",
+                new { dtoName = dto, voucherName = "Group", jsonStr = item, type = "TabInfo", tabName = "t" })["value"]);
+            Assert.Equal(1, (int)Web.Ajax("CommonPage_CardDesigner_UserDefineItems", "GetExtendUserDefItemNum", new { dtoName = dto })["value"]);
+            Assert.True((bool)Web.Ajax("CommonPage_CardDesigner_UserDefineItems", "IsDateTime", new { idDto = "", fldName = "priuserdefnvc9" })["value"]);
+        }
+
+        [Fact]
+        public void J96AccountImageIsUploadedAndAnEmptyUploadRefused()
+        {
+            var session = new WebSession().SignIn("hsm-image");
+            Assert.Contains("id=\"myFileUpload\"", session.Get("/SM/SetupAccount/ImageUpload.aspx"));
+            const string page = "Lanmeria.EAP.RWS.UIP.SM.SetupAccount.ImageUpload";
+            // A one-pixel PNG is kept under a new name, which the page hands back to its opener.
+            byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
+            var saved = session.Upload(page + ".ashx", "btUpLoad_ServerClick", "f", "logo.png", png)["value"];
+            Assert.Equal("0", (string)saved["Code"]);
+            Assert.Matches("returnValue = '[0-9a-f-]{36}'", (string)saved["Message"]);
+            // With no file the page asks for one before anything is saved.
+            var refused = session.Ajax(page, "btUpLoad_ServerClick", null)["value"];
+            Assert.Equal("101", (string)refused["Code"]);
+            Assert.Contains("请先选上传文件", (string)refused["Message"]);
+        }
+    }
+}
