@@ -52,6 +52,35 @@ namespace Tests
         }
 
         [Fact]
+        public void J82RestorePageOpensForTheAdministratorAndRefusesAnotherUser()
+        {
+            var admin = new WebSession().SignIn("admin");
+            string page = admin.Get("/SM/BackUpRestore/RestoreChoose.aspx");
+            Assert.Contains("id=\"TxtBoxCode\"", page);
+            // The page writes what went wrong into Label4's script: nothing did.
+            Assert.Contains("<span id=\"Label4\"></span>", page);
+            Assert.False((bool)admin.Ajax("RestoreChoose", "CheckAccountNum", new { accountNum = "31999" })["value"]);
+            var user = new WebSession().SignIn("hsm-restore");
+            Assert.Equal("Ufida.T.EAP.ErrorInfo.SessionException",
+                (string)user.Ajax("RestoreChoose", "CheckAccountNum", new { accountNum = "1" })["error"]["Type"]);
+        }
+
+        [Fact]
+        public void J82RestoreWaitsWhileAnotherUserWorksInTheAccountSet()
+        {
+            string accNum = new Random().Next(1000, 30000).ToString();
+            var user = new WebSession().SignIn("hsm-restore-" + accNum);
+            var admin = new WebSession().SignIn("admin");
+            Assert.Equal("", (string)user.Ajax("RestoreChoose", "CheckMutex", new { url = "u", accNum, functionTag = "SA0101" })["value"]);
+            // The restore (SYS0104) names the function that another session holds in the account set.
+            var restore = new { url = "u", accNum, functionTag = "SYS0104" };
+            Assert.Equal("SA0101", (string)admin.Ajax("RestoreChoose", "CheckMutex", restore)["value"]);
+            user.Ajax("RestoreChoose", "LogOutFunction", new { url = "u", accNum, functionTag = "SA0101" });
+            Assert.Equal("", (string)admin.Ajax("RestoreChoose", "CheckMutex", restore)["value"]);
+            admin.Ajax("RestoreChoose", "LogOutFunction", restore);
+        }
+
+        [Fact]
         public void J96AccountImageIsUploadedAndAnEmptyUploadRefused()
         {
             var session = new WebSession().SignIn("hsm-image");

@@ -343,6 +343,25 @@ namespace Tests
         }
 
         [Fact]
+        public void J94GroupIsSavedFromItsCardAndReadBackAndAnOverlongMemoOrARepeatedNameIsRefused()
+        {
+            var admin = new WebSession().SignIn("admin");
+            string name = "grp-" + Guid.NewGuid().ToString("N");
+            const string card = "/SM/Privilege/GroupCard.aspx?Action=add";
+            // A memo over 50 characters is refused ("3") before the group service is asked.
+            Assert.Equal("3", (string)admin.AjaxFrom(card, "GroupCard", "SaveCard", new { dto = new { action = "add", Name = name, Memo = new string('m', 51) } })["value"]);
+            Assert.Equal("1", (string)admin.AjaxFrom(card, "GroupCard", "SaveCard", new { dto = new { action = "add", Name = name, Memo = "first" } })["value"]);
+            Assert.Equal("0", (string)admin.AjaxFrom(card, "GroupCard", "SaveCard", new { dto = new { action = "add", Name = name, Memo = "again" } })["value"]);
+            // The user tree lists it as a group; its card opens with what was saved.
+            var node = admin.Ajax("First", "LoadTreeNodes", new { value = "root" })["value"].Single(n => (string)n["Text"] == name);
+            string id = ((string)node["Value"]).Split('#')[0];
+            Assert.EndsWith("#Group", (string)node["Value"]);
+            string opened = admin.Get("/SM/Privilege/GroupCard.aspx?Action=modify&GroupID=" + id);
+            Assert.Contains("value=\"" + name + "\" id=\"Name\"", opened);
+            Assert.Contains("value=\"first\" id=\"Memo\"", opened);
+        }
+
+        [Fact]
         public void J94RightsPagesOpenForAnActorAndAnUnpaidAccountSetHasNoUsersToAdd()
         {
             var admin = new WebSession().SignIn("admin");

@@ -110,6 +110,14 @@ namespace Tests
             return Web.Ajax(Web.Request("/erp/ajaxpro/" + ajaxNamespace + ".ashx", cookies), method, arguments);
         }
 
+        /// <summary>As Ajax, sent from the page of the path (the Referer that a browser gives it).</summary>
+        public JObject AjaxFrom(string page, string ajaxNamespace, string method, object arguments)
+        {
+            HttpWebRequest request = Web.Request("/erp/ajaxpro/" + ajaxNamespace + ".ashx", cookies);
+            request.Referer = Web.BaseUrl + "/erp" + page;
+            return Web.Ajax(request, method, arguments);
+        }
+
         /// <summary>Posts a text file to a page as a browser's upload form does (multipart, its field named as given); the page's answer.</summary>
         public string UploadToPage(string path, string field, string fileName, string text)
         {

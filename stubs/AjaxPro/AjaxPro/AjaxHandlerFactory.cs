@@ -101,6 +101,10 @@ namespace AjaxPro
         /// SetFieldValue(name, value) where it has one (a DTO's dynamic fields, as a voucher card posts them).</summary>
         private static object ToArgument(JToken token, Type type)
         {
+            if (type == typeof(JavaScriptObject) && token is JObject)
+            {
+                return JavaScriptObject.From((JObject)token);
+            }
             object value = token.ToObject(type);
             MethodInfo setField = type.GetMethod("SetFieldValue", new[] { typeof(string), typeof(object) });
             if (value != null && setField != null && token is JObject)

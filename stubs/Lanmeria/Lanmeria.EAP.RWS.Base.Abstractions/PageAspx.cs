@@ -148,6 +148,12 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             base.OnInit(e);
         }
 
+        protected override void OnInitComplete(EventArgs e)
+        {
+            base.OnInitComplete(e);
+            RwsHost.RunPageEvent(this, "Page_InitComplete", e);
+        }
+
         protected override void OnPreLoad(EventArgs e)
         {
             base.OnPreLoad(e);
@@ -362,8 +368,14 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         public string Code { get; set; }
         public string ImportVoucherName { get; set; }
 
-        public IList<object> GetDataSourceDTO(string refDataSourceKey, string refValues)
+        /// <summary>The reference's DTOs (GridRefPage takes them as IList&lt;DTO&gt;, a type this project can't name).</summary>
+        public dynamic GetDataSourceDTO(string refDataSourceKey, string refValues)
         {
+            // No values named: no DTOs (null, the one value of IList<DTO> that this project can make).
+            if (string.IsNullOrEmpty(refValues))
+            {
+                return null;
+            }
             throw new NotImplementedException();
         }
     }

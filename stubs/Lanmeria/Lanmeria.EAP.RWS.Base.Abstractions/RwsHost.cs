@@ -71,7 +71,14 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         /// <summary>Runs the owner's Page_Load(object, EventArgs) where it has one, throwing its own exception.</summary>
         public static void RunPageLoad(Control owner, EventArgs e)
         {
-            MethodInfo pageLoad = owner.GetType().GetMethod("Page_Load", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+            RunPageEvent(owner, "Page_Load", e);
+        }
+
+        /// <summary>Runs the owner's handler of the name, (object, EventArgs), where it has one, as System.Web's
+        /// AutoEventWireup does, throwing its own exception.</summary>
+        public static void RunPageEvent(Control owner, string name, EventArgs e)
+        {
+            MethodInfo pageLoad = owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                 null, new[] { typeof(object), typeof(EventArgs) }, null);
             if (pageLoad != null)
             {

@@ -73,9 +73,11 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             set { fileBytes = value; }
         }
 
+        /// <summary>Adds the declarations to the control's style attribute.</summary>
         public void AddStyle(string p0)
         {
-            throw new System.NotImplementedException();
+            string style = Attributes["style"];
+            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
         }
     }
 }

@@ -48,16 +48,48 @@ namespace Ufida.T.AA.Interface
         public List<FreeItemsAvailableDTO> GetFreeEnumAvail(string idEnum, string idInventory)
         {
             var enums = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
-            return new List<Ufida.T.EAP.Domains.EnumItem>(enums.getEnumValues(idEnum)).ConvertAll(i => new FreeItemsAvailableDTO { Name = i.Name, IdEnumitem = i.Id });
+            return new List<Ufida.T.EAP.Domains.EnumItem>(enums.getEnumValues(idEnum)).FindAll(i => !Chosen(idEnum, idInventory).Contains(Convert.ToString(i.Id))).ConvertAll(i => new FreeItemsAvailableDTO { Name = i.Name, IdEnumitem = i.Id });
         }
 
-        public List<FreeItemsAvailableDTO> GetFreeEnumGotten(string idEnum, string idInventory) { throw new NotImplementedException(); }
+        /// <summary>The values of the free item's enumeration that SetFreeItemsAvailable chose for the inventory.</summary>
+        public List<FreeItemsAvailableDTO> GetFreeEnumGotten(string idEnum, string idInventory)
+        {
+            var enums = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
+            return new List<Ufida.T.EAP.Domains.EnumItem>(enums.getEnumValues(idEnum)).FindAll(i => Chosen(idEnum, idInventory).Contains(Convert.ToString(i.Id))).ConvertAll(i => new FreeItemsAvailableDTO { Name = i.Name, IdEnumitem = i.Id });
+        }
+
+        /// <summary>The chosen values of an enumeration for an inventory (or for every inventory, where none is named), by their IDs.</summary>
+        private readonly Dictionary<string, HashSet<string>> chosenFreeItems = new Dictionary<string, HashSet<string>>();
+
+        private HashSet<string> Chosen(string idEnum, string idInventory)
+        {
+            lock (chosenFreeItems)
+            {
+                HashSet<string> chosen;
+                return chosenFreeItems.TryGetValue(idEnum + "|" + idInventory, out chosen) ? new HashSet<string>(chosen) : new HashSet<string>();
+            }
+        }
 
         public bool IsUsedByDst(string idinventory, object p1) { throw new NotImplementedException(); }
 
         public List<string> GetUsedFreeItemInDstByInventoryID(string idinventory, string enumItemSelected) { throw new NotImplementedException(); }
 
-        public void SetFreeItemsAvailable(string selectFreeItemValue, string unSelectFreeItemValue, string idEnum, string idInventory) { throw new NotImplementedException(); }
+        /// <summary>Keeps the chosen values ('id','id',...) of the enumeration for the inventory; the others are left available.</summary>
+        public void SetFreeItemsAvailable(string selectFreeItemValue, string unSelectFreeItemValue, string idEnum, string idInventory)
+        {
+            var chosen = new HashSet<string>();
+            foreach (string id in (selectFreeItemValue ?? string.Empty).Split(','))
+            {
+                if (id.Trim().Trim('\'').Length > 0)
+                {
+                    chosen.Add(id.Trim().Trim('\''));
+                }
+            }
+            lock (chosenFreeItems)
+            {
+                chosenFreeItems[idEnum + "|" + idInventory] = chosen;
+            }
+        }
 
         /// <summary>The inventory's latest BOM version (the greatest of its BOMs' versions, by the BOM service), or empty.</summary>
         public string getFinalOldVersion(string invId)
@@ -88,7 +120,7 @@ namespace Ufida.T.AA.Interface
         /// built, so none is chosen.</summary>
         public List<FreeItemsAvailableDTO> GetFreeItemEnumSelected(string p0, string invid)
         {
-            return new List<FreeItemsAvailableDTO>();
+            return GetFreeEnumGotten(p0, invid);
         }
 
         public InventoryDTO FindByIdWithoutRevise(object inventoryID) { throw new NotImplementedException(); }

@@ -116,7 +116,43 @@ namespace Ufida.T.EAP.Account.Interface
         }
 
         public System.Collections.Generic.List<string> BackupDatabaseWithImpersonation(string dsName, string destFileName, string shortName, string p3) { throw new NotImplementedException(); }
-        public void InsertBackup(string dsName, DateTime time, string accName, string shortName, string backPath, string p5, int p6) { throw new NotImplementedException(); }
+        /// <summary>The backup records (InsertBackup): one a backup file, with its account set, folder and cloud backup id
+        /// (empty: cloud uploads are not rebuilt).</summary>
+        private readonly DataTable records = NewRecordTable();
+
+        private static DataTable NewRecordTable()
+        {
+            var table = new DataTable("BackupRecord");
+            foreach (string column in new[] { "dsName", "backDate", "cAcc_Name", "BackName", "BackPath", "Remark", "cloudbakid", "filesize" })
+            {
+                table.Columns.Add(column, typeof(string));
+            }
+            return table;
+        }
+
+        /// <summary>Records a backup of the data source's account set (the file's name, folder, who made it).</summary>
+        public void InsertBackup(string dsName, DateTime time, string accName, string shortName, string backPath, string p5, int p6)
+        {
+            lock (records)
+            {
+                records.Rows.Add(dsName, time.ToString("yyyy-MM-dd HH:mm:ss"), accName, shortName, backPath, p5, string.Empty, string.Empty);
+            }
+        }
+
+        /// <summary>The backup records (cloud ones only where forOss), a copy, newest first.</summary>
+        private UFTable Records(bool forOss)
+        {
+            lock (records)
+            {
+                DataTable table = records.Clone();
+                foreach (DataRow row in records.Rows.Cast<DataRow>().Where(r => string.IsNullOrEmpty(Convert.ToString(r["cloudbakid"])) != forOss)
+                    .OrderByDescending(r => Convert.ToString(r["backDate"])))
+                {
+                    table.ImportRow(row);
+                }
+                return new UFTable(table);
+            }
+        }
         public UFTable GetBackupFile(string empty) { throw new NotImplementedException(); }
         public dynamic GetAdditionalInfo(string dsName) { throw new NotImplementedException(); }
         public string GetDataId(string empty) { throw new NotImplementedException(); }
@@ -125,15 +161,28 @@ namespace Ufida.T.EAP.Account.Interface
         public UFTable GetPrintAdditionalInfo() { throw new NotImplementedException(); }
         public UFTable GetBackupFileAsDBName(string dbName) { throw new NotImplementedException(); }
         public UFTable GetBackupFileAsDBNameForOss(string dbName) { throw new NotImplementedException(); }
-        public UFTable GetBackupFile(string p0, string p1, string tenantId) { throw new NotImplementedException(); }
-        public UFTable GetBackupFileForOss(string p0, string p1, string tenantId) { throw new NotImplementedException(); }
+        /// <summary>The backup records on this server.</summary>
+        public UFTable GetBackupFile(string p0, string p1, string tenantId) { return Records(false); }
+        /// <summary>The backup records uploaded to the cloud.</summary>
+        public UFTable GetBackupFileForOss(string p0, string p1, string tenantId) { return Records(true); }
         public void RestoreDatabaseForCreate(string databaseName, System.IO.Stream file, string name, string accountNum, string actName, bool p5) { throw new NotImplementedException(); }
         public void AfterRestoreDatabaseForCreate(Ufida.T.EAP.Aop.BackupFileAdditionalInfo accountInfo) { throw new NotImplementedException(); }
         public void RestoreDatabaseForWebCreateZid(string datasource, string p1, string filePath, string orgPath, string zid) { throw new NotImplementedException(); }
         public void UpdatePrintAdditionalInfoForNewAcount(string dsName) { throw new NotImplementedException(); }
         public void RestoreDatabaseForWebCreate(string datasource1, string backPath, string tempPath, string backName, string p4) { throw new NotImplementedException(); }
         public void RestoreDatabaseWithoutDel(string datasource, string tempPath, string backName) { throw new NotImplementedException(); }
-        public void DeleteBackup(string backPath, string accountName, string backName) { throw new NotImplementedException(); }
+        /// <summary>Removes the record of the backup file (its folder, account set and name).</summary>
+        public void DeleteBackup(string backPath, string accountName, string backName)
+        {
+            lock (records)
+            {
+                foreach (DataRow row in records.Rows.Cast<DataRow>().Where(r => Convert.ToString(r["BackPath"]) == backPath
+                    && Convert.ToString(r["cAcc_Name"]) == accountName && Convert.ToString(r["BackName"]) == backName).ToList())
+                {
+                    records.Rows.Remove(row);
+                }
+            }
+        }
         public void DeleteOssBackUp(string backPath, string accountName, string backName) { throw new NotImplementedException(); }
         public dynamic CheckPreviewValueAsAccount(int p0) { throw new NotImplementedException(); }
         public dynamic CheckNextValueAsAccount(int p0) { throw new NotImplementedException(); }

@@ -292,9 +292,22 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             throw new NotImplementedException();
         }
 
+        /// <summary>The account sets, one row each (number, name, id, data source, version), in the order of their numbers.</summary>
         public Ufida.T.EAP.Data.UFTable GetTenantVersionAllAccount(string tId, string productFlag, bool p2, bool p3)
         {
-            throw new NotImplementedException();
+            var table = new DataTable();
+            foreach (string column in new[] { "cAcc_Num", "cAcc_Name", "ID", "dsName", "Version" })
+            {
+                table.Columns.Add(column);
+            }
+            lock (Accounts)
+            {
+                foreach (AccountStruct account in Accounts.OrderBy(a => a.AccountNum))
+                {
+                    table.Rows.Add(account.AccountNum, account.AccountName, account.AccountID, account.DsName, account.VersionNum);
+                }
+            }
+            return new UFTable(table);
         }
 
         public string RestoreFromOss(string id, string p1)

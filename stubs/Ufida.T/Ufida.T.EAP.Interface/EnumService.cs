@@ -173,9 +173,10 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The enumeration's items.</summary>
         public IList<Ufida.T.EAP.Domains.EnumItem> GetEnumItems(string p0)
         {
-            throw new NotImplementedException();
+            return getEnumValues(p0).ToList();
         }
     }
 }

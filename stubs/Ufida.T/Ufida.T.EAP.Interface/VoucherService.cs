@@ -1,5 +1,5 @@
 // Stand-in for the platform's voucher service (IVoucherService): the defaults that a page saves, kept in memory by group
-// and control, and the vouchers copied from others; the voucher designer's other members are not rebuilt.
+// and control, the vouchers copied from others, and the titles and visibility that the tab designer sets; the voucher designer's other members are not rebuilt.
 using System;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -37,10 +37,10 @@ namespace Ufida.T.EAP.Interface
                 Ufida.T.EAP.SystemObject.VoucherInfo copy;
                 if (vname != null && copies.TryGetValue(vname, out copy))
                 {
-                    return copy;
+                    return WithSettings(copy);
                 }
             }
-            return Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(vname);
+            return WithSettings(Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(vname));
         }
 
         /// <summary>Every voucher: the layouts that ship, then the copies made here.</summary>
@@ -167,24 +167,48 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        // The visibility and titles that the tab designer set, by the tab's or table's ID; getVoucherInfo applies them.
+        private readonly ConcurrentDictionary<string, bool> visibles = new ConcurrentDictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+        private readonly ConcurrentDictionary<string, string> titles = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
         public void SetTabVisible(object p0, bool p1)
         {
-            throw new NotImplementedException();
+            visibles[Convert.ToString(p0)] = p1;
         }
 
         public void SetTabTitle(object p0, string p1)
         {
-            throw new NotImplementedException();
+            titles[Convert.ToString(p0)] = p1;
         }
 
         public void SetTableVisible(object p0, bool p1)
         {
-            throw new NotImplementedException();
+            visibles[Convert.ToString(p0)] = p1;
         }
 
         public void SetTableTitle(object p0, string p1)
         {
-            throw new NotImplementedException();
+            titles[Convert.ToString(p0)] = p1;
+        }
+
+        /// <summary>The voucher with the visibility and titles set on its tabs and tables.</summary>
+        private Ufida.T.EAP.SystemObject.VoucherInfo WithSettings(Ufida.T.EAP.SystemObject.VoucherInfo voucher)
+        {
+            foreach (var tab in voucher.Tabs ?? new Ufida.T.EAP.SystemObject.TabInfoList())
+            {
+                bool visible;
+                string title;
+                if (visibles.TryGetValue(Convert.ToString(tab.ID) ?? string.Empty, out visible)) tab.Visible = visible;
+                if (titles.TryGetValue(Convert.ToString(tab.ID) ?? string.Empty, out title)) tab.Title = title;
+            }
+            foreach (var table in voucher.Tables ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>())
+            {
+                bool visible;
+                string title;
+                if (visibles.TryGetValue(Convert.ToString(table.ID) ?? string.Empty, out visible)) table.Visible = visible;
+                if (titles.TryGetValue(Convert.ToString(table.ID) ?? string.Empty, out title)) table.Title = title;
+            }
+            return voucher;
         }
 
         /// <summary>Whether the voucher of the business code keeps a column set per search plan: a voucher's setting that no

@@ -7,9 +7,9 @@ namespace Ufida.T.EAP.Login
 {
     public class AccountManager
     {
-        public static VersionTypeEnum GetSetupVersion()
+        public static SetupVersion GetSetupVersion()
         {
-            return ServiceFactory.getService<IBuildInfo>().GetProductBuildInfo().VersionType;
+            return new SetupVersion(ServiceFactory.getService<IBuildInfo>().GetProductBuildInfo().VersionType);
         }
 
         public static string GPath { get; set; }

@@ -149,7 +149,20 @@ namespace Ufida.T.EAP.Mutex.Interface
         }
         public void ClearApplyAsRefresh(string sessionID) { throw new NotImplementedException(); }
         public void ClearApplyAsUser() { throw new NotImplementedException(); }
-        public void CheckUserFunction(string accNum) { throw new NotImplementedException(); }
+        /// <summary>Refuses (MutexException naming the function) where another session holds a function in the account set.</summary>
+        public void CheckUserFunction(string accNum)
+        {
+            lock (holders)
+            {
+                foreach (KeyValuePair<string, string> held in holders)
+                {
+                    if (held.Key.StartsWith(accNum + "/", StringComparison.Ordinal) && held.Value != Session)
+                    {
+                        throw new Ufida.T.EAP.ErrorInfo.MutexException { MutexMessage = held.Key.Substring(accNum.Length + 1) };
+                    }
+                }
+            }
+        }
         public void RefreshTaskTime(string accountNum, string userId, Ufida.T.EAP.DataStruct.Context.VersionTypeEnum versionType) { throw new NotImplementedException(); }
     }
 }

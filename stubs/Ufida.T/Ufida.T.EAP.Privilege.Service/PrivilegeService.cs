@@ -18,13 +18,15 @@ namespace Ufida.T.EAP.Privilege.Service
         private readonly List<UserDTO> users = new List<UserDTO>();
         private readonly Dictionary<string, string> groupOfUser = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly DataTable groups = NewTable("id", "name");
+        /// <summary>The groups (ActorType 1) as they were created; the table above lists their id and name.</summary>
+        private readonly List<UserDTO> groupDtos = new List<UserDTO>();
         private int lastId;
 
         public UserDTO FindById(string id)
         {
             lock (users)
             {
-                return users.FirstOrDefault(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
+                return users.Concat(groupDtos).FirstOrDefault(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
             }
         }
 
@@ -61,15 +63,20 @@ namespace Ufida.T.EAP.Privilege.Service
             }
         }
 
+        /// <summary>Creates the user, or the group (ActorType 1).</summary>
         public bool Create(UserDTO user)
         {
+            if (user != null && user.ActorType == 1)
+            {
+                return CreateGroup(user);
+            }
             if (user == null || string.IsNullOrWhiteSpace(user.Name) || !CheckAccountNum(user.Name))
             {
                 return false;
             }
             lock (users)
             {
-                user.ID = (++lastId).ToString();
+                user.ID = NextId();
                 users.Add(user);
                 if (user.IsAdmin)
                 {
@@ -83,6 +90,13 @@ namespace Ufida.T.EAP.Privilege.Service
         {
             lock (users)
             {
+                int groupIndex = groupDtos.FindIndex(g => string.Equals(g.ID, user.ID, StringComparison.OrdinalIgnoreCase));
+                if (groupIndex >= 0)
+                {
+                    groupDtos[groupIndex] = user;
+                    groups.Select().First(r => string.Equals(Convert.ToString(r["id"]), user.ID, StringComparison.OrdinalIgnoreCase))["name"] = user.Name;
+                    return true;
+                }
                 int index = users.FindIndex(u => string.Equals(u.ID, user.ID, StringComparison.OrdinalIgnoreCase));
                 if (index < 0)
                 {
@@ -90,6 +104,76 @@ namespace Ufida.T.EAP.Privilege.Service
                 }
                 users[index] = user;
                 return true;
+            }
+        }
+
+        /// <summary>A new user or group id; 5 and 15 are the account managers' and the public cloud's groups.</summary>
+        private string NextId()
+        {
+            do
+            {
+                ++lastId;
+            }
+            while (lastId == 5 || lastId == 15);
+            return lastId.ToString();
+        }
+
+        /// <summary>Adds the group: its name must be new among the groups.</summary>
+        private bool CreateGroup(UserDTO group)
+        {
+            if (string.IsNullOrWhiteSpace(group.Name) || CheckOnly(group.Name))
+            {
+                return false;
+            }
+            lock (users)
+            {
+                group.ID = NextId();
+                groupDtos.Add(group);
+                groups.Rows.Add(group.ID, group.Name);
+            }
+            return true;
+        }
+
+        /// <summary>True when a group holds the name.</summary>
+        public bool CheckOnly(string name)
+        {
+            return CheckOnly(null, name);
+        }
+
+        /// <summary>True when a group other than the one of the id holds the name.</summary>
+        public bool CheckOnly(string id, string name)
+        {
+            lock (users)
+            {
+                return groupDtos.Any(g => !string.Equals(g.ID, id, StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(g.Name, (name ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        /// <summary>True when a built-in (system) group holds the name.</summary>
+        public bool CheckIsSystempGroupName(string name)
+        {
+            lock (users)
+            {
+                return groupDtos.Any(g => g.IsSystem && string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        /// <summary>The highest order number among the groups; 0 when there is none.</summary>
+        public int GetGroupMaxOrderNo()
+        {
+            lock (users)
+            {
+                return groupDtos.Select(g => g.OrderNum == null ? 0 : (int)Convert.ToInt32(g.OrderNum)).DefaultIfEmpty(0).Max();
+            }
+        }
+
+        /// <summary>The group's member users.</summary>
+        public List<UserDTO> FindUserObjects(string groupId)
+        {
+            lock (users)
+            {
+                return users.Where(u => groupOfUser.ContainsKey(u.ID) && string.Equals(groupOfUser[u.ID], groupId, StringComparison.OrdinalIgnoreCase)).ToList();
             }
         }
 
@@ -222,6 +306,7 @@ namespace Ufida.T.EAP.Privilege.Service
             lock (users)
             {
                 int removed = users.RemoveAll(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
+                groupDtos.RemoveAll(g => string.Equals(g.ID, id, StringComparison.OrdinalIgnoreCase));
                 foreach (DataRow row in groups.Select().Where(r => string.Equals(Convert.ToString(r["id"]), id, StringComparison.OrdinalIgnoreCase)))
                 {
                     groups.Rows.Remove(row);

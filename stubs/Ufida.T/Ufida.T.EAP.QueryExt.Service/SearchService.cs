@@ -87,9 +87,10 @@ namespace Ufida.T.EAP.QueryExt.Service
             return normal is SearchStyle ? GetCurrentSearchPlan(p0, (SearchStyle)normal, user != null ? user.UserID : null) : null;
         }
 
+        /// <summary>The condition of the signed-in user's current plan of the search and style (1=1 where there is none).</summary>
         public string GetCurrentSearchPlanSQLWhere(string p0, object dialog)
         {
-            throw new NotImplementedException();
+            return GetSearchPlanSQLWhere(GetCurrentSearchPlan(p0, dialog));
         }
 
         private static string DefaultKey(string searchName, SearchStyle style, string menuCode)
@@ -97,9 +98,28 @@ namespace Ufida.T.EAP.QueryExt.Service
             return searchName + "|" + style + "|" + (menuCode ?? string.Empty);
         }
 
+        /// <summary>The condition of the plan's items that hold a value ("field = 'v'", both ends as "field between 'a' and
+        /// 'b'"), joined with and; 1=1 where none holds one.</summary>
         public string GetSearchPlanSQLWhere(object searchPlanInfoForMessage)
         {
-            throw new NotImplementedException();
+            var plan = searchPlanInfoForMessage as SearchPlanInfo;
+            var conditions = new List<string>();
+            foreach (SearchPlanItem item in plan != null ? plan.SearchPlanItems : new SearchPlanItemCollection())
+            {
+                string begin = item.BeginValue;
+                string end = Convert.ToString((object)item.EndValue);
+                if (item.SearchItem == null || string.IsNullOrEmpty(begin))
+                {
+                    continue;
+                }
+                conditions.Add(item.SearchItem.FieldName + (string.IsNullOrEmpty(end) ? " = " + Quote(begin) : " between " + Quote(begin) + " and " + Quote(end)));
+            }
+            return conditions.Count == 0 ? "1=1" : string.Join(" and ", conditions);
+        }
+
+        private static string Quote(string value)
+        {
+            return "'" + value.Replace("'", "''") + "'";
         }
 
         /// <summary>The user's current plan of the search and style, or null.</summary>

@@ -33,11 +33,11 @@ namespace Ufida.T.EAP.SearchControl
         }
 
         public event EventHandler AfterBindSearchPlan;
-        private System.Collections.Generic.Dictionary<string, dynamic> filterControls;
+        private FilterControlCollection filterControls;
 
         /// <summary>The search's filter items by field name, each a FilterControl holding its control (two for a range),
         /// built from the search's definition (Appserver/config/Search/{SearchName}.xml); null where the search has none.</summary>
-        public System.Collections.Generic.Dictionary<string, dynamic> FilterControls
+        public FilterControlCollection FilterControls
         {
             get
             {
@@ -50,7 +50,7 @@ namespace Ufida.T.EAP.SearchControl
             set { filterControls = value; }
         }
 
-        private System.Collections.Generic.Dictionary<string, dynamic> BuildFilterControls()
+        private FilterControlCollection BuildFilterControls()
         {
             string path = System.Text.RegularExpressions.Regex.IsMatch(SearchName, "^[A-Za-z0-9_]+$")
                 ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Search", SearchName + ".xml")
@@ -59,7 +59,7 @@ namespace Ufida.T.EAP.SearchControl
             {
                 return null;
             }
-            var controls = new System.Collections.Generic.Dictionary<string, dynamic>();
+            var controls = new FilterControlCollection();
             foreach (var item in System.Xml.Linq.XDocument.Load(path).Root.Elements("Item"))
             {
                 string field = (string)item.Attribute("FieldName");
@@ -171,9 +171,11 @@ namespace Ufida.T.EAP.SearchControl
             }
         }
 
+        /// <summary>Keeps the control's plan (a new one of its search where it has none) as the signed-in user's current
+        /// plan of its search and style.</summary>
         public void SetAsCurrentPlan()
         {
-            throw new NotImplementedException();
+            new Ufida.T.BAP.Web.Manager.SearchControlManager(this, SearchName, (object)SearchStyle).SaveCommonSearch();
         }
 
         /// <summary>Binds the search of the name (its definition's filters) in the style given.</summary>
@@ -193,7 +195,7 @@ namespace Ufida.T.EAP.SearchControl
         /// box or a combo box, as its control type says.</summary>
         public void DataBind()
         {
-            var controls = new System.Collections.Generic.Dictionary<string, dynamic>();
+            var controls = new FilterControlCollection();
             var items = new System.Collections.Generic.List<Ufida.T.EAP.QueryExt.DTO.SearchPlanItem>(SearchPlan == null ? new Ufida.T.EAP.QueryExt.DTO.SearchPlanItemCollection() : SearchPlan.SearchPlanItems);
             items.Sort((x, y) => x.OrderNum.CompareTo(y.OrderNum));
             foreach (var item in items)

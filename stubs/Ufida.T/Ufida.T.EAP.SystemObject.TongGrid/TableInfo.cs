@@ -21,6 +21,7 @@ namespace Ufida.T.EAP.SystemObject.TongGrid
         public bool AllowInsert { get; set; }
         public int EmptyRowCount { get; set; }
         public string OnEnterRow { get; set; }
+        public string OnRowAdding { get; set; }
         public string OnRefCboClick { get; set; }
 
         public bool IsSumDetail { get; set; }

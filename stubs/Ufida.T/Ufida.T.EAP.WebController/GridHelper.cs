@@ -73,9 +73,10 @@ namespace Ufida.T.EAP.WebController
             }
         }
 
+        /// <summary>Shows the DTOs (none where null) as the rows of the grid that LoadTableInfo built.</summary>
         public void SetDtoList(System.Collections.Generic.IList<Ufida.T.EAP.Domains.DTO> dataSource)
         {
-            throw new NotImplementedException();
+            TongGrid.DataSource = dataSource ?? new System.Collections.Generic.List<Ufida.T.EAP.Domains.DTO>();
         }
 
         public GridHelper(global::Lanmeria.EAP.TSystem.Web.UI.Control gridContainer, string tableTemplateName, string businessCode)

@@ -93,9 +93,10 @@ namespace Ufida.T.EAP.WebController
             return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IVoucherService>().getVoucherInfo(strVoucherName);
         }
 
+        /// <summary>Drops the voucher's layout read so far, after a designer saved it: none is kept (each load reads its
+        /// file, or the voucher service's copy), so nothing to drop.</summary>
         public static void ResetVoucher(string voucherName)
         {
-            throw new NotImplementedException();
         }
 
         public static void ResetVoucherByUserID(string p0)
@@ -147,11 +148,20 @@ namespace Ufida.T.EAP.WebController
                     Visible = true
                 });
             }
-            // The body's tables (grids), by name.
+            // The body's tables (grids), by name; a table's ID is the voucher's and its names (the tab designer keys its
+            // titles and visibility by it), its type a plain table unless the layout says.
             voucher.Tables = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>();
             foreach (var element in root.Elements("Table"))
             {
-                voucher.Tables.Add(new Ufida.T.EAP.SystemObject.TableInfo { Name = (string)element.Attribute("Name"), Title = (string)element.Attribute("Title") });
+                voucher.Tables.Add(new Ufida.T.EAP.SystemObject.TableInfo
+                {
+                    Name = (string)element.Attribute("Name"),
+                    Title = (string)element.Attribute("Title"),
+                    ID = voucher.Name + "." + (string)element.Attribute("Name"),
+                    OriginalTitle = (string)element.Attribute("Title"),
+                    Visible = true,
+                    TableType = (string)element.Attribute("TableType") ?? "Table"
+                });
             }
             return voucher;
         }

@@ -277,7 +277,8 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         public bool GridSizeable { get; set; }
 
-        public string SelectedRows { get; set; }
+        /// <summary>The rows that the user selected in the grid.</summary>
+        public System.Data.DataRow[] SelectedRows { get; set; } = new System.Data.DataRow[0];
         public System.Drawing.Color MouseOverCellColor { get; set; }
         public dynamic TableID { get; set; }
         public string BeforeCellEdit { get; set; }

@@ -12,10 +12,11 @@ namespace Ufida.T.EAP.WebControls
             set { base.Width = value; }
         }
 
-        public DateTime Value
+        /// <summary>The box's date: a DateTime (DateTime.MinValue where the box holds none) or its text.</summary>
+        public DateValue Value
         {
-            get { DateTime value; return DateTime.TryParse(Text, out value) ? value : DateTime.MinValue; }
-            set { Text = value.ToString("yyyy-MM-dd"); }
+            get { return new DateValue(Text); }
+            set { Text = value.ToString(); }
         }
 
         public string OnValueChange { get; set; }

@@ -6,6 +6,7 @@ using Lanmeria.EAP.TSystem.Web.UI;
 using Lanmeria.EAP.TSystem.Web.UI.WebControls;
 using Ufida.T.BAP.Base.Util;
 using Ufida.T.EAP.DataStruct;
+using LoginInfoHelper = Ufida.T.EAP.DataStruct.LoginInfoHelper;
 using Ufida.T.EAP.WebControls;
 using System;
 

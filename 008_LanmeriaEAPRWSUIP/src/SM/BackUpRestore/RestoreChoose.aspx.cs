@@ -49,6 +49,7 @@ using Ufida.T.SM.UIP.Controller;
 
 namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 {
+    using Enum = System.Enum;
 	/// <summary>
 	/// 恢复账套区分本地文件和备份记录
 	/// </summary>

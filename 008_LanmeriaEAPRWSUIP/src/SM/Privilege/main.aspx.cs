@@ -344,8 +344,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         /// Maps function keys to their enable state. allFunctionEnableList keeps the full list, so
         /// a check against it is not limited to the keys in the map.
         /// </summary>
-        private Dictionary<string, string> FunctionEnable;
-        private IList<string> allFunctionEnableList;
+        private Dictionary<string, string> FunctionEnable = new Dictionary<string, string>();
+        private IList<string> allFunctionEnableList = new List<string>();
         /// <summary>
         /// CheckBoxID is public and static, so a value written by one request is seen by all later
         /// requests until it is written again.
