@@ -19,35 +19,14 @@ namespace Ufida.T.EAP.WebController
 
         private readonly System.Web.UI.Control container;
 
-        /// <summary>The table layout of the name: its columns, read from its file; an error where it has none.</summary>
+        /// <summary>The table layout of the name: its columns, read from its file (as the grid designer reads it); an error
+        /// where it has none.</summary>
         private static Ufida.T.EAP.SystemObject.TongGrid.TableInfo LoadTable(string name)
         {
-            string path = name != null && System.Text.RegularExpressions.Regex.IsMatch(name, "^[A-Za-z0-9_]+$")
-                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Table", name + ".xml")
-                : null;
-            if (path == null || !System.IO.File.Exists(path))
+            var table = Ufida.T.EAP.WebControls.Grid.TongGridService.ReadLayout(name);
+            if (table == null)
             {
                 throw new InvalidOperationException("No table layout " + name + ".");
-            }
-            var root = System.Xml.Linq.XDocument.Load(path).Root;
-            var table = new Ufida.T.EAP.SystemObject.TongGrid.TableInfo
-            {
-                Name = (string)root.Attribute("Name"),
-                DtoName = (string)root.Attribute("DtoName"),
-                Visible = true,
-                Columns = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo>()
-            };
-            foreach (var element in root.Elements("Column"))
-            {
-                table.Columns.Add(new Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo
-                {
-                    Name = (string)element.Attribute("Name"),
-                    FieldName = (string)element.Attribute("Name"),
-                    Title = (string)element.Attribute("Title"),
-                    FieldType = (string)element.Attribute("ColumnType"),
-                    Visible = (bool?)element.Attribute("Visible") ?? true,
-                    ReadOnly = (bool?)element.Attribute("ReadOnly") ?? false
-                });
             }
             return table;
         }
