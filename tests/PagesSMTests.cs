@@ -359,6 +359,8 @@ namespace Tests
             string opened = admin.Get("/SM/Privilege/GroupCard.aspx?Action=modify&GroupID=" + id);
             Assert.Contains("value=\"" + name + "\" id=\"Name\"", opened);
             Assert.Contains("value=\"first\" id=\"Memo\"", opened);
+            // The privilege main page opens on the group's rights.
+            Assert.Contains("<span id=\"lblAuthName\">" + name + "</span>", admin.Get("/SM/Privilege/Main.aspx?Type=Group&ID=" + id));
         }
 
         [Fact]

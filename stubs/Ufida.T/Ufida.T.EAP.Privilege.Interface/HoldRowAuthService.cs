@@ -63,9 +63,10 @@ namespace Ufida.T.EAP.Privilege.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The SQL of the enumeration items that a reference lists: none, since no enumeration table is kept here.</summary>
         public dynamic GetControlEnumSql(string p0)
         {
-            throw new NotImplementedException();
+            return string.Empty;
         }
 
         public bool IsHasRowObjectAuth(string p0, string p1, object p2)
