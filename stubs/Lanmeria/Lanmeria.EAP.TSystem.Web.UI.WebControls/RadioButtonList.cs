@@ -13,8 +13,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
 
         public void AddStyle(string p0)
         {
-            string style = Attributes["style"];
-            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, p0);
         }
 
         public new TextAlign TextAlign

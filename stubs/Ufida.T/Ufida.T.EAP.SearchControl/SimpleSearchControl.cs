@@ -28,8 +28,7 @@ namespace Ufida.T.EAP.SearchControl
 
         public void AddStyle(string p0)
         {
-            string style = Attributes["style"];
-            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, p0);
         }
 
         public event EventHandler AfterBindSearchPlan;

@@ -10,8 +10,7 @@ namespace Ufida.T.EAP.WebAssist.SearchControl
 
         public void AddStyle(string p0)
         {
-            string style = Attributes["style"];
-            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, p0);
         }
     }
 }

@@ -32,8 +32,7 @@ namespace Ufida.T.EAP.WebControls
 
         public void AddStyle(string p0)
         {
-            string style = Attributes["style"];
-            Attributes["style"] = string.IsNullOrEmpty(style) ? p0 : style.TrimEnd(';') + ";" + p0;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, p0);
         }
     }
 }
