@@ -123,3 +123,10 @@ CREATE TABLE IF NOT EXISTS AA_Partner (
     code varchar(100),
     name varchar(200)
 );
+
+-- 008 SM/MessageCenter MessageSearchPage, SMSTemplate (IMessageAssociateInfo): what a message rule's object is tied to.
+CREATE TABLE IF NOT EXISTS SM_MessageAssociateInfo (
+    messageobject varchar(100),
+    associatetype varchar(20),
+    associatefield varchar(500)
+);

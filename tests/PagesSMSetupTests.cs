@@ -52,6 +52,67 @@ namespace Tests
         }
 
         [Fact]
+        public void J91CarryForwardIsRefusedOverTheLicensedAccountSetsAndForAnAccountSetThatIsNone()
+        {
+            var session = new WebSession().SignIn("hsm-carry-check");
+            // The account sets' number is a licence limit: with no licence key the system is over it.
+            Assert.True((bool)session.Ajax("CommonPage_CarryForward_CarryForward", "IsAccountExcessive", null)["value"]);
+            Assert.False((bool)session.Ajax("CommonPage_CarryForward_CarryForward", "PeroidValidate",
+                new { strOrinalAccount = "998,none", strOrinalAccountPeriod = "2025.12" })["value"]);
+        }
+
+        [Fact]
+        public void J84CodePrefixesAreTheReferenceFieldsOfTheVouchersLayout()
+        {
+            // Each prefix is a row: its field under Id, its title under Name, Code left empty; text fields offer none.
+            var rows = (Newtonsoft.Json.Linq.JArray)Web.Ajax("CodingSetting", "GetPrefixionData", new { nodeValue = "User" })["value"];
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("Code", (string)rows[0]["Id"]);
+            Assert.Equal("用户类型", (string)rows[1]["Name"]);
+            Assert.Equal("", (string)rows[1]["Code"]);
+        }
+
+        [Fact]
+        public void J98AddedItemIsListedAndDeletedAndAPresetItemIsNotDeleted()
+        {
+            string dto = "Dto" + Guid.NewGuid().ToString("N");
+            const string page = "CommonPage_CardDesigner_UserDefineItems";
+            string item = "{\"FieldName\":\"priuserdefnvc4\",\"FieldType\":\"String\",\"ValueFrom\":\"UserInput\",\"Title\":\"Lot\",\"MaxLength\":60,\"Width\":100}";
+            Assert.Equal("1", (string)Web.Ajax("CommonPage_CardDesigner_ExtendUserDefineItem", "AddUserDefItem",
+                new { dtoName = dto, voucherName = "Group", jsonStr = item, type = "TabInfo", tabName = "t" })["value"]);
+            var list = new { voucherName = "Group", dtoName = dto, udtType = "TabInfo", canEditPub = 1 };
+            Assert.Contains("priuserdefnvc4", Web.Ajax(page, "GetUserDefineItemData", list)["value"].ToString());
+            // Only an added item is deleted; a preset one is refused with the page's message.
+            Assert.Contains("不能删除", (string)Web.Ajax(page, "DelUserDefItem", new { dtoName = dto, voucherName = "Group", type = "TabInfo", jsonStr = "{\"FieldName\":\"priuserdefnvc4\"}" })["value"]);
+            Assert.Equal("1", (string)Web.Ajax(page, "DelUserDefItem", new { dtoName = dto, voucherName = "Group", type = "TabInfo", jsonStr = "{\"FieldName\":\"priuserdefnvc4\",\"IsExtend\":true}" })["value"]);
+            Assert.DoesNotContain("priuserdefnvc4", Web.Ajax(page, "GetUserDefineItemData", list)["value"].ToString());
+        }
+
+        [Fact]
+        public void J86GridIdsAreTheLayoutsVisibleTables()
+        {
+            var ids = Web.Ajax("DragDesign_BaseFilesSet", "GetGridIds", new { voucherName = "MultiColumnSet" })["value"];
+            Assert.Equal(new[] { "MultiColumnSetColumns" }, ids.ToObject<string[]>());
+        }
+
+        [Fact]
+        public void J82BackupWithNoAccountSetAnswersTheFaultAndTheBackgroundBackupKeepsIt()
+        {
+            var admin = new WebSession().SignIn("admin");
+            // The administrator is in no account set: the page answers the backup's fault as its one entry.
+            var answer = admin.Ajax("AccBackTip", "BackAccount", new { backPath = "/tmp/", isOss = false })["value"].ToObject<string[]>();
+            Assert.Contains("No account set", Assert.Single(answer));
+            string key = (string)admin.Ajax("AccBackTip", "BackAccountAsync", new { backPath = "/tmp/", isOss = false })["value"];
+            string[] result = null;
+            for (int i = 0; i < 50 && result == null; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                result = admin.Ajax("AccBackTip", "GetResult", new { resultKey = key })["value"].ToObject<string[]>();
+            }
+            Assert.StartsWith("备份异常：No account set", Assert.Single(result));
+        }
+
+        [Fact]
         public void J82RestorePageOpensForTheAdministratorAndRefusesAnotherUser()
         {
             var admin = new WebSession().SignIn("admin");

@@ -398,6 +398,15 @@ namespace Tests
         }
 
         [Fact]
+        public void J89J96PagesThatTheRewriteLeavesToTheirOwnClassesOpenAndAMailWithNoAccountSetIsRefused()
+        {
+            // MustUseAspxPage keeps these pages from the RWS API: the download page answers a file name it doesn't know with its empty form.
+            Assert.Contains("action=\"download.aspx?f=x\"", Web.Get("/SM/SetupAccount/download.aspx?f=x"));
+            // A mailed message's handler finds no account set for the data source that the mail posts, and says so.
+            Assert.Contains(">msgcenter0003</span>", Web.Get("/SM/MessageCenter/Handler.aspx"));
+        }
+
+        [Fact]
         public void J93FactorySettingSavesThePrintFontsAndOpensWithThem()
         {
             var session = new WebSession().SignIn("hsm-factory");

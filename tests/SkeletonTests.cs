@@ -38,9 +38,9 @@ namespace Tests
         {
             // Web.config sets the option UseRWS to 1: the named pages go to the RWS API, the others stay pages.
             HttpStatusCode status;
-            string body = Web.Get("/SM/MessageCenter/Handler.aspx?x=1", out status);
+            string body = Web.Get("/SA/SaleInvoice/DownLoadSaleInvoiceXMLStream.aspx?x=1", out status);
             Assert.Equal(HttpStatusCode.NotFound, status);
-            Assert.Contains("No controller action at /erp/tplusapi/RwsApi/Handler", body);
+            Assert.Contains("No controller action at /erp/tplusapi/RwsApi/DownLoadSaleInvoiceXMLStream", body);
             Assert.Contains("id=\"tbUserNum\"", Web.Get("/SM/Privilege/ManageUser.aspx"));
         }
     }

@@ -8,5 +8,11 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             get { return (RepeatDirection)base.RepeatDirection; }
             set { base.RepeatDirection = (System.Web.UI.WebControls.RepeatDirection)value; }
         }
+
+        /// <summary>The list's items as the platform's: each a platform ListItem (as a page's foreach takes them).</summary>
+        public new ListItemCollection Items
+        {
+            get { return base.Items; }
+        }
     }
 }

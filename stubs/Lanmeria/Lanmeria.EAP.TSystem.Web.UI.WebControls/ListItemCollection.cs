@@ -32,6 +32,22 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
             items.Remove(li);
         }
 
+        public int Count
+        {
+            get { return items.Count; }
+        }
+
+        public ListItem this[int index]
+        {
+            get { return items[index]; }
+        }
+
+        /// <summary>The item of the value; null where none has it.</summary>
+        public ListItem FindByValue(string value)
+        {
+            return items.FindByValue(value);
+        }
+
         public IEnumerator GetEnumerator()
         {
             foreach (System.Web.UI.WebControls.ListItem item in items)

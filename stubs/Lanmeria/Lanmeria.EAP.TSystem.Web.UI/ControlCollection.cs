@@ -50,6 +50,13 @@ namespace Lanmeria.EAP.TSystem.Web.UI
             }
         }
 
+        /// <summary>Drops a control from the page's list (the page that moved it into another control renders it there).</summary>
+        public void Remove(System.Web.UI.Control child)
+        {
+            Control handle = child as Control;
+            controls.Remove(handle != null ? handle.Target : child);
+        }
+
         public IEnumerator<Control> GetEnumerator()
         {
             for (int i = 0; i < Count; i++)

@@ -9,7 +9,7 @@ namespace Ufida.T.AA.DTO
         public InventoryDTO Inventory { get; set; }
         public object Idinventory { get; set; }
         public dynamic Unit { get; set; }
-        public object Quantity { get; set; }
+        public decimal? Quantity { get; set; }
         public string PromotionBatch { get; set; }
         public DateTime? DueDate { get; set; }
         public int DueDays { get; set; }
@@ -28,12 +28,12 @@ namespace Ufida.T.AA.DTO
         public dynamic IdWarehouse { get; set; }
         public List<dynamic> FreeItems { get; set; }
         public decimal? Price { get; set; }
-        public object Amount { get; set; }
+        public decimal? Amount { get; set; }
         public decimal? Quantity2 { get; set; }
         public decimal? Price2 { get; set; }
         public UnitDTO Unit2 { get; set; }
         public dynamic Idunit2 { get; set; }
-        public object UnitExchangeRate { get; set; }
+        public decimal? UnitExchangeRate { get; set; }
         public string CompositionQuantity { get; set; }
         public decimal? BasePrice { get; set; }
 

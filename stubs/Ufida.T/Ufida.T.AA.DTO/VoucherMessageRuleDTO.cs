@@ -14,7 +14,7 @@ namespace Ufida.T.AA.DTO
         public string Name { get; set; }
         public dynamic SendTime { get; set; }
         public bool IsVisiable { get; set; }
-        public IList<MessageReceiversDTO> MessageReceiversDTOs { get; set; }
+        public IList<Ufida.T.SM.MessageCenter.DTO.MessageReceiversDTO> MessageReceiversDTOs { get; set; } = new List<Ufida.T.SM.MessageCenter.DTO.MessageReceiversDTO>();
         public bool GZQ { get; set; }
         public dynamic GzqSendContent { get; set; }
         public dynamic IdmessageObject { get; set; }

@@ -13,5 +13,7 @@ namespace Ufida.T.AA.Interface
         System.Collections.IList FindList(string p0);
 
         dynamic FindByIdNoAuth(object idunit);
+
+        List<dynamic> FindListWithLevel(string p0, object p1, int p2);
     }
 }

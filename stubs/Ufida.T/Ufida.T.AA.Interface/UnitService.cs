@@ -41,5 +41,10 @@ namespace Ufida.T.AA.Interface
         public List<dynamic> FindList(string p0, object p1) { throw new NotImplementedException(); }
 
         public System.Collections.IList FindList(string p0) { throw new NotImplementedException(); }
+
+        public List<dynamic> FindListWithLevel(string p0, object p1, int p2)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -84,6 +84,12 @@ namespace Ufida.T.BAP.Web.Base
             return new Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control>();
         }
 
+        /// <summary>The controls that the page added, as the page's list (a page drops one that it moved into another).</summary>
+        protected global::Lanmeria.EAP.TSystem.Web.UI.ControlCollection WebControls
+        {
+            get { return Controls; }
+        }
+
         protected virtual void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
         {
         }

@@ -17,9 +17,10 @@ namespace Ufida.T.BAP.Web.ExceptionHandler
             Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(exc).Handle(p1);
         }
 
-        public static void RenderPageMessage(System.Exception ex, Ufida.T.EAP.Aop.VoucherManualSendController p1)
+        /// <summary>The same, for a page named as the platform's page (a page's Page).</summary>
+        public static void RenderPageMessage(System.Exception exc, global::Lanmeria.EAP.TSystem.Web.UI.Page p1)
         {
-            throw new NotImplementedException();
+            Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(exc).Handle(p1);
         }
     }
 }

@@ -163,9 +163,12 @@ namespace Ufida.T.BAP.Web.Manager
             }
         }
 
-        public SearchControlManager(Ufida.T.EAP.Aop.SearchPlanControl ctr, Ufida.T.EAP.QueryExt.DTO.SearchStyle simple)
+        /// <summary>Manages the plans of a search plan control (a simple one's as such), in the style.</summary>
+        public SearchControlManager(Ufida.T.EAP.SearchControl.SearchPlanControl ctr, Ufida.T.EAP.QueryExt.DTO.SearchStyle simple)
         {
-            throw new NotImplementedException();
+            simpleControl = ctr as Ufida.T.EAP.SearchControl.SimpleSearchControl;
+            searchName = simpleControl != null ? simpleControl.SearchName : null;
+            searchStyle = simple;
         }
     }
 }

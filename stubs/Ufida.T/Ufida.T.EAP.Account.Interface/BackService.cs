@@ -115,7 +115,16 @@ namespace Ufida.T.EAP.Account.Interface
             return plans.Rows.Cast<DataRow>().Where(row => string.Equals(Convert.ToString(row["plan_ID"]), id, StringComparison.OrdinalIgnoreCase)).ToList();
         }
 
-        public System.Collections.Generic.List<string> BackupDatabaseWithImpersonation(string dsName, string destFileName, string shortName, string p3) { throw new NotImplementedException(); }
+        /// <summary>Backs up the database of the account set's data source: refused where there is none (no account set of
+        /// the number); the backup itself is the database server's and is not rebuilt.</summary>
+        public System.Collections.Generic.List<string> BackupDatabaseWithImpersonation(string dsName, string destFileName, string shortName, string p3)
+        {
+            if (string.IsNullOrEmpty(dsName))
+            {
+                throw new InvalidOperationException("No account set to back up: it has no data source.");
+            }
+            throw new NotImplementedException();
+        }
         /// <summary>The backup records (InsertBackup): one a backup file, with its account set, folder and cloud backup id
         /// (empty: cloud uploads are not rebuilt).</summary>
         private readonly DataTable records = NewRecordTable();

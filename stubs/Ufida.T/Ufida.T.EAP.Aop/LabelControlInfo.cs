@@ -104,5 +104,9 @@ namespace Ufida.T.EAP.Aop
                 fieldValues[p0] = p1;
             }
         }
+
+        public string ControlID { get; set; }
+        public string RefShowField { get; set; }
+        public string RefDTOName { get; set; }
     }
 }

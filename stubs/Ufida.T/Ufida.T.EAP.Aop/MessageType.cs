@@ -9,6 +9,8 @@ namespace Ufida.T.EAP.Aop
         UFOfficialMessage,
         SMS,
         Mail,
-        InternalMessage
+        InternalMessage,
+        /// <summary>The mail, as the reports' send page names it.</summary>
+        EMAIL = Email
     }
 }

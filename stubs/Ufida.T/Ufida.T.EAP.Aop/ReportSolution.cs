@@ -7,5 +7,6 @@ namespace Ufida.T.EAP.Aop
     {
         public object IdSearchPlan { get; set; }
         public dynamic SearchName { get; set; }
+        public System.Collections.Generic.IList<Ufida.T.EAP.Report.DTO.ReportTableCol> TableCols { get; set; }
     }
 }

@@ -30,14 +30,19 @@ namespace Ufida.T.EAP.Cache.Interface
             }
         }
 
+        /// <summary>The value set through SetBigCache under the key, level and type; null when there is none.</summary>
         public object GetBigCache(string p0, DataType userInfo, Ufida.T.EAP.VCache.CacheLevel session)
         {
-            throw new NotImplementedException();
+            KeyValuePair<object, DateTime> entry;
+            lock (entries)
+            {
+                return entries.TryGetValue(session + "/" + userInfo + "/" + p0, out entry) ? entry.Key : null;
+            }
         }
 
         public void SetBigCache(string p0, Dictionary<string, Ufida.T.AA.DTO.PromotionSchemesDTO> dicPromotionSchemes, Ufida.T.EAP.VCache.CacheLevel session, DataType userInfo)
         {
-            throw new NotImplementedException();
+            SetCache(p0, dicPromotionSchemes, session, userInfo, DateTime.MaxValue);
         }
 
         /// <summary>Values set through Set, by their key alone: the callers set a key under one data type and level and

@@ -27,5 +27,8 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string UserName { get; set; }
 
         public string Address { get; set; }
+
+        /// <summary>The name shown beside the address.</summary>
+        public string DisplayName { get; set; }
     }
 }

@@ -14,6 +14,24 @@ namespace Ufida.T.EAP.Interface
         // The enumerations asked for by name, by name (an enumeration's Id is its name, as its items' EnumId is).
         private readonly HashSet<string> enums = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>The service with the system items that ship with the program (Appserver/config/Enum/*.xml), which the
+        /// pages name by their fixed Ids.</summary>
+        public EnumService()
+        {
+            var folder = new System.IO.DirectoryInfo(System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Enum"));
+            foreach (System.IO.FileInfo file in folder.Exists ? folder.GetFiles("*.xml") : new System.IO.FileInfo[0])
+            {
+                foreach (var element in System.Xml.Linq.XDocument.Load(file.FullName).Root.Elements("Enum"))
+                {
+                    enums.Add((string)element.Attribute("Name"));
+                    foreach (var item in element.Elements("Item"))
+                    {
+                        items.Add(new EnumItem { Id = (string)item.Attribute("Id"), EnumId = (string)element.Attribute("Name"), Code = (string)item.Attribute("Code"), Name = (string)item.Attribute("Name") });
+                    }
+                }
+            }
+        }
+
         /// <summary>The enumeration of the name with its items; null where no call has named it yet.</summary>
         private EnumObj FindEnum(string name)
         {

@@ -8,5 +8,13 @@ namespace Ufida.T.EAP.Interface
         dynamic FindDtoByObjectForGzq(object p0);
 
         Ufida.T.AA.DTO.SMSTemplateDTO FindDtoByObject(object p0);
+
+        Ufida.T.AA.DTO.SMSTemplateDTO FindDtoByObject(object p0, string sendTime);
+
+        Ufida.T.AA.DTO.SMSTemplateDTO FindDtoByObjectForGzq(object p0, string sendTime);
+
+        Ufida.T.AA.DTO.SMSTemplateDTO FindByID(string id);
+
+        System.Collections.Generic.IList<string> getDTODevelopFields(string dtoName);
     }
 }

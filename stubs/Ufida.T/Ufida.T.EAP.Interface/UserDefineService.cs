@@ -21,6 +21,9 @@ namespace Ufida.T.EAP.Interface
 
         private readonly List<Entry> entries = new List<Entry>();
 
+        /// <summary>The last ID given to an item.</summary>
+        private int lastId;
+
         private static bool Same(object a, object b)
         {
             return string.Equals(Convert.ToString(a), Convert.ToString(b), StringComparison.OrdinalIgnoreCase);
@@ -32,6 +35,8 @@ namespace Ufida.T.EAP.Interface
             string voucherName = voucher == null ? null : voucher.Name;
             lock (entries)
             {
+                // A new item is given the next ID, which the item lists show.
+                item.ID = item.ID ?? ++lastId;
                 entries.RemoveAll(e => Same(e.VoucherName, voucherName) && Same(e.DtoName, dtoName) && e.Item.Type == item.Type && Same(e.Item.FieldName, item.FieldName));
                 entries.Add(new Entry { VoucherName = voucherName, DtoName = dtoName, Item = item });
             }
@@ -121,9 +126,11 @@ namespace Ufida.T.EAP.Interface
             return string.Empty;
         }
 
+        /// <summary>The number of extensions of user-defined items running: an extension here (Create) is done within its
+        /// call, so none is running when another call asks.</summary>
         public int IsDefItemsExtending()
         {
-            throw new NotImplementedException();
+            return 0;
         }
 
         public void Config(VoucherInfo voucher, string dtoName, UserDefineItemInfo itemInfo, Dictionary<string, bool> userDict)
@@ -171,9 +178,12 @@ namespace Ufida.T.EAP.Interface
             return Find(e => Same(e.DtoName, dtoName) && e.Item.IsExtend).Select(i => Convert.ToString(i.FieldName).ToLowerInvariant()).Distinct().Count();
         }
 
+        /// <summary>How many items a DTO may have added (extended): the appSetting MaxExtendedUserDefineItemsCount; no
+        /// ceiling where it is unset.</summary>
         public int GetMaxExtendedUserDefineItemsCount()
         {
-            throw new NotImplementedException();
+            int max;
+            return int.TryParse(System.Configuration.ConfigurationManager.AppSettings["MaxExtendedUserDefineItemsCount"], out max) ? max : int.MaxValue;
         }
 
         public string GetNextDefItemTitle(VoucherInfo voucher, string dtoName, object fieldName)

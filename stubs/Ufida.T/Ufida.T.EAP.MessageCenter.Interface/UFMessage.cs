@@ -21,5 +21,8 @@ namespace Ufida.T.EAP.MessageCenter.Interface
         public bool IsNeedReply { get; set; }
         public DateTime SendedDateTime { get; set; }
         public string DsName { get; set; }
+
+        /// <summary>The files attached to the message (a mail's).</summary>
+        public List<Ufida.T.BAP.Base.MessageCenter.Attachment> Attachments { get; set; } = new List<Ufida.T.BAP.Base.MessageCenter.Attachment>();
     }
 }

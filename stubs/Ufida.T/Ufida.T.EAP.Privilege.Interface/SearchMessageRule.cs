@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using Lanmeria.TP.EAP.Cloud.Interface;
 using Ufida.T.EAP.Aop;
+using Ufida.T.SM.MessageCenter.Interface;
 
 namespace Ufida.T.EAP.Privilege.Interface
 {

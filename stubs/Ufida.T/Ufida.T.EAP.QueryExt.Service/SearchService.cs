@@ -132,9 +132,10 @@ namespace Ufida.T.EAP.QueryExt.Service
             }
         }
 
+        /// <summary>The system's default plan of the search in the style (for no menu); null where there is none.</summary>
         public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle searchStyple)
         {
-            throw new NotImplementedException();
+            return GetSystemDefaultSearchPlan(searchName, searchStyple, null);
         }
 
         public string GetVoucherListSearchInfoName(object voucherType)

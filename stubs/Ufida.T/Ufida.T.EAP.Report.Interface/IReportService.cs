@@ -10,5 +10,7 @@ namespace Ufida.T.EAP.Report.Interface
         List<string> GetObjFromSession<T>(string sessionID);
 
         Ufida.T.EAP.Aop.ReportSolution GetReportSolution(string reportId, string empty);
+
+        IList<Ufida.T.EAP.Report.DTO.ReportTableCol> GetOnlyReportTableColsByName(string reportName, object p1, bool p2);
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace Ufida.T.EAP.SearchControl
 {
-    public class SimpleSearchControl : global::Lanmeria.EAP.TSystem.Web.UI.Control
+    public class SimpleSearchControl : SearchPlanControl
     {
         public new string ID
         {
@@ -140,12 +140,12 @@ namespace Ufida.T.EAP.SearchControl
             RenderChildren(writer);
             writer.RenderEndTag();
         }
-        public bool Enabled { get; set; }
+        public override bool Enabled { get; set; }
         public global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Unit TitleWidth { get; set; }
         private string searchPlanSQLWhere;
 
         /// <summary>The condition that the filters' values make, unless one was set.</summary>
-        public string SearchPlanSQLWhere
+        public override string SearchPlanSQLWhere
         {
             get { return searchPlanSQLWhere ?? BuildSQLWhere(); }
             set { searchPlanSQLWhere = value; }
@@ -188,7 +188,7 @@ namespace Ufida.T.EAP.SearchControl
         public bool MustRenderHtml { get; set; }
 
         public event EventHandler PreRenderFilterControl;
-        public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo SearchPlan { get; set; }
+        public override Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo SearchPlan { get; set; }
 
         /// <summary>Builds a filter item for each item of the control's search plan, in their order: a text box, a check
         /// box or a combo box, as its control type says.</summary>

@@ -25,7 +25,7 @@ namespace Ufida.T.EAP.SystemObject
         public bool AllowNone { get; set; }
         public bool EditReadOnly { get; set; }
         public string Expression { get; set; }
-        public object MaxLength { get; set; }
+        public int MaxLength { get; set; }
         public object EnumName { get; set; }
         public object RefDTOName { get; set; }
         public object RefShowField { get; set; }
@@ -34,8 +34,8 @@ namespace Ufida.T.EAP.SystemObject
         public object VoucherNames { get; set; }
         public string TabPageName { get; set; }
         public dynamic ID { get; set; }
-        public object Width { get; set; }
-        public object RecordValue { get; set; }
+        public int Width { get; set; }
+        public bool RecordValue { get; set; }
         public bool IsExtend { get; set; }
         public object ExtUserDefselectedIdsTypes { get; set; }
         public int Type { get; set; }

@@ -129,6 +129,12 @@ namespace Ufida.T.EAP.VoucherExt.Interface
             return Query("AssociateID = @associate", new { associate = value });
         }
 
+        /// <summary>Moves the attachments of one associate (a page's draft) to another (the record it became).</summary>
+        public void UpdateAssociateID(string oldAssociateID, string newAssociateID)
+        {
+            Execute("UPDATE EAP_Attachment SET AssociateID = @newId WHERE AssociateID = @oldId", new { newId = newAssociateID, oldId = oldAssociateID });
+        }
+
         public Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo GetAttachment(string id)
         {
             var list = Query("ID = @id", new { id = id });

@@ -50,5 +50,7 @@ namespace Ufida.T.EAP.VoucherExt.Interface
         void Copy(string detailId, string newCellId);
 
         void NewAddAtt(Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo attachment, string p1);
+
+        void UpdateAssociateID(string oldAssociateID, string newAssociateID);
     }
 }

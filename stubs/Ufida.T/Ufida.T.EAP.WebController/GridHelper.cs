@@ -64,5 +64,36 @@ namespace Ufida.T.EAP.WebController
         }
 
         public Ufida.T.EAP.WebControls.Grid.TongGrid TongGrid { get; set; }
+
+        /// <summary>The rows that the browser posts for the grid: a JSON array of objects (a row's fields) under the grid's
+        /// ID, among a call's posted values or the form's; none where it posts nothing.</summary>
+        private Newtonsoft.Json.Linq.JArray PostedRows()
+        {
+            System.Web.HttpContext http = System.Web.HttpContext.Current;
+            string id = TongGrid != null ? TongGrid.ID : container != null ? container.ID + "_Grid" : null;
+            if (http == null || id == null)
+            {
+                return new Newtonsoft.Json.Linq.JArray();
+            }
+            string text = null;
+            var posted = http.Items[AjaxPro.AjaxHandlerFactory.PostedValuesItem] as System.Collections.Generic.IDictionary<string, string>;
+            if (posted == null || !posted.TryGetValue(id, out text))
+            {
+                text = http.Request.Form[id];
+            }
+            return string.IsNullOrWhiteSpace(text) ? new Newtonsoft.Json.Linq.JArray() : Newtonsoft.Json.Linq.JArray.Parse(text);
+        }
+
+        /// <summary>The grid's posted rows as a table, a column a field.</summary>
+        public Ufida.T.EAP.Data.UFTable GetUFTable()
+        {
+            return new Ufida.T.EAP.Data.UFTable(PostedRows().ToObject<System.Data.DataTable>());
+        }
+
+        /// <summary>The grid's posted rows as DTOs of the type, a field a property.</summary>
+        public System.Collections.Generic.List<T> GetDtoList<T>()
+        {
+            return PostedRows().ToObject<System.Collections.Generic.List<T>>();
+        }
     }
 }

@@ -12,6 +12,13 @@ namespace Ufida.T.EAP.WebControls
             set { base.ID = value; }
         }
 
+        /// <summary>The client id mode as the platform's enumeration (System.Web's, under the platform's names).</summary>
+        public new Lanmeria.EAP.TSystem.Web.UI.ClientIDMode ClientIDMode
+        {
+            get { return (Lanmeria.EAP.TSystem.Web.UI.ClientIDMode)base.ClientIDMode; }
+            set { base.ClientIDMode = (System.Web.UI.ClientIDMode)value; }
+        }
+
         public bool AllowEdit { get; set; }
         public string AllRefDropDownFields { get; set; }
         public bool ShowAddButton { get; set; }

@@ -6,5 +6,7 @@ namespace Ufida.T.SA.DTO
     public class UnitChangeType
     {
         public static dynamic Fixable { get; set; }
+
+        public static dynamic Float { get; set; }
     }
 }

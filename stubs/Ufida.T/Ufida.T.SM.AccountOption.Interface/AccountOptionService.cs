@@ -44,9 +44,10 @@ namespace Ufida.T.SM.AccountOption.Interface
             return value == "1" || string.Equals(value, "true", System.StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>The value of the option of the name in the option group T (the options are kept by name), or null.</summary>
         public object GetAccValue<T>(string p0)
         {
-            throw new System.NotImplementedException();
+            return GetAccValue(null, p0);
         }
 
         /// <summary>The option of the name as last updated; else, where the application's settings name it, that value; else null.</summary>
@@ -154,9 +155,12 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Whether the function-enable wizard may still change the option of the name: an option is fixed once
+        /// business data rests on it, and no business data is kept for the options here (as FunctionEnableService's
+        /// data status says), so each may.</summary>
         public bool AccValidatFunctionEnabled(string p0)
         {
-            throw new System.NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.FunctionEnableSetting.Interface.IFunctionEnable>().GetDataStatus(GetAccountInfo(null, p0), 2) != "FunPeriodChange";
         }
 
         public bool AccValidat(string accCode)

@@ -77,9 +77,11 @@ namespace Ufida.T.SM.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the account sets are over the number that the licence allows (a licence check, kept in force):
+        /// the allowance is the licence key's, which isn't read here, so the answer is an unlicensed system's: over.</summary>
         public bool IsAccountExcessive(bool p0)
         {
-            throw new NotImplementedException();
+            return true;
         }
 
         public void DeleteAccountInfo(object p0, object p1, bool p2, bool p3)

@@ -6,5 +6,7 @@ namespace Ufida.T.SM.MessageCenter.Interface
     public interface IMessageAssociateInfo
     {
         Ufida.T.SM.MessageCenter.DTO.MessageAssociateInfoDTO FindDTO(string filter);
+
+        Ufida.T.EAP.Data.UFTable FindTable(string tableName, string filter);
     }
 }

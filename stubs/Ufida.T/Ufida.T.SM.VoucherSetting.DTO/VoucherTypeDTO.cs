@@ -21,5 +21,8 @@ namespace Ufida.T.SM.VoucherSetting.DTO
         public bool IsEnableWFEmail { get; set; }
 
         public dynamic StartOrdenalNumber { get; set; }
+
+        /// <summary>The name of the voucher (its layout) that vouchers of the type use.</summary>
+        public string VoucherName { get; set; }
     }
 }

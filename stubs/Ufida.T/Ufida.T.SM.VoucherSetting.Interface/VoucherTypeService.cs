@@ -1,7 +1,9 @@
 // Stand-in for the platform's voucher type settings (IVoucherTypeService): whether each voucher type waits for an audit,
-// kept in memory by the type's code (none does until set); the rest of the settings are not here.
+// kept in memory by the type's code (none does until set), the coding rules saved, and the code prefixes that a type's
+// shipped layout offers; the rest of the settings are not here.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.SM.VoucherSetting.Interface
 {
@@ -103,9 +105,30 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The prefixes that codes of the voucher type (by its ID, else its name) can begin with: the head fields of the
+        /// layout that ships for the type's voucher, code or name that hold a reference, by field name and title; none where none ships.</summary>
         public List<Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO> GetPrefixionByVoucher(string nodeValue)
         {
-            throw new NotImplementedException();
+            var type = FindById(nodeValue);
+            var names = Ufida.T.EAP.WebController.VoucherHelper.LayoutNames().ToList();
+            string layout = names.FirstOrDefault(n => type != null && (Same(n, type.VoucherName) || Same(n, type.Code) || Same(n, type.Name))) ?? names.FirstOrDefault(n => Same(n, nodeValue));
+            var prefixes = new List<Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO>();
+            if (layout != null)
+            {
+                foreach (var field in Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(layout).LabelControls)
+                {
+                    if (field.ControlType != null && field.ControlType.StartsWith("Ref", StringComparison.OrdinalIgnoreCase))
+                    {
+                        prefixes.Add(new Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO { Code = field.FieldName, Name = field.Title });
+                    }
+                }
+            }
+            return prefixes;
+        }
+
+        private static bool Same(string a, string b)
+        {
+            return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>The number of general ledger vouchers: the ledger isn't kept here, so there are none.</summary>
@@ -128,9 +151,11 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             }
         }
 
+        /// <summary>The largest serial number that codes of the voucher type hold so far: the vouchers and their codes are the
+        /// business parts', and this service numbers none, so none (empty, which the page reads as 0).</summary>
         public string GetMaxSerialNumber(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto)
         {
-            throw new NotImplementedException();
+            return string.Empty;
         }
 
         public Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindFirst(out int resultCount, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO p1, string p2, int p3)
@@ -138,9 +163,27 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher type of the code: the one whose coding rule is kept, else, where whether it waits for an
+        /// audit was set, one of that code (its code its ID); null where neither is known.</summary>
         public dynamic FindByCode(string menuCode)
         {
-            throw new NotImplementedException();
+            lock (codeRules)
+            {
+                foreach (var dto in codeRules.Values)
+                {
+                    if (string.Equals(dto.Code, menuCode, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return dto;
+                    }
+                }
+            }
+            lock (needAudit)
+            {
+                bool value;
+                return menuCode != null && needAudit.TryGetValue(menuCode, out value)
+                    ? new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = menuCode, Code = menuCode, IsNeedAudit = value }
+                    : null;
+            }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Ufida.T.ST.DTO
         public dynamic SourceVoucherType { get; set; }
         public dynamic VoucherType { get; set; }
         public dynamic IdvoucherType { get; set; }
-        public RDRecordDetailDTO[] RDRecordDetails { get; set; }
+        public RDRecordDetailList RDRecordDetails { get; set; } = new RDRecordDetailList();
         public dynamic SettleCustomer { get; set; }
         public object IdSettleCustomer { get; set; }
         public bool HasRecordCredit { get; set; }
@@ -21,5 +21,13 @@ namespace Ufida.T.ST.DTO
         public string Idwarehouse { get; set; }
         public dynamic Idproject { get; set; }
         public dynamic Memo { get; set; }
+
+        /// <summary>A copy of the head with no lines.</summary>
+        public object CloneHead()
+        {
+            RDRecordDTO head = (RDRecordDTO)MemberwiseClone();
+            head.RDRecordDetails = new RDRecordDetailList();
+            return head;
+        }
     }
 }

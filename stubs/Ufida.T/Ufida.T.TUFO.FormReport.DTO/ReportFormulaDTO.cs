@@ -18,5 +18,6 @@ namespace Ufida.T.TUFO.FormReport.DTO
         public bool IsHasReference { get; set; }
         public dynamic ReferenceUrl { get; set; }
         public string LinkUrl { get; set; }
+        public int ShowIndex { get; set; }
     }
 }

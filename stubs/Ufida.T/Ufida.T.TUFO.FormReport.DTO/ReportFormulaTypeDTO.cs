@@ -8,5 +8,8 @@ namespace Ufida.T.TUFO.FormReport.DTO
         public bool IsVisible { get; set; }
         public string TypeName { get; set; }
         public string TypeID { get; set; }
+        public string IdParent { get; set; }
+        public int IsEndNode { get; set; }
+        public int TypeLevel { get; set; }
     }
 }

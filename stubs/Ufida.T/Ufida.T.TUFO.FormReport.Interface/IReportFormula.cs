@@ -9,5 +9,9 @@ namespace Ufida.T.TUFO.FormReport.Interface
         System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaDTO> GetFormulaByKey(string nameOrTitile);
 
         System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaDTO> GetFormulaByTypeID(string currentTypeId);
+
+        System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaDTO> GetRefFormulas();
+
+        Ufida.T.TUFO.FormReport.DTO.ReportFormulaDTO GetRefFormulaByID(string formulaId);
     }
 }

@@ -5,5 +5,9 @@ namespace Ufida.T.TUFO.FormReport.Interface
     public interface IReportFormulaType
     {
         System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaTypeDTO> GetFormulaTypeBySubSysID(string currentSubSys);
+
+        System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaTypeDTO> GetRefFormulaType(Ufida.T.TUFO.FormReport.DTO.ReportSubSysDTO subSys);
+
+        System.Collections.Generic.List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaTypeDTO> GetAllFormulaType();
     }
 }

@@ -154,7 +154,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             {
                 InitLinks();
                 // Throws if the session has no "Skin" entry.
-                currSkin = Context.TPContext.Current.Session["Skin"].ToString();
+                currSkin = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"].ToString();
                 transitionColorCss.Href = currSkin + "/css/style.css";
             }
         }
@@ -183,7 +183,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             // The "as" cast yields null if the service is of another type, and the first call on
             // it would then throw.
             IHoldFunctionAuthService funcAuthService = ServiceFactory.getService<IHoldFunctionAuthService>() as IHoldFunctionAuthService;
-            Context.UserInfo userInfo = Context.TPContext.Current.User as  Context.UserInfo;
+            Context.UserInfo userInfo = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as  Context.UserInfo;
             foreach (Control  control in Controls)
             {
                 // Only controls whose IDs start with "hl_" are treated as menu links. Any other
@@ -211,7 +211,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
                     // link is hidden, so the client never sees a dead "#" link.
                     if (hasFunction)
                     {
-                        Ufida.T.EAP.Privilege.MenuDTO menu = menuService.GetMenuNameByCode(menuCode);
+                        Ufida.T.EAP.Privilege.Interface.MenuDTO menu = menuService.GetMenuNameByCode(menuCode);
                         link.NavigateUrl = "../../" + menu.RequestUrl;
                         link.Attributes.Add("menuCode", menuCode);
                         link.Attributes.Add("relativeURL", menu.RequestUrl);
@@ -257,7 +257,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             string msg = string.Empty;
             // A missing or foreign user object, or an offline user, both yield the same
             // "SessionError" marker, which the client compares against.
-            if(!(Context.TPContext.Current.User is Context.UserInfo))
+            if(!(Ufida.T.EAP.DataStruct.Context.TPContext.Current.User is Context.UserInfo))
             {
                 return "SessionError";
             }

@@ -19,6 +19,7 @@ using Ufida.T.EAP.ErrorInfo;
 using Ufida.T.EAP.MessageCenter.DTO;
 using Ufida.T.SM.UIP.Base;
 using Ufida.T.EAP.Print.DTO;
+using IPrintService = Ufida.T.EAP.Print.Interface.IPrintService;
 using AjaxPro;
 using Lanmeria.EAP.TSystem.Web.UI.HtmlControls;
 using ListItem = Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem;

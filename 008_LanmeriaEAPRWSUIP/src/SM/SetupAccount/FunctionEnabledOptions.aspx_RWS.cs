@@ -8,6 +8,8 @@ using System.Web.UI.HtmlControls;
 using Ufida.T.EAP.DataStruct.Private.Context;
 using T.Lanmeria.BIZ.Code;
 using Lanmeria.EAP.RWS.Base;
+using AccountValue = Ufida.T.SM.UIP.AccountValue;
+using OptionsPage = Ufida.T.SM.UIP.OptionsPage;
 namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 {
 	[AjaxPro.AjaxNamespace("FunctionEnabledOptions")]
@@ -124,15 +126,15 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 		{
 			// ButtonCall is hidden and serves only as a trigger for the ButtonCall_Click Ajax
 			// round trip.
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(ButtonCall, "display: none");
+			ButtonCall.AddStyle("display: none");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{ButtonCall});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(tdLeft, "width: 361px; vertical-align: top;");
+			tdLeft.AddStyle("width: 361px; vertical-align: top;");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{tdLeft});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(fieldsetPriceMode, "padding: 1px;");
+			fieldsetPriceMode.AddStyle("padding: 1px;");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{fieldsetPriceMode});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(fieldsetPriceOpportunity, "padding: 1px;width:361px;");
+			fieldsetPriceOpportunity.AddStyle("padding: 1px;width:361px;");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{fieldsetPriceOpportunity});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(fieldsetCashierCheckAccount, " margin-left: 3px;");
+			fieldsetCashierCheckAccount.AddStyle(" margin-left: 3px;");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{fieldsetCashierCheckAccount});
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{rblValuationMode});
             Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem Option1 = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
@@ -154,10 +156,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{lblNoFullMonthlyAvg});
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{DropDownListValuation});
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{txtPriceTimeTick});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(tableValuationForFullMonAvg, "padding: 2px !important; width: 168px; border: none; float: left;");
+			tableValuationForFullMonAvg.AddStyle("padding: 2px !important; width: 168px; border: none; float: left;");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{tableValuationForFullMonAvg});
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{tableValuation});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(fieldsetAccountCodingLevel, "width: 300px; height: 265px;");
+			fieldsetAccountCodingLevel.AddStyle("width: 300px; height: 265px;");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{fieldsetAccountCodingLevel});
             Label8.Text = (string)GetGlobalResourceObject("SM", "SM_OptionSetting_FullMonthlyAvg");
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{Label8});
@@ -184,7 +186,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{TextBox13});
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{TextBox14});
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{TextBox15});
-			Lanmeria.EAP.RWS.Base.Extensions.AddStyle(fieldsetVoucher, "width: 300px;");
+			fieldsetVoucher.AddStyle("width: 300px;");
 			fieldsetVoucher.Attributes["class"] = "a";
 			this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[]{fieldsetVoucher});
             Label1.Text = (string)GetGlobalResourceObject("Account", "Account2083");
@@ -615,7 +617,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 			#region "Option Standard"
 
 			//保存设置页面的记录，因为获取设置不在一个页面中
-			System.Collections.Generic.IList<string> optionsName = this.OptionsPage.GetName();
+			System.Collections.Generic.IList<string> optionsName = OptionsPage.GetName();
 			//全局系统选项
 			System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> sysList = new System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO>();
 			Ufida.T.SM.AccountInfo.DTO.AccInformationDTO accoutInfo;
@@ -632,7 +634,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 				accoutInfo.Type = "enum";
 				// In this mode the costing mode is always saved as "1", whatever the radio list
 				// shows. "1" is also used when nothing is selected.
-				if (this.OptionsPage.IsTPlusPop)
+				if (OptionsPage.IsTPlusPop)
 				{
 					accoutInfo.Value = "1";
 				}
@@ -774,7 +776,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 
 			//保存设置页面的记录，因为获取设置不在一个页面中
 			System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> sysList = new System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO>();
-			System.Collections.Generic.IList<string> optionsName = this.OptionsPage.GetName();
+			System.Collections.Generic.IList<string> optionsName = OptionsPage.GetName();
 
 			//全局系统选项
 			if (optionsName.Contains("IsSetAccountCodingByTradeKind"))

@@ -1614,7 +1614,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.CommonPage
                     newDTO.Status = oldDTO.Status;
                     // Null IDs make keys like "_U1" or "A_", which never match the full pairs that
                     // came from the client.
-                    if (inventorys.Contains(newDTO.Idinventory?.ToString() + "_" + newDTO.Idunit?.ToString()))
+                    if (inventorys.Contains(newDTO.Idinventory.ToString() + "_" + newDTO.Idunit.ToString()))
                     {
                         newSaleDeliveryDTO.SaleDeliveryDetails.Add(newDTO);
                     }
@@ -1630,7 +1630,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.CommonPage
                 {
                     SaleOrderDetailDTO newDTO = oldDTO.Clone() as SaleOrderDetailDTO;
                     newDTO.Status = oldDTO.Status;
-                    if (inventorys.Contains(newDTO.Idinventory?.ToString() + "_" + newDTO.Idunit?.ToString()))
+                    if (inventorys.Contains(newDTO.Idinventory.ToString() + "_" + newDTO.Idunit.ToString()))
                     {
                         newSaleOrderDTO.SaleOrderDetails.Add(newDTO);
                     }
@@ -1646,7 +1646,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.CommonPage
                 {
                     SaleInvoiceDetailDTO newDTO = oldDTO.Clone() as SaleInvoiceDetailDTO;
                     newDTO.Status = oldDTO.Status;
-                    if (inventorys.Contains(newDTO.Idinventory?.ToString() + "_" + newDTO.Idunit?.ToString()))
+                    if (inventorys.Contains(newDTO.Idinventory.ToString() + "_" + newDTO.Idunit.ToString()))
                     {
                         newSaleInvoiceDTO.SaleInvoiceDetails.Add(newDTO);
                     }
@@ -1662,7 +1662,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.CommonPage
                 {
                     SaleQuotationDetailDTO newDTO = oldDTO.Clone() as SaleQuotationDetailDTO;
                     newDTO.Status = oldDTO.Status;
-                    if (inventorys.Contains(newDTO.Idinventory?.ToString() + "_" + newDTO.Idunit?.ToString()))
+                    if (inventorys.Contains(newDTO.Idinventory.ToString() + "_" + newDTO.Idunit.ToString()))
                     {
                         newSaleQuotationDTO.SaleQuotationDetails.Add(newDTO);
                     }

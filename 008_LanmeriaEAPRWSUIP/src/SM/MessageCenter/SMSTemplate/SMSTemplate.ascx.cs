@@ -24,7 +24,7 @@ using Ufida.T.SM.VoucherSetting;
 using Ufida.T.UIP.ImportExport;
 using Ufida.T.BAP.Web.ExceptionHandler;
 using Ufida.T.EAP.Graph.Service;
-using DTO.MessageCenter;
+using VoucherItemKeyVlaue = Ufida.T.SM.MessageCenter.DTO.VoucherItemKeyVlaue;
 using System.Text.RegularExpressions;
 using Ufida.T.EAP.MDD.Common;
 using Ufida.T.EAP.SystemObject.Interfaces;
@@ -50,6 +50,7 @@ using Lanmeria.TP.EAP.Cloud.Interface;
 using Ufida.T.EAP.WF.Interface.WebService;
 using System.Xml.Linq;
 using System.Data;
+using SMSTemplateDTO = Ufida.T.AA.DTO.SMSTemplateDTO;
 namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
 {
     /// <summary>
@@ -786,7 +787,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             }
             VoucherTypeDTO voucherTypeDto = voucherTypeService.FindById(messageObject);
             VoucherInfo voucherInfo = (ServiceFactory.getService() as Ufida.T.EAP.Interface.IVoucherService).getVoucherInfo(voucherTypeDto.VoucherName);
-            TableInfo[] TableInfos = voucherInfo.Tables;
+            TableInfo[] TableInfos = voucherInfo.Tables.ToArray();
             foreach (TableInfo tInfo in TableInfos)
             {
                 if (tInfo.TableType == "Table" || tInfo.TableType == "")
@@ -814,7 +815,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             // the Ajax call has no page request context to read them from.
             VoucherTypeDTO voucherTypeDto = voucherTypeService.FindById(messageObject);
             VoucherInfo voucherInfo = (ServiceFactory.getService() as Ufida.T.EAP.Interface.IVoucherService).getVoucherInfo(voucherTypeDto.VoucherName);
-            TableInfo[] TableInfos = voucherInfo.Tables;
+            TableInfo[] TableInfos = voucherInfo.Tables.ToArray();
             foreach (TableInfo tInfo in TableInfos)
             {
                 if (tInfo.TableType == "Table" || tInfo.TableType == "")

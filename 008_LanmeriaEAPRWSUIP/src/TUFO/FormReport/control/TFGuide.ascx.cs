@@ -19,6 +19,7 @@ using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.DataStruct;
 using Ufida.T.EAP.WebControls;
 using Ufida.T.EAP.WebController;
+using DataCache = Ufida.T.EAP.DataStruct.DataCache.DataCache;
 
 namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
 {

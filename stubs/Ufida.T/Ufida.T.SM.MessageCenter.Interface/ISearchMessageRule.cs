@@ -1,9 +1,9 @@
-// Stand-in for Ufida.T.EAP.Privilege.Interface.ISearchMessageRule, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SM.MessageCenter.Interface.ISearchMessageRule, which no part holds: written from its callers (MessageSearchPage names it in this namespace; GZQ/SubscribeRpt and SendTimeSetting import it and Ufida.T.EAP.Privilege.Interface both).
 using System;
 using System.Collections.Generic;
 using System.Data;
 
-namespace Ufida.T.EAP.Privilege.Interface
+namespace Ufida.T.SM.MessageCenter.Interface
 {
     public interface ISearchMessageRule
     {

@@ -1,7 +1,7 @@
-// Stand-in for Ufida.T.AA.DTO.MessageReceiversDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SM.MessageCenter.DTO.MessageReceiversDTO, a receiver of a message rule, which no part holds (in the namespace that both its pages import): written from its callers.
 using System;
 
-namespace Ufida.T.AA.DTO
+namespace Ufida.T.SM.MessageCenter.DTO
 {
     public class MessageReceiversDTO
     {
