@@ -41,6 +41,10 @@ namespace Tests
             // A report's mail carries one Excel file: the page names and deletes the rest.
             Assert.Equal("notes.txt", (string)session.Ajax("ReportManualSendRule", "ValidateAttachments", new { AssociateID = associate })["value"]);
             Assert.Equal(1, (int)session.Ajax("ReportManualSendRule", "GetAttachmentsNum", new { AssociateID = associate })["value"]);
+
+            // A rule that is saved with its send needs the mail settings, which none has saved.
+            var refused = session.Ajax("ReportManualSendRule.ashx?menuCode=RPT01&rptName=Sales&", "btnOK_Click", new { dtoState = "true", txtSendTitle = "Sales" })["value"]["Data"];
+            Assert.Equal("PageAlertNoClose('SM_MC_EmailNoConnectionConfig');", (string)refused[0]);
         }
     }
 }
