@@ -130,3 +130,11 @@ CREATE TABLE IF NOT EXISTS SM_MessageAssociateInfo (
     associatetype varchar(20),
     associatefield varchar(500)
 );
+
+-- 008 SM/Privilege/RefPage/GridRefPage (GetRefInfo through IDepartmentService) and 005's MRP SQL: the department archive.
+CREATE TABLE IF NOT EXISTS AA_Department (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    disabled int DEFAULT 0
+);

@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>008's system management pages that were left out until session 5 (the message search page, the set-up
-    /// wizard's options page), through the page handler and AjaxPro.</summary>
+    /// wizard's options page), and the business process step and the voucher coding tree, through the page handler and
+    /// AjaxPro.</summary>
     public class PagesSMLeftTests
     {
         [Fact]
@@ -32,6 +34,56 @@ namespace Tests
             var next = session.Ajax("FunctionEnabledOptions", "ButtonNext_Click", null)["value"];
             Assert.Equal("0", (string)next["Code"]);
             Assert.Contains("parent.Next();", next["Data"].ToString());
+        }
+
+        [Fact]
+        public void J96OptionsPageListsTheDaysOfAMonthEndValuationAndNoPeriodWhereNothingIsValued()
+        {
+            var session = new WebSession().SignIn("hsm-valuation");
+            var days = session.Ajax("FunctionEnabledOptions", "DropDownListValuationClassForFullMonAvg_SelectedIndexChanged", new { selectedValue = "2" })["value"];
+            Assert.True((bool)days["enabled"]);
+            Assert.Equal(31, days["collection"].Count());
+            Assert.Equal("30", (string)days["collection"]["31"]);
+            var none = session.Ajax("FunctionEnabledOptions", "DropDownListValuationClass_SelectedIndexChanged", new { selectedValue = "0" })["value"];
+            Assert.False((bool)none["enabled"]);
+            Assert.Empty(none["collection"]);
+        }
+
+        [Fact]
+        public void J96BusinessProcessSavesTheChosenFlowsAndThePageShowsThem()
+        {
+            var session = new WebSession().SignIn("hsm-process");
+            // Sales in the logistics-account mode, defaulting to the logistics flow; purchases in the purchase-account mode, one integrated flow.
+            Assert.True((bool)session.Ajax("CommonPage_SetupAccount_BusinessProcess", "SavePara", new
+            {
+                ddlSAAccountval = "2", ddlPUAccountval = "3", radSAWorkflow_Divide = "True", radPUWorkflow_Divide = "False",
+                cbSales = "True", cbBuy = "True", rb1241 = "False", rb1251 = "False"
+            })["value"]);
+            string page = session.Get("/SM/SetupAccount/BusinessProcess.aspx");
+            Assert.Matches("id=\"radSAAccountDefaultWorkflow_1\"[^>]*checked=\"checked\"", page);
+            Assert.Matches("id=\"radPUWorkflow_Unite\"[^>]*checked=\"checked\"", page);
+        }
+
+        [Fact]
+        public void J84VoucherCodingTreeListsTheModulesOfTheKeptRulesAndTheirVisibleTypesInOrder()
+        {
+            var session = new WebSession().SignIn("hsm-codingtree");
+            string module = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            const string page = "Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main";
+            foreach (var rule in new object[]
+            {
+                new { ID = module + "-1", Code = "C1", Name = "Order", moduleName = module, isCodingVisible = 1, displayOrder = 2 },
+                new { ID = module + "-2", Code = "C2", Name = "Quote", moduleName = module, isCodingVisible = 1, displayOrder = 1 },
+                new { ID = module + "-3", Code = "C3", Name = "Hidden", moduleName = module, isCodingVisible = 0, displayOrder = 3 }
+            })
+            {
+                // Saved from the archives' coding page (its own lock, SYS0802, apart from the voucher coding page's).
+                Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=baseInfo&r=1", dto = rule })["value"]);
+            }
+            var modules = session.Ajax(page, "LoadTreeNodes", new { value = "root", codingType = "voucher" })["value"];
+            Assert.Contains(modules, n => (string)n["Value"] == module && !(bool)n["IsLeaf"]);
+            var types = session.Ajax(page, "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"];
+            Assert.Equal(new[] { "Quote", "Order" }, types.Select(n => (string)n["Text"]).ToArray());
         }
     }
 }

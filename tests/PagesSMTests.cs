@@ -190,6 +190,35 @@ namespace Tests
         }
 
         [Fact]
+        public void J97FinanceTerminalProcessDoesTheFirstOpenPeriodAndUndoesIt()
+        {
+            const string ns = "CommonPage_TerminalProcess_FITerminalProcess";
+            var session = new WebSession().SignIn("hsm-terminal");
+            string page = session.Get("/SM/TerminalProcess/FITerminalProcess.aspx");
+            Assert.DoesNotContain("alert(", page);
+            // The year that the page selects, and the first period not yet processed that its refresh shows.
+            int year = int.Parse(System.Text.RegularExpressions.Regex.Match(page, "<option selected=\"selected\" value=\"(\\d+)\"").Groups[1].Value);
+            Func<string, string> period = key => System.Text.RegularExpressions.Regex.Match((string)session.Ajax(ns, "Refresh",
+                new { currentYear = year, marketingOrgId = 1 })["value"]["Data"][key], @"\d{4}\.\d\d$").Value;
+            string open = period("NoTerminalPeriodText");
+            // Nothing processed yet: the undo is refused ("4"); the process passes its check and does the period.
+            Func<bool, string> check = terminal => (string)session.Ajax(ns, "FITerminalProcessCheck", new { IsTerminal = terminal, marketingOrgId = 1 })["value"];
+            Assert.Equal("4", check(false));
+            Assert.Equal("0", check(true));
+            var call = new { isAuto = false, url = "http://127.0.0.1/erp/SM/TerminalProcess/FITerminalProcess.aspx?taskid=j97#", marketingOrgId = 1 };
+            Assert.Equal("", (string)session.Ajax(ns, "TerminalProcess", call)["value"]);
+            Assert.Equal("TerminalProcessSucceed", (string)session.Ajax(ns, "GetState", new { isTerminalProcess = true })["value"]["StateCode"]);
+            Assert.Equal(open, period("TerminalPeriodText"));
+            Assert.NotEqual(open, period("NoTerminalPeriodText"));
+            // Undone, the period is the first open one again.
+            Assert.Equal("0", check(false));
+            Assert.Equal("", (string)session.Ajax(ns, "UnTerminalProcess", call)["value"]);
+            Assert.Equal("", (string)session.Ajax(ns, "GetState", new { isTerminalProcess = false })["value"]["ExcptionMessage"]);
+            Assert.Equal(open, period("NoTerminalPeriodText"));
+            session.Ajax(ns, "ClearMutexAsClose", new { requestUrl = call.url });
+        }
+
+        [Fact]
         public void J96AccountDownloadRefusesAnEmptyChoice()
         {
             var session = new WebSession().SignIn("hsm-download");

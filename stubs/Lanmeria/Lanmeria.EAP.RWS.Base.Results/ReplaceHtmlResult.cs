@@ -1,4 +1,5 @@
-// Stand-in for Lanmeria.EAP.RWS.Base.Results.ReplaceHtmlResult, which no part holds: written from its callers.
+// Stand-in for Lanmeria.EAP.RWS.Base.Results.ReplaceHtmlResult, which no part holds: the HTML of a control of the page, as
+// rendered now, that replaces the element of the control's id.
 using System;
 
 namespace Lanmeria.EAP.RWS.Base.Results
@@ -7,14 +8,22 @@ namespace Lanmeria.EAP.RWS.Base.Results
     {
         public string Id { get; set; }
 
+        /// <summary>The control's HTML.</summary>
+        public string Html { get; set; }
+
         public void Render(System.Web.UI.HtmlTextWriter writer)
         {
-            throw new NotImplementedException();
+            writer.Write(Html);
         }
 
+        /// <summary>Takes the control's id and renders it.</summary>
         public void InjectFrom(object gridDoc1)
         {
-            throw new NotImplementedException();
+            var control = (System.Web.UI.Control)gridDoc1;
+            var html = new System.IO.StringWriter();
+            control.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+            Id = control.ID;
+            Html = html.ToString();
         }
     }
 }

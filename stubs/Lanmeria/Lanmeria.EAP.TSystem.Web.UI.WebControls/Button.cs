@@ -6,7 +6,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
         /// <summary>Adds CSS declarations ("name: value; ...") to the button's style.</summary>
         public void AddStyle(string style)
         {
-            Style.Value = string.IsNullOrEmpty(Style.Value) ? style : Style.Value.TrimEnd(';') + ";" + style;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, style);
         }
 
         public new ClientIDMode ClientIDMode

@@ -47,7 +47,7 @@ namespace Lanmeria.EAP.TSystem.Web.UI.WebControls
         /// <summary>Adds CSS declarations ("name: value; ...") to the control's style.</summary>
         public void AddStyle(string style)
         {
-            Style.Value = string.IsNullOrEmpty(Style.Value) ? style : Style.Value.TrimEnd(';') + ";" + style;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, style);
         }
 
         /// <summary>The platform's page that holds the control, or null.</summary>

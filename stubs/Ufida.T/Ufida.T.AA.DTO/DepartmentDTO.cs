@@ -1,8 +1,9 @@
-// Stand-in for Ufida.T.AA.DTO.DepartmentDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.DTO.DepartmentDTO, which no part holds: written from its callers; a platform DTO (code and name
+// from the base).
 
 namespace Ufida.T.AA.DTO
 {
-    public class DepartmentDTO
+    public class DepartmentDTO : Ufida.T.EAP.Domains.DTO
     {
         public object ID { get; set; }
         public bool Disabled { get; set; }

@@ -27,9 +27,22 @@ namespace Ufida.T.AA.Interface
             throw new NotImplementedException();
         }
 
+        private static readonly Regex Disabled = new Regex(@"^\s*(MarketingOrganDTO\.)?disabled\s*(<>|=)\s*[01]\s*$", RegexOptions.IgnoreCase);
+
+        /// <summary>The kept organisations that the condition ("disabled &lt;&gt; 1", or none) selects, a row each with the
+        /// fields named ("ID,Name").</summary>
         public Ufida.T.EAP.Data.UFTable FindTable(string p0, string p1)
         {
-            throw new NotImplementedException();
+            if (!string.IsNullOrWhiteSpace(p1) && !Disabled.IsMatch(p1))
+            {
+                throw new NotSupportedException("Marketing organisation condition not understood: " + p1);
+            }
+            var table = new System.Data.DataTable();
+            foreach (string field in p0.Split(','))
+            {
+                table.Columns.Add(field.Trim());
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the platform's partner service (IPartnerService), which no part holds: the signed-in user's market.
+// Stand-in for the platform's partner service (IPartnerService), which no part holds: the signed-in user's market and the
+// partner archive's records.
 using System;
 
 namespace Ufida.T.AA.Interface
@@ -12,9 +13,10 @@ namespace Ufida.T.AA.Interface
             return user == null ? null : user.CurrentMarketOrg as Ufida.T.AA.DTO.MarketingOrganDTO;
         }
 
+        /// <summary>The partner of the ID, from the partner archive (AA_Partner), or null.</summary>
         public dynamic FindById(object idPartner)
         {
-            throw new NotImplementedException();
+            return Ufida.T.UIP.Util.GetAAData.GetPartnerDTO(Convert.ToString(idPartner));
         }
 
         public Ufida.T.EAP.Data.UFTable FindTable(object p0)

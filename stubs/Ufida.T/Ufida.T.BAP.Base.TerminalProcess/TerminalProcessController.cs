@@ -7,14 +7,26 @@ namespace Ufida.T.BAP.Base.TerminalProcess
 {
     public class TerminalProcessController : Ufida.T.EAP.UIP.Base.BasePage
     {
-        public dynamic GetExceptionMessgeByCodes(object validateErrorCodes)
+        /// <summary>The UA resource text of each error code, a line each.</summary>
+        public string GetExceptionMessgeByCodes(IEnumerable<string> validateErrorCodes)
         {
-            throw new NotImplementedException();
+            string text = string.Empty;
+            foreach (string code in validateErrorCodes ?? new string[0])
+            {
+                text += GetGlobalResourceObject("UA", code) + "\n";
+            }
+            return text;
         }
 
-        public dynamic GetExceptionMessgeByMessages(object validateErrorMessages)
+        /// <summary>The error messages, a line each.</summary>
+        public string GetExceptionMessgeByMessages(IEnumerable<string> validateErrorMessages)
         {
-            throw new NotImplementedException();
+            string text = string.Empty;
+            foreach (string message in validateErrorMessages ?? new string[0])
+            {
+                text += message + "\n";
+            }
+            return text;
         }
     }
 }

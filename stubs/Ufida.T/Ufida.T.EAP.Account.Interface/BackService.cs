@@ -14,18 +14,19 @@ namespace Ufida.T.EAP.Account.Interface
         private static DataTable NewPlanTable()
         {
             var table = new DataTable("BackupPlan");
+            // The columns under the names that the plan card reads (ShowIndex: the plan's number; state: active).
             table.Columns.Add("plan_ID", typeof(string));
-            table.Columns.Add("planID", typeof(int));
-            table.Columns.Add("planname", typeof(string));
+            table.Columns.Add("ShowIndex", typeof(int));
+            table.Columns.Add("plan_Name", typeof(string));
             table.Columns.Add("scheduleType", typeof(string));
-            table.Columns.Add("period", typeof(string));
+            table.Columns.Add("planPeriod", typeof(string));
             table.Columns.Add("occursDays", typeof(int));
             table.Columns.Add("startDay", typeof(DateTime));
             table.Columns.Add("startTime", typeof(DateTime));
             table.Columns.Add("occursHours", typeof(int));
-            table.Columns.Add("path", typeof(string));
+            table.Columns.Add("backupPath", typeof(string));
             table.Columns.Add("saveDays", typeof(int));
-            table.Columns.Add("isActive", typeof(bool));
+            table.Columns.Add("state", typeof(bool));
             table.Columns.Add("isAdmin", typeof(bool));
             return table;
         }
@@ -58,16 +59,16 @@ namespace Ufida.T.EAP.Account.Interface
             {
                 foreach (DataRow row in Rows(p0))
                 {
-                    row["planname"] = planname;
+                    row["plan_Name"] = planname;
                     row["scheduleType"] = scheduleType;
-                    row["period"] = period;
+                    row["planPeriod"] = period;
                     row["occursDays"] = day;
                     row["startDay"] = startDay;
                     row["startTime"] = startTime;
                     row["occursHours"] = hours;
-                    row["path"] = path;
+                    row["backupPath"] = path;
                     row["saveDays"] = saveDays;
-                    row["isActive"] = isActive;
+                    row["state"] = isActive;
                 }
             }
         }
@@ -98,7 +99,7 @@ namespace Ufida.T.EAP.Account.Interface
         {
             lock (plans)
             {
-                return plans.Rows.Cast<DataRow>().Any(row => Convert.ToString(row["planID"]) == num);
+                return plans.Rows.Cast<DataRow>().Any(row => Convert.ToString(row["ShowIndex"]) == num);
             }
         }
 
@@ -193,13 +194,105 @@ namespace Ufida.T.EAP.Account.Interface
             }
         }
         public void DeleteOssBackUp(string backPath, string accountName, string backName) { throw new NotImplementedException(); }
-        public dynamic CheckPreviewValueAsAccount(int p0) { throw new NotImplementedException(); }
-        public dynamic CheckNextValueAsAccount(int p0) { throw new NotImplementedException(); }
-        public UFTable GetBackupPlans(string id) { throw new NotImplementedException(); }
-        public UFTable GetNextID() { throw new NotImplementedException(); }
-        public void DeleteBackupPlans(string planid, string cacc_Id) { throw new NotImplementedException(); }
-        public void AddBackupPlansForOss(string planId, string cacc_Id, bool uploadToOss) { throw new NotImplementedException(); }
-        public dynamic CheckPreviewValue(int p0) { throw new NotImplementedException(); }
-        public dynamic CheckNextValue(int p0) { throw new NotImplementedException(); }
+
+        /// <summary>The plan before the number (the highest number below it), as a one-row table; none where there is none.
+        /// No account set exists here (they come from restoring a backup, not rebuilt): the account set's plans are all
+        /// the plans kept.</summary>
+        public UFTable CheckPreviewValueAsAccount(int p0) { return CheckPreviewValue(p0); }
+
+        /// <summary>The plan after the number (the lowest number above it); see CheckPreviewValueAsAccount.</summary>
+        public UFTable CheckNextValueAsAccount(int p0) { return CheckNextValue(p0); }
+
+        public UFTable CheckPreviewValue(int p0) { return Neighbour(n => n < p0, true); }
+
+        public UFTable CheckNextValue(int p0) { return Neighbour(n => n > p0, false); }
+
+        private UFTable Neighbour(Func<int, bool> side, bool highest)
+        {
+            lock (plans)
+            {
+                DataTable table = plans.Clone();
+                var rows = plans.Rows.Cast<DataRow>().Where(row => side(Convert.ToInt32(row["ShowIndex"])));
+                DataRow found = (highest ? rows.OrderByDescending(row => row["ShowIndex"]) : rows.OrderBy(row => row["ShowIndex"])).FirstOrDefault();
+                if (found != null)
+                {
+                    table.ImportRow(found);
+                }
+                return new UFTable(table);
+            }
+        }
+
+        /// <summary>The number that a new plan gets: one above the highest kept.</summary>
+        public UFTable GetNextID()
+        {
+            lock (plans)
+            {
+                var table = new DataTable("NextID");
+                table.Columns.Add("NextID", typeof(string));
+                table.Rows.Add((plans.Rows.Cast<DataRow>().Select(row => Convert.ToInt32(row["ShowIndex"])).DefaultIfEmpty(0).Max() + 1).ToString());
+                return new UFTable(table);
+            }
+        }
+
+        /// <summary>The account sets that run the plan (AddBackupPlansForOss): one row each, with whether it uploads to the
+        /// cloud (tooss "1").</summary>
+        private readonly DataTable planAccounts = NewPlanAccountTable();
+
+        private static DataTable NewPlanAccountTable()
+        {
+            var table = new DataTable("BackupPlanAccount");
+            table.Columns.Add("plan_ID", typeof(string));
+            table.Columns.Add("cAcc_Id", typeof(string));
+            table.Columns.Add("tooss", typeof(string));
+            return table;
+        }
+
+        private System.Collections.Generic.List<DataRow> PlanAccounts(string planId)
+        {
+            return planAccounts.Rows.Cast<DataRow>().Where(row => string.Equals(Convert.ToString(row["plan_ID"]), planId, StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
+        public UFTable GetBackupPlans(string id)
+        {
+            lock (plans)
+            {
+                DataTable table = planAccounts.Clone();
+                foreach (DataRow row in PlanAccounts(id))
+                {
+                    table.ImportRow(row);
+                }
+                return new UFTable(table);
+            }
+        }
+
+        /// <summary>Sets the account set to run the plan, uploading to the cloud or not; a plan with no account set named
+        /// (the administrator's) runs for none.</summary>
+        public void AddBackupPlansForOss(string planId, string cacc_Id, bool uploadToOss)
+        {
+            if (string.IsNullOrEmpty(cacc_Id))
+            {
+                return;
+            }
+            lock (plans)
+            {
+                foreach (DataRow row in PlanAccounts(planId).Where(r => Convert.ToString(r["cAcc_Id"]) == cacc_Id))
+                {
+                    planAccounts.Rows.Remove(row);
+                }
+                planAccounts.Rows.Add(planId, cacc_Id, uploadToOss ? "1" : "0");
+            }
+        }
+
+        /// <summary>The account set no longer runs the plan (a copy of it was made for the account set alone).</summary>
+        public void DeleteBackupPlans(string planid, string cacc_Id)
+        {
+            lock (plans)
+            {
+                foreach (DataRow row in PlanAccounts(planid).Where(r => Convert.ToString(r["cAcc_Id"]) == cacc_Id))
+                {
+                    planAccounts.Rows.Remove(row);
+                }
+            }
+        }
     }
 }

@@ -54,9 +54,9 @@ namespace Ufida.T.EAP.Account.Interface
 
         Ufida.T.EAP.Data.UFTable GetBackupPlan();
 
-        dynamic CheckPreviewValueAsAccount(int p0);
+        Ufida.T.EAP.Data.UFTable CheckPreviewValueAsAccount(int p0);
 
-        dynamic CheckNextValueAsAccount(int p0);
+        Ufida.T.EAP.Data.UFTable CheckNextValueAsAccount(int p0);
 
         Ufida.T.EAP.Data.UFTable GetBackupPlans(string id);
 
@@ -70,9 +70,9 @@ namespace Ufida.T.EAP.Account.Interface
 
         void UpdateBackupPlan(string p0, string planname, string scheduleType, string period, int day, DateTime startDay, DateTime startTime, int hours, string path, int saveDays, bool isActive);
 
-        dynamic CheckPreviewValue(int p0);
+        Ufida.T.EAP.Data.UFTable CheckPreviewValue(int p0);
 
-        dynamic CheckNextValue(int p0);
+        Ufida.T.EAP.Data.UFTable CheckNextValue(int p0);
 
         bool CheckExistValue(string num);
 

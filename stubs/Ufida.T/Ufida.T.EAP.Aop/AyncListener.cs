@@ -4,5 +4,8 @@ namespace Ufida.T.EAP.Aop
 {
     public interface AyncListener
     {
+        /// <summary>Told when a call through the asynchronous service ends: whether it succeeded, its result or its
+        /// exception, and the method's name.</summary>
+        void notify(bool sucess, object returnObj, string methodName);
     }
 }

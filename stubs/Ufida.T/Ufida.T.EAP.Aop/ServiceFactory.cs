@@ -126,6 +126,9 @@ namespace Ufida.T.EAP.Aop
 
             public string TypeName { get; set; }
 
+            /// <summary>Where set, told of each call's end; the call then answers no result and throws nothing.</summary>
+            public AyncListener Listener { get; set; }
+
             public bool CanCastTo(Type fromType, object o)
             {
                 // Not the binder's own interface: a dynamic argument would have it bind through the proxy forever.
@@ -151,10 +154,20 @@ namespace Ufida.T.EAP.Aop
                 {
                     object result = method.Invoke(service, args);
                     BoxNullableOutArgs(method, args);
+                    if (Listener != null)
+                    {
+                        Listener.notify(true, result, method.Name);
+                        result = method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+                    }
                     return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
                 }
                 catch (TargetInvocationException e)
                 {
+                    if (Listener != null)
+                    {
+                        Listener.notify(false, e.InnerException, method.Name);
+                        return new ReturnMessage(method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null, args, args.Length, call.LogicalCallContext, call);
+                    }
                     return new ReturnMessage(e.InnerException, call);
                 }
             }
@@ -199,8 +212,9 @@ namespace Ufida.T.EAP.Aop
 
         public static object getAyncService(object p0)
         {
-            // The asynchronous form: the same services, whose calls here run to their end before they return.
-            return getService();
+            // The asynchronous form: the same services, whose calls here run to their end before they return; the
+            // listener is told of each call's end, and its result reaches the caller only through the listener.
+            return p0 is AyncListener ? new ServiceProxy { Listener = (AyncListener)p0 }.GetTransparentProxy() : getService();
         }
 
         public static T getAyncService<T>(object p0)

@@ -56,6 +56,17 @@ namespace Ufida.T.EAP.Data
             return list;
         }
 
+        /// <summary>The voucher types that the table's DTO column holds.</summary>
+        public System.Collections.IList getDTOs(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO type, int p1)
+        {
+            var list = new System.Collections.Generic.List<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO>();
+            foreach (DataRow row in DataTable.Rows)
+            {
+                list.Add((Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO)row["DTO"]);
+            }
+            return list;
+        }
+
         /// <summary>The inventory classes of the table's rows (its ID, Name and Idparent columns).</summary>
         public System.Collections.IList getDTOs(Ufida.T.AA.DTO.InventoryClassDTO p0)
         {

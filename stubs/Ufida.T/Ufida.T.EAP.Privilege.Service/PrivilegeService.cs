@@ -22,11 +22,14 @@ namespace Ufida.T.EAP.Privilege.Service
         private readonly List<UserDTO> groupDtos = new List<UserDTO>();
         private int lastId;
 
+        /// <summary>A copy of the kept user or group of the ID (as a read from storage gives), or null: what a caller changes on
+        /// it is kept only through Update.</summary>
         public UserDTO FindById(string id)
         {
             lock (users)
             {
-                return users.Concat(groupDtos).FirstOrDefault(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
+                UserDTO kept = users.Concat(groupDtos).FirstOrDefault(u => string.Equals(u.ID, id, StringComparison.OrdinalIgnoreCase));
+                return kept == null ? null : (UserDTO)kept.Clone();
             }
         }
 
@@ -350,6 +353,21 @@ namespace Ufida.T.EAP.Privilege.Service
                     Ufida.T.EAP.Privilege.UserDTO full = user as Ufida.T.EAP.Privilege.UserDTO;
                     table.Rows.Add(user.ID, full == null ? null : full.Name, string.IsNullOrEmpty(user.PersionName) ? (object)DBNull.Value : user.PersionName,
                         groupOfUser.TryGetValue(user.ID, out groupId) ? (object)groupId : DBNull.Value, DBNull.Value, DBNull.Value, user.IsStoped.ToString());
+                }
+            }
+            return new UFTable(table);
+        }
+
+        /// <summary>The actors that rights can be copied from (CopyAddAuth's tree): the user tree's groups and users, each user
+        /// of Category "User"; the page itself leaves out the target (the actor of the ID), so both kinds of target get the same rows.</summary>
+        public Ufida.T.EAP.Data.UFTable ConstructAuthCopy(bool isUser, string actorId)
+        {
+            DataTable table = ConstructUserMenu().DataTable;
+            foreach (DataRow row in table.Rows)
+            {
+                if (row["Category"] is DBNull)
+                {
+                    row["Category"] = "User";
                 }
             }
             return new UFTable(table);

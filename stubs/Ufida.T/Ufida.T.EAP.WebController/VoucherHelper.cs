@@ -99,9 +99,10 @@ namespace Ufida.T.EAP.WebController
         {
         }
 
+        /// <summary>Drops the layouts read for the user, after the user's rights changed: as for ResetVoucher, none is kept
+        /// here, so nothing to drop.</summary>
         public static void ResetVoucherByUserID(string p0)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The names of the layouts that ship (Appserver/config/Voucher/{name}.xml).</summary>

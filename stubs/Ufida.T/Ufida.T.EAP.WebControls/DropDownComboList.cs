@@ -22,7 +22,7 @@ namespace Ufida.T.EAP.WebControls
         /// <summary>Adds CSS declarations ("name: value; ...") to the panel's style.</summary>
         public void AddStyle(string style)
         {
-            Style.Value = string.IsNullOrEmpty(Style.Value) ? style : Style.Value.TrimEnd(';') + ";" + style;
+            Lanmeria.EAP.RWS.Base.Hosting.StyleAttribute.Add(Attributes, style);
         }
     }
 }

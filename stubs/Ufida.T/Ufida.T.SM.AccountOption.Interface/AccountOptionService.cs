@@ -28,12 +28,17 @@ namespace Ufida.T.SM.AccountOption.Interface
         }
 
         /// <summary>The value of the option of the name, or null where none is set; where the first argument is a type, the
-        /// value as that type.</summary>
+        /// value as that type; where none, a value written as a bool ("True", "False") as a bool.</summary>
         public object GetAccValue(object p0, string p1)
         {
             var info = GetAccountInfo(null, p1);
             object value = info == null ? null : info.Value;
             System.Type type = p0 as System.Type;
+            bool flag;
+            if (type == null && bool.TryParse(value as string, out flag))
+            {
+                return flag;
+            }
             return value == null || type == null ? value : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

@@ -51,14 +51,14 @@ namespace Ufida.T.SM.Interface
             return false;
         }
 
+        /// <summary>No retail app is open, so no user's rights are synchronised to it.</summary>
         public void AddOrUpdateSyncUserAuthData(int p0, List<int> p1)
         {
-            throw new System.NotImplementedException();
         }
 
+        /// <summary>No retail app is open, so no user's rights are synchronised to it.</summary>
         public void AddOrUpdateSyncUserFuncAuthData(int actorIdx, IList<string> funcMenuCodes, int p2)
         {
-            throw new System.NotImplementedException();
         }
 
         public Ufida.T.AA.Interface.UserDefineArticle.OpenAppUser GetOpenUser()

@@ -30,9 +30,10 @@ namespace Ufida.T.SM.PeriodSetting.DTO
 
         public string CAccID { get; set; }
 
-        public dynamic ToInt()
+        /// <summary>The period as a number that orders periods: year * 100 + period (202503).</summary>
+        public int ToInt()
         {
-            throw new System.NotImplementedException();
+            return CurrentYear * 100 + CurrentPeriod;
         }
     }
 }

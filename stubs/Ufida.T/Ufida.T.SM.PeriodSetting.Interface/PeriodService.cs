@@ -1,6 +1,7 @@
 // Stand-in for the platform's period setting service (IPeriodService), which no part holds: the account set's
 // periods are the months of the calendar year, from January of the year of its enable period (the account option
-// EnablePeriod, yyyy-MM); a period's ID is yyyyMM.
+// EnablePeriod, yyyy-MM); a period's ID is yyyyMM. The periods that the terminal (period-end) processing of each kind has
+// done run on from the enable period, kept in memory (SetTerminalProcessed, which the terminal process service calls).
 using System;
 
 namespace Ufida.T.SM.PeriodSetting.Interface
@@ -143,19 +144,76 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             return Period(next.Year, next.Month);
         }
 
+        /// <summary>The latest period (yyyyMM) that the terminal (period-end) processing of each kind ("FI", "Biz") has
+        /// done; the done periods run on from the enable period. One account set of one marketing organ: the periods
+        /// that the terminal process service hands in name no organ.</summary>
+        private readonly System.Collections.Generic.Dictionary<string, int> latestTerminal = new System.Collections.Generic.Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+
+        private int LatestTerminal(string kind)
+        {
+            int latest;
+            lock (latestTerminal)
+            {
+                return latestTerminal.TryGetValue(kind ?? string.Empty, out latest) ? latest : 0;
+            }
+        }
+
+        /// <summary>The period with its terminal states: FiTerminalState 1 where the kind's processing has done it,
+        /// IsBizTerminalClosing where the business processing ("Biz") has (none before the enable period).</summary>
+        private Ufida.T.SM.PeriodSetting.DTO.PeriodDTO WithTerminalState(string kind, Ufida.T.SM.PeriodSetting.DTO.PeriodDTO period)
+        {
+            bool started = period.ID >= GetEnablePeriodInfo().ID;
+            period.FiTerminalState = started && period.ID <= LatestTerminal(kind) ? 1 : 0;
+            period.IsBizTerminalClosing = started && period.ID <= LatestTerminal("Biz");
+            return period;
+        }
+
+        /// <summary>Marks the period done by the kind's terminal processing (it must be the first not done), or, undone,
+        /// the kind's latest done period as not done (the period before it becomes the latest).</summary>
+        public void SetTerminalProcessed(string kind, Ufida.T.SM.PeriodSetting.DTO.PeriodDTO period, bool done)
+        {
+            lock (latestTerminal)
+            {
+                if (done)
+                {
+                    latestTerminal[kind] = period.ID;
+                }
+                else
+                {
+                    var before = new DateTime(period.CurrentYear, period.CurrentPeriod, 1).AddMonths(-1);
+                    latestTerminal[kind] = before.Year * 100 + before.Month < GetEnablePeriodInfo().ID ? 0 : before.Year * 100 + before.Month;
+                }
+            }
+        }
+
+        /// <summary>The first period that the kind's terminal processing has not done: the enable period where it has done none.</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetFirstNoTerminalPeriodByMarketOrg(string p0, int _selectedMarketingOrganId)
         {
-            throw new NotImplementedException();
+            int latest = LatestTerminal(p0);
+            return WithTerminalState(p0, latest == 0 ? GetEnablePeriodInfo() : GetNextPeriodInfo(null, PeriodOfId(latest)));
         }
 
+        /// <summary>The latest period that the kind's terminal processing has done; null where it has done none.</summary>
         public Ufida.T.SM.PeriodSetting.DTO.PeriodDTO GetLatestTerminalPeriodByMarketingOrgan(string p0, int _selectedMarketingOrganId)
         {
-            throw new NotImplementedException();
+            int latest = LatestTerminal(p0);
+            return latest == 0 ? null : WithTerminalState(p0, PeriodOfId(latest));
         }
 
+        /// <summary>The periods of the year, a row each: currentperiod, begindate, enddate and FiTerminalState (1 where the
+        /// financial terminal processing has done the period, else 0).</summary>
         public Ufida.T.EAP.Data.UFTable GetPeriodInfoByMarketingOrgan(string dataSource, int currentYear, int currentMarketingID)
         {
-            throw new NotImplementedException();
+            var table = new System.Data.DataTable();
+            table.Columns.Add("currentperiod", typeof(int));
+            table.Columns.Add("begindate", typeof(DateTime));
+            table.Columns.Add("enddate", typeof(DateTime));
+            table.Columns.Add("FiTerminalState", typeof(int));
+            foreach (var period in GetPeriodOnlyList(currentYear))
+            {
+                table.Rows.Add(period.CurrentPeriod, period.BeginDate, period.EndDate, WithTerminalState("FI", period).FiTerminalState);
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
         /// <summary>The period the number of periods before the given one; null where that falls before the account set's

@@ -1,6 +1,7 @@
 // Stand-in for the platform's voucher type settings (IVoucherTypeService): whether each voucher type waits for an audit,
 // kept in memory by the type's code (none does until set), the coding rules saved, and the code prefixes that a type's
-// shipped layout offers; the rest of the settings are not here.
+// shipped layout offers. The voucher types known are those whose coding rule is kept (the coding tree reads their module,
+// visibility and order from the fields that the rules carry); the platform's table of types is not here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,14 +81,58 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             return false;
         }
 
+        /// <summary>The voucher types known here, the ones whose coding rule is kept, as a table of them: for the archives'
+        /// module ("AA") its types; for the system ("System") one row a module of the other types (its name its code).</summary>
         public dynamic FindDocCodeTable(string moduleName)
         {
-            throw new NotImplementedException();
+            var rules = KeptRules();
+            var rows = Same(moduleName, "AA")
+                ? rules.Where(r => Same(Field(r, "moduleName"), "AA")).ToList()
+                : rules.Select(r => Field(r, "moduleName")).Where(m => m != "" && !Same(m, "AA")).Distinct(StringComparer.OrdinalIgnoreCase)
+                    .Select(m => new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = m, Code = m, Name = m }).ToList();
+            return Table(rows);
         }
 
+        /// <summary>The voucher types whose coding rule is kept that meet the condition's "field=value" terms ("1=1" aside),
+        /// in the order of its "order by" field.</summary>
         public dynamic FindTable(string p0)
         {
-            throw new NotImplementedException();
+            string condition = p0 ?? string.Empty;
+            var order = System.Text.RegularExpressions.Regex.Match(condition, @"order\s+by\s+(\w+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var terms = System.Text.RegularExpressions.Regex.Matches(order.Success ? condition.Substring(0, order.Index) : condition, @"([A-Za-z_]\w*)\s*=\s*(?:'((?:[^']|'')*)'|(\w+))");
+            var rows = KeptRules().Where(r => terms.Cast<System.Text.RegularExpressions.Match>().All(t =>
+                Same(Field(r, t.Groups[1].Value), t.Groups[2].Success ? t.Groups[2].Value.Replace("''", "'") : t.Groups[3].Value)));
+            if (order.Success)
+            {
+                rows = rows.OrderBy(r => { decimal n; string v = Field(r, order.Groups[1].Value); return decimal.TryParse(v, out n) ? n : decimal.MaxValue; });
+            }
+            return Table(rows.ToList());
+        }
+
+        private static List<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> KeptRules()
+        {
+            lock (codeRules)
+            {
+                return codeRules.Values.ToList();
+            }
+        }
+
+        // A field of the type as text ("1" for true); empty where the type holds none.
+        private static string Field(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO type, string name)
+        {
+            object value = type.GetFieldValue(name);
+            return value is bool ? ((bool)value ? "1" : "0") : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
+        }
+
+        private static Ufida.T.EAP.Data.UFTable Table(IEnumerable<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> types)
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("DTO", typeof(object));
+            foreach (var type in types)
+            {
+                table.Rows.Add(type);
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
         public IList<Ufida.T.SM.VoucherSetting.DTO.CodingPrefixionDTO> getUsedPrefixion(string p0)

@@ -21,9 +21,9 @@ namespace Ufida.T.ST.Interface
             return new Ufida.T.EAP.Data.UFTable(table);
         }
 
+        /// <summary>Rebuilds the ledger's current stock from the stock vouchers: no stock is kept, so there is nothing to rebuild.</summary>
         public void RebuildCurrentStock(string whereSql)
         {
-            throw new NotImplementedException();
         }
 
         public void AddJobRebuildCurrentStock(string taskID, string whereSql)
