@@ -118,6 +118,8 @@ CREATE TABLE IF NOT EXISTS AA_Person (
     iddepartment bigint,
     disabled int
 );
+-- 008 GZQ/SendInvitation: the employee's mobile phone, which the invitation grid shows.
+ALTER TABLE AA_Person ADD COLUMN IF NOT EXISTS mobilephone varchar(50);
 CREATE TABLE IF NOT EXISTS AA_Partner (
     id bigint PRIMARY KEY,
     code varchar(100),
@@ -137,4 +139,32 @@ CREATE TABLE IF NOT EXISTS AA_Department (
     code varchar(100),
     name varchar(200),
     disabled int DEFAULT 0
+);
+
+-- 008 BaseInfo/DR/Member ChangePassword (IMember.CheckPwd, ChangePwd), MemberAccuracyQuery's columns and 006's sale
+-- order SQL: the retail member archive; a member's password is kept with it, ts counts its changes.
+CREATE TABLE IF NOT EXISTS AA_DR_Member (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    cardcode varchar(100),
+    mobilephone varchar(50),
+    password varchar(200),
+    ts bigint DEFAULT 0
+);
+
+-- 008 QM/QualityInspect/Page/InspectProjectDetail (IQualityInspectCommon.FindDetailByID) and 005's manufacture report
+-- SQL: a quality inspection's detail lines; InspectDetailCount is how many inspections the line records.
+CREATE TABLE IF NOT EXISTS QM_QualityInspect_b (
+    id bigint PRIMARY KEY,
+    idQualityInspectDTO bigint,
+    ManufactureReportId bigint,
+    InspectDetailCount int
+);
+
+-- 008 QM/QualityInspect/Page/InspectProjectDetail (IInspectPlanService.FindById): the inspection plan archive.
+CREATE TABLE IF NOT EXISTS AA_InspectPlan (
+    id int PRIMARY KEY,
+    code varchar(100),
+    name varchar(200)
 );

@@ -187,6 +187,16 @@ namespace Tests
         }
 
         [Fact]
+        public void InspectProjectDetailReadsAnInspectionLinesCountAndItsPlan()
+        {
+            // J74: the line's inspection count and the plan come from the quality inspection's lines and the plan archive.
+            int id = new Random().Next(100000, int.MaxValue);
+            Sql("insert into QM_QualityInspect_b(id, idQualityInspectDTO, InspectDetailCount) values (@id, 1, 3); insert into AA_InspectPlan(id, code, name) values (@id, 'IP' || @id, 'Plan')", id);
+            Assert.Equal(3, (int)Web.Ajax("InspectProjectDetailsAjax", "GetQualityInspectCountByID", new { idQualityInspectDetails = id.ToString() })["value"]);
+            Assert.Equal("IP" + id, (string)Web.Ajax("InspectProjectDetailsAjax", "GetInspectPlanByID", new { idInspectPlan = id })["value"]["Code"]);
+        }
+
+        [Fact]
         public void AgeAnalysisIntervalSetListsTheIntervalsThatItsAjaxMethodSaved()
         {
             // J100: UpdateInterval keeps one side's day boundaries; the page names each interval.
@@ -386,6 +396,23 @@ namespace Tests
         }
 
         [Fact]
+        public void MemberChangePasswordChecksTheKeptPasswordAndRefusesAChangeOfAMemberChangedSince()
+        {
+            // J28: the password is the member archive's; none kept never checks; a stale ts is DTOManage1003.
+            long id = DateTime.UtcNow.Ticks % 1000000000000L + new Random().Next(1000);
+            Sql("insert into AA_DR_Member(id, code, name, ts) values (@id, 'M' || @id, 'Member', 4)", id);
+            Assert.Contains("id=\"btnOK\"", Page("/BaseInfo/DR/Member/ChangePassword.aspx?id=" + id + "&ts=4"));
+            const string ns = "MemberChangePwd";
+            Assert.False((bool)Web.Ajax(ns, "CheckPwd", new { memberDTO = new { ID = id.ToString(), Password = "" } })["value"]);
+            Assert.Equal("5", (string)Web.Ajax(ns, "ChangePwd", new { memberDTO = new { ID = id.ToString(), Ts = "4", Password = "pw1" } })["value"]["Ts"]);
+            Assert.True((bool)Web.Ajax(ns, "CheckPwd", new { memberDTO = new { ID = id.ToString(), Password = "pw1" } })["value"]);
+            Assert.False((bool)Web.Ajax(ns, "CheckPwd", new { memberDTO = new { ID = id.ToString(), Password = "pw2" } })["value"]);
+            var stale = Web.Ajax(ns, "ChangePwd", new { memberDTO = new { ID = id.ToString(), Ts = "4", Password = "pw2" } })["error"];
+            Assert.Contains("DTOManage1003", stale.ToString());
+            Assert.True((bool)Web.Ajax(ns, "CheckPwd", new { memberDTO = new { ID = id.ToString(), Password = "pw1" } })["value"]);
+        }
+
+        [Fact]
         public void TotalCopyBomOpensWithItsLayoutAndRefusesACopyWithoutInventoryBomOrVersion()
         {
             // J27
@@ -415,6 +442,17 @@ namespace Tests
         {
             string html = new WebSession().SignIn("ii-" + Guid.NewGuid().ToString("N")).Get("/SA/Common/IntelligentIdentity.aspx");
             Assert.Contains("id=\"GridView1\" data-result=\"GridView\"", html);
+        }
+
+        private static void Sql(string sql, long id)
+        {
+            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
+            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("id", id);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
     }
 }

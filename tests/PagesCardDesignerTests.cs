@@ -77,5 +77,51 @@ namespace Tests
             // A page opened with no table name says so, as its code refuses it.
             Assert.Contains("alert('表格名称不能为空')", session.Get("/CommonPage/CardDesigner/TableDesign.aspx"));
         }
+
+        [Fact]
+        public void VoucherDesignTreeListsACopyWhoseFieldThenTakesAFormula()
+        {
+            string title = "tree-" + Guid.NewGuid().ToString("N");
+            Assert.True((bool)Web.Ajax("CommonPage_CardDesigner_CopyVoucher", "CopyAction", new { selectedValue = "Group", newTitleName = title })["value"]);
+            var nodes = (JArray)Web.Ajax("DragDesign_VoucherDesign", "LoadTreeNodes", new { value = title })["value"];
+            Assert.Single(nodes);
+            Assert.True((bool)nodes[0]["IsLeaf"]);
+            string name = (string)nodes[0]["Value"];
+            Assert.Equal(title, (string)nodes[0]["Text"]);
+
+            // A formula set on the copy's head field is read back; a field the voucher doesn't hold takes none.
+            const string ns = "CommonPage_CardDesigner_VoucherDesignRight";
+            Assert.True((bool)Web.Ajax(ns, "GetIsFieldCanSetFormula", new { voucherName = name, tabName = "", methodAliName = "", fieldName = "Memo" })["value"]);
+            string json = new JObject { ["VoucherName"] = name, ["TabName"] = "", ["FieldName"] = "Memo", ["Formula"] = "[Name]" }.ToString();
+            Assert.True((bool)Web.Ajax(ns, "SetCurrentTabFieldFormula", new { json })["value"]);
+            Assert.Equal("[Name]", (string)Web.Ajax(ns, "GetCurrentTabFieldFormula", new { voucherName = name, tabName = "", fieldName = "Memo" })["value"]["Formula"]);
+            Assert.False((bool)Web.Ajax(ns, "SetCurrentTabFieldFormula", new { json = json.Replace("Memo", "NoSuchField") })["value"]);
+        }
+
+        [Fact]
+        public void RefVoucherListListsTheVouchersThatHoldAFieldInTheirHeadOrHaveABody()
+        {
+            Assert.Contains("id=\"sgRefSelect\"", Web.Get("/CommonPage/CardDesigner/RefVoucherList.aspx"));
+            var head = (JArray)Web.Ajax("DragDesign_RefVoucherList", "GetVoucherList", new { type = "false", voucherName = "", fieldName = "IsHeadQuarters" })["value"];
+            Assert.Contains(head, r => (string)r["Name"] == "Group" && (string)r["IdType"] == "1");
+            Assert.DoesNotContain(head, r => (string)r["Name"] == "User");
+            // Detail mode lists a voucher with a body as one whole row (it has no MultiDetailsUDI).
+            var body = (JArray)Web.Ajax("DragDesign_RefVoucherList", "GetVoucherList", new { type = "true", voucherName = "", fieldName = "" })["value"];
+            Assert.Contains(body, r => (string)r["Name"] == "MultiColumnSet" && (string)r["IdType"] == "1");
+            Assert.DoesNotContain(body, r => (string)r["Name"] == "Group");
+        }
+
+        [Fact]
+        public void RefBaseFilePropListsADtosTextOrNumericPropertiesAndNoneOfAnUnknownDto()
+        {
+            // UrlType "1" lists the text-like properties (each titled "{base file}.{property}"), any other the numeric ones.
+            var text = (JArray)Web.Ajax("RefBaseFileProp", "GetrcbBasePropsEnumItems", new { DtoName = "UserDTO", FieldName = "Person", UrlType = "1", rcbBaseFiles_Text = "用户" })["value"];
+            var name = JObject.Parse((string)Assert.Single(text, i => (string)i["Name"] == "Name")["Code"]);
+            Assert.Equal("用户.Name|Person|Name", name["Title"] + "|" + name["DtoName"] + "|" + name["IdToProperty"]);
+            var numeric = (JArray)Web.Ajax("RefBaseFileProp", "GetrcbBasePropsEnumItems", new { DtoName = "UserDTO", FieldName = "Person", UrlType = "", rcbBaseFiles_Text = "用户" })["value"];
+            Assert.NotEmpty(numeric);
+            Assert.DoesNotContain(numeric, i => (string)i["Name"] == "Name");
+            Assert.Equal(JTokenType.Null, Web.Ajax("RefBaseFileProp", "GetrcbBasePropsEnumItems", new { DtoName = "NoSuchDTO", FieldName = "", UrlType = "1", rcbBaseFiles_Text = "" })["value"].Type);
+        }
     }
 }

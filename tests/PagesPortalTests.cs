@@ -223,5 +223,51 @@ namespace Tests
             Assert.Contains("没有可用的报表可以订阅", (string)session.Ajax("SubscribeRpt", "GetWholeDivString", null)["value"]);
             Assert.Equal(0, (int)session.Ajax("SubscribeRpt", "IsBuyCountMoreThanFunctionAuth", null)["value"]);
         }
+
+        [Fact]
+        public void OptionSettingsAreEditableByTheAdministratorAndByAUserOnlyOnceGrantedTheRight()
+        {
+            const string ns = "Lanmeria.EAP.RWS.UIP.Portal.Init.InitNavigationPop";
+            var admin = new WebSession().SignIn("admin");
+            string name = "opt-" + Unique();
+            var user = new WebSession().SignIn(name);
+            Assert.True((bool)admin.Ajax(ns, "IsHasOptionSettingEditAuth", null)["value"]);
+            Assert.True((bool)admin.Ajax("SubscribeRpt", "IsAdmin", null)["value"]);
+            Assert.False((bool)user.Ajax("SubscribeRpt", "IsAdmin", null)["value"]);
+            Assert.False((bool)user.Ajax(ns, "IsHasOptionSettingEditAuth", null)["value"]);
+            Assert.True((bool)admin.Ajax("SM_Privilege_ControlPage", "SaveData", new { AuthArray = "op1_Fun_SYS0404_0", tags = "", ActorID = name, actorType = "User", IsControlField = false })["value"]);
+            Assert.True((bool)user.Ajax(ns, "IsHasOptionSettingEditAuth", null)["value"]);
+        }
+
+        [Fact]
+        public void InvitationGridsListTheUsersAndTheEmployeesWithTheirDepartments()
+        {
+            long id = 910000000000L + new Random().Next(1, int.MaxValue);
+            Sql("insert into AA_Department(id, code, name) values (@id, 'D', 'Dept' || @id);"
+                + "insert into AA_Person(id, code, name, iddepartment, mobilephone) values (@id, 'P', 'Person' || @id, @id, '13800000000')", id);
+            try
+            {
+                string name = "inv-" + Unique();
+                var session = new WebSession().SignIn(name);
+                Assert.Contains(session.Ajax("SendInvitation", "AjaxGetDataSource", null)["value"], r => (string)r["userid"] == name && (string)r["useraccount"] == name);
+                JToken person = session.Ajax("SendInvitation", "AjaxGetPersonDataSource", null)["value"].Single(r => (string)r["userid"] == id.ToString());
+                Assert.Equal(new[] { "Person" + id, "Dept" + id, "13800000000" }, new[] { (string)person["username"], (string)person["department"], (string)person["usermobile"] });
+            }
+            finally
+            {
+                Sql("delete from AA_Person where id = @id; delete from AA_Department where id = @id", id);
+            }
+        }
+
+        private static void Sql(string sql, long id)
+        {
+            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
+            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("id", id);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
     }
 }

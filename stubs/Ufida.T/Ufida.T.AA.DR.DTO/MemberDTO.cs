@@ -10,5 +10,8 @@ namespace Ufida.T.AA.DR.DTO
         public string Name { get; set; }
         public string Code { get; set; }
         public string CardCode { get; set; }
+
+        /// <summary>The password that the member's password dialog checks or sets.</summary>
+        public string Password { get; set; }
     }
 }

@@ -4,5 +4,8 @@ namespace Ufida.T.AA.DTO
 {
     public class InspectPlanDTO
     {
+        public int ID { get; set; }
+        public string Code { get; set; }
+        public string Name { get; set; }
     }
 }

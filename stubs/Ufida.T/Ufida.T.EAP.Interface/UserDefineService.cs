@@ -50,9 +50,57 @@ namespace Ufida.T.EAP.Interface
             }
         }
 
+        /// <summary>The DTO of the name as the reference set sees it, from the DTO's class among the program's assemblies
+        /// (the most derived of that name where several stand): each typed property (a DTO's own first) with its field type;
+        /// no titles are kept, so a property's title is its name. Null where no DTO class has the name (a voucher's own set,
+        /// "{voucher}.{dto}", isn't kept).</summary>
         public Ufida.T.EAP.Domains.DTOInfo GetRefSetDtoInfoByDtoName(string dtoName)
         {
-            throw new NotImplementedException();
+            Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
+                {
+                    try { return a.GetTypes(); }
+                    catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+                })
+                .Where(t => t.Name == dtoName && typeof(Ufida.T.EAP.Domains.DTO).IsAssignableFrom(t))
+                .OrderByDescending(t => Depth(t)).FirstOrDefault();
+            if (type == null)
+            {
+                return null;
+            }
+            var info = new Ufida.T.EAP.Domains.DTOInfo { Name = dtoName, Id = dtoName, Title = dtoName, propertyList = new List<Ufida.T.EAP.Domains.DTOPropertyInfo>() };
+            foreach (var property in type.GetProperties().Where(p => p.GetIndexParameters().Length == 0).OrderBy(p => Depth(type) - Depth(p.DeclaringType)))
+            {
+                Type propertyType = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                Ufida.T.EAP.Domains.FieldType? fieldType =
+                    propertyType == typeof(string) ? Ufida.T.EAP.Domains.FieldType.String
+                    : propertyType == typeof(DateTime) ? Ufida.T.EAP.Domains.FieldType.DateTime
+                    : propertyType == typeof(int) || propertyType == typeof(long) ? Ufida.T.EAP.Domains.FieldType.Int
+                    : propertyType == typeof(decimal) || propertyType == typeof(double) ? Ufida.T.EAP.Domains.FieldType.Decimal
+                    : propertyType.IsEnum ? Ufida.T.EAP.Domains.FieldType.Enum
+                    : typeof(Ufida.T.EAP.Domains.DTO).IsAssignableFrom(propertyType) ? Ufida.T.EAP.Domains.FieldType.DTO
+                    : (Ufida.T.EAP.Domains.FieldType?)null;
+                if (fieldType == null || info.propertyList.Any(p => p.Name == property.Name))
+                {
+                    continue;
+                }
+                info.propertyList.Add(new Ufida.T.EAP.Domains.DTOPropertyInfo
+                {
+                    Id = dtoName + "." + property.Name,
+                    Name = property.Name,
+                    FieldName = property.Name,
+                    Title = property.Name,
+                    Type = fieldType.Value,
+                    IdDto = fieldType == Ufida.T.EAP.Domains.FieldType.DTO ? propertyType.Name : null
+                });
+            }
+            return info;
+        }
+
+        private static int Depth(Type type)
+        {
+            int depth = 0;
+            for (; type != null; type = type.BaseType) depth++;
+            return depth;
         }
 
         public IList<Ufida.T.EAP.Domains.DTOInfo> getBaseDtoList()

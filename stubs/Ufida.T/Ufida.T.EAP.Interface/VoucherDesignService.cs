@@ -59,9 +59,27 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The designer's tree in one table (Text, Value, IsLeaf): the vouchers that the voucher service knows, each a
+        /// leaf (its name the value, its title, else its name, the text), in the order of their names; where a text is given,
+        /// only those whose title or name holds it. The vouchers here belong to no module, so the tree has no module nodes.</summary>
         public DataTable getAllVoucherTreeByNode(int p0, string empty, string value)
         {
-            throw new NotImplementedException();
+            var table = new DataTable();
+            table.Columns.Add("Text", typeof(string));
+            table.Columns.Add("Value", typeof(string));
+            table.Columns.Add("IsLeaf", typeof(bool));
+            string text = (value ?? string.Empty).Trim();
+            var all = ((VoucherService)Ufida.T.EAP.Aop.ServiceFactory.getService<IVoucherService>()).AllVouchers();
+            foreach (var voucher in all.OrderBy(v => v.Name, StringComparer.OrdinalIgnoreCase))
+            {
+                string title = string.IsNullOrEmpty(voucher.Title) ? voucher.Name : voucher.Title;
+                if (text.Length == 0 || title.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0
+                    || (voucher.Name ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+                {
+                    table.Rows.Add(title, ((string)voucher.Name).Trim(), true);
+                }
+            }
+            return table;
         }
 
         public void UpdateIsCanParticipatedInVchCode(string voucherName, List<Ufida.T.EAP.Aop.LabelControlInfo> lstLabelControlInfo)

@@ -1,5 +1,7 @@
 // Stand-in for the platform's voucher service (IVoucherService): the defaults that a page saves, kept in memory by group
-// and control, the vouchers copied from others, and the titles and visibility that the tab designer sets; the voucher designer's other members are not rebuilt.
+// and control, the vouchers copied from others, the titles and visibility that the tab designer sets, and the formulas set
+// on fields; the voucher designer's other members are not rebuilt, nor is the formula engine (CheckExpression reports
+// nothing).
 using System;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -107,14 +109,22 @@ namespace Ufida.T.EAP.Interface
             return AllVouchers().Where(v => p0 < 0 || v.VoucherStyle == p0).ToList();
         }
 
+        /// <summary>The formula engine's check of a voucher's expression: the engine isn't rebuilt, so nothing is reported
+        /// (an empty answer) and the page goes on as with an expression that passed.</summary>
         public void CheckExpression(string vouchername, string exp, out string isValid)
         {
-            throw new NotImplementedException();
+            isValid = string.Empty;
         }
 
+        /// <summary>The vouchers that hold the field: in the head (p1 0) a label control of the name, in the body (p1 1) a
+        /// table with a column of the name; where no field is named, every voucher with a head, or with a body.</summary>
         public System.Collections.Generic.IList<Ufida.T.EAP.SystemObject.VoucherInfo> getAllFromVoucherTree(string fieldName, int p1)
         {
-            throw new NotImplementedException();
+            bool any = string.IsNullOrEmpty(fieldName);
+            return AllVouchers().Where(v => p1 == 0
+                ? (v.LabelControls ?? new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>()).Any(c => any || string.Equals(c.Name, fieldName, StringComparison.OrdinalIgnoreCase))
+                : (v.Tables ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>()).Any(t => any
+                    || (t.Columns ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnInfo>()).Any(c => string.Equals(c.Name, fieldName, StringComparison.OrdinalIgnoreCase)))).ToList();
         }
 
         public System.Collections.Generic.Dictionary<string, string> GetVoucherFormulaFieldTitleDic(string strVoucherName, string strDTOName, string strTabName, string strmethodAliName, string strFieldName)
@@ -152,19 +162,58 @@ namespace Ufida.T.EAP.Interface
             return downInternal.TryGetValue(voucherName ?? string.Empty, out value) && value;
         }
 
+        // The formulas set on vouchers' fields (SetFieldFormula), by voucher, tab and field.
+        private readonly ConcurrentDictionary<string, System.Collections.Generic.Dictionary<string, object>> formulas =
+            new ConcurrentDictionary<string, System.Collections.Generic.Dictionary<string, object>>(StringComparer.OrdinalIgnoreCase);
+
+        private static string FormulaKey(string voucherName, string tabName, string fieldName)
+        {
+            return (voucherName ?? string.Empty).Trim() + "|" + (tabName ?? string.Empty).Trim() + "|" + (fieldName ?? string.Empty).Trim();
+        }
+
+        /// <summary>Whether the voucher holds the field, where a formula can be set: in the table of the tab's name where
+        /// there is one (a column of the name), else in the head (a label control of the name); false where there is no
+        /// such voucher. The method (methodAliName) doesn't narrow it here.</summary>
         public bool GetIsFieldCanSetFormula(string voucherName, string tabName, string methodAliName, string fieldName)
         {
-            throw new NotImplementedException();
+            var voucher = AllVouchers().FirstOrDefault(v => string.Equals(v.Name, voucherName, StringComparison.OrdinalIgnoreCase));
+            if (voucher == null || string.IsNullOrEmpty(fieldName))
+            {
+                return false;
+            }
+            var table = (voucher.Tables ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>())
+                .FirstOrDefault(t => !string.IsNullOrEmpty(tabName) && string.Equals(t.Name, tabName, StringComparison.OrdinalIgnoreCase));
+            return table != null
+                ? (table.Columns ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnInfo>()).Any(c => string.Equals(c.Name, fieldName, StringComparison.OrdinalIgnoreCase))
+                : voucher.FindLabelControl(fieldName) != null;
         }
 
+        /// <summary>The formula last set on the field, as it was set; an empty one where none was.</summary>
         public System.Collections.Generic.Dictionary<string, object> GetFieldFormula(string voucherName, string tabName, string fieldName)
         {
-            throw new NotImplementedException();
+            System.Collections.Generic.Dictionary<string, object> formula;
+            return formulas.TryGetValue(FormulaKey(voucherName, tabName, fieldName), out formula)
+                ? new System.Collections.Generic.Dictionary<string, object>(formula, StringComparer.OrdinalIgnoreCase)
+                : new System.Collections.Generic.Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         }
 
+        /// <summary>Keeps the formula of a JSON object (its VoucherName, TabName and FieldName name the field; its other
+        /// values are the formula's settings); false where the voucher holds no such field that can take one.</summary>
         public bool SetFieldFormula(string json)
         {
-            throw new NotImplementedException();
+            var formula = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(json ?? string.Empty);
+            if (formula == null)
+            {
+                return false;
+            }
+            formula = new System.Collections.Generic.Dictionary<string, object>(formula, StringComparer.OrdinalIgnoreCase);
+            System.Func<string, string> value = key => formula.ContainsKey(key) ? Convert.ToString(formula[key]) : null;
+            if (!GetIsFieldCanSetFormula(value("VoucherName"), value("TabName"), value("MethodAliName"), value("FieldName")))
+            {
+                return false;
+            }
+            formulas[FormulaKey(value("VoucherName"), value("TabName"), value("FieldName"))] = formula;
+            return true;
         }
 
         // The visibility and titles that the tab designer set, by the tab's or table's ID; getVoucherInfo applies them.

@@ -271,9 +271,46 @@ namespace Ufida.T.EAP.Privilege.Service
             throw new NotImplementedException();
         }
 
+        /// <summary>The users and groups that the condition picks: terms column = value, column &lt;&gt; value or column in (values),
+        /// each value 'text', N'text' or a number, joined by "and" (e.g. "Id='3' and actorType=0"); true is 1. The signed-in
+        /// user counts as the sign-in gave it where the list doesn't hold it.</summary>
         public IList<Ufida.T.EAP.Privilege.UserDTO> FindList(string p0)
         {
-            throw new NotImplementedException();
+            List<UserDTO> all;
+            lock (users)
+            {
+                all = users.Concat(groupDtos).Select(u => (UserDTO)u.Clone()).ToList();
+            }
+            UserDTO signedIn = GetCurrentUser();
+            if (signedIn != null && !all.Any(u => string.Equals(u.ID, signedIn.ID, StringComparison.OrdinalIgnoreCase)))
+            {
+                all.Add(signedIn);
+            }
+            foreach (string term in System.Text.RegularExpressions.Regex.Split(p0 ?? string.Empty, @"\s+and\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            {
+                if (term.Trim().Length == 0)
+                {
+                    continue;
+                }
+                System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(term, @"^\s*(\w+)\s*(=|<>|\bin\b)\s*(.*?)\s*$",
+                    System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                System.Reflection.PropertyInfo property = match.Success ? typeof(UserDTO).GetProperties()
+                    .FirstOrDefault(c => string.Equals(c.Name, match.Groups[1].Value, StringComparison.OrdinalIgnoreCase)) : null;
+                if (property == null)
+                {
+                    throw new ArgumentException("Unknown condition: " + term);
+                }
+                string[] values = match.Groups[3].Value.Trim('(', ')').Split(',')
+                    .Select(v => v.Trim()).Select(v => (v.StartsWith("N'") ? v.Substring(1) : v).Trim('\'')).ToArray();
+                bool negate = match.Groups[2].Value == "<>";
+                all = all.Where(u =>
+                {
+                    object value = property.GetValue(u, null);
+                    string text = value is bool ? ((bool)value ? "1" : "0") : Convert.ToString(value);
+                    return values.Contains(text, StringComparer.OrdinalIgnoreCase) != negate;
+                }).ToList();
+            }
+            return all;
         }
 
         public IList<Ufida.T.EAP.Privilege.UserDTO> FindListWithPersonInfo(string whereSql)

@@ -54,14 +54,30 @@ namespace Ufida.T.EAP.SystemObject
             throw new NotImplementedException();
         }
 
+        /// <summary>Loads the dynamic properties kept as XML in the field (p0): each element under the root becomes the
+        /// dynamic field of its name, holding the element; a field that holds none loads nothing.</summary>
         public void LoadDynPropertyFromField(string p0, bool p1)
         {
-            throw new NotImplementedException();
+            string xml = base.GetFieldValue(p0) as string;
+            if (string.IsNullOrWhiteSpace(xml))
+            {
+                return;
+            }
+            var document = new System.Xml.XmlDocument();
+            document.LoadXml(xml);
+            foreach (System.Xml.XmlNode node in document.DocumentElement.ChildNodes)
+            {
+                if (node.NodeType == System.Xml.XmlNodeType.Element)
+                {
+                    base.SetDynamicFieldValue(node.Name, node);
+                }
+            }
         }
 
-        public System.Xml.XmlNode GetFieldValue(string p0)
+        /// <summary>The field's value where it is XML (a dynamic property loaded by LoadDynPropertyFromField), else null.</summary>
+        public new System.Xml.XmlNode GetFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return base.GetFieldValue(p0) as System.Xml.XmlNode;
         }
 
         public System.Collections.Generic.IList<Ufida.T.EAP.WebController.WebControlInfo> WebControls { get; set; }

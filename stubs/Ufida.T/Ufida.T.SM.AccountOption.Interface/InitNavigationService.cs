@@ -1,6 +1,6 @@
 // Stand-in for the account set's start-up navigation service (IInitNavigation): its items, and whether each step is
 // finished, kept in memory; the product's table of items is not in this repository, so the list starts empty. The
-// rights checks have no privilege data behind them and are not rebuilt.
+// rights checks ask the user service (administrators) and the function right service.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,9 +50,16 @@ namespace Ufida.T.SM.AccountOption.Interface
             }
         }
 
+        /// <summary>Whether the user may edit the account options (menu SYS0404, whose function the pop's save registers): an
+        /// administrator may; another user where the function right service grants it the user or the user's group.</summary>
         public bool IsHasOptionSettingEditAuth(string userID)
         {
-            throw new NotImplementedException();
+            var users = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IUserService>();
+            if (users.FindList("Id='" + (userID ?? string.Empty).Replace("'", "''") + "'").Any(u => u.IsAdmin) || users.IsAccountManager(userID))
+            {
+                return true;
+            }
+            return new[] { userID }.Concat(users.FindGroupObjects(userID).Select(g => g.ID)).Any(actor => IsHasAuth(actor, "SYS0404", "Edit"));
         }
 
         /// <summary>Whether the user holds the function right: the function right service's answer.</summary>
