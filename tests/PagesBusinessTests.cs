@@ -191,7 +191,7 @@ namespace Tests
         {
             // J74: the line's inspection count and the plan come from the quality inspection's lines and the plan archive.
             int id = new Random().Next(100000, int.MaxValue);
-            Sql("insert into QM_QualityInspect_b(id, idQualityInspectDTO, InspectDetailCount) values (@id, 1, 3); insert into AA_InspectPlan(id, code, name) values (@id, 'IP' || @id, 'Plan')", id);
+            Web.Sql("insert into QM_QualityInspect_b(id, idQualityInspectDTO, InspectDetailCount) values (@id, 1, 3); insert into AA_InspectPlan(id, code, name) values (@id, 'IP' || @id, 'Plan')", id);
             Assert.Equal(3, (int)Web.Ajax("InspectProjectDetailsAjax", "GetQualityInspectCountByID", new { idQualityInspectDetails = id.ToString() })["value"]);
             Assert.Equal("IP" + id, (string)Web.Ajax("InspectProjectDetailsAjax", "GetInspectPlanByID", new { idInspectPlan = id })["value"]["Code"]);
         }
@@ -400,7 +400,7 @@ namespace Tests
         {
             // J28: the password is the member archive's; none kept never checks; a stale ts is DTOManage1003.
             long id = DateTime.UtcNow.Ticks % 1000000000000L + new Random().Next(1000);
-            Sql("insert into AA_DR_Member(id, code, name, ts) values (@id, 'M' || @id, 'Member', 4)", id);
+            Web.Sql("insert into AA_DR_Member(id, code, name, ts) values (@id, 'M' || @id, 'Member', 4)", id);
             Assert.Contains("id=\"btnOK\"", Page("/BaseInfo/DR/Member/ChangePassword.aspx?id=" + id + "&ts=4"));
             const string ns = "MemberChangePwd";
             Assert.False((bool)Web.Ajax(ns, "CheckPwd", new { memberDTO = new { ID = id.ToString(), Password = "" } })["value"]);
@@ -442,17 +442,6 @@ namespace Tests
         {
             string html = new WebSession().SignIn("ii-" + Guid.NewGuid().ToString("N")).Get("/SA/Common/IntelligentIdentity.aspx");
             Assert.Contains("id=\"GridView1\" data-result=\"GridView\"", html);
-        }
-
-        private static void Sql(string sql, long id)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
-            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-            {
-                command.Parameters.AddWithValue("id", id);
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
         }
     }
 }

@@ -147,7 +147,7 @@ namespace Tests
             // that a split line names.
             long id = 900000000000L + new Random().Next(1, int.MaxValue);
             string customer = "c" + id;
-            Sql("insert into AA_Region(id, code, name, idparent) values (@id, 'P', 'Province' || @id, -7), (@id + 1, 'C', 'City' || @id, @id);"
+            Web.Sql("insert into AA_Region(id, code, name, idparent) values (@id, 'P', 'Province' || @id, -7), (@id + 1, 'C', 'City' || @id, @id);"
                 + "insert into AA_PartnerAddress(id, code, isDefaultAddress, IdProvince, IdCity, shipmentAddress, idpartner) values (@id, '0001', 1, @id, @id + 1, 'Road' || @id, '" + customer + "');"
                 + "insert into AA_Person(id, code, name) values (@id, 'P1', 'Person' || @id)", id);
             try
@@ -161,18 +161,7 @@ namespace Tests
             }
             finally
             {
-                Sql("delete from AA_Region where id in (@id, @id + 1); delete from AA_PartnerAddress where id = @id; delete from AA_Person where id = @id", id);
-            }
-        }
-
-        private static void Sql(string sql, long id)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
-            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-            {
-                command.Parameters.AddWithValue("id", id);
-                connection.Open();
-                command.ExecuteNonQuery();
+                Web.Sql("delete from AA_Region where id in (@id, @id + 1); delete from AA_PartnerAddress where id = @id; delete from AA_Person where id = @id", id);
             }
         }
     }

@@ -243,7 +243,7 @@ namespace Tests
         public void InvitationGridsListTheUsersAndTheEmployeesWithTheirDepartments()
         {
             long id = 910000000000L + new Random().Next(1, int.MaxValue);
-            Sql("insert into AA_Department(id, code, name) values (@id, 'D', 'Dept' || @id);"
+            Web.Sql("insert into AA_Department(id, code, name) values (@id, 'D', 'Dept' || @id);"
                 + "insert into AA_Person(id, code, name, iddepartment, mobilephone) values (@id, 'P', 'Person' || @id, @id, '13800000000')", id);
             try
             {
@@ -255,18 +255,7 @@ namespace Tests
             }
             finally
             {
-                Sql("delete from AA_Person where id = @id; delete from AA_Department where id = @id", id);
-            }
-        }
-
-        private static void Sql(string sql, long id)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
-            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-            {
-                command.Parameters.AddWithValue("id", id);
-                connection.Open();
-                command.ExecuteNonQuery();
+                Web.Sql("delete from AA_Person where id = @id; delete from AA_Department where id = @id", id);
             }
         }
     }

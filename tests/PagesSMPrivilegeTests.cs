@@ -17,7 +17,7 @@ namespace Tests
             Assert.Contains("id=\"divGrid_Grid\"", page);
             // The grid's departments come from the department archive; any reference not named otherwise is a partner's.
             long id = 910000000000L + new Random().Next(1, int.MaxValue);
-            Sql("insert into AA_Department(id, code, name) values (@id, 'D1', 'Dept' || @id); insert into AA_Partner(id, code, name) values (@id, 'C1', 'Partner' || @id)", id);
+            Web.Sql("insert into AA_Department(id, code, name) values (@id, 'D1', 'Dept' || @id); insert into AA_Partner(id, code, name) values (@id, 'C1', 'Partner' || @id)", id);
             try
             {
                 Assert.Equal("Dept" + id, (string)Web.Ajax("GridRefPage", "GetRefInfo", new { id = id.ToString(), dataSourceKey = "RefDepartmentArchTable" })["value"]["Name"]);
@@ -27,7 +27,7 @@ namespace Tests
             }
             finally
             {
-                Sql("delete from AA_Department where id = @id; delete from AA_Partner where id = @id", id);
+                Web.Sql("delete from AA_Department where id = @id; delete from AA_Partner where id = @id", id);
             }
         }
 
@@ -52,17 +52,6 @@ namespace Tests
             var sources = admin.Ajax("CopyAddAuth", "LoadTreeNodes", new { queryString = "AuthType=Group&userID=" + id + "&t=1&uid=" + id, value = "root" })["value"];
             Assert.Contains(otherId + "#Group", sources.Select(n => (string)n["Value"]));
             Assert.DoesNotContain(id + "#Group", sources.Select(n => (string)n["Value"]));
-        }
-
-        private static void Sql(string sql, long id)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
-            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-            {
-                command.Parameters.AddWithValue("id", id);
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
         }
     }
 }

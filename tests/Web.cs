@@ -10,6 +10,18 @@ namespace Tests
     /// <summary>Requests to the program started by start.sh (ERP_URL, else http://127.0.0.1:8080), each in a session of its own.</summary>
     public static class Web
     {
+        /// <summary>Runs SQL on the program's database with the parameter @id: a test's own rows, put in and taken out.</summary>
+        public static void Sql(string sql, long id)
+        {
+            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
+            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("id", id);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
         public static string BaseUrl
         {
             get { return (Environment.GetEnvironmentVariable("ERP_URL") ?? "http://127.0.0.1:8080").TrimEnd('/'); }
