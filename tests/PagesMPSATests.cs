@@ -136,8 +136,12 @@ namespace Tests
             Assert.Contains("id=\"lblHighestPrice\" style=\"color: #FF00FF;\">0.0<",
                 session.Get("/OM/PriceSearch/PriceQuery.aspx?InventoryID=" + Guid.NewGuid().ToString("N") + "&UnitID=1"));
             // J75: nor does any sale invoice hold a customer of a new name.
-            Assert.Contains("id=\"lblMostPrice\" style=\"color:red;\">0<",
-                session.Get("/SA/Common/SAPriceQuery.aspx?customer=" + Guid.NewGuid().ToString("N") + "&inventory=1&unit=1"));
+            string query = "/SA/Common/SAPriceQuery.aspx?customer=" + Guid.NewGuid().ToString("N") + "&inventory=1&unit=1";
+            string prices = session.Get(query);
+            Assert.Contains("id=\"lblMostPrice\" style=\"color:red;\">0<", prices);
+            // The price may be looked at with the right to it, which the account set's administrator holds.
+            Assert.Contains("id=\"hdnCanLookPrice\" name=\"hdnCanLookPrice\" value=\"False\"", prices);
+            Assert.Contains("id=\"hdnCanLookPrice\" name=\"hdnCanLookPrice\" value=\"True\"", new WebSession().SignIn("admin").Get(query));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the platform's function right service (IHoldFunctionAuthService): keeps in memory the rights that Auth
-// grants, one per actor and function (menu) code; an actor holds a function where a row granted it (AuthState not "0").
+// grants, one per actor and function (menu) code; an actor holds a function where a row granted it (AuthState not "0"),
+// and the signed-in account set's administrator holds every one.
 // It is also the operation right service (IOperationAuthService), whose IsHasAuth asks the same question.
 using System;
 using System.Collections.Generic;
@@ -19,6 +20,12 @@ namespace Ufida.T.EAP.Privilege.Interface
 
         public bool IsHasAuth(string p0, string functionCode, string p2)
         {
+            // The account set's administrator, signed in, holds every function.
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current == null ? null : Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
+            if (user != null && user.IsAccountAdmin && string.Equals(user.UserID, p0, StringComparison.OrdinalIgnoreCase))
+            {
+                return true;
+            }
             lock (granted)
             {
                 return granted.Contains(Key(p0, functionCode));
