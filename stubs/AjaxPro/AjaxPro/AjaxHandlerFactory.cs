@@ -118,6 +118,18 @@ namespace AjaxPro
             return value;
         }
 
+        private static void AddToForm(HttpRequest request, IDictionary<string, string> posted)
+        {
+            System.Collections.Specialized.NameValueCollection form = request.Form;
+            PropertyInfo readOnly = typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
+            readOnly.SetValue(form, false);
+            foreach (var value in posted)
+            {
+                form[value.Key] = value.Value;
+            }
+            readOnly.SetValue(form, true);
+        }
+
         /// <summary>Runs the named [AjaxMethod] of the class on a new instance with the arguments of a JSON object; the result as AjaxPro's JSON.</summary>
         public static string Invoke(string clientNamespace, string methodName, string jsonArguments)
         {
@@ -131,10 +143,13 @@ namespace AjaxPro
                 JObject arguments = string.IsNullOrWhiteSpace(jsonArguments) ? new JObject() : JObject.Parse(jsonArguments);
                 if (HttpContext.Current != null)
                 {
-                    // The call's arguments as the page's posted values (ProcessPostData gives them to the controls of their IDs).
-                    HttpContext.Current.Items[PostedValuesItem] = arguments.Properties()
+                    // The call's arguments as the page's posted values (ProcessPostData gives them to the controls of their IDs),
+                    // and in the request's form, as a postback's form holds them (a JSON body leaves the form empty).
+                    var posted = arguments.Properties()
                         .Where(p => p.Value is JValue)
                         .ToDictionary(p => p.Name, p => Convert.ToString(((JValue)p.Value).Value, System.Globalization.CultureInfo.InvariantCulture));
+                    HttpContext.Current.Items[PostedValuesItem] = posted;
+                    AddToForm(HttpContext.Current.Request, posted);
                 }
                 MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
                     .Where(m => m.Name == methodName && m.IsDefined(typeof(AjaxMethodAttribute), true))

@@ -298,11 +298,6 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
             System.Web.HttpContext http = System.Web.HttpContext.Current;
             if (http != null && http.Handler != this)
             {
-                var posted = http.Items[AjaxPro.AjaxHandlerFactory.PostedValuesItem] as IDictionary<string, string>;
-                if (posted != null)
-                {
-                    RwsHost.AddToForm(http.Request, posted);
-                }
                 try
                 {
                     // The page sees the call's query string (its body is the method's JSON arguments, no form).
@@ -319,6 +314,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                     System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(inner).Throw();
                 }
                 // The values that the browser posts with the call: each to the control of its ID, as a postback's form.
+                var posted = http.Items[AjaxPro.AjaxHandlerFactory.PostedValuesItem] as IDictionary<string, string>;
                 if (posted != null)
                 {
                     RwsHost.LoadPostedValues(this, posted);

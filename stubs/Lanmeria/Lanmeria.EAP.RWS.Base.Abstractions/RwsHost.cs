@@ -37,20 +37,6 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         /// <summary>Gives each control under the owner whose ID is a posted name the posted value, as a postback's form
         /// does: a check box or radio button is checked by "true", "on" or "1"; a list selects the value; any other
         /// control takes it as its string Value where it has one, else as its Text.</summary>
-        /// <summary>The values that the browser posts with an [AjaxMethod]'s call, in the request's form, as a postback's form
-        /// holds them (the call's body is JSON, which leaves the form empty).</summary>
-        public static void AddToForm(System.Web.HttpRequest request, System.Collections.Generic.IDictionary<string, string> posted)
-        {
-            System.Collections.Specialized.NameValueCollection form = request.Form;
-            PropertyInfo readOnly = typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            readOnly.SetValue(form, false);
-            foreach (var value in posted)
-            {
-                form[value.Key] = value.Value;
-            }
-            readOnly.SetValue(form, true);
-        }
-
         public static void LoadPostedValues(Control owner, System.Collections.Generic.IDictionary<string, string> posted)
         {
             foreach (Control control in owner.Controls)

@@ -150,26 +150,34 @@ namespace Ufida.T.EAP.Aop
                     return new ReturnMessage(new NotImplementedException("No service implements " + serviceType.FullName + "." + method.Name), call);
                 }
                 object[] args = call.Args;
+                object result;
                 try
                 {
-                    object result = method.Invoke(service, args);
+                    result = method.Invoke(service, args);
                     BoxNullableOutArgs(method, args);
-                    if (Listener != null)
-                    {
-                        Listener.notify(true, result, method.Name);
-                        result = method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-                    }
-                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
                 }
                 catch (TargetInvocationException e)
                 {
-                    if (Listener != null)
+                    if (Listener == null)
                     {
-                        Listener.notify(false, e.InnerException, method.Name);
-                        return new ReturnMessage(method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null, args, args.Length, call.LogicalCallContext, call);
+                        return new ReturnMessage(e.InnerException, call);
                     }
-                    return new ReturnMessage(e.InnerException, call);
+                    Listener.notify(false, e.InnerException, method.Name);
+                    return NoResult(method, args, call);
                 }
+                if (Listener == null)
+                {
+                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                }
+                Listener.notify(true, result, method.Name);
+                return NoResult(method, args, call);
+            }
+
+            /// <summary>A call's answer where the listener has its result: the return type's default.</summary>
+            private static IMessage NoResult(MethodInfo method, object[] args, IMethodCallMessage call)
+            {
+                object none = method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+                return new ReturnMessage(none, args, args.Length, call.LogicalCallContext, call);
             }
         }
 

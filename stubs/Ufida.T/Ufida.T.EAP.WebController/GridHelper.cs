@@ -66,7 +66,7 @@ namespace Ufida.T.EAP.WebController
         public Ufida.T.EAP.WebControls.Grid.TongGrid TongGrid { get; set; }
 
         /// <summary>The rows that the browser posts for the grid: a JSON array of objects (a row's fields) under the grid's
-        /// ID, among a call's posted values or the form's; none where it posts nothing.</summary>
+        /// ID in the request's form (where an [AjaxMethod]'s call puts its values too); none where it posts nothing.</summary>
         private Newtonsoft.Json.Linq.JArray PostedRows()
         {
             System.Web.HttpContext http = System.Web.HttpContext.Current;
@@ -75,12 +75,7 @@ namespace Ufida.T.EAP.WebController
             {
                 return new Newtonsoft.Json.Linq.JArray();
             }
-            string text = null;
-            var posted = http.Items[AjaxPro.AjaxHandlerFactory.PostedValuesItem] as System.Collections.Generic.IDictionary<string, string>;
-            if (posted == null || !posted.TryGetValue(id, out text))
-            {
-                text = http.Request.Form[id];
-            }
+            string text = http.Request.Form[id];
             return string.IsNullOrWhiteSpace(text) ? new Newtonsoft.Json.Linq.JArray() : Newtonsoft.Json.Linq.JArray.Parse(text);
         }
 
