@@ -15,7 +15,7 @@ namespace Ufida.T.AA.DR.Service
     {
         public List<MemberColumnImportSetting> GetMemberColumnImportSettings()
         {
-            string path = Path.Combine(new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "ImportExport", "Member.xml");
+            string path = Ufida.T.EAP.Aop.AppserverConfig.Path("ImportExport", "Member.xml");
             return XDocument.Load(path).Root.Elements("Column")
                 .Where(c => (string)c.Attribute("Key") != "true")
                 .Select(c => new MemberColumnImportSetting { Name = (string)c.Attribute("Field"), Title = (string)c.Attribute("Caption") })

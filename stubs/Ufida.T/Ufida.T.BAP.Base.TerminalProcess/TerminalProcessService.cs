@@ -23,9 +23,15 @@ namespace Ufida.T.BAP.Base.TerminalProcess
             PeriodDTO first = Periods.GetFirstNoTerminalPeriodByMarketOrg(kind, 1);
             if (period == null || period.ID != first.ID)
             {
-                errors.Add("The period to process is not " + first.CurrentYear + "." + first.CurrentPeriod.ToString().PadLeft(2, '0') + ", the first not yet processed.");
+                errors.Add("The period to process is not " + Label(first) + ", the first not yet processed.");
             }
             return errors;
+        }
+
+        // The period as the page shows it: year.period (2025.03).
+        private static string Label(PeriodDTO period)
+        {
+            return period.CurrentYear + "." + period.CurrentPeriod.ToString().PadLeft(2, '0');
         }
 
         private void Keep(string kind, bool isTerminalProcess, string code, List<string> errors)
@@ -75,7 +81,7 @@ namespace Ufida.T.BAP.Base.TerminalProcess
             PeriodDTO latest = Periods.GetLatestTerminalPeriodByMarketingOrgan(p0, 1);
             if (latest == null || latestTerminalPeriodDTO == null || latest.ID != latestTerminalPeriodDTO.ID)
             {
-                errors.Add(latest == null ? "No period has been processed." : "The period to undo is not " + latest.CurrentYear + "." + latest.CurrentPeriod.ToString().PadLeft(2, '0') + ", the latest processed.");
+                errors.Add(latest == null ? "No period has been processed." : "The period to undo is not " + Label(latest) + ", the latest processed.");
             }
             else
             {

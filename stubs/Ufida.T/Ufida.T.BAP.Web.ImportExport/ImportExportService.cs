@@ -57,7 +57,7 @@ namespace Ufida.T.BAP.Web.ImportExport
         private static XElement Description(string voucherName)
         {
             string path = voucherName != null && Regex.IsMatch(voucherName, "^[A-Za-z0-9_]+$")
-                ? Path.Combine(new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "ImportExport", voucherName + ".xml")
+                ? Ufida.T.EAP.Aop.AppserverConfig.Path("ImportExport", voucherName + ".xml")
                 : null;
             if (path == null || !File.Exists(path))
             {

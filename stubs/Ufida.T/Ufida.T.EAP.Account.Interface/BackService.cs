@@ -275,10 +275,7 @@ namespace Ufida.T.EAP.Account.Interface
             }
             lock (plans)
             {
-                foreach (DataRow row in PlanAccounts(planId).Where(r => Convert.ToString(r["cAcc_Id"]) == cacc_Id))
-                {
-                    planAccounts.Rows.Remove(row);
-                }
+                DeleteBackupPlans(planId, cacc_Id);
                 planAccounts.Rows.Add(planId, cacc_Id, uploadToOss ? "1" : "0");
             }
         }

@@ -18,7 +18,7 @@ namespace Ufida.T.EAP.Interface
         /// pages name by their fixed Ids.</summary>
         public EnumService()
         {
-            var folder = new System.IO.DirectoryInfo(System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Enum"));
+            var folder = new System.IO.DirectoryInfo(Ufida.T.EAP.Aop.AppserverConfig.Path("Enum"));
             foreach (System.IO.FileInfo file in folder.Exists ? folder.GetFiles("*.xml") : new System.IO.FileInfo[0])
             {
                 foreach (var element in System.Xml.Linq.XDocument.Load(file.FullName).Root.Elements("Enum"))

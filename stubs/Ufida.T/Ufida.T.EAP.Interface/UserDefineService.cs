@@ -56,11 +56,7 @@ namespace Ufida.T.EAP.Interface
         /// "{voucher}.{dto}", isn't kept).</summary>
         public Ufida.T.EAP.Domains.DTOInfo GetRefSetDtoInfoByDtoName(string dtoName)
         {
-            Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
-                {
-                    try { return a.GetTypes(); }
-                    catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
-                })
+            Type type = Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes()
                 .Where(t => t.Name == dtoName && typeof(Ufida.T.EAP.Domains.DTO).IsAssignableFrom(t))
                 .OrderByDescending(t => Depth(t)).FirstOrDefault();
             if (type == null)

@@ -76,7 +76,7 @@ namespace Ufida.T.EAP.Print.Interface
         /// <summary>The print directories, from Appserver/config/Print/PrintDirs.xml.</summary>
         private static List<System.Xml.Linq.XElement> DirElements()
         {
-            string path = System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Print", "PrintDirs.xml");
+            string path = Ufida.T.EAP.Aop.AppserverConfig.Path("Print", "PrintDirs.xml");
             var list = new List<System.Xml.Linq.XElement>();
             if (System.IO.File.Exists(path))
             {

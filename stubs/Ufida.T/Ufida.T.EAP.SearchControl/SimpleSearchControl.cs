@@ -52,7 +52,7 @@ namespace Ufida.T.EAP.SearchControl
         private FilterControlCollection BuildFilterControls()
         {
             string path = System.Text.RegularExpressions.Regex.IsMatch(SearchName, "^[A-Za-z0-9_]+$")
-                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Search", SearchName + ".xml")
+                ? Ufida.T.EAP.Aop.AppserverConfig.Path("Search", SearchName + ".xml")
                 : null;
             if (path == null || !System.IO.File.Exists(path))
             {

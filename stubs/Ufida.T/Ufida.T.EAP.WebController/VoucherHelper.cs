@@ -108,7 +108,7 @@ namespace Ufida.T.EAP.WebController
         /// <summary>The names of the layouts that ship (Appserver/config/Voucher/{name}.xml).</summary>
         public static System.Collections.Generic.IEnumerable<string> LayoutNames()
         {
-            string folder = System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Voucher");
+            string folder = Ufida.T.EAP.Aop.AppserverConfig.Path("Voucher");
             return System.IO.Directory.Exists(folder)
                 ? System.IO.Directory.GetFiles(folder, "*.xml").Select(System.IO.Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.OrdinalIgnoreCase).ToList()
                 : new System.Collections.Generic.List<string>();
@@ -118,7 +118,7 @@ namespace Ufida.T.EAP.WebController
         public static Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string voucherName)
         {
             string path = voucherName != null && System.Text.RegularExpressions.Regex.IsMatch(voucherName, "^[A-Za-z0-9_]+$")
-                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Voucher", voucherName + ".xml")
+                ? Ufida.T.EAP.Aop.AppserverConfig.Path("Voucher", voucherName + ".xml")
                 : null;
             if (path == null || !System.IO.File.Exists(path))
             {

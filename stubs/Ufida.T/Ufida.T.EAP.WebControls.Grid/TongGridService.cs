@@ -30,7 +30,7 @@ namespace Ufida.T.EAP.WebControls.Grid
         public static Ufida.T.EAP.SystemObject.TongGrid.TableInfo ReadLayout(string name)
         {
             string path = name != null && System.Text.RegularExpressions.Regex.IsMatch(name, "^[A-Za-z0-9_]+$")
-                ? System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName, "Appserver", "config", "Table", name + ".xml")
+                ? Ufida.T.EAP.Aop.AppserverConfig.Path("Table", name + ".xml")
                 : null;
             if (path == null || !System.IO.File.Exists(path))
             {

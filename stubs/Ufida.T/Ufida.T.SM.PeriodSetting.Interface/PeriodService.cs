@@ -180,8 +180,8 @@ namespace Ufida.T.SM.PeriodSetting.Interface
                 }
                 else
                 {
-                    var before = new DateTime(period.CurrentYear, period.CurrentPeriod, 1).AddMonths(-1);
-                    latestTerminal[kind] = before.Year * 100 + before.Month < GetEnablePeriodInfo().ID ? 0 : before.Year * 100 + before.Month;
+                    var before = GetPreNumPeriodInfo(period, 1);
+                    latestTerminal[kind] = before == null || before.ID < GetEnablePeriodInfo().ID ? 0 : before.ID;
                 }
             }
         }
