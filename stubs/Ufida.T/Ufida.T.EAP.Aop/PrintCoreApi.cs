@@ -24,11 +24,7 @@ namespace Ufida.T.EAP.Aop
 
         private static string UserId
         {
-            get
-            {
-                var user = TPContext.Current.User as UserInfo;
-                return user == null ? string.Empty : user.UserID;
-            }
+            get { return (string)Ufida.T.EAP.DataStruct.LoginInfoHelper.GetUserID() ?? string.Empty; }
         }
 
         private static string Key(string kind, params string[] parts)

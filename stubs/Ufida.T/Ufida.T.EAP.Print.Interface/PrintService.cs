@@ -69,8 +69,7 @@ namespace Ufida.T.EAP.Print.Interface
 
         private static string CurrentUserId()
         {
-            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
-            return user == null ? string.Empty : user.UserID;
+            return (string)Ufida.T.EAP.DataStruct.LoginInfoHelper.GetUserID() ?? string.Empty;
         }
 
         /// <summary>The print directories, from Appserver/config/Print/PrintDirs.xml.</summary>
