@@ -51,7 +51,7 @@ if [ "$ERP_NO_BUILD" != "1" ]; then
 fi
 if [ -n "$slot" ]; then
     mkdir -p "$web"
-    cp "$root/008_LanmeriaEAPRWSUIP/Web.config" "$root/008_LanmeriaEAPRWSUIP/Global.asax" "$web/"
+    cp "$root/008_LanmeriaEAPRWSUIP/Web.config" "$root/008_LanmeriaEAPRWSUIP/Global.asax" "$root/008_LanmeriaEAPRWSUIP/navigator.xml" "$web/"
     rm -rf "$slot/Appserver" && cp -r "$root/Appserver" "$slot/Appserver"
     rm -rf "$web/bin" && cp -r "$slot/bin/Lanmeria.EAP.RWS.UIP/Debug" "$web/bin"
 fi

@@ -168,3 +168,16 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- 008 FI/GL/PeriodBegin/AccountPeriodBegin/AccountCheckInfo (IAccountPeriodBeginService, which reads and writes them; the
+-- opening balance import writes through it): the general ledger's opening balances, debit positive. Kind 0 is an
+-- account's balance, 1 the balance of one of its auxiliary items (AuxItem), 2 a detail (Detail) of such a balance.
+CREATE TABLE IF NOT EXISTS GL_AccountPeriodBegin (
+    id serial PRIMARY KEY,
+    Kind int NOT NULL,
+    AccountCode varchar(60) NOT NULL,
+    AuxItem varchar(200) NOT NULL DEFAULT '',
+    Detail varchar(200) NOT NULL DEFAULT '',
+    Amount numeric(28, 2) NOT NULL DEFAULT 0,
+    UNIQUE (Kind, AccountCode, AuxItem, Detail)
+);

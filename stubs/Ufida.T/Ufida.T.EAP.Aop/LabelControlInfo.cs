@@ -59,9 +59,11 @@ namespace Ufida.T.EAP.Aop
         public string DynPropertyString { get; set; }
         public object Enable { get; set; }
 
+        /// <summary>Whether the user may set the field's property (p0: Visible, AllowNone, ...): where the field is open to
+        /// the user's definition; no layout here fixes a single property.</summary>
         public bool getAllowDefineProp(string p0)
         {
-            throw new NotImplementedException();
+            return AllowUserDef;
         }
 
         public new object GetDynamicFieldValue(string p0)
@@ -70,9 +72,10 @@ namespace Ufida.T.EAP.Aop
             return fieldValues.TryGetValue(p0, out value) ? value : null;
         }
 
+        /// <summary>Keeps a setting of the label control by name (GetDynamicFieldValue reads it).</summary>
         public void SetDynamicFieldValue(string p0, string downloadMode)
         {
-            throw new NotImplementedException();
+            fieldValues[p0] = downloadMode;
         }
 
         public void SaveDynPropertyToField(string p0)

@@ -1,10 +1,12 @@
 // Stand-in for the platform's column set service (IColumnSetService): each user's column set of a grid (its columns, in
 // order, with their titles, widths and display) and its plan (title, whether details show), by column set key and search
-// plan, kept in memory as the column set pages save them. The grids' system column sets aren't here: a grid that the
-// user never set has no columns, and its plan is the key's, showing no details.
+// plan, kept in memory as the column set pages save them; the drop-down grids' column sets, by key, for every user. The
+// grids' system column sets aren't here: a grid that the user never set has the drop-down grid's columns where one was
+// set, else none, and its plan is the key's, showing no details and no totals.
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Ufida.T.EAP.Data;
 
 namespace Ufida.T.EAP.Interface
@@ -24,13 +26,27 @@ namespace Ufida.T.EAP.Interface
         private static DataTable EmptyColumnSet()
         {
             var table = new DataTable("ColumnSet");
-            foreach (string column in new[] { "Field", "Title", "Caption", "Width", "Align", "OrderMode", "colPos", "idParent", "PartType" })
+            foreach (string column in new[] { "Key", "Field", "Title", "Caption", "Width", "Align", "OrderMode", "colPos", "idParent" })
             {
                 table.Columns.Add(column, typeof(string));
             }
-            foreach (string column in new[] { "Display", "IsMergeColumn", "CanSetSort", "IsTotal", "issystem" })
+            foreach (string column in new[] { "Display", "IsMergeColumn", "IsTotal", "issystem" })
             {
                 table.Columns.Add(column, typeof(bool));
+            }
+            return table;
+        }
+
+        /// <summary>The posted columns less those that the column set page derives from the others when it shows them.</summary>
+        private static DataTable Stored(DataTable posted)
+        {
+            DataTable table = posted.Copy();
+            foreach (string derived in new[] { "parentRowIndex", "sonRowIndex", "OrderModeName", "AlignName", "PartType", "CanSetSort", "LevelColumn" })
+            {
+                if (table.Columns.Contains(derived))
+                {
+                    table.Columns.Remove(derived);
+                }
             }
             return table;
         }
@@ -54,7 +70,8 @@ namespace Ufida.T.EAP.Interface
                 table.Columns.Add("Title", typeof(string));
                 table.Columns.Add("IsShowDetail", typeof(bool));
                 table.Columns.Add("IsFirstShowDetail", typeof(bool));
-                table.Rows.Add(p0, p0, false, false);
+                table.Columns.Add("IsTotal", typeof(bool));
+                table.Rows.Add(p0, p0, false, false, false);
                 return table;
             });
         }
@@ -74,7 +91,7 @@ namespace Ufida.T.EAP.Interface
             }
             lock (columnSets)
             {
-                columnSets[key] = ufTable.DataTable.Copy();
+                columnSets[key] = Stored(ufTable.DataTable);
             }
         }
 
@@ -83,15 +100,33 @@ namespace Ufida.T.EAP.Interface
             UpdateColumnSolutionAndColumnSetTable(ufTableGet, ufTable, userName, strDBAccount, 0);
         }
 
+        /// <summary>Keeps the drop-down grids' column sets that the rows give, each under its column set key (the rows' Key),
+        /// for every user.</summary>
         public void UpdateDropDownGridColumnSetTable(UFTable uFTable, string strDBAccount)
         {
-            throw new NotImplementedException();
+            DataTable rows = uFTable.DataTable;
+            if (!rows.Columns.Contains("Key"))
+            {
+                throw new ArgumentException("The column set's rows name no column set (Key).");
+            }
+            lock (columnSets)
+            {
+                foreach (var set in rows.Rows.Cast<DataRow>().GroupBy(r => Convert.ToString(r["Key"])))
+                {
+                    DataTable kept = rows.Clone();
+                    foreach (DataRow row in set)
+                    {
+                        kept.ImportRow(row);
+                    }
+                    columnSets[Key(set.Key, string.Empty, 0)] = Stored(kept);
+                }
+            }
         }
 
         public UFTable GetColumnSetTable(object p0, string strUserID, bool p2, string strDBAccount, bool p4, string strBussCode, bool p6, int idSearchPlan, string sourceVoucherType)
         {
             // p2: the system's default columns, not the user's.
-            return Copy(columnSets, p2 ? string.Empty : Key(p0, strUserID, idSearchPlan), EmptyColumnSet);
+            return Copy(columnSets, p2 ? string.Empty : Key(p0, strUserID, idSearchPlan), () => Copy(columnSets, Key(p0, string.Empty, 0), EmptyColumnSet).DataTable);
         }
 
         /// <summary>Nothing is cached: each call reads the kept column sets.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for the platform's voucher designer service (IVoucherDesignService): lists the vouchers that the voucher service
-// knows (the layouts that ship and the copies made), filtered as its callers ask; the designer's updates are not rebuilt.
+// knows (the layouts that ship and the copies made), filtered as its callers ask; the field designer's changes to a
+// voucher's head fields, columns and titles are kept by the voucher service.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -44,9 +45,55 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Keeps the fields as changed: a tab's head fields (label controls), or a table's columns or column
+        /// groups, each in place of the voucher's part of the same ID. The voucher is the one whose name the tab's ID begins
+        /// with, or the table's VoucherID.</summary>
         public void UpdateVoucherInfo(object tabInfo, object lbinfo)
         {
-            throw new NotImplementedException();
+            var tab = tabInfo as Ufida.T.EAP.SystemObject.TabInfo;
+            var table = tabInfo as Ufida.T.EAP.SystemObject.TableInfo;
+            string tabID = tab == null ? null : Convert.ToString(tab.ID);
+            string voucherName = tabID != null && tabID.Contains(".") ? tabID.Substring(0, tabID.LastIndexOf('.'))
+                : table != null ? Convert.ToString(table.VoucherID) : null;
+            if (voucherName == null)
+            {
+                return;
+            }
+            var changed = ((System.Collections.IEnumerable)lbinfo).OfType<Ufida.T.EAP.Domains.DTO>().ToList();
+            Voucher().Change(voucherName, voucher =>
+            {
+                if (tab != null)
+                {
+                    Replace(voucher.LabelControls, changed.OfType<Ufida.T.EAP.Aop.LabelControlInfo>(), c => c.ID);
+                    return;
+                }
+                var kept = voucher.Tables.FirstOrDefault(t => t.Name == table.Name);
+                if (kept != null)
+                {
+                    Replace(kept.Columns, changed.OfType<Ufida.T.EAP.SystemObject.TableColumnInfo>(), c => c.ID);
+                    Replace(kept.ColumnGroups, changed.OfType<Ufida.T.EAP.SystemObject.TableColumnGroupInfo>(), g => g.ID);
+                }
+            });
+        }
+
+        private static VoucherService Voucher()
+        {
+            return (VoucherService)Ufida.T.EAP.Aop.ServiceFactory.getService<IVoucherService>();
+        }
+
+        /// <summary>Puts a copy of each changed item in place of the kept item of the same ID.</summary>
+        private static void Replace<T>(IList<T> kept, IEnumerable<T> changed, Func<T, object> id) where T : Ufida.T.EAP.Domains.DTO
+        {
+            foreach (T item in changed)
+            {
+                for (int i = 0; i < kept.Count; i++)
+                {
+                    if (Equals(Convert.ToString(id(kept[i])), Convert.ToString(id(item))))
+                    {
+                        kept[i] = (T)item.Clone();
+                    }
+                }
+            }
         }
 
         public void UpdateLabelControlInfoDynProperty(List<Ufida.T.EAP.Aop.LabelControlInfo> lbinfo)
@@ -82,14 +129,37 @@ namespace Ufida.T.EAP.Interface
             return table;
         }
 
+        /// <summary>Keeps whether each head field takes part in the voucher's code (its IsInVchCode), where it says.</summary>
         public void UpdateIsCanParticipatedInVchCode(string voucherName, List<Ufida.T.EAP.Aop.LabelControlInfo> lstLabelControlInfo)
         {
-            throw new NotImplementedException();
+            Voucher().Change(voucherName, voucher =>
+            {
+                foreach (var field in lstLabelControlInfo.Where(c => c != null && c.GetDynamicFieldValue("IsInVchCode") != null))
+                {
+                    var kept = voucher.LabelControls.FirstOrDefault(c => Convert.ToString(c.ID) == Convert.ToString(field.ID));
+                    if (kept != null)
+                    {
+                        kept.SetDynamicFieldValue("IsInVchCode", Convert.ToString(field.GetDynamicFieldValue("IsInVchCode")));
+                    }
+                }
+            });
         }
 
+        /// <summary>Gives the DTO property's field the title wherever the voucher shows it: its head field and every table
+        /// column bound to the property.</summary>
         public void AllUpdateTitleAndVisable(string dTOProp, string dtoName, string voucherName, string title)
         {
-            throw new NotImplementedException();
+            Voucher().Change(voucherName, voucher =>
+            {
+                foreach (var field in voucher.LabelControls.Where(c => c.DtoProp == dTOProp))
+                {
+                    field.Title = title;
+                }
+                foreach (var column in voucher.Tables.SelectMany(t => t.Columns).Where(c => c.DtoProp == dTOProp))
+                {
+                    column.Title = title;
+                }
+            });
         }
 
         public Ufida.T.EAP.Aop.FreeItemInfo GetFreeItemInfoByID(string p0)

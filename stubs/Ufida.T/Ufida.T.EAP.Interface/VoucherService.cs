@@ -1,7 +1,8 @@
 // Stand-in for the platform's voucher service (IVoucherService): the defaults that a page saves, kept in memory by group
-// and control, the vouchers copied from others, the titles and visibility that the tab designer sets, and the formulas set
-// on fields; the voucher designer's other members are not rebuilt, nor is the formula engine (CheckExpression reports
-// nothing).
+// and control; the vouchers copied from others and the layouts that the designers changed (titles, fields, columns), kept
+// in memory as copies (a layout never changed is read from its file); the titles and visibility that the tab designer
+// sets, and the formulas set on fields; the grids' buttons as the layouts give them. The formula engine is not rebuilt
+// (CheckExpression reports nothing).
 using System;
 using System.Linq;
 using System.Collections.Concurrent;
@@ -22,42 +23,98 @@ namespace Ufida.T.EAP.Interface
             // The voucher designer's field rules (required, non-zero) are not rebuilt: none refuses a voucher here.
         }
 
+        /// <summary>The voucher's table of the name; where no voucher of the name ships or is kept, the grid layout of the
+        /// table's name (Appserver/config/Table), as the voucher designer reads its own grid's template; null where neither is.</summary>
         public Ufida.T.EAP.SystemObject.TableInfo GetTableInfo(string voucherName, string voucherTableName)
         {
-            throw new NotImplementedException();
+            if (IsKept(voucherName) || Ufida.T.EAP.WebController.VoucherHelper.LayoutNames().Contains(voucherName, StringComparer.OrdinalIgnoreCase))
+            {
+                return getVoucherInfo(voucherName).Tables.FirstOrDefault(t => string.Equals(t.Name, voucherTableName, StringComparison.OrdinalIgnoreCase));
+            }
+            var layout = Ufida.T.EAP.WebControls.Grid.TongGridService.ReadLayout(voucherTableName);
+            if (layout == null)
+            {
+                return null;
+            }
+            var table = new Ufida.T.EAP.SystemObject.TableInfo { ID = layout.ID, Name = layout.Name, Title = layout.Title, DtoName = layout.DtoName, Visible = true, TableType = "Table" };
+            ((Ufida.T.EAP.SystemObject.TongGrid.TableInfo)table).Columns = layout.Columns;
+            return table;
         }
 
-        // The vouchers copied from others (CopyVoucherInfoToNewVoucher), by name.
-        private readonly System.Collections.Generic.Dictionary<string, Ufida.T.EAP.SystemObject.VoucherInfo> copies =
+        // The vouchers kept here, by name: the copies made (CopyVoucherInfoToNewVoucher) and the layouts that the designers
+        // changed; each is handed out as a copy of its own.
+        private readonly System.Collections.Generic.Dictionary<string, Ufida.T.EAP.SystemObject.VoucherInfo> kept =
             new System.Collections.Generic.Dictionary<string, Ufida.T.EAP.SystemObject.VoucherInfo>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>The voucher's layout: a copy made here, else as VoucherHelper reads it (an error where none is shipped).</summary>
+        private bool IsKept(string name)
+        {
+            lock (kept)
+            {
+                return name != null && kept.ContainsKey(name);
+            }
+        }
+
+        /// <summary>The voucher's layout: as kept here, else as VoucherHelper reads it (an error where none is shipped).</summary>
         public Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string vname)
         {
-            lock (copies)
+            lock (kept)
             {
-                Ufida.T.EAP.SystemObject.VoucherInfo copy;
-                if (vname != null && copies.TryGetValue(vname, out copy))
+                Ufida.T.EAP.SystemObject.VoucherInfo voucher;
+                if (vname != null && kept.TryGetValue(vname, out voucher))
                 {
-                    return WithSettings(copy);
+                    return WithSettings(Copy(voucher));
                 }
             }
             return WithSettings(Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(vname));
         }
 
-        /// <summary>Every voucher: the layouts that ship, then the copies made here.</summary>
+        /// <summary>Every voucher: the layouts that ship (as kept here where changed), then the copies made here.</summary>
         public System.Collections.Generic.List<Ufida.T.EAP.SystemObject.VoucherInfo> AllVouchers()
         {
             var all = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.VoucherInfo>();
-            foreach (string name in Ufida.T.EAP.WebController.VoucherHelper.LayoutNames())
+            var layouts = Ufida.T.EAP.WebController.VoucherHelper.LayoutNames().ToList();
+            lock (kept)
             {
-                all.Add(Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(name));
-            }
-            lock (copies)
-            {
-                all.AddRange(copies.Values);
+                foreach (string name in layouts)
+                {
+                    Ufida.T.EAP.SystemObject.VoucherInfo voucher;
+                    all.Add(kept.TryGetValue(name, out voucher) ? Copy(voucher) : Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(name));
+                }
+                all.AddRange(kept.Values.Where(v => !layouts.Contains(v.Name, StringComparer.OrdinalIgnoreCase)).Select(Copy));
             }
             return all;
+        }
+
+        /// <summary>Changes the voucher of the name (as kept, else its layout) and keeps it so; an error where there is none.</summary>
+        public void Change(string voucherName, Action<Ufida.T.EAP.SystemObject.VoucherInfo> change)
+        {
+            lock (kept)
+            {
+                Ufida.T.EAP.SystemObject.VoucherInfo voucher;
+                if (voucherName == null || !kept.TryGetValue(voucherName, out voucher))
+                {
+                    voucher = Ufida.T.EAP.WebController.VoucherHelper.getVoucherInfo(voucherName);
+                }
+                change(voucher);
+                kept[voucher.Name] = voucher;
+            }
+        }
+
+        /// <summary>A copy of the voucher that shares none of its tabs, fields, tables or columns.</summary>
+        private static Ufida.T.EAP.SystemObject.VoucherInfo Copy(Ufida.T.EAP.SystemObject.VoucherInfo voucher)
+        {
+            var copy = (Ufida.T.EAP.SystemObject.VoucherInfo)voucher.Clone();
+            copy.Tabs = new Ufida.T.EAP.SystemObject.TabInfoList();
+            copy.Tabs.AddRange((voucher.Tabs ?? new Ufida.T.EAP.SystemObject.TabInfoList()).Select(t => (Ufida.T.EAP.SystemObject.TabInfo)t.Clone()));
+            copy.LabelControls = (voucher.LabelControls ?? new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>()).Select(c => (Ufida.T.EAP.Aop.LabelControlInfo)c.Clone()).ToList();
+            copy.Tables = (voucher.Tables ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>()).Select(t =>
+            {
+                var table = (Ufida.T.EAP.SystemObject.TableInfo)t.Clone();
+                table.Columns = (t.Columns ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnInfo>()).Select(c => (Ufida.T.EAP.SystemObject.TableColumnInfo)c.Clone()).ToList();
+                table.ColumnGroups = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnGroupInfo>(t.ColumnGroups ?? new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnGroupInfo>());
+                return table;
+            }).ToList();
+            return copy;
         }
 
         public dynamic GetLabelControlInfo(string p0, string p1)
@@ -70,29 +127,42 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
-        /// <summary>Copies the voucher under the new title and a name of its own ({name}Copy{n}); false where there is no
-        /// voucher, no title, or a voucher already has the title.</summary>
+        /// <summary>Copies the voucher under the new title and a name of its own ({name}Copy{n}), which the user may rename
+        /// and delete; false where there is no voucher, no title, or a voucher already has the title.</summary>
         public bool CopyVoucherInfoToNewVoucher(Ufida.T.EAP.SystemObject.VoucherInfo info, string newTitleName)
         {
             if (info == null || string.IsNullOrWhiteSpace(newTitleName))
             {
                 return false;
             }
-            lock (copies)
+            lock (kept)
             {
                 if (IsVoucherTitleExist(newTitleName))
                 {
                     return false;
                 }
-                var copy = (Ufida.T.EAP.SystemObject.VoucherInfo)info.Clone();
+                var copy = Copy(info);
                 int n = 1;
-                while (copies.ContainsKey(info.Name + "Copy" + n))
+                while (kept.ContainsKey(info.Name + "Copy" + n))
                 {
                     n++;
                 }
                 copy.Name = info.Name + "Copy" + n;
                 copy.Title = newTitleName;
-                copies[copy.Name] = copy;
+                copy.IsAllowDel = true;
+                copy.IsAllowEditTitle = true;
+                // The copy's tabs and tables are keyed by its own name, as a layout's are by the layout's.
+                copy.ID = copy.Name;
+                foreach (var tab in copy.Tabs)
+                {
+                    tab.ID = copy.Name + "." + tab.Name;
+                }
+                foreach (var table in copy.Tables)
+                {
+                    table.ID = copy.Name + "." + table.Name;
+                    table.VoucherID = copy.ID;
+                }
+                kept[copy.Name] = copy;
                 return true;
             }
         }
@@ -145,14 +215,24 @@ namespace Ufida.T.EAP.Interface
             downInternal[voucherName ?? string.Empty] = isdownInternal;
         }
 
+        /// <summary>Gives the voucher (a copy, or a layout, kept so from then on) the title.</summary>
         public void UpdateVoucherTitle(string voucherName, string voucherTitle)
         {
-            throw new NotImplementedException();
+            Change(voucherName, v => v.Title = voucherTitle);
         }
 
+        /// <summary>Drops the copy of the voucher's name; false for a layout that ships (the platform's own vouchers stay)
+        /// and for one that isn't kept.</summary>
         public bool DropVoucherInfo(Ufida.T.EAP.SystemObject.VoucherInfo p0)
         {
-            throw new NotImplementedException();
+            if (p0 == null || Ufida.T.EAP.WebController.VoucherHelper.LayoutNames().Contains((string)p0.Name, StringComparer.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            lock (kept)
+            {
+                return kept.Remove(p0.Name);
+            }
         }
 
         /// <summary>Whether the voucher's grid was last set to download internally; false where it never was.</summary>
@@ -267,9 +347,14 @@ namespace Ufida.T.EAP.Interface
             return false;
         }
 
+        /// <summary>The buttons of the voucher's grid (p0's table p1), as its layout gives them; no user sets them here, so
+        /// every user has the layout's. None where the table gives none; an error where there is no such voucher.</summary>
         public System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, Ufida.T.EAP.WebControls.Grid.GridButtonInfo>> GetGridButtonsInfo(string p0, string p1, string userID, bool p3)
         {
-            throw new NotImplementedException();
+            var table = getVoucherInfo(p0).Tables.FirstOrDefault(t => string.Equals(t.Name, p1, StringComparison.OrdinalIgnoreCase));
+            return table == null || table.AssistGridButton == null
+                ? new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, Ufida.T.EAP.WebControls.Grid.GridButtonInfo>>()
+                : table.AssistGridButton.ToList();
         }
 
         public void SaveDefaultValue(string group, string controlID, string newValue)

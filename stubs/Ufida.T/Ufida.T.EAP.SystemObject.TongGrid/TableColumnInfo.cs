@@ -32,9 +32,22 @@ namespace Ufida.T.EAP.SystemObject.TongGrid
         public string ShowComboButton { get; set; }
         public string RefDataSource { get; set; }
 
+        /// <summary>Whether the user may set the column's property (p0: Visible, AllowNull, ReadOnly): where the column is
+        /// open to the user's definition; no layout here fixes a single property.</summary>
         public bool getAllowDefineProp(string p0)
         {
-            throw new NotImplementedException();
+            return AllowUserDef;
+        }
+
+        /// <summary>Loads the column's settings kept as XML (in its field p0, DynPropertyString where none is named): a column
+        /// here keeps its settings as its properties, so there is nothing to load.</summary>
+        public void LoadDynPropertyFromField(string p0)
+        {
+        }
+
+        public void LoadDynPropertyFromField()
+        {
+            LoadDynPropertyFromField("DynPropertyString");
         }
 
         public new dynamic GetFieldValue(string p0)

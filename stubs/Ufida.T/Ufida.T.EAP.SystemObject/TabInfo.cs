@@ -13,9 +13,10 @@ namespace Ufida.T.EAP.SystemObject
         public dynamic ID { get; set; }
         public object OriginalTitle { get; set; }
 
-        public object GetDynamicFieldValue(string p0)
+        /// <summary>The tab's setting of the name (ReadOnly, allowUserDef, ...) as a dynamic field; null where none is set.</summary>
+        public new object GetDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return base.GetDynamicFieldValue(p0);
         }
 
         public bool IsAllowUDI { get; set; }

@@ -45,10 +45,21 @@ namespace Ufida.T.EAP.Voucher.WebComponent
                 labelControls[info.Name] = control;
                 Controls.Add(control);
             }
-            // A grid for each of the body's tables, in the layout's order.
+            // A grid for each of the body's tables, in the layout's order, with a column for each of the table's columns
+            // (a reference or enumeration column where the layout says RefComboBox).
             foreach (var table in voucher.Tables ?? new List<Ufida.T.EAP.SystemObject.TableInfo>())
             {
                 var grid = new Ufida.T.EAP.WebControls.Grid.TongGrid { ID = table.Name };
+                foreach (var column in table.Columns ?? new List<Ufida.T.EAP.SystemObject.TableColumnInfo>())
+                {
+                    var gridColumn = column.ColumnType == "RefComboBox"
+                        ? new Ufida.T.EAP.Aop.RefComboColumn { EnumName = column.EnumName }
+                        : new Ufida.T.EAP.WebControls.Grid.TongColumn();
+                    gridColumn.Name = column.Name;
+                    gridColumn.Title = column.Title;
+                    gridColumn.Visible = column.Visible;
+                    grid.Columns.Add(gridColumn);
+                }
                 (Grids = Grids ?? new List<dynamic>()).Add(grid);
                 Controls.Add(grid);
             }

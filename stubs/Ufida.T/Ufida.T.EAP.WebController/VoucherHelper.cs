@@ -29,7 +29,8 @@ namespace Ufida.T.EAP.WebController
         public dynamic WebVoucher { get; set; }
 
         /// <summary>Fills the drop-down grids' column cache (DataCache.DropDownColumnSetCache) from the saved column
-        /// sets: nothing here saves one, so the cache keeps what it holds (empty at start).</summary>
+        /// sets: the column set service keeps them (UpdateDropDownGridColumnSetTable) and its pages show them, but the
+        /// cache isn't filled from them here, so it keeps what it holds (empty at start).</summary>
         public static void InitDropDownGridColumns()
         {
         }
@@ -114,7 +115,10 @@ namespace Ufida.T.EAP.WebController
                 : new System.Collections.Generic.List<string>();
         }
 
-        /// <summary>The layout of the name: its label controls, read from its file; an error where it has none.</summary>
+        /// <summary>The layout of the name, read from its file: its tabs, its head's label controls (each on its tab, else
+        /// the first), its body's tables with their columns and grid buttons; an error where it has none. A tab's and a
+        /// table's ID is the voucher's name and its own (the designers key their settings by it); a field's and a column's
+        /// is a number of its own within the voucher (the field designer's rows hold it as one).</summary>
         public static Ufida.T.EAP.SystemObject.VoucherInfo getVoucherInfo(string voucherName)
         {
             string path = voucherName != null && System.Text.RegularExpressions.Regex.IsMatch(voucherName, "^[A-Za-z0-9_]+$")
@@ -135,34 +139,93 @@ namespace Ufida.T.EAP.WebController
                 LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>(),
                 WebControls = new System.Collections.Generic.List<Ufida.T.EAP.WebController.WebControlInfo>()
             };
-            foreach (var element in root.Elements("LabelControl"))
+            voucher.ID = voucher.Name;
+            foreach (var element in root.Elements("Tab"))
             {
-                voucher.LabelControls.Add(new Ufida.T.EAP.Aop.LabelControlInfo
+                string name = (string)element.Attribute("Name");
+                voucher.Tabs.Add(new Ufida.T.EAP.SystemObject.TabInfo
                 {
-                    Name = (string)element.Attribute("Name"),
-                    FieldName = (string)element.Attribute("Name"),
-                    ControlType = (string)element.Attribute("ControlType"),
-                    Title = (string)element.Attribute("Title"),
-                    EnumName = (string)element.Attribute("EnumName"),
-                    RefObject = (string)element.Attribute("RefObject"),
-                    GroupName = (string)element.Attribute("GroupName"),
+                    ID = voucher.Name + "." + name,
+                    Name = name,
+                    Title = (string)element.Attribute("Title") ?? name,
+                    OriginalTitle = (string)element.Attribute("Title") ?? name,
+                    FootTab = (bool?)element.Attribute("FootTab") ?? false,
+                    AutoReDeploy = true,
                     Visible = true
                 });
             }
-            // The body's tables (grids), by name; a table's ID is the voucher's and its names (the tab designer keys its
-            // titles and visibility by it), its type a plain table unless the layout says.
+            string firstTab = voucher.Tabs.Count > 0 ? voucher.Tabs[0].Name : null;
+            foreach (var element in root.Elements("LabelControl"))
+            {
+                string name = (string)element.Attribute("Name");
+                voucher.LabelControls.Add(new Ufida.T.EAP.Aop.LabelControlInfo
+                {
+                    ID = voucher.LabelControls.Count + 1,
+                    Name = name,
+                    FieldName = name,
+                    DtoProp = name,
+                    ControlType = (string)element.Attribute("ControlType"),
+                    Title = (string)element.Attribute("Title"),
+                    OriginalTitle = (string)element.Attribute("Title"),
+                    EnumName = (string)element.Attribute("EnumName"),
+                    RefObject = (string)element.Attribute("RefObject"),
+                    GroupName = (string)element.Attribute("GroupName"),
+                    TabPageName = (string)element.Attribute("Tab") ?? firstTab,
+                    CtlIndex = voucher.LabelControls.Count,
+                    TabIndex = voucher.LabelControls.Count,
+                    // A field of a layout that ships is the system's, shown, optional and open to the user's definition.
+                    AllowNone = true,
+                    ShowSysField = true,
+                    AllowUserDef = true,
+                    Visible = true
+                });
+            }
+            // The body's tables (grids), by name, titled by their name where the layout gives no title; a table's type is a
+            // plain table unless the layout says.
             voucher.Tables = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableInfo>();
             foreach (var element in root.Elements("Table"))
             {
-                voucher.Tables.Add(new Ufida.T.EAP.SystemObject.TableInfo
+                string name = (string)element.Attribute("Name");
+                var table = new Ufida.T.EAP.SystemObject.TableInfo
                 {
-                    Name = (string)element.Attribute("Name"),
-                    Title = (string)element.Attribute("Title"),
-                    ID = voucher.Name + "." + (string)element.Attribute("Name"),
-                    OriginalTitle = (string)element.Attribute("Title"),
+                    Name = name,
+                    Title = (string)element.Attribute("Title") ?? name,
+                    ID = voucher.Name + "." + name,
+                    VoucherID = voucher.ID,
+                    DtoName = (string)element.Attribute("DtoName"),
+                    OriginalTitle = (string)element.Attribute("Title") ?? name,
                     Visible = true,
-                    TableType = (string)element.Attribute("TableType") ?? "Table"
-                });
+                    TableType = (string)element.Attribute("TableType") ?? "Table",
+                    ColumnGroups = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnGroupInfo>(),
+                    Columns = new System.Collections.Generic.List<Ufida.T.EAP.SystemObject.TableColumnInfo>(),
+                    AssistGridButton = new System.Collections.Generic.Dictionary<string, Ufida.T.EAP.WebControls.Grid.GridButtonInfo>()
+                };
+                foreach (var column in element.Elements("Column"))
+                {
+                    string columnName = (string)column.Attribute("Name");
+                    table.Columns.Add(new Ufida.T.EAP.SystemObject.TableColumnInfo
+                    {
+                        ID = ((voucher.Tables.Count + 1) * 1000 + table.Columns.Count + 1).ToString(),
+                        Name = columnName,
+                        FieldName = columnName,
+                        DtoProp = columnName,
+                        Title = (string)column.Attribute("Title"),
+                        OriginalTitle = (string)column.Attribute("Title"),
+                        ColumnType = (string)column.Attribute("ColumnType"),
+                        EnumName = (string)column.Attribute("EnumName"),
+                        ColIndex = table.Columns.Count,
+                        Visible = (bool?)column.Attribute("Visible") ?? true,
+                        AllowNull = true,
+                        ShowSysField = true,
+                        AllowUserDef = true
+                    });
+                }
+                // The grid's buttons (add, delete, ... a row), shown (1) or not (0).
+                foreach (var button in element.Elements("Button"))
+                {
+                    table.AssistGridButton[(string)button.Attribute("Name")] = new Ufida.T.EAP.WebControls.Grid.GridButtonInfo { IsVisible = (int?)button.Attribute("Visible") ?? 1 };
+                }
+                voucher.Tables.Add(table);
             }
             return voucher;
         }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.WebControls.Grid.CheckBoxColumn: a check-box column of the platform's grid.
+// Stand-in for Ufida.T.EAP.WebControls.Grid.CheckBoxColumn: a check-box column of the platform's grid; its Name and Title
+// are the grid column's.
 using System;
 
 namespace Ufida.T.EAP.WebControls.Grid
@@ -17,10 +18,8 @@ namespace Ufida.T.EAP.WebControls.Grid
         public bool AllowZero { get; set; }
         public string MaxValue { get; set; }
         public string MinValue { get; set; }
-        public string Name { get; set; }
         public string RefDataSource { get; set; }
         public string RefLinkField { get; set; }
-        public string Title { get; set; }
         public object EditMode { get; set; }
         public string OnClientClick { get; set; }
         public bool AllowSorting { get; set; }
@@ -44,7 +43,7 @@ namespace Ufida.T.EAP.WebControls.Grid
         protected override void RenderValue(System.Web.UI.HtmlTextWriter writer, object value)
         {
             writer.AddAttribute(System.Web.UI.HtmlTextWriterAttribute.Type, "checkbox");
-            if (value is bool && (bool)value)
+            if (value is bool ? (bool)value : string.Equals(System.Convert.ToString(value), "true", System.StringComparison.OrdinalIgnoreCase))
             {
                 writer.AddAttribute(System.Web.UI.HtmlTextWriterAttribute.Checked, "checked");
             }

@@ -1,5 +1,5 @@
 // Stand-in for Ufida.T.EAP.WebControls.Grid.ComboColumn: a drop-down column of the platform's grid (the pages name it from
-// Ufida.T.EAP.WebControls.Grid, which each of them imports).
+// Ufida.T.EAP.WebControls.Grid, which each of them imports); its Name and Title are the grid column's.
 using System;
 using System.Collections.Generic;
 
@@ -17,14 +17,10 @@ namespace Ufida.T.EAP.WebControls.Grid
         public ComboColumn(string p0, string p1)
             : base(p0, p1)
         {
-            Name = p0;
-            Title = p1;
         }
 
-        public string Name { get; set; }
         public string IDColumn { get; set; }
         public List<dynamic> Items { get; set; } = new List<dynamic>();
-        public string Title { get; set; }
         /// <summary>The column's editor: a drop-down list, which the pages fill with the column's items.</summary>
         public object ControlEditor { get; set; } = new Lanmeria.EAP.TSystem.Web.UI.WebControls.DropDownList();
 

@@ -184,9 +184,16 @@ namespace Ufida.T.EAP.WebControls.Grid
             return null;
         }
 
+        /// <summary>Keeps the table layout and makes the grid's columns of its columns (one each, shown and editable as the
+        /// layout says), in place of those it had.</summary>
         public void LoadTableInfo(Ufida.T.EAP.SystemObject.TongGrid.TableInfo infoDetail)
         {
-            throw new NotImplementedException();
+            TableInfo = infoDetail;
+            Columns.Clear();
+            foreach (var column in infoDetail.Columns ?? new List<Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo>())
+            {
+                Columns.Add(new TongColumn(Convert.ToString(column.Name), column.Title) { Visible = column.Visible, ReadOnly = column.ReadOnly });
+            }
         }
 
         public void InsertColumn(int p0, CheckBoxColumn checkbox)
@@ -249,10 +256,28 @@ namespace Ufida.T.EAP.WebControls.Grid
             }
         }
 
+        /// <summary>As for a grid's layout, from a voucher table's columns (where it has its own, else the grid layout's).</summary>
         public void LoadTableInfo(Ufida.T.EAP.SystemObject.TableInfo tbTemplate)
         {
-            throw new NotImplementedException();
+            LoadTableInfo((Ufida.T.EAP.SystemObject.TongGrid.TableInfo)tbTemplate);
+            if (tbTemplate.Columns != null)
+            {
+                Columns.Clear();
+                foreach (var column in tbTemplate.Columns)
+                {
+                    Columns.Add(new TongColumn(column.Name, column.Title) { Visible = column.Visible, ReadOnly = column.ReadOnly });
+                }
+            }
         }
+
+        /// <summary>The grid's columns, as the platform's columns.</summary>
+        public IEnumerable<TongColumn> TongColumns
+        {
+            get { return System.Linq.Enumerable.OfType<TongColumn>(Columns); }
+        }
+
+        public bool EnableFreeItem { get; set; }
+        public bool QuickSum { get; set; }
 
         public string MultirowHeaderXml { get; set; }
 

@@ -17,6 +17,13 @@ namespace Ufida.T.EAP.WebControls
 
         public bool AllowEdit { get; set; } = true;
 
+        /// <summary>Whether the box can't be edited (the opposite of AllowEdit).</summary>
+        public bool ReadOnly
+        {
+            get { return !AllowEdit; }
+            set { AllowEdit = !value; }
+        }
+
         public string Text { get; set; }
 
         public string Value { get; set; } = string.Empty;
