@@ -168,3 +168,20 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- 008 UA/CommonPage/CompositionQuantity (UnitService.FindById, GetAAData.GetUnitDTO) and 005's MRP SQL: a unit's code,
+-- name, group, change type (the id of its ChangeType enumeration item), main-unit flag and rate to the group's main unit.
+ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS code varchar(100);
+ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS name varchar(200);
+ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS idunitgroup bigint;
+ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS changeType1 int;
+ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS isMainUnit int DEFAULT 0;
+ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS changeRate numeric(28, 8);
+-- 008 UA/CommonPage/CompositionQuantity (InventoryService.FindInvUnitInfo) and 005's MRP SQL: an inventory's units and
+-- their rates of exchange to its main unit.
+CREATE TABLE IF NOT EXISTS AA_InventoryUnitPrice (
+    id bigint PRIMARY KEY,
+    idinventory bigint,
+    idunit bigint,
+    rateOfExchange numeric(28, 8)
+);

@@ -16,5 +16,7 @@ namespace Ufida.T.AA.DTO
 
         public dynamic ChangeType { get; set; }
         public bool IsSingleUnit { get; set; }
+
+        public decimal? ChangeRate { get; set; }
     }
 }

@@ -110,7 +110,23 @@ namespace Ufida.T.AA.Interface
 
         public bool IsStartUseFreeItems() { throw new NotImplementedException(); }
 
-        public Ufida.T.EAP.Data.UFTable FindInvUnitInfo(string selections, string conditions) { throw new NotImplementedException(); }
+        /// <summary>The units of the inventory that the condition names (idInventory = '...'), from AA_InventoryUnitPrice and
+        /// AA_Unit, in the columns the callers read (Unit_ID, Unit_Name, Unit_IsMainUnit, RateOfExchange, IdInventory): the
+        /// main unit first, or the highest rate first where the condition orders by rateOfExchange.</summary>
+        public Ufida.T.EAP.Data.UFTable FindInvUnitInfo(string selections, string conditions)
+        {
+            var inventory = System.Text.RegularExpressions.Regex.Match(conditions ?? "", @"idInventory\s*=\s*'\s*(\d+)\s*'", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!inventory.Success)
+            {
+                throw new ArgumentException("The condition names no inventory: " + conditions);
+            }
+            string order = System.Text.RegularExpressions.Regex.IsMatch(conditions, @"order\s+by\s+rateOfExchange", System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+                ? "p.rateOfExchange desc" : "u.isMainUnit desc";
+            return Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(
+                "select u.id as \"Unit_ID\", u.name as \"Unit_Name\", u.isMainUnit as \"Unit_IsMainUnit\", p.rateOfExchange as \"RateOfExchange\", " +
+                "p.idinventory as \"IdInventory\" from AA_InventoryUnitPrice p join AA_Unit u on u.id = p.idunit where p.idinventory = @id order by " + order + ", u.id",
+                new Dictionary<string, object> { { "@id", long.Parse(inventory.Groups[1].Value) } });
+        }
 
         public Ufida.T.EAP.Data.UFTable FindTable(string p0, string p1) { throw new NotImplementedException(); }
 

@@ -1,13 +1,15 @@
-// Stand-in for Ufida.T.BAP.Base.Util.BaseUtil, which no part holds: written from its callers.
+// Stand-in for Ufida.T.BAP.Base.Util.BaseUtil: the where condition that a reference page is opened with. No page here keeps
+// a condition under a key for another to read, so the WhereOql given is the condition itself.
 using System;
 
 namespace Ufida.T.BAP.Base.Util
 {
     public class BaseUtil
     {
+        /// <summary>The condition given; empty where none is given.</summary>
         public static string GetWhereSqlByKey(string whereOql)
         {
-            throw new NotImplementedException();
+            return whereOql ?? string.Empty;
         }
     }
 }

@@ -1,10 +1,11 @@
-// Stand-in for the platform's work plan form service (IWorkPlanForm): each solution's lists of basic archives, vouchers
-// and reports (Visible, Name, Code, OrderIndex, MustSelect, RequestUrl), kept in memory as they are saved. The
-// product's menu table is not in this repository, so a solution's lists start empty.
+// Stand-in for the platform's work plan form service (IWorkPlanForm): each workbench's lists of basic archives, vouchers
+// and reports (Visible, Name, Code, OrderIndex, MustSelect, RequestUrl), as the data lists them
+// (Appserver/config/WorkPlanForm.xml) until they are saved, then kept in memory as saved.
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Xml.Linq;
 using Ufida.T.EAP.Portal.DTO.WorkPlanForm;
 
 namespace Ufida.T.EAP.Portal.Interface
@@ -12,6 +13,14 @@ namespace Ufida.T.EAP.Portal.Interface
     public class WorkPlanFormService : IWorkPlanForm
     {
         private readonly Dictionary<string, DataSet> solutions = new Dictionary<string, DataSet>(StringComparer.OrdinalIgnoreCase);
+
+        private readonly XElement data = XDocument.Load(Ufida.T.EAP.Aop.AppserverConfig.Path("WorkPlanForm.xml")).Root;
+
+        // The workbench of the name in the data, or null.
+        private XElement Shipped(string name)
+        {
+            return data.Elements("WorkPlanForm").FirstOrDefault(f => string.Equals((string)f.Attribute("Name"), name, StringComparison.OrdinalIgnoreCase));
+        }
 
         /// <summary>The three lists of the solution: basic archives, vouchers, reports.</summary>
         public DataSet GetWorkPlatFormList(string strSelectedItem)
@@ -22,12 +31,18 @@ namespace Ufida.T.EAP.Portal.Interface
                 if (!solutions.TryGetValue(strSelectedItem ?? "", out lists))
                 {
                     lists = new DataSet();
+                    var shipped = Shipped(strSelectedItem);
                     foreach (string name in new[] { "Basic", "Voucher", "Report" })
                     {
                         DataTable table = lists.Tables.Add(name);
                         foreach (string column in new[] { "Visible", "Name", "Code", "OrderIndex", "MustSelect", "RequestUrl" })
                         {
                             table.Columns.Add(column, column == "Visible" ? typeof(bool) : typeof(string));
+                        }
+                        foreach (var item in shipped == null ? Enumerable.Empty<XElement>() : shipped.Elements(name).Elements("Item"))
+                        {
+                            table.Rows.Add((bool?)item.Attribute("Visible") ?? false, (string)item.Attribute("Name"), (string)item.Attribute("Code"),
+                                (table.Rows.Count + 1).ToString(), (string)item.Attribute("MustSelect") ?? "0", (string)item.Attribute("RequestUrl") ?? "");
                         }
                     }
                 }
@@ -54,16 +69,19 @@ namespace Ufida.T.EAP.Portal.Interface
             return new Ufida.T.EAP.Data.UFTable(shown);
         }
 
-        /// <summary>The workbench's items (Name, Title): those whose lists have been saved (the product's menu table of
-        /// items isn't here).</summary>
+        /// <summary>The workbenches (Name, Title): those the data lists, then those saved under another name.</summary>
         public dynamic GetWorkPlatItems()
         {
             DataTable items = new DataTable();
             items.Columns.Add("Name");
             items.Columns.Add("Title");
+            foreach (var form in data.Elements("WorkPlanForm"))
+            {
+                items.Rows.Add((string)form.Attribute("Name"), (string)form.Attribute("Title"));
+            }
             lock (solutions)
             {
-                foreach (string name in solutions.Keys.OrderBy(k => k))
+                foreach (string name in solutions.Keys.Where(k => Shipped(k) == null).OrderBy(k => k))
                 {
                     items.Rows.Add(name, name);
                 }

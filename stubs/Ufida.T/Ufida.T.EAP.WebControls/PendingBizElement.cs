@@ -7,5 +7,8 @@ namespace Ufida.T.EAP.WebControls
     {
         public dynamic Code { get; set; }
         public string Name { get; set; }
+
+        /// <summary>The code of the business (voucher type) that it waits on.</summary>
+        public string BizCode { get; set; }
     }
 }

@@ -115,14 +115,21 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Nothing to clear: the options are read where they are kept, with no cache.</summary>
         public void ClearAccountInfoCache(string dataSource)
         {
-            throw new System.NotImplementedException();
         }
 
+        /// <summary>The options named by the condition (Name in ('a','b')) that are set, in the condition's order.</summary>
         public IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> GetAccountInfoList(string condition)
         {
-            throw new System.NotImplementedException();
+            var list = System.Text.RegularExpressions.Regex.Match(condition ?? "", @"^\s*Name\s+in\s*\(([^)]*)\)\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!list.Success)
+            {
+                throw new System.ArgumentException("Only a condition Name in (...) is read: " + condition);
+            }
+            return System.Text.RegularExpressions.Regex.Matches(list.Groups[1].Value, "'([^']*)'").Cast<System.Text.RegularExpressions.Match>()
+                .Select(m => GetAccountInfo(null, m.Groups[1].Value)).Where(o => o != null).ToList();
         }
 
         public bool IsClassByProduct(string p0)

@@ -1,5 +1,6 @@
-// Stand-in for the platform's voucher type settings (IVoucherTypeService): whether each voucher type waits for an audit,
-// kept in memory by the type's code (none does until set), the coding rules saved, and the code prefixes that a type's
+// Stand-in for the platform's voucher type settings (IVoucherTypeService): whether each voucher type waits for an audit
+// (and a mobile audit), kept in memory by the type's ID, which is its code here (none does until set), the types that can
+// be audited (Appserver/config/VoucherAudit.xml), the coding rules saved, and the code prefixes that a type's
 // shipped layout offers. The voucher types known are those whose coding rule is kept (the coding tree reads their module,
 // visibility and order from the fields that the rules carry); the platform's table of types is not here.
 using System;
@@ -11,6 +12,8 @@ namespace Ufida.T.SM.VoucherSetting.Interface
     public class VoucherTypeService : IVoucherTypeService
     {
         private static readonly Dictionary<string, bool> needAudit = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
+
+        private static readonly Dictionary<string, bool> needGzqAudit = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
         // The coding rules saved so far (SaveCodeRule), by the voucher type's ID.
         private static readonly Dictionary<string, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> codeRules =
@@ -36,17 +39,35 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher types that can be audited, by module (supMenuName, Name, id, code), with whether each waits for
+        /// an audit and a mobile audit (1/0); none goes through a workflow or has system properties here.</summary>
         public Ufida.T.EAP.Data.UFTable FindAuditTable()
         {
-            throw new NotImplementedException();
+            var table = new System.Data.DataTable();
+            foreach (string column in new[] { "supMenuName", "Name", "id", "code", "isNeedAudit", "isNeedWorkFlow", "isNeedGzqAudit", "SysPropFields", "IsEnableWFEmail" })
+            {
+                table.Columns.Add(column, column == "IsEnableWFEmail" ? typeof(bool) : typeof(string));
+            }
+            foreach (var type in System.Xml.Linq.XDocument.Load(Ufida.T.EAP.Aop.AppserverConfig.Path("VoucherAudit.xml")).Root.Elements("VoucherType"))
+            {
+                string code = (string)type.Attribute("Code");
+                bool gzq;
+                lock (needAudit)
+                {
+                    needGzqAudit.TryGetValue(code, out gzq);
+                }
+                table.Rows.Add((string)type.Attribute("Module"), (string)type.Attribute("Name"), code, code, IsNeedAudit(code) ? "1" : "0", "0", gzq ? "1" : "0", "", false);
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
-        /// <summary>Sets whether vouchers of the type (by its code) wait for an audit.</summary>
+        /// <summary>Sets whether vouchers of the type (by its ID, as the audit page gives it) wait for an audit and a mobile audit.</summary>
         public void UpdateIsNeedAudit(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO vDto)
         {
             lock (needAudit)
             {
-                needAudit[vDto.Code] = vDto.IsNeedAudit;
+                needAudit[Convert.ToString(vDto.ID)] = vDto.IsNeedAudit;
+                needGzqAudit[Convert.ToString(vDto.ID)] = vDto.IsNeedGzqAudit;
             }
         }
 

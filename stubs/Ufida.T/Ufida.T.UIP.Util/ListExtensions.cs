@@ -1,4 +1,4 @@
-// Stand-in for Ufida.T.UIP.Util.ListExtensions, which no part holds: written from its callers.
+// Stand-in for Ufida.T.UIP.Util.ListExtensions: a grid's columns (TongGrid.Columns) take a new column by its name and header.
 using System;
 using System.Collections.Generic;
 
@@ -6,9 +6,10 @@ namespace Ufida.T.UIP.Util
 {
     public static class ListExtensions
     {
+        /// <summary>Adds a column of the name (p0) with the header (p1).</summary>
         public static void Add(this List<dynamic> source, string p0, string p1)
         {
-            throw new NotImplementedException();
+            source.Add(new Ufida.T.EAP.WebControls.Grid.TongColumn(p0, p1));
         }
     }
 }

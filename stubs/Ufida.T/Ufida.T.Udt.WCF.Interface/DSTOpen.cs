@@ -1,18 +1,20 @@
 // Stand-in for the e-commerce connector's opening service (IDSTOpen): the connector is an outside server that is not
-// rebuilt; this keeps, in memory, which connector products each organization has opened or closed.
+// rebuilt; this keeps, in memory, which organizations have opened each connector product (a product is open while one has).
 using System.Collections.Generic;
 
 namespace Ufida.T.Udt.WCF.Interface
 {
     public class DSTOpen : IDSTOpen
     {
-        private readonly HashSet<string> opened = new HashSet<string>();
+        // The organizations that have the product open, by product.
+        private readonly Dictionary<string, HashSet<string>> opened = new Dictionary<string, HashSet<string>>();
 
         public bool IsOpen(string product)
         {
             lock (opened)
             {
-                return opened.Contains(product);
+                HashSet<string> orgs;
+                return opened.TryGetValue(product, out orgs) && orgs.Count > 0;
             }
         }
 
@@ -41,13 +43,18 @@ namespace Ufida.T.Udt.WCF.Interface
             }
             lock (opened)
             {
+                HashSet<string> orgs;
+                if (!opened.TryGetValue(product, out orgs))
+                {
+                    opened[product] = orgs = new HashSet<string>();
+                }
                 if (action == "open")
                 {
-                    opened.Add(product);
+                    orgs.Add(orgId);
                 }
                 else
                 {
-                    opened.Remove(product);
+                    orgs.Remove(orgId);
                 }
             }
             return true;
