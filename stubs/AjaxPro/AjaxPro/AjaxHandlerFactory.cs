@@ -145,9 +145,11 @@ namespace AjaxPro
                 {
                     // The call's arguments as the page's posted values (ProcessPostData gives them to the controls of their IDs),
                     // and in the request's form, as a postback's form holds them (a JSON body leaves the form empty).
+                    // A JSON object (a posted grid) as its JSON text.
                     var posted = arguments.Properties()
-                        .Where(p => p.Value is JValue)
-                        .ToDictionary(p => p.Name, p => Convert.ToString(((JValue)p.Value).Value, System.Globalization.CultureInfo.InvariantCulture));
+                        .Where(p => p.Value is JValue || p.Value is JObject)
+                        .ToDictionary(p => p.Name, p => p.Value is JObject ? p.Value.ToString(Newtonsoft.Json.Formatting.None)
+                            : Convert.ToString(((JValue)p.Value).Value, System.Globalization.CultureInfo.InvariantCulture));
                     HttpContext.Current.Items[PostedValuesItem] = posted;
                     AddToForm(HttpContext.Current.Request, posted);
                 }

@@ -36,18 +36,27 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
 
         /// <summary>Gives each control under the owner whose ID is a posted name the posted value, as a postback's form
         /// does: a check box or radio button is checked by "true", "on" or "1"; a list selects the value; any other
-        /// control takes it as its string Value where it has one, else as its Text.</summary>
+        /// control takes it as its string Value where it has one, else as its Text, else (a grid) as its posted data.</summary>
         public static void LoadPostedValues(Control owner, System.Collections.Generic.IDictionary<string, string> posted)
         {
             foreach (Control control in owner.Controls)
             {
                 string value;
-                if (control.ID != null && posted.TryGetValue(control.ID, out value))
+                // A grid (a control that takes posted data and binds a data source) posts its rows under its client ID:
+                // that of a grid that the page adds is its ID.
+                var grid = control is IPostBackDataHandler && !(control is System.Web.UI.WebControls.ListControl) && control.GetType().GetProperty("DataSource") != null
+                    ? (IPostBackDataHandler)control : null;
+                string key = grid != null ? control.ClientID : control.ID;
+                if (key != null && posted.TryGetValue(key, out value))
                 {
                     var check = control as System.Web.UI.WebControls.CheckBox;
                     var list = control as System.Web.UI.WebControls.ListControl;
                     PropertyInfo valueProperty = control.GetType().GetProperty("Value", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
-                    if (check != null)
+                    if (grid != null)
+                    {
+                        grid.LoadPostData(key, new System.Collections.Specialized.NameValueCollection { { key, value } });
+                    }
+                    else if (check != null)
                     {
                         check.Checked = value != null && (value.Equals("true", StringComparison.OrdinalIgnoreCase) || value == "on" || value == "1");
                     }

@@ -1,7 +1,9 @@
-// Stand-in for the platform's search service (ISearchService): search plans and the items of each search, kept in memory.
+// Stand-in for the platform's search service (ISearchService): the searches shipped under Appserver/config/Search (their
+// items, and each one's system default plan), and each user's plans, kept in memory under numbered ids.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Ufida.T.EAP.QueryExt.DTO;
 using Ufida.T.EAP.QueryExt.Interface;
 
@@ -10,38 +12,91 @@ namespace Ufida.T.EAP.QueryExt.Service
     public class SearchService : ISearchService
     {
         private readonly object sync = new object();
+        // Every plan by its id (as text): the system's (no UserID) and the users'.
         private readonly Dictionary<string, SearchPlanInfo> plans = new Dictionary<string, SearchPlanInfo>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, SearchItemCollection> items = new Dictionary<string, SearchItemCollection>(StringComparer.OrdinalIgnoreCase);
-        private readonly Dictionary<string, string> systemDefaults = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        // The system default plan of each shipped search, by its name.
+        private readonly Dictionary<string, SearchPlanInfo> systemDefaults = new Dictionary<string, SearchPlanInfo>(StringComparer.OrdinalIgnoreCase);
+        private int lastId;
+        private bool loaded;
 
-        /// <summary>Keeps a plan; where it is the system's, it becomes the default of its search and style for the menu.</summary>
-        public void SavePlan(SearchPlanInfo plan, bool isSystemDefault, string menuCode)
+        /// <summary>Reads the shipped searches once: a search's id is its name; its items are numbered in their order; its
+        /// default plan shows them all, under the id that the definition's PlanID gives, else the next free number.</summary>
+        private void Load()
         {
-            lock (sync)
+            if (loaded)
             {
-                plans[plan.ID] = plan;
-                if (isSystemDefault)
+                return;
+            }
+            loaded = true;
+            string folder = Ufida.T.EAP.Aop.AppserverConfig.Path("Search");
+            var roots = (System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder, "*.xml") : new string[0])
+                .OrderBy(f => f, StringComparer.Ordinal).Select(f => XDocument.Load(f).Root).ToList();
+            lastId = roots.Select(r => (int?)r.Attribute("PlanID") ?? 0).DefaultIfEmpty(0).Max();
+            foreach (XElement root in roots)
+            {
+                var search = new SearchInfo { ID = (string)root.Attribute("Name"), Name = (string)root.Attribute("Name") };
+                var list = new SearchItemCollection();
+                foreach (XElement element in root.Elements("Item"))
                 {
-                    systemDefaults[DefaultKey(plan.SearchInfo.Name, plan.SearchStyle, menuCode)] = plan.ID;
+                    string field = (string)element.Attribute("FieldName");
+                    list.Add(new SearchItem
+                    {
+                        ID = list.Count + 1,
+                        OrderNum = list.Count + 1,
+                        FieldName = field,
+                        FieldTitle = (string)element.Attribute("Title") ?? field,
+                        CanFilterSearch = true,
+                        CtrlInfo = new SearchItemCtrlInfo { ControlType = (string)element.Attribute("ControlType"), EnumName = (string)element.Attribute("EnumName") }
+                    });
                 }
+                items[search.ID] = list;
+                var plan = new SearchPlanInfo { ID = (int?)root.Attribute("PlanID") ?? ++lastId, PlanName = search.Name, SearchInfo = search, MaxItemCount = list.Count };
+                plan.SearchPlanItems.AddRange(list.Select(i => new SearchPlanItem { SearchItem = i, OrderNum = i.OrderNum }));
+                plans[IdOf(plan)] = plan;
+                systemDefaults[search.Name] = plan;
             }
         }
 
-        /// <summary>Keeps the items of a search.</summary>
-        public void SaveItems(string searchId, SearchItemCollection searchItems)
+        /// <summary>A copy of a kept plan (its items copied too), so that what a caller changes reaches the service only
+        /// when saved.</summary>
+        private static SearchPlanInfo Copy(SearchPlanInfo plan)
         {
-            lock (sync)
+            if (plan == null)
             {
-                items[searchId] = searchItems;
+                return null;
             }
+            var copy = (SearchPlanInfo)Clone(plan);
+            copy.SearchPlanItems = new SearchPlanItemCollection();
+            copy.SearchPlanItems.AddRange(plan.SearchPlanItems.Select(i => (SearchPlanItem)Clone(i)));
+            return copy;
         }
 
+        private static object Clone(object value)
+        {
+            return typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(value, null);
+        }
+
+        private static string IdOf(SearchPlanInfo plan)
+        {
+            return Convert.ToString((object)plan.ID);
+        }
+
+        private static string CurrentUserID()
+        {
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user != null ? user.UserID : null;
+        }
+
+        /// <summary>The plan of the id: a system plan, or one of the signed-in user's; null for any other.</summary>
         public SearchPlanInfo GetSearchPlanInfoByID(string planId)
         {
             lock (sync)
             {
+                Load();
                 SearchPlanInfo plan;
-                return planId != null && plans.TryGetValue(planId, out plan) ? plan : null;
+                return planId != null && plans.TryGetValue(planId, out plan) && (plan.UserID == null || plan.UserID == CurrentUserID())
+                    ? Copy(plan) : null;
             }
         }
 
@@ -49,6 +104,7 @@ namespace Ufida.T.EAP.QueryExt.Service
         {
             lock (sync)
             {
+                Load();
                 SearchItemCollection found;
                 var list = new SearchItemCollection();
                 if (searchId != null && items.TryGetValue(searchId, out found))
@@ -59,32 +115,41 @@ namespace Ufida.T.EAP.QueryExt.Service
             }
         }
 
+        /// <summary>The system default plan of the shipped search of the name (one for every style and menu), or null.</summary>
         public SearchPlanInfo GetSystemDefaultSearchPlan(string searchName, SearchStyle style, string menuCode)
         {
             lock (sync)
             {
-                string planId;
-                return systemDefaults.TryGetValue(DefaultKey(searchName, style, menuCode), out planId) ? GetSearchPlanInfoByID(planId) : null;
+                Load();
+                SearchPlanInfo plan;
+                return searchName != null && systemDefaults.TryGetValue(searchName, out plan) ? Copy(plan) : null;
             }
         }
 
         private readonly Dictionary<string, SearchPlanInfo> currentPlans = new Dictionary<string, SearchPlanInfo>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>Keeps the plan as its user's current plan of the search and style.</summary>
+        /// <summary>Keeps the plan as its user's current plan of the search and style. A plan that is not yet the user's
+        /// own (no number, or a number that another's plan holds) becomes a new plan of the user's, under the next number.</summary>
         public void SavePlanAsCurrent(string searchName, SearchStyle style, SearchPlanInfo plan)
         {
             lock (sync)
             {
-                plans[plan.ID] = plan;
-                currentPlans[DefaultKey(searchName, style, plan.UserID)] = plan;
+                Load();
+                SearchPlanInfo kept;
+                if (!(plan.ID is int) || (plans.TryGetValue(IdOf(plan), out kept) && kept.UserID != plan.UserID))
+                {
+                    plan.ID = ++lastId;
+                }
+                kept = Copy(plan);
+                plans[IdOf(kept)] = kept;
+                currentPlans[DefaultKey(searchName, style, plan.UserID)] = kept;
             }
         }
 
         /// <summary>The signed-in user's current plan of the search and style, or null.</summary>
         public SearchPlanInfo GetCurrentSearchPlan(string p0, object normal)
         {
-            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
-            return normal is SearchStyle ? GetCurrentSearchPlan(p0, (SearchStyle)normal, user != null ? user.UserID : null) : null;
+            return normal is SearchStyle ? GetCurrentSearchPlan(p0, (SearchStyle)normal, CurrentUserID()) : null;
         }
 
         /// <summary>The condition of the signed-in user's current plan of the search and style (1=1 where there is none).</summary>
@@ -93,9 +158,9 @@ namespace Ufida.T.EAP.QueryExt.Service
             return GetSearchPlanSQLWhere(GetCurrentSearchPlan(p0, dialog));
         }
 
-        private static string DefaultKey(string searchName, SearchStyle style, string menuCode)
+        private static string DefaultKey(string searchName, SearchStyle style, string userId)
         {
-            return searchName + "|" + style + "|" + (menuCode ?? string.Empty);
+            return searchName + "|" + style + "|" + (userId ?? string.Empty);
         }
 
         /// <summary>The condition of the plan's items that hold a value ("field = 'v'", both ends as "field between 'a' and
@@ -128,7 +193,7 @@ namespace Ufida.T.EAP.QueryExt.Service
             lock (sync)
             {
                 SearchPlanInfo plan;
-                return currentPlans.TryGetValue(DefaultKey(p0, common, userID as string), out plan) ? plan : null;
+                return currentPlans.TryGetValue(DefaultKey(p0, common, userID as string), out plan) ? Copy(plan) : null;
             }
         }
 
@@ -144,11 +209,10 @@ namespace Ufida.T.EAP.QueryExt.Service
         }
 
         /// <summary>The default plan of the search in the style: the signed-in user's current plan, else the system's
-        /// default (for no menu); null where there is neither.</summary>
+        /// default; null where there is neither.</summary>
         public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetDefaultSearchPlan(string strSearchName, Ufida.T.EAP.QueryExt.DTO.SearchStyle lOGIC)
         {
-            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
-            return GetCurrentSearchPlan(strSearchName, lOGIC, user != null ? user.UserID : null) ?? GetSystemDefaultSearchPlan(strSearchName, lOGIC, null);
+            return GetCurrentSearchPlan(strSearchName, lOGIC, CurrentUserID()) ?? GetSystemDefaultSearchPlan(strSearchName, lOGIC, null);
         }
     }
 }

@@ -9,8 +9,29 @@ using System.Web.UI;
 
 namespace Ufida.T.EAP.WebControls.Grid
 {
-    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl
+    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl, IPostBackDataHandler
     {
+        /// <summary>Takes the rows that the browser posts for the grid (JSON) as its data, in the columns of
+        /// the table that it holds where it holds one, as a postback gives them.</summary>
+        bool IPostBackDataHandler.LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+        {
+            string posted = postCollection[postDataKey];
+            if (string.IsNullOrEmpty(posted))
+            {
+                return false;
+            }
+            // The rows alone (an array, as GridHelper reads them) or ConvertJSON's object of columns and rows.
+            var token = Newtonsoft.Json.Linq.JToken.Parse(posted);
+            var rows = AjaxPro.JavaScriptObject.From(token as Newtonsoft.Json.Linq.JObject ?? new Newtonsoft.Json.Linq.JObject { { "Rows", token } });
+            dataSource = dataSource != null ? Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(dataSource, rows, null)
+                : Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(rows, null);
+            return true;
+        }
+
+        void IPostBackDataHandler.RaisePostDataChangedEvent()
+        {
+        }
+
         public new AttributeCollection Attributes { get; set; } = new AttributeCollection(new StateBag());
         public string OnValueChange { get; set; }
         public string OnEnterRow { get; set; }

@@ -8,22 +8,42 @@ namespace Ufida.T.EAP.WebControls
     {
         public MultiPage() : base(HtmlTextWriterTag.Div)
         {
+            PageViews = new PageViewCollection(this);
         }
 
         public int SelectedIndex { get; set; }
-        /// <summary>The pages that it holds, rendered inside it in order.</summary>
-        public System.Collections.Generic.List<dynamic> PageViews { get; set; } = new System.Collections.Generic.List<dynamic>();
+        /// <summary>The pages that it holds: its child controls, so that they run the page's lifecycle and render inside it
+        /// in order.</summary>
+        public PageViewCollection PageViews { get; private set; }
 
-        protected override void RenderContents(HtmlTextWriter writer)
+        public class PageViewCollection : System.Collections.ObjectModel.Collection<dynamic>
         {
-            base.RenderContents(writer);
-            foreach (object item in PageViews)
+            private readonly MultiPage owner;
+
+            internal PageViewCollection(MultiPage owner)
             {
-                Control control = item as Control;
-                if (control != null)
+                this.owner = owner;
+            }
+
+            protected override void InsertItem(int index, dynamic item)
+            {
+                base.InsertItem(index, (object)item);
+                owner.Controls.AddAt(index, (Control)item);
+            }
+
+            protected override void RemoveItem(int index)
+            {
+                owner.Controls.Remove((Control)this[index]);
+                base.RemoveItem(index);
+            }
+
+            protected override void ClearItems()
+            {
+                foreach (object item in this)
                 {
-                    control.RenderControl(writer);
+                    owner.Controls.Remove((Control)item);
                 }
+                base.ClearItems();
             }
         }
 
