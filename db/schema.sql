@@ -168,3 +168,145 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- The data access stand-in (DBSession, TSqlDialect) and all given SQL: the given SQL names its tables both plainly and
+-- as SQL Server's default schema holds them (dbo.AA_PartnerAddress). PostgreSQL's default schema is named dbo here,
+-- and it is the database's search path, so both forms find the same table.
+DO $$
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_namespace WHERE nspname = 'dbo') THEN
+        ALTER SCHEMA public RENAME TO dbo;
+    END IF;
+    EXECUTE format('ALTER DATABASE %I SET search_path = dbo', current_database());
+END $$;
+SET search_path = dbo;
+
+-- 006 MBSaleDeliveryBP.GetCustomerDebtByID (J17): enumeration items by enumeration name and code, a customer's
+-- credit line and advance receipts balance, and the deliveries' (or invoices') amounts that it sums.
+CREATE TABLE IF NOT EXISTS eap_Enum (
+    id bigint PRIMARY KEY,
+    name varchar(200)
+);
+CREATE TABLE IF NOT EXISTS eap_EnumItem (
+    id bigint PRIMARY KEY,
+    idEnum bigint,
+    code varchar(100),
+    name varchar(200)
+);
+ALTER TABLE AA_Partner ADD COLUMN IF NOT EXISTS SaleCreditLine numeric(28,8);
+CREATE TABLE IF NOT EXISTS AA_Partner_Receive (
+    id bigint PRIMARY KEY,
+    idPartner bigint,
+    AdvRBalance numeric(28,8)
+);
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery (id bigint PRIMARY KEY);
+ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS voucherdate timestamp,
+    ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS iscancel int,
+    ADD COLUMN IF NOT EXISTS idcustomer bigint, ADD COLUMN IF NOT EXISTS idclerk bigint,
+    ADD COLUMN IF NOT EXISTS idcurrency bigint, ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8);
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery_b (id bigint PRIMARY KEY);
+ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS idSaleDeliveryDTO bigint,
+    ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8), ADD COLUMN IF NOT EXISTS origsettleamount numeric(28,8);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice (id bigint PRIMARY KEY);
+ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS voucherdate timestamp,
+    ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS iscancel int,
+    ADD COLUMN IF NOT EXISTS idcustomer bigint, ADD COLUMN IF NOT EXISTS idclerk bigint,
+    ADD COLUMN IF NOT EXISTS idcurrency bigint, ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice_b (id bigint PRIMARY KEY);
+ALTER TABLE SA_SaleInvoice_b ADD COLUMN IF NOT EXISTS idSaleInvoiceDTO bigint,
+    ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8), ADD COLUMN IF NOT EXISTS origsettleamount numeric(28,8),
+    ADD COLUMN IF NOT EXISTS sourcevoucherdetailid bigint, ADD COLUMN IF NOT EXISTS idsourcevouchertype bigint;
+
+-- Stand-in CurrencyService.FindById and GetNative (MBSaleDeliveryBP.GetCustomerDebtByID, J17): the currency archive;
+-- an account set is made with its native currency, which the row stands for.
+CREATE TABLE IF NOT EXISTS AA_Currency (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    currencysign varchar(10),
+    isnative int DEFAULT 0
+);
+INSERT INTO AA_Currency (id, code, name, currencysign, isnative) VALUES (1, 'RMB', '人民币', '￥', 1) ON CONFLICT (id) DO NOTHING;
+
+-- 006 SaleInvoiceUpdateSaleDeliveryBP.UpdateBack (J20): the delivery's invoiced amount (the sum of its lines'), its
+-- version, and the invoice number that it takes from its invoice.
+ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS ts varchar(50), ADD COLUMN IF NOT EXISTS OrigTS varchar(50),
+    ADD COLUMN IF NOT EXISTS OrigInvoiceTaxAmount numeric(28,8), ADD COLUMN IF NOT EXISTS saleinvoiceno varchar(100),
+    ADD COLUMN IF NOT EXISTS issaleinvoicenofromsaleinvoice int;
+ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS OrigInvoiceTaxAmount numeric(28,8);
+
+-- 006 CreditOccupancyBP (J15): each customer's or clerk's credit occupied by vouchers, and the log of its changes
+-- (WriteCreditLog; the given SQL gives no id, SQL Server's identity numbers it).
+CREATE TABLE IF NOT EXISTS SA_CreditOccupancy (
+    id bigint PRIMARY KEY,
+    idcustomer bigint,
+    idclerk bigint,
+    orderunoutamount numeric(28,8),
+    outunsettleamount numeric(28,8),
+    salesettleamount numeric(28,8),
+    receiveuncancelamount numeric(28,8),
+    incomeunsettleamount numeric(28,8),
+    expenseSettleAmount numeric(28,8),
+    retailOrderSettleAmount numeric(28,8),
+    orderUnOutAmountForAudit numeric(28,8),
+    outUnSettleAmountForAudit numeric(28,8),
+    saleSettleAmountForAudit numeric(28,8),
+    receiveUnCancelAmountForAudit numeric(28,8),
+    incomeUnSettleAmountForAudit numeric(28,8),
+    expenseSettleAmountForAudit numeric(28,8),
+    retailOrderSettleAmountForAudit numeric(28,8),
+    ts varchar(50)
+);
+CREATE TABLE IF NOT EXISTS SA_CreditOccupancyHistory (
+    id bigint GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY,
+    idcustomer bigint,
+    idclerk bigint,
+    operationType varchar(100),
+    voucherCode varchar(200),
+    updated timestamp,
+    orderunoutamount numeric(28,8),
+    outunsettleamount numeric(28,8),
+    salesettleamount numeric(28,8),
+    receiveuncancelamount numeric(28,8),
+    incomeunsettleamount numeric(28,8),
+    expenseSettleAmount numeric(28,8),
+    retailOrderSettleAmount numeric(28,8),
+    orderunoutamountForAudit numeric(28,8),
+    outunsettleamountForAudit numeric(28,8),
+    salesettleamountForAudit numeric(28,8),
+    receiveuncancelamountForAudit numeric(28,8),
+    incomeunsettleamountForAudit numeric(28,8),
+    expenseSettleAmountForAudit numeric(28,8),
+    retailOrderSettleAmountForAudit numeric(28,8),
+    DtoName varchar(200),
+    VoucherID bigint
+);
+
+-- 005 ManufactureReportBP.IsExecuting, IsManufactureReportDetailExecuting, IsProductReceiveAudit, IsQualityArrivalAudit,
+-- IsProcessTransferAudit (J11): the vouchers that a manufacture report or its line was pushed to (inspection
+-- arrivals, product receipts, outsourcing expenses, wage settlements, inspections, process transfers) and their types.
+CREATE TABLE IF NOT EXISTS SM_VoucherType (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200)
+);
+CREATE TABLE IF NOT EXISTS QM_QualityArrival (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint,
+    isAutoGenerateByMR int DEFAULT 0, voucherState bigint);
+CREATE TABLE IF NOT EXISTS QM_QualityArrival_b (id bigint PRIMARY KEY, idQualityArrivalDTO bigint,
+    ManufactureReportId bigint, manufactureReportDetailId bigint);
+CREATE TABLE IF NOT EXISTS ST_RDRecord (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint,
+    isAutoGenerateByMR int DEFAULT 0, voucherState bigint);
+CREATE TABLE IF NOT EXISTS ST_RDRecord_b (id bigint PRIMARY KEY, idRDRecordDTO bigint, ManufactureReportId bigint,
+    manufactureReportDetailId bigint);
+CREATE TABLE IF NOT EXISTS OM_OutSourceExpenseVoucher (id bigint PRIMARY KEY, code varchar(100));
+CREATE TABLE IF NOT EXISTS OM_OutSourceExpenseVoucher_b (id bigint PRIMARY KEY, IdOutSourceExpenseVoucherDTO bigint,
+    IdsourceVoucherType bigint, SourceVoucherId bigint, SourceVoucherDetailId bigint);
+CREATE TABLE IF NOT EXISTS PW_PieceWageSettleVoucher (id bigint PRIMARY KEY, code varchar(100), PWVouType bigint);
+CREATE TABLE IF NOT EXISTS PW_PieceWageSettleVoucher_b (id bigint PRIMARY KEY, idPieceWageSettleVoucherDTO bigint,
+    ManufactureReportId bigint, ManufactureReportDetailId bigint);
+CREATE TABLE IF NOT EXISTS QM_QualityInspect (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint);
+ALTER TABLE QM_QualityInspect_b ADD COLUMN IF NOT EXISTS ManufactureReportDetailId bigint;
+CREATE TABLE IF NOT EXISTS SW_ProcessTransfer (id bigint PRIMARY KEY, code varchar(100), IsAutoGenerateByMR int,
+    VoucherState bigint);
+CREATE TABLE IF NOT EXISTS SW_ProcessTransfer_b (id bigint PRIMARY KEY, idProcessTransferDTO bigint,
+    ManufactureReportId bigint);

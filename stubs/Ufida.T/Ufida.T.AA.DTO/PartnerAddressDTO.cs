@@ -13,5 +13,9 @@ namespace Ufida.T.AA.DTO
         public string ShipmentAddress { get; set; }
         public string TelephoneNo { get; set; }
         public dynamic DeliveryMode { get; set; }
+        public string IdProvince { get; set; }
+        public string IdCity { get; set; }
+        public string IdDistrict { get; set; }
+        public string Coordinate { get; set; }
     }
 }

@@ -1,5 +1,10 @@
-// Stand-in for Ufida.T.EAP.Dal.DBSession: runs the given SQL, as it is, on PostgreSQL through Npgsql.
+// Stand-in for Ufida.T.EAP.Dal.DBSession: runs the given SQL on PostgreSQL through Npgsql, with the T-SQL forms that
+// PostgreSQL can't take rewritten (TSqlDialect).
+using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
 using Npgsql;
 
 namespace Ufida.T.EAP.Dal
@@ -16,8 +21,42 @@ namespace Ufida.T.EAP.Dal
 
         public DataTable findDataTable(string sql)
         {
+            return Run(sql, null, Fill);
+        }
+
+        public int executeNonQuery(string sql)
+        {
+            return Run(sql, null, command => command.ExecuteNonQuery());
+        }
+
+        public object executeScalar(string sql)
+        {
+            return Run(sql, null, command => command.ExecuteScalar());
+        }
+
+        /// <summary>Runs the SQL, in PostgreSQL's dialect, with the parameters given by name (@name). A string goes as an
+        /// untyped literal, which the server takes as the type that its place needs, as SQL Server converts it.</summary>
+        private T Run<T>(string sql, IEnumerable<KeyValuePair<string, object>> parameters, Func<NpgsqlCommand, T> work)
+        {
             using (NpgsqlConnection connection = Open())
-            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(sql, connection))
+            using (NpgsqlCommand command = new NpgsqlCommand(TSqlDialect.ToPostgreSql(sql), connection))
+            {
+                foreach (KeyValuePair<string, object> parameter in parameters ?? new Dictionary<string, object>())
+                {
+                    NpgsqlParameter value = new NpgsqlParameter(parameter.Key.TrimStart('@'), parameter.Value ?? DBNull.Value);
+                    if (parameter.Value is string)
+                    {
+                        value.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
+                    }
+                    command.Parameters.Add(value);
+                }
+                return work(command);
+            }
+        }
+
+        private static DataTable Fill(NpgsqlCommand command)
+        {
+            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(command))
             {
                 DataTable table = new DataTable();
                 adapter.Fill(table);
@@ -25,22 +64,9 @@ namespace Ufida.T.EAP.Dal
             }
         }
 
-        public int executeNonQuery(string sql)
+        private static IEnumerable<KeyValuePair<string, object>> Values(SqlParameter[] parameters)
         {
-            using (NpgsqlConnection connection = Open())
-            using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
-            {
-                return command.ExecuteNonQuery();
-            }
-        }
-
-        public object executeScalar(string sql)
-        {
-            using (NpgsqlConnection connection = Open())
-            using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
-            {
-                return command.ExecuteScalar();
-            }
+            return (parameters ?? new SqlParameter[0]).Select(p => new KeyValuePair<string, object>(p.ParameterName, p.Value));
         }
 
         public void close()
@@ -81,18 +107,7 @@ namespace Ufida.T.EAP.Dal
         /// <summary>The rows that the SQL selects, with the parameters given by name (@name).</summary>
         public Ufida.T.EAP.Data.UFTable findTable(string querySql, System.Collections.Generic.Dictionary<string, object> queryParamaters)
         {
-            using (NpgsqlConnection connection = Open())
-            using (NpgsqlCommand command = new NpgsqlCommand(querySql, connection))
-            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(command))
-            {
-                foreach (var parameter in queryParamaters ?? new System.Collections.Generic.Dictionary<string, object>())
-                {
-                    command.Parameters.AddWithValue(parameter.Key.TrimStart('@'), parameter.Value ?? System.DBNull.Value);
-                }
-                DataTable table = new DataTable();
-                adapter.Fill(table);
-                return new Ufida.T.EAP.Data.UFTable(table);
-            }
+            return new Ufida.T.EAP.Data.UFTable(Run(querySql, queryParamaters, Fill));
         }
 
         /// <summary>The first column of the first row that the SQL selects, or null.</summary>
@@ -107,19 +122,21 @@ namespace Ufida.T.EAP.Dal
             throw new System.NotImplementedException();
         }
 
+        /// <summary>The rows that the SQL selects.</summary>
         public Ufida.T.EAP.Data.UFDataTable search(string sql)
         {
-            throw new System.NotImplementedException();
+            return new Ufida.T.EAP.Data.UFDataTable(findDataTable(sql));
         }
 
+        /// <summary>The rows that the SQL selects, with SQL Server's parameters (@name) given.</summary>
         public Ufida.T.EAP.Data.UFDataTable Search(string sql, System.Data.SqlClient.SqlParameter[] parameters)
         {
-            throw new System.NotImplementedException();
+            return new Ufida.T.EAP.Data.UFDataTable(Run(sql, Values(parameters), Fill));
         }
 
         public void executeNonQuery(string sql, System.Data.SqlClient.SqlParameter[] parameters)
         {
-            throw new System.NotImplementedException();
+            Run(sql, Values(parameters), command => command.ExecuteNonQuery());
         }
 
         public System.Collections.Generic.List<dynamic> getReader(object sql)

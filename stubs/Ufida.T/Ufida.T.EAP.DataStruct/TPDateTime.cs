@@ -23,12 +23,43 @@ namespace Ufida.T.EAP.DataStruct
             YMD,
             type1
         }
-        public static dynamic ToSQLStyle { get; set; }
+        /// <summary>The forms in which ToSQL writes a date.</summary>
+        public enum ToSQLStyle
+        {
+            All,
+            Date,
+            DateAndTimeEndSecond,
+            DateOnly,
+            FirstSecondOfDay,
+            LastSecondOfDay,
+            ShortDateEnd,
+            withSeconds,
+            yyyy_MM_dd
+        }
         public static dynamic ToDateTimeStyle { get; set; }
 
         public static string ToSQL(object p0)
         {
-            throw new NotImplementedException();
+            return ToSQL(p0, ToSQLStyle.All);
+        }
+
+        /// <summary>The date as a SQL literal: the day alone, its first or last second, or the date and time to the second.</summary>
+        public static string ToSQL(object date, ToSQLStyle style)
+        {
+            string format = "yyyy-MM-dd HH:mm:ss";
+            if (style == ToSQLStyle.Date || style == ToSQLStyle.DateOnly || style == ToSQLStyle.yyyy_MM_dd)
+            {
+                format = "yyyy-MM-dd";
+            }
+            else if (style == ToSQLStyle.FirstSecondOfDay)
+            {
+                format = "yyyy-MM-dd 00:00:00";
+            }
+            else if (style == ToSQLStyle.DateAndTimeEndSecond || style == ToSQLStyle.LastSecondOfDay || style == ToSQLStyle.ShortDateEnd)
+            {
+                format = "yyyy-MM-dd 23:59:59";
+            }
+            return "'" + Convert.ToDateTime(date).ToString(format, System.Globalization.CultureInfo.InvariantCulture) + "'";
         }
 
         public static string ToString(DateTime voucherDate)
@@ -64,16 +95,6 @@ namespace Ufida.T.EAP.DataStruct
                 default:
                     throw new NotImplementedException();
             }
-        }
-
-        public static dynamic ToSQL(DateTime currentMonthStartDate, object firstSecondOfDay)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static string ToSQL(object systemInuseDate, object dateAndTimeEndSecond)
-        {
-            throw new NotImplementedException();
         }
     }
 }

@@ -5,9 +5,10 @@ namespace Ufida.T.SA.BE.Authorization
 {
     public class AuthHelper<T>
     {
+        /// <summary>The condition of the user's row rights on the vouchers: none are set up here, so every row (1=1).</summary>
         public string GetVoucherAuth()
         {
-            throw new NotImplementedException();
+            return "1=1";
         }
     }
 }

@@ -8,7 +8,6 @@ namespace Ufida.T.SA.DTO
         public dynamic Customer { get; set; }
         public object Idcustomer { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
-        public string Code { get; set; }
         public dynamic MarketingOrgan { get; set; }
         public static string ISNEEDAUDIT { get; set; } = Ufida.T.SCM.Base.SCMEnum.IsNeedAudit;
         public static dynamic HASAUDIT { get; set; }

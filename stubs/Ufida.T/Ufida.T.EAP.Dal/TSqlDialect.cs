@@ -1,0 +1,275 @@
+// Part of the data access stand-in (Ufida.T.EAP.Dal): rewrites the T-SQL forms that the given SQL uses and PostgreSQL
+// can't take, before DBSession runs it. What PostgreSQL takes itself (dbo. names, N'...', isnull, getdate) stays as it is.
+using System.Collections.Generic;
+using System.Text;
+
+namespace Ufida.T.EAP.Dal
+{
+    /// <summary>[name] becomes "name" (in lower case, as PostgreSQL keeps plain names); SELECT [DISTINCT] TOP n becomes a
+    /// LIMIT n at the end of that SELECT; UPDATE t SET … FROM t [INNER JOIN a ON c …] [WHERE w], with the target repeated
+    /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]. String literals and comments are left alone.</summary>
+    public static class TSqlDialect
+    {
+        private enum Kind { Space, Comment, Text, Name, Word, Symbol }
+
+        private class Token
+        {
+            public Kind Kind;
+            public string Text;
+
+            public Token(Kind kind, string text)
+            {
+                Kind = kind;
+                Text = text;
+            }
+
+            public bool Is(string word)
+            {
+                return (Kind == Kind.Word || Kind == Kind.Symbol) && string.Equals(Text, word, System.StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        public static string ToPostgreSql(string sql)
+        {
+            if (string.IsNullOrEmpty(sql))
+            {
+                return sql;
+            }
+            List<Token> tokens = MoveTopToLimit(Tokenize(sql));
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                if (tokens[i].Is("update"))
+                {
+                    DropRepeatedUpdateTarget(tokens, i);
+                }
+            }
+            StringBuilder result = new StringBuilder(sql.Length + 16);
+            tokens.ForEach(token => result.Append(token.Text));
+            return result.ToString();
+        }
+
+        private static List<Token> Tokenize(string sql)
+        {
+            List<Token> tokens = new List<Token>();
+            int i = 0;
+            while (i < sql.Length)
+            {
+                char c = sql[i];
+                char next = i + 1 < sql.Length ? sql[i + 1] : '\0';
+                int start = i;
+                Kind kind;
+                if (char.IsWhiteSpace(c))
+                {
+                    while (i < sql.Length && char.IsWhiteSpace(sql[i])) i++;
+                    kind = Kind.Space;
+                }
+                else if (c == '-' && next == '-')
+                {
+                    i = sql.IndexOf('\n', i);
+                    i = i < 0 ? sql.Length : i;
+                    kind = Kind.Comment;
+                }
+                else if (c == '/' && next == '*')
+                {
+                    i = sql.IndexOf("*/", i + 2, System.StringComparison.Ordinal);
+                    i = i < 0 ? sql.Length : i + 2;
+                    kind = Kind.Comment;
+                }
+                else if (c == '\'')
+                {
+                    i++;
+                    while (i < sql.Length && (sql[i] != '\'' || (i + 1 < sql.Length && sql[i + 1] == '\'')))
+                    {
+                        i += sql[i] == '\'' ? 2 : 1;
+                    }
+                    i = System.Math.Min(i + 1, sql.Length);
+                    kind = Kind.Text;
+                }
+                else if (c == '"' || (c == '[' && sql.IndexOf(']', i) > 0))
+                {
+                    i = sql.IndexOf(c == '"' ? '"' : ']', i + 1);
+                    i = i < 0 ? sql.Length : i + 1;
+                    string name = sql.Substring(start + 1, i - start - 2);
+                    tokens.Add(new Token(Kind.Name, "\"" + (c == '"' ? name : name.ToLowerInvariant()) + "\""));
+                    continue;
+                }
+                else if (char.IsLetterOrDigit(c) || c == '_' || c == '@' || c == '#' || c == '$')
+                {
+                    while (i < sql.Length && (char.IsLetterOrDigit(sql[i]) || "_@#$".IndexOf(sql[i]) >= 0)) i++;
+                    kind = Kind.Word;
+                }
+                else
+                {
+                    i++;
+                    kind = Kind.Symbol;
+                }
+                tokens.Add(new Token(kind, sql.Substring(start, i - start)));
+            }
+            return tokens;
+        }
+
+        private static int Next(List<Token> tokens, int i)
+        {
+            while (i < tokens.Count && (tokens[i].Kind == Kind.Space || tokens[i].Kind == Kind.Comment)) i++;
+            return i;
+        }
+
+        private static bool IsNumber(List<Token> tokens, int i)
+        {
+            return i < tokens.Count && tokens[i].Kind == Kind.Word && char.IsDigit(tokens[i].Text[0]);
+        }
+
+        private static List<Token> MoveTopToLimit(List<Token> tokens)
+        {
+            List<Token> result = new List<Token>(tokens.Count);
+            Dictionary<int, string> limits = new Dictionary<int, string>();
+            Token previous = null;
+            int depth = 0;
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                Token token = tokens[i];
+                if (token.Is("top") && previous != null && (previous.Is("select") || previous.Is("distinct")))
+                {
+                    int n = Next(tokens, i + 1);
+                    if (IsNumber(tokens, n))
+                    {
+                        limits[depth] = tokens[n].Text;
+                        i = n;
+                        continue;
+                    }
+                    if (n < tokens.Count && tokens[n].Is("(") && IsNumber(tokens, Next(tokens, n + 1)) && Next(tokens, Next(tokens, n + 1) + 1) < tokens.Count && tokens[Next(tokens, Next(tokens, n + 1) + 1)].Is(")"))
+                    {
+                        limits[depth] = tokens[Next(tokens, n + 1)].Text;
+                        i = Next(tokens, Next(tokens, n + 1) + 1);
+                        continue;
+                    }
+                }
+                if (token.Is(")") || token.Is(";"))
+                {
+                    AddLimit(result, limits, depth);
+                }
+                depth += token.Is("(") ? 1 : token.Is(")") ? -1 : 0;
+                result.Add(token);
+                if (token.Kind != Kind.Space && token.Kind != Kind.Comment)
+                {
+                    previous = token;
+                }
+            }
+            AddLimit(result, limits, depth);
+            return result;
+        }
+
+        private static void AddLimit(List<Token> result, Dictionary<int, string> limits, int depth)
+        {
+            string limit;
+            if (limits.TryGetValue(depth, out limit))
+            {
+                result.Add(new Token(Kind.Space, "\n"));
+                result.Add(new Token(Kind.Word, "LIMIT " + limit));
+                limits.Remove(depth);
+            }
+        }
+
+        /// <summary>The end of the parts of a name (a.b.c) that begins at i.</summary>
+        private static int NameEnd(List<Token> tokens, int i)
+        {
+            while (i < tokens.Count && (tokens[i].Kind == Kind.Word || tokens[i].Kind == Kind.Name))
+            {
+                int dot = Next(tokens, i + 1);
+                if (dot >= tokens.Count || !tokens[dot].Is(".")) return i + 1;
+                i = Next(tokens, dot + 1);
+            }
+            return i;
+        }
+
+        private static string Unquoted(Token token)
+        {
+            return token.Text.Trim('"').ToLowerInvariant();
+        }
+
+        private static readonly string[] StatementStarts = { "update", "insert", "delete", "select", "exec", "execute", "declare", "merge" };
+        private static readonly string[] JoinWords = { "inner", "join", "left", "right", "full", "cross", "outer", "where" };
+
+        private static bool IsAny(Token token, string[] words)
+        {
+            return System.Array.Exists(words, token.Is);
+        }
+
+        /// <summary>The index of the first token at the statement's level from i on that is one of words (or ends the
+        /// statement, if stops), else end.</summary>
+        private static int Find(List<Token> tokens, int i, int end, string[] words, bool stops)
+        {
+            int depth = 0;
+            for (; i < end; i++)
+            {
+                Token token = tokens[i];
+                if (depth == 0 && (IsAny(token, words) || (stops && (token.Is(";") || token.Is(")") || IsAny(token, StatementStarts)))))
+                {
+                    return i;
+                }
+                depth += token.Is("(") ? 1 : token.Is(")") ? -1 : 0;
+            }
+            return end;
+        }
+
+        private static void DropRepeatedUpdateTarget(List<Token> tokens, int update)
+        {
+            int target = Next(tokens, update + 1);
+            int targetEnd = NameEnd(tokens, target);
+            int set = Next(tokens, targetEnd);
+            if (targetEnd == target || set >= tokens.Count || !tokens[set].Is("set"))
+            {
+                return;
+            }
+            int end = Find(tokens, set + 1, tokens.Count, new string[0], true);
+            int from = Find(tokens, set + 1, end, new[] { "from" }, false);
+            int first = Next(tokens, from + 1);
+            int firstEnd = NameEnd(tokens, first);
+            if (from >= end || firstEnd == first || Unquoted(tokens[firstEnd - 1]) != Unquoted(tokens[targetEnd - 1]))
+            {
+                return;
+            }
+            int rest = Next(tokens, firstEnd);
+            if (rest < end && !IsAny(tokens[rest], JoinWords))
+            {
+                return;
+            }
+            List<string> tables = new List<string>();
+            List<string> conditions = new List<string>();
+            while (rest < end && !tokens[rest].Is("where"))
+            {
+                int join = tokens[rest].Is("inner") ? Next(tokens, rest + 1) : rest;
+                if (!tokens[join].Is("join"))
+                {
+                    return;
+                }
+                int on = Find(tokens, join + 1, end, new[] { "on" }, false);
+                rest = Find(tokens, on + 1, end, JoinWords, false);
+                if (on >= end)
+                {
+                    return;
+                }
+                tables.Add(Text(tokens, join + 1, on).Trim());
+                conditions.Add("(" + Text(tokens, on + 1, rest).Trim() + ")");
+            }
+            if (rest < end)
+            {
+                conditions.Add("(" + Text(tokens, rest + 1, end) + "\n)");
+            }
+            string replaced = (tables.Count > 0 ? "FROM " + string.Join(", ", tables) + " " : "")
+                + (conditions.Count > 0 ? "WHERE " + string.Join(" AND ", conditions) + " " : "");
+            tokens.RemoveRange(from, end - from);
+            tokens.Insert(from, new Token(Kind.Space, replaced));
+        }
+
+        private static string Text(List<Token> tokens, int start, int end)
+        {
+            StringBuilder text = new StringBuilder();
+            for (int i = start; i < end; i++)
+            {
+                text.Append(tokens[i].Text);
+            }
+            return text.ToString();
+        }
+    }
+}
