@@ -199,23 +199,109 @@ CREATE TABLE IF NOT EXISTS AA_Partner_Receive (
     idPartner bigint,
     AdvRBalance numeric(28,8)
 );
-CREATE TABLE IF NOT EXISTS SA_SaleDelivery (id bigint PRIMARY KEY);
-ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS voucherdate timestamp,
-    ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS iscancel int,
-    ADD COLUMN IF NOT EXISTS idcustomer bigint, ADD COLUMN IF NOT EXISTS idclerk bigint,
-    ADD COLUMN IF NOT EXISTS idcurrency bigint, ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8);
-CREATE TABLE IF NOT EXISTS SA_SaleDelivery_b (id bigint PRIMARY KEY);
-ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS idSaleDeliveryDTO bigint,
-    ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8), ADD COLUMN IF NOT EXISTS origsettleamount numeric(28,8);
-CREATE TABLE IF NOT EXISTS SA_SaleInvoice (id bigint PRIMARY KEY);
-ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS voucherdate timestamp,
-    ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS iscancel int,
-    ADD COLUMN IF NOT EXISTS idcustomer bigint, ADD COLUMN IF NOT EXISTS idclerk bigint,
-    ADD COLUMN IF NOT EXISTS idcurrency bigint, ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8);
-CREATE TABLE IF NOT EXISTS SA_SaleInvoice_b (id bigint PRIMARY KEY);
-ALTER TABLE SA_SaleInvoice_b ADD COLUMN IF NOT EXISTS idSaleInvoiceDTO bigint,
-    ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8), ADD COLUMN IF NOT EXISTS origsettleamount numeric(28,8),
-    ADD COLUMN IF NOT EXISTS sourcevoucherdetailid bigint, ADD COLUMN IF NOT EXISTS idsourcevouchertype bigint;
+-- The sales vouchers' tables as the vouchers' keeping (NewDTOPersister) makes them.
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idcustomer bigint,
+    idsettlecustomer bigint,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    idclerk bigint,
+    idcurrency bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    origamount numeric(28,8),
+    origtaxamount numeric(28,8),
+    recivingmaturity timestamp,
+    iscancel int,
+    isbeforesysteminuse int DEFAULT 0,
+    saleinvoiceno varchar(100),
+    issaleinvoicenofromsaleinvoice int,
+    hasrecordcredit int,
+    externalcode varchar(200),
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery_b (
+    id bigint PRIMARY KEY,
+    idSaleDeliveryDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    quantity2 numeric(28,8),
+    taxrate numeric(28,8),
+    origdiscountprice numeric(28,8),
+    origtaxprice numeric(28,8),
+    discountprice numeric(28,8),
+    taxprice numeric(28,8),
+    origtaxamount numeric(28,8),
+    taxamount numeric(28,8),
+    discountamount numeric(28,8),
+    invoicequantity numeric(28,8),
+    invoicequantity2 numeric(28,8),
+    saleoutquantity numeric(28,8),
+    settleamount numeric(28,8),
+    origsettleamount numeric(28,8),
+    latestcost numeric(28,8),
+    singleinvgrossprofit numeric(28,8),
+    ispresent int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idcustomer bigint,
+    idsettlecustomer bigint,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    idclerk bigint,
+    idcurrency bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    origamount numeric(28,8),
+    origtaxamount numeric(28,8),
+    recivingmaturity timestamp,
+    iscancel int,
+    saleinvoiceno varchar(100),
+    hasrecordcredit int,
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice_b (
+    id bigint PRIMARY KEY,
+    idSaleInvoiceDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    quantity2 numeric(28,8),
+    taxrate numeric(28,8),
+    origdiscountprice numeric(28,8),
+    origtaxprice numeric(28,8),
+    discountprice numeric(28,8),
+    taxprice numeric(28,8),
+    origtaxamount numeric(28,8),
+    taxamount numeric(28,8),
+    discountamount numeric(28,8),
+    settleamount numeric(28,8),
+    origsettleamount numeric(28,8),
+    ispresent int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
 
 -- Stand-in CurrencyService.FindById and GetNative (MBSaleDeliveryBP.GetCustomerDebtByID, J17): the currency archive;
 -- an account set is made with its native currency, which the row stands for.
