@@ -168,3 +168,128 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- 008 B2BMall/StockConfig (IB2BWarehouse), BaseInfo/InvLocationCopy (IWarehouseService) and DR/Distributor/RRA
+-- (IRRAService): the warehouse archive; HasPosition marks a warehouse that keeps locations.
+CREATE TABLE IF NOT EXISTS AA_Warehouse (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    hasposition int DEFAULT 0,
+    disabled int DEFAULT 0
+);
+-- 008 BaseInfo/InvLocationCopy (IInvLocationService): the warehouses' locations, a tree under each warehouse; inId is the
+-- quoted ids of the location's path, its own last ('1','5').
+CREATE TABLE IF NOT EXISTS AA_InventoryLocation (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idwarehouse bigint,
+    idparent bigint,
+    inid varchar(1000),
+    disabled int DEFAULT 0
+);
+
+-- 008 BaseInfo/TotalCopyBOM, PU/PurchaseOrder/SelectMatchPurchase, MP split dialogs (BOMService) and 005's SQL: the BOMs
+-- with the columns that their conditions name, and their child lines.
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS code varchar(100);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS name varchar(200);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS version varchar(100);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS isdefaultbom int DEFAULT 0;
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS voucherstate varchar(50);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS idmanufactureplant bigint;
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS maker varchar(200);
+CREATE TABLE IF NOT EXISTS AA_BOMChild (
+    id bigint PRIMARY KEY,
+    idbom bigint,
+    idinventory bigint,
+    idchildbom bigint,
+    rateofexchange numeric(28, 8)
+);
+-- 008 InventoryService (TotalCopyBOM, RRA batch updates): an inventory's specification and state.
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS specification varchar(200);
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+
+-- 008 BaseInfo/ECodeSeting and FreeitemsEnum (InventoryService) and 005's SQL: the free items' enumerations
+-- (enumfreeitem0..9); customuse = 1 marks a free item in use.
+CREATE TABLE IF NOT EXISTS eap_Enum (
+    name varchar(100) PRIMARY KEY,
+    customuse int DEFAULT 0
+);
+-- 008 BaseInfo/FreeitemsEnum (InventoryService.IsUsedByDst): the e-commerce goods archive, each good an inventory with
+-- the free item values that it takes.
+CREATE TABLE IF NOT EXISTS DST_Product (
+    id bigint PRIMARY KEY,
+    idinventory bigint,
+    freeitem0 varchar(200), freeitem1 varchar(200), freeitem2 varchar(200), freeitem3 varchar(200), freeitem4 varchar(200),
+    freeitem5 varchar(200), freeitem6 varchar(200), freeitem7 varchar(200), freeitem8 varchar(200), freeitem9 varchar(200)
+);
+
+-- 008 BaseInfo/DR/Member ExtendExpiryDate, ChangeCard and DR/Member/MemberIntegral (MemberService, IMemberChangeCard,
+-- IIntegralClear): a member's expiry date, identification, state, and the integral points it gains and loses by date.
+ALTER TABLE AA_DR_Member ADD COLUMN IF NOT EXISTS expirydate date;
+ALTER TABLE AA_DR_Member ADD COLUMN IF NOT EXISTS identificationcode varchar(100);
+ALTER TABLE AA_DR_Member ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+CREATE TABLE IF NOT EXISTS ME_MemberIntegral (
+    id bigserial PRIMARY KEY,
+    idmember bigint,
+    integral numeric(28, 4),
+    integraldate timestamp,
+    memo varchar(200)
+);
+
+-- 008 BaseInfo/PriceStrategy/GenerateDetailPrice (PriceStrategyService): the agreement prices (pricetype 0 customer's,
+-- 1 vendor's, 2 partner class's, 3 outsourced vendor's inventory prices) and the detail prices generated for them.
+CREATE TABLE IF NOT EXISTS AA_InventoryPrice (
+    id bigint PRIMARY KEY,
+    pricetype int,
+    idpartner bigint,
+    idinventory bigint
+);
+CREATE TABLE IF NOT EXISTS AA_InventoryPriceDetail (
+    id bigserial PRIMARY KEY,
+    idinventoryprice bigint,
+    quantityfloor numeric(28, 8),
+    quantityceiling numeric(28, 8),
+    agreementprice numeric(28, 8),
+    agreementpriceformula varchar(200),
+    agreementdiscount numeric(28, 8),
+    transactionprice numeric(28, 8),
+    transactionpriceformula varchar(200),
+    effectivestartdate date,
+    effectiveenddate date
+);
+
+-- 008 CM/OptionSetting/OptionSettingUpdate and CM/RoutePlan/RoutePlanBatchUpdate (IOptionSetting, IRoutePlan): a
+-- department's visit flow, and the route plans with their clerk.
+ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS visitflow varchar(100);
+CREATE TABLE IF NOT EXISTS AA_RoutePlan (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idclerk bigint
+);
+
+-- 008 DR/Distributor/RRA (IRRAService, IReplenishmentRuleSetting): the stores with the warehouse each replenishes into,
+-- and the replenishment rules set for stores' and customers' inventories or inventory classes.
+CREATE TABLE IF NOT EXISTS AA_DR_Store (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idwarehouse bigint
+);
+CREATE TABLE IF NOT EXISTS di_rraruleset_store (
+    id bigint PRIMARY KEY,
+    idstore bigint,
+    idinventory bigint,
+    idinventoryclass bigint,
+    StoreReplenishmentRule varchar(50)
+);
+CREATE TABLE IF NOT EXISTS di_rraruleset_customer (
+    id bigint PRIMARY KEY,
+    idcustomer bigint,
+    idinventory bigint,
+    idinventoryclass bigint,
+    CustomerReplenishmentRule varchar(50)
+);

@@ -1,6 +1,7 @@
 // Stand-in for the retail member service (IMember), which no part holds: the columns that a member import may take one
 // at a time are the member import's description's (Appserver/config/ImportExport/Member.xml) columns, less its key.
-// The member archive is AA_DR_Member: a member's password is checked and changed there.
+// The member archive is AA_DR_Member: a member's password is checked and changed there, its expiry date extended, and
+// members are found by their card or by a condition (the caller's own, run as given).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,29 +23,51 @@ namespace Ufida.T.AA.DR.Service
                 .ToList();
         }
 
+        /// <summary>Whether a member holds the card.</summary>
         public bool CheckExistByMemberCard(string cardcode)
         {
-            throw new NotImplementedException();
+            return GetMemberCodeFromCardCode(cardcode) != null;
         }
 
+        /// <summary>The code of the member who holds the card, or null.</summary>
         public string GetMemberCodeFromCardCode(string cardcode)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select code from AA_DR_Member where cardcode = @card order by id",
+                new Dictionary<string, object> { { "@card", cardcode } })["code"] as string;
         }
 
+        /// <summary>Extends each member's expiry date by the days (from today where it has none); whether every member of
+        /// the ids ("3,7") is in the archive.</summary>
         public bool ExtendExpiryDateMoreDays(string realIds, int moreDays)
         {
-            throw new NotImplementedException();
+            return Extend("expirydate = coalesce(expirydate, current_date) + @days", realIds, "@days", moreDays);
         }
 
+        /// <summary>Extends each member's expiry date to the date, where it ends before it (or has none); whether every
+        /// member of the ids is in the archive.</summary>
         public bool ExtendExpiryDateToDate(string realIds, DateTime p1)
         {
-            throw new NotImplementedException();
+            return Extend("expirydate = case when expirydate >= @date then expirydate else @date end", realIds, "@date", p1.Date);
         }
 
+        private static bool Extend(string set, string realIds, string name, object value)
+        {
+            long[] ids = (realIds ?? string.Empty).Split(',').Select(id => long.Parse(id.Trim())).Distinct().ToArray();
+            int updated = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("update AA_DR_Member set " + set + ", ts = ts + 1 where id = any(@ids) returning id",
+                new Dictionary<string, object> { { "@ids", ids }, { name, value } }).Count;
+            return updated == ids.Length;
+        }
+
+        /// <summary>The members of the condition (ID, code, name, card), by ID.</summary>
         public System.Collections.IList FindList(string p0, string p1)
         {
-            throw new NotImplementedException();
+            var list = new List<Ufida.T.AA.DR.DTO.MemberDTO>();
+            foreach (System.Data.DataRow row in Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(
+                "select id, code, name, cardcode, ts from AA_DR_Member where " + p1 + " order by id").DataTable.Rows)
+            {
+                list.Add(new Ufida.T.AA.DR.DTO.MemberDTO { ID = row["id"].ToString(), Code = row["code"] as string, Name = row["name"] as string, CardCode = row["cardcode"] as string, Ts = row["ts"].ToString() });
+            }
+            return list;
         }
 
         public void ClearTokenWhenRestoreAccount(string dataSource)

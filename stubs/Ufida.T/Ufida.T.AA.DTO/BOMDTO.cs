@@ -1,10 +1,11 @@
-// Stand-in for Ufida.T.AA.DTO.BOMDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.DTO.BOMDTO, which no part holds: written from its callers. Fields that it doesn't declare
+// (the free items, the auditor's) are its dynamic fields; it declares no free item.
 using System;
 using System.Collections.Generic;
 
 namespace Ufida.T.AA.DTO
 {
-    public class BOMDTO
+    public class BOMDTO : Ufida.T.EAP.Domains.DTO
     {
         public List<BOMChildDTO> BOMChildDTOs { get; set; }
         public dynamic Idinventory { get; set; }
@@ -38,17 +39,7 @@ namespace Ufida.T.AA.DTO
         public dynamic SourceVoucherCode { get; set; }
         public dynamic SourceVoucherDetailId { get; set; }
         public dynamic SourceVoucherId { get; set; }
-        public List<dynamic> DynamicPropertyKeys { get; set; }
+        public List<dynamic> DynamicPropertyKeys { get; set; } = new List<dynamic>();
         public int BomDepth { get; set; }
-
-        public dynamic GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetFieldValue(string p0, object empty)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -1,22 +1,12 @@
-// Stand-in for Ufida.T.AA.DTO.TotalCopyBOMDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.DTO.TotalCopyBOMDTO, which no part holds: written from its callers. The BOM copy's head; the
+// inventory's fields (Inventory, Inventory_Code, Inventory_Specification) and the BOM's ID are its dynamic fields.
 using System;
 
 namespace Ufida.T.AA.DTO
 {
-    public class TotalCopyBOMDTO
+    public class TotalCopyBOMDTO : Ufida.T.EAP.Domains.DTO
     {
-        public dynamic ID { get; set; }
         public string OldVersion { get; set; }
         public string NewVersion { get; set; }
-
-        public dynamic GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetDynamicFieldValue(string p0, string nDocTypeid)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -5,6 +5,7 @@ namespace Ufida.T.AA.DTO
 {
     public class WarehouseDTO
     {
+        public string Code { get; set; }
         public string Name { get; set; }
         public dynamic ID { get; set; }
         public bool HasPosition { get; set; }

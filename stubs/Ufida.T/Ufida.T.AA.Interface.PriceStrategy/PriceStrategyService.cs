@@ -1,5 +1,7 @@
 // Stand-in for the platform's price strategy service (IPriceStrategyService): keeps the highest purchase prices set
-// for inventories in memory (SetHighestPurchasePrice is where the archive's price is set) and looks them up.
+// for inventories in memory (SetHighestPurchasePrice is where the archive's price is set) and looks them up. Detail
+// prices are generated for the agreement prices (AA_InventoryPrice, by their price type) that a condition chooses, into
+// AA_InventoryPriceDetail; a price given as a formula is kept as its text (the formula engine isn't here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,29 +52,85 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             throw new NotImplementedException();
         }
 
+        /// <summary>The DTO name that a condition gives the agreement prices of each price type.</summary>
+        private static readonly string[] PriceDTOs = { "CustomerInventoryPriceDTO", "VendorInventoryPriceDTO", "PartnerClassPriceDTO", "OutSourcedVendorInventoryPriceDTO" };
+
         public string GenerateDetailPrice(int priceType, string wherePart, string agreementPrice, string agreementPriceHidden, decimal agreementDiscount, string transactionPrice, string transactionPriceHidden, DateTime dtStartDate, DateTime dtEndDate)
         {
-            throw new NotImplementedException();
+            return Generate(priceType, wherePart, new[] { Tier(null, null, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden) }, dtStartDate, dtEndDate);
         }
 
+        /// <summary>As above, a detail price for each of the grid's quantity tiers (quantityFloor, quantityCeiling,
+        /// agreementPrice, agreementDiscount, transactionPrice).</summary>
         public string GenerateDetailPrice(int priceType, string wherePart, object dtoList, DateTime dtStartDate, DateTime dtEndDate)
         {
-            throw new NotImplementedException();
+            var tiers = new List<object[]>();
+            foreach (object item in dtoList as System.Collections.IEnumerable ?? new object[0])
+            {
+                var tier = Newtonsoft.Json.Linq.JObject.FromObject(item);
+                Func<string, string> field = name => Convert.ToString(tier.GetValue(name, StringComparison.OrdinalIgnoreCase), System.Globalization.CultureInfo.InvariantCulture);
+                tiers.Add(Tier(Number(field("quantityFloor")), Number(field("quantityCeiling")), field("agreementPrice"), null,
+                    Number(field("agreementDiscount")) ?? 1m, field("transactionPrice"), null));
+            }
+            return Generate(priceType, wherePart, tiers, dtStartDate, dtEndDate);
         }
 
         public string GenerateCustomerDetailPrice(int priceType, string wherePart, string agreementPrice, string agreementPriceHidden, decimal agreementDiscount, string transactionPrice, string transactionPriceHidden)
         {
-            throw new NotImplementedException();
+            return Generate(priceType, wherePart, new[] { Tier(null, null, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden) }, null, null);
         }
 
         public string GenerateOutSourcedDetailPrice(int priceType, string wherePart, string agreementPrice, string agreementPriceHidden, decimal agreementDiscount, string transactionPrice, string transactionPriceHidden, DateTime dtStartDate, DateTime dtEndDate)
         {
-            throw new NotImplementedException();
+            return GenerateDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden, dtStartDate, dtEndDate);
         }
 
         public string GenerateCustomerClassDetailPrice(int priceType, string wherePart, string agreementPrice, string agreementPriceHidden, decimal agreementDiscount, string transactionPrice, string transactionPriceHidden)
         {
-            throw new NotImplementedException();
+            return GenerateCustomerDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden);
+        }
+
+        private static decimal? Number(string text)
+        {
+            decimal number;
+            return decimal.TryParse(text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out number) ? (decimal?)number : null;
+        }
+
+        /// <summary>A detail's prices: the agreement price (a number, else its formula kept), the discount, and the
+        /// transaction price (given, else the agreement price at the discount).</summary>
+        private static object[] Tier(decimal? floor, decimal? ceiling, string price, string priceFormula, decimal discount, string transaction, string transactionFormula)
+        {
+            decimal? agreement = Number(price);
+            decimal? deal = Number(transaction) ?? agreement * discount;
+            return new object[] { floor, ceiling, agreement, agreement == null ? (string.IsNullOrEmpty(priceFormula) ? price : priceFormula) : null, discount, deal,
+                Number(transaction) == null ? (string.IsNullOrEmpty(transactionFormula) ? null : transactionFormula) : null };
+        }
+
+        /// <summary>Replaces the detail prices of each agreement price of the type that the condition chooses with the
+        /// tiers, effective between the dates (where given); empty when done.</summary>
+        private static string Generate(int priceType, string wherePart, IEnumerable<object[]> tiers, DateTime? start, DateTime? end)
+        {
+            if (priceType < 0 || priceType >= PriceDTOs.Length)
+            {
+                throw new ArgumentException("No agreement prices of the type " + priceType + ".");
+            }
+            var session = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession();
+            string alias = PriceDTOs[priceType];
+            var ids = session.findTable("select " + alias + ".id from AA_InventoryPrice " + alias + " where " + alias + ".pricetype = " + priceType + " and (" + wherePart + ")")
+                .DataTable.Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt64(r["id"])).ToArray();
+            session.findTable("delete from AA_InventoryPriceDetail where idinventoryprice = any(@ids) returning id", new Dictionary<string, object> { { "@ids", ids } });
+            foreach (object[] tier in tiers)
+            {
+                session.findTable("insert into AA_InventoryPriceDetail(idinventoryprice, quantityfloor, quantityceiling, agreementprice, agreementpriceformula, agreementdiscount, "
+                    + "transactionprice, transactionpriceformula, effectivestartdate, effectiveenddate) select id, @floor::numeric, @ceiling::numeric, @price::numeric, @formula::varchar, @discount::numeric, @deal::numeric, "
+                    + "@dealformula::varchar, @start::date, @end::date from AA_InventoryPrice where id = any(@ids) returning id",
+                    new Dictionary<string, object>
+                    {
+                        { "@ids", ids }, { "@floor", tier[0] }, { "@ceiling", tier[1] }, { "@price", tier[2] }, { "@formula", tier[3] }, { "@discount", tier[4] },
+                        { "@deal", tier[5] }, { "@dealformula", tier[6] }, { "@start", start.HasValue ? (object)start.Value.Date : null }, { "@end", end.HasValue ? (object)end.Value.Date : null },
+                    });
+            }
+            return string.Empty;
         }
 
         public System.Collections.Generic.Dictionary<string, string> GetInventotyUnitBarCodeDic()

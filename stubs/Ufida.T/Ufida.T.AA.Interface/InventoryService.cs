@@ -1,5 +1,6 @@
 // Stand-in for the platform's inventory service (IInventoryService): keeps the inventories it is given in memory, by
-// their ID; the other members are not reached by a job here.
+// their ID, and else reads them from the inventory archive (AA_Inventory). The free items in use are the free item
+// enumerations marked so (eap_Enum), the e-commerce goods are DST_Product's rows.
 using System;
 using System.Collections.Generic;
 using Ufida.T.AA.DTO;
@@ -25,14 +26,24 @@ namespace Ufida.T.AA.Interface
             }
         }
 
-        /// <summary>The kept inventory of the ID, or null.</summary>
+        /// <summary>The kept inventory of the ID, else the archive's (ID, code, name, specification), or null.</summary>
         public InventoryDTO FindByIdNoAuth(int idinventory)
         {
             lock (inventories)
             {
                 InventoryDTO inventory;
-                return inventories.TryGetValue(idinventory, out inventory) ? inventory : null;
+                if (inventories.TryGetValue(idinventory, out inventory))
+                {
+                    return inventory;
+                }
             }
+            var rows = Sql("select id, code, name, specification from AA_Inventory where id = @id", "@id", (long)idinventory).Rows;
+            return rows.Count == 0 ? null : new InventoryDTO { ID = rows[0]["id"].ToString(), Code = rows[0]["code"] as string, Name = rows[0]["name"] as string, Specification = rows[0]["specification"] as string };
+        }
+
+        private static System.Data.DataTable Sql(string sql, string name, object value)
+        {
+            return Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(sql, new Dictionary<string, object> { { name, value } }).DataTable;
         }
 
         /// <summary>The kept inventory of the ID, or null.</summary>
@@ -42,7 +53,16 @@ namespace Ufida.T.AA.Interface
             return int.TryParse(Convert.ToString(inventoryId), out id) ? FindByIdNoAuth(id) : null;
         }
 
-        public List<string> GetFreeItemUsedCollectionList() { throw new NotImplementedException(); }
+        /// <summary>The free items in use (freeitem0..9): those whose enumeration is marked in use, in their order.</summary>
+        public List<string> GetFreeItemUsedCollectionList()
+        {
+            var used = new List<string>();
+            foreach (System.Data.DataRow row in Sql("select substring(name from 5) as item from eap_Enum where name like @p and customuse = 1 order by name", "@p", "enumfreeitem%").Rows)
+            {
+                used.Add((string)row["item"]);
+            }
+            return used;
+        }
 
         /// <summary>The values of the free item's enumeration that the inventory may take: all of the enumeration's items.</summary>
         public List<FreeItemsAvailableDTO> GetFreeEnumAvail(string idEnum, string idInventory)
@@ -70,9 +90,28 @@ namespace Ufida.T.AA.Interface
             }
         }
 
-        public bool IsUsedByDst(string idinventory, object p1) { throw new NotImplementedException(); }
+        /// <summary>Whether an e-commerce good (DST_Product) is the inventory.</summary>
+        public bool IsUsedByDst(string idinventory, object p1)
+        {
+            long id;
+            return long.TryParse(idinventory, out id) && Sql("select 1 from DST_Product where idinventory = @id", "@id", id).Rows.Count > 0;
+        }
 
-        public List<string> GetUsedFreeItemInDstByInventoryID(string idinventory, string enumItemSelected) { throw new NotImplementedException(); }
+        /// <summary>The values of the free item (freeitem0..9) that the inventory's e-commerce goods take.</summary>
+        public List<string> GetUsedFreeItemInDstByInventoryID(string idinventory, string enumItemSelected)
+        {
+            long id;
+            if (!System.Text.RegularExpressions.Regex.IsMatch(enumItemSelected ?? string.Empty, "^freeitem[0-9]$") || !long.TryParse(idinventory, out id))
+            {
+                throw new ArgumentException("No free item " + enumItemSelected + " of the inventory " + idinventory + ".");
+            }
+            var values = new List<string>();
+            foreach (System.Data.DataRow row in Sql("select distinct " + enumItemSelected + " as v from DST_Product where idinventory = @id and " + enumItemSelected + " is not null order by 1", "@id", id).Rows)
+            {
+                values.Add((string)row["v"]);
+            }
+            return values;
+        }
 
         /// <summary>Keeps the chosen values ('id','id',...) of the enumeration for the inventory; the others are left available.</summary>
         public void SetFreeItemsAvailable(string selectFreeItemValue, string unSelectFreeItemValue, string idEnum, string idInventory)
@@ -106,7 +145,19 @@ namespace Ufida.T.AA.Interface
             return latest;
         }
 
-        public TotalCopyBOMDTO FindTotalUpdateParaById(object p0) { throw new NotImplementedException(); }
+        /// <summary>The BOM copy's head for the inventory: the inventory by name and by code, and its specification.</summary>
+        public TotalCopyBOMDTO FindTotalUpdateParaById(object p0)
+        {
+            InventoryDTO inventory = FindById(p0);
+            var dto = new TotalCopyBOMDTO { ID = p0 };
+            if (inventory != null)
+            {
+                dto.SetFieldValue("Inventory", inventory.Name);
+                dto.SetFieldValue("Inventory_Code", inventory.Code);
+                dto.SetFieldValue("Inventory_Specification", inventory.Specification);
+            }
+            return dto;
+        }
 
         public bool IsStartUseFreeItems() { throw new NotImplementedException(); }
 

@@ -1,6 +1,6 @@
 // Stand-in for the B2B mall's link to the account set's cloud organisation (IB2BComm): the mall is a server that can't be
-// had here, so which organisations have opened their mall is kept in memory. An organisation is opened only where the
-// account set has joined one (the collaboration cloud: none here).
+// had here, so which organisations have opened their mall is kept in memory. An organisation is opened only where it is
+// the one that the account set joined, as the cloud state says (the collaboration cloud: none here).
 using System;
 using System.Collections.Generic;
 using Lanmeria.TP.EAP.Cloud.Interface;
@@ -20,9 +20,15 @@ namespace Ufida.T.B2BMall.Interface
 
         public bool OpenB2BMall(string orgId, out string info)
         {
-            if (string.IsNullOrEmpty(orgId))
+            string joined = Convert.ToString(GetCloudOrganizationID());
+            if (string.IsNullOrEmpty(joined))
             {
                 info = "No cloud organisation has been joined: the B2B mall can't be opened.";
+                return false;
+            }
+            if (!string.Equals(joined, orgId, StringComparison.OrdinalIgnoreCase))
+            {
+                info = "The organisation " + orgId + " is not the one that the account set joined.";
                 return false;
             }
             lock (openedOrgs)

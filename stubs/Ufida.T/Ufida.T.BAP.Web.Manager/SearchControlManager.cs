@@ -107,9 +107,13 @@ namespace Ufida.T.BAP.Web.Manager
             return string.IsNullOrEmpty(value) ? default(T) : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The condition of the signed-in user's plan of the search in the style (the user's current plan, else the
+        /// search's default plan): 1=1 where it has no value.</summary>
         public static string GetSeachSql(string p0, object passport)
         {
-            throw new NotImplementedException();
+            var service = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.QueryExt.Interface.ISearchService>();
+            var style = passport is Ufida.T.EAP.QueryExt.DTO.SearchStyle ? (Ufida.T.EAP.QueryExt.DTO.SearchStyle)passport : default(Ufida.T.EAP.QueryExt.DTO.SearchStyle);
+            return service.GetSearchPlanSQLWhere(service.GetDefaultSearchPlan(p0, style));
         }
 
         /// <summary>The filter's (first) control.</summary>

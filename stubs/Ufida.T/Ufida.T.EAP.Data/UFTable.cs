@@ -27,11 +27,12 @@ namespace Ufida.T.EAP.Data
             get { return DataTable == null ? 0 : DataTable.Rows.Count; }
         }
 
+        /// <summary>The row of the index.</summary>
         public dynamic this[int index]
         {
             get
             {
-                throw new System.NotImplementedException();
+                return DataTable.Rows[index];
             }
             set
             {

@@ -21,7 +21,7 @@ namespace Ufida.T.EAP.Voucher.WebComponent
         private readonly Dictionary<string, System.Web.UI.Control> labelControls = new Dictionary<string, System.Web.UI.Control>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Builds the head's controls of the layout, one per label control: a combo box (of its enumeration's items,
-        /// or of a reference), a radio button (of its group), else an edit box.</summary>
+        /// or of a reference), a radio button (of its group), a check box, a plain text box (Text), else an edit box.</summary>
         public void Build(Ufida.T.EAP.SystemObject.VoucherInfo voucher)
         {
             foreach (var info in voucher.LabelControls ?? new List<Ufida.T.EAP.Aop.LabelControlInfo>())
@@ -30,6 +30,14 @@ namespace Ufida.T.EAP.Voucher.WebComponent
                 if (info.ControlType == "RadioButton")
                 {
                     control = new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.RadioButton { GroupName = info.GroupName, Text = info.Title };
+                }
+                else if (info.ControlType == "Text")
+                {
+                    control = new VoucherTextBox();
+                }
+                else if (info.ControlType == "CheckBox")
+                {
+                    control = new VoucherCheckBox { Text = info.Title };
                 }
                 else if (info.ControlType == "RefComboBox")
                 {
@@ -87,6 +95,12 @@ namespace Ufida.T.EAP.Voucher.WebComponent
         {
             System.Web.UI.Control control;
             return labelControls.TryGetValue(p0, out control) ? control : null;
+        }
+
+        /// <summary>The head's controls, in the layout's order.</summary>
+        public List<System.Web.UI.WebControls.WebControl> WebControls
+        {
+            get { return labelControls.Values.OfType<System.Web.UI.WebControls.WebControl>().ToList(); }
         }
 
         public new object FindControl(string p0)

@@ -55,13 +55,68 @@ namespace Ufida.T.EAP.WebController
             {
                 voucher = new Ufida.T.EAP.Voucher.WebComponent.WebVoucher { ID = ((System.Web.UI.Control)container).ID + "_Voucher" };
                 ((System.Web.UI.Control)container).Controls.Add(voucher);
+                WebVoucher = voucher;
             }
             voucher.Build(Voucher);
         }
 
+        /// <summary>A DTO of the voucher's type (the page's, else the layout's DtoName among the program's DTO types) with
+        /// the values of the head's controls: a property of the field's name takes the value as its type has it (an
+        /// enumeration item or a DTO by its ID), a field that the DTO doesn't declare becomes a dynamic field.</summary>
         public Ufida.T.EAP.Domains.DTO GetDTO()
         {
-            throw new NotImplementedException();
+            Type type = DtoType ?? Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes().FirstOrDefault(t => t.Name == Voucher.DtoName && typeof(Ufida.T.EAP.Domains.DTO).IsAssignableFrom(t));
+            if (type == null)
+            {
+                throw new InvalidOperationException("No DTO type " + Voucher.DtoName + ".");
+            }
+            var dto = (Ufida.T.EAP.Domains.DTO)Activator.CreateInstance(type);
+            object container = Container;
+            var voucher = container as Ufida.T.EAP.Voucher.WebComponent.WebVoucher
+                ?? (container as System.Web.UI.Control)?.Controls.OfType<Ufida.T.EAP.Voucher.WebComponent.WebVoucher>().FirstOrDefault();
+            foreach (var info in Voucher.LabelControls)
+            {
+                object control = voucher.getLabelControlByID(info.Name);
+                var edit = control as Ufida.T.EAP.WebControls.EditControl;
+                var check = control as System.Web.UI.WebControls.CheckBox;
+                var text = control as System.Web.UI.ITextControl;
+                object value = check != null ? (object)check.Checked : edit != null ? (string.IsNullOrEmpty(edit.Value) ? edit.Text : edit.Value) : text != null ? text.Text : null;
+                var property = type.GetProperties().FirstOrDefault(p => string.Equals(p.Name, info.Name, StringComparison.OrdinalIgnoreCase) && p.CanWrite && p.GetIndexParameters().Length == 0);
+                if (property == null)
+                {
+                    dto.SetFieldValue(info.Name, value);
+                }
+                else if (value is bool || property.PropertyType == typeof(string) || property.PropertyType == typeof(object))
+                {
+                    property.SetValue(dto, value is bool && property.PropertyType == typeof(string) ? value.ToString() : value, null);
+                }
+                else if (!string.IsNullOrEmpty(value as string))
+                {
+                    property.SetValue(dto, ValueOf(property.PropertyType, (string)value), null);
+                }
+            }
+            return dto;
+        }
+
+        /// <summary>The text as the type holds it: an enumeration item or a DTO of that ID, else the text converted.</summary>
+        private static object ValueOf(Type type, string text)
+        {
+            type = Nullable.GetUnderlyingType(type) ?? type;
+            if (type == typeof(Ufida.T.EAP.Domains.EnumItem))
+            {
+                return new Ufida.T.EAP.Domains.EnumItem { Id = text };
+            }
+            if (typeof(Ufida.T.EAP.Domains.DTO).IsAssignableFrom(type))
+            {
+                var reference = (Ufida.T.EAP.Domains.DTO)Activator.CreateInstance(type);
+                reference.SetFieldValue("ID", text);
+                return reference;
+            }
+            if (type == typeof(bool))
+            {
+                return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase);
+            }
+            return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>Shows the DTO's field values in the loaded head's edit boxes (the user and group cards bind theirs).</summary>
@@ -82,6 +137,10 @@ namespace Ufida.T.EAP.WebController
                 if (edit != null && value != null)
                 {
                     edit.Text = value.ToString();
+                    if (edit is Ufida.T.EAP.WebControls.RefComboBox)
+                    {
+                        edit.Value = value.ToString();
+                    }
                 }
             }
         }

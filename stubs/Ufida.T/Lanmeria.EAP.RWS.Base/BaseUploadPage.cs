@@ -1,4 +1,7 @@
-// Stand-in for Lanmeria.EAP.RWS.Base.BaseUploadPage, which no part holds: written from its callers.
+// Stand-in for Lanmeria.EAP.RWS.Base.BaseUploadPage, which no part holds: written from its callers. The upload list's
+// rows are the archive of the upload type (inventory: AA_Inventory, customer: AA_Partner) that the search control's
+// condition selects; the mall itself, and what was uploaded to it, can't be had here. (It stands with the platform's
+// stand-ins, whose data access it reads.)
 using System;
 
 namespace Lanmeria.EAP.RWS.Base
@@ -42,18 +45,40 @@ namespace Lanmeria.EAP.RWS.Base
         {
         }
 
+        private System.Data.DataTable rows;
+
+        /// <summary>Gives the page's controls to the base, and selects the rows of the type's archive that the search
+        /// control's condition (1=1 where it has none) names.</summary>
         public void ProcessData(string docReceivableType)
         {
-            throw new NotImplementedException();
+            CollectControls();
+            string table;
+            if (!Archives.TryGetValue(docReceivableType ?? string.Empty, out table))
+            {
+                throw new NotSupportedException("No archive of the upload type " + docReceivableType + " is kept here.");
+            }
+            var search = SearchControl as Ufida.T.EAP.SearchControl.SearchPlanControl;
+            string where = search == null || string.IsNullOrWhiteSpace(search.SearchPlanSQLWhere) ? "1=1" : search.SearchPlanSQLWhere;
+            rows = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findDataTable(
+                "select id as \"Id\", code as \"Code\", name as \"Name\" from " + table + " where " + where + " order by code, id");
         }
+
+        private static readonly System.Collections.Generic.Dictionary<string, string> Archives =
+            new System.Collections.Generic.Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "inventory", "AA_Inventory" }, { "customer", "AA_Partner" } };
 
         public void ConvertToResult(object ctx)
         {
         }
 
+        /// <summary>The rows that ProcessData selected, from the first (p1) on, at most maxValue of them.</summary>
         public dynamic GetGridData(string docType, int p1, int maxValue)
         {
-            throw new NotImplementedException();
+            var page = rows.Clone();
+            for (int i = p1; i < rows.Rows.Count && i - p1 < maxValue; i++)
+            {
+                page.ImportRow(rows.Rows[i]);
+            }
+            return new Ufida.T.EAP.Data.UFTable(page);
         }
     }
 }
