@@ -183,7 +183,7 @@ namespace Tests
             var row = new { Status = "New", Store = new { ID = id.ToString() }, InWarehouse = new { ID = id.ToString() }, PriorityLevel = 7 };
             session.Ajax("PriorityLevel", "Save", new { dtolist = new[] { row } });
             Assert.Contains((JArray)session.Ajax("PriorityLevel", "Select", null)["value"],
-                kept => (string)kept["Store"]["ID"] == id.ToString() && (string)kept["InWarehouse"]["ID"] == id.ToString() && (int)kept["PriorityLevel"] == 7);
+                kept => (string)kept.SelectToken("Store.ID") == id.ToString() && (string)kept.SelectToken("InWarehouse.ID") == id.ToString() && (int?)kept["PriorityLevel"] == 7);
             string generate = WithQuery("Lanmeria.EAP.RWS.UIP.DR.Distributor.RRA.Rule", "VoucherTemplateName=RRAGeneratePORule");
             Assert.Equal("window.close();", (string)session.Ajax(generate, "btnOK_Click", new { MergeRule = "57102" })["value"]["Data"][0]);
             Assert.Contains("<option value=\"57102\" selected=\"selected\">", session.Get("/DR/Distributor/RRA/Rule.aspx?VoucherTemplateName=RRAGeneratePORule"));

@@ -145,15 +145,16 @@ namespace Ufida.T.AA.Interface
             return latest;
         }
 
-        /// <summary>The BOM copy's head for the inventory: the inventory by name and by code, and its specification.</summary>
+        /// <summary>The BOM copy's head for the inventory: the inventory by name and by code (each a reference to it), and
+        /// its specification.</summary>
         public TotalCopyBOMDTO FindTotalUpdateParaById(object p0)
         {
             InventoryDTO inventory = FindById(p0);
             var dto = new TotalCopyBOMDTO { ID = p0 };
             if (inventory != null)
             {
-                dto.SetFieldValue("Inventory", inventory.Name);
-                dto.SetFieldValue("Inventory_Code", inventory.Code);
+                dto.SetFieldValue("Inventory", new Ufida.T.EAP.Domains.DTO { ID = inventory.ID, Name = inventory.Name });
+                dto.SetFieldValue("Inventory_Code", new Ufida.T.EAP.Domains.DTO { ID = inventory.ID, Name = inventory.Code });
                 dto.SetFieldValue("Inventory_Specification", inventory.Specification);
             }
             return dto;

@@ -119,7 +119,8 @@ namespace Ufida.T.EAP.WebController
             return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Shows the DTO's field values in the loaded head's edit boxes (the user and group cards bind theirs).</summary>
+        /// <summary>Shows the DTO's field values in the loaded head's edit and text boxes (the user and group cards bind
+        /// theirs).</summary>
         public void SetDTO(object dr)
         {
             var dto = dr as Ufida.T.EAP.Domains.DTO;
@@ -136,11 +137,17 @@ namespace Ufida.T.EAP.WebController
                 object value = dto.GetFieldValue(info.Name);
                 if (edit != null && value != null)
                 {
-                    edit.Text = value.ToString();
+                    var reference = value as Ufida.T.EAP.Domains.DTO;
+                    edit.Text = reference != null ? Convert.ToString(reference.Name) : value.ToString();
                     if (edit is Ufida.T.EAP.WebControls.RefComboBox)
                     {
-                        edit.Value = value.ToString();
+                        // A combo box shows its value's item (a DTO's by its ID).
+                        edit.Value = reference != null ? Convert.ToString(reference.ID) : value.ToString();
                     }
+                }
+                else if (value != null && voucher.getLabelControlByID(info.Name) is System.Web.UI.ITextControl)
+                {
+                    ((System.Web.UI.ITextControl)voucher.getLabelControlByID(info.Name)).Text = value.ToString();
                 }
             }
         }

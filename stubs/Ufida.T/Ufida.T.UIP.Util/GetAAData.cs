@@ -57,9 +57,10 @@ namespace Ufida.T.UIP.Util
             throw new NotImplementedException();
         }
 
+        /// <summary>The inventory of the ID, as the inventory service finds it, or null.</summary>
         public static dynamic GetInventoryDTO(object inventoryID)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>().FindById(inventoryID);
         }
 
         public static int GetBomDepthWithoutPhantom(object p0, string p1)
