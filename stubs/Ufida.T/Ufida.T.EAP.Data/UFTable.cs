@@ -27,7 +27,7 @@ namespace Ufida.T.EAP.Data
             get { return DataTable == null ? 0 : DataTable.Rows.Count; }
         }
 
-        /// <summary>The row of the index.</summary>
+        /// <summary>The row at the index, its columns by name or position.</summary>
         public dynamic this[int index]
         {
             get
