@@ -454,12 +454,9 @@ CREATE TABLE IF NOT EXISTS AA_BOMChild (
 ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS specification varchar(200);
 ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
 
--- 008 BaseInfo/ECodeSeting and FreeitemsEnum (InventoryService) and 005's SQL: the free items' enumerations
--- (enumfreeitem0..9); customuse = 1 marks a free item in use.
-CREATE TABLE IF NOT EXISTS eap_Enum (
-    name varchar(100) PRIMARY KEY,
-    customuse int DEFAULT 0
-);
+-- 008 BaseInfo/ECodeSeting and FreeitemsEnum (InventoryService) and 005's SQL: of the enumerations, the free items'
+-- (enumfreeitem0..9) are those in use where customuse = 1.
+ALTER TABLE eap_Enum ADD COLUMN IF NOT EXISTS customuse int DEFAULT 0;
 -- 008 BaseInfo/FreeitemsEnum (InventoryService.IsUsedByDst): the e-commerce goods archive, each good an inventory with
 -- the free item values that it takes.
 CREATE TABLE IF NOT EXISTS DST_Product (

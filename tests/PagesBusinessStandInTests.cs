@@ -64,6 +64,17 @@ namespace Tests
             Assert.Matches("id=\"Prefixion0\">(?:(?!</select>)[\\s\\S])*<option value=\"57021\" selected=\"selected\">", html);
             Assert.Contains("data-value=\"6\" id=\"Length0\"", html);
             Assert.Contains("name=\"IsGetInvCode\" checked=\"checked\"", html);
+            // A free item in use (its enumeration marked so) can be added as a segment.
+            int id = NewId();
+            Web.Sql("insert into eap_Enum(id, name, customuse) values (@id, 'enumfreeitem9', 1)", id);
+            try
+            {
+                Assert.Contains("id=\"AddButton\"", session.Get("/BaseInfo/ECodeSeting.aspx"));
+            }
+            finally
+            {
+                Web.Sql("delete from eap_Enum where id = @id", id);
+            }
             var column = session.Ajax(WithQuery("ColumnImport", "VoucherName=InventoryColumnImport"), "DownLoadTempButton_Click", new { ImportColumnNameEnum = "57041" })["value"];
             Assert.Equal("UA/ImportExport/DownloadTemplate.aspx?voucherName=InventoryColumnImport", (string)column["Data"][0]);
         }
