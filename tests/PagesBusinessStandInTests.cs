@@ -64,6 +64,17 @@ namespace Tests
             Assert.Matches("id=\"Prefixion0\">(?:(?!</select>)[\\s\\S])*<option value=\"57021\" selected=\"selected\">", html);
             Assert.Contains("data-value=\"6\" id=\"Length0\"", html);
             Assert.Contains("name=\"IsGetInvCode\" checked=\"checked\"", html);
+            // A free item in use (its enumeration marked so) can be added as a segment.
+            int id = NewId();
+            Web.Sql("insert into eap_Enum(id, name, customuse) values (@id, 'enumfreeitem9', 1)", id);
+            try
+            {
+                Assert.Contains("id=\"AddButton\"", session.Get("/BaseInfo/ECodeSeting.aspx"));
+            }
+            finally
+            {
+                Web.Sql("delete from eap_Enum where id = @id", id);
+            }
             var column = session.Ajax(WithQuery("ColumnImport", "VoucherName=InventoryColumnImport"), "DownLoadTempButton_Click", new { ImportColumnNameEnum = "57041" })["value"];
             Assert.Equal("UA/ImportExport/DownloadTemplate.aspx?voucherName=InventoryColumnImport", (string)column["Data"][0]);
         }
@@ -183,7 +194,7 @@ namespace Tests
             var row = new { Status = "New", Store = new { ID = id.ToString() }, InWarehouse = new { ID = id.ToString() }, PriorityLevel = 7 };
             session.Ajax("PriorityLevel", "Save", new { dtolist = new[] { row } });
             Assert.Contains((JArray)session.Ajax("PriorityLevel", "Select", null)["value"],
-                kept => (string)kept.SelectToken("Store.ID") == id.ToString() && (string)kept.SelectToken("InWarehouse.ID") == id.ToString() && (int)kept["PriorityLevel"] == 7);
+                kept => (string)kept.SelectToken("Store.ID") == id.ToString() && (string)kept.SelectToken("InWarehouse.ID") == id.ToString() && (int?)kept["PriorityLevel"] == 7);
             string generate = WithQuery("Lanmeria.EAP.RWS.UIP.DR.Distributor.RRA.Rule", "VoucherTemplateName=RRAGeneratePORule");
             Assert.Equal("window.close();", (string)session.Ajax(generate, "btnOK_Click", new { MergeRule = "57102" })["value"]["Data"][0]);
             Assert.Contains("<option value=\"57102\" selected=\"selected\">", session.Get("/DR/Distributor/RRA/Rule.aspx?VoucherTemplateName=RRAGeneratePORule"));
