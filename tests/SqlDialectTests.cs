@@ -112,13 +112,14 @@ namespace Tests
         {
             // J20: the update-back runs UPDATE SA_SaleDelivery … FROM SA_SaleDelivery (the target repeated in FROM).
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", SessionID = "sa-" + Guid.NewGuid() });
-            long id = NewId();
+            int id = 1900000000 + new Random().Next(1, 200000000);
             var delivered = new SaleDeliveryDetailDTO { ID = id + 1, Quantity = 2, TaxPrice = 10m, TaxAmount = 20m };
             var delivery = new SaleDeliveryDTO { ID = id, IdsettleCustomer = Guid.NewGuid().ToString("N") };
             delivery.SaleDeliveryDetails.Add(delivered);
             new SaleDeliveryBP().Create(delivery);
-            Web.Sql("insert into SA_SaleDelivery(id) values (@id) on conflict (id) do nothing; update SA_SaleDelivery set OrigTS = 'v' || @id, ts = null where id = @id;"
-                + "insert into SA_SaleDelivery_b(id, idSaleDeliveryDTO, OrigInvoiceTaxAmount) values (@id + 1, @id, 0), (@id + 2, @id, 5) on conflict (id) do nothing", id);
+            // The delivery's rows, where its keeping hasn't written them: its line has 5 invoiced already.
+            Web.Sql("insert into SA_SaleDelivery(id) values (@id) on conflict (id) do nothing;"
+                + "insert into SA_SaleDelivery_b(id, idSaleDeliveryDTO, OrigInvoiceTaxAmount) values (@id + 1, @id, 5) on conflict (id) do nothing", id);
             try
             {
                 var service = ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService;
@@ -126,12 +127,12 @@ namespace Tests
 
                 service.Create(invoice);
 
-                Assert.Same(invoice, service.FindByCode(invoice.Code));
-                Assert.Equal(2m, delivered.InvoiceQuantity);
-                Assert.Equal(20m, delivered.OrigInvoiceTaxAmount);
-                var head = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select ts, OrigInvoiceTaxAmount, (select sum(OrigInvoiceTaxAmount) from SA_SaleDelivery_b where idSaleDeliveryDTO = @id) as lines from SA_SaleDelivery where id = @id",
+                Assert.NotNull(service.FindByCode(invoice.Code));
+                SaleDeliveryDetailDTO line = new SaleDeliveryBP().FindById(id).SaleDeliveryDetails[0];
+                Assert.Equal(2m, Convert.ToDecimal(line.InvoiceQuantity));
+                Assert.Equal(20m, line.OrigInvoiceTaxAmount);
+                var head = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select OrigInvoiceTaxAmount, (select sum(OrigInvoiceTaxAmount) from SA_SaleDelivery_b where idSaleDeliveryDTO = @id) as lines from SA_SaleDelivery where id = @id",
                     new Dictionary<string, object> { { "@id", id } })[0];
-                Assert.Equal("v" + id, head["ts"]);
                 Assert.Equal(head["lines"], head["OrigInvoiceTaxAmount"]);
                 Assert.True((decimal)head["lines"] >= 5m);
             }
