@@ -180,6 +180,8 @@ CREATE TABLE IF NOT EXISTS GL_AccountPeriodBegin (
     Detail varchar(200) NOT NULL DEFAULT '',
     Amount numeric(28, 2) NOT NULL DEFAULT 0,
     UNIQUE (Kind, AccountCode, AuxItem, Detail)
+);
+
 -- 008 UA/CommonPage/CompositionQuantity (UnitService.FindById, GetAAData.GetUnitDTO) and 005's MRP SQL: a unit's code,
 -- name, group, change type (the id of its ChangeType enumeration item), main-unit flag and rate to the group's main unit.
 ALTER TABLE AA_Unit ADD COLUMN IF NOT EXISTS code varchar(100);
