@@ -168,3 +168,32 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- The account set's marketing organisations (MarketingOrganService; read by SM/Privilege/UserCard, SM/DTS/SYSExportData,
+-- FITerminalProcess and the current user's organisation): a new account set has its head office (IsHeaderQuaters 1).
+CREATE TABLE IF NOT EXISTS AA_MarketingOrgan (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    IsHeaderQuaters int DEFAULT 0,
+    disabled int DEFAULT 0
+);
+INSERT INTO AA_MarketingOrgan (id, code, name, IsHeaderQuaters, disabled) VALUES (1, '00', '总部', 1, 0) ON CONFLICT (id) DO NOTHING;
+
+-- The user-defined archives (UserDefineArticleDictService, UserDefineArticleIOService: BaseInfo/UserDefineArticle's import,
+-- SM/DTS's templates, the card designer's references) and each archive's own columns (UserDefineArticleColumnService).
+CREATE TABLE IF NOT EXISTS AA_UserDefineArticleDict (
+    id bigint PRIMARY KEY,
+    name varchar(100),
+    title varchar(200),
+    menucode varchar(50),
+    classarticleid bigint
+);
+CREATE TABLE IF NOT EXISTS AA_UserDefineArticleColumn (
+    id bigint PRIMARY KEY,
+    idarticledict bigint,
+    name varchar(100),
+    title varchar(200),
+    fieldtype varchar(50),
+    isdisplayinset int DEFAULT 1
+);

@@ -393,14 +393,10 @@ namespace Tests
         }
 
         [Fact]
-        public void J94NewUserSavedFromItsCardIsRefusedWithoutAMarketingOrganisation()
+        public void J94NewUserWithAQuoteInItsPersonsNameIsRefusedByTheCard()
         {
             var admin = new WebSession().SignIn("admin");
             string name = "uc-" + Guid.NewGuid().ToString("N").Substring(0, 20);
-            // No head-office marketing organisation is kept: the card's default finds none and the save is refused.
-            var answer = admin.AjaxFrom("/SM/Privilege/UserCard.aspx?Action=add", "UserCard", "SaveCard",
-                new { dto = new { action = "add", Code_Name = name, Name = name, Memo = "m", IdGroupDTOs = "" } });
-            Assert.Equal("Commom002", (string)answer["value"]);
             // A person's name with a quote is looked up as text, then refused by the card's own check.
             Assert.Equal("姓名包含非法字符“'”", (string)admin.AjaxFrom("/SM/Privilege/UserCard.aspx?Action=add", "UserCard", "SaveCard",
                 new { dto = new { action = "add", Code_Name = "o'" + name, Name = name } })["value"]);

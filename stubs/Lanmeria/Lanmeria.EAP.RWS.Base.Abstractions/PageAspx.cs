@@ -169,7 +169,25 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         protected override void OnLoadComplete(EventArgs e)
         {
             base.OnLoadComplete(e);
-            Page_LoadComplete(loadContext);
+            RunLoadComplete();
+        }
+
+        private bool loadCompleted;
+
+        private void RunLoadComplete()
+        {
+            if (!loadCompleted)
+            {
+                loadCompleted = true;
+                Page_LoadComplete(loadContext);
+            }
+        }
+
+        /// <summary>Runs Page_LoadComplete where a page's own OnLoadComplete (DialogPageBase's) doesn't hand on to this one.</summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            RunLoadComplete();
+            base.OnPreRender(e);
         }
 
         /// <summary>What the page answers besides its HTML: Code "302" sends the browser to Data.</summary>

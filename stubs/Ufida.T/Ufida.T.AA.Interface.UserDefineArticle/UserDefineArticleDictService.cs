@@ -1,7 +1,8 @@
-// Stand-in for the user-defined archives' dictionary service: the archives (dictionaries) kept in memory; none is
-// defined until one is added, so the reference lists start empty.
+// Stand-in for the user-defined archives' dictionary service: the archives (dictionaries) are read from the table
+// AA_UserDefineArticleDict (db/schema.sql), where a user gives them; none at the start.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Ufida.T.AA.DTO.UserDefineArticle;
 
@@ -9,30 +10,36 @@ namespace Ufida.T.AA.Interface.UserDefineArticle
 {
     public class UserDefineArticleDictService : IUserDefineArticleDictService
     {
-        private readonly List<UserDefineArticleDictDTO> dicts = new List<UserDefineArticleDictDTO>();
-
-        public object GetInstanceByName(string closeUrl)
+        /// <summary>The archives, in the order of their ids.</summary>
+        internal static List<UserDefineArticleDictDTO> All()
         {
-            lock (dicts)
+            DataTable table = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession()
+                .findTable("select id, name, title, menucode, classarticleid from AA_UserDefineArticleDict order by id").DataTable;
+            return table.Rows.Cast<DataRow>().Select(r => new UserDefineArticleDictDTO
             {
-                return dicts.FirstOrDefault(d => string.Equals(d.Name, closeUrl, StringComparison.OrdinalIgnoreCase));
-            }
+                ID = Convert.ToInt64(r["id"]),
+                Name = Convert.ToString(r["name"]),
+                Title = Convert.ToString(r["title"]),
+                MenuCode = r["menucode"] == DBNull.Value ? null : Convert.ToString(r["menucode"]),
+                ClassArticleId = r["classarticleid"] == DBNull.Value ? null : (object)Convert.ToInt64(r["classarticleid"])
+            }).ToList();
         }
 
+        /// <summary>The archive of the name (its DTO's name), or null.</summary>
+        public object GetInstanceByName(string closeUrl)
+        {
+            return All().FirstOrDefault(d => string.Equals(d.Name, closeUrl, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The archive of the id, or null.</summary>
         public object FindById(object classArticleId)
         {
-            lock (dicts)
-            {
-                return dicts.FirstOrDefault(d => d.ID != null && classArticleId != null && d.ID.ToString() == classArticleId.ToString());
-            }
+            return All().FirstOrDefault(d => classArticleId != null && d.ID.ToString() == classArticleId.ToString());
         }
 
         public dynamic FindListForReference()
         {
-            lock (dicts)
-            {
-                return new List<UserDefineArticleDictDTO>(dicts);
-            }
+            return All();
         }
     }
 }

@@ -51,6 +51,21 @@ namespace Ufida.T.BAP.Web.ImportExport
         /// <summary>The columns of an import's description.</summary>
         internal static List<DTO> Columns(object metaData)
         {
+            var layout = metaData as Ufida.T.EAP.SystemObject.TongGrid.TableInfo;
+            if (layout != null)
+            {
+                // A user-defined archive's layout (IUserDefineArticleIOService): a column each, by its name and title; one that
+                // may not be empty is required; the first (the code) is the key.
+                return layout.Columns.Select((c, i) =>
+                {
+                    var column = new DTO();
+                    column.SetFieldValue("Field", Convert.ToString(c.Name));
+                    column.SetFieldValue("Caption", c.Title);
+                    column.SetFieldValue("Required", c.AllowNull ? "false" : "true");
+                    column.SetFieldValue("Key", i == 0 ? "true" : "false");
+                    return column;
+                }).ToList();
+            }
             return (List<DTO>)((DTO)metaData).GetFieldValue("Columns");
         }
 

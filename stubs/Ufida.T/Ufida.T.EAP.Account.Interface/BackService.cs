@@ -166,9 +166,38 @@ namespace Ufida.T.EAP.Account.Interface
         public UFTable GetBackupFile(string empty) { throw new NotImplementedException(); }
         public dynamic GetAdditionalInfo(string dsName) { throw new NotImplementedException(); }
         public string GetDataId(string empty) { throw new NotImplementedException(); }
-        public void UpdatePrintAdditionalInfo(string ds_Code, string text, string text2, int num) { throw new NotImplementedException(); }
+        /// <summary>The text printed with backups' and vouchers' print-outs and whether it is printed (1/0), by data source (the
+        /// empty one: the system's), as last updated.</summary>
+        private readonly System.Collections.Generic.Dictionary<string, object[]> printAdditionalInfo = new System.Collections.Generic.Dictionary<string, object[]>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Keeps the print's additional text (text2) and whether it is printed (num) for the data source (ds_Code;
+        /// empty: the system's) of the edition (text).</summary>
+        public void UpdatePrintAdditionalInfo(string ds_Code, string text, string text2, int num)
+        {
+            lock (printAdditionalInfo)
+            {
+                printAdditionalInfo[ds_Code ?? string.Empty] = new object[] { text2 ?? string.Empty, num };
+            }
+        }
+
         public UFTable GetPrintAdditionalInfoByDsName(string dataSource) { throw new NotImplementedException(); }
-        public UFTable GetPrintAdditionalInfo() { throw new NotImplementedException(); }
+
+        /// <summary>The system's print additional text and whether it is printed, as one row; no row while none was set.</summary>
+        public UFTable GetPrintAdditionalInfo()
+        {
+            var table = new DataTable();
+            table.Columns.Add("AdditionalInfo", typeof(string));
+            table.Columns.Add("IsPrint", typeof(int));
+            lock (printAdditionalInfo)
+            {
+                object[] info;
+                if (printAdditionalInfo.TryGetValue(string.Empty, out info))
+                {
+                    table.Rows.Add(info);
+                }
+            }
+            return new UFTable(table);
+        }
         public UFTable GetBackupFileAsDBName(string dbName) { throw new NotImplementedException(); }
         public UFTable GetBackupFileAsDBNameForOss(string dbName) { throw new NotImplementedException(); }
         /// <summary>The backup records on this server.</summary>

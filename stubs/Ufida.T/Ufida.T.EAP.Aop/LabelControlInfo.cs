@@ -59,9 +59,10 @@ namespace Ufida.T.EAP.Aop
         public string DynPropertyString { get; set; }
         public object Enable { get; set; }
 
+        /// <summary>Whether a user may change the property of the name (the layout lists it in SysPropValue).</summary>
         public bool getAllowDefineProp(string p0)
         {
-            throw new NotImplementedException();
+            return SysPropValue != null && SysPropValue.Contains(p0);
         }
 
         public new object GetDynamicFieldValue(string p0)

@@ -15,9 +15,10 @@ namespace Ufida.T.EAP.Aop
             }
         }
 
+        /// <summary>Declares the named resource class as a script object of the page.</summary>
         public static void RegisterJSResource(Ufida.T.EAP.UIP.Base.BasePage p0, string p1)
         {
-            throw new System.NotImplementedException();
+            RegisterJSResource(p0, new[] { p1 });
         }
     }
 }

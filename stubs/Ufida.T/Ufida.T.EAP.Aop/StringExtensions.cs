@@ -10,9 +10,13 @@ namespace Ufida.T.EAP.Aop
             throw new NotImplementedException();
         }
 
+        /// <summary>A page's URL in its .aspx form: the path gets ".aspx" where it has no extension; the query stays.</summary>
         public static object RWSURLToAxpUrl(this string source)
         {
-            throw new NotImplementedException();
+            string url = source ?? string.Empty;
+            int query = url.IndexOf('?');
+            string path = query < 0 ? url : url.Substring(0, query);
+            return path.Length == 0 || System.IO.Path.HasExtension(path) ? url : path + ".aspx" + url.Substring(path.Length);
         }
     }
 }

@@ -51,14 +51,34 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             }
         }
 
+        /// <summary>Changes the system password where the old one (in UserManager.EncryptPass's form, the form in which it is
+        /// kept) is the kept one; a recovery address given with it is kept too. False where the old password differs.</summary>
         public bool ChangeSystemPassWord(string userName, string oldPassword, string pwd, string newPassword, string p4)
         {
-            throw new NotImplementedException();
+            lock (LastLogins)
+            {
+                if (!VerifySystemPassword(oldPassword))
+                {
+                    return false;
+                }
+                systemPassword = newPassword;
+                if (!string.IsNullOrEmpty(p4))
+                {
+                    adminEmail = p4;
+                }
+                return true;
+            }
         }
+
+        /// <summary>When each system user last signed in, by name.</summary>
+        private static readonly Dictionary<string, DateTime> LastLogins = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
 
         public void UpdateAdminLastLogin(string userName)
         {
-            throw new NotImplementedException();
+            lock (LastLogins)
+            {
+                LastLogins[userName ?? string.Empty] = DateTime.Now;
+            }
         }
 
         public void RegTenant(string domain, string domain2)
@@ -151,14 +171,34 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
             return new Ufida.T.EAP.DataStruct.Account.DefaultBackUpPathInfo { BackUpPath = Ufida.T.EAP.Login.AccountManager.GPath };
         }
 
+        /// <summary>Whether the database server, which runs on this machine, can back up into the folder: null where it can;
+        /// else why not (the folder is missing or can't be written, or it lies in the server's own data folder).</summary>
         public string CheckDBDataPath(string path)
         {
-            throw new NotImplementedException();
+            if (string.IsNullOrWhiteSpace(path) || !System.IO.Directory.Exists(path) || !HasWriteRight(path))
+            {
+                return "数据库服务器无法写入该目录：" + path;
+            }
+            string data = System.IO.Path.GetFullPath(GetAccountDBPath(null)).TrimEnd('/', '\\');
+            string full = System.IO.Path.GetFullPath(path).TrimEnd('/', '\\');
+            if ((full + "/").StartsWith(data + "/", StringComparison.Ordinal))
+            {
+                return "不能备份到数据库的数据目录：" + path;
+            }
+            return null;
         }
 
+        /// <summary>Whether the named database server can back up into its folder (null where it can): only this machine's
+        /// server can be reached here, so another one is answered as unreachable.</summary>
         public dynamic CheckRemotePath(string path, string serverName)
         {
-            throw new NotImplementedException();
+            string server = (serverName ?? string.Empty).Split(',', ':')[0].Trim();
+            if (server == "." || server == "127.0.0.1" || string.Equals(server, "localhost", StringComparison.OrdinalIgnoreCase)
+                || string.Equals(server, Environment.MachineName, StringComparison.OrdinalIgnoreCase))
+            {
+                return CheckDBDataPath(path);
+            }
+            return "无法连接数据库服务器：" + serverName;
         }
 
         /// <summary>Cloud backup storage is a paid service that can't be had here: no storage is open (false).</summary>

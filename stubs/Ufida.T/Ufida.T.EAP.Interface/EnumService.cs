@@ -152,6 +152,7 @@ namespace Ufida.T.EAP.Interface
                 newItem.Id = (items.Count + 1).ToString();
                 newItem.EnumId = Convert.ToString(id);
                 enums.Add(newItem.EnumId);
+                userAdded.Add(newItem.EnumId);
                 items.Add(newItem);
             }
         }
@@ -181,14 +182,35 @@ namespace Ufida.T.EAP.Interface
             return false;
         }
 
+        // The enumerations to which a user added items (addEnumValue), by name.
+        private readonly HashSet<string> userAdded = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The enumerations to which a user added items, a row each (ID, Name, Title: its name), in the order of names.</summary>
         public System.Data.DataTable GetUserAddEnumList()
         {
-            throw new NotImplementedException();
+            lock (items)
+            {
+                return EnumTable(userAdded.OrderBy(n => n));
+            }
         }
 
+        /// <summary>The free items' enumerations: none is made here (IsFreeValuebyEnumId), so no row.</summary>
         public System.Data.DataTable GetFreeItemEnumList()
         {
-            throw new NotImplementedException();
+            return EnumTable(new string[0]);
+        }
+
+        private static System.Data.DataTable EnumTable(IEnumerable<string> names)
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("ID");
+            table.Columns.Add("Name");
+            table.Columns.Add("Title");
+            foreach (string name in names)
+            {
+                table.Rows.Add(name, name, name);
+            }
+            return table;
         }
 
         /// <summary>The enumeration's items.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for the platform's voucher designer service (IVoucherDesignService): lists the vouchers that the voucher service
-// knows (the layouts that ship and the copies made), filtered as its callers ask; the designer's updates are not rebuilt.
+// knows (the layouts that ship and the copies made), filtered as its callers ask, and keeps the inventories' free items in
+// memory; the designer's updates are not rebuilt.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -92,29 +93,92 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The free items (Freeitem0..Freeitem9) of the inventory archive (type 10), as last saved: at first unused,
+        /// untitled text items of 300 characters that vouchers may enter.</summary>
+        private static readonly List<Ufida.T.EAP.Aop.FreeItemInfo> freeItems = Enumerable.Range(0, 10).Select(i => new Ufida.T.EAP.Aop.FreeItemInfo
+        {
+            ID = "10-Freeitem" + i, Name = "Freeitem" + i, Title = string.Empty, FieldType = "String", MaxLength = 300,
+            ValueFrom = string.Empty, ValueConcrete = string.Empty, EnumName = string.Empty, AllowEdit = true
+        }).ToList();
+
+        private static Ufida.T.EAP.Aop.FreeItemInfo Copy(Ufida.T.EAP.Aop.FreeItemInfo item)
+        {
+            return item == null ? null : (Ufida.T.EAP.Aop.FreeItemInfo)typeof(object).GetMethod("MemberwiseClone",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(item, null);
+        }
+
+        /// <summary>The free item of the id (a copy), or null.</summary>
         public Ufida.T.EAP.Aop.FreeItemInfo GetFreeItemInfoByID(string p0)
         {
-            throw new NotImplementedException();
+            lock (freeItems)
+            {
+                return Copy(freeItems.FirstOrDefault(f => Convert.ToString(f.ID) == p0));
+            }
         }
 
+        /// <summary>Drops the designs that the designer's session cached: none is cached here (each read is of the kept
+        /// items), so nothing to drop.</summary>
         public void ClearCurSession()
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>The free items of the archive type (10: inventories), a row each: ID, Name, Title, beUsed, AutoAdd,
+        /// ValueFrom, FieldType, MaxLength, ValueConcrete, EnumName, RefObject, AllowEdit and Apply (whether vouchers hold values
+        /// of it: none is kept here, so false). Only the inventories have free items.</summary>
         public Ufida.T.EAP.Data.UFTable GetFreeItemInfoListTable(int p0)
         {
-            throw new NotImplementedException();
+            if (p0 != 10)
+            {
+                throw new NotSupportedException("No free items of the archive type " + p0 + ".");
+            }
+            var table = new DataTable();
+            foreach (string column in new[] { "ID", "Name", "Title", "ValueFrom", "FieldType", "ValueConcrete", "EnumName", "RefObject" })
+            {
+                table.Columns.Add(column, typeof(string));
+            }
+            foreach (string column in new[] { "beUsed", "AutoAdd", "AllowEdit", "Apply" })
+            {
+                table.Columns.Add(column, typeof(bool));
+            }
+            table.Columns.Add("MaxLength", typeof(int));
+            lock (freeItems)
+            {
+                foreach (Ufida.T.EAP.Aop.FreeItemInfo f in freeItems)
+                {
+                    table.Rows.Add(f.ID, f.Name, f.Title, f.ValueFrom, f.FieldType, f.ValueConcrete, f.EnumName, null, f.beUsed, f.AutoAdd, f.AllowEdit, false, f.MaxLength);
+                }
+            }
+            return new Ufida.T.EAP.Data.UFTable(table);
         }
 
+        /// <summary>Keeps the free items given in place of the kept ones of their names (of the voucher p1, the inventory
+        /// archive); one of a name that isn't a free item is refused.</summary>
         public void SaveFreeItems(IList<Ufida.T.EAP.Aop.FreeItemInfo> items, object p1)
         {
-            throw new NotImplementedException();
+            lock (freeItems)
+            {
+                foreach (Ufida.T.EAP.Aop.FreeItemInfo item in items)
+                {
+                    int index = freeItems.FindIndex(f => string.Equals(f.Name, item.Name, StringComparison.OrdinalIgnoreCase));
+                    if (index < 0)
+                    {
+                        throw new ArgumentException("No free item " + item.Name + ".");
+                    }
+                    Ufida.T.EAP.Aop.FreeItemInfo kept = Copy(item);
+                    kept.ID = freeItems[index].ID;
+                    kept.Name = freeItems[index].Name;
+                    freeItems[index] = kept;
+                }
+            }
         }
 
+        /// <summary>The free item of the name (Freeitem0..Freeitem9, a copy), or null.</summary>
         public dynamic GetFreeItemInfoByName(string tablename)
         {
-            throw new NotImplementedException();
+            lock (freeItems)
+            {
+                return Copy(freeItems.FirstOrDefault(f => string.Equals(f.Name, tablename, StringComparison.OrdinalIgnoreCase)));
+            }
         }
     }
 }

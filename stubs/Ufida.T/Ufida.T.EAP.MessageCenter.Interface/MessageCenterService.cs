@@ -1,5 +1,6 @@
-// Stand-in for the platform's message center service. The SMS provider and mail servers can't be had: settings and the
-// messages and message templates handed in are kept in memory, and a provider's account or a test message is never confirmed (reported failed).
+// Stand-in for the platform's message center service. The SMS provider can't be had: settings and the messages and message
+// templates handed in are kept in memory, and a provider's account or a test message is never confirmed (reported failed);
+// a mail check tries the mail server that it is given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,7 +71,30 @@ namespace Ufida.T.EAP.MessageCenter.Interface
         }
 
         public int GetSmtpPortFromCfg() { throw new NotImplementedException(); }
-        public bool EmailSendCheck(string sendServer, string senderAddress, string senderPassword, int port) { throw new NotImplementedException(); }
+        /// <summary>Tries the mail settings: sends the sender a test mail through the server with the sender's address and
+        /// password. False where the server answers with a refusal; a server that can't be reached throws its reason.</summary>
+        public bool EmailSendCheck(string sendServer, string senderAddress, string senderPassword, int port)
+        {
+            using (var message = new System.Net.Mail.MailMessage(senderAddress, senderAddress, "邮件设置测试", "邮件设置测试"))
+            using (var client = new System.Net.Mail.SmtpClient(sendServer, port))
+            {
+                client.Credentials = new System.Net.NetworkCredential(senderAddress, senderPassword);
+                client.Timeout = 10000;
+                try
+                {
+                    client.Send(message);
+                    return true;
+                }
+                catch (System.Net.Mail.SmtpException e) when (e.StatusCode != System.Net.Mail.SmtpStatusCode.GeneralFailure)
+                {
+                    return false;
+                }
+                catch (System.Net.Mail.SmtpException e) when (e.InnerException != null)
+                {
+                    throw new System.Net.Mail.SmtpException(e.Message + " " + e.InnerException.Message, e);
+                }
+            }
+        }
         public string GetEffectiveBusinessSMSCount(SMSettings set) { throw new NotImplementedException(); }
 
         /// <summary>The provider can't be reached: it has no page of sent messages to point at.</summary>

@@ -233,12 +233,20 @@ namespace Ufida.T.EAP.Privilege.Service
             return table;
         }
 
-        /// <summary>The signed-in user (TPContext), as the user list holds it, else as the sign-in gave it.</summary>
+        /// <summary>The signed-in user (TPContext), as the user list holds it, else as the sign-in gave it; a user of no
+        /// marketing organisation is the head office's, as the user card gives a new user.</summary>
         public Ufida.T.EAP.Privilege.UserDTO GetCurrentUser()
         {
             UserInfo user = TPContext.Current.User;
-            return user == null ? null : FindById(user.UserID)
+            UserDTO current = user == null ? null : FindById(user.UserID)
                 ?? new UserDTO { ID = user.UserID, Code = user.UserName, Name = user.UserName, PersonName = user.PersonName, IsAdmin = user.IsAdmin };
+            if (current != null && current.IdMarketingOrgan == null)
+            {
+                var head = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IMarketingOrganService>()
+                    .FindList("*", "MarketingOrganDTO.IsHeaderQuaters = 1").Cast<Ufida.T.AA.DTO.MarketingOrganDTO>().FirstOrDefault();
+                current.IdMarketingOrgan = head == null ? null : head.ID;
+            }
+            return current;
         }
 
         public Ufida.T.EAP.Data.UFTable GetUserMenu(string userID, Ufida.T.EAP.Aop.AccountCharacterEnum accounting)
@@ -256,14 +264,48 @@ namespace Ufida.T.EAP.Privilege.Service
             throw new NotImplementedException();
         }
 
+        /// <summary>Changes the password of the organisation's administrator, who is the signed-in user where that user manages
+        /// the account set; else refused.</summary>
         public string ChangeOrgAdminPassword(string oldPassword, string newPassword)
         {
-            throw new NotImplementedException();
+            UserInfo signedIn = TPContext.Current.User;
+            if (signedIn == null || !IsAccountManager(signedIn.UserID))
+            {
+                return "只有账套主管可以修改组织管理员密码";
+            }
+            return ChangeCurrentUserPassword(oldPassword, newPassword);
         }
 
+        /// <summary>Changes the signed-in user's password, both in UserManager.EncryptPass's form, where the old one is the
+        /// kept one (a user given no password has the empty one): an empty answer; else why not.</summary>
         public string ChangeCurrentUserPassword(string oldPassword, string newPassword)
         {
-            throw new NotImplementedException();
+            UserInfo signedIn = TPContext.Current.User;
+            lock (users)
+            {
+                UserDTO user = signedIn == null ? null : users.FirstOrDefault(u => string.Equals(u.ID, signedIn.UserID, StringComparison.OrdinalIgnoreCase));
+                if (user == null)
+                {
+                    return "用户不存在";
+                }
+                string kept = user.Password;
+                if (kept == null)
+                {
+                    new Ufida.T.EAP.CommonInterface.SystemManagement.UserManager().EncryptPass(ref kept);
+                }
+                if (kept != oldPassword)
+                {
+                    return "原密码错误";
+                }
+                user.Password = newPassword;
+                return string.Empty;
+            }
+        }
+
+        /// <summary>Drops what the user's sessions cached of the user after the user was changed: no session caches it here
+        /// (the pages read the user list), so nothing to drop.</summary>
+        public void ClearUserSessionCache(string userId)
+        {
         }
 
         public void ClearCloudAppInfos(string userID)

@@ -68,9 +68,6 @@ namespace Ufida.T.EAP.UIP.Base
             }
         }
 
-        public dynamic ArticleType { get; set; }
-
-
         public dynamic CacheInstance { get; set; }
 
         public void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)

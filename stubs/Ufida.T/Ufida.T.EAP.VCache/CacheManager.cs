@@ -78,14 +78,43 @@ namespace Ufida.T.EAP.VCache
             }
         }
 
+        /// <summary>Drops every cache.</summary>
         public static void ClearAll()
         {
-            throw new System.NotImplementedException();
+            lock (caches)
+            {
+                caches.Clear();
+            }
         }
 
+        /// <summary>Drops the caches whose names begin with the prefix (a prefix's region).</summary>
         public static void RemoveRegionCache(string cacheKey)
         {
-            throw new System.NotImplementedException();
+            lock (caches)
+            {
+                foreach (string name in new List<string>(caches.Keys))
+                {
+                    if (name.StartsWith(cacheKey ?? string.Empty, System.StringComparison.Ordinal))
+                    {
+                        caches.Remove(name);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Each cache's name and the number of items it holds, in the order of the names.</summary>
+        public static List<KeyValuePair<string, int>> Statistic()
+        {
+            lock (caches)
+            {
+                var counts = new List<KeyValuePair<string, int>>();
+                foreach (KeyValuePair<string, ICache> cache in caches)
+                {
+                    counts.Add(new KeyValuePair<string, int>(cache.Key, cache.Value.Keys.Count));
+                }
+                counts.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key));
+                return counts;
+            }
         }
     }
 }

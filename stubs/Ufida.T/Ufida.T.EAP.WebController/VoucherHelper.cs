@@ -127,10 +127,14 @@ namespace Ufida.T.EAP.WebController
             var root = System.Xml.Linq.XDocument.Load(path).Root;
             var voucher = new Ufida.T.EAP.SystemObject.VoucherInfo
             {
+                ID = (string)root.Attribute("Name"),
                 Name = (string)root.Attribute("Name"),
                 DtoName = (string)root.Attribute("DtoName"),
                 Title = (string)root.Attribute("Title"),
                 IsAllowCopy = (bool?)root.Attribute("IsAllowCopy") ?? false,
+                // The kind of voucher (6: an archive, which SM/DocSet/BaseFilesSet lists) and whether it takes user-defined items.
+                VoucherStyle = (int?)root.Attribute("VoucherStyle") ?? 0,
+                IsAllowUDI = (bool?)root.Attribute("IsAllowUDI") ?? false,
                 Tabs = new Ufida.T.EAP.SystemObject.TabInfoList(),
                 LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>(),
                 WebControls = new System.Collections.Generic.List<Ufida.T.EAP.WebController.WebControlInfo>()
@@ -146,6 +150,24 @@ namespace Ufida.T.EAP.WebController
                     EnumName = (string)element.Attribute("EnumName"),
                     RefObject = (string)element.Attribute("RefObject"),
                     GroupName = (string)element.Attribute("GroupName"),
+                    // The tab that shows it, and whether the archive designer lists it (ShowSysField, AllowUserDef) with the
+                    // properties a user may change (SysPropValue, e.g. "Visible AllowNone").
+                    TabPageName = (string)element.Attribute("TabPageName"),
+                    ShowSysField = (bool?)element.Attribute("ShowSysField") ?? false,
+                    AllowUserDef = (bool?)element.Attribute("AllowUserDef") ?? false,
+                    SysPropValue = ((string)element.Attribute("SysPropValue") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Cast<dynamic>().ToList(),
+                    OriginalTitle = (string)element.Attribute("Title"),
+                    Visible = true
+                });
+            }
+            // The head's tabs, each showing the label controls of its TabPageName.
+            foreach (var element in root.Elements("Tab"))
+            {
+                voucher.Tabs.Add(new Ufida.T.EAP.SystemObject.TabInfo
+                {
+                    ID = voucher.Name + "." + (string)element.Attribute("Name"),
+                    Name = (string)element.Attribute("Name"),
+                    Title = (string)element.Attribute("Title"),
                     Visible = true
                 });
             }

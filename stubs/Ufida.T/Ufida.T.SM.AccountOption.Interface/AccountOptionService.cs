@@ -115,9 +115,10 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Drops the account set's options cached after they were changed: the options are read where they are kept
+        /// (no cache), so nothing to drop.</summary>
         public void ClearAccountInfoCache(string dataSource)
         {
-            throw new System.NotImplementedException();
         }
 
         public IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> GetAccountInfoList(string condition)
@@ -183,9 +184,9 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Tells the other servers' caches of the options changed: there is one server and no cache, so none to tell.</summary>
         public void SynCache()
         {
-            throw new System.NotImplementedException();
         }
     }
 }

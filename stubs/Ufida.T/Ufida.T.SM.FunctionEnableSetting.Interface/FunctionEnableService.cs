@@ -58,14 +58,15 @@ namespace Ufida.T.SM.FunctionEnableSetting.Interface
             }
         }
 
+        /// <summary>Runs the option operators that enabling the functions sets off: they belong to the option engine, which keeps
+        /// none here (OptExpressionService), so none runs.</summary>
         public void ExcuteOptionsOperatorByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)
         {
-            throw new System.NotImplementedException();
         }
 
+        /// <summary>Runs the SQL scripts that enabling the functions sets off: the product's scripts aren't here, so none runs.</summary>
         public void ExcuteOptionsSqlOperationByFunction(System.Collections.Generic.IList<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO> functions)
         {
-            throw new System.NotImplementedException();
         }
     }
 }

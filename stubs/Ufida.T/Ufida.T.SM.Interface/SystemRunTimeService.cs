@@ -72,9 +72,17 @@ namespace Ufida.T.SM.Interface
             return false;
         }
 
+        /// <summary>The state of the log collection (running or stop), as last set; stop until set.</summary>
+        public string MSPLogStatus { get; private set; } = "stop";
+
+        /// <summary>Starts ("running") or stops ("stop") the collection of the system's logs; another state is refused.</summary>
         public void ChangeStatusMSPLog(string p0)
         {
-            throw new NotImplementedException();
+            if (p0 != "running" && p0 != "stop")
+            {
+                throw new ArgumentException("Log collection state not known: " + p0);
+            }
+            MSPLogStatus = p0;
         }
 
         /// <summary>Whether the account sets are over the number that the licence allows (a licence check, kept in force):
@@ -89,9 +97,11 @@ namespace Ufida.T.SM.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the account set runs several accounting organisations: its account option MultiAccountingOrgan is 1.</summary>
         public bool IsMultiOrgan()
         {
-            throw new NotImplementedException();
+            var option = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().GetAccountInfo("SYS", "MultiAccountingOrgan");
+            return option != null && option.Value == "1";
         }
 
         public void AutoCreateBackupPlan(int accNum, string _accountName)
