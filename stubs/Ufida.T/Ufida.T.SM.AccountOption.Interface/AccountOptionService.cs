@@ -190,9 +190,9 @@ namespace Ufida.T.SM.AccountOption.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Tells the other servers' caches of the options changed: there is one server and no cache, so none to tell.</summary>
         public void SynCache()
         {
-            throw new System.NotImplementedException();
         }
     }
 }
