@@ -532,6 +532,8 @@ CREATE TABLE IF NOT EXISTS di_rraruleset_customer (
     idinventory bigint,
     idinventoryclass bigint,
     CustomerReplenishmentRule varchar(50)
+);
+
 -- The account set's marketing organisations (MarketingOrganService; read by SM/Privilege/UserCard, SM/DTS/SYSExportData,
 -- FITerminalProcess and the current user's organisation): a new account set has its head office (IsHeaderQuaters 1).
 CREATE TABLE IF NOT EXISTS AA_MarketingOrgan (
