@@ -185,3 +185,84 @@ CREATE TABLE IF NOT EXISTS AA_InventoryUnitPrice (
     idunit bigint,
     rateOfExchange numeric(28, 8)
 );
+
+-- Issue 23, second half (h23b). Tables that another helper's section may also create carry its columns too, so that
+-- either section can come first.
+-- 008 ST/StockInnerProcess/SelectInventoryClass (InventoryClassService.FindTable, ICheckVoucher): the inventory class
+-- archive (a tree by idparent) and the classes that a saved stock check voucher chose.
+CREATE TABLE IF NOT EXISTS AA_InventoryClass (id bigint PRIMARY KEY);
+ALTER TABLE AA_InventoryClass ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS name varchar(200),
+    ADD COLUMN IF NOT EXISTS idparent bigint;
+CREATE TABLE IF NOT EXISTS ST_CheckVoucherInventoryClass (id bigint PRIMARY KEY, idCheckVoucherDTO bigint, idInventoryClass bigint);
+
+-- 008 QM/QualityInspect/Page/InspectProjectDetail (IInspectProjectService, QualityInspectCommonService.
+-- FindInspectProjectDetails): the inspection project archive, and each inspection of a quality inspection's project line
+-- with its result (an item name of the enumeration 56095).
+CREATE TABLE IF NOT EXISTS AA_InspectProject (id bigint PRIMARY KEY, code varchar(100), name varchar(200));
+CREATE TABLE IF NOT EXISTS QM_QualityInspectProject_b (id bigint PRIMARY KEY, idQualityInspectProjectDTO bigint,
+    SequenceNumber int, InspectResult varchar(200));
+
+-- 008 OM/PriceSearch/PriceQuery (OutSourceExpenseVoucherService.FindHistoryPrice) and 005's manufacture report SQL: the
+-- outsourcing expense vouchers and their lines, with the fields that the price query filters on and shows.
+CREATE TABLE IF NOT EXISTS OM_OutSourceExpenseVoucher (id bigint PRIMARY KEY, code varchar(100));
+CREATE TABLE IF NOT EXISTS OM_OutSourceExpenseVoucher_b (id bigint PRIMARY KEY, IdOutSourceExpenseVoucherDTO bigint,
+    IdsourceVoucherType bigint, SourceVoucherId bigint, SourceVoucherDetailId bigint);
+ALTER TABLE OM_OutSourceExpenseVoucher ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS voucherdate timestamp,
+    ADD COLUMN IF NOT EXISTS idpartner bigint;
+ALTER TABLE OM_OutSourceExpenseVoucher_b ADD COLUMN IF NOT EXISTS IdOutSourceExpenseVoucherDTO bigint,
+    ADD COLUMN IF NOT EXISTS idinventory bigint, ADD COLUMN IF NOT EXISTS idunit bigint, ADD COLUMN IF NOT EXISTS idProcess bigint,
+    ADD COLUMN IF NOT EXISTS quantity numeric(28, 8), ADD COLUMN IF NOT EXISTS OrigDiscountPrice numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS OrigTaxPrice numeric(28, 8);
+
+-- 008 PU/Common/OrderTracking (PurchaseOrderService.FindDetailTableForPurchaseOrderTrack): the purchase orders (voucher
+-- state 189: audited) and their lines; the vendors' and inventories' state that its default condition reads.
+CREATE TABLE IF NOT EXISTS PU_PurchaseOrder (id bigint PRIMARY KEY, code varchar(100), voucherdate timestamp,
+    idpartner bigint, idmarketingorgan bigint, voucherstate int);
+CREATE TABLE IF NOT EXISTS PU_PurchaseOrder_b (id bigint PRIMARY KEY, idPurchaseOrderDTO bigint, idinventory bigint,
+    quantity numeric(28, 8), executedquantity numeric(28, 8), isclose int DEFAULT 0);
+ALTER TABLE AA_Partner ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+
+-- 008 DR/Retail RetailDataClear (IRetail.ClearRetailData), SM/SetupAccount/FunctionEnabledMain (IRetail.HasVoucherData)
+-- and 006's business report SQL: the retail vouchers, their lines and the retail settlements.
+CREATE TABLE IF NOT EXISTS RE_Retail (id bigint PRIMARY KEY, code varchar(100), voucherdate timestamp);
+CREATE TABLE IF NOT EXISTS RE_Retail_b (id bigint PRIMARY KEY, idRetailDTO bigint, idinventory bigint,
+    quantity numeric(28, 8), taxamount numeric(28, 8));
+CREATE TABLE IF NOT EXISTS RE_RetailSettle (id bigint PRIMARY KEY, code varchar(100), voucherDate timestamp,
+    totaltaxamount numeric(28, 8));
+
+-- 008 ST/StockTools (CurrentStock.RebuildCurrentStock, GetCurrentPosition; IInventoryCosting; IPositionInit) and 005's
+-- and 006's SQL: the stock records (rddirectionflag 1 brings in, 0 takes out) and their lines, the current stock that is
+-- rebuilt from them, the warehouses and their locations, a voucher line's quantities in several locations, and the
+-- voucher types (a product receipt is ST1002).
+CREATE TABLE IF NOT EXISTS ST_RDRecord (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint,
+    isAutoGenerateByMR int DEFAULT 0, voucherState bigint);
+CREATE TABLE IF NOT EXISTS ST_RDRecord_b (id bigint PRIMARY KEY, idRDRecordDTO bigint, ManufactureReportId bigint,
+    manufactureReportDetailId bigint);
+ALTER TABLE ST_RDRecord ADD COLUMN IF NOT EXISTS code varchar(100), ADD COLUMN IF NOT EXISTS idvouchertype bigint,
+    ADD COLUMN IF NOT EXISTS voucherdate timestamp, ADD COLUMN IF NOT EXISTS idwarehouse bigint,
+    ADD COLUMN IF NOT EXISTS rddirectionflag int,
+    ADD COLUMN IF NOT EXISTS priuserdefnvc1 varchar(200), ADD COLUMN IF NOT EXISTS priuserdefnvc2 varchar(200),
+    ADD COLUMN IF NOT EXISTS priuserdefnvc3 varchar(200), ADD COLUMN IF NOT EXISTS priuserdefnvc4 varchar(200),
+    ADD COLUMN IF NOT EXISTS priuserdefnvc5 varchar(200), ADD COLUMN IF NOT EXISTS priuserdefnvc6 varchar(200),
+    ADD COLUMN IF NOT EXISTS pubuserdefnvc1 varchar(200), ADD COLUMN IF NOT EXISTS pubuserdefnvc2 varchar(200),
+    ADD COLUMN IF NOT EXISTS pubuserdefnvc3 varchar(200), ADD COLUMN IF NOT EXISTS pubuserdefnvc4 varchar(200),
+    ADD COLUMN IF NOT EXISTS pubuserdefnvc5 varchar(200), ADD COLUMN IF NOT EXISTS pubuserdefnvc6 varchar(200),
+    ADD COLUMN IF NOT EXISTS priuserdefdecm1 numeric(28, 8), ADD COLUMN IF NOT EXISTS priuserdefdecm2 numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS priuserdefdecm3 numeric(28, 8), ADD COLUMN IF NOT EXISTS priuserdefdecm4 numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS priuserdefdecm5 numeric(28, 8), ADD COLUMN IF NOT EXISTS priuserdefdecm6 numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS pubuserdefdecm1 numeric(28, 8), ADD COLUMN IF NOT EXISTS pubuserdefdecm2 numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS pubuserdefdecm3 numeric(28, 8), ADD COLUMN IF NOT EXISTS pubuserdefdecm4 numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS pubuserdefdecm5 numeric(28, 8), ADD COLUMN IF NOT EXISTS pubuserdefdecm6 numeric(28, 8);
+ALTER TABLE ST_RDRecord_b ADD COLUMN IF NOT EXISTS idRDRecordDTO bigint, ADD COLUMN IF NOT EXISTS idinventory bigint,
+    ADD COLUMN IF NOT EXISTS idinvlocation bigint, ADD COLUMN IF NOT EXISTS basequantity numeric(28, 8),
+    ADD COLUMN IF NOT EXISTS quantity2 numeric(28, 8);
+CREATE TABLE IF NOT EXISTS ST_CurrentStock (id bigserial PRIMARY KEY, idinventory bigint, idwarehouse bigint,
+    idinvlocation bigint, basequantity numeric(28, 8), subquantity numeric(28, 8));
+CREATE TABLE IF NOT EXISTS AA_Warehouse (id bigint PRIMARY KEY, code varchar(100), name varchar(200),
+    hasposition int DEFAULT 0, disabled int DEFAULT 0);
+CREATE TABLE IF NOT EXISTS AA_InventoryLocation (id bigint PRIMARY KEY, code varchar(100), name varchar(200),
+    idwarehouse bigint, idparent bigint, inid varchar(1000), disabled int DEFAULT 0);
+CREATE TABLE IF NOT EXISTS ST_MultiLocationDetail (id bigint PRIMARY KEY, iddetail bigint, idinvlocation bigint,
+    quantity numeric(28, 8), quantity2 numeric(28, 8));
+CREATE TABLE IF NOT EXISTS SM_VoucherType (id bigint PRIMARY KEY, code varchar(100), name varchar(200));

@@ -211,7 +211,7 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         }
         /// <summary>A user's column sets, kept in memory per user and set name: the widths the user gave the grid's columns.
         /// Pages call it as ColumnSetHelp.X; Smart.Web.UI.WebControls.ColumnSetHelp derives from it. A set records no field
-        /// choice or sort, so the select fields are all (empty) and the sort clause is none.</summary>
+        /// choice or sort: the columns and select fields are the system columns', and the sort clause is none.</summary>
         public class ColumnSetHelp
         {
             private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, Dictionary<string, int>> Sets =
@@ -222,9 +222,19 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                 return Sets.GetOrAdd(user + "|" + setName, k => new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase));
             }
 
-            /// <summary>Gives the grid's columns the widths saved in the user's set; with none saved the grid keeps its own.</summary>
+            /// <summary>Gives a grid that has no columns the column set's system columns (text columns of the grid's own
+            /// kind), and the grid's columns the widths saved in the user's set; with none saved the grid keeps its own.</summary>
             public static void SetGridColumns(object grid, object user, string dtoName, string setName, string p4, string p5, string businessCode)
             {
+                var own = grid == null ? null : grid.GetType().GetProperty("Columns")?.GetValue(grid) as System.Collections.IList;
+                Type textColumn = grid == null ? null : grid.GetType().Assembly.GetType(grid.GetType().Namespace + ".TextBoxColumn");
+                if (own != null && own.Count == 0 && textColumn != null)
+                {
+                    foreach (var column in SystemColumns(setName))
+                    {
+                        own.Add(Activator.CreateInstance(textColumn, (string)column.Attribute("Name"), (string)column.Attribute("Title")));
+                    }
+                }
                 Dictionary<string, int> set = Set(user, string.IsNullOrEmpty(setName) ? dtoName : setName);
                 foreach (string list in new[] { "Columns", "FrozenColumns" })
                 {
@@ -253,9 +263,22 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                 }
             }
 
+            /// <summary>The system columns of the column set: the columns of the grid layout of its name that ships
+            /// (Appserver/config/Table/{setName}.xml), each its data column (Name), title and field (Field, else its name);
+            /// none where no layout ships.</summary>
+            private static List<System.Xml.Linq.XElement> SystemColumns(string setName)
+            {
+                string path = System.IO.Path.Combine(new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName,
+                    "Appserver", "config", "Table", (setName ?? string.Empty) + ".xml");
+                return System.Text.RegularExpressions.Regex.IsMatch(setName ?? string.Empty, "^[A-Za-z0-9_]+$") && System.IO.File.Exists(path)
+                    ? new List<System.Xml.Linq.XElement>(System.Xml.Linq.XDocument.Load(path).Root.Elements("Column"))
+                    : new List<System.Xml.Linq.XElement>();
+            }
+
+            /// <summary>The fields of the column set's system columns, joined by commas.</summary>
             public static string GetSelectFieldsByColumnSet(string dtoName, string setName, string p2)
             {
-                return string.Empty;
+                return string.Join(",", SystemColumns(setName).ConvertAll(c => (string)c.Attribute("Field") ?? (string)c.Attribute("Name")));
             }
 
             public static string GetSortClauseFromColumnSet(object user, string setName)

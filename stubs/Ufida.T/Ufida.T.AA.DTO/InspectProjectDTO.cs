@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.AA.DTO.InspectProjectDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.AA.DTO.InspectProjectDTO, which no part holds: written from its callers (an inspection project of
+// the archive AA_InspectProject).
 using System;
 
 namespace Ufida.T.AA.DTO
@@ -6,5 +7,7 @@ namespace Ufida.T.AA.DTO
     public class InspectProjectDTO
     {
         public dynamic ID { get; set; }
+        public string Code { get; set; }
+        public string Name { get; set; }
     }
 }

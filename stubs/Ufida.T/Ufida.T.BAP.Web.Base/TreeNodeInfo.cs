@@ -11,7 +11,7 @@ namespace Ufida.T.BAP.Web.Base
         public bool IsLeaf { get; set; }
         public Dictionary<string, object> Attributes { get; set; } = new Dictionary<string, object>();
         public string ImageUrl { get; set; }
-        public List<TreeNodeInfo> Items { get; set; }
+        public List<TreeNodeInfo> Items { get; set; } = new List<TreeNodeInfo>();
 
         public string Level { get; set; }
     }

@@ -1,5 +1,6 @@
-// Stand-in for Ufida.T.BAP.Web.Manager.SearchControlManager, which no part holds: written from its callers. It saves a
-// search control's plan as the signed-in user's current plan of its search and style, in the search service.
+// Stand-in for Ufida.T.BAP.Web.Manager.SearchControlManager, which no part holds: written from its callers. It binds a
+// search control to its search and saves the control's plan as the signed-in user's current plan of its search and
+// style, in the search service.
 using System;
 
 namespace Ufida.T.BAP.Web.Manager
@@ -20,9 +21,12 @@ namespace Ufida.T.BAP.Web.Manager
             simpleControl = commonSearchControl1;
             searchName = p1;
             searchStyle = searchLayout is Ufida.T.EAP.QueryExt.DTO.SearchStyle ? (Ufida.T.EAP.QueryExt.DTO.SearchStyle)searchLayout : default(Ufida.T.EAP.QueryExt.DTO.SearchStyle);
-            if (commonSearchControl1 != null && string.IsNullOrEmpty(commonSearchControl1.SearchName))
+            if (commonSearchControl1 != null && !string.IsNullOrEmpty(p1) && commonSearchControl1.SearchName != p1)
             {
+                // The control shows the manager's search (its filters built anew).
                 commonSearchControl1.SearchName = p1;
+                commonSearchControl1.FilterControls = null;
+                commonSearchControl1.Controls.Clear();
             }
         }
 
@@ -45,7 +49,14 @@ namespace Ufida.T.BAP.Web.Manager
             }
         }
 
-        public dynamic SearchControl { get; set; }
+        private dynamic searchControl;
+
+        /// <summary>The search control managed (the one given, unless another was set).</summary>
+        public dynamic SearchControl
+        {
+            get { return searchControl ?? simpleControl; }
+            set { searchControl = value; }
+        }
 
         /// <summary>The condition that the control's filters make (1=1 where none holds a value).</summary>
         public string GetSeachSql()
@@ -100,9 +111,24 @@ namespace Ufida.T.BAP.Web.Manager
             }
         }
 
-        /// <summary>The value of the filter's (first) control, as T.</summary>
+        /// <summary>The value of the filter's (first) control, as T; as a list (IList of X), the values of its controls that
+        /// hold one, each as X.</summary>
         public T GetFilterItemValue<T>(string p0)
         {
+            Type item = typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(System.Collections.Generic.IList<>) ? typeof(T).GetGenericArguments()[0] : null;
+            if (item != null)
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(item));
+                foreach (var control in ControlsOf(p0))
+                {
+                    string text = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(control);
+                    if (!string.IsNullOrEmpty(text))
+                    {
+                        list.Add(Convert.ChangeType(text, item, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                }
+                return (T)list;
+            }
             string value = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(System.Linq.Enumerable.First(ControlsOf(p0)));
             return string.IsNullOrEmpty(value) ? default(T) : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }

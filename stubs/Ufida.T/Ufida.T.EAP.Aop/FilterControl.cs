@@ -5,7 +5,22 @@ namespace Ufida.T.EAP.Aop
 {
     public class FilterControl
     {
-        public dynamic PlanItem { get; set; }
+        private dynamic planItem;
+
+        /// <summary>The plan's item that the filter shows; where it was built from its search's definition, an item of the
+        /// values that its controls hold now (empty where none).</summary>
+        public dynamic PlanItem
+        {
+            get
+            {
+                return planItem ?? new Ufida.T.EAP.QueryExt.DTO.SearchPlanItem
+                {
+                    BeginValue = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(SearcherControl1) ?? string.Empty,
+                    EndValue = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(SearcherControl2) ?? string.Empty
+                };
+            }
+            set { planItem = value; }
+        }
         public object SearcherControl1 { get; set; }
         public object SearcherControl2 { get; set; }
 

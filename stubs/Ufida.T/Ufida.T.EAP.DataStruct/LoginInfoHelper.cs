@@ -27,9 +27,12 @@ namespace Ufida.T.EAP.DataStruct
             return Ufida.T.SCM.Base.SCMDate.GetLoginDate();
         }
 
+        /// <summary>Whether the signed-in user's account set has been carried forward to its next year: the flag that the
+        /// carry-forward leaves with the account set (IAccount.SetCarryForwardFlag); false where nobody is signed in.</summary>
         public static bool IsCarriedForward()
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            return user != null && Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.CommonInterface.SystemManagement.IAccount>().IsCarryPerioded(user.DataSource);
         }
     }
 }

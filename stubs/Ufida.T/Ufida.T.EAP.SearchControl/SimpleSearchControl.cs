@@ -63,7 +63,7 @@ namespace Ufida.T.EAP.SearchControl
             {
                 string field = (string)item.Attribute("FieldName");
                 bool between = (bool?)item.Attribute("Between") ?? false;
-                var filter = new Ufida.T.EAP.Aop.FilterControl();
+                var filter = (string)item.Attribute("ControlType") == "CheckBox" ? new Ufida.T.EAP.Aop.FilterCheckBox() : new Ufida.T.EAP.Aop.FilterControl();
                 filter.SearcherControl1 = NewFilterControl(item, field, between ? "_Begin" : "");
                 filter.SearcherControl2 = between ? NewFilterControl(item, field, "_End") : null;
                 controls[field] = filter;
@@ -71,13 +71,17 @@ namespace Ufida.T.EAP.SearchControl
             return controls;
         }
 
-        /// <summary>The control of an item: a combo box (of its enumeration or reference) or a number box.</summary>
+        /// <summary>The control of an item: a combo box (of its enumeration or reference), a number box or a check box.</summary>
         private System.Web.UI.Control NewFilterControl(System.Xml.Linq.XElement item, string field, string suffix)
         {
             System.Web.UI.Control control;
             if ((string)item.Attribute("ControlType") == "NumTextBox")
             {
                 control = new Ufida.T.EAP.WebControls.NumTextBox();
+            }
+            else if ((string)item.Attribute("ControlType") == "CheckBox")
+            {
+                control = new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.CheckBox();
             }
             else
             {
@@ -156,9 +160,10 @@ namespace Ufida.T.EAP.SearchControl
             throw new NotImplementedException();
         }
 
+        /// <summary>The filters' control of the ID, or null.</summary>
         public object FindControl(string minDateCtrlName)
         {
-            throw new NotImplementedException();
+            return base.FindControl(minDateCtrlName);
         }
 
         /// <summary>Binds the control's search plan (none is kept here) and tells those that wait for it.</summary>

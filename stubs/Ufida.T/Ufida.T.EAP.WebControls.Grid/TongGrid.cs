@@ -189,14 +189,20 @@ namespace Ufida.T.EAP.WebControls.Grid
             throw new NotImplementedException();
         }
 
+        /// <summary>Puts the column in at the index.</summary>
         public void InsertColumn(int p0, CheckBoxColumn checkbox)
         {
-            throw new NotImplementedException();
+            Columns.Insert(p0, checkbox);
         }
 
+        /// <summary>Lets the user edit the grid's column of the name, or not; a grid without that column is left as it is.</summary>
         public void SetColumnEnabled(string columnName, bool p1)
         {
-            throw new NotImplementedException();
+            TongColumn column = ColumnFromName(columnName);
+            if (column != null)
+            {
+                column.ReadOnly = !p1;
+            }
         }
 
         public bool AutoGenerateColumns { get; set; }

@@ -44,9 +44,11 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The IDs of the DTO's rows that the signed-in user may see, for an "in (...)" condition; empty where the user
+        /// may see all: no row rights are set up here (RowAuthService), so always empty.</summary>
         public static string GetRowAuthString(string p0)
         {
-            throw new NotImplementedException();
+            return string.Empty;
         }
 
         public static string GetRowAuthInventoryForBom()

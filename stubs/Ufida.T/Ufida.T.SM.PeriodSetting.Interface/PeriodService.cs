@@ -56,9 +56,10 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             return loginDate.Year;
         }
 
+        /// <summary>The period of the year and month, with whether the business processing has closed it.</summary>
         public void GetPeriodInfo(short p0, short p1, ref Ufida.T.SM.PeriodSetting.DTO.PeriodDTO periodDTO)
         {
-            throw new NotImplementedException();
+            periodDTO = WithTerminalState("Biz", Period(p0, p1));
         }
 
         /// <summary>The account set's years, one row each (column CurrentYear): from the enable period's year to this

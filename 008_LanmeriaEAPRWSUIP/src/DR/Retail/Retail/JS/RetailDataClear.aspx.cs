@@ -16,7 +16,6 @@ using System.Web;
 using System.Web.SessionState;
 using Ufida.T.RE.Interface;
 using Utility = Ufida.T.BAP.Web.ExceptionHandler.Utility;
-using IRetail = Ufida.T.EAP.QueryExt.Interface.IRetail;
 
 namespace Lanmeria.EAP.RWS.UIP.DR.Retail.Retail.JS
 {
