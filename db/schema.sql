@@ -235,6 +235,217 @@ CREATE TABLE IF NOT EXISTS RE_RetailSettle (id bigint PRIMARY KEY, code varchar(
 -- and 006's SQL: the stock records (rddirectionflag 1 brings in, 0 takes out) and their lines, the current stock that is
 -- rebuilt from them, the warehouses and their locations, a voucher line's quantities in several locations, and the
 -- voucher types (a product receipt is ST1002).
+-- The data access stand-in (DBSession, TSqlDialect) and all given SQL: the given SQL names its tables both plainly and
+-- as SQL Server's default schema holds them (dbo.AA_PartnerAddress). PostgreSQL's default schema is named dbo here,
+-- and it is the database's search path, so both forms find the same table.
+DO $$
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_namespace WHERE nspname = 'dbo') THEN
+        ALTER SCHEMA public RENAME TO dbo;
+    END IF;
+    EXECUTE format('ALTER DATABASE %I SET search_path = dbo', current_database());
+END $$;
+SET search_path = dbo;
+
+-- 006 MBSaleDeliveryBP.GetCustomerDebtByID (J17): enumeration items by enumeration name and code, a customer's
+-- credit line and advance receipts balance, and the deliveries' (or invoices') amounts that it sums.
+CREATE TABLE IF NOT EXISTS eap_Enum (
+    id bigint PRIMARY KEY,
+    name varchar(200)
+);
+CREATE TABLE IF NOT EXISTS eap_EnumItem (
+    id bigint PRIMARY KEY,
+    idEnum bigint,
+    code varchar(100),
+    name varchar(200)
+);
+ALTER TABLE AA_Partner ADD COLUMN IF NOT EXISTS SaleCreditLine numeric(28,8);
+CREATE TABLE IF NOT EXISTS AA_Partner_Receive (
+    id bigint PRIMARY KEY,
+    idPartner bigint,
+    AdvRBalance numeric(28,8)
+);
+-- The sales vouchers' tables as the vouchers' keeping (NewDTOPersister) makes them.
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idcustomer bigint,
+    idsettlecustomer bigint,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    idclerk bigint,
+    idcurrency bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    origamount numeric(28,8),
+    origtaxamount numeric(28,8),
+    recivingmaturity timestamp,
+    iscancel int,
+    isbeforesysteminuse int DEFAULT 0,
+    saleinvoiceno varchar(100),
+    issaleinvoicenofromsaleinvoice int,
+    hasrecordcredit int,
+    externalcode varchar(200),
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery_b (
+    id bigint PRIMARY KEY,
+    idSaleDeliveryDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    quantity2 numeric(28,8),
+    taxrate numeric(28,8),
+    origdiscountprice numeric(28,8),
+    origtaxprice numeric(28,8),
+    discountprice numeric(28,8),
+    taxprice numeric(28,8),
+    origtaxamount numeric(28,8),
+    taxamount numeric(28,8),
+    discountamount numeric(28,8),
+    invoicequantity numeric(28,8),
+    invoicequantity2 numeric(28,8),
+    saleoutquantity numeric(28,8),
+    settleamount numeric(28,8),
+    origsettleamount numeric(28,8),
+    latestcost numeric(28,8),
+    singleinvgrossprofit numeric(28,8),
+    ispresent int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idcustomer bigint,
+    idsettlecustomer bigint,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    idclerk bigint,
+    idcurrency bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    origamount numeric(28,8),
+    origtaxamount numeric(28,8),
+    recivingmaturity timestamp,
+    iscancel int,
+    saleinvoiceno varchar(100),
+    hasrecordcredit int,
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice_b (
+    id bigint PRIMARY KEY,
+    idSaleInvoiceDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    quantity2 numeric(28,8),
+    taxrate numeric(28,8),
+    origdiscountprice numeric(28,8),
+    origtaxprice numeric(28,8),
+    discountprice numeric(28,8),
+    taxprice numeric(28,8),
+    origtaxamount numeric(28,8),
+    taxamount numeric(28,8),
+    discountamount numeric(28,8),
+    settleamount numeric(28,8),
+    origsettleamount numeric(28,8),
+    ispresent int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
+
+-- Stand-in CurrencyService.FindById and GetNative (MBSaleDeliveryBP.GetCustomerDebtByID, J17): the currency archive;
+-- an account set is made with its native currency, which the row stands for.
+CREATE TABLE IF NOT EXISTS AA_Currency (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    currencysign varchar(10),
+    isnative int DEFAULT 0
+);
+INSERT INTO AA_Currency (id, code, name, currencysign, isnative) VALUES (1, 'RMB', '人民币', '￥', 1) ON CONFLICT (id) DO NOTHING;
+
+-- 006 SaleInvoiceUpdateSaleDeliveryBP.UpdateBack (J20): the delivery's invoiced amount (the sum of its lines'), its
+-- version, and the invoice number that it takes from its invoice.
+ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS ts varchar(50), ADD COLUMN IF NOT EXISTS OrigTS varchar(50),
+    ADD COLUMN IF NOT EXISTS OrigInvoiceTaxAmount numeric(28,8), ADD COLUMN IF NOT EXISTS saleinvoiceno varchar(100),
+    ADD COLUMN IF NOT EXISTS issaleinvoicenofromsaleinvoice int;
+ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS OrigInvoiceTaxAmount numeric(28,8);
+
+-- 006 CreditOccupancyBP (J15): each customer's or clerk's credit occupied by vouchers, and the log of its changes
+-- (WriteCreditLog; the given SQL gives no id, SQL Server's identity numbers it).
+CREATE TABLE IF NOT EXISTS SA_CreditOccupancy (
+    id bigint PRIMARY KEY,
+    idcustomer bigint,
+    idclerk bigint,
+    orderunoutamount numeric(28,8),
+    outunsettleamount numeric(28,8),
+    salesettleamount numeric(28,8),
+    receiveuncancelamount numeric(28,8),
+    incomeunsettleamount numeric(28,8),
+    expenseSettleAmount numeric(28,8),
+    retailOrderSettleAmount numeric(28,8),
+    orderUnOutAmountForAudit numeric(28,8),
+    outUnSettleAmountForAudit numeric(28,8),
+    saleSettleAmountForAudit numeric(28,8),
+    receiveUnCancelAmountForAudit numeric(28,8),
+    incomeUnSettleAmountForAudit numeric(28,8),
+    expenseSettleAmountForAudit numeric(28,8),
+    retailOrderSettleAmountForAudit numeric(28,8),
+    ts varchar(50)
+);
+CREATE TABLE IF NOT EXISTS SA_CreditOccupancyHistory (
+    id bigint GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY,
+    idcustomer bigint,
+    idclerk bigint,
+    operationType varchar(100),
+    voucherCode varchar(200),
+    updated timestamp,
+    orderunoutamount numeric(28,8),
+    outunsettleamount numeric(28,8),
+    salesettleamount numeric(28,8),
+    receiveuncancelamount numeric(28,8),
+    incomeunsettleamount numeric(28,8),
+    expenseSettleAmount numeric(28,8),
+    retailOrderSettleAmount numeric(28,8),
+    orderunoutamountForAudit numeric(28,8),
+    outunsettleamountForAudit numeric(28,8),
+    salesettleamountForAudit numeric(28,8),
+    receiveuncancelamountForAudit numeric(28,8),
+    incomeunsettleamountForAudit numeric(28,8),
+    expenseSettleAmountForAudit numeric(28,8),
+    retailOrderSettleAmountForAudit numeric(28,8),
+    DtoName varchar(200),
+    VoucherID bigint
+);
+
+-- 005 ManufactureReportBP.IsExecuting, IsManufactureReportDetailExecuting, IsProductReceiveAudit, IsQualityArrivalAudit,
+-- IsProcessTransferAudit (J11): the vouchers that a manufacture report or its line was pushed to (inspection
+-- arrivals, product receipts, outsourcing expenses, wage settlements, inspections, process transfers) and their types.
+CREATE TABLE IF NOT EXISTS SM_VoucherType (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200)
+);
+CREATE TABLE IF NOT EXISTS QM_QualityArrival (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint,
+    isAutoGenerateByMR int DEFAULT 0, voucherState bigint);
+CREATE TABLE IF NOT EXISTS QM_QualityArrival_b (id bigint PRIMARY KEY, idQualityArrivalDTO bigint,
+    ManufactureReportId bigint, manufactureReportDetailId bigint);
 CREATE TABLE IF NOT EXISTS ST_RDRecord (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint,
     isAutoGenerateByMR int DEFAULT 0, voucherState bigint);
 CREATE TABLE IF NOT EXISTS ST_RDRecord_b (id bigint PRIMARY KEY, idRDRecordDTO bigint, ManufactureReportId bigint,
@@ -266,3 +477,139 @@ CREATE TABLE IF NOT EXISTS AA_InventoryLocation (id bigint PRIMARY KEY, code var
 CREATE TABLE IF NOT EXISTS ST_MultiLocationDetail (id bigint PRIMARY KEY, iddetail bigint, idinvlocation bigint,
     quantity numeric(28, 8), quantity2 numeric(28, 8));
 CREATE TABLE IF NOT EXISTS SM_VoucherType (id bigint PRIMARY KEY, code varchar(100), name varchar(200));
+CREATE TABLE IF NOT EXISTS OM_OutSourceExpenseVoucher (id bigint PRIMARY KEY, code varchar(100));
+CREATE TABLE IF NOT EXISTS OM_OutSourceExpenseVoucher_b (id bigint PRIMARY KEY, IdOutSourceExpenseVoucherDTO bigint,
+    IdsourceVoucherType bigint, SourceVoucherId bigint, SourceVoucherDetailId bigint);
+CREATE TABLE IF NOT EXISTS PW_PieceWageSettleVoucher (id bigint PRIMARY KEY, code varchar(100), PWVouType bigint);
+CREATE TABLE IF NOT EXISTS PW_PieceWageSettleVoucher_b (id bigint PRIMARY KEY, idPieceWageSettleVoucherDTO bigint,
+    ManufactureReportId bigint, ManufactureReportDetailId bigint);
+CREATE TABLE IF NOT EXISTS QM_QualityInspect (id bigint PRIMARY KEY, code varchar(100), idvouchertype bigint);
+ALTER TABLE QM_QualityInspect_b ADD COLUMN IF NOT EXISTS ManufactureReportDetailId bigint;
+CREATE TABLE IF NOT EXISTS SW_ProcessTransfer (id bigint PRIMARY KEY, code varchar(100), IsAutoGenerateByMR int,
+    VoucherState bigint);
+CREATE TABLE IF NOT EXISTS SW_ProcessTransfer_b (id bigint PRIMARY KEY, idProcessTransferDTO bigint,
+    ManufactureReportId bigint);
+-- 008 B2BMall/StockConfig (IB2BWarehouse), BaseInfo/InvLocationCopy (IWarehouseService) and DR/Distributor/RRA
+-- (IRRAService): the warehouse archive; HasPosition marks a warehouse that keeps locations.
+CREATE TABLE IF NOT EXISTS AA_Warehouse (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    hasposition int DEFAULT 0,
+    disabled int DEFAULT 0
+);
+-- 008 BaseInfo/InvLocationCopy (IInvLocationService): the warehouses' locations, a tree under each warehouse; inId is the
+-- quoted ids of the location's path, its own last ('1','5').
+CREATE TABLE IF NOT EXISTS AA_InventoryLocation (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idwarehouse bigint,
+    idparent bigint,
+    inid varchar(1000),
+    disabled int DEFAULT 0
+);
+
+-- 008 BaseInfo/TotalCopyBOM, PU/PurchaseOrder/SelectMatchPurchase, MP split dialogs (BOMService) and 005's SQL: the BOMs
+-- with the columns that their conditions name, and their child lines.
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS code varchar(100);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS name varchar(200);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS version varchar(100);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS isdefaultbom int DEFAULT 0;
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS voucherstate varchar(50);
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS idmanufactureplant bigint;
+ALTER TABLE AA_BOM ADD COLUMN IF NOT EXISTS maker varchar(200);
+CREATE TABLE IF NOT EXISTS AA_BOMChild (
+    id bigint PRIMARY KEY,
+    idbom bigint,
+    idinventory bigint,
+    idchildbom bigint,
+    rateofexchange numeric(28, 8)
+);
+-- 008 InventoryService (TotalCopyBOM, RRA batch updates): an inventory's specification and state.
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS specification varchar(200);
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+
+-- 008 BaseInfo/ECodeSeting and FreeitemsEnum (InventoryService) and 005's SQL: the free items' enumerations
+-- (enumfreeitem0..9); customuse = 1 marks a free item in use.
+CREATE TABLE IF NOT EXISTS eap_Enum (
+    name varchar(100) PRIMARY KEY,
+    customuse int DEFAULT 0
+);
+-- 008 BaseInfo/FreeitemsEnum (InventoryService.IsUsedByDst): the e-commerce goods archive, each good an inventory with
+-- the free item values that it takes.
+CREATE TABLE IF NOT EXISTS DST_Product (
+    id bigint PRIMARY KEY,
+    idinventory bigint,
+    freeitem0 varchar(200), freeitem1 varchar(200), freeitem2 varchar(200), freeitem3 varchar(200), freeitem4 varchar(200),
+    freeitem5 varchar(200), freeitem6 varchar(200), freeitem7 varchar(200), freeitem8 varchar(200), freeitem9 varchar(200)
+);
+
+-- 008 BaseInfo/DR/Member ExtendExpiryDate, ChangeCard and DR/Member/MemberIntegral (MemberService, IMemberChangeCard,
+-- IIntegralClear): a member's expiry date, identification, state, and the integral points it gains and loses by date.
+ALTER TABLE AA_DR_Member ADD COLUMN IF NOT EXISTS expirydate date;
+ALTER TABLE AA_DR_Member ADD COLUMN IF NOT EXISTS identificationcode varchar(100);
+ALTER TABLE AA_DR_Member ADD COLUMN IF NOT EXISTS disabled int DEFAULT 0;
+CREATE TABLE IF NOT EXISTS ME_MemberIntegral (
+    id bigserial PRIMARY KEY,
+    idmember bigint,
+    integral numeric(28, 4),
+    integraldate timestamp,
+    memo varchar(200)
+);
+
+-- 008 BaseInfo/PriceStrategy/GenerateDetailPrice (PriceStrategyService): the agreement prices (pricetype 0 customer's,
+-- 1 vendor's, 2 partner class's, 3 outsourced vendor's inventory prices) and the detail prices generated for them.
+CREATE TABLE IF NOT EXISTS AA_InventoryPrice (
+    id bigint PRIMARY KEY,
+    pricetype int,
+    idpartner bigint,
+    idinventory bigint
+);
+CREATE TABLE IF NOT EXISTS AA_InventoryPriceDetail (
+    id bigserial PRIMARY KEY,
+    idinventoryprice bigint,
+    quantityfloor numeric(28, 8),
+    quantityceiling numeric(28, 8),
+    agreementprice numeric(28, 8),
+    agreementpriceformula varchar(200),
+    agreementdiscount numeric(28, 8),
+    transactionprice numeric(28, 8),
+    transactionpriceformula varchar(200),
+    effectivestartdate date,
+    effectiveenddate date
+);
+
+-- 008 CM/OptionSetting/OptionSettingUpdate and CM/RoutePlan/RoutePlanBatchUpdate (IOptionSetting, IRoutePlan): a
+-- department's visit flow, and the route plans with their clerk.
+ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS visitflow varchar(100);
+CREATE TABLE IF NOT EXISTS AA_RoutePlan (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idclerk bigint
+);
+
+-- 008 DR/Distributor/RRA (IRRAService, IReplenishmentRuleSetting): the stores with the warehouse each replenishes into,
+-- and the replenishment rules set for stores' and customers' inventories or inventory classes.
+CREATE TABLE IF NOT EXISTS AA_DR_Store (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    idwarehouse bigint
+);
+CREATE TABLE IF NOT EXISTS di_rraruleset_store (
+    id bigint PRIMARY KEY,
+    idstore bigint,
+    idinventory bigint,
+    idinventoryclass bigint,
+    StoreReplenishmentRule varchar(50)
+);
+CREATE TABLE IF NOT EXISTS di_rraruleset_customer (
+    id bigint PRIMARY KEY,
+    idcustomer bigint,
+    idinventory bigint,
+    idinventoryclass bigint,
+    CustomerReplenishmentRule varchar(50)
+);
