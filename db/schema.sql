@@ -613,3 +613,6 @@ CREATE TABLE IF NOT EXISTS di_rraruleset_customer (
     idinventoryclass bigint,
     CustomerReplenishmentRule varchar(50)
 );
+-- 008 BaseInfo/ECodeSeting and FreeitemsEnum (InventoryService reads customuse): where 006's section created eap_Enum
+-- first, the free items' flag is added to it.
+ALTER TABLE eap_Enum ADD COLUMN IF NOT EXISTS customuse int DEFAULT 0;

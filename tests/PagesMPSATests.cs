@@ -134,7 +134,7 @@ namespace Tests
             Assert.Contains("id=\"results\"", session.Get("/MP/Common/GetData.aspx?type=1"));
             // J64: no outsourcing expense voucher holds the inventory, so every figure of its price history is 0;
             Assert.Contains("id=\"lblHighestPrice\" style=\"color: #FF00FF;\">0.0<",
-                session.Get("/OM/PriceSearch/PriceQuery.aspx?InventoryID=" + Guid.NewGuid().ToString("N") + "&UnitID=1"));
+                session.Get("/OM/PriceSearch/PriceQuery.aspx?InventoryID=" + new Random().Next(1000000000, int.MaxValue) + "&UnitID=1"));
             // J75: nor does any sale invoice hold a customer of a new name.
             string query = "/SA/Common/SAPriceQuery.aspx?customer=" + Guid.NewGuid().ToString("N") + "&inventory=1&unit=1";
             string prices = session.Get(query);

@@ -16,6 +16,76 @@ namespace Tests
             return new Random().Next(100000, 1000000000);
         }
 
+        private static long Count(string sql, long id)
+        {
+            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
+            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("id", id);
+                connection.Open();
+                return Convert.ToInt64(command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void RetailDataClearDeletesTheRetailDataUpToTheClosingDateAndBatchUpdHandsBackItsFilters()
+        {
+            // J45: the retail voucher (with its line) and the settlement of 30 April go, the voucher of 2 May stays; the
+            // settlement's batch update gives its opener the inventories and the change chosen.
+            int id = NewId();
+            Web.Sql("insert into RE_Retail(id, code, voucherdate) values (@id, 'RA' || @id, '2026-04-30 18:00'), (@id + 1, 'RB' || @id, '2026-05-02');"
+                + "insert into RE_Retail_b(id, idRetailDTO, idinventory, quantity, taxamount) values (@id, @id, 1, 1, 9), (@id + 1, @id + 1, 1, 2, 18);"
+                + "insert into RE_RetailSettle(id, code, voucherDate, totaltaxamount) values (@id, 'RS' || @id, '2026-04-30', 9)", id);
+            try
+            {
+                WebSession session = new WebSession().SignIn("admin");
+                JToken scripts = session.Ajax("Lanmeria.EAP.RWS.UIP.DR.Retail.Retail.JS.RetailDataClear", "btn_Clear_Click", new { ClosingDate_Begin = "2026-04-30" })["value"]["Data"];
+                Assert.Contains("dated up to 2026-04-30.", scripts.ToString());
+                Assert.Equal(1, Count("select count(*) from RE_Retail where id between @id and @id + 1", id));
+                Assert.Equal(1, Count("select count(*) from RE_Retail_b where id between @id and @id + 1", id) + Count("select count(*) from RE_RetailSettle where id = @id", id));
+                scripts = session.Ajax("Lanmeria.EAP.RWS.UIP.DR.Retail.RetailSettle.BatchUpd", "btn_Clear_Click",
+                    new { Inventory_Code_Begin = "I1", Inventory_Code_End = "I9", Inventory_ProductInfo = "'12','15'", txtChange = "10" })["value"]["Data"];
+                Assert.Contains("inventoryBeginValue:'I1',inventoryEndValue:'I9',prode:'12,15',inventoryClass:'',promotion:'',changeValue:'10',isAll:'True'", scripts.ToString());
+            }
+            finally
+            {
+                Web.Sql("delete from RE_Retail where id in (@id, @id + 1); delete from RE_Retail_b where id in (@id, @id + 1); delete from RE_RetailSettle where id = @id", id);
+            }
+        }
+
+        [Fact]
+        public void RestartCostingListsTheWarehousesAndProductReceiptsInTheSavedOrderAndRefusesTheRun()
+        {
+            // J102: the costing order saved from the dialog comes back first and ticked; the costing itself isn't rebuilt,
+            // and the run says so.
+            int id = NewId();
+            Web.Sql("insert into AA_Warehouse(id, code, name) values (@id, 'WA' || @id, 'North'), (@id + 1, 'WB' || @id, 'South');"
+                + "insert into SM_VoucherType(id, code, name) values (@id, 'ST1002', 'Product receipt');"
+                + "insert into ST_RDRecord(id, code, idvouchertype, voucherdate) values (@id, 'PR' || @id, @id, now())", id);
+            try
+            {
+                WebSession session = new WebSession().SignIn("admin");
+                string ajax = "Lanmeria.EAP.RWS.UIP.ST.StockTools.RestartCostingVoucher";
+                Assert.False((bool)session.Ajax(ajax, "IsCarriedForward", null)["value"]);
+                session.Ajax(ajax, "SaveWarehouse", new { isProduct = false, param = "1," + (id + 1) });
+                JToken saved = session.Ajax(ajax, "btnSave_Click", new { Period = DateTime.Today.ToString("yyyy.MM") })["value"]["Data"];
+                Assert.Contains("RestartCosting();", saved.ToString());
+                string html = session.Get("/ST/StockTools/RestartCostingVoucher.aspx");
+                Assert.DoesNotContain("alert(", html);
+                Assert.Contains("<td data-column=\"code\">PR" + id + "</td>", html);
+                int south = html.IndexOf(">WB" + id + "<"), north = html.IndexOf(">WA" + id + "<");
+                Assert.True(south > 0 && north > south);
+                Assert.Contains("checked=\"checked\" /></td><td data-column=\"warehouseCode\">WB" + id, html);
+                Assert.Contains("type=\"checkbox\" /></td><td data-column=\"warehouseCode\">WA" + id, html);
+                session.Ajax(ajax, "InvenoryRestartCosting", null);
+                Assert.Contains("costing", (string)session.Ajax(ajax, "CheckIsFinished", null)["value"]);
+            }
+            finally
+            {
+                Web.Sql("delete from AA_Warehouse where id in (@id, @id + 1); delete from SM_VoucherType where id = @id; delete from ST_RDRecord where id = @id", id);
+            }
+        }
+
         [Fact]
         public void SelectInventoryClassListsTheClassTreeAndTheClassesAStockCheckChose()
         {

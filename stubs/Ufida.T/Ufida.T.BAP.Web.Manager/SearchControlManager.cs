@@ -30,10 +30,25 @@ namespace Ufida.T.BAP.Web.Manager
             }
         }
 
-        /// <summary>Saves the control's plan (a new one of the search where it has none) as the user's current plan.</summary>
+        /// <summary>Saves the control's plan as the user's current plan: where it has none, the search's default plan with
+        /// the values that the control's filters hold (a new one where the search has no default).</summary>
         public void SaveCommonSearch()
         {
-            Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo plan = (simpleControl != null ? simpleControl.SearchPlan : null) ?? new Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo
+            var service = (Ufida.T.EAP.QueryExt.Service.SearchService)Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.QueryExt.Interface.ISearchService>();
+            Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo plan = simpleControl == null ? null : simpleControl.SearchPlan;
+            if (plan == null && simpleControl != null && (plan = service.GetSystemDefaultSearchPlan(searchName, searchStyle, null)) != null)
+            {
+                foreach (Ufida.T.EAP.QueryExt.DTO.SearchPlanItem item in plan.SearchPlanItems)
+                {
+                    var filter = item.SearchItem == null ? null : Filter(item.SearchItem.FieldName);
+                    if (filter != null)
+                    {
+                        item.BeginValue = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(filter.SearcherControl1) ?? string.Empty;
+                        item.EndValue = Ufida.T.EAP.SearchControl.SimpleSearchControl.ValueOf(filter.SearcherControl2);
+                    }
+                }
+            }
+            plan = plan ?? new Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo
             {
                 ID = Guid.NewGuid().ToString(),
                 PlanName = searchName,
@@ -42,7 +57,7 @@ namespace Ufida.T.BAP.Web.Manager
             };
             var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
             plan.UserID = user != null ? user.UserID : null;
-            ((Ufida.T.EAP.QueryExt.Service.SearchService)Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.QueryExt.Interface.ISearchService>()).SavePlanAsCurrent(searchName, searchStyle, plan);
+            service.SavePlanAsCurrent(searchName, searchStyle, plan);
             if (simpleControl != null)
             {
                 simpleControl.SearchPlan = plan;

@@ -91,6 +91,7 @@ namespace Ufida.T.EAP.DataStruct
                 case ToStringStyle.DateOnly:
                     return date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 case ToStringStyle.Standard:
+                case ToStringStyle.Stander:
                     return date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                 default:
                     throw new NotImplementedException();

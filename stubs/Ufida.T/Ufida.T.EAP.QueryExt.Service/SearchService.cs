@@ -21,7 +21,8 @@ namespace Ufida.T.EAP.QueryExt.Service
         private bool loaded;
 
         /// <summary>Reads the shipped searches once: a search's id is its name; its items are numbered in their order; its
-        /// default plan shows them all, under the id that the definition's PlanID gives, else the next free number.</summary>
+        /// default plan shows them all (no value given: empty), under the id that the definition's PlanID gives, else the next
+        /// free number.</summary>
         private void Load()
         {
             if (loaded)
@@ -52,7 +53,7 @@ namespace Ufida.T.EAP.QueryExt.Service
                 }
                 items[search.ID] = list;
                 var plan = new SearchPlanInfo { ID = (int?)root.Attribute("PlanID") ?? ++lastId, PlanName = search.Name, SearchInfo = search, MaxItemCount = list.Count };
-                plan.SearchPlanItems.AddRange(list.Select(i => new SearchPlanItem { SearchItem = i, OrderNum = i.OrderNum }));
+                plan.SearchPlanItems.AddRange(list.Select(i => new SearchPlanItem { SearchItem = i, OrderNum = i.OrderNum, BeginValue = string.Empty }));
                 plans[IdOf(plan)] = plan;
                 systemDefaults[search.Name] = plan;
             }
@@ -146,10 +147,11 @@ namespace Ufida.T.EAP.QueryExt.Service
             }
         }
 
-        /// <summary>The signed-in user's current plan of the search and style, or null.</summary>
+        /// <summary>The signed-in user's current plan of the search and style; where the user has none, the search's system
+        /// default plan (the pages read it without a check); null where there is neither.</summary>
         public SearchPlanInfo GetCurrentSearchPlan(string p0, object normal)
         {
-            return normal is SearchStyle ? GetCurrentSearchPlan(p0, (SearchStyle)normal, CurrentUserID()) : null;
+            return normal is SearchStyle ? GetDefaultSearchPlan(p0, (SearchStyle)normal) : null;
         }
 
         /// <summary>The condition of the signed-in user's current plan of the search and style (1=1 where there is none).</summary>

@@ -68,6 +68,31 @@ namespace Ufida.T.EAP.SearchControl
                 filter.SearcherControl2 = between ? NewFilterControl(item, field, "_End") : null;
                 controls[field] = filter;
             }
+            // Built during a postback, the filters' controls take the values that it posts for them.
+            var form = System.Web.HttpContext.Current == null ? null : System.Web.HttpContext.Current.Request.Form;
+            if (form != null && form.Count > 0)
+            {
+                foreach (System.Web.UI.Control control in Controls)
+                {
+                    string value = control.ID == null ? null : form[control.ID];
+                    if (value == null)
+                    {
+                        continue;
+                    }
+                    if (control is System.Web.UI.WebControls.CheckBox)
+                    {
+                        ((System.Web.UI.WebControls.CheckBox)control).Checked = value == "on" || value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+                    }
+                    else if (control is Ufida.T.EAP.WebControls.EditControl)
+                    {
+                        ((Ufida.T.EAP.WebControls.EditControl)control).Value = value;
+                    }
+                    else if (control is System.Web.UI.WebControls.TextBox)
+                    {
+                        ((System.Web.UI.WebControls.TextBox)control).Text = value;
+                    }
+                }
+            }
             return controls;
         }
 

@@ -16,13 +16,18 @@ namespace Ufida.T.EAP.VCache
             }
         }
 
-        /// <summary>The cache of the name; a new empty one, not yet kept, where there is none.</summary>
+        /// <summary>The cache of the name; a new empty one, kept from now on, where there is none.</summary>
         public static ICache getMemoryCache(string name, CacheType type = CacheType.Memory)
         {
             ICache cache;
             lock (caches)
             {
-                return caches.TryGetValue(name, out cache) ? cache : new Cache();
+                if (!caches.TryGetValue(name, out cache))
+                {
+                    // Kept from now on: the pages add to the cache that they are given, without setting it back.
+                    caches[name] = cache = new Cache();
+                }
+                return cache;
             }
         }
 

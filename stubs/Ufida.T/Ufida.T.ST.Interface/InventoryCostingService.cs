@@ -44,11 +44,11 @@ namespace Ufida.T.ST.Interface
         private static DataTable InOrder(DataTable rows, string idColumn, List<string> saved)
         {
             DataTable table = rows.Clone();
-            table.Columns.Add("isNeedAudit_b", typeof(string));
+            table.Columns.Add("isNeedAudit_b", typeof(bool));
             foreach (DataRow row in rows.Rows.Cast<DataRow>().OrderBy(r => saved.Contains(Convert.ToString(r[idColumn])) ? saved.IndexOf(Convert.ToString(r[idColumn])) : int.MaxValue))
             {
                 DataRow copy = table.Rows.Add(row.ItemArray);
-                copy["isNeedAudit_b"] = saved.Contains(Convert.ToString(row[idColumn])) ? "true" : "false";
+                copy["isNeedAudit_b"] = saved.Contains(Convert.ToString(row[idColumn]));
             }
             return table;
         }
@@ -74,7 +74,7 @@ namespace Ufida.T.ST.Interface
             {
                 foreach (DataRow row in all.Rows.Cast<DataRow>().Where(r => Convert.ToString(r["warehouseID"]) == id))
                 {
-                    table.Rows.Add(row.ItemArray)["isNeedAudit_b"] = "true";
+                    table.Rows.Add(row.ItemArray)["isNeedAudit_b"] = true;
                 }
             }
             return table;
