@@ -41,8 +41,9 @@ namespace Tests
                 WebSession session = new WebSession().SignIn("admin");
                 JToken scripts = session.Ajax("Lanmeria.EAP.RWS.UIP.DR.Retail.Retail.JS.RetailDataClear", "btn_Clear_Click", new { ClosingDate_Begin = "2026-04-30" })["value"]["Data"];
                 Assert.Contains("dated up to 2026-04-30.", scripts.ToString());
-                Assert.Equal(1, Count("select count(*) from RE_Retail where id between @id and @id + 1", id));
-                Assert.Equal(1, Count("select count(*) from RE_Retail_b where id between @id and @id + 1", id) + Count("select count(*) from RE_RetailSettle where id = @id", id));
+                Assert.Equal(0, Count("select count(*) from RE_Retail where id = @id", id) + Count("select count(*) from RE_Retail_b where id = @id", id));
+                Assert.Equal(0, Count("select count(*) from RE_RetailSettle where id = @id", id));
+                Assert.Equal(2, Count("select count(*) from RE_Retail where id = @id + 1", id) + Count("select count(*) from RE_Retail_b where id = @id + 1", id));
                 scripts = session.Ajax("Lanmeria.EAP.RWS.UIP.DR.Retail.RetailSettle.BatchUpd", "btn_Clear_Click",
                     new { Inventory_Code_Begin = "I1", Inventory_Code_End = "I9", Inventory_ProductInfo = "'12','15'", txtChange = "10" })["value"]["Data"];
                 Assert.Contains("inventoryBeginValue:'I1',inventoryEndValue:'I9',prode:'12,15',inventoryClass:'',promotion:'',changeValue:'10',isAll:'True'", scripts.ToString());
