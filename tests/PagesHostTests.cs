@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -53,6 +54,90 @@ namespace Tests
             // Each page view's control loads: it puts its grid in its cell.
             Assert.Matches("<div id='ColumnSetCtrl0'>.*<td id=\"td1\"[^>]*><table id=\"sgLanMuSet1\">", html);
             Assert.Matches("<div id='ColumnSetCtrl1'>.*<td id=\"td1\"[^>]*><table id=\"sgLanMuSet2\">", html);
+        }
+        [Fact]
+        public void J3RestartCostingTitlesItsColumnsFromPart003sResources()
+        {
+            string html = new WebSession().SignIn("admin").Get("/ST/StockTools/RestartCostingVoucher.aspx");
+            // Resources.ST (003's ST.resx) answers its keys; a class that no part holds answers the key.
+            Assert.Contains("<th data-column=\"warehouseCode\">单据</th>", html);
+            Assert.Contains("id=\"Resources:Common,CommonOK\" data-result=\"ReplaceText\">CommonOK<",
+                new WebSession().SignIn("admin").Get("/CommonPage/ColumnSet.aspx?ColumnSetKey=SaleOrder_Grid&BussCode=SA01"));
+        }
+
+        [Fact]
+        public void J22ALockEndsWhenItsPageClosesOrItsUserSignsInAgain()
+        {
+            var alice = new WebSession().SignIn("mx-a" + Guid.NewGuid().ToString("N"));
+            string bobName = "mx-b" + Guid.NewGuid().ToString("N");
+            var bob = new WebSession().SignIn(bobName);
+            // The voucher designer's lock (SYS0704), as UserDefineItems takes it.
+            const string page = "CommonPage_CardDesigner_UserDefineItems";
+            Assert.Equal("", (string)alice.Ajax(page, "RegisterFunction", new { type = 0 })["value"]);
+            Assert.Equal("SYS0704", (string)bob.Ajax(page, "RegisterFunction", new { type = 0 })["value"]);
+            // Alice's dialog closes: the functions of its menu that her session holds are released.
+            Assert.True((bool)alice.Ajax("SYSImportData", "ClearMutexAsClose", new { mnuCode = "SYS0704", requestUrl = "/erp/SM/UserDefineItem/UserDefineItems.aspx" })["value"]);
+            Assert.Equal("", (string)bob.Ajax(page, "RegisterFunction", new { type = 0 })["value"]);
+            Assert.Equal("SYS0704", (string)alice.Ajax(page, "RegisterFunction", new { type = 0 })["value"]);
+            // Bob signs in again: the lock of his earlier sign-in ends with it.
+            bob.SignIn(bobName);
+            Assert.Equal("", (string)alice.Ajax(page, "RegisterFunction", new { type = 0 })["value"]);
+            alice.Ajax(page, "LogoutFunction", new { type = 0 });
+        }
+
+        [Fact]
+        public void J84CodingRulesAreSavedFromTwoSessionsInTurn()
+        {
+            string module = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var first = new WebSession().SignIn("cr-a" + module);
+            var second = new WebSession().SignIn("cr-b" + module);
+            foreach (var saving in new[] { first, second, first })
+            {
+                var rule = new { ID = module + "-" + Guid.NewGuid().ToString("N"), Code = "C1", Name = "Order", moduleName = module, isCodingVisible = 1, displayOrder = 1 };
+                Assert.Equal("true", (string)saving.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1", dto = rule })["value"]);
+            }
+            var types = second.Ajax("Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main", "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"];
+            Assert.Equal(3, types.Count());
+        }
+
+        [Fact]
+        public void J98AUserDefinedItemsSaveAnswersOnlyTheSessionThatSaved()
+        {
+            var saver = new WebSession().SignIn("ud-" + Guid.NewGuid().ToString("N"));
+            var other = new WebSession().SignIn("ud-" + Guid.NewGuid().ToString("N"));
+            const string page = "CommonPage_CardDesigner_UserDefineItems";
+            string voucher = "NoLayout" + Guid.NewGuid().ToString("N");
+            saver.Ajax(page, "SaveUserDefineIteData", new { voucherName = voucher, dtoName = "X", tabName = "t", udtType = "TabInfo", canEditPub = 1, tableIndex = "0", dtAjax = new { } });
+            string result = "";
+            for (int i = 0; i < 50 && result == ""; i++)
+            {
+                // The save's result waits in its own session's cache: another session finds none.
+                Assert.Equal("", (string)other.Ajax(page, "GetResult", null)["value"]);
+                result = (string)saver.Ajax(page, "GetResult", null)["value"];
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.NotEqual("", result);
+        }
+
+        [Fact]
+        public void J29MenusThatThePagesNameGiveTheirLinksTheirNamesAndPages()
+        {
+            var admin = new WebSession().SignIn("admin");
+            // The sale price menu's page, opened on its purchase tab under the purchase title.
+            Assert.Contains("relativeURL=\"SA/Common/SAPriceQuery.aspx?menuCode=AA4005&amp;tabPage=purchase\" tabTitle=\"AA4010_025\"",
+                admin.Get("/BaseInfo/PriceSettings/PUPriceSettings.aspx"));
+            Assert.Contains("href=\"../../SA/Common/SAPriceQuery.aspx?menuCode=AA1111\"", admin.Get("/BaseInfo/PriceSettings/OutSourcedPriceSettings.aspx"));
+            // J44: the promotion guide names its menu; J25: the print limit names its voucher's menu.
+            Assert.Contains("menuCode=\"PR0509\" menuName=\"PR0509\"", admin.Get("/DR/Promotion/PromotionGuide/PRPromotionGuide.aspx"));
+            Assert.Contains("id=\"tips\"", admin.Get("/BAPView/PrintPswCheck.aspx?code=SA01&count=3"));
+        }
+
+        [Fact]
+        public void J61MrpPagesOpenWithoutThePlatformsControllers()
+        {
+            var session = new WebSession().SignIn("admin");
+            Assert.Contains("id=\"lblGenerate\"", session.Get("/MP/MrpPra/Wizard/MRP/MrpProgressBarForGenerate.aspx?Action=MrpProgressBarForGenerateController"));
+            Assert.Contains("id=\"voucherContainer\"", session.Get("/MP/Common/AvailableOptionPage/MRPAvailableOptionSolution.aspx?Action=MRPAvailableOptionSolutionController"));
         }
     }
 }

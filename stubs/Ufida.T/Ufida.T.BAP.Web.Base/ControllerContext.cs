@@ -13,6 +13,7 @@ namespace Ufida.T.BAP.Web.Base
         public SubsystemsSection ConfigSubsystemsSection { get; set; }
         public dynamic ConfigPage { get; set; }
         public dynamic ConfigPagesSection { get; set; }
-        public DataRow Controls { get; set; }
+        /// <summary>The page's controls that its CollectControls names, by name (each the control itself).</summary>
+        public System.Collections.Generic.Dictionary<string, System.Web.UI.Control> Controls { get; set; }
     }
 }

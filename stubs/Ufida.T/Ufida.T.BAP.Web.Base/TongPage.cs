@@ -46,6 +46,11 @@ namespace Ufida.T.BAP.Web.Base
             base.OnLoad(e);
             ControllerContext ctx = GetControllerContext();
             ViewControls = CollectControls() ?? new Dictionary<string, global::Lanmeria.EAP.TSystem.Web.UI.Control>();
+            ctx.Controls = new Dictionary<string, System.Web.UI.Control>();
+            foreach (KeyValuePair<string, global::Lanmeria.EAP.TSystem.Web.UI.Control> control in ViewControls)
+            {
+                ctx.Controls[control.Key] = control.Value != null ? control.Value.Target : null;
+            }
             try
             {
                 CurrentController = GetController(ctx);

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.DataStruct.Context.OpeningSyncStepController, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.DataStruct.Context.OpeningSyncStepController, which no part holds: written from its callers
+// (the opening balance sync wizard's step controllers), which TongPage runs.
 using System;
 using System.Collections.Generic;
 
@@ -12,19 +13,33 @@ namespace Ufida.T.EAP.DataStruct.Context
         public string Action { get; set; }
         public bool IsBack { get; set; }
 
+        /// <summary>The context of the page that the step drives, which Init keeps.</summary>
+        protected Ufida.T.BAP.Web.Base.ControllerContext Context { get; private set; }
+
+        /// <summary>Runs the step as the wizard runs it on its page: Init with the page's context, the step's scripts, then
+        /// StepLoad.</summary>
+        public void Run(Ufida.T.BAP.Web.Base.ControllerContext context)
+        {
+            Init(context);
+            ImportJsFile();
+            StepLoad();
+        }
+
+        /// <summary>The step's scripts: the base has none of its own.</summary>
         protected virtual void ImportJsFile()
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>The step's work on load: the base does none of its own.</summary>
         protected virtual void StepLoad()
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>Keeps the page's context; the step is a postback where its page is.</summary>
         protected virtual void Init(Ufida.T.BAP.Web.Base.ControllerContext context)
         {
-            throw new NotImplementedException();
+            Context = context;
+            IsPostBack = context.View != null && context.View.IsPostBack;
         }
 
         protected virtual void RenderJsContent(List<string> render)
@@ -32,14 +47,16 @@ namespace Ufida.T.EAP.DataStruct.Context
             throw new NotImplementedException();
         }
 
+        /// <summary>Puts the script file (a path under the web root) on the step's page.</summary>
         public void AddJsFile(string p0)
         {
-            throw new NotImplementedException();
+            Context.View.ClientScript.RegisterClientScriptInclude(p0, System.Web.VirtualPathUtility.ToAbsolute("~/" + p0));
         }
 
+        /// <summary>The text of a global resource's key (the key itself where none holds it), as the pages read it.</summary>
         public dynamic GetGlobalResourceObject(string p0, string p1)
         {
-            throw new NotImplementedException();
+            return Lanmeria.EAP.RWS.Base.Abstractions.PageAspx.ResourceHelper.GetResourceValue(p0, p1);
         }
 
         public void SetNavigatorButtonState(string p0, Ufida.T.BAP.Web.Navigator.FunctionState disable)

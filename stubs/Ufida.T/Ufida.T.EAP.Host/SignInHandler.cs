@@ -43,6 +43,8 @@ namespace Ufida.T.EAP.Host
                 IsAccountAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase) || known != null && known.IsAdmin,
                 LoginDate = DateTime.Now
             });
+            // The user's locks of an earlier sign-in end with it.
+            ServiceFactory.getService<Ufida.T.EAP.Mutex.Interface.IMutex>().ClearApplyAsUser();
             // The session's theme, which the pages read as the sign-in left it ("Ufida", the pages' own default).
             TPContext.Current.Session["Skin"] = context.Request.QueryString["skin"] ?? "Ufida";
             context.Response.Write("signed in: " + name);

@@ -1,14 +1,28 @@
 // Stand-in for the platform's mutex service (IMutex), which no part holds: in memory, a function (by its code, within an
-// account where one is named) is held by the session that registered it until that session logs it out; another
-// session that registers it is refused with a MutexException. Callers with no signed-in user count as one session.
+// account where one is named) is held by the session that registered it until that session logs it out, the session
+// ends, or its user signs in again; another session that registers it is refused with a MutexException. A function's
+// code followed by "01" is the lock that a page holds while it is open on that function (as CodingSetting takes it back
+// after a save): several sessions may hold it, and it is refused only while another session holds the function itself.
+// Callers with no signed-in user count as one session.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.EAP.Mutex.Interface
 {
     public class MutexService : IMutex
     {
-        private static readonly Dictionary<string, string> holders = new Dictionary<string, string>();
+        /// <summary>A function held: its key (account/code), the session and the user that hold it.</summary>
+        private sealed class Held
+        {
+            public string Key;
+            public string Session;
+            public string User;
+        }
+
+        private static readonly List<Held> holders = new List<Held>();
+        // The keys of the functions ever registered, whose code + "01" is their open lock.
+        private static readonly HashSet<string> functions = new HashSet<string>();
 
         /// <summary>The signed-in user's session; callers with no user count as one.</summary>
         private static string Session
@@ -18,6 +32,11 @@ namespace Ufida.T.EAP.Mutex.Interface
                 var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
                 return user != null && user.SessionID != null ? user.SessionID : string.Empty;
             }
+        }
+
+        private static string Code(Held held)
+        {
+            return held.Key.Substring(held.Key.IndexOf('/') + 1);
         }
 
         public void RegisterFunction(string rawUrl, string p1)
@@ -30,12 +49,21 @@ namespace Ufida.T.EAP.Mutex.Interface
             string key = accNum + "/" + functionTag;
             lock (holders)
             {
-                string holder;
-                if (holders.TryGetValue(key, out holder) && holder != Session)
+                string function = key.EndsWith("01", StringComparison.Ordinal) ? key.Substring(0, key.Length - 2) : null;
+                bool openLock = function != null && functions.Contains(function);
+                if (holders.Any(h => h.Session != Session && h.Key == (openLock ? function : key)))
                 {
                     throw new Ufida.T.EAP.ErrorInfo.MutexException { MutexMessage = functionTag };
                 }
-                holders[key] = Session;
+                if (!holders.Any(h => h.Session == Session && h.Key == key))
+                {
+                    var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+                    holders.Add(new Held { Key = key, Session = Session, User = user != null ? user.UserID : null });
+                }
+                if (!openLock)
+                {
+                    functions.Add(key);
+                }
             }
         }
 
@@ -49,11 +77,7 @@ namespace Ufida.T.EAP.Mutex.Interface
             string key = accNum + "/" + functionTag;
             lock (holders)
             {
-                string holder;
-                if (holders.TryGetValue(key, out holder) && holder == Session)
-                {
-                    holders.Remove(key);
-                }
+                holders.RemoveAll(h => h.Key == key && h.Session == Session);
             }
         }
 
@@ -65,7 +89,16 @@ namespace Ufida.T.EAP.Mutex.Interface
             }
         }
 
-        public List<string> GetFunctionCodes(string menuCode) { throw new NotImplementedException(); }
+        /// <summary>The functions of the menu that the caller's session holds: the menu's code and those under it.</summary>
+        public List<string> GetFunctionCodes(string menuCode)
+        {
+            lock (holders)
+            {
+                return holders.Where(h => h.Session == Session && Code(h).StartsWith(menuCode ?? string.Empty, StringComparison.Ordinal))
+                    .Select(Code).Distinct().ToList();
+            }
+        }
+
         /// <summary>The functions that each task registered (RegisterFunctionByTask), so that ClearMutex can release them.</summary>
         private static readonly Dictionary<string, HashSet<string>> taskFunctions = new Dictionary<string, HashSet<string>>();
 
@@ -104,12 +137,9 @@ namespace Ufida.T.EAP.Mutex.Interface
             table.Columns.Add("FunctionTag", typeof(string));
             lock (holders)
             {
-                foreach (KeyValuePair<string, string> held in holders)
+                foreach (Held held in holders.Where(h => h.Session == Session))
                 {
-                    if (held.Value == Session)
-                    {
-                        table.Rows.Add(held.Key.Substring(held.Key.IndexOf('/') + 1));
-                    }
+                    table.Rows.Add(Code(held));
                 }
             }
             return new Ufida.T.EAP.Data.UFTable(table);
@@ -120,15 +150,8 @@ namespace Ufida.T.EAP.Mutex.Interface
         {
             lock (holders)
             {
-                foreach (KeyValuePair<string, string> held in holders)
-                {
-                    if (held.Key.Substring(held.Key.IndexOf('/') + 1) == functionTag && held.Value != Session)
-                    {
-                        return true;
-                    }
-                }
+                return holders.Any(h => Code(h) == functionTag && h.Session != Session);
             }
-            return false;
         }
         /// <summary>Releases every function that the task registered.</summary>
         public void ClearMutex(string taskID)
@@ -147,19 +170,35 @@ namespace Ufida.T.EAP.Mutex.Interface
                 LogoutFunction(string.Empty, string.Empty, function);
             }
         }
-        public void ClearApplyAsRefresh(string sessionID) { throw new NotImplementedException(); }
-        public void ClearApplyAsUser() { throw new NotImplementedException(); }
+
+        /// <summary>Releases every function that the session holds (its page refreshed, or the session ended).</summary>
+        public void ClearApplyAsRefresh(string sessionID)
+        {
+            lock (holders)
+            {
+                holders.RemoveAll(h => h.Session == (sessionID ?? string.Empty));
+            }
+        }
+
+        /// <summary>Releases every function that the signed-in user holds, in any session (the user signs in again).</summary>
+        public void ClearApplyAsUser()
+        {
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            lock (holders)
+            {
+                holders.RemoveAll(h => user != null && h.User == user.UserID);
+            }
+        }
+
         /// <summary>Refuses (MutexException naming the function) where another session holds a function in the account set.</summary>
         public void CheckUserFunction(string accNum)
         {
             lock (holders)
             {
-                foreach (KeyValuePair<string, string> held in holders)
+                Held held = holders.FirstOrDefault(h => h.Key.StartsWith(accNum + "/", StringComparison.Ordinal) && h.Session != Session);
+                if (held != null)
                 {
-                    if (held.Key.StartsWith(accNum + "/", StringComparison.Ordinal) && held.Value != Session)
-                    {
-                        throw new Ufida.T.EAP.ErrorInfo.MutexException { MutexMessage = held.Key.Substring(accNum.Length + 1) };
-                    }
+                    throw new Ufida.T.EAP.ErrorInfo.MutexException { MutexMessage = Code(held) };
                 }
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for the platform's menu service (IMenuService): the product's menus, their operations and their control pages are
-// its data, which isn't here, so no menu is known: a code names none, and a menu list has no operations or relations.
+// its data, which isn't here. The menus that the pages name by code are read from Appserver/config/Menu/Menus.xml (name and
+// request URL); no menu has operations or relations.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,9 +10,23 @@ namespace Ufida.T.EAP.Privilege.Interface
 {
     public class MenuService : IMenuService
     {
-        /// <summary>The menu of the code: none is known (null).</summary>
+        private static System.Xml.Linq.XElement menus;
+
+        /// <summary>The menu of the code (a new DTO: the pages change its name for their link), null where the menus' file
+        /// names none.</summary>
         public MenuDTO GetMenuNameByCode(string menuId)
         {
+            if (menus == null)
+            {
+                menus = System.Xml.Linq.XDocument.Load(Ufida.T.EAP.Aop.AppserverConfig.Path("Menu", "Menus.xml")).Root;
+            }
+            foreach (System.Xml.Linq.XElement menu in menus.Elements("Menu"))
+            {
+                if ((string)menu.Attribute("Code") == menuId)
+                {
+                    return new MenuDTO { Name = (string)menu.Attribute("Name"), RequestUrl = (string)menu.Attribute("RequestUrl") };
+                }
+            }
             return null;
         }
 

@@ -5,16 +5,39 @@ namespace Ufida.T.EAP.UIP.Base
     {
         public static dynamic HttpGetter { get; set; } = new StaticMembers(typeof(Ufida.T.EAP.UFWeb.UI.HttpGetter));
 
-        /// <summary>The pages' cache: values by a name and a key, kept across requests (an import's result for the page that polls for it).</summary>
+        /// <summary>The pages' cache: values by a name and a key, kept across requests (an import's result for the page that polls for it),
+        /// each session's apart.</summary>
         private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>> cache =
             new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, object>>();
+        private string cacheSession;
+
+        public BasePage()
+        {
+            // A page made where the request's session is at hand (an [AjaxMethod]'s) takes it now.
+            if (System.Web.HttpContext.Current != null && System.Web.HttpContext.Current.Session != null)
+            {
+                InSession(string.Empty);
+            }
+        }
+
+        /// <summary>The name in the signed-in user's session, taken when the page is made or at its first use of the cache (so
+        /// that an import's callback, on a thread of its own, writes to the session that began it).</summary>
+        private string InSession(string name)
+        {
+            if (cacheSession == null)
+            {
+                var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+                cacheSession = user != null && user.SessionID != null ? user.SessionID : string.Empty;
+            }
+            return cacheSession + "|" + name;
+        }
 
         public void RemoveCache(string cacheNameKey, string p1, bool p2)
         {
             lock (cache)
             {
                 System.Collections.Generic.Dictionary<string, object> values;
-                if (cache.TryGetValue(cacheNameKey, out values))
+                if (cache.TryGetValue(InSession(cacheNameKey), out values))
                 {
                     values.Remove(p1);
                 }
@@ -25,7 +48,7 @@ namespace Ufida.T.EAP.UIP.Base
         {
             lock (cache)
             {
-                cache.Remove(_cacheDataKey);
+                cache.Remove(InSession(_cacheDataKey));
             }
         }
 
@@ -34,9 +57,9 @@ namespace Ufida.T.EAP.UIP.Base
             lock (cache)
             {
                 System.Collections.Generic.Dictionary<string, object> values;
-                if (!cache.TryGetValue(_cacheDataKey, out values))
+                if (!cache.TryGetValue(InSession(_cacheDataKey), out values))
                 {
-                    cache[_cacheDataKey] = values = new System.Collections.Generic.Dictionary<string, object>();
+                    cache[InSession(_cacheDataKey)] = values = new System.Collections.Generic.Dictionary<string, object>();
                 }
                 values[_cacheDataKey2] = p2;
             }
@@ -64,7 +87,7 @@ namespace Ufida.T.EAP.UIP.Base
             {
                 System.Collections.Generic.Dictionary<string, object> values;
                 object value;
-                return cache.TryGetValue(_cacheDataKey, out values) && values.TryGetValue(_cacheDataKey2, out value) ? value : null;
+                return cache.TryGetValue(InSession(_cacheDataKey), out values) && values.TryGetValue(_cacheDataKey2, out value) ? value : null;
             }
         }
 
@@ -119,16 +142,17 @@ namespace Ufida.T.EAP.UIP.Base
 
         public object GetCache(string p0, string p1)
         {
-            throw new System.NotImplementedException();
+            return GetCache(p0, p1, false);
         }
 
         public void RemoveCache(string p0, string p1)
         {
-            throw new System.NotImplementedException();
+            RemoveCache(p0, p1, false);
         }
 
         public void SetCache(string p0, string p1, object p2)
         {
-            throw new System.NotImplementedException();
-        }    }
+            SetCache(p0, p1, p2, false);
+        }
+    }
 }
