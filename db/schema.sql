@@ -168,3 +168,14 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- Stand-in CurrencyService.GetNative (SCMAA.GetNative; the sales vouchers' processes, 006's checks): the currency
+-- archive. An account set is made with its native currency, which this row stands for.
+CREATE TABLE IF NOT EXISTS AA_Currency (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    currencysign varchar(10),
+    isnative int DEFAULT 0
+);
+INSERT INTO AA_Currency (id, code, name, currencysign, isnative) VALUES (1, 'RMB', '人民币', '￥', 1) ON CONFLICT (id) DO NOTHING;

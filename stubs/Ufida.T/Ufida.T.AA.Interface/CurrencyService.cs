@@ -33,9 +33,19 @@ namespace Ufida.T.AA.Interface
             throw new System.NotImplementedException();
         }
 
+        /// <summary>The account set's native currency, from the currency archive (AA_Currency, isNative = 1): its rate is 1.</summary>
         public Ufida.T.AA.DTO.CurrencyDTO GetNative()
         {
-            throw new System.NotImplementedException();
+            System.Data.DataTable table = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(
+                "select id, code, name, currencysign from AA_Currency where isnative = @native order by id", new System.Collections.Generic.Dictionary<string, object> { { "@native", 1 } }).DataTable;
+            if (table.Rows.Count == 0)
+            {
+                throw new BusinessException("NoNativeCurrency", "账套没有本位币");
+            }
+            System.Data.DataRow row = table.Rows[0];
+            return new CurrencyDTO { ID = System.Convert.ToInt32(row["id"]), Code = System.Convert.ToString(row["code"]), Name = System.Convert.ToString(row["name"]),
+                CurrencySign = System.Convert.ToString(row["currencysign"]), IsNative = true, ExchangeRate = 1m,
+                CalDirection = Ufida.T.SCM.Base.SCMEnum.Item("CalDirection", "00", "Multiply") };
         }
     }
 }

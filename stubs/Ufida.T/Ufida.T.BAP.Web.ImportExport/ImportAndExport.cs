@@ -1,6 +1,7 @@
 // Stand-in for Ufida.T.BAP.Web.ImportExport.ImportAndExport, the platform's workbook side of an import, which no part
-// holds: an archive's template, its rows read into DTOs and its failed rows written back, through ClosedXML. A workbook's
-// first row holds its columns' captions; the files lie in the web root's Templates folder, named as the pages name them.
+// holds: an import's template, its rows read into DTOs (a voucher's gathered into vouchers) and its failed rows written
+// back, through ClosedXML. A workbook's first row holds its columns' captions; the files lie in the web root's Templates
+// folder, named as the pages name them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,27 +22,172 @@ namespace Ufida.T.BAP.Web.ImportExport
             return path;
         }
 
-        /// <summary>A DTO for each row of the workbook's first sheet below its captions, each column's cell text under the
-        /// column's field, found by its caption (a column that the workbook lacks stays empty).</summary>
+        /// <summary>The workbook's first sheet below its captions, each column's cell found by its caption (a column that the
+        /// workbook lacks stays empty): a DTO a row that passes its columns' checks (a required column holds a value, a
+        /// decimal or date column one of that type, read as such), under the column's Key; for a voucher's import (its
+        /// description names an Importer and the voucher's Dto) those rows gathered into vouchers by their key column.
+        /// Last, the OperateLogs of the rows that failed, each with its reasons.</summary>
         public System.Collections.IList TransferExcelToDTOS(object metaData, string serverExcelFullName, bool isClear, Ufida.T.BAP.Web.ImportExport.VoucherType vType)
         {
+            List<DTO> columns = ImportExportService.Columns(metaData);
+            var failed = new Ufida.T.EAP.DTS.DTO.OperateLogs { VoucherName = ((DTO)metaData).GetFieldValue("VoucherName"), Title = ((DTO)metaData).GetFieldValue("Title") };
             var rows = new List<DTO>();
             using (var workbook = new XLWorkbook(serverExcelFullName))
             {
                 IXLWorksheet sheet = workbook.Worksheet(1);
                 List<string> captions = Captions(sheet);
-                foreach (IXLRow row in sheet.RowsUsed().Where(r => r.RowNumber() > 1 && !r.IsEmpty()))
+                foreach (IXLRow line in sheet.RowsUsed().Where(r => r.RowNumber() > 1 && !r.IsEmpty()))
                 {
-                    var dto = new DTO();
-                    foreach (DTO column in ImportExportService.Columns(metaData))
+                    var row = new DTO();
+                    var failures = new List<string>();
+                    foreach (DTO column in columns)
                     {
                         int index = captions.IndexOf((string)column.GetFieldValue("Caption"));
-                        dto.SetFieldValue((string)column.GetFieldValue("Field"), index < 0 ? null : row.Cell(index + 1).GetString().Trim());
+                        string text = index < 0 ? string.Empty : line.Cell(index + 1).GetString().Trim();
+                        row.SetFieldValue(Key(column), Read(column, text, failures));
                     }
-                    rows.Add(dto);
+                    if (failures.Count > 0)
+                    {
+                        failed.Add(new Ufida.T.EAP.DTS.DTO.FailLogDTO(string.Join("；", failures), row));
+                        continue;
+                    }
+                    rows.Add(row);
                 }
             }
-            return rows;
+            Type voucherType = ImportExportService.NamedType(metaData, "Importer") == null ? null : ImportExportService.NamedType(metaData, "Dto");
+            var results = new System.Collections.ArrayList(voucherType == null ? rows : Vouchers(voucherType, rows, columns));
+            results.Add(failed);
+            return results;
+        }
+
+        /// <summary>Where a row's value stands: a line's column under its Table and Field, a head's under its Field.</summary>
+        internal static string Key(DTO column)
+        {
+            string table = (string)column.GetFieldValue("Table");
+            return (table == null ? string.Empty : table + ".") + (string)column.GetFieldValue("Field");
+        }
+
+        /// <summary>The cell's value as its column's type (null where empty); a refusal added where it isn't one.</summary>
+        private static object Read(DTO column, string text, List<string> failures)
+        {
+            string type = (string)column.GetFieldValue("Type");
+            decimal number;
+            DateTime date;
+            if (text.Length == 0)
+            {
+                if ((string)column.GetFieldValue("Required") == "true")
+                {
+                    failures.Add(column.GetFieldValue("Caption") + "不能为空");
+                }
+                return null;
+            }
+            if (type == "decimal")
+            {
+                if (decimal.TryParse(text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out number))
+                {
+                    return number;
+                }
+                failures.Add(column.GetFieldValue("Caption") + "不是数字：" + text);
+            }
+            else if (type == "date")
+            {
+                if (DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+                {
+                    return date;
+                }
+                failures.Add(column.GetFieldValue("Caption") + "不是日期：" + text);
+            }
+            return text;
+        }
+
+        /// <summary>The rows gathered into vouchers of the type by their key column (the voucher's ImportVoucherCode; its rows
+        /// under ImportRows): the head's columns from its first row, a line of each Table's list from each row.</summary>
+        private static List<DTO> Vouchers(Type voucherType, List<DTO> rows, List<DTO> columns)
+        {
+            string key = Key(columns.First(c => (string)c.GetFieldValue("Key") == "true"));
+            var vouchers = new List<DTO>();
+            foreach (IGrouping<string, DTO> group in rows.GroupBy(r => Convert.ToString(r.GetFieldValue(key))))
+            {
+                var voucher = (DTO)Activator.CreateInstance(voucherType);
+                voucher.SetDynamicFieldValue("ImportVoucherCode", group.Key);
+                voucher.SetDynamicFieldValue("ImportRows", group.ToList());
+                foreach (DTO column in columns.Where(c => c.GetFieldValue("Table") == null))
+                {
+                    Set(voucher, column, group.First().GetFieldValue(Key(column)));
+                }
+                foreach (DTO row in group)
+                {
+                    foreach (IGrouping<object, DTO> table in columns.Where(c => c.GetFieldValue("Table") != null).GroupBy(c => c.GetFieldValue("Table")))
+                    {
+                        System.Reflection.PropertyInfo list = Property(voucherType, (string)table.Key);
+                        Type lineType = list.PropertyType.GetGenericArguments()[0];
+                        var lines = (System.Collections.IList)list.GetValue(voucher, null);
+                        if (lines == null)
+                        {
+                            list.SetValue(voucher, lines = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(lineType)), null);
+                        }
+                        object line = Activator.CreateInstance(lineType);
+                        foreach (DTO column in table)
+                        {
+                            Set(line, column, row.GetFieldValue(Key(column)));
+                        }
+                        lines.Add(line);
+                    }
+                }
+                vouchers.Add(voucher);
+            }
+            return vouchers;
+        }
+
+        /// <summary>A row as a DTO of the type, each column's value in its field.</summary>
+        internal static object Typed(Type type, DTO row, List<DTO> columns)
+        {
+            object typed = Activator.CreateInstance(type);
+            foreach (DTO column in columns)
+            {
+                Set(typed, column, row.GetFieldValue(Key(column)));
+            }
+            return typed;
+        }
+
+        /// <summary>Sets the column's field of the target to the value: an archive's code ("ref") as the dynamic field
+        /// OLD_{Field}, which the import class resolves; else the property of that name (the most derived), else a DTO's
+        /// dynamic field.</summary>
+        private static void Set(object target, DTO column, object value)
+        {
+            string field = (string)column.GetFieldValue("Field");
+            System.Reflection.PropertyInfo property = Property(target.GetType(), field);
+            if (value == null)
+            {
+                return;
+            }
+            if ((string)column.GetFieldValue("Type") == "ref")
+            {
+                ((DTO)target).SetDynamicFieldValue("OLD_" + field, value);
+            }
+            else if (property != null && property.CanWrite)
+            {
+                Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                property.SetValue(target, type == typeof(object) || type.IsInstanceOfType(value) ? value : Convert.ChangeType(value, type), null);
+            }
+            else if (target is DTO)
+            {
+                ((DTO)target).SetDynamicFieldValue(field, value);
+            }
+        }
+
+        private static System.Reflection.PropertyInfo Property(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                System.Reflection.PropertyInfo property = type.GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance
+                    | System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.IgnoreCase);
+                if (property != null)
+                {
+                    return property;
+                }
+            }
+            return null;
         }
 
         /// <summary>The failed rows in a workbook: the shown columns and the reason of each; its path.</summary>
@@ -50,7 +196,7 @@ namespace Ufida.T.BAP.Web.ImportExport
             List<DTO> columns = ImportExportService.Columns(metaData).Where(c => !true.Equals(c.GetFieldValue("Hidden"))).ToList();
             string path = TemplatesFolder() + "\\" + DateTime.Now.Ticks + "_" + ((DTO)metaData).GetFieldValue("Title") + "_失败.xlsx";
             Write(path, columns.Select(c => (string)c.GetFieldValue("Caption")).Concat(new[] { "错误信息" }),
-                operLogs.Select(log => columns.Select(c => log.Dto.GetFieldValue((string)c.GetFieldValue("Field"))).Concat(new object[] { log.FailMsg })));
+                operLogs.Select(log => columns.Select(c => log.Dto.GetFieldValue(Key(c))).Concat(new object[] { log.FailMsg })));
             return path;
         }
 

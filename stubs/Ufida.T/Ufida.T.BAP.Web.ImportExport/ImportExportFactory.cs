@@ -5,19 +5,16 @@ namespace Ufida.T.BAP.Web.ImportExport
 {
     public class ImportExportFactory
     {
-        /// <summary>The engine that moves an archive's rows between its workbooks and DTOs (the other kinds aren't rebuilt).</summary>
+        /// <summary>The engine that moves an import's rows between its workbooks and DTOs, of any kind.</summary>
         public static ImportAndExport GetImportExportService(Ufida.T.BAP.Web.ImportExport.VoucherType vType, string voucherName)
         {
-            if (vType != VoucherType.Archive)
-            {
-                throw new NotImplementedException();
-            }
             return new ImportAndExport();
         }
 
+        /// <summary>The import engine, which takes the rows that the workbook's reading gave.</summary>
         public static Ufida.T.AA.Interface.IDataTransfer GetImportExportService()
         {
-            throw new NotImplementedException();
+            return new ImportExportService();
         }
     }
 }

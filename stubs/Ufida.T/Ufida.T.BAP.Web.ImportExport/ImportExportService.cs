@@ -1,10 +1,12 @@
 // Stand-in for Ufida.T.BAP.Web.ImportExport.ImportExportService, the platform's import engine, which no part holds:
-// an import's description (its title, kind and columns) is read from Appserver/config/ImportExport/{voucherName}.xml;
-// the rows that pass their columns' checks are kept in memory, by the import and the row's key, and the others come
-// back as failures.
+// an import's description (its title, kind and columns) is read from Appserver/config/ImportExport/{voucherName}.xml.
+// The rows that the workbook's reading failed come back as failures. Of the others: a voucher's rows, gathered into
+// vouchers, go to the import class that the description names (Importer: its ImportVoucher, which answers the refused
+// vouchers by code); an archive's rows go to the service member that it names (Service, Method: called with each row, as
+// the description's Dto where it names one), else are kept in memory, by the import and the row's key.
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -15,7 +17,7 @@ namespace Ufida.T.BAP.Web.ImportExport
 {
     using DTO = Ufida.T.EAP.Domains.DTO;
 
-    public class ImportExportService
+    public class ImportExportService : Ufida.T.AA.Interface.IDataTransfer
     {
         /// <summary>The rows imported so far: by import, by the row's key.</summary>
         private static readonly Dictionary<string, Dictionary<string, DTO>> imported = new Dictionary<string, Dictionary<string, DTO>>(StringComparer.OrdinalIgnoreCase);
@@ -26,7 +28,8 @@ namespace Ufida.T.BAP.Web.ImportExport
         }
 
         /// <summary>The import's description: its attributes (Title, RecordType, ...) as fields, and "Columns", a DTO a
-        /// column with its Field, Caption and, where given, Type ("decimal"), Required and Key.</summary>
+        /// column with its Field, Caption and, where given, Type ("decimal", "date", "ref": an archive's code), Required,
+        /// Key and Table (the voucher's list of lines that the column belongs to).</summary>
         public Ufida.T.EAP.Domains.DTO GetDetaMeta(string voucherName, Ufida.T.BAP.Web.ImportExport.VoucherType vType)
         {
             XElement description = Description(voucherName);
@@ -54,6 +57,13 @@ namespace Ufida.T.BAP.Web.ImportExport
             return (List<DTO>)((DTO)metaData).GetFieldValue("Columns");
         }
 
+        /// <summary>The type of the description's attribute (a full type name) among the loaded assemblies.</summary>
+        internal static Type NamedType(object metaData, string attribute)
+        {
+            string name = (string)((DTO)metaData).GetFieldValue(attribute);
+            return name == null ? null : Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes().First(t => t.FullName == name);
+        }
+
         private static XElement Description(string voucherName)
         {
             string path = voucherName != null && Regex.IsMatch(voucherName, "^[A-Za-z0-9_]+$")
@@ -66,60 +76,99 @@ namespace Ufida.T.BAP.Web.ImportExport
             return XDocument.Load(path).Root;
         }
 
-        /// <summary>Keeps each row whose required columns hold a value and whose decimal columns a number (as that number),
-        /// under its key column's value; the rows that fail come back, each with its reason.</summary>
+        /// <summary>Imports the rows that the workbook's reading gave (TransferExcelToDTOS: its failures are the list's
+        /// OperateLogs); the rows that fail come back, each with its reason.</summary>
         public Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(object metaData, string voucherName, System.Collections.IList results, bool p3)
         {
             var logs = new OperateLogs { VoucherName = voucherName, Title = (string)((DTO)metaData).GetFieldValue("Title"), OperateDateTime = DateTime.Now };
-            List<DTO> columns = Columns(metaData);
-            DTO keyColumn = columns.FirstOrDefault(c => (string)c.GetFieldValue("Key") == "true");
-            int succeeded = 0;
-            foreach (DTO row in results)
+            foreach (OperateLogs read in results.OfType<OperateLogs>())
             {
-                var failures = new List<string>();
-                foreach (DTO column in columns)
-                {
-                    string field = (string)column.GetFieldValue("Field");
-                    string value = Convert.ToString(row.GetFieldValue(field));
-                    decimal number;
-                    if (string.IsNullOrWhiteSpace(value))
-                    {
-                        if ((string)column.GetFieldValue("Required") == "true")
-                        {
-                            failures.Add(column.GetFieldValue("Caption") + "不能为空");
-                        }
-                    }
-                    else if ((string)column.GetFieldValue("Type") == "decimal")
-                    {
-                        if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out number))
-                        {
-                            row.SetFieldValue(field, number);
-                        }
-                        else
-                        {
-                            failures.Add(column.GetFieldValue("Caption") + "不是数字：" + value);
-                        }
-                    }
-                }
-                if (failures.Count > 0)
-                {
-                    logs.Add(new FailLogDTO(string.Join("；", failures), row));
-                    continue;
-                }
-                lock (imported)
-                {
-                    Dictionary<string, DTO> rows;
-                    if (!imported.TryGetValue(voucherName, out rows))
-                    {
-                        imported[voucherName] = rows = new Dictionary<string, DTO>();
-                    }
-                    rows[keyColumn != null ? Convert.ToString(row.GetFieldValue((string)keyColumn.GetFieldValue("Field"))) : Guid.NewGuid().ToString()] = row;
-                }
-                succeeded++;
+                logs.AddRange(read);
             }
+            List<object> rows = results.Cast<object>().Where(r => !(r is OperateLogs)).ToList();
+            Type importer = NamedType(metaData, "Importer");
+            int succeeded = importer != null ? ImportVouchers(metaData, voucherName, importer, rows, logs) : KeepRows(metaData, voucherName, rows, logs);
             logs.SucceedCount = succeeded;
             logs.FailCount = logs.Count;
             return logs;
+        }
+
+        /// <summary>Hands the vouchers to the import class; a refused voucher's rows fail with its reasons.</summary>
+        private static int ImportVouchers(object metaData, string voucherName, Type importer, List<object> vouchers, OperateLogs logs)
+        {
+            var param = new Dictionary<string, object> { { "VoucherName", voucherName }, { "VoucherTypeCode", ((DTO)metaData).GetFieldValue("VoucherTypeCode") } };
+            Dictionary<string, object> refused;
+            try
+            {
+                refused = (Dictionary<string, object>)importer.GetMethod("ImportVoucher").Invoke(Activator.CreateInstance(importer),
+                    new object[] { vouchers.Cast<DTO>().ToList(), param });
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+            foreach (DTO voucher in vouchers.Cast<DTO>())
+            {
+                object reasons;
+                if (refused.TryGetValue(Convert.ToString(voucher.GetFieldValue("ImportVoucherCode")), out reasons))
+                {
+                    string message = string.Join("；", ((IEnumerable)reasons).Cast<Exception>().Select(Message));
+                    foreach (DTO row in (IEnumerable<DTO>)voucher.GetDynamicFieldValue("ImportRows"))
+                    {
+                        logs.Add(new FailLogDTO(message, row));
+                    }
+                }
+            }
+            return vouchers.Count - refused.Count;
+        }
+
+        /// <summary>A refusal as the log shows it: a business rule's code, with its message where that says more.</summary>
+        private static string Message(Exception e)
+        {
+            var refusal = e as Ufida.T.EAP.ErrorInfo.BusinessException;
+            return refusal == null || refusal.ErrorCode == null || refusal.ErrorCode == refusal.Message ? e.Message
+                : refusal.ErrorCode + "：" + refusal.Message;
+        }
+
+        /// <summary>Hands each row to the description's service member (as the description's Dto where it names one), else
+        /// keeps it under its key.</summary>
+        private static int KeepRows(object metaData, string voucherName, List<object> rows, OperateLogs logs)
+        {
+            DTO keyColumn = Columns(metaData).FirstOrDefault(c => (string)c.GetFieldValue("Key") == "true");
+            Type service = NamedType(metaData, "Service");
+            Type dtoType = NamedType(metaData, "Dto");
+            int succeeded = 0;
+            foreach (DTO row in rows)
+            {
+                if (service != null)
+                {
+                    try
+                    {
+                        service.GetMethod((string)((DTO)metaData).GetFieldValue("Method")).Invoke(Ufida.T.EAP.Aop.ServiceFactory.getService(service),
+                            new[] { dtoType == null ? row : ImportAndExport.Typed(dtoType, row, Columns(metaData)) });
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        logs.Add(new FailLogDTO(Message(e.InnerException), row));
+                        continue;
+                    }
+                }
+                else
+                {
+                    string key = keyColumn != null ? Convert.ToString(row.GetFieldValue((string)keyColumn.GetFieldValue("Field"))) : Guid.NewGuid().ToString();
+                    lock (imported)
+                    {
+                        Dictionary<string, DTO> kept;
+                        if (!imported.TryGetValue(voucherName, out kept))
+                        {
+                            imported[voucherName] = kept = new Dictionary<string, DTO>();
+                        }
+                        kept[key] = row;
+                    }
+                }
+                succeeded++;
+            }
+            return succeeded;
         }
 
         public Ufida.T.EAP.SystemObject.VoucherInfo GetVoucherInfoAltered(string voucherName)
@@ -127,7 +176,23 @@ namespace Ufida.T.BAP.Web.ImportExport
             throw new NotImplementedException();
         }
 
+        /// <summary>The same; a row under a key already imported replaces it (as ImportData does).</summary>
         public Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(Ufida.T.EAP.Domains.DTO meta, string voucherName, System.Collections.IList dtos, bool p3, bool p4)
+        {
+            return ImportData((object)meta, voucherName, dtos, p3);
+        }
+
+        public Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(Ufida.T.EAP.Domains.DTO metaData, string voucherName, System.Collections.IList dtos, bool isImportStopped)
+        {
+            return ImportData((object)metaData, voucherName, dtos, isImportStopped);
+        }
+
+        public System.Collections.IList ExportData(ref Ufida.T.EAP.DTS.DTO.OperateLogs oLogs, Ufida.T.EAP.Domains.DTO metaData, string voucherName, string condition, bool isExportStopped)
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Collections.IList ExportData(ref Ufida.T.EAP.DTS.DTO.OperateLogs oLogs, string voucherName, string condition, bool isExportStopped, int exportTimes)
         {
             throw new NotImplementedException();
         }

@@ -26,12 +26,28 @@ namespace Ufida.T.EAP.Aop.Session
                 : calls.GetOrAdd(call, key => new UserSession(new Ufida.T.EAP.DataStruct.Context.TPContext()));
         }
 
-        /// <summary>The context of the work done under the call's session, where its call context names one.</summary>
+        /// <summary>The context of the work done under the call's session, where its call context names one: a session of its
+        /// own, else the browser session of that ID (the pages name it so for the work that they begin), as its user.</summary>
         public static Ufida.T.EAP.DataStruct.Context.TPContext ContextOfCall()
         {
             string call = System.Runtime.Remoting.Messaging.CallContext.GetData("c_u_i_d") as string;
             UserSession session;
-            return call != null && calls.TryGetValue(call, out session) ? session.context : null;
+            if (call == null)
+            {
+                return null;
+            }
+            if (calls.TryGetValue(call, out session))
+            {
+                return session.context;
+            }
+            Ufida.T.EAP.DataStruct.Context.UserInfo user = Ufida.T.EAP.DataStruct.Context.UserOnlineStatusHelp.BySession(call);
+            if (user == null)
+            {
+                return null;
+            }
+            var context = new Ufida.T.EAP.DataStruct.Context.TPContext();
+            context.SetUser(user);
+            return context;
         }
 
         public void setAttribute(string p0, object info)

@@ -12,7 +12,7 @@ namespace Ufida.T.EAP.Aop.Util
 
         public static void UserCtrlRollBackTrans()
         {
-            throw new NotImplementedException();
+            // As above: no transaction is open, so there is nothing to roll back.
         }
     }
 }

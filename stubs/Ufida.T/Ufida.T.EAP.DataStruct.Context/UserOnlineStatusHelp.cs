@@ -30,6 +30,15 @@ namespace Ufida.T.EAP.DataStruct.Context
             }
         }
 
+        /// <summary>The user signed in under the browser session of the ID, or null.</summary>
+        internal static UserInfo BySession(string sessionId)
+        {
+            lock (online)
+            {
+                return online.LastOrDefault(u => u.SessionID == sessionId);
+            }
+        }
+
         /// <summary>True when the user has ever signed in.</summary>
         public static bool HasSignedIn(string userId)
         {

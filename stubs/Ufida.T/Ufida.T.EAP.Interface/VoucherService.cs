@@ -320,7 +320,7 @@ namespace Ufida.T.EAP.Interface
 
         public void DataCheck(Ufida.T.EAP.SystemObject.VoucherInfo origVoucherInfo, Ufida.T.SA.DTO.SADTO dTO, int p2, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> dic, bool p4)
         {
-            throw new NotImplementedException();
+            // As DataCheck(name, dto): the designer's field rules are not rebuilt, none refuses a voucher here.
         }
     }
 }

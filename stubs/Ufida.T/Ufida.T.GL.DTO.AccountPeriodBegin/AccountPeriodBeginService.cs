@@ -38,6 +38,15 @@ namespace Ufida.T.GL.DTO.AccountPeriodBegin
             }
         }
 
+        /// <summary>Sets an account's opening balance (AccountCode, Amount), replacing the one kept.</summary>
+        public void SavePeriodBegin(AccountPeriodBeginDTO balance)
+        {
+            lock (periodBegin)
+            {
+                periodBegin[balance.AccountCode] = balance;
+            }
+        }
+
         /// <summary>The trial balance of the opening balances: the debits equal the credits.</summary>
         public bool PeriodBeginAndBanlaceChecking(Dictionary<object, AccountPeriodBeginDTO> dicAccountPeriodBegin, Dictionary<object, IList> dicAccountPeriodBeginAux)
         {

@@ -17,5 +17,8 @@ namespace Ufida.T.GL.DTO.AccountPeriodBegin
         bool AccountPeriodBeginAndAuxAccPeriodBeginChecking(Dictionary<object, Ufida.T.SM.AccountInfo.DTO.AccountPeriodBeginDTO> dicAccountPeriodBegin, Dictionary<object, System.Collections.IList> dicAccountPeriodBeginAux);
 
         bool AuxAccPeriodBeginAndAuxAccPeriodBeginDetailChecking(Dictionary<object, Ufida.T.SM.AccountInfo.DTO.AccountPeriodBeginDTO> dicAccountPeriodBegin, Dictionary<object, System.Collections.IList> dicAccountPeriodBeginAux, Dictionary<object, System.Collections.IList> dicAccountPeriodBeginAuxDetail);
+
+        /// <summary>Sets an account's opening balance (AccountCode, Amount).</summary>
+        void SavePeriodBegin(Ufida.T.SM.AccountInfo.DTO.AccountPeriodBeginDTO balance);
     }
 }

@@ -16,14 +16,22 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>Each delivery line's cost: its price where given, else its inventory's reference cost (InvSCost), times its
+        /// quantity.</summary>
         public static void SetCostPriceAmount(object currentDTO, bool p1)
         {
-            throw new NotImplementedException();
+            foreach (SaleDeliveryDetailDTO line in ((SaleDeliveryDTO)currentDTO).SaleDeliveryDetails)
+            {
+                SetCostPriceAmount((SaleDeliveryDTO)currentDTO, line, p1);
+            }
         }
 
+        /// <summary>The line's cost: its price where given, else its inventory's reference cost, times its quantity.</summary>
         public static void SetCostPriceAmount(SaleDeliveryDTO saleDeliveryDTO, SaleDeliveryDetailDTO saledeliverydetail, bool isAutoSaleOut)
         {
-            throw new NotImplementedException();
+            decimal? price = (decimal?)saledeliverydetail.CostPrice ?? (saledeliverydetail.Inventory == null ? null : saledeliverydetail.Inventory.InvSCost);
+            saledeliverydetail.CostPrice = price;
+            saledeliverydetail.CostAmount = price == null ? null : (decimal?)Ufida.T.SCM.Base.SCMFormat.FormatAmount(price * saledeliverydetail.Quantity);
         }
     }
 }

@@ -11,9 +11,12 @@ namespace Ufida.T.SA.DTO
         public dynamic Status { get; set; }
         public List<SaleInvoiceDetailDTO> SaleInvoiceDetails { get; set; }
 
+        /// <summary>A copy of the invoice without its lines.</summary>
         public SaleInvoiceDTO CloneHead()
         {
-            throw new NotImplementedException();
+            SaleInvoiceDTO head = (SaleInvoiceDTO)Clone();
+            head.SaleInvoiceDetails = new List<SaleInvoiceDetailDTO>();
+            return head;
         }
 
         public bool HasRecordCredit { get; set; }
@@ -25,7 +28,7 @@ namespace Ufida.T.SA.DTO
         public dynamic Idclerk { get; set; }
         public List<Ufida.T.SA.DTO.SaleInvoicePreReceiveDTO> SaleInvoicePreReceives { get; set; }
         public PersonDTO Clerk { get; set; }
-        public List<Ufida.T.SA.DTO.SaleInvoiceSettlementDTO> SaleInvoiceSettlements { get; set; }
+        public List<Ufida.T.SA.DTO.SaleInvoiceSettlementDTO> SaleInvoiceSettlements { get; set; } = new List<Ufida.T.SA.DTO.SaleInvoiceSettlementDTO>();
         public dynamic BusinessType { get; set; }
         public dynamic VoucherDate { get; set; }
         public dynamic Warehouse { get; set; }

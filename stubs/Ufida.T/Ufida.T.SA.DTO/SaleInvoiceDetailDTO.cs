@@ -22,7 +22,8 @@ namespace Ufida.T.SA.DTO
         public dynamic Idwarehouse { get; set; }
         public string Batch { get; set; }
         public dynamic Idproject { get; set; }
-        public dynamic Inventory { get; set; }
+        /// <summary>The line's inventory: the one that SaDetailDTO holds.</summary>
+        public new dynamic Inventory { get { return base.Inventory; } set { base.Inventory = value; } }
         public dynamic Unit2 { get; set; }
         public dynamic Quantity2 { get; set; }
         public dynamic DiscountAmount { get; set; }

@@ -43,7 +43,7 @@ namespace Ufida.T.SA.DTO
         public string ContactPhone { get; set; }
         public dynamic CustomerPhone { get; set; }
         public dynamic ReciveType { get; set; }
-        public DataTable MakerId { get; set; }
+        public object MakerId { get; set; }
         public dynamic Maker { get; set; }
         public dynamic MadeDate { get; set; }
         public DateTime CreatedTime { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.SA.DTO.VoucherType, which no part holds: the voucher types by name (written from its callers); the sales ones with their codes.
+// Stand-in for Ufida.T.SA.DTO.VoucherType, which no part holds: the voucher types by name (written from its callers); the sales ones with their codes
+// and the IDs that 006's checks give them (43, 104, 20).
 using System;
 
 namespace Ufida.T.SA.DTO
@@ -7,10 +8,10 @@ namespace Ufida.T.SA.DTO
     {
         public static dynamic SaleOrder { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = 43, Code = "SA03", Name = "SaleOrder" };
         public static dynamic OrigSaleDelivery { get; set; }
-        public static dynamic SaleDelivery { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "SA04", Name = "SaleDelivery" };
+        public static dynamic SaleDelivery { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = 104, Code = "SA04", Name = "SaleDelivery" };
         public static dynamic OrigSaleOut { get; set; }
         public static Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO SaleOut { get; set; }
-        public static dynamic SaleInvoice { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { Code = "SA05", Name = "SaleInvoice" };
+        public static dynamic SaleInvoice { get; set; } = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = 20, Code = "SA05", Name = "SaleInvoice" };
         public static dynamic PackBox { get; set; }
         public static dynamic ManufactureOrder { get; set; }
         public static dynamic OutSourceOrder { get; set; }

@@ -10,9 +10,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The account set's native currency, as the currency service gives it.</summary>
         public static Ufida.T.AA.DTO.CurrencyDTO GetNative()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.ICurrencyService>().GetNative();
         }
 
         public static bool IsHeaderQuater(object organId)

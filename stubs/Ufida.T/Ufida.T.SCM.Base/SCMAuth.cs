@@ -65,9 +65,10 @@ namespace Ufida.T.SCM.Base
             return true;
         }
 
+        /// <summary>Whether the user may edit the voucher type's field: as IsHaveFieldAuth, no field rights are set up here.</summary>
         public static bool IsHasEditFieldAuth(string voucherTypeCode, string p1)
         {
-            throw new NotImplementedException();
+            return IsHaveFieldAuth(voucherTypeCode, p1);
         }
     }
 }

@@ -37,9 +37,14 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The credit control on save, where the voucher waits for no audit or credit is controlled on save (as
+        /// 006's BusinessLogicForSale.CreditControl): the sales control service's.</summary>
         public static void CredditValidate(object currentDTO, bool p1)
         {
-            throw new NotImplementedException();
+            if (!p1 || CreditControlOccasion == "SAVE")
+            {
+                Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SA.Interface.ISaleControlService>().CreditControlNoInteractive(currentDTO, Ufida.T.SA.DTO.OperationType.Add.Code);
+            }
         }
     }
 }

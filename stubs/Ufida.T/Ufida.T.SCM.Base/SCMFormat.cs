@@ -41,9 +41,10 @@ namespace Ufida.T.SCM.Base
             return Precision("PricePrecision");
         }
 
+        /// <summary>The amount (0 where there is none) rounded half away from zero to cents (no amount precision is set here).</summary>
         public static decimal FormatAmount(object p0)
         {
-            throw new NotImplementedException();
+            return Math.Round(p0 == null ? 0m : Convert.ToDecimal(p0), 2, MidpointRounding.AwayFromZero);
         }
 
         public static decimal? FormatPrice(decimal? p0)

@@ -142,14 +142,16 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether receivables are booked by the sale invoice: where they are not booked by the delivery.</summary>
         public static bool IsAccountBySaleInvoice()
         {
-            throw new NotImplementedException();
+            return !IsAccountBySaleDelivery();
         }
 
+        /// <summary>Whether receivables are booked by the sale delivery (the SA option IsAmountBySaleDelivery, as SaleOption reads it).</summary>
         public static bool IsAccountBySaleDelivery()
         {
-            throw new NotImplementedException();
+            return Ufida.T.SA.BE.SaleOption.IsAmountBySaleDelivery();
         }
 
         public static bool IsExceedingOrderWhenDelivery()

@@ -43,14 +43,28 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The marketing organisation that the signed-in user works in (CurrentMarketOrg), else the account set's head
+        /// office, as the marketing organisation service keeps them; refused where there is none.</summary>
         public static Ufida.T.AA.DTO.MarketingOrganDTO GetCurrentMarketingOrgan()
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            var current = user == null ? null : user.CurrentMarketOrg as Ufida.T.AA.DTO.MarketingOrganDTO;
+            if (current != null)
+            {
+                return current;
+            }
+            System.Collections.IList headOffices = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IMarketingOrganService>().FindList(null, "IsHeaderQuaters = 1");
+            if (headOffices == null || headOffices.Count == 0)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("NoMarketingOrgan", "没有营销机构");
+            }
+            return (Ufida.T.AA.DTO.MarketingOrganDTO)headOffices[0];
         }
 
+        /// <summary>The signed-in user (TPContext); null before sign-in.</summary>
         public static Ufida.T.EAP.DataStruct.Context.UserInfo GetUserInfo()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
         }
 
         public static void Submit(string bizCode, Ufida.T.SA.DTO.SaleOrderDTO saleOrderDTO)
@@ -58,9 +72,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The product's edition, as its build information names it (ProductFlag).</summary>
         public static string GetVersonInfo()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.Interface.IBuildInfo>().GetProductBuildInfo().ProductFlag;
         }
 
         public static bool CompareId(object iD, object iD2)

@@ -11,8 +11,8 @@ namespace Ufida.T.SCM.DTO
         public System.Collections.IList GetDetails()
         {
             foreach (var property in GetType().GetProperties())
-                if (property.Name.EndsWith("Details") && typeof(System.Collections.IList).IsAssignableFrom(property.PropertyType))
-                    return property.GetValue(this, null) as System.Collections.IList;
+                if (property.Name.EndsWith("Details") && property.GetIndexParameters().Length == 0 && property.GetValue(this, null) is System.Collections.IList)
+                    return (System.Collections.IList)property.GetValue(this, null);
             return new System.Collections.ArrayList();
         }
 

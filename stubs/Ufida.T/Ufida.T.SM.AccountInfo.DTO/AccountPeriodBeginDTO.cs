@@ -5,6 +5,8 @@ namespace Ufida.T.SM.AccountInfo.DTO
 {
     public class AccountPeriodBeginDTO
     {
+        public string AccountCode { get; set; }
+
         public decimal Amount { get; set; }
     }
 }
