@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_TheSaleOrderImportsChecksRefuseARateAboveOneAndAnUnknownCustomerWithTheirReasons()
+        public void J16_TheSaleOrderImportComputesAGoodOrdersAmountsAndItsChecksRefuseARateAboveOneAndAnUnknownCustomer()
         {
             string flag = Guid.NewGuid().ToString("N").Substring(0, 8);
             long[] archives = Archives("C" + flag, "I" + flag);
@@ -134,6 +134,7 @@ namespace Tests
             {
                 var refused = new SaleOrderImport().ImportVoucher(new List<Ufida.T.EAP.Domains.DTO>
                 {
+                    ImportedOrder("SO" + flag + "g", "C" + flag, "I" + flag, 0.13m),
                     ImportedOrder("SO" + flag + "r", "C" + flag, "I" + flag, 1.13m),
                     ImportedOrder("SO" + flag + "u", "X" + flag, "I" + flag, 0.13m),
                 }, new Dictionary<string, object> { { "VoucherTypeCode", "SA03" }, { "VoucherName", "SaleOrder" } });
@@ -142,6 +143,14 @@ namespace Tests
                 Assert.Equal("SA04076", rate.ErrorCode);
                 Assert.Contains((IEnumerable<Exception>)refused["SO" + flag + "u"], e => e.Message == "Customer不存在：X" + flag);
                 Assert.Null((ServiceFactory.getService() as ISaleOrderService).FindByCode("SO" + flag + "r"));
+                // 2 at 11.30 with tax at 13%: 22.60 with tax, 20.00 without, the customer's order in the native currency.
+                SaleOrderDTO good = (ServiceFactory.getService() as ISaleOrderService).FindByCode("SO" + flag + "g");
+                Assert.Equal(22.6m, good.SaleOrderDetails[0].OrigTaxAmount);
+                Assert.Equal(20m, good.SaleOrderDetails[0].OrigDiscountAmount);
+                Assert.Equal(10m, good.SaleOrderDetails[0].OrigDiscountPrice);
+                Assert.Equal(archives[0].ToString(), good.IdsettleCustomer);
+                Assert.Equal("RMB", good.Currency.Code);
+                Assert.False(refused.ContainsKey("SO" + flag + "g"));
             }
             finally
             {
