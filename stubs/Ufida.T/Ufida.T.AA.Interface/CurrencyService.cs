@@ -52,7 +52,7 @@ namespace Ufida.T.AA.Interface
                 throw new BusinessException("NoNativeCurrency", "账套没有本位币");
             }
             System.Data.DataRow row = table.Rows[0];
-            return new CurrencyDTO { ID = row["id"], Code = System.Convert.ToString(row["code"]), Name = System.Convert.ToString(row["name"]),
+            return new CurrencyDTO { ID = System.Convert.ToInt32(row["id"]), Code = System.Convert.ToString(row["code"]), Name = System.Convert.ToString(row["name"]),
                 CurrencySign = System.Convert.ToString(row["currencysign"]), IsNative = true, ExchangeRate = 1m,
                 CalDirection = Ufida.T.SCM.Base.SCMEnum.Item("CalDirection", "00", "Multiply") };
         }
