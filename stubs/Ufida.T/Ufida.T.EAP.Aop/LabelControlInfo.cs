@@ -59,11 +59,10 @@ namespace Ufida.T.EAP.Aop
         public string DynPropertyString { get; set; }
         public object Enable { get; set; }
 
-        /// <summary>Whether the user may set the field's property (p0: Visible, AllowNone, ...): where the field is open to
-        /// the user's definition; no layout here fixes a single property.</summary>
+        /// <summary>Whether a user may change the property of the name (the layout lists it in SysPropValue).</summary>
         public bool getAllowDefineProp(string p0)
         {
-            return AllowUserDef;
+            return SysPropValue != null && SysPropValue.Contains(p0);
         }
 
         public new object GetDynamicFieldValue(string p0)

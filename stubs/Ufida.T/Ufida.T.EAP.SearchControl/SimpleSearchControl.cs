@@ -63,21 +63,50 @@ namespace Ufida.T.EAP.SearchControl
             {
                 string field = (string)item.Attribute("FieldName");
                 bool between = (bool?)item.Attribute("Between") ?? false;
-                var filter = new Ufida.T.EAP.Aop.FilterControl();
+                var filter = (string)item.Attribute("ControlType") == "CheckBox" ? new Ufida.T.EAP.Aop.FilterCheckBox() : new Ufida.T.EAP.Aop.FilterControl();
                 filter.SearcherControl1 = NewFilterControl(item, field, between ? "_Begin" : "");
                 filter.SearcherControl2 = between ? NewFilterControl(item, field, "_End") : null;
                 controls[field] = filter;
             }
+            // Built during a postback, the filters' controls take the values that it posts for them.
+            var form = System.Web.HttpContext.Current == null ? null : System.Web.HttpContext.Current.Request.Form;
+            if (form != null && form.Count > 0)
+            {
+                foreach (System.Web.UI.Control control in Controls)
+                {
+                    string value = control.ID == null ? null : form[control.ID];
+                    if (value == null)
+                    {
+                        continue;
+                    }
+                    if (control is System.Web.UI.WebControls.CheckBox)
+                    {
+                        ((System.Web.UI.WebControls.CheckBox)control).Checked = value == "on" || value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
+                    }
+                    else if (control is Ufida.T.EAP.WebControls.EditControl)
+                    {
+                        ((Ufida.T.EAP.WebControls.EditControl)control).Value = value;
+                    }
+                    else if (control is System.Web.UI.WebControls.TextBox)
+                    {
+                        ((System.Web.UI.WebControls.TextBox)control).Text = value;
+                    }
+                }
+            }
             return controls;
         }
 
-        /// <summary>The control of an item: a combo box (of its enumeration or reference) or a number box.</summary>
+        /// <summary>The control of an item: a combo box (of its enumeration or reference), a number box or a check box.</summary>
         private System.Web.UI.Control NewFilterControl(System.Xml.Linq.XElement item, string field, string suffix)
         {
             System.Web.UI.Control control;
             if ((string)item.Attribute("ControlType") == "NumTextBox")
             {
                 control = new Ufida.T.EAP.WebControls.NumTextBox();
+            }
+            else if ((string)item.Attribute("ControlType") == "CheckBox")
+            {
+                control = new global::Lanmeria.EAP.TSystem.Web.UI.WebControls.CheckBox();
             }
             else
             {
@@ -156,9 +185,10 @@ namespace Ufida.T.EAP.SearchControl
             throw new NotImplementedException();
         }
 
+        /// <summary>The filters' control of the ID, or null.</summary>
         public object FindControl(string minDateCtrlName)
         {
-            throw new NotImplementedException();
+            return base.FindControl(minDateCtrlName);
         }
 
         /// <summary>Binds the control's search plan (none is kept here) and tells those that wait for it.</summary>

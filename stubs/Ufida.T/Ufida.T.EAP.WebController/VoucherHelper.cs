@@ -197,15 +197,18 @@ namespace Ufida.T.EAP.WebController
             var root = System.Xml.Linq.XDocument.Load(path).Root;
             var voucher = new Ufida.T.EAP.SystemObject.VoucherInfo
             {
+                ID = (string)root.Attribute("Name"),
                 Name = (string)root.Attribute("Name"),
                 DtoName = (string)root.Attribute("DtoName"),
                 Title = (string)root.Attribute("Title"),
                 IsAllowCopy = (bool?)root.Attribute("IsAllowCopy") ?? false,
+                // The kind of voucher (6: an archive, which SM/DocSet/BaseFilesSet lists) and whether it takes user-defined items.
+                VoucherStyle = (int?)root.Attribute("VoucherStyle") ?? 0,
+                IsAllowUDI = (bool?)root.Attribute("IsAllowUDI") ?? false,
                 Tabs = new Ufida.T.EAP.SystemObject.TabInfoList(),
                 LabelControls = new System.Collections.Generic.List<Ufida.T.EAP.Aop.LabelControlInfo>(),
                 WebControls = new System.Collections.Generic.List<Ufida.T.EAP.WebController.WebControlInfo>()
             };
-            voucher.ID = voucher.Name;
             foreach (var element in root.Elements("Tab"))
             {
                 string name = (string)element.Attribute("Name");
@@ -236,13 +239,15 @@ namespace Ufida.T.EAP.WebController
                     EnumName = (string)element.Attribute("EnumName"),
                     RefObject = (string)element.Attribute("RefObject"),
                     GroupName = (string)element.Attribute("GroupName"),
-                    TabPageName = (string)element.Attribute("Tab") ?? firstTab,
+                    // The tab that shows it (else the first), and whether the designers list it (ShowSysField, AllowUserDef)
+                    // with the properties a user may change (SysPropValue, e.g. "Visible AllowNone"); it is optional.
+                    TabPageName = (string)element.Attribute("TabPageName") ?? firstTab,
+                    ShowSysField = (bool?)element.Attribute("ShowSysField") ?? false,
+                    AllowUserDef = (bool?)element.Attribute("AllowUserDef") ?? false,
+                    SysPropValue = ((string)element.Attribute("SysPropValue") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Cast<dynamic>().ToList(),
                     CtlIndex = voucher.LabelControls.Count,
                     TabIndex = voucher.LabelControls.Count,
-                    // A field of a layout that ships is the system's, shown, optional and open to the user's definition.
                     AllowNone = true,
-                    ShowSysField = true,
-                    AllowUserDef = true,
                     Visible = true
                 });
             }

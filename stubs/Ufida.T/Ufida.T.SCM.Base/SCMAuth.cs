@@ -44,9 +44,11 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The IDs of the DTO's rows that the signed-in user may see, for an "in (...)" condition; empty where the user
+        /// may see all: no row rights are set up here (RowAuthService), so always empty.</summary>
         public static string GetRowAuthString(string p0)
         {
-            throw new NotImplementedException();
+            return string.Empty;
         }
 
         public static string GetRowAuthInventoryForBom()
@@ -65,9 +67,10 @@ namespace Ufida.T.SCM.Base
             return true;
         }
 
+        /// <summary>Whether the user may edit the voucher type's field: as IsHaveFieldAuth, no field rights are set up here.</summary>
         public static bool IsHasEditFieldAuth(string voucherTypeCode, string p1)
         {
-            throw new NotImplementedException();
+            return IsHaveFieldAuth(voucherTypeCode, p1);
         }
     }
 }
