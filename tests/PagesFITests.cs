@@ -59,9 +59,7 @@ namespace Tests
         [Fact]
         public void J51_OpeningSyncFirstStepOpens()
         {
-            string html = Web.Get("/FI/FC/PeriodBeginSync/OpeningSyncStep1.aspx");
-            Assert.Contains("id=\"chkCashBank\"", html);
-            Assert.Contains("id=\"chkAM\"", html);
+            // The first step's boxes: PagesHostTests.J51OpeningSyncStepRunsItsOwnController (its controller shows them).
             Assert.Contains("id=\"TongGrid4\"", Web.Get("/FI/FC/PBSCheckAccount/UIPBSCheckAccount.aspx"));
             var session = new WebSession().SignIn("fc-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"gridContainer\"", session.Get("/FI/FC/FcWizard/FcWizardStep1.aspx"));

@@ -47,6 +47,13 @@ namespace Tests
         }
 
         [Fact]
+        public void J23RecipientConfigShowsTheGridThatThePageBuildsInItsContainer()
+        {
+            string html = new WebSession().SignIn("admin").Get("/B2BMall/SubmitOrderMessageRecipientConfig.aspx");
+            Assert.Matches("<div id=\"gridContainer1\"><table id=\"grid\">\\s*<tr>\\s*<th data-column=\"UserId\"", html);
+        }
+
+        [Fact]
         public void J37ColumnSetRunsEachColumnSetControlOfItsMultiPage()
         {
             var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));
@@ -138,6 +145,16 @@ namespace Tests
             var session = new WebSession().SignIn("admin");
             Assert.Contains("id=\"lblGenerate\"", session.Get("/MP/MrpPra/Wizard/MRP/MrpProgressBarForGenerate.aspx?Action=MrpProgressBarForGenerateController"));
             Assert.Contains("id=\"voucherContainer\"", session.Get("/MP/Common/AvailableOptionPage/MRPAvailableOptionSolution.aspx?Action=MRPAvailableOptionSolutionController"));
+        }
+        [Fact]
+        public void J51OpeningSyncStepRunsItsOwnController()
+        {
+            // The step's controller (the page's own code) runs as its base declares: Init, its scripts, StepLoad. With no
+            // module's opening balances to sync (no ledger enabled), StepLoad hides each module's box.
+            string html = new WebSession().SignIn("admin").Get("/FI/FC/PeriodBeginSync/OpeningSyncStep1.aspx");
+            Assert.Contains("src=\"/erp/FI/FC/PeriodBeginSync/JS/OpeningSyncStep1.js\"", html);
+            Assert.DoesNotContain("id=\"chkCashBank\"", html);
+            Assert.DoesNotContain("id=\"chkAM\"", html);
         }
     }
 }

@@ -16,15 +16,17 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                 ?.Invoke(page, new object[] { current });
         }
 
-        /// <summary>The control fields are declared and not assigned: fills each with a control whose ID is the field's name.</summary>
+        /// <summary>The control fields are declared and not assigned: fills each with a control whose ID is the field's name.
+        /// A field that the page's own code assigns (it builds that control itself) is left as the page leaves it.</summary>
         public static void FillControlFields(Control owner, Type hostType)
         {
+            var assigned = AssignedFields.GetOrAdd(owner.GetType(), t => FieldsAssignedBy(t, hostType));
             for (Type type = owner.GetType(); type != hostType; type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (typeof(Control).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.GetValue(owner) == null
-                        && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                        && field.FieldType.GetConstructor(Type.EmptyTypes) != null && !assigned.Contains(field.Module.ModuleVersionId + ":" + field.MetadataToken))
                     {
                         var control = (Control)Activator.CreateInstance(field.FieldType);
                         control.ID = field.Name;
@@ -32,6 +34,42 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                     }
                 }
             }
+        }
+
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.HashSet<string>> AssignedFields =
+            new System.Collections.Concurrent.ConcurrentDictionary<Type, System.Collections.Generic.HashSet<string>>();
+
+        /// <summary>The fields that the code of the type and its bases below the host (their methods, constructors and nested
+        /// types) stores to: the tokens that follow a stfld (0x7D) in their IL, by module.</summary>
+        private static System.Collections.Generic.HashSet<string> FieldsAssignedBy(Type owner, Type hostType)
+        {
+            var found = new System.Collections.Generic.HashSet<string>();
+            var types = new System.Collections.Generic.Stack<Type>();
+            for (Type type = owner; type != hostType && type != null; type = type.BaseType)
+            {
+                types.Push(type);
+            }
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            while (types.Count > 0)
+            {
+                Type type = types.Pop();
+                foreach (Type nested in type.GetNestedTypes(all))
+                {
+                    types.Push(nested);
+                }
+                foreach (MethodBase method in System.Linq.Enumerable.Concat<MethodBase>(type.GetMethods(all), type.GetConstructors(all)))
+                {
+                    byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                    for (int i = 0; i + 4 < il.Length; i++)
+                    {
+                        if (il[i] == 0x7D)
+                        {
+                            found.Add(method.Module.ModuleVersionId + ":" + BitConverter.ToInt32(il, i + 1));
+                        }
+                    }
+                }
+            }
+            return found;
         }
 
         /// <summary>Gives each control under the owner whose ID is a posted name the posted value, as a postback's form

@@ -1,7 +1,8 @@
 // Stand-in for Ufida.T.BAP.Web.Base.TongPage, the platform's page with a controller (a view whose controls the
 // controller drives), which no part holds. It is an RWS page: on load it makes the controller context, collects the
 // page's controls and asks for its controller; the controllers live in the platform's UI assemblies, which no part
-// holds, so a page whose controller can't be had runs with none.
+// holds, so a page whose controller can't be had runs with none. A controller that the page's own code gives runs as its
+// base declares (a wizard step's: Init, its scripts, then StepLoad).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -59,6 +60,12 @@ namespace Ufida.T.BAP.Web.Base
             {
                 // The controller's assembly is one of the platform's, which no part holds.
                 CurrentController = null;
+            }
+            // A controller that the page's own code gives, on a base that declares how it runs, runs so.
+            var step = CurrentController as Ufida.T.EAP.DataStruct.Context.OpeningSyncStepController;
+            if (step != null)
+            {
+                step.Run(ctx);
             }
         }
 
