@@ -168,3 +168,236 @@ CREATE TABLE IF NOT EXISTS AA_InspectPlan (
     code varchar(100),
     name varchar(200)
 );
+
+-- The vouchers of 005 and 006, kept by NewDTOPersister (SA.BE.VoucherBE, BusinessVoucherTemplate) and read by the given
+-- SQL (update-backs, credit, the trace and price pages): each head row holds the voucher's whole DTO graph (dto, JSON)
+-- and the columns that the SQL names; each line holds its voucher's link column (id{Voucher}DTO). IDs come from one
+-- sequence. VoucherState holds the enumeration item's Id (181 unaudited, 189 audited, 231 closed).
+CREATE SEQUENCE IF NOT EXISTS voucher_id_seq;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS dto text;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS voucherdate timestamp;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS voucherstate int;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS idcustomer bigint;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS idsettlecustomer bigint;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS idmarketingorgan bigint;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS iddepartment bigint;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS idclerk bigint;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS idcurrency bigint;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS maker varchar(100);
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS auditor varchar(100);
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS origamount numeric(28,8);
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8);
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS deliverydate timestamp;
+ALTER TABLE SA_SaleOrder ADD COLUMN IF NOT EXISTS memo varchar(500);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS code varchar(100);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idunit bigint;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idwarehouse bigint;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS quantity numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS quantity2 numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS taxrate numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS origdiscountprice numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS origtaxprice numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS discountprice numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS taxprice numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS origtaxamount numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS taxamount numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS discountamount numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS executedquantity numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS executedquantity2 numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS deliveryquantity numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS saleoutquantity numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS manufacturequantity numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS purchasequantity numeric(28,8);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS isclose int;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS ispresent int;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS deliverydate timestamp;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS sourcevoucherid bigint;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS sourcevoucherdetailid bigint;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS sourcevouchercode varchar(100);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idsourcevouchertype bigint;
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idcustomer bigint,
+    idsettlecustomer bigint,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    idclerk bigint,
+    idcurrency bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    origamount numeric(28,8),
+    origtaxamount numeric(28,8),
+    recivingmaturity timestamp,
+    iscancel int,
+    isbeforesysteminuse int DEFAULT 0,
+    saleinvoiceno varchar(100),
+    issaleinvoicenofromsaleinvoice int,
+    hasrecordcredit int,
+    externalcode varchar(200),
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS SA_SaleDelivery_b (
+    id bigint PRIMARY KEY,
+    idSaleDeliveryDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    quantity2 numeric(28,8),
+    taxrate numeric(28,8),
+    origdiscountprice numeric(28,8),
+    origtaxprice numeric(28,8),
+    discountprice numeric(28,8),
+    taxprice numeric(28,8),
+    origtaxamount numeric(28,8),
+    taxamount numeric(28,8),
+    discountamount numeric(28,8),
+    invoicequantity numeric(28,8),
+    invoicequantity2 numeric(28,8),
+    saleoutquantity numeric(28,8),
+    settleamount numeric(28,8),
+    origsettleamount numeric(28,8),
+    latestcost numeric(28,8),
+    singleinvgrossprofit numeric(28,8),
+    ispresent int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idcustomer bigint,
+    idsettlecustomer bigint,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    idclerk bigint,
+    idcurrency bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    origamount numeric(28,8),
+    origtaxamount numeric(28,8),
+    recivingmaturity timestamp,
+    iscancel int,
+    saleinvoiceno varchar(100),
+    hasrecordcredit int,
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS SA_SaleInvoice_b (
+    id bigint PRIMARY KEY,
+    idSaleInvoiceDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    quantity2 numeric(28,8),
+    taxrate numeric(28,8),
+    origdiscountprice numeric(28,8),
+    origtaxprice numeric(28,8),
+    discountprice numeric(28,8),
+    taxprice numeric(28,8),
+    origtaxamount numeric(28,8),
+    taxamount numeric(28,8),
+    discountamount numeric(28,8),
+    settleamount numeric(28,8),
+    origsettleamount numeric(28,8),
+    ispresent int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
+CREATE TABLE IF NOT EXISTS MP_IntendSaleOrder (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    idmarketingorgan bigint,
+    iddepartment bigint,
+    auditor varchar(100),
+    demandingdate timestamp,
+    dto text
+);
+CREATE TABLE IF NOT EXISTS MP_IntendSaleOrder_b (
+    id bigint PRIMARY KEY,
+    idIntendSaleOrderDTO bigint,
+    idinventory bigint,
+    idbom bigint,
+    quantity numeric(28,8),
+    totalexecutedquantity numeric(28,8),
+    totalmanufacturequantity numeric(28,8),
+    totalpurchasequantity numeric(28,8)
+);
+CREATE TABLE IF NOT EXISTS MP_ManufactureOrder (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    finishstate int,
+    idbusitype bigint,
+    idmarketingorgan bigint,
+    auditor varchar(100),
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS MP_ManufactureOrder_b (
+    id bigint PRIMARY KEY,
+    idManufactureOrderDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idbom bigint,
+    quantity numeric(28,8),
+    basequantity numeric(28,8),
+    totalreportquantity numeric(28,8),
+    totalstockinquantity numeric(28,8),
+    prestartdate timestamp,
+    prefinishdate timestamp,
+    finishstate int,
+    barcode varchar(200),
+    qualityinspectionstate int,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    sourcevouchercode varchar(100),
+    idsourcevouchertype bigint
+);
+CREATE TABLE IF NOT EXISTS MP_ManufactureReport (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    iddepartment bigint,
+    idperson bigint,
+    maker varchar(100),
+    auditor varchar(100),
+    memo varchar(500),
+    dto text
+);
+CREATE TABLE IF NOT EXISTS MP_ManufactureReport_b (
+    id bigint PRIMARY KEY,
+    IdManufactureReportDTO bigint,
+    code varchar(100),
+    idinventory bigint,
+    idunit bigint,
+    idperson bigint,
+    quantity numeric(28,8),
+    qualifiedquantity numeric(28,8),
+    unqualifiedquantity numeric(28,8),
+    effectivereportquantity numeric(28,8),
+    manufactureorderid bigint,
+    manufactureorderdetailid bigint,
+    manufactureorderprocessdetailid bigint,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    idsourcevouchertype bigint
+);

@@ -206,14 +206,14 @@ namespace Tests
             Assert.Equal("01", bp.FindById(order.ID).VoucherState.Code);
         }
 
-        /// <summary>A new manufacture order of one line of 10 (whose ID is the run's), and a report of 4 on it by worker 7, 3 of them qualified.</summary>
+        /// <summary>A new manufacture order (coded as the run) of one line of 10, and a report of 4 on it by worker 7, 3 of them qualified.</summary>
         private static ManufactureReportDTO OrderAndReport(string run, ManufactureOrderBP orders)
         {
             ManufactureOrderDTO order = new ManufactureOrderDTO { Code = run, VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
             {
                 new ManufactureOrderDetailDTO
                 {
-                    ID = run, Code = "0", Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
+                    Code = "0", Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
                     ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
                     ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
                 },
@@ -222,7 +222,7 @@ namespace Tests
             ManufactureReportDetailDTO line = new ManufactureReportDetailDTO
             {
                 Code = "0", Quantity = 4, QualifiedQuantity = 3, UnQualifiedQuantity = 0, IdPerson = 7, Unit = new UnitDTO { IsSingleUnit = true },
-                ManufactureOrderId = order.ID, ManufactureOrderDetailId = run,
+                ManufactureOrderId = order.ID, ManufactureOrderDetailId = order.ManufactureOrderDetails[0].ID,
             };
             return new ManufactureReportDTO { Code = run, VoucherDate = DateTime.Today, BusinessType = new BusiTypeDTO { Code = "PO01" }, ManufactureReportDetails = new List<ManufactureReportDetailDTO> { line } };
         }

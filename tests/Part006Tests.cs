@@ -39,7 +39,7 @@ namespace Tests
             service.Create(order);
             Assert.StartsWith("SA03-" + DateTime.Today.ToString("yyyyMMdd") + "-", order.Code);
             SaleOrderDTO saved = service.FindByCode(order.Code);
-            Assert.Same(order, saved);
+            Assert.Equal(order.ID, saved.ID);
 
             service.Audit(saved);
             Assert.Equal("01", saved.VoucherState.Code);
@@ -157,7 +157,7 @@ namespace Tests
 
             service.Create(invoice);
             Assert.StartsWith("SA05-" + DateTime.Today.ToString("yyyyMMdd") + "-", invoice.Code);
-            Assert.Same(invoice, service.FindByCode(invoice.Code));
+            Assert.Equal(invoice.ID, service.FindByCode(invoice.Code).ID);
 
             service.Audit(invoice);
             Assert.Equal("01", invoice.VoucherState.Code);

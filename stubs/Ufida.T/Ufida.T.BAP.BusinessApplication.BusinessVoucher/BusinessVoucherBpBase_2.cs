@@ -1,5 +1,5 @@
 // Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherBpBase<T1,T2>, which no part holds: written from its callers.
-// Its voucher entity (Be) keeps the vouchers in memory; the finds and the voucher operations hand on to it. The module's
+// Its voucher entity (Be) keeps the vouchers in their tables; the finds and the voucher operations hand on to it. The module's
 // reserved entry points (SetDefaultValueForCreate, CheckCreate, CheckDelete, ...) run the BP's own method of that name
 // where it writes one; Create runs those of a new voucher before it saves it.
 using System;
@@ -33,22 +33,22 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public virtual System.Collections.IList FindList(string selectedFields, string whereOql)
         {
-            throw new NotImplementedException();
+            return Be.FindList(selectedFields, whereOql);
         }
 
         public virtual Ufida.T.EAP.Data.UFTable FindTable(string selectedFields, string whereOql)
         {
-            throw new NotImplementedException();
+            return Be.FindTable(selectedFields, whereOql);
         }
 
         public virtual Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            throw new NotImplementedException();
+            return Be.FindPage(out totalCount, out totalPage, whereOql, currentPage, pageSize, selectedFields, aggregateFields);
         }
 
         public virtual Ufida.T.EAP.Data.UFTable FindDetailPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailPage(out totalCount, out totalPage, whereOql, currentPage, pageSize, selectedFields, aggregateFields);
         }
 
         public virtual T2 FindByIdNoAuth(object id)
@@ -63,12 +63,12 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 
         public virtual Ufida.T.EAP.Data.UFTable FindDetailTable(string selectedFields, string whereOql)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailTable(selectedFields, whereOql);
         }
 
         public virtual System.Collections.IList FindDetailList(string selectedFields, string whereOql)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailList(selectedFields, whereOql);
         }
 
         public virtual T2 Copy(T2 dto)

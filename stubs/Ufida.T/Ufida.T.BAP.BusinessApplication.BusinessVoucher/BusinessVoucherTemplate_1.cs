@@ -1,26 +1,21 @@
 // Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherTemplate<T>, the platform's voucher entity,
-// which no part holds: keeps the vouchers in memory through NewDTOPersister and moves their VoucherState (00 unaudited,
-// 01 audited, 02 closed).
+// which no part holds: keeps the vouchers through NewDTOPersister (in their tables: MP_IntendSaleOrder,
+// MP_ManufactureOrder, MP_ManufactureReport and their _b), finds them and their lines with OQL, and moves their
+// VoucherState (00 unaudited, 01 audited, 02 closed).
 using System;
-using System.Threading;
+using System.Linq;
 using Ufida.T.EAP.Domains;
 
 namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 {
     public class BusinessVoucherTemplate<T>
     {
-        private static int lastId;
-
         public string VoucherTypeCode { get; set; }
         public object HasAuditProcess { get; set; }
 
-        /// <summary>Saves a new voucher, unaudited, under a new ID where it has none.</summary>
+        /// <summary>Saves a new voucher, unaudited; it and its lines get an ID where they have none.</summary>
         public void Create(T dto)
         {
-            if (string.IsNullOrEmpty(Convert.ToString(NewDTOPersister.GetValue(dto, "ID"))))
-            {
-                NewDTOPersister.SetValue(dto, "ID", Interlocked.Increment(ref lastId));
-            }
             SetState(dto, "00");
             new NewDTOPersister().SaveMultilayer(dto);
         }
@@ -68,9 +63,54 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             return found == null ? default(T) : (T)found;
         }
 
+        /// <summary>The Id of the state of the saved voucher of the code, or null.</summary>
         public string GetVoucherStateByCode(string code)
         {
-            throw new NotImplementedException();
+            object voucher = FindList(null, typeof(T).Name + ".Code = '" + (code ?? string.Empty).Replace("'", "''") + "'").Cast<object>().FirstOrDefault();
+            object state = voucher == null ? null : NewDTOPersister.GetValue(voucher, "VoucherState");
+            return state == null ? null : Convert.ToString(((dynamic)state).Id);
+        }
+
+        /// <summary>The saved vouchers that meet the OQL where (whole: the fields are not narrowed).</summary>
+        public System.Collections.IList FindList(string selectedFields, string whereOql)
+        {
+            return new NewDTOPersister().Search(Activator.CreateInstance(typeof(T)), new OqlCommand { WhereOql = whereOql });
+        }
+
+        /// <summary>The fields of the saved vouchers that meet the OQL where.</summary>
+        public Ufida.T.EAP.Data.UFTable FindTable(string selectedFields, string whereOql)
+        {
+            return new NewDTOPersister().SearchTable(Activator.CreateInstance(typeof(T)), new OqlCommand { SelectOql = selectedFields, WhereOql = whereOql });
+        }
+
+        /// <summary>The fields of the saved vouchers' lines that meet the OQL where.</summary>
+        public Ufida.T.EAP.Data.UFTable FindDetailTable(string selectedFields, string whereOql)
+        {
+            return new NewDTOPersister().SearchTable(Activator.CreateInstance(VoucherStore.LineType(typeof(T))), new OqlCommand { SelectOql = selectedFields, WhereOql = whereOql });
+        }
+
+        /// <summary>The saved vouchers' lines that meet the OQL where.</summary>
+        public System.Collections.IList FindDetailList(string selectedFields, string whereOql)
+        {
+            return new NewDTOPersister().Search(Activator.CreateInstance(VoucherStore.LineType(typeof(T))), new OqlCommand { WhereOql = whereOql });
+        }
+
+        /// <summary>A page (from 1) of the fields of the saved vouchers that meet the OQL where, and how many there are.</summary>
+        public Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
+        {
+            Ufida.T.EAP.Data.UFTable all = FindTable(selectedFields, whereOql);
+            totalCount = all.Count;
+            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
+            return OqlQuery.Page(all, currentPage, pageSize);
+        }
+
+        /// <summary>The same of the lines.</summary>
+        public Ufida.T.EAP.Data.UFTable FindDetailPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
+        {
+            Ufida.T.EAP.Data.UFTable all = FindDetailTable(selectedFields, whereOql);
+            totalCount = all.Count;
+            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
+            return OqlQuery.Page(all, currentPage, pageSize);
         }
 
         // A voucher that is not saved (deleted by another meanwhile) refuses the change as the platform does.

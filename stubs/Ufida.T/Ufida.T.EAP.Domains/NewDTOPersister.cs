@@ -1,6 +1,7 @@
-// Stand-in for Ufida.T.EAP.Domains.NewDTOPersister, which no part holds: keeps the DTOs saved through it in memory, by
-// their type and ID. There is no OQL engine: a table search answers every DTO of the type asked for, whatever its where;
-// a count takes a where of `Field = 'value'` terms joined by `and` (and `1=1`), and refuses any other.
+// Stand-in for Ufida.T.EAP.Domains.NewDTOPersister, which no part holds: keeps the vouchers that db/schema.sql has
+// tables for in PostgreSQL (VoucherStore), other DTOs in memory, by their type and ID. A search or count of a kept
+// voucher or of its lines runs its OQL (OqlQuery); of other DTOs, a table search answers every DTO of the type asked
+// for, whatever its where, and a count takes a where of `Field = 'value'` terms joined by `and` (and `1=1`).
 using System;
 
 namespace Ufida.T.EAP.Domains
@@ -9,9 +10,21 @@ namespace Ufida.T.EAP.Domains
     {
         private static readonly System.Collections.Generic.List<object> saved = new System.Collections.Generic.List<object>();
 
-        /// <summary>A table of the saved DTOs of p0's type: their ID and the DTO itself.</summary>
+        /// <summary>The rows that the OQL engine runs over for p0's type (a kept voucher's or its lines'), or null.</summary>
+        private static System.Collections.Generic.List<object[]> Rows(object p0)
+        {
+            return VoucherStore.Rows(p0.GetType());
+        }
+
+        /// <summary>The columns that the command selects of the DTOs of p0's type that meet its where; for a DTO that isn't
+        /// kept in the database, a table of the saved DTOs of the type: their ID and the DTO itself.</summary>
         public Ufida.T.EAP.Data.UFTable SearchTable(object p0, OqlCommand oc)
         {
+            System.Collections.Generic.List<object[]> rows = Rows(p0);
+            if (rows != null)
+            {
+                return new OqlQuery(oc == null ? null : oc.SelectOql, oc == null ? null : oc.WhereOql, oc != null && oc.Distinct).Table(rows);
+            }
             System.Data.DataTable table = new System.Data.DataTable();
             table.Columns.Add("ID");
             table.Columns.Add("DTO", typeof(object));
@@ -28,9 +41,20 @@ namespace Ufida.T.EAP.Domains
             return new Ufida.T.EAP.Data.UFTable(table);
         }
 
+        /// <summary>The DTOs of p0's type (kept vouchers or their lines) that meet the command's where, in its order.</summary>
         public System.Collections.IList Search(object p0, OqlCommand command)
         {
-            throw new NotImplementedException();
+            System.Collections.Generic.List<object[]> rows = Rows(p0);
+            if (rows == null)
+            {
+                throw new NotSupportedException("No OQL engine here for " + p0.GetType().Name);
+            }
+            var found = new System.Collections.ArrayList();
+            foreach (object[] row in new OqlQuery(null, command == null ? null : command.WhereOql).Filter(rows))
+            {
+                found.Add(row[0]);
+            }
+            return found;
         }
 
         /// <summary>Saves the changed DTO in place of the saved one.</summary>
@@ -42,6 +66,10 @@ namespace Ufida.T.EAP.Domains
         /// <summary>The saved DTO of p0's type and the ID, or null.</summary>
         public object SearchByID(object p0, object id, OqlCommand command)
         {
+            if (VoucherStore.Keeps(p0.GetType()))
+            {
+                return VoucherStore.Find(p0.GetType(), id);
+            }
             lock (saved)
             {
                 return saved.Find(d => d.GetType() == p0.GetType() && Convert.ToString(GetValue(d, "ID")) == Convert.ToString(id));
@@ -56,6 +84,11 @@ namespace Ufida.T.EAP.Domains
         /// <summary>How many saved DTOs of p0's type meet the condition.</summary>
         public int GetCount(object p0, string condition)
         {
+            System.Collections.Generic.List<object[]> rows = Rows(p0);
+            if (rows != null)
+            {
+                return new OqlQuery(null, condition).Filter(rows).Count;
+            }
             string[] terms = System.Text.RegularExpressions.Regex.Split(condition.Trim(), @"\s+and\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             lock (saved)
             {
@@ -80,6 +113,11 @@ namespace Ufida.T.EAP.Domains
 
         internal static void Remove(object dto)
         {
+            if (VoucherStore.Keeps(dto.GetType()))
+            {
+                VoucherStore.Delete(dto.GetType(), GetValue(dto, "ID"));
+                return;
+            }
             lock (saved)
             {
                 saved.RemoveAll(d => d.GetType() == dto.GetType() && Convert.ToString(GetValue(d, "ID")) == Convert.ToString(GetValue(dto, "ID")));
@@ -124,6 +162,11 @@ namespace Ufida.T.EAP.Domains
         /// <summary>Saves the DTO, in place of the saved one of its type and ID.</summary>
         public void SaveMultilayer(object dto)
         {
+            if (VoucherStore.Keeps(dto.GetType()))
+            {
+                VoucherStore.Save(dto);
+                return;
+            }
             lock (saved)
             {
                 saved.RemoveAll(d => d.GetType() == dto.GetType() && Convert.ToString(GetValue(d, "ID")) == Convert.ToString(GetValue(dto, "ID")));
@@ -131,9 +174,10 @@ namespace Ufida.T.EAP.Domains
             }
         }
 
+        /// <summary>The page (from 1) of the table that the command selects.</summary>
         public Ufida.T.EAP.Data.UFTable SearchTablePage(int currentPage, int pageSize, Ufida.T.SA.DTO.SaleOrderDTO p2, OqlCommand p3)
         {
-            throw new NotImplementedException();
+            return OqlQuery.Page(SearchTable(p2, p3), currentPage, pageSize);
         }
 
         public void SaveDto(Ufida.T.SA.DTO.SaleOrderInstallmentPlanDTO dto)

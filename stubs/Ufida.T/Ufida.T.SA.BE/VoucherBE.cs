@@ -1,6 +1,10 @@
-// Stand-in for the sales business entities (the BE that each sales BP hands its voucher to): keeps the vouchers in
-// memory, by their type and ID, through NewDTOPersister; there is no database mapping of the vouchers here.
+// Stand-in for the sales business entities (the BE that each sales BP hands its voucher to): keeps the vouchers through
+// NewDTOPersister, in their tables (SA_SaleOrder, SA_SaleDelivery, SA_SaleInvoice and their _b), and finds them and
+// their lines with OQL (OqlQuery).
 using System;
+using System.Collections;
+using System.Linq;
+using Ufida.T.EAP.Data;
 using Ufida.T.EAP.Domains;
 
 namespace Ufida.T.SA.BE
@@ -9,19 +13,12 @@ namespace Ufida.T.SA.BE
 
     public class VoucherBE<T>
     {
-        private static long lastId = DateTime.UtcNow.Ticks / 10000000 % 1000000 * 1000;
-
         private readonly NewDTOPersister persister = new NewDTOPersister();
 
-        /// <summary>Saves a new voucher, unaudited, with a new ID where it has none.</summary>
+        /// <summary>Saves a new voucher, unaudited; it and its lines get an ID where they have none.</summary>
         public void Create(T dto)
         {
-            DTO voucher = dto as DTO;
             NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Unaudit);
-            if (voucher.ID == null || Convert.ToString(voucher.ID) == string.Empty)
-            {
-                voucher.ID = System.Threading.Interlocked.Increment(ref lastId);
-            }
             persister.SaveMultilayer(dto);
         }
 
@@ -64,6 +61,7 @@ namespace Ufida.T.SA.BE
             if (saved != null)
             {
                 NewDTOPersister.SetValue(saved, "HasRecordCredit", hasRecordCredit != Ufida.T.SCM.Base.SCMOption.HasRecordCredit.DoNotRecordCredit);
+                persister.SaveMultilayer(saved);
             }
         }
 
@@ -79,46 +77,70 @@ namespace Ufida.T.SA.BE
             return (T)persister.SearchByID(Activator.CreateInstance(typeof(T)), id, null);
         }
 
-        /// <summary>The saved vouchers that meet the where: terms `Voucher.Field = 'value'` joined by `and` (no OQL engine is here).</summary>
-        public System.Collections.IList FindList(string where)
+        /// <summary>The saved vouchers that meet the OQL where.</summary>
+        public IList FindList(string where)
         {
-            string[] terms = System.Text.RegularExpressions.Regex.Split((where ?? string.Empty).Trim(), @"\s+and\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            System.Collections.ArrayList found = new System.Collections.ArrayList();
-            foreach (System.Data.DataRow row in persister.SearchTable(Activator.CreateInstance(typeof(T)), null).DataTable.Rows)
-            {
-                if (Array.TrueForAll(terms, term => Meets(row["DTO"], term)))
-                {
-                    found.Add(row["DTO"]);
-                }
-            }
-            return found;
+            return FindList(null, where);
         }
 
-        private static bool Meets(object dto, string term)
+        /// <summary>The saved vouchers that meet the OQL where (whole: the fields are not narrowed).</summary>
+        public IList FindList(string selectedFields, string where)
         {
-            if (term.Trim().Length == 0)
-            {
-                return true;
-            }
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(term.Trim(), @"^(?:\w+\.)*(\w+)\s*=\s*'((?:[^']|'')*)'$");
-            if (!m.Success)
-            {
-                throw new NotSupportedException("No OQL engine here: " + term);
-            }
-            return Convert.ToString(NewDTOPersister.GetValue(dto, m.Groups[1].Value)) == m.Groups[2].Value.Replace("''", "'");
+            return persister.Search(Activator.CreateInstance(typeof(T)), new OqlCommand { WhereOql = where });
         }
 
         /// <summary>The saved voucher of the code, or null.</summary>
         public T FindByCode(string code)
         {
-            foreach (System.Data.DataRow row in persister.SearchTable(Activator.CreateInstance(typeof(T)), null).DataTable.Rows)
-            {
-                if (Convert.ToString(((DTO)row["DTO"]).Code) == code)
-                {
-                    return (T)row["DTO"];
-                }
-            }
-            return default(T);
+            return FindByCode(code, null);
+        }
+
+        /// <summary>The saved voucher of the code with its lines, or null (whole: the fields are not narrowed).</summary>
+        public T FindByCode(string code, string selectFields)
+        {
+            return FindList(typeof(T).Name + ".Code = '" + (code ?? string.Empty).Replace("'", "''") + "'").Cast<T>().FirstOrDefault();
+        }
+
+        /// <summary>The fields of the saved vouchers that meet the OQL where.</summary>
+        public UFTable FindTable(string fields, string where)
+        {
+            return persister.SearchTable(Activator.CreateInstance(typeof(T)), new OqlCommand { SelectOql = fields, WhereOql = where });
+        }
+
+        /// <summary>The fields of the saved vouchers' lines that meet the OQL where (a field of the voucher by its name: SaleOrder.Code).</summary>
+        public UFTable FindDetailTable(string fields, string where)
+        {
+            return persister.SearchTable(Line(), new OqlCommand { SelectOql = fields, WhereOql = where });
+        }
+
+        /// <summary>The saved vouchers' lines that meet the OQL where.</summary>
+        public IList FindDetailList(string fields, string where)
+        {
+            return persister.Search(Line(), new OqlCommand { WhereOql = where });
+        }
+
+        /// <summary>A page (from 1) of the fields of the saved vouchers that meet the OQL where, and how many there are.</summary>
+        public UFTable FindPage(out int totalCount, out int totalPage, string where, int currentPage, int pageSize, string fields, string aggregateFields)
+        {
+            return Page(FindTable(fields, where), out totalCount, out totalPage, currentPage, pageSize);
+        }
+
+        /// <summary>The same of the lines.</summary>
+        public UFTable FindDetailPageSelectField(out int totalCount, out int totalPage, string where, int currentPage, int pageSize, string fields, string aggregateFields = null, object detail = null)
+        {
+            return Page(FindDetailTable(fields, where), out totalCount, out totalPage, currentPage, pageSize);
+        }
+
+        private static UFTable Page(UFTable all, out int totalCount, out int totalPage, int currentPage, int pageSize)
+        {
+            totalCount = all.Count;
+            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
+            return OqlQuery.Page(all, currentPage, pageSize);
+        }
+
+        private static object Line()
+        {
+            return Activator.CreateInstance(VoucherStore.LineType(typeof(T)));
         }
     }
 }

@@ -148,7 +148,7 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
-        /// <summary>The saved vouchers that meet the where.</summary>
+        /// <summary>The saved vouchers that meet the OQL where.</summary>
         public System.Collections.IList FindList(string where)
         {
             return Be.FindList(where);
@@ -179,9 +179,10 @@ namespace Ufida.T.SA.BP
             new Ufida.T.SA.DTO.AbstractSyncReference().SyncReferenceProperty(new List<Ufida.T.EAP.Domains.DTO> { dto }, references);
         }
 
+        /// <summary>The fields of the saved vouchers' lines that meet the OQL where.</summary>
         public Ufida.T.EAP.Data.UFTable FindDetailTable(string p0, string condition)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailTable(p0, condition);
         }
 
         public void SetVal_Inventory(T2 so)
@@ -199,9 +200,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved vouchers' lines that meet the OQL where.</summary>
         public T3[] FindDetailList(string p0, string oql)
         {
-            throw new NotImplementedException();
+            return ((System.Collections.IList)Be.FindDetailList(p0, oql)).Cast<T3>().ToArray();
         }
 
         public System.Collections.IList FindDetailList(Ufida.T.EAP.Dal.DBSession dBSession, string sql, string whereSql)
@@ -209,32 +211,16 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
-        /// <summary>The lines of the saved vouchers whose IDs dctParm's whereOql names (`ID in (...)`: no OQL engine is here).</summary>
+        /// <summary>The saved vouchers' lines that meet dctParm's whereOql.</summary>
         public System.Collections.IList FindDetailList(Dictionary<string, string> dctParm)
         {
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(dctParm["whereOql"], @"\bID\s+in\s*\(([^)]*)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            if (!m.Success)
-            {
-                throw new NotSupportedException("No OQL engine here: " + dctParm["whereOql"]);
-            }
-            HashSet<string> ids = new HashSet<string>(m.Groups[1].Value.Split(',').Select(id => id.Trim().Trim('\'')));
-            System.Collections.ArrayList found = new System.Collections.ArrayList();
-            foreach (object voucher in FindList(string.Empty))
-            {
-                foreach (System.Reflection.PropertyInfo property in voucher.GetType().GetProperties())
-                {
-                    if (typeof(IEnumerable<T3>).IsAssignableFrom(property.PropertyType))
-                    {
-                        found.AddRange(((IEnumerable<T3>)property.GetValue(voucher, null) ?? new T3[0]).Where(line => ids.Contains(Convert.ToString(((dynamic)line).ID))).ToList());
-                    }
-                }
-            }
-            return found;
+            return (System.Collections.IList)Be.FindDetailList(null, dctParm["whereOql"]);
         }
 
+        /// <summary>The saved voucher of the ID, or null (no row rights are kept here).</summary>
         public T2 FindByIdNoAuth(object key)
         {
-            throw new NotImplementedException();
+            return FindById(key);
         }
 
         /// <summary>
@@ -293,9 +279,10 @@ namespace Ufida.T.SA.BP
             return term.Trim().Length == 0 || Convert.ToString(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, m.Groups[1].Value)) == m.Groups[2].Value.Replace("''", "'");
         }
 
+        /// <summary>The saved line of the ID, or null.</summary>
         public T3 FindDetailById(string label)
         {
-            throw new NotImplementedException();
+            return FindDetailList(null, typeof(T3).Name + ".ID = '" + (label ?? string.Empty).Replace("'", "''") + "'").FirstOrDefault();
         }
 
         /// <summary>The saved voucher of the ID, or null.</summary>
@@ -335,14 +322,16 @@ namespace Ufida.T.SA.BP
             return FindById(id);
         }
 
+        /// <summary>The fields (only those named) of the saved vouchers' lines that meet the OQL where.</summary>
         public dynamic FindDetailTableNoID(string columns, string where)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailTable(columns, where);
         }
 
+        /// <summary>The voucher's head: the saved voucher of the ID, or null.</summary>
         public T2 FindHeadDTO(string idSaleOrderDTO, object p1)
         {
-            throw new NotImplementedException();
+            return FindById(idSaleOrderDTO);
         }
 
         /// <summary>Whether deliveries wait for an audit (the voucher type's setting).</summary>
@@ -447,9 +436,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved voucher of the code, or null.</summary>
         public dynamic FindByCode(string refVoucherCode)
         {
-            throw new NotImplementedException();
+            return Be.FindByCode(refVoucherCode);
         }
 
         /// <summary>Whether the voucher's invoice type fits its customer: the customers' invoice settings are not here, so any does.</summary>

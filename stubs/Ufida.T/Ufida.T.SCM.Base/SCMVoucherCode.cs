@@ -1,5 +1,6 @@
 // Stand-in for the supply chain's voucher numbering: a voucher without a code gets its voucher type's code, the day
-// and the next number of that type and day ({type}-{yyyyMMdd}-{0001}), kept in memory; a code given by hand stays.
+// and the next number of that type and day ({type}-{yyyyMMdd}-{0001}), after those given in this process and those that
+// the voucher's table holds; a code given by hand stays.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +20,15 @@ namespace Ufida.T.SCM.Base
             {
                 int last;
                 lastNumbers.TryGetValue(key, out last);
+                // The codes that a voucher kept in its table holds already (another process may have given them).
+                foreach (string code in Ufida.T.EAP.Domains.VoucherStore.Codes(dto.GetType(), key + "-"))
+                {
+                    int number;
+                    if (int.TryParse(code.Substring(key.Length + 1), out number) && number > last)
+                    {
+                        last = number;
+                    }
+                }
                 lastNumbers[key] = ++last;
                 return key + "-" + last.ToString("0000");
             }
@@ -31,6 +41,11 @@ namespace Ufida.T.SCM.Base
             if (string.IsNullOrEmpty(Convert.ToString(voucher.Code)))
             {
                 voucher.Code = GetVoucherCodeByDTO(voucherTypeCode, dto);
+                // A voucher already saved in its table (numbered after its save) is saved with its code.
+                if (Ufida.T.EAP.Domains.VoucherStore.Keeps(dto.GetType()) && Ufida.T.EAP.Domains.VoucherStore.Find(dto.GetType(), Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, "ID")) != null)
+                {
+                    Ufida.T.EAP.Domains.VoucherStore.Save(dto);
+                }
             }
         }
 

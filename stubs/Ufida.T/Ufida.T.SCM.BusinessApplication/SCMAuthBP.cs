@@ -1,7 +1,6 @@
-// Stand-in for Ufida.T.SCM.BusinessApplication.SCMAuthBP, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SCM.BusinessApplication.SCMAuthBP, which no part holds: adds the user's row rights to a voucher
+// query's where. No row rights are kept here (RowAuthService), so the where stays as it is.
 using System;
-
-using Ufida.T.MP.DTO;
 
 namespace Ufida.T.SCM.BusinessApplication
 {
@@ -9,17 +8,17 @@ namespace Ufida.T.SCM.BusinessApplication
     {
         public static string GetVoucherDetailAuthSql(string fCondition, string p1, string p2)
         {
-            throw new NotImplementedException();
+            return fCondition;
         }
 
         public static string GetVoucherHeadAuthSql(string whereOql, string p1, string p2)
         {
-            throw new NotImplementedException();
+            return whereOql;
         }
 
         public static dynamic GetWholeVoucherAuthSql(string whereOql, string p1, string p2)
         {
-            throw new NotImplementedException();
+            return whereOql;
         }
     }
 }
