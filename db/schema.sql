@@ -401,3 +401,18 @@ CREATE TABLE IF NOT EXISTS MP_ManufactureReport_b (
     sourcevoucherdetailid bigint,
     idsourcevouchertype bigint
 );
+-- 006 SaleOrderInstallmentPlanBP (NewDTOPersister), SA/SaleOrder/InstallmentPlan: an order's instalment plans, kept as
+-- the vouchers are (the DTO in dto).
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS dto text;
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS plancode varchar(100);
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS receiverate numeric(28,8);
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS receiveplanamount numeric(28,8);
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS origreceiveplanamount numeric(28,8);
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS receivingmaturity timestamp;
+ALTER TABLE SA_SaleOrderInstallmentPlan ADD COLUMN IF NOT EXISTS begindate timestamp;
+-- 005 MBManufactureReportBP, ManufactureReportBP (IBusiTypeService.FindById): the business type archive.
+CREATE TABLE IF NOT EXISTS AA_BusiType (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200)
+);

@@ -26,7 +26,7 @@ using Ufida.T.EAP.DataStruct;
 namespace Ufida.T.MP.BP
 {
 	using DTO = Ufida.T.EAP.Domains.DTO;
-	public class IntendSaleOrderBP:BusinessVoucherBpBase<IntendSaleOrder,IntendSaleOrderDTO> 
+	public class IntendSaleOrderBP:BusinessVoucherBpBase<IntendSaleOrder,IntendSaleOrderDTO>, Ufida.T.EAP.Interface.IIntendSaleOrder 
 	{
 
         //写私有方法以替代模块保留的校验预留入口

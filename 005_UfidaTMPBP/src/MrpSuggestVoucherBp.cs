@@ -55,7 +55,7 @@ namespace Ufida.T.MP.BP
     /// <summary>
     /// MRP建议跟踪单 处理类
     /// </summary>
-    public class MrpSuggestVoucherBp : BusinessVoucherBpBase<MrpSuggestVoucherBe, MRPSuggestionDTO>
+    public partial class MrpSuggestVoucherBp : BusinessVoucherBpBase<MrpSuggestVoucherBe, MRPSuggestionDTO>, IMrpSuggestVoucherService
     {
 
         Ufida.T.EAP.Interface.IEnumService _IEnumService;

@@ -16,7 +16,7 @@ using Ufida.T.SCM.DTO;
 
 namespace Ufida.T.SA.BP
 {
-    public class SaleOrderInstallmentPlanBP
+    public class SaleOrderInstallmentPlanBP : Ufida.T.EAP.Privilege.Interface.ISaleOrderInstallmentPlanService
     {
 
         //更新分期收款计划

@@ -183,9 +183,10 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved vouchers that meet the OQL where (whole: the fields and the level are not narrowed).</summary>
         public System.Collections.IList FindListWithLevel(string p0, string p1, int p2)
         {
-            throw new NotImplementedException();
+            return Be.FindList(p0, p1);
         }
 
         public string GetAutoGenerateVoucherReturnMessage(Dictionary<string, int> dic)

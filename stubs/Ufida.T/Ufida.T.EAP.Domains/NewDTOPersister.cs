@@ -180,14 +180,15 @@ namespace Ufida.T.EAP.Domains
             return OqlQuery.Page(SearchTable(p2, p3), currentPage, pageSize);
         }
 
+        /// <summary>Saves the instalment plan (SA_SaleOrderInstallmentPlan).</summary>
         public void SaveDto(Ufida.T.SA.DTO.SaleOrderInstallmentPlanDTO dto)
         {
-            throw new NotImplementedException();
+            SaveMultilayer(dto);
         }
 
         public void Delete(Ufida.T.SA.DTO.SaleOrderInstallmentPlanDTO dto)
         {
-            throw new NotImplementedException();
+            Remove(dto);
         }
 
         public void Create(Ufida.T.SA.DTO.IntelligentRecDetailDTO recDTO)

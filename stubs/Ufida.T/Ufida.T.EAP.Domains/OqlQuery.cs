@@ -68,6 +68,9 @@ namespace Ufida.T.EAP.Domains
             }
         }
 
+        /// <summary>Whether the table ends with the ID of each row's DTO (where the select list names no ID).</summary>
+        public bool WithId { get; set; }
+
         public bool Meets(object[] row)
         {
             return true.Equals(condition(row));
@@ -96,7 +99,11 @@ namespace Ufida.T.EAP.Domains
         public Ufida.T.EAP.Data.UFTable Table(IEnumerable<object[]> rows)
         {
             List<object[]> found = Filter(rows);
-            List<Tuple<string, Func<object[], object>>> fields = columns.Count > 0 ? columns : found.Count > 0 ? DefaultColumns(found[0]) : new List<Tuple<string, Func<object[], object>>>();
+            List<Tuple<string, Func<object[], object>>> fields = columns.Count > 0 ? columns.ToList() : found.Count > 0 ? DefaultColumns(found[0]) : new List<Tuple<string, Func<object[], object>>>();
+            if (WithId && !fields.Any(f => string.Equals(f.Item1, "ID", StringComparison.OrdinalIgnoreCase)))
+            {
+                fields.Add(Tuple.Create<string, Func<object[], object>>("ID", r => Get(r[0], "ID")));
+            }
             var values = found.Select(row => fields.Select(f => Cell(f.Item2(row))).ToArray()).ToList();
             var table = new DataTable();
             for (int i = 0; i < fields.Count; i++)

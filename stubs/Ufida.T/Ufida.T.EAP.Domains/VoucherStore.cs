@@ -63,7 +63,7 @@ namespace Ufida.T.EAP.Domains
             return mappings.GetOrAdd(type, t =>
             {
                 System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(t.Namespace ?? string.Empty, @"^Ufida\.T\.(\w+)\.DTO$");
-                if (!m.Success || !t.Name.EndsWith("DTO") || !typeof(DTO).IsAssignableFrom(t))
+                if (!m.Success || !t.Name.EndsWith("DTO") || !t.IsClass)
                 {
                     return null;
                 }
@@ -476,7 +476,7 @@ namespace Ufida.T.EAP.Domains
                     NewDTOPersister.SetValue(line, "ID", Convert.ToInt32(row["id"]));
                     lines.Add(line);
                 }
-                Overlay(line, row, map.DetailColumns, map.Link);
+                Overlay(line, row, map.DetailColumns, null);
                 PropertyInfo voucher = Property(itemType, dto.GetType().Name.Substring(0, dto.GetType().Name.Length - 3));
                 if (voucher != null && voucher.CanWrite && voucher.PropertyType.IsInstanceOfType(dto) && voucher.GetValue(line, null) == null)
                 {

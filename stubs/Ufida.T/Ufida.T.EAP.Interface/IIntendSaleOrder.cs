@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.EAP.Interface.IIntendSaleOrder, which no part holds: written from its callers.
+// Stand-in for Ufida.T.EAP.Interface.IIntendSaleOrder, which no part holds: the intend sale order service (written from
+// its callers), which 005's IntendSaleOrderBP implements.
 using System;
 
 namespace Ufida.T.EAP.Interface

@@ -122,14 +122,31 @@ namespace Ufida.T.EAP.QueryExt.Service
             return "'" + value.Replace("'", "''") + "'";
         }
 
-        /// <summary>The user's current plan of the search and style, or null.</summary>
+        /// <summary>The user's current plan of the search and style; where the user has none, a plan of the search's
+        /// definition (Appserver/config/Search/{name}.xml: its items, each holding its Default), else null.</summary>
         public Ufida.T.EAP.QueryExt.DTO.SearchPlanInfo GetCurrentSearchPlan(string p0, Ufida.T.EAP.QueryExt.DTO.SearchStyle common, object userID)
         {
             lock (sync)
             {
                 SearchPlanInfo plan;
-                return currentPlans.TryGetValue(DefaultKey(p0, common, userID as string), out plan) ? plan : null;
+                return currentPlans.TryGetValue(DefaultKey(p0, common, userID as string), out plan) ? plan : DefinedPlan(p0, common, userID as string);
             }
+        }
+
+        private static SearchPlanInfo DefinedPlan(string searchName, SearchStyle style, string userID)
+        {
+            string path = searchName != null && System.Text.RegularExpressions.Regex.IsMatch(searchName, "^[A-Za-z0-9_]+$") ? Ufida.T.EAP.Aop.AppserverConfig.Path("Search", searchName + ".xml") : null;
+            if (path == null || !System.IO.File.Exists(path))
+            {
+                return null;
+            }
+            var plan = new SearchPlanInfo { ID = searchName, PlanName = searchName, SearchStyle = style, UserID = userID, SearchInfo = new SearchInfo { Name = searchName } };
+            foreach (var item in System.Xml.Linq.XDocument.Load(path).Root.Elements("Item"))
+            {
+                string value = (string)item.Attribute("Default") ?? string.Empty;
+                plan.SearchPlanItems.Add(new SearchPlanItem { SearchItem = new SearchItem { FieldName = (string)item.Attribute("FieldName"), BeginDefault = value }, BeginValue = string.Empty, BeginText = value, OrderNum = plan.SearchPlanItems.Count });
+            }
+            return plan;
         }
 
         /// <summary>The system's default plan of the search in the style (for no menu); null where there is none.</summary>

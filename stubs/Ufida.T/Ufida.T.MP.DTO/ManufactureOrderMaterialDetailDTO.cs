@@ -6,6 +6,7 @@ namespace Ufida.T.MP.DTO
 {
     public class ManufactureOrderMaterialDetailDTO : SCMVoucherDetailBaseDTO
     {
+        public bool IsNeedQualityTrace { get; set; }
         public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
         public dynamic Idinventory { get; set; }
         public object ID { get; set; }

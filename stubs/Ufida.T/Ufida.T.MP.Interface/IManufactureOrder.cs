@@ -1,20 +1,19 @@
-// Stand-in for Ufida.T.MP.Interface.IManufactureOrder, which no part holds: written from its callers.
+// Stand-in for Ufida.T.MP.Interface.IManufactureOrder, which no part holds: the manufacture order service (written from
+// its callers), which 005's ManufactureOrderBP implements.
 using System;
-using System.Collections.Generic;
-
-using Ufida.T.EAP.Interface;
+using System.Collections;
 
 namespace Ufida.T.MP.Interface
 {
     public interface IManufactureOrder
     {
-        dynamic FindDetailById(object detailId);
+        Ufida.T.MP.DTO.ManufactureOrderDetailDTO FindDetailById(object detailId);
 
         void UpdateBack(Ufida.T.MP.DTO.ManufactureReportDTO dto, Ufida.T.MP.DTO.ManufactureReportDTO oldDto, string operationType);
 
         Ufida.T.EAP.Data.UFTable FindProcessorDetailTable(string p0, string p1);
 
-        List<dynamic> FindDetailList(string p0, string p1);
+        IList FindDetailList(string p0, string p1);
 
         void AutoCreate(Ufida.T.SA.DTO.SaleDeliveryDTO sa);
 

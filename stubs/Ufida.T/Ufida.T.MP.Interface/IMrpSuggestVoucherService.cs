@@ -1,5 +1,7 @@
-// Stand-in for Ufida.T.MP.Interface.IMrpSuggestVoucherService, which no part holds: written from its callers.
+// Stand-in for Ufida.T.MP.Interface.IMrpSuggestVoucherService, which no part holds: the MRP suggestion service (written
+// from its callers), which 005's MrpSuggestVoucherBp implements.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace Ufida.T.MP.Interface
@@ -8,11 +10,11 @@ namespace Ufida.T.MP.Interface
     {
         Ufida.T.MP.DTO.MrpRuleDTO FindRule(string userID, string typeCode);
 
-        System.Collections.IList FindListWithLevel(string p0, string where, int p2);
+        IList FindListWithLevel(string p0, string where, int p2);
 
         void SyncReferenceProperty(List<Ufida.T.MP.DTO.MRPSuggestionDTO> p0);
 
-        List<dynamic> FindList(string suggestField, string p1);
+        IList FindList(string suggestField, string p1);
 
         void OpenFromMRPVoucher(Ufida.T.MP.DTO.MRPSuggestionDTO p0);
 

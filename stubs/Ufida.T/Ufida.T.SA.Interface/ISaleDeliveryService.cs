@@ -1,13 +1,14 @@
-// Stand-in for Ufida.T.SA.Interface.ISaleDeliveryService, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.Interface.ISaleDeliveryService, which no part holds: the sale delivery service (written from
+// its callers), which 006's SaleDeliveryBP implements.
 using System;
 
 namespace Ufida.T.SA.Interface
 {
     public interface ISaleDeliveryService
     {
-        dynamic FindHeadDTO(string p0);
+        dynamic FindHeadDTO(object id);
 
-        object FindById(string p0);
+        Ufida.T.SA.DTO.SaleDeliveryDTO FindById(object id);
 
         void UpdateBackDistributionSaleVoucherInfo(object partCodes, Ufida.T.SA.DTO.DistributionUpdateBackVoucherEntity distributionInfo);
 

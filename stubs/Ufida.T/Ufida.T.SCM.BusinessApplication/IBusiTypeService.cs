@@ -1,10 +1,11 @@
-// Stand-in for Ufida.T.SCM.BusinessApplication.IBusiTypeService, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SCM.BusinessApplication.IBusiTypeService, which no part holds: the business type archive (written
+// from its callers), kept in AA_BusiType by BusiTypeService.
 using System;
 
 namespace Ufida.T.SCM.BusinessApplication
 {
     public interface IBusiTypeService
     {
-        Ufida.T.AA.DTO.BusiTypeDTO FindById(string idBusinessType);
+        Ufida.T.AA.DTO.BusiTypeDTO FindById(object idBusinessType);
     }
 }

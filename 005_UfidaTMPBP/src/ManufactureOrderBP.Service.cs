@@ -1,15 +1,19 @@
-// Stand-in for the manufacture order service (IManufactureOrder), which no part implements: ManufactureOrderBP keeps the
-// orders (in memory, through NewDTOPersister); this updates back their reported quantities from the manufacture reports
-// drawn from them. Its other members no job reaches yet.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ufida.T.EAP.Data;
 using Ufida.T.EAP.Domains;
 using Ufida.T.MP.DTO;
 
-namespace Ufida.T.MP.Interface
+namespace Ufida.T.MP.BP
 {
-    public class ManufactureOrderService : IManufactureOrder
+    /// <summary>
+    /// The manufacture order service (IManufactureOrder), which the reports, the sale deliveries and the trace pages call:
+    /// its finds are ManufactureOrderBP's own; these are the members that the first commit's ManufactureOrderBP does not
+    /// hold: the update-back of the reports drawn from its lines, its process lines, its lines of the trace (with their
+    /// ID), and the orders generated from sale deliveries (AutoGenerateBySaleDelivery's).
+    /// </summary>
+    public partial class ManufactureOrderBP : Ufida.T.MP.Interface.IManufactureOrder
     {
         /// <summary>
         /// Each order line (and process line) that a report line is drawn from takes the report's effective quantity into
@@ -43,7 +47,7 @@ namespace Ufida.T.MP.Interface
                         if (change.TryGetValue("P" + Convert.ToString(process.ID), out quantity))
                         {
                             process.TotalReportQuantity = process.TotalReportQuantity.GetValueOrDefault() + quantity;
-                            // As the order's own CalcWholeSuitTotalReportQuantity: the line has reported what its furthest process has.
+                            // As CalcWholeSuitTotalReportQuantity: the line has reported what its furthest process has.
                             line.TotalReportQuantity = processes.Max(p => p.TotalReportQuantity.GetValueOrDefault());
                         }
                     }
@@ -73,34 +77,26 @@ namespace Ufida.T.MP.Interface
             }
         }
 
-        public dynamic FindDetailById(object detailId)
+        /// <summary>The fields of the kept orders' process lines that meet the OQL where.</summary>
+        public UFTable FindProcessorDetailTable(string p0, string p1)
         {
-            throw new NotImplementedException();
+            return new NewDTOPersister().SearchTable(new ManufactureOrderProcessDetailDTO(), new OqlCommand { SelectOql = p0, WhereOql = p1 });
         }
 
-        public Ufida.T.EAP.Data.UFTable FindProcessorDetailTable(string p0, string p1)
+        /// <summary>The fields of the kept orders' lines that meet the OQL where, with each line's ID where p2 asks for it.</summary>
+        public UFTable FindDetailTable(string findOql, string searchOql, bool p2)
         {
-            throw new NotImplementedException();
-        }
-
-        public List<dynamic> FindDetailList(string p0, string p1)
-        {
-            throw new NotImplementedException();
+            return new OqlQuery(findOql, searchOql) { WithId = p2 }.Table(VoucherStore.Rows(typeof(ManufactureOrderDetailDTO)));
         }
 
         public void AutoCreate(Ufida.T.SA.DTO.SaleDeliveryDTO sa)
         {
-            throw new NotImplementedException();
+            new AutoGenerateBySaleDelivery().AutoCreate(sa);
         }
 
         public void AutoDelete(Ufida.T.SA.DTO.SaleDeliveryDTO dto)
         {
-            throw new NotImplementedException();
-        }
-
-        public Ufida.T.EAP.Data.UFTable FindDetailTable(string findOql, string searchOql, bool p2)
-        {
-            throw new NotImplementedException();
+            new AutoGenerateBySaleDelivery().AutoDelete(dto);
         }
     }
 }
