@@ -7,6 +7,7 @@ namespace Ufida.T.AA.DTO
     {
         public dynamic ID { get; set; }
         public string Name { get; set; }
+        public dynamic IdPmarketingOrgan { get; set; }
 
         public dynamic PartnerType { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }

@@ -159,12 +159,16 @@ namespace Ufida.T.EAP.Domains
             return null;
         }
 
-        /// <summary>Saves the DTO, in place of the saved one of its type and ID.</summary>
+        /// <summary>Saves the DTO, in place of the saved one of its type and ID (a kept voucher's line: in its voucher).</summary>
         public void SaveMultilayer(object dto)
         {
             if (VoucherStore.Keeps(dto.GetType()))
             {
                 VoucherStore.Save(dto);
+                return;
+            }
+            if (VoucherStore.SaveLine(dto))
+            {
                 return;
             }
             lock (saved)

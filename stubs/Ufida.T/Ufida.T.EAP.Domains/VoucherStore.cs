@@ -122,6 +122,30 @@ namespace Ufida.T.EAP.Domains
             }
         }
 
+        /// <summary>Saves a changed line of a kept voucher into its saved voucher (the voucher's other lines as saved);
+        /// false where the DTO is no such line.</summary>
+        public static bool SaveLine(object line)
+        {
+            object id = Read(line, "ID");
+            foreach (Type head in Holders(line.GetType()).Where(h => LineType(h) == line.GetType()))
+            {
+                Mapping map = Map(head);
+                object key = ToColumn(id, "bigint");
+                DataTable link = key is DBNull ? null : Query("select " + map.Link + " from " + map.Detail + " where id = @id", key);
+                object voucher = link == null || link.Rows.Count == 0 ? null : Find(head, link.Rows[0][0]);
+                IList lines = voucher == null ? null : map.Lines.GetValue(voucher, null) as IList;
+                if (lines == null)
+                {
+                    continue;
+                }
+                int at = lines.Cast<object>().ToList().FindIndex(l => l != null && Convert.ToString(Read(l, "ID")) == Convert.ToString(id));
+                lines[at] = line;
+                Save(voucher);
+                return true;
+            }
+            return false;
+        }
+
         /// <summary>Removes the voucher of the ID with its lines.</summary>
         public static void Delete(Type type, object id)
         {
@@ -354,8 +378,7 @@ namespace Ufida.T.EAP.Domains
             {
                 return All(type).Select(v => new[] { v }).ToList();
             }
-            Type[] heads = holders.GetOrAdd(type, t => typeof(DTO).IsAssignableFrom(t) ? t.Assembly.GetTypes()
-                .Where(h => h.Namespace == t.Namespace && h != t && h.Name.EndsWith("DTO") && t.Name.StartsWith(h.Name.Substring(0, h.Name.Length - 3)) && Keeps(h)).ToArray() : new Type[0]);
+            Type[] heads = Holders(type);
             if (heads.Length == 0)
             {
                 return null;
@@ -369,6 +392,13 @@ namespace Ufida.T.EAP.Domains
                 }
             }
             return rows;
+        }
+
+        /// <summary>The kept voucher types whose DTOs may hold DTOs of the type in their lists (named as its start).</summary>
+        private static Type[] Holders(Type type)
+        {
+            return holders.GetOrAdd(type, t => typeof(DTO).IsAssignableFrom(t) ? t.Assembly.GetTypes()
+                .Where(h => h.Namespace == t.Namespace && h != t && h.Name.EndsWith("DTO") && t.Name.StartsWith(h.Name.Substring(0, h.Name.Length - 3)) && Keeps(h)).ToArray() : new Type[0]);
         }
 
         private static void Collect(object holder, Type type, List<object> chain, List<object[]> rows, int depth)

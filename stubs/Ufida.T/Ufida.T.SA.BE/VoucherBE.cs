@@ -22,11 +22,10 @@ namespace Ufida.T.SA.BE
             persister.SaveMultilayer(dto);
         }
 
-        /// <summary>Saves the voucher of the changed line (its head, named after the voucher).</summary>
+        /// <summary>Saves the changed line into its saved voucher (its other lines as saved), or the changed voucher itself.</summary>
         public void UpdateBack(object detail)
         {
-            object head = detail is T ? detail : NewDTOPersister.GetValue(detail, typeof(T).Name.Replace("DTO", string.Empty));
-            persister.SaveMultilayer(head);
+            persister.SaveMultilayer(detail);
         }
 
         /// <summary>Which free items a voucher must fill: the free item settings are not here, so none.</summary>

@@ -68,7 +68,7 @@ namespace Ufida.T.SA.DTO
         public dynamic IsSaleOut { get; set; }
         public decimal? DistributionQuantity { get; set; }
         public object SaleOrderDetailId { get; set; }
-        public dynamic OrigInvoiceTaxAmount { get; set; }
+        public decimal? OrigInvoiceTaxAmount { get; set; }
         public string SaleOrderCode { get; set; }
         public int SaleOrderId { get; set; }
         public dynamic ChangeRate { get; set; }

@@ -29,7 +29,7 @@ namespace Ufida.T.SA.DTO
 
         public dynamic IdsaleInvoiceDTO { get; set; }
         public System.Collections.Generic.List<dynamic> SaleInvoiceSourceRelations { get; set; }
-        public dynamic OrigTaxAmount { get; set; }
+        public decimal? OrigTaxAmount { get; set; }
 
         public SaleInvoiceDTO SaleInvoice { get; set; }
     }
