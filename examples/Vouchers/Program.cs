@@ -40,21 +40,20 @@ namespace Examples.Vouchers
             Print("sale order", orders.FindByCode(first.Code));
             Print("sale order", orders.FindByCode(second.Code));
 
-            // Its delivery: both lines in full, drawn from the audited order's lines; audited.
+            // Its delivery, drawn from the audited order's lines: the bikes in full, half the wheels; audited.
             SaleDeliveryBP deliveries = new SaleDeliveryBP();
             SaleDeliveryDTO delivery = new SaleDeliveryDTO { Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = "1", VoucherDate = DateTime.Today };
             foreach (SaleOrderDetailDTO ordered in first.SaleOrderDetails)
             {
                 delivery.SaleDeliveryDetails.Add(new SaleDeliveryDetailDTO
                 {
-                    Inventory = ordered.Inventory, Idinventory = ordered.Idinventory, Unit = piece, Idunit = 1, Quantity = ordered.Quantity, TaxPrice = ordered.TaxPrice, OrigTaxPrice = ordered.TaxPrice,
-                    TaxAmount = ordered.TaxAmount, SourceVoucherType = SCMVoucherType.GetVoucherType("SA03"), IdsourceVoucherType = "SA03",
+                    Inventory = ordered.Inventory, Idinventory = ordered.Idinventory, Unit = piece, Idunit = 1, Quantity = ordered.Inventory == bike ? ordered.Quantity : ordered.Quantity / 2,
+                    TaxPrice = ordered.TaxPrice, OrigTaxPrice = ordered.TaxPrice, TaxAmount = ordered.TaxPrice * (ordered.Inventory == bike ? ordered.Quantity : ordered.Quantity / 2), SourceVoucherType = SCMVoucherType.GetVoucherType("SA03"), IdsourceVoucherType = "SA03",
                     SourceVoucherCode = first.Code, SaleOrderCode = first.Code, SaleOrderId = (int)first.ID, SaleOrderDetailId = ordered.ID, SourceVoucherDetailId = (int)ordered.ID,
                 });
             }
             deliveries.Create(delivery);
             deliveries.Audit(delivery);
-            Print("sale delivery", deliveries.FindById(delivery.ID));
             Print("sale order", orders.FindByCode(first.Code));
 
             // Its invoice, through the sale invoice service: the delivery's lines.
@@ -64,13 +63,14 @@ namespace Examples.Vouchers
             {
                 invoice.SaleInvoiceDetails.Add(new SaleInvoiceDetailDTO
                 {
-                    Inventory = delivered.Inventory, Idinventory = delivered.Idinventory, Unit = piece, Idunit = 1, Quantity = delivered.Quantity, TaxPrice = delivered.TaxPrice,
+                    Inventory = delivered.Inventory, Idinventory = delivered.Idinventory, Unit = piece, Idunit = 1, Quantity = delivered.Quantity, TaxPrice = delivered.TaxPrice, OrigTaxPrice = delivered.OrigTaxPrice,
                     TaxAmount = delivered.TaxAmount, IdsourceVoucherType = "SA04", SourceVoucherDetailId = delivered.ID,
                 });
             }
             invoices.Create(invoice);
             invoices.Audit(invoice);
             Print("sale invoice", invoices.FindByCode(invoice.Code));
+            Print("sale delivery", deliveries.FindById(delivery.ID));
 
             // A manufacture order for the bikes of the first order, audited, and a report of 1 of its 2, qualified.
             ManufactureOrderBP manufactureOrders = new ManufactureOrderBP();
@@ -87,6 +87,8 @@ namespace Examples.Vouchers
                     },
                 },
             };
+            SCMVoucherCode codes = new SCMVoucherCode();
+            codes.SetVoucherCodeForCreate(VoucherTypeConst.VchCode_ManufactureOrder, manufacture);
             manufactureOrders.Create(manufacture);
             manufactureOrders.Audit(manufactureOrders.FindById(manufacture.ID));
             ManufactureReportBP reports = new ManufactureReportBP();
@@ -102,6 +104,7 @@ namespace Examples.Vouchers
                     },
                 },
             };
+            codes.SetVoucherCodeForCreate(VoucherTypeConst.VchCode_ManufactureReport, report);
             reports.Create(report);
             reports.Audit(reports.FindById(report.ID));
             Print("manufacture report", reports.FindById(report.ID));

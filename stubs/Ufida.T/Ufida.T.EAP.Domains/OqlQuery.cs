@@ -4,7 +4,7 @@
 // [a.b] is a.b; a reference compares by its ID, an enumeration item by its Id. Conditions: and, or, not, = <> < > <= >=,
 // like, in (...), between, is null, + - * /, isnull/coalesce/abs/upper/lower. A sub-query is refused. A column is
 // named by its path ('.' as '_') or its alias; an empty select list gives each field of the row's DTOs and the code
-// and name of their references.
+// and name of their references that holds a value in some row.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,6 +105,13 @@ namespace Ufida.T.EAP.Domains
                 fields.Add(Tuple.Create<string, Func<object[], object>>("ID", r => Get(r[0], "ID")));
             }
             var values = found.Select(row => fields.Select(f => Cell(f.Item2(row))).ToArray()).ToList();
+            if (columns.Count == 0)
+            {
+                // Of all the fields, those that hold a value in some row.
+                int[] held = Enumerable.Range(0, fields.Count).Where(i => values.Any(v => v[i] != null)).ToArray();
+                fields = held.Select(i => fields[i]).ToList();
+                values = values.Select(v => held.Select(i => v[i]).ToArray()).ToList();
+            }
             var table = new DataTable();
             for (int i = 0; i < fields.Count; i++)
             {
@@ -148,7 +155,7 @@ namespace Ufida.T.EAP.Domains
         /// <summary>A cell's value: a reference's ID, an enumeration item's Id.</summary>
         private static object Cell(object value)
         {
-            if (value is EnumItem) return ((EnumItem)value).Id;
+            if (value is EnumItem) return VoucherStore.EnumId((EnumItem)value);
             if (value is DTO) return ((dynamic)value).ID;
             return value is System.Enum ? (object)Convert.ToInt32(value) : value;
         }
@@ -164,11 +171,17 @@ namespace Ufida.T.EAP.Domains
                 {
                     Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                     PropertyInfo p = property;
-                    if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type.IsEnum || type == typeof(object))
+                    if (type == typeof(object))
+                    {
+                        // A dynamic field: a reference where the row's value is one.
+                        object sample = Get(row[at], p.Name);
+                        type = sample == null || sample is EnumItem ? type : sample.GetType();
+                    }
+                    if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type.IsEnum || type == typeof(object) || type == typeof(EnumItem))
                     {
                         fields.Add(Tuple.Create<string, Func<object[], object>>(owner + "_" + p.Name, r => Scalar(Get(r[at], p.Name))));
                     }
-                    else if (typeof(DTO).IsAssignableFrom(type))
+                    else if (type.IsClass && !typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && VoucherStore.Property(type, "Name") != null)
                     {
                         string prefix = level == 0 ? p.Name : owner + "_" + p.Name;
                         fields.Add(Tuple.Create<string, Func<object[], object>>(prefix + "_Code", r => Scalar(Get(Get(r[at], p.Name), "Code"))));
@@ -190,6 +203,7 @@ namespace Ufida.T.EAP.Domains
         internal static object Get(object o, string name)
         {
             if (o == null) return null;
+            if (o is EnumItem && string.Equals(name, "Id", StringComparison.OrdinalIgnoreCase)) return VoucherStore.EnumId((EnumItem)o);
             PropertyInfo property = VoucherStore.Property(o.GetType(), name);
             if (property != null)
             {

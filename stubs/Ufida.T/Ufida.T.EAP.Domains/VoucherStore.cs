@@ -111,12 +111,22 @@ namespace Ufida.T.EAP.Domains
             using (NpgsqlConnection connection = Open())
             using (NpgsqlTransaction transaction = connection.BeginTransaction())
             {
-                Delete(connection, map, id);
-                var values = new Dictionary<string, object> { { "dto", json } };
-                Insert(connection, map.Head, map.HeadColumns, dto, values);
+                Upsert(connection, map.Head, map.HeadColumns, dto, new Dictionary<string, object> { { "dto", json } });
+                var kept = new List<long>();
                 foreach (object line in LinesOf(map, dto))
                 {
-                    Insert(connection, map.Detail, map.DetailColumns, line, new Dictionary<string, object> { { map.Link, ToColumn(id, "bigint") } });
+                    Upsert(connection, map.Detail, map.DetailColumns, line, new Dictionary<string, object> { { map.Link, ToColumn(id, "bigint") } });
+                    kept.Add(Convert.ToInt64(ToColumn(Read(line, "ID"), "bigint")));
+                }
+                if (map.Link != null)
+                {
+                    // The lines that the voucher no longer holds.
+                    using (var command = new NpgsqlCommand("delete from " + map.Detail + " where " + map.Link + " = @id and not (id = any(@kept))", connection))
+                    {
+                        command.Parameters.AddWithValue("id", ToColumn(id, "bigint"));
+                        command.Parameters.AddWithValue("kept", kept.ToArray());
+                        command.ExecuteNonQuery();
+                    }
                 }
                 transaction.Commit();
             }
@@ -166,7 +176,9 @@ namespace Ufida.T.EAP.Domains
             }
         }
 
-        private static void Insert(NpgsqlConnection connection, string table, Dictionary<string, string> columns, object dto, Dictionary<string, object> given)
+        /// <summary>Writes the row of the DTO: the given values and each column that a field of the DTO holds (a column that
+        /// none holds keeps what the SQL gave it).</summary>
+        private static void Upsert(NpgsqlConnection connection, string table, Dictionary<string, string> columns, object dto, Dictionary<string, object> given)
         {
             var names = new List<string>();
             using (var command = new NpgsqlCommand())
@@ -177,7 +189,7 @@ namespace Ufida.T.EAP.Domains
                     object value;
                     if (!given.TryGetValue(column.Key, out value))
                     {
-                        if (column.Key == "dto")
+                        if (column.Key == "dto" || !HasSource(dto, column.Key))
                         {
                             continue;
                         }
@@ -186,9 +198,15 @@ namespace Ufida.T.EAP.Domains
                     names.Add(column.Key);
                     command.Parameters.AddWithValue("p" + names.Count, value ?? DBNull.Value);
                 }
-                command.CommandText = "insert into " + table + " (" + string.Join(", ", names) + ") values (" + string.Join(", ", names.Select((n, i) => "@p" + (i + 1))) + ")";
+                command.CommandText = "insert into " + table + " (" + string.Join(", ", names) + ") values (" + string.Join(", ", names.Select((n, i) => "@p" + (i + 1)))
+                    + ") on conflict (id) do update set " + string.Join(", ", names.Where(n => n != "id").Select(n => n + " = excluded." + n));
                 command.ExecuteNonQuery();
             }
+        }
+
+        private static bool HasSource(object dto, string column)
+        {
+            return HasProperty(dto, column) || (column.StartsWith("id", StringComparison.OrdinalIgnoreCase) && column.Length > 2 && HasProperty(dto, column.Substring(2)));
         }
 
         /// <summary>The DTO's value for the column: its property of that name, else for id{Name} the ID of its reference {Name}.</summary>
@@ -201,7 +219,7 @@ namespace Ufida.T.EAP.Domains
             if (column.StartsWith("id", StringComparison.OrdinalIgnoreCase) && HasProperty(dto, column.Substring(2)))
             {
                 object reference = Read(dto, column.Substring(2));
-                return reference is DTO || reference is EnumItem ? reference : null;
+                return reference == null || reference is string || reference.GetType().IsValueType ? null : reference is EnumItem ? reference : Read(reference, "ID");
             }
             return null;
         }
@@ -235,10 +253,7 @@ namespace Ufida.T.EAP.Domains
         {
             if (value is EnumItem)
             {
-                // The Id of this program's item of its enumeration and code, as a read gives it back.
-                EnumItem item = (EnumItem)value;
-                value = string.IsNullOrEmpty(item.EnumId) || item.Code == null ? item.Id
-                    : Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().GetEnumItembyCode(item.EnumId, item.Code).Id;
+                value = EnumId((EnumItem)value);
             }
             else if (value is DTO)
             {
@@ -276,6 +291,14 @@ namespace Ufida.T.EAP.Domains
             {
                 return DBNull.Value;
             }
+        }
+
+        /// <summary>The Id of the enumeration service's item of the item's enumeration and code (the Id that the tables and
+        /// the given SQL hold: VoucherState 01 is 189), whichever item of them the DTO holds.</summary>
+        internal static string EnumId(EnumItem item)
+        {
+            return string.IsNullOrEmpty(item.EnumId) || item.Code == null ? item.Id
+                : Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().GetEnumItembyCode(item.EnumId, item.Code).Id;
         }
 
         private static object Number(object value)
@@ -503,7 +526,8 @@ namespace Ufida.T.EAP.Domains
                 if (line == null)
                 {
                     line = Activator.CreateInstance(itemType);
-                    NewDTOPersister.SetValue(line, "ID", Convert.ToInt32(row["id"]));
+                    long id = Convert.ToInt64(row["id"]);
+                    NewDTOPersister.SetValue(line, "ID", id <= int.MaxValue && id >= int.MinValue ? (object)(int)id : id);
                     lines.Add(line);
                 }
                 Overlay(line, row, map.DetailColumns, null);

@@ -2,6 +2,7 @@
 // (a bound list becomes one, a column a property) and renders it as an HTML table, a hidden column as hidden cells.
 // A web control, as its callers cast it: its width and height are the web control's.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
@@ -9,8 +10,29 @@ using System.Web.UI;
 
 namespace Ufida.T.EAP.WebControls.Grid
 {
-    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl
+    public class TongGrid : global::Lanmeria.EAP.TSystem.Web.UI.WebControls.WebControl, IPostBackDataHandler
     {
+        /// <summary>Takes the rows that the browser posts for the grid (JSON) as its data, in the columns of
+        /// the table that it holds where it holds one, as a postback gives them.</summary>
+        bool IPostBackDataHandler.LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+        {
+            string posted = postCollection[postDataKey];
+            if (string.IsNullOrEmpty(posted))
+            {
+                return false;
+            }
+            // The rows alone (an array, as GridHelper reads them) or ConvertJSON's object of columns and rows.
+            var token = Newtonsoft.Json.Linq.JToken.Parse(posted);
+            var rows = AjaxPro.JavaScriptObject.From(token as Newtonsoft.Json.Linq.JObject ?? new Newtonsoft.Json.Linq.JObject { { "Rows", token } });
+            dataSource = dataSource != null ? Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(dataSource, rows, null)
+                : Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(rows, null);
+            return true;
+        }
+
+        void IPostBackDataHandler.RaisePostDataChangedEvent()
+        {
+        }
+
         public new AttributeCollection Attributes { get; set; } = new AttributeCollection(new StateBag());
         public string OnValueChange { get; set; }
         public string OnEnterRow { get; set; }
@@ -101,6 +123,9 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         protected override void Render(HtmlTextWriter writer)
         {
+            // A grid given no columns (the column-set engine, which would give them, isn't here) shows its data's columns.
+            List<dynamic> Columns = this.Columns.Count > 0 || dataSource == null ? this.Columns
+                : dataSource.Columns.Cast<DataColumn>().Select(c => (dynamic)new TongColumn(c.ColumnName, c.ColumnName)).ToList();
             writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
             writer.RenderBeginTag(HtmlTextWriterTag.Table);
             writer.RenderBeginTag(HtmlTextWriterTag.Tr);
