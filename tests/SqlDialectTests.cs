@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Ufida.T.EAP.Aop;
 using Ufida.T.EAP.DataStruct.Context;
@@ -127,11 +128,11 @@ namespace Tests
 
                 service.Create(invoice);
 
-                Assert.NotNull(service.FindByCode(invoice.Code));
-                SaleDeliveryDetailDTO line = new SaleDeliveryBP().FindById(id).SaleDeliveryDetails[0];
-                Assert.Equal(2m, Convert.ToDecimal(line.InvoiceQuantity));
-                Assert.Equal(20m, line.OrigInvoiceTaxAmount);
-                var head = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select OrigInvoiceTaxAmount, (select sum(OrigInvoiceTaxAmount) from SA_SaleDelivery_b where idSaleDeliveryDTO = @id) as lines from SA_SaleDelivery where id = @id",
+                Assert.Equal(invoice.ID, service.FindByCode(invoice.Code).ID);
+                SaleDeliveryDetailDTO saved = new SaleDeliveryBP().FindById(id).SaleDeliveryDetails.Single(line => Convert.ToInt64(line.ID) == id + 1);
+                Assert.Equal(2m, (decimal)saved.InvoiceQuantity);
+                Assert.Equal(20m, saved.OrigInvoiceTaxAmount);
+                var head = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select ts, OrigInvoiceTaxAmount, (select sum(OrigInvoiceTaxAmount) from SA_SaleDelivery_b where idSaleDeliveryDTO = @id) as lines from SA_SaleDelivery where id = @id",
                     new Dictionary<string, object> { { "@id", id } })[0];
                 Assert.Equal(head["lines"], head["OrigInvoiceTaxAmount"]);
                 Assert.True((decimal)head["lines"] >= 5m);

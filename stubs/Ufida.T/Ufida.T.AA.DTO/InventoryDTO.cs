@@ -45,6 +45,7 @@ namespace Ufida.T.AA.DTO
         public decimal? SaleReturnCount { get; set; }
         public object Specification { get; set; }
         public bool IsLaborCost { get; set; }
+        public bool Disabled { get; set; }
         public dynamic IdinventoryClass { get; set; }
         public dynamic ProductInfo { get; set; }
         public decimal SaleReturnPercentRate { get; set; }

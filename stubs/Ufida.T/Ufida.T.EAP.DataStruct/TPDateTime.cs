@@ -89,6 +89,7 @@ namespace Ufida.T.EAP.DataStruct
             switch (simple is ToStringStyle ? (ToStringStyle)simple : (ToStringStyle)(-1))
             {
                 case ToStringStyle.DateOnly:
+                case ToStringStyle.DefaultV2_0:
                     return date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 case ToStringStyle.Standard:
                 case ToStringStyle.Stander:

@@ -2,6 +2,7 @@
 // (a bound list becomes one, a column a property) and renders it as an HTML table, a hidden column as hidden cells.
 // A web control, as its callers cast it: its width and height are the web control's.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
@@ -122,6 +123,9 @@ namespace Ufida.T.EAP.WebControls.Grid
 
         protected override void Render(HtmlTextWriter writer)
         {
+            // A grid given no columns (the column-set engine, which would give them, isn't here) shows its data's columns.
+            List<dynamic> Columns = this.Columns.Count > 0 || dataSource == null ? this.Columns
+                : dataSource.Columns.Cast<DataColumn>().Select(c => (dynamic)new TongColumn(c.ColumnName, c.ColumnName)).ToList();
             writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
             writer.RenderBeginTag(HtmlTextWriterTag.Table);
             writer.RenderBeginTag(HtmlTextWriterTag.Tr);

@@ -148,7 +148,7 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
-        /// <summary>The saved vouchers that meet the where.</summary>
+        /// <summary>The saved vouchers that meet the OQL where.</summary>
         public System.Collections.IList FindList(string where)
         {
             return Be.FindList(where);
@@ -179,9 +179,10 @@ namespace Ufida.T.SA.BP
             new Ufida.T.SA.DTO.AbstractSyncReference().SyncReferenceProperty(new List<Ufida.T.EAP.Domains.DTO> { dto }, references);
         }
 
+        /// <summary>The fields of the saved vouchers' lines that meet the OQL where.</summary>
         public Ufida.T.EAP.Data.UFTable FindDetailTable(string p0, string condition)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailTable(p0, condition);
         }
 
         public void SetVal_Inventory(T2 so)
@@ -199,9 +200,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved vouchers' lines that meet the OQL where.</summary>
         public T3[] FindDetailList(string p0, string oql)
         {
-            throw new NotImplementedException();
+            return ((System.Collections.IList)Be.FindDetailList(p0, oql)).Cast<T3>().ToArray();
         }
 
         public System.Collections.IList FindDetailList(Ufida.T.EAP.Dal.DBSession dBSession, string sql, string whereSql)
@@ -209,93 +211,43 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
-        /// <summary>The lines of the saved vouchers whose IDs dctParm's whereOql names (`ID in (...)`: no OQL engine is here).</summary>
+        /// <summary>The saved vouchers' lines that meet dctParm's whereOql.</summary>
         public System.Collections.IList FindDetailList(Dictionary<string, string> dctParm)
         {
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(dctParm["whereOql"], @"\bID\s+in\s*\(([^)]*)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            if (!m.Success)
-            {
-                throw new NotSupportedException("No OQL engine here: " + dctParm["whereOql"]);
-            }
-            HashSet<string> ids = new HashSet<string>(m.Groups[1].Value.Split(',').Select(id => id.Trim().Trim('\'')));
-            System.Collections.ArrayList found = new System.Collections.ArrayList();
-            foreach (object voucher in FindList(string.Empty))
-            {
-                foreach (System.Reflection.PropertyInfo property in voucher.GetType().GetProperties())
-                {
-                    if (typeof(IEnumerable<T3>).IsAssignableFrom(property.PropertyType))
-                    {
-                        found.AddRange(((IEnumerable<T3>)property.GetValue(voucher, null) ?? new T3[0]).Where(line => ids.Contains(Convert.ToString(((dynamic)line).ID))).ToList());
-                    }
-                }
-            }
-            return found;
+            return (System.Collections.IList)Be.FindDetailList(null, dctParm["whereOql"]);
         }
 
+        /// <summary>The saved voucher of the ID, or null (no row rights are kept here).</summary>
         public T2 FindByIdNoAuth(object key)
         {
-            throw new NotImplementedException();
+            return FindById(key);
         }
 
         /// <summary>
-        /// The price history of the saved vouchers' lines that meet the terms before the '+' (`Voucher.Field = 'value'`
-        /// joined by `and`, the line's own terms named by its DTO), given lines with a quantity: one row per price
-        /// (OrigTaxPrice with tax, else OrigDiscountPrice), newest first, at most 10, with the number of lines at it
-        /// (Tracenumber). The inventories' price lists (the terms after the '+') are not kept here: no table.
+        /// The price history of the saved vouchers' lines that meet the conditions before the '+' (OQL over the voucher,
+        /// {Voucher}.X, and its line, {Voucher}DetailDTO.X), as SaleDeliveryBP's own: lines that are no gifts and have a
+        /// quantity, one row per price (with tax where bWithTax) and the number of lines at it, the latest first, at most
+        /// 10; and the inventories' price lists (the conditions after the '+').
         /// </summary>
         public Ufida.T.EAP.Data.UFTable[] FindHistoryPrice(string p0, bool bWithTax)
         {
-            string[] terms = System.Text.RegularExpressions.Regex.Split((p0 ?? string.Empty).Split('+')[0].Trim(), @"\s+and\s+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            string lineName = typeof(T3).Name + ".";
-            var lines = typeof(T2).GetProperties().FirstOrDefault(p => typeof(IEnumerable<T3>).IsAssignableFrom(p.PropertyType));
-            var table = new System.Data.DataTable();
-            table.Columns.Add("OrigDiscountPrice", typeof(decimal));
-            table.Columns.Add("OrigTaxPrice", typeof(decimal));
-            table.Columns.Add("Tracenumber", typeof(int));
-            var rows = new Dictionary<decimal?, System.Data.DataRow>();
-            List<object> vouchers = ((System.Collections.IList)Be.FindList(string.Empty)).Cast<object>().Reverse().ToList();
-            foreach (object voucher in vouchers.Where(v => terms.Where(t => !t.Trim().StartsWith(lineName)).All(t => Meets(v, t))))
+            string voucher = typeof(T2).Name.Substring(0, typeof(T2).Name.Length - 3);
+            string[] parts = (p0 ?? string.Empty).Split('+');
+            var where = new List<string>();
+            if (parts[0].Trim().Length > 0)
             {
-                foreach (T3 line in (lines == null ? null : (IEnumerable<T3>)lines.GetValue(voucher, null)) ?? new T3[0])
-                {
-                    object quantity = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "Quantity");
-                    if (!terms.Where(t => t.Trim().StartsWith(lineName)).All(t => Meets(line, t))
-                        || true.Equals(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "IsPresent")) || quantity == null || Convert.ToDecimal(quantity) <= 0)
-                    {
-                        continue;
-                    }
-                    var price = (decimal?)Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, bWithTax ? "OrigTaxPrice" : "OrigDiscountPrice");
-                    System.Data.DataRow row;
-                    if (!rows.TryGetValue(price, out row))
-                    {
-                        if (rows.Count == 10)
-                        {
-                            continue;
-                        }
-                        row = table.Rows.Add(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "OrigDiscountPrice") ?? DBNull.Value,
-                            Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, "OrigTaxPrice") ?? DBNull.Value, 0);
-                        rows[price] = row;
-                    }
-                    row["Tracenumber"] = (int)row["Tracenumber"] + 1;
-                }
+                where.Add(parts[0]);
             }
-            return new[] { new Ufida.T.EAP.Data.UFTable(table), new Ufida.T.EAP.Data.UFTable() };
+            where.Add(voucher + "DetailDTO.IsPresent = 0");
+            where.Add(voucher + "DetailDTO.Quantity > 0");
+            string sql = new Ufida.T.SA.DTO.SqlWhereBuilder().GetPriceQuerySql(string.Join(" And ", where), bWithTax, voucher, true, "OrigDiscountPrice", "OrigTaxPrice", 10);
+            return new[] { Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(sql), GetPriceTable(new List<string> { parts.Length > 1 ? parts[1] : string.Empty }) };
         }
 
-        /// <summary>Whether the DTO's field equals the value of the term `Voucher.Field = 'value'` (quotes optional).</summary>
-        private static bool Meets(object dto, string term)
-        {
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(term.Trim(), @"^(?:\w+\.)*(\w+)\s*=\s*'?((?:[^']|'')*?)'?$");
-            if (term.Trim().Length > 0 && !m.Success)
-            {
-                throw new NotSupportedException("No OQL engine here: " + term);
-            }
-            return term.Trim().Length == 0 || Convert.ToString(Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, m.Groups[1].Value)) == m.Groups[2].Value.Replace("''", "'");
-        }
-
+        /// <summary>The saved line of the ID, or null.</summary>
         public T3 FindDetailById(string label)
         {
-            throw new NotImplementedException();
+            return FindDetailList(null, typeof(T3).Name + ".ID = '" + (label ?? string.Empty).Replace("'", "''") + "'").FirstOrDefault();
         }
 
         /// <summary>The saved voucher of the ID, or null.</summary>
@@ -304,9 +256,10 @@ namespace Ufida.T.SA.BP
             return Be.FindById(id);
         }
 
+        /// <summary>The inventories' price lists that meet the conditions: they are not kept here, so none (no table).</summary>
         public Ufida.T.EAP.Data.UFTable GetPriceTable(List<string> priceWhereOqlList)
         {
-            throw new NotImplementedException();
+            return new Ufida.T.EAP.Data.UFTable();
         }
 
         public string VerifyPM(Ufida.T.SA.DTO.SaleInvoiceDTO currentDTO)
@@ -335,14 +288,16 @@ namespace Ufida.T.SA.BP
             return FindById(id);
         }
 
+        /// <summary>The fields (only those named) of the saved vouchers' lines that meet the OQL where.</summary>
         public dynamic FindDetailTableNoID(string columns, string where)
         {
-            throw new NotImplementedException();
+            return Be.FindDetailTable(columns, where);
         }
 
+        /// <summary>The voucher's head: the saved voucher of the ID, or null.</summary>
         public T2 FindHeadDTO(string idSaleOrderDTO, object p1)
         {
-            throw new NotImplementedException();
+            return FindById(idSaleOrderDTO);
         }
 
         /// <summary>Whether deliveries wait for an audit (the voucher type's setting).</summary>
@@ -447,9 +402,10 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The saved voucher of the code, or null.</summary>
         public dynamic FindByCode(string refVoucherCode)
         {
-            throw new NotImplementedException();
+            return Be.FindByCode(refVoucherCode);
         }
 
         /// <summary>Whether the voucher's invoice type fits its customer: the customers' invoice settings are not here, so any does.</summary>

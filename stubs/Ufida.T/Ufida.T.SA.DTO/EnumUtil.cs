@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.SA.DTO.EnumUtil, which no part holds: written from its callers.
+// Stand-in for Ufida.T.SA.DTO.EnumUtil, which no part holds: the sales module's handle on the enumeration service,
+// which InitEnum sets before a query names enumeration items.
 using System;
 
 namespace Ufida.T.SA.DTO
@@ -9,7 +10,10 @@ namespace Ufida.T.SA.DTO
 
         public static void InitEnum()
         {
-            throw new NotImplementedException();
+            if (EnumService == null)
+            {
+                EnumService = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
+            }
         }
     }
 }

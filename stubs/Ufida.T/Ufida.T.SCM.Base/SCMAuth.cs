@@ -56,9 +56,17 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The IDs of the archive's rows (by the archive's id) that the signed-in user may see, as a list for an
+        /// `in (...)`; empty where the user sees every row (IDataAuthControl), so the caller adds no condition.</summary>
         public static string GetRowAuth(string p0)
         {
-            throw new NotImplementedException();
+            var user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            string userId = user == null ? null : user.UserID;
+            if (Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IDataAuthControl>().IsControlArchivesAuth(userId, p0))
+            {
+                return string.Empty;
+            }
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IHoldRowAuthService>().GetRowAuth(userId, p0);
         }
 
         /// <summary>Whether the user may see the voucher type's field: no field rights are set up here, so every field is seen.</summary>

@@ -33,9 +33,10 @@ namespace Ufida.T.SCM.Base
             return user == null ? null : user.UserName;
         }
 
+        /// <summary>Whether the text is null or empty.</summary>
         public static bool IsNullOrEmpty(string p0)
         {
-            throw new NotImplementedException();
+            return string.IsNullOrEmpty(p0);
         }
 
         public static bool IdCompare(object memberId, object idcustomer)
@@ -83,9 +84,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the value is null, DBNull or empty as text.</summary>
         public static bool IsNullOrEmpty(object valueObj)
         {
-            throw new NotImplementedException();
+            return valueObj == null || valueObj is DBNull || string.IsNullOrEmpty(Convert.ToString(valueObj));
         }
 
         /// <summary>Forgets the value kept under the key and name.</summary>
@@ -94,9 +96,11 @@ namespace Ufida.T.SCM.Base
             lock (cache) cache.Remove(uniqueKey + "|" + p1);
         }
 
+        /// <summary>The where with its reference codes (the references' own conditions) put in: no reference conditions are
+        /// defined here, so the where stays as it is.</summary>
         public static string GetSqlByRefCode(string defaultWhereOql)
         {
-            throw new NotImplementedException();
+            return defaultWhereOql;
         }
     }
 }
