@@ -10,7 +10,6 @@ namespace Ufida.T.AA.DTO
         public dynamic IdPmarketingOrgan { get; set; }
 
         public dynamic PartnerType { get; set; }
-        public dynamic IdPmarketingOrgan { get; set; }
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public dynamic IdpartnerClass { get; set; }
         public dynamic PriceGrade { get; set; }
