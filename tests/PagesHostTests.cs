@@ -6,6 +6,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The page host and the shared stand-ins that the pages of every module stand on (issue 18).</summary>
+    // Its J84 test saves voucher coding rules, as PagesSMTests' does: a save holds the function SYS0701,
+    // and another session's save at that moment is refused (MutexException), so the two classes run apart.
+    [Collection("Voucher coding rule saves")]
     public class PagesHostTests
     {
         [Fact]

@@ -7,6 +7,9 @@ namespace Tests
 {
     /// <summary>008's system management pages (SM), through the page handler and AjaxPro. Sign-in is not rebuilt: over HTTP
     /// no user is signed in, and the pages' checks of one refuse as their code does.</summary>
+    // Its J84 test saves voucher coding rules, as PagesHostTests' does: a save holds the function SYS0701,
+    // and another session's save at that moment is refused (MutexException), so the two classes run apart.
+    [Collection("Voucher coding rule saves")]
     public class PagesSMTests
     {
         private static void Opens(string path, params string[] ids)
@@ -330,7 +333,9 @@ namespace Tests
             // The signed-in system administrator manages the account set: both cards pass the privilege pages' check.
             var admin = new WebSession().SignIn("admin");
             string group = admin.Get("/SM/Privilege/GroupCard.aspx?Action=add");
-            Assert.Contains("id=\"IsHeadQuarters\"", group);
+            Assert.Contains("id=\"Memo\"", group);
+            // The headquarters field shows only where marketing organisations are set up (IsSetupMarketOrgan: not here).
+            Assert.DoesNotContain("id=\"IsHeadQuarters\"", group);
             Assert.Contains("<span id=\"action\" data-result=\"ReplaceText\">add</span>", group);
             // A group that no one holds is refused as the page refuses it.
             Assert.Contains("该组不存在或已经被删除", admin.Get("/SM/Privilege/GroupCard.aspx?Action=modify&GroupID=g-" + Guid.NewGuid().ToString("N")));

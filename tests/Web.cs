@@ -130,6 +130,26 @@ namespace Tests
             return Web.Ajax(request, method, arguments);
         }
 
+        /// <summary>Posts the fields to a page as a browser's form does (URL-encoded); the page's answer.</summary>
+        public string Post(string path, System.Collections.Generic.IDictionary<string, string> form)
+        {
+            HttpWebRequest request = Web.Request("/erp" + path, cookies);
+            request.Method = "POST";
+            request.ContentType = "application/x-www-form-urlencoded";
+            var fields = new StringBuilder();
+            foreach (var field in form)
+            {
+                fields.Append(fields.Length == 0 ? "" : "&").Append(Uri.EscapeDataString(field.Key)).Append('=').Append(Uri.EscapeDataString(field.Value));
+            }
+            HttpStatusCode status;
+            string body = Web.Send(request, fields.ToString(), out status);
+            if (status != HttpStatusCode.OK)
+            {
+                throw new InvalidOperationException(path + " answered " + (int)status + ": " + body);
+            }
+            return body;
+        }
+
         /// <summary>Posts a text file to a page as a browser's upload form does (multipart, its field named as given); the page's answer.</summary>
         public string UploadToPage(string path, string field, string fileName, string text)
         {

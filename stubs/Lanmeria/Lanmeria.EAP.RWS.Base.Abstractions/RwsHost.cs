@@ -73,8 +73,9 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         }
 
         /// <summary>Gives each control under the owner whose ID is a posted name the posted value, as a postback's form
-        /// does: a check box or radio button is checked by "true", "on" or "1"; a list selects the value; any other
-        /// control takes it as its string Value where it has one, else as its Text, else (a grid) as its posted data.</summary>
+        /// does: a check box or radio button is checked by "true", "on" or "1"; a list selects the value; a reference box
+        /// (a string Value and Text) posted as {"Value", "Text"} takes both; any other control takes it as its string Value
+        /// where it has one, else as its Text, else (a grid) as its posted data.</summary>
         public static void LoadPostedValues(Control owner, System.Collections.Generic.IDictionary<string, string> posted)
         {
             foreach (Control control in owner.Controls)
@@ -90,6 +91,8 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                     var check = control as System.Web.UI.WebControls.CheckBox;
                     var list = control as System.Web.UI.WebControls.ListControl;
                     PropertyInfo valueProperty = control.GetType().GetProperty("Value", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
+                    PropertyInfo textProperty = control.GetType().GetProperty("Text", BindingFlags.Instance | BindingFlags.Public, null, typeof(string), Type.EmptyTypes, null);
+                    Newtonsoft.Json.Linq.JObject box = valueProperty != null && textProperty != null ? PostedBox(value) : null;
                     if (grid != null)
                     {
                         grid.LoadPostData(key, new System.Collections.Specialized.NameValueCollection { { key, value } });
@@ -102,6 +105,11 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                     {
                         list.SelectedValue = value;
                     }
+                    else if (box != null && valueProperty.CanWrite && textProperty.CanWrite)
+                    {
+                        valueProperty.SetValue(control, (string)box["Value"] ?? string.Empty);
+                        textProperty.SetValue(control, (string)box["Text"]);
+                    }
                     else if (valueProperty != null && valueProperty.CanWrite)
                     {
                         valueProperty.SetValue(control, value);
@@ -112,6 +120,19 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
                     }
                 }
                 LoadPostedValues(control, posted);
+            }
+        }
+
+        /// <summary>What a reference box (a control of a value and a text) posts: {"Value": ..., "Text": ...}; else null.</summary>
+        private static Newtonsoft.Json.Linq.JObject PostedBox(string value)
+        {
+            try
+            {
+                return value != null && value.TrimStart().StartsWith("{", StringComparison.Ordinal) ? Newtonsoft.Json.Linq.JObject.Parse(value) : null;
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+                return null;
             }
         }
 

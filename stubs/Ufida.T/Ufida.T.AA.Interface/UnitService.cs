@@ -9,7 +9,8 @@ namespace Ufida.T.AA.Interface
 {
     public class UnitService : IUnitService
     {
-        /// <summary>Keeps the unit in the archive, with a new ID where it has none.</summary>
+        /// <summary>Keeps the unit in the archive, with a new ID where it has none: the next that the vouchers' unit fields
+        /// (int) can hold, whatever larger IDs the archive was given.</summary>
         public void Create(UnitDTO unit)
         {
             var values = new Dictionary<string, object>
@@ -21,7 +22,7 @@ namespace Ufida.T.AA.Interface
             };
             unit.ID = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(
                 "insert into AA_Unit (id, code, name, idunitgroup, changeType1, isMainUnit, isSingleUnit, changeRate) " +
-                "values (coalesce(@id, (select coalesce(max(id), 0) + 1 from AA_Unit)), @code, @name, @idunitgroup, @changeType1, @isMainUnit, @isSingleUnit, @changeRate) returning id",
+                "values (coalesce(@id, (select coalesce(max(id), 0) + 1 from AA_Unit where id < 2147483647)), @code, @name, @idunitgroup, @changeType1, @isMainUnit, @isSingleUnit, @changeRate) returning id",
                 values).DataTable.Rows[0]["id"];
         }
 

@@ -20,7 +20,7 @@ namespace Ufida.T.EAP.Aop
                     string config = System.IO.Path.Combine(up.FullName, "Appserver", "config");
                     if (System.IO.Directory.Exists(config))
                     {
-                        string path = System.IO.Path.Combine(new[] { config }.Concat(parts).ToArray());
+                        string path = IgnoringCase(config, parts);
                         if (System.IO.File.Exists(path) || System.IO.Directory.Exists(path))
                         {
                             return path;
@@ -31,6 +31,24 @@ namespace Ufida.T.EAP.Aop
             }
             string root = new System.IO.DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory).Parent.FullName;
             return fallback ?? System.IO.Path.Combine(new[] { root, "Appserver", "config" }.Concat(parts).ToArray());
+        }
+
+        /// <summary>The path of the parts under the folder, each found without regard to case where it isn't there as
+        /// written (the platform's files are named so: a page names ECodeSeting's layout EcodeSeting).</summary>
+        private static string IgnoringCase(string folder, string[] parts)
+        {
+            string path = folder;
+            foreach (string part in parts)
+            {
+                string next = System.IO.Path.Combine(path, part);
+                if (!System.IO.File.Exists(next) && !System.IO.Directory.Exists(next) && System.IO.Directory.Exists(path))
+                {
+                    next = System.IO.Directory.EnumerateFileSystemEntries(path)
+                        .FirstOrDefault(e => string.Equals(System.IO.Path.GetFileName(e), part, System.StringComparison.OrdinalIgnoreCase)) ?? next;
+                }
+                path = next;
+            }
+            return path;
         }
     }
 }

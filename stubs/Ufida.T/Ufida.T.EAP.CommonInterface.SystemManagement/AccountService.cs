@@ -16,9 +16,10 @@ namespace Ufida.T.EAP.CommonInterface.SystemManagement
         /// <summary>The data sources whose account sets have been carried forward to their next year.</summary>
         private static readonly HashSet<string> CarriedForward = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>Gives the account set's user its new name in the system's list of users: no list apart from the user
+        /// service is kept here (its users, as its Update left them, are the ones that sign in), so nothing else changes.</summary>
         public void UpdateUserName(string userId, string userName)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The account set of the number, as one row (none where no account set has it).</summary>

@@ -117,14 +117,22 @@ namespace Ufida.T.EAP.Interface
             return copy;
         }
 
+        /// <summary>The voucher's head field of the name (as kept, else its layout); null where it has none.</summary>
         public dynamic GetLabelControlInfo(string p0, string p1)
         {
-            throw new NotImplementedException();
+            return getVoucherInfo(p0).LabelControls.FirstOrDefault(c => string.Equals(c.FieldName, p1, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>Shows or hides the voucher's system field of the name (its ShowSysField and Visible), keeping the layout
+        /// so changed.</summary>
         public void SetShowSysField(string p0, string prefixionName, bool p2)
         {
-            throw new NotImplementedException();
+            Change(p0, voucher =>
+            {
+                var field = voucher.LabelControls.First(c => string.Equals(c.FieldName, prefixionName, StringComparison.OrdinalIgnoreCase));
+                field.ShowSysField = p2;
+                field.Visible = p2;
+            });
         }
 
         /// <summary>Copies the voucher under the new title and a name of its own ({name}Copy{n}), which the user may rename

@@ -21,6 +21,8 @@ namespace Ufida.T.EAP.Privilege.Interface
 
         bool Update(UserDTO user);
 
+        bool Update(UserDTO user, bool? removeGZQMaster);
+
         bool IsAccountManager(string userId);
 
         bool IsUserAccountUsed(string userId);

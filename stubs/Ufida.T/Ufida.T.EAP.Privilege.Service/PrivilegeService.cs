@@ -66,7 +66,8 @@ namespace Ufida.T.EAP.Privilege.Service
             }
         }
 
-        /// <summary>Creates the user, or the group (ActorType 1).</summary>
+        /// <summary>Creates the user (in the account managers' group for an administrator, else in the group chosen), or the
+        /// group (ActorType 1).</summary>
         public bool Create(UserDTO user)
         {
             if (user != null && user.ActorType == 1)
@@ -85,8 +86,21 @@ namespace Ufida.T.EAP.Privilege.Service
                 {
                     groupOfUser[user.ID] = AccountManagerGroupId;
                 }
+                else
+                {
+                    KeepGroup(user);
+                }
             }
             return true;
+        }
+
+        /// <summary>Puts the user in the group that its card chose (Idgroup), where it chose one.</summary>
+        private void KeepGroup(UserDTO user)
+        {
+            if (!string.IsNullOrEmpty(Convert.ToString(user.Idgroup)))
+            {
+                groupOfUser[user.ID] = Convert.ToString(user.Idgroup);
+            }
         }
 
         public bool Update(UserDTO user)
@@ -106,8 +120,16 @@ namespace Ufida.T.EAP.Privilege.Service
                     return false;
                 }
                 users[index] = user;
+                KeepGroup(user);
                 return true;
             }
+        }
+
+        /// <summary>The user card's save: the user, and whether to take from the user the collaboration cloud's master role,
+        /// which no user holds here (no cloud user is bound: CollaborationAppService), so the user alone is saved.</summary>
+        public bool Update(UserDTO user, bool? removeGZQMaster)
+        {
+            return Update(user);
         }
 
         /// <summary>A new user or group id; 5 and 15 are the account managers' and the public cloud's groups.</summary>

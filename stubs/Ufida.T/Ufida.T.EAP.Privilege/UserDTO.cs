@@ -39,9 +39,20 @@ namespace Ufida.T.EAP.Privilege
         public bool IsControlLogin { get; set; }
         public bool IsBoard { get; set; }
 
-        public void SetFieldValue(string p0, object marketDto)
+        /// <summary>Sets the property of the name where the value fits its type; else (the card gives a reference's DTO for
+        /// its ID property, or a field that the user doesn't declare) the dynamic field of the name.</summary>
+        public new void SetFieldValue(string p0, object marketDto)
         {
-            throw new System.NotImplementedException();
+            System.Reflection.PropertyInfo property = System.Linq.Enumerable.FirstOrDefault(GetType().GetProperties(),
+                p => string.Equals(p.Name, p0, System.StringComparison.OrdinalIgnoreCase) && p.GetIndexParameters().Length == 0);
+            if (property != null && property.CanWrite && (marketDto == null ? !property.PropertyType.IsValueType : property.PropertyType.IsInstanceOfType(marketDto)))
+            {
+                property.SetValue(this, marketDto, null);
+            }
+            else
+            {
+                SetDynamicFieldValue(p0, marketDto);
+            }
         }
 
         public Ufida.T.AA.DTO.PersonDTO Person { get; set; }

@@ -15,7 +15,8 @@ namespace Ufida.T.EAP.SystemObject.TongGrid
         public new object ID { get; set; }
         public int ColIndex { get; set; }
         public new object Name { get; set; }
-        public bool Visible { get; set; }
+        /// <summary>Whether the column shows: unless set otherwise, it does (a page adds columns without setting it).</summary>
+        public bool Visible { get; set; } = true;
         public bool AllowNull { get; set; }
         public bool ReadOnly { get; set; }
         public object DefaultValue { get; set; }

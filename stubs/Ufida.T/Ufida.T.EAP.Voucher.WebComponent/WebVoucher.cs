@@ -50,6 +50,7 @@ namespace Ufida.T.EAP.Voucher.WebComponent
                     control = new Ufida.T.EAP.WebControls.EditControl();
                 }
                 control.ID = info.Name;
+                control.Visible = info.Visible;
                 labelControls[info.Name] = control;
                 Controls.Add(control);
             }
@@ -68,6 +69,13 @@ namespace Ufida.T.EAP.Voucher.WebComponent
                     gridColumn.Visible = column.Visible;
                     grid.Columns.Add(gridColumn);
                 }
+                // The grid's table layout, as a page reads it to add columns and loads it again (LoadTableInfo).
+                grid.TableInfo = new Ufida.T.EAP.SystemObject.TongGrid.TableInfo
+                {
+                    ID = table.ID, Name = table.Name, Title = table.Title, DtoName = table.DtoName, Visible = table.Visible,
+                    Columns = (table.Columns ?? new List<Ufida.T.EAP.SystemObject.TableColumnInfo>()).Cast<Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo>().ToList(),
+                    ColumnGroups = new List<Ufida.T.EAP.SystemObject.TongGrid.TableColumnGroupInfo>()
+                };
                 (Grids = Grids ?? new List<dynamic>()).Add(grid);
                 Controls.Add(grid);
             }

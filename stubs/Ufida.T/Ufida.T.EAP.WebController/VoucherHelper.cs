@@ -40,10 +40,10 @@ namespace Ufida.T.EAP.WebController
         {
         }
 
-        /// <summary>Loads the layout of the name and builds its controls in the voucher control.</summary>
+        /// <summary>Loads the layout of the name (as the voucher service keeps it) and builds its controls in the voucher control.</summary>
         public void LoadVoucher(string vname)
         {
-            LoadVoucher(getVoucherInfo(vname));
+            LoadVoucher(getVoucherInfo(vname, null));
         }
 
         /// <summary>Builds the loaded layout's controls in the voucher control; where the page gave a plain container
@@ -248,7 +248,7 @@ namespace Ufida.T.EAP.WebController
                     CtlIndex = voucher.LabelControls.Count,
                     TabIndex = voucher.LabelControls.Count,
                     AllowNone = true,
-                    Visible = true
+                    Visible = (bool?)element.Attribute("Visible") ?? true
                 });
             }
             // The body's tables (grids), by name, titled by their name where the layout gives no title; a table's type is a

@@ -24,9 +24,34 @@ namespace Ufida.T.EAP.WebControls.Grid
             // The rows alone (an array, as GridHelper reads them) or ConvertJSON's object of columns and rows.
             var token = Newtonsoft.Json.Linq.JToken.Parse(posted);
             var rows = AjaxPro.JavaScriptObject.From(token as Newtonsoft.Json.Linq.JObject ?? new Newtonsoft.Json.Linq.JObject { { "Rows", token } });
-            dataSource = dataSource != null ? Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(dataSource, rows, null)
+            DataTable postedTable = dataSource != null ? Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(dataSource, rows, null)
                 : Ufida.T.EAP.UIP.ConvertJSON.ConvertJSONObjectToDataTable(rows, null);
+            dataSource = AutoKeepDtoState && dataSource != null ? KeepRowStates(dataSource, postedTable, rows) : postedTable;
             return true;
+        }
+
+        /// <summary>A grid that keeps its rows' state: the rows that it holds take the posted values, row by row in order
+        /// (a row posted beyond them is added); a row whose values the post changes is Modified, the others Unchanged.</summary>
+        private static DataTable KeepRowStates(DataTable kept, DataTable posted, AjaxPro.JavaScriptObject rows)
+        {
+            kept.AcceptChanges();
+            object[] postedRows = rows.ContainsKey("Rows") ? rows["Rows"] as object[] ?? new object[0] : new object[0];
+            object[] columns = rows.ContainsKey("Columns") ? rows["Columns"] as object[] ?? new object[0] : new object[0];
+            for (int i = 0; i < posted.Rows.Count; i++)
+            {
+                DataRow row = i < kept.Rows.Count ? kept.Rows[i] : kept.Rows.Add();
+                var members = i < postedRows.Length ? postedRows[i] as AjaxPro.JavaScriptObject : null;
+                foreach (DataColumn column in posted.Columns)
+                {
+                    bool given = members != null ? members.ContainsKey(column.ColumnName)
+                        : columns.Any(c => string.Equals(Convert.ToString(c), column.ColumnName, StringComparison.OrdinalIgnoreCase));
+                    if (given && !Equals(row[column.ColumnName], posted.Rows[i][column]))
+                    {
+                        row[column.ColumnName] = posted.Rows[i][column];
+                    }
+                }
+            }
+            return kept;
         }
 
         void IPostBackDataHandler.RaisePostDataChangedEvent()
@@ -217,7 +242,8 @@ namespace Ufida.T.EAP.WebControls.Grid
             Columns.Clear();
             foreach (var column in infoDetail.Columns ?? new List<Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo>())
             {
-                Columns.Add(new TongColumn(Convert.ToString(column.Name), column.Title) { Visible = column.Visible, ReadOnly = column.ReadOnly });
+                // A voucher column (SystemObject's) holds its name in a member of its own: the field's name is the same.
+                Columns.Add(new TongColumn(Convert.ToString(column.Name ?? column.FieldName), column.Title) { Visible = column.Visible, ReadOnly = column.ReadOnly });
             }
         }
 

@@ -26,9 +26,10 @@ namespace Ufida.T.EAP.WebControls
         public string RefWhere { get; set; }
         public bool RefCategoryTreeVisible { get; set; }
 
+        /// <summary>Gives the box an attribute for its script (e.g. NotGetObject: keep the text and value, fetch no object).</summary>
         public void AddExtendAttribute(string p0, bool p1)
         {
-            throw new System.NotImplementedException();
+            Attributes[p0] = p1 ? "true" : "false";
         }
 
         public string OnRefClick { get; set; }
