@@ -113,7 +113,7 @@ namespace Tests
         [Fact]
         public void J27LocationCopyFindsNothingToCopyInAWarehouseWithoutLocations()
         {
-            // The copy itself needs the reference boxes' texts, which the host doesn't post (README).
+            // The copy itself, with the reference boxes' values and texts posted: PagesHostFollowUpTests.
             int id = NewId();
             Web.Sql("insert into AA_Warehouse(id, code, name, hasposition) values (@id, 'W' || @id, 'Empty', 1)", id);
             var args = new { refTxtBoxSrc = "AA_Warehouse:" + id, refTxtBoxTarget = "AA_Warehouse:" + (id - 1) };
