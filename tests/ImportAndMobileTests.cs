@@ -36,40 +36,6 @@ namespace Tests
             Web.Sql("delete from AA_Inventory where id = @id", ids[1]);
         }
 
-        /// <summary>The script that the import leaves for the page that polls for it.</summary>
-        private static string UploadResult(WebSession session, string page)
-        {
-            for (int i = 0; i < 150; i++)
-            {
-                string result = (string)session.Ajax(page, "GetUploadResult", null)["value"];
-                if (result != "" && result != "loading...")
-                {
-                    return result;
-                }
-                System.Threading.Thread.Sleep(200);
-            }
-            return "";
-        }
-
-        private static byte[] Workbook(string[] captions, params string[][] rows)
-        {
-            using (var workbook = new ClosedXML.Excel.XLWorkbook())
-            using (var stream = new System.IO.MemoryStream())
-            {
-                var sheet = workbook.AddWorksheet("Sheet1");
-                string[][] lines = new[] { captions }.Concat(rows).ToArray();
-                for (int r = 0; r < lines.Length; r++)
-                {
-                    for (int c = 0; c < lines[r].Length; c++)
-                    {
-                        sheet.Cell(r + 1, c + 1).Value = lines[r][c];
-                    }
-                }
-                workbook.SaveAs(stream);
-                return stream.ToArray();
-            }
-        }
-
         /// <summary>Whether the sale order of the code is found (AssociateSaleOrder opens its card).</summary>
         private static bool OrderFound(string code)
         {
@@ -91,14 +57,14 @@ namespace Tests
             {
                 var session = new WebSession().SignIn("admin");
                 string[] captions = { "单据编号", "客户编码", "存货编码", "数量", "含税单价", "税率" };
-                byte[] file = Workbook(captions,
+                byte[] file = Web.Workbook(captions,
                     new[] { "SO" + flag + "a", "C" + flag, "I" + flag, "2", "113", "0.13" },
                     new[] { "SO" + flag + "a", "C" + flag, "I" + flag, "1", "56.5", "0.13" },
                     new[] { "SO" + flag + "b", "C" + flag, "I" + flag, "3", "10", "0" },
                     new[] { "SO" + flag + "c", "C" + flag, "I" + flag, "1", "10", "1.13" });
                 JObject started = session.Upload(SaleImport + ".ashx?voucherName=SaleOrder", "btnImport_Click", "UpLoadControl1", "orders.xlsx", file);
                 Assert.Equal("0", (string)started["value"]["Code"]);
-                Assert.Contains("ImportOperateLog.aspx", UploadResult(session, SaleImport));
+                Assert.Contains("ImportOperateLog.aspx", session.UploadResult(SaleImport));
 
                 string log = session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
                 Assert.Contains("LabelSucceed\">2<", log);
@@ -190,7 +156,7 @@ namespace Tests
         private static string ImportBalances(WebSession session, params string[][] rows)
         {
             JToken answer = session.Upload(BalanceImport + ".ashx?vName=AccountPeriodBegin", "ButtImport_Click", "FileUpload1", "balances.xlsx",
-                Workbook(new[] { "科目编码", "科目名称", "期初余额" }, rows))["value"];
+                Web.Workbook(new[] { "科目编码", "科目名称", "期初余额" }, rows))["value"];
             Assert.Equal("1", (string)answer["Code"]);
             return (string)answer["Data"];
         }

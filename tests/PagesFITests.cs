@@ -153,17 +153,17 @@ namespace Tests
         {
             var session = new WebSession().SignIn("wa-" + Guid.NewGuid().ToString("N"));
             string code = "E" + NewFlag();
-            byte[] file = Workbook(new[] { "工号", "姓名", "累计子女教育", "累计住房租金" },
+            byte[] file = Web.Workbook(new[] { "工号", "姓名", "累计子女教育", "累计住房租金" },
                 new[] { code, "张三", "12000", "" }, new[] { code + "b", "李四", "1000.50", "800" }, new[] { code + "c", "王五", "abc", "" });
             Assert.Equal("0", (string)Import(session, file)["value"]["Code"]);
-            Assert.Contains("ImportOperateLog.aspx", ImportResult(session));
+            Assert.Contains("ImportOperateLog.aspx", session.UploadResult(ImportPage));
             // Two rows kept; "abc" isn't a number: one failed, written to a workbook to download.
             string log = session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
             Assert.Contains("LabelSucceed\">2<", log);
             Assert.Contains("LabelFail\">1<", log);
             Assert.DoesNotContain("disabled", System.Text.RegularExpressions.Regex.Match(log, "<input[^>]*BtnDownLog[^>]*>").Value);
-            Import(session, Workbook(new[] { "姓名", "累计子女教育" }, new[] { "赵六", "100" }));
-            Assert.Contains("导入文件缺少列：工号", ImportResult(session));
+            Import(session, Web.Workbook(new[] { "姓名", "累计子女教育" }, new[] { "赵六", "100" }));
+            Assert.Contains("导入文件缺少列：工号", session.UploadResult(ImportPage));
         }
 
         [Fact]
@@ -183,40 +183,6 @@ namespace Tests
         private static JObject Import(WebSession session, byte[] file)
         {
             return session.Upload(ImportPage + ".ashx?voucherName=AccumulatedSpecialAD", "btnImport_Click", "UpLoadControl1", "deductions.xlsx", file);
-        }
-
-        /// <summary>The script that the import leaves for the page that polls for it.</summary>
-        private static string ImportResult(WebSession session)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                string result = (string)session.Ajax(ImportPage, "GetUploadResult", null)["value"];
-                if (result != "" && result != "loading...")
-                {
-                    return result;
-                }
-                System.Threading.Thread.Sleep(200);
-            }
-            return "";
-        }
-
-        private static byte[] Workbook(string[] captions, params string[][] rows)
-        {
-            using (var workbook = new ClosedXML.Excel.XLWorkbook())
-            using (var stream = new System.IO.MemoryStream())
-            {
-                var sheet = workbook.AddWorksheet("Sheet1");
-                string[][] lines = new[] { captions }.Concat(rows).ToArray();
-                for (int r = 0; r < lines.Length; r++)
-                {
-                    for (int c = 0; c < lines[r].Length; c++)
-                    {
-                        sheet.Cell(r + 1, c + 1).Value = lines[r][c];
-                    }
-                }
-                workbook.SaveAs(stream);
-                return stream.ToArray();
-            }
         }
 
         private static string Base64(string text)

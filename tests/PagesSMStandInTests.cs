@@ -211,7 +211,7 @@ namespace Tests
                 Assert.Empty(admin.Ajax("Lanmeria.EAP.RWS.UIP.SM.DTS.DownLoadTemplate", "LoadTemplates", new { value = "root" })["value"]);
                 // Two rows: the second has no name, which each record needs.
                 var saved = admin.Upload("Lanmeria.EAP.RWS.UIP.BaseInfo.UserDefineArticle.UDAImportData.ashx?articleName=" + name + "&importType=Article",
-                    "btnImport_Click", "UpLoadControl", "colors.xlsx", Workbook(new[] { "编码", "名称", "色调" }, new[] { "01", "Red", "dark" }, new[] { "02", "", "light" }))["value"];
+                    "btnImport_Click", "UpLoadControl", "colors.xlsx", Web.Workbook(new[] { "编码", "名称", "色调" }, new[] { "01", "Red", "dark" }, new[] { "02", "", "light" }))["value"];
                 Assert.True((string)saved["Code"] == "0", (string)saved["Message"]);
                 string log = admin.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
                 Assert.Contains("returnValue = &#39;1&#39;", log);
@@ -223,23 +223,5 @@ namespace Tests
             }
         }
 
-        private static byte[] Workbook(string[] captions, params string[][] rows)
-        {
-            using (var workbook = new ClosedXML.Excel.XLWorkbook())
-            using (var stream = new MemoryStream())
-            {
-                var sheet = workbook.AddWorksheet("Sheet1");
-                string[][] lines = new[] { captions }.Concat(rows).ToArray();
-                for (int r = 0; r < lines.Length; r++)
-                {
-                    for (int c = 0; c < lines[r].Length; c++)
-                    {
-                        sheet.Cell(r + 1, c + 1).Value = lines[r][c];
-                    }
-                }
-                workbook.SaveAs(stream);
-                return stream.ToArray();
-            }
-        }
     }
 }

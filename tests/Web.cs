@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using Newtonsoft.Json;
@@ -19,6 +20,26 @@ namespace Tests
                 command.Parameters.AddWithValue("id", id);
                 connection.Open();
                 command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>A workbook of one sheet: the captions in its first row, then the rows.</summary>
+        public static byte[] Workbook(string[] captions, params string[][] rows)
+        {
+            using (var workbook = new ClosedXML.Excel.XLWorkbook())
+            using (var stream = new MemoryStream())
+            {
+                var sheet = workbook.AddWorksheet("Sheet1");
+                string[][] lines = new[] { captions }.Concat(rows).ToArray();
+                for (int r = 0; r < lines.Length; r++)
+                {
+                    for (int c = 0; c < lines[r].Length; c++)
+                    {
+                        sheet.Cell(r + 1, c + 1).Value = lines[r][c];
+                    }
+                }
+                workbook.SaveAs(stream);
+                return stream.ToArray();
             }
         }
 
@@ -120,6 +141,21 @@ namespace Tests
         public JObject Ajax(string ajaxNamespace, string method, object arguments)
         {
             return Web.Ajax(Web.Request("/erp/ajaxpro/" + ajaxNamespace + ".ashx", cookies), method, arguments);
+        }
+
+        /// <summary>The script that an import leaves for the page that polls for it (GetUploadResult), once it is there.</summary>
+        public string UploadResult(string page)
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                string result = (string)Ajax(page, "GetUploadResult", null)["value"];
+                if (result != "" && result != "loading...")
+                {
+                    return result;
+                }
+                System.Threading.Thread.Sleep(200);
+            }
+            return "";
         }
 
         /// <summary>As Ajax, sent from the page of the path (the Referer that a browser gives it).</summary>
