@@ -803,3 +803,22 @@ ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS refunddifferenceflag int;
 ALTER TABLE SA_SaleInvoice_b ADD COLUMN IF NOT EXISTS refunddifferenceflag int;
 ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS ispricetrace int;
 ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS ispricetrace int;
+
+-- 006 MBSaleDeliveryBP.GetCustomerDebtByID and the other SQL that finds an enumeration item by its enumeration's name and
+-- code (J17): the voucher states and settle states that ship in Appserver/config/Enum/Voucher.xml, by the same Ids.
+INSERT INTO eap_Enum (id, name) SELECT v.id, v.name FROM (VALUES (1001, 'VoucherState'), (1002, 'VoucherSettleState')) v(id, name)
+    WHERE NOT EXISTS (SELECT 1 FROM eap_Enum e WHERE e.name = v.name);
+INSERT INTO eap_EnumItem (id, idEnum, code, name)
+    SELECT v.id, (SELECT min(e.id) FROM eap_Enum e WHERE e.name = v.enum), v.code, v.name
+    FROM (VALUES (181, 'VoucherState', '00', '未审'), (189, 'VoucherState', '01', '已审'), (231, 'VoucherState', '02', '关闭'),
+        (178, 'VoucherSettleState', 'NoSettle', '未核销')) v(id, enum, code, name)
+    WHERE NOT EXISTS (SELECT 1 FROM eap_EnumItem i WHERE i.id = v.id);
+
+-- 006 BusinessGrossProfitMax.GetGrossProfitSql (J13, MBBusinessReport's gross profit; GrossProfitBase's cost): the sale
+-- lines' base unit and quantity in it, the inventories' latest cost, the retail vouchers' state and kind and their
+-- lines' amount.
+ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS idbaseunit bigint, ADD COLUMN IF NOT EXISTS basequantity numeric(28,8);
+ALTER TABLE SA_SaleInvoice_b ADD COLUMN IF NOT EXISTS idbaseunit bigint, ADD COLUMN IF NOT EXISTS basequantity numeric(28,8);
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS latestcost numeric(28,8);
+ALTER TABLE RE_Retail ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS issaleout int;
+ALTER TABLE RE_Retail_b ADD COLUMN IF NOT EXISTS amount numeric(28,8);

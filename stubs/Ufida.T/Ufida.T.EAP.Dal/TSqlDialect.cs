@@ -7,7 +7,8 @@ namespace Ufida.T.EAP.Dal
 {
     /// <summary>[name] becomes "name" (in lower case, as PostgreSQL keeps plain names); SELECT [DISTINCT] TOP n becomes a
     /// LIMIT n at the end of that SELECT; UPDATE t SET … FROM t [INNER JOIN a ON c …] [WHERE w], with the target repeated
-    /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]. String literals and comments are left alone.</summary>
+    /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]; a number that a word follows at once (12group)
+    /// gets a space. String literals and comments are left alone.</summary>
     public static class TSqlDialect
     {
         private enum Kind { Space, Comment, Text, Name, Word, Symbol }
@@ -91,6 +92,18 @@ namespace Ufida.T.EAP.Dal
                     i = i < 0 ? sql.Length : i + 1;
                     string name = sql.Substring(start + 1, i - start - 2);
                     tokens.Add(new Token(Kind.Name, "\"" + (c == '"' ? name : name.ToLowerInvariant()) + "\""));
+                    continue;
+                }
+                else if (char.IsDigit(c))
+                {
+                    // A number ends where a letter follows it (T-SQL reads 12group as 12 group; PostgreSQL wants the space),
+                    // save an exponent or a binary literal's x.
+                    while (i < sql.Length && char.IsDigit(sql[i])) i++;
+                    tokens.Add(new Token(Kind.Word, sql.Substring(start, i - start)));
+                    if (i < sql.Length && (char.IsLetter(sql[i]) || sql[i] == '_') && "eExX".IndexOf(sql[i]) < 0)
+                    {
+                        tokens.Add(new Token(Kind.Space, " "));
+                    }
                     continue;
                 }
                 else if (char.IsLetterOrDigit(c) || c == '_' || c == '@' || c == '#' || c == '$')

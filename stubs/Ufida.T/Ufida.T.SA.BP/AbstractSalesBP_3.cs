@@ -17,7 +17,6 @@ namespace Ufida.T.SA.BP
 
         public dynamic SCMCollaborate { get; set; }
         public dynamic log { get; set; }
-        public dynamic VoucherSettleState { get; set; }
         public bool isAmountBySaleDelivery { get; set; }
         public dynamic SCMVoucherCode { get; set; }
         public dynamic AutoGenerateSaleOutHolder { get; set; }
@@ -68,9 +67,10 @@ namespace Ufida.T.SA.BP
             ((dynamic)saleOrderDTO).Status = Ufida.T.EAP.Domains.DTOStatus.New;
         }
 
+        /// <summary>What every sales voucher's update starts with: a changed voucher.</summary>
         public virtual void Update(T2 saleOrderDTO)
         {
-            throw new NotImplementedException();
+            ((dynamic)saleOrderDTO).Status = Ufida.T.EAP.Domains.DTOStatus.Modified;
         }
 
         public virtual void Delete(T2 saleOrderDTO)
@@ -108,9 +108,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher's own rules of an update (SaleOrderBP's override); a voucher that has none has nothing more to check.</summary>
         public virtual void ValidateUpdate(T2 saleOrderDTO)
         {
-            throw new NotImplementedException();
         }
 
         public virtual T2 Copy(T2 saleOrderDTO)
@@ -306,9 +306,10 @@ namespace Ufida.T.SA.BP
             return Ufida.T.SCM.Base.SCMOption.IsNeedAudit("SA04");
         }
 
+        /// <summary>Whether the change is handed to the transport management server (TMS): that server is not here, so never.</summary>
         public bool CheckDistributionToTMS(object saleDeliveryDTO, object p1)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         /// <summary>Whether the delivery is handed to the transport management server (TMS): that server is not here, so never.</summary>
@@ -475,14 +476,15 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Books the goods sent out in the stock ledger, which records nothing here (CurrentStockContext).</summary>
         public void DoAccountSendOutGoodsBook(object saleDeliveryDTO, object saleDeliveryOldDTO, bool p2)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>Whether the delivery makes its sale out at once, as SetIsAutoGenerateSaleOut(dto) gives it: as given.</summary>
         public void SetIsAutoGenerateSaleOut(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryOldDTO, bool p2)
         {
-            throw new NotImplementedException();
+            SetIsAutoGenerateSaleOut(saleDeliveryDTO);
         }
 
                 /// <summary>Available-quantity control: the stock module's available quantities are not here, so nothing is held back.</summary>

@@ -13,9 +13,10 @@ namespace Ufida.T.SA.DTO
         {
         }
 
+        /// <summary>Reads the lines of the delivery's B2B mall orders before the change (UpdateStockQuantity hands their
+        /// executed quantities on): the mall's orders are not here, so there are none.</summary>
         public void GetOrderDetailList()
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -5,9 +5,10 @@ namespace Ufida.T.SA.DTO
 {
     public class SASqlHelper
     {
+        /// <summary>Whether receivables are booked by the sale invoice (SCMOption.IsAccountBySaleInvoice).</summary>
         public static bool IsInvoiceAccount()
         {
-            throw new NotImplementedException();
+            return Ufida.T.SCM.Base.SCMOption.IsAccountBySaleInvoice();
         }
 
         public static dynamic IsSAWorkFlow()

@@ -121,14 +121,16 @@ namespace Ufida.T.SA.DTO
             return head;
         }
 
+        /// <summary>Whether the delivery came from a PDA (its dynamic field FromPDA, which SetFromPDAgDy sets).</summary>
         public bool GetFromPDADy()
         {
-            throw new NotImplementedException();
+            return Convert.ToBoolean(GetDynamicFieldValue("FromPDA") ?? false);
         }
 
+        /// <summary>Marks the delivery as come from a PDA (GetFromPDADy).</summary>
         public void SetFromPDAgDy()
         {
-            throw new NotImplementedException();
+            SetDynamicFieldValue("FromPDA", true);
         }
 
         public SaleDeliveryDTO CloneWithStatus()

@@ -72,7 +72,7 @@ namespace Ufida.T.SA.DTO
         public string SaleOrderCode { get; set; }
         public int SaleOrderId { get; set; }
         public dynamic ChangeRate { get; set; }
-        public dynamic IdsourceVoucherType { get; set; }
+        public object IdsourceVoucherType { get; set; }
         public dynamic SourceVoucherCode { get; set; }
 
         public decimal? PreDiscountPrice { get; set; }

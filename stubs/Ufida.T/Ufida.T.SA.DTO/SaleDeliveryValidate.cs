@@ -10,9 +10,10 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>Refuses the change of a delivery that a sale dispatch was generated from: no sale dispatch is made here
+        /// (Ufida.T.ST.Interface.ISaleDispatch has no class), so none refuses it.</summary>
         public void CheckSaleDispatchVoucherGenDoc(object saleDeliveryDTO, string p1)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>Checks a returning (red) delivery against what it returns: no business type is red here (SCMVoucher.IsRedVoucher_New), so there is none to check.</summary>

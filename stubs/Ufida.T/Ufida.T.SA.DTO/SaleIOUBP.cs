@@ -5,9 +5,9 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleIOUBP
     {
+        /// <summary>Clears the IOUs that the delivery generated: none is generated here (the IOU vouchers aren't kept).</summary>
         public void ClearSaleIOU(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
     }
 }

@@ -11,6 +11,9 @@ namespace Ufida.T.SA.DTO
         public dynamic Status { get; set; }
         public List<SaleInvoiceDetailDTO> SaleInvoiceDetails { get; set; }
 
+        /// <summary>The amount with tax in the invoice's currency (SA_SaleInvoice.origTaxAmount, which the mobile debt sums).</summary>
+        public decimal? OrigTaxAmount { get; set; }
+
         /// <summary>A copy of the invoice without its lines.</summary>
         public SaleInvoiceDTO CloneHead()
         {

@@ -1,5 +1,6 @@
 // Stand-in for Ufida.T.SCM.Base.SCMEnum, which no part holds: the supply chain's enumerations, each item an EnumItem
-// whose Code is its position (two digits) within its enumeration, and the names of dynamic fields.
+// whose Code is its position (two digits) within its enumeration (the enumeration service's where it ships one), and
+// the names of dynamic fields.
 using Ufida.T.EAP.Domains;
 
 namespace Ufida.T.SCM.Base
@@ -15,9 +16,12 @@ namespace Ufida.T.SCM.Base
             return Item(enumName, code, code);
         }
 
+        /// <summary>The enumeration service's item of the enumeration and code where one ships (VoucherState 01 is 189, as
+        /// the tables and the given SQL hold it), else an item of this enumeration's own.</summary>
         internal static EnumItem Item(string enumName, string code, string name)
         {
-            return new EnumItem { Id = enumName + "." + code, Code = code, Name = name, EnumId = enumName };
+            EnumItem known = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().getEnumValue(enumName, code, false);
+            return known ?? new EnumItem { Id = enumName + "." + code, Code = code, Name = name, EnumId = enumName };
         }
 
         public static class BomExpandType

@@ -1,6 +1,7 @@
 // Stand-in for Ufida.T.SCM.Base.SCMTransportDistributionHelper, which no part holds: written from its callers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.SCM.Base
 {
@@ -83,9 +84,14 @@ namespace Ufida.T.SCM.Base
         {
         }
 
+        /// <summary>Whether the delivery changes its route or its deliverer once its logistics status (the old delivery's) is
+        /// received, return cancelled or back in the warehouse.</summary>
         public static bool CannotChangeRouteCarDriver(Ufida.T.SA.DTO.SaleDeliveryDTO p0, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            Func<object, string> id = o => o == null ? null : Convert.ToString(((dynamic)o).ID);
+            return p0 != null && p0.LogisticsStatus != null
+                && new[] { SCMEnum.LogisticsStatus.Recieved, SCMEnum.LogisticsStatus.CancelReturn, SCMEnum.LogisticsStatus.RetWarehouse }.Any(s => s.Code == p0.LogisticsStatus.Code)
+                && (id(p0.DistributionLine) != id(saleDeliveryDTO.DistributionLine) || Convert.ToString(p0.IdSendPerson ?? id(p0.SendPerson)) != Convert.ToString(saleDeliveryDTO.IdSendPerson ?? id(saleDeliveryDTO.SendPerson)));
         }
 
         /// <summary>Whether logistics forbids the voucher's unaudit or delete: only a voucher in a distribution, which isn't used here.</summary>

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ufida.T.AA.DTO;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.SA.BP;
+using Ufida.T.SA.DTO;
+using Ufida.T.SA.Interface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Issues 19 and 20, what was left: sale orders, deliveries and invoices made through their services, and what reads
+    /// them (credit occupancy, the invoice's update-back, the mobile debt, prices and reports, the gross profit query).
+    /// </summary>
+    public class SalesFollowUpTests
+    {
+        private static readonly Random random = new Random();
+
+        private static int NewKey()
+        {
+            lock (random)
+            {
+                return random.Next(100000000, int.MaxValue);
+            }
+        }
+
+        private static void SignIn()
+        {
+            if (TPContext.Current.User == null || !TPContext.Current.User.IsAccountAdmin)
+            {
+                TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, LoginDate = DateTime.Today, SessionID = "sf-" + Guid.NewGuid() });
+            }
+        }
+
+        /// <summary>A new customer and inventory of the archive (AA_Partner, AA_Inventory), as a user gives them.</summary>
+        private static Tuple<PartnerDTO, InventoryDTO> Archive(decimal latestCost)
+        {
+            var customer = new PartnerDTO { ID = NewKey(), Code = "C" + NewKey(), Name = "Customer" };
+            var inventory = new InventoryDTO { ID = NewKey(), Code = "I" + NewKey(), Name = "Item" + NewKey() };
+            Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'C' || @id, 'Customer')", Convert.ToInt64(customer.ID));
+            Web.Sql("insert into AA_Inventory(id, code, name, latestcost) values (@id, 'I' || @id, 'Item' || @id, " + latestCost.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")", Convert.ToInt64(inventory.ID));
+            inventory.Name = "Item" + inventory.ID;
+            return Tuple.Create(customer, inventory);
+        }
+
+        /// <summary>An audited delivery of the quantity at the price with tax (the card's amounts), through the delivery service.</summary>
+        private static SaleDeliveryDTO Delivery(PartnerDTO customer, InventoryDTO inventory, decimal quantity, decimal taxPrice, bool audit = true)
+        {
+            SignIn();
+            var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
+            var delivery = new SaleDeliveryDTO
+            {
+                Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = "1", VoucherDate = DateTime.Today,
+                OrigTaxAmount = quantity * taxPrice, IsCancel = VoucherSettleState.NoSettle, Currency = Ufida.T.SCM.Base.SCMAA.GetNative(), Idcurrency = Ufida.T.SCM.Base.SCMAA.GetNative().ID,
+            };
+            delivery.SaleDeliveryDetails.Add(new SaleDeliveryDetailDTO
+            {
+                Inventory = inventory, Idinventory = inventory.ID, Idunit = 1, Quantity = quantity, TaxPrice = taxPrice, OrigTaxPrice = taxPrice,
+                TaxAmount = quantity * taxPrice, OrigTaxAmount = quantity * taxPrice, DiscountAmount = quantity * taxPrice / 1.13m,
+            });
+            deliveries.Create(delivery);
+            if (audit)
+            {
+                deliveries.Audit(delivery);
+            }
+            return delivery;
+        }
+
+        /// <summary>An audited invoice of part of the delivery's line, through the invoice service.</summary>
+        private static Ufida.T.SA.DTO.SaleInvoiceDTO Invoice(SaleDeliveryDTO delivery, decimal quantity)
+        {
+            var invoices = ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService;
+            SaleDeliveryDetailDTO delivered = delivery.SaleDeliveryDetails[0];
+            var invoice = new SaleInvoiceDTO
+            {
+                Customer = delivery.Customer, Idcustomer = delivery.Idcustomer, IdsettleCustomer = delivery.IdsettleCustomer, VoucherDate = DateTime.Today,
+                OrigTaxAmount = quantity * delivered.TaxPrice, IsCancel = VoucherSettleState.NoSettle, Currency = Ufida.T.SCM.Base.SCMAA.GetNative(), Idcurrency = Ufida.T.SCM.Base.SCMAA.GetNative().ID, SaleInvoiceDetails = new List<SaleInvoiceDetailDTO>(),
+            };
+            invoice.SaleInvoiceDetails.Add(new SaleInvoiceDetailDTO
+            {
+                Inventory = delivered.Inventory, Idinventory = delivered.Idinventory, Idunit = 1, Quantity = quantity, TaxPrice = delivered.TaxPrice, OrigTaxPrice = delivered.OrigTaxPrice,
+                TaxAmount = quantity * delivered.TaxPrice, OrigTaxAmount = quantity * delivered.TaxPrice, DiscountAmount = quantity * delivered.TaxPrice / 1.13m,
+                IdsourceVoucherType = "SA04", SourceVoucherDetailId = delivered.ID,
+            });
+            invoices.Create(invoice);
+            invoices.Audit(invoice);
+            return invoice;
+        }
+
+        [Fact]
+        public void ADeliveryChangedThroughItsServiceIsSavedUnsettled()
+        {
+            // J19: SaleDeliveryBP.Update marks the delivery unsettled (VoucherSettleState.NoSettle, the item of code NoSettle
+            // that the given SQL finds in eap_EnumItem) and saves its change.
+            var archive = Archive(50m);
+            var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
+            SaleDeliveryDTO delivery = deliveries.FindById(Delivery(archive.Item1, archive.Item2, 4, 113m, false).ID);
+            delivery.IsCancel = null;
+            delivery.SaleDeliveryDetails[0].Quantity = 5;
+            delivery.SetDynamicFieldValue("__old_dto__", deliveries.FindById(delivery.ID));
+            deliveries.Update(delivery);
+
+            SaleDeliveryDTO read = deliveries.FindById(delivery.ID);
+            Assert.Equal(5m, read.SaleDeliveryDetails[0].Quantity);
+            Assert.Equal("178", Convert.ToString(Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findValue("select iscancel from SA_SaleDelivery where id = " + delivery.ID)));
+        }
+
+        [Fact]
+        public void AnInvoiceMadeThroughItsServiceUpdatesItsDeliveryAndTheCustomersDebt()
+        {
+            // J20, J19, J17: a delivery of 4 at 113 and an invoice of 3 of them, both made and audited through their services;
+            // the delivery line reads 3 invoiced; the customer owes the invoice's 339 (MBSaleDeliveryBP.GetCustomerDebtByID).
+            var archive = Archive(50m);
+            SaleDeliveryDTO delivery = Delivery(archive.Item1, archive.Item2, 4, 113m);
+            Invoice(delivery, 3);
+
+            SaleDeliveryDTO read = ((SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>()).FindById(delivery.ID);
+            Assert.Equal(3m, (decimal)read.SaleDeliveryDetails[0].InvoiceQuantity);
+            Assert.Equal(339m, (decimal)read.SaleDeliveryDetails[0].OrigInvoiceTaxAmount);
+
+            MBCustomerDebtDTO debt = new MBSaleDeliveryBP().GetCustomerDebtByID(Convert.ToInt32(archive.Item1.ID));
+            Assert.Equal("339.00", debt.SaleTotalAmount);
+            Assert.Equal("339.00", debt.ArrearsTotalAmount);
+            Assert.Equal("元", debt.BaseCurrency.Name);
+        }
+
+        [Fact]
+        public void AnAuditedOrdersCreditIsAddedToItsCustomersOccupancy()
+        {
+            // J15: with credit recording on and orders audited, the customer's occupancy (SA_CreditOccupancy, made through the
+            // credit service) gains the order's 2 x 10 + 3 x 20 as saved, then as audited. The options are set in a domain of
+            // their own.
+            long customer = NewKey();
+            AppDomain domain = AppDomain.CreateDomain("credit" + customer, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("customer", customer);
+                domain.DoCallBack(AuditOrderWithCreditRecorded);
+
+                var credit = (Ufida.T.SA.BP.Credit.CreditOccupancyBP)ServiceFactory.getService<ICreditOccupancyService>();
+                CreditOccupancyDTO occupancy = credit.FindByCustomerId(customer.ToString());
+                Assert.Equal(80m, occupancy.OrderUnOutAmount);
+                Assert.Equal(80m, occupancy.OrderUnOutAmountForAudit);
+                Assert.Equal(0m, occupancy.OutUnSettleAmountForAudit);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Web.Sql("delete from SA_CreditOccupancy where id = @id; delete from SA_CreditOccupancyHistory where idcustomer = @id", customer);
+            }
+        }
+
+        private static void AuditOrderWithCreditRecorded()
+        {
+            SignIn();
+            long id = (long)AppDomain.CurrentDomain.GetData("customer");
+            ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsRecordCreditValue", Value = "1" });
+            ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().UpdateIsNeedAudit(new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = "SA03", IsNeedAudit = true });
+            var credit = (Ufida.T.SA.BP.Credit.CreditOccupancyBP)ServiceFactory.getService<ICreditOccupancyService>();
+            credit.CreateByCustomer(null, id.ToString());
+
+            var customer = new PartnerDTO { ID = id, Code = "C" + id, Name = "Customer" };
+            SaleOrderDTO order = new SaleOrderDTO { Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = id.ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today };
+            foreach (var line in new[] { Tuple.Create(2m, 10m), Tuple.Create(3m, 20m) })
+            {
+                var inventory = new InventoryDTO { ID = NewKey(), Code = "I" + NewKey(), Name = "Item" };
+                order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Idunit = 1, Quantity = line.Item1, TaxPrice = line.Item2, OrigTaxPrice = line.Item2, TaxAmount = line.Item1 * line.Item2 });
+            }
+            var orders = ServiceFactory.getService() as ISaleOrderService;
+            orders.Create(order);
+            orders.Audit(order);
+        }
+
+        [Fact]
+        public void TheGrossProfitQueryGivesAnInventorysInvoicedAmountAndItsCost()
+        {
+            // J13: BusinessGrossProfitMax's query (through the mobile report, MBBusinessReport.InventoryCostPirce) over the
+            // audited invoices (receivables booked by invoice): 3 invoiced of 4 delivered at 113 with tax (300 without), at the
+            // inventory's latest cost of 50 a piece.
+            var archive = Archive(50m);
+            Invoice(Delivery(archive.Item1, archive.Item2, 4, 113m), 3);
+
+            decimal amount = 0;
+            decimal cost = new MBBusinessReport().InventoryCostPirce(Convert.ToString(archive.Item2.ID), ref amount);
+
+            Assert.Equal(150m, cost);
+            Assert.Equal(300m, amount);
+        }
+    }
+}
