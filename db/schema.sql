@@ -822,3 +822,20 @@ ALTER TABLE SA_SaleInvoice_b ADD COLUMN IF NOT EXISTS idbaseunit bigint, ADD COL
 ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS latestcost numeric(28,8);
 ALTER TABLE RE_Retail ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS issaleout int;
 ALTER TABLE RE_Retail_b ADD COLUMN IF NOT EXISTS amount numeric(28,8);
+
+-- 006 MBBusinessReport (J17): the sale and retail vouchers' auditor (auditorid IS NOT NULL: audited) and the
+-- inventories' unit (BusinessStock).
+ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS auditorid varchar(100);
+ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS auditorid varchar(100);
+ALTER TABLE RE_Retail ADD COLUMN IF NOT EXISTS auditorid varchar(100);
+ALTER TABLE RE_RetailSettle ADD COLUMN IF NOT EXISTS auditorid varchar(100);
+ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS idunit bigint;
+
+-- 006 SaleControlBP.SetLastedPrice and MBInventory.GetInventoryPrices (J17): each inventory's latest sale price in a unit.
+CREATE TABLE IF NOT EXISTS SA_InventoryPriceTrace (
+    id bigserial PRIMARY KEY,
+    idinventory bigint,
+    idunit bigint,
+    latestsaleprice numeric(28,8),
+    UNIQUE (idinventory, idunit)
+);

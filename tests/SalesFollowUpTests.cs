@@ -47,13 +47,13 @@ namespace Tests
         }
 
         /// <summary>An audited delivery of the quantity at the price with tax (the card's amounts), through the delivery service.</summary>
-        private static SaleDeliveryDTO Delivery(PartnerDTO customer, InventoryDTO inventory, decimal quantity, decimal taxPrice, bool audit = true)
+        private static SaleDeliveryDTO Delivery(PartnerDTO customer, InventoryDTO inventory, decimal quantity, decimal taxPrice, bool audit = true, DateTime? date = null)
         {
             SignIn();
             var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
             var delivery = new SaleDeliveryDTO
             {
-                Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = "1", VoucherDate = DateTime.Today,
+                Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = "1", VoucherDate = date ?? DateTime.Today,
                 OrigTaxAmount = quantity * taxPrice, IsCancel = VoucherSettleState.NoSettle, Currency = Ufida.T.SCM.Base.SCMAA.GetNative(), Idcurrency = Ufida.T.SCM.Base.SCMAA.GetNative().ID,
             };
             delivery.SaleDeliveryDetails.Add(new SaleDeliveryDetailDTO
@@ -76,7 +76,8 @@ namespace Tests
             SaleDeliveryDetailDTO delivered = delivery.SaleDeliveryDetails[0];
             var invoice = new SaleInvoiceDTO
             {
-                Customer = delivery.Customer, Idcustomer = delivery.Idcustomer, IdsettleCustomer = delivery.IdsettleCustomer, VoucherDate = DateTime.Today,
+                Customer = delivery.Customer, Idcustomer = delivery.Idcustomer, IdsettleCustomer = delivery.IdsettleCustomer, VoucherDate = delivery.VoucherDate,
+                MarketingOrgan = new MarketingOrganDTO { ID = "1" },
                 OrigTaxAmount = quantity * delivered.TaxPrice, IsCancel = VoucherSettleState.NoSettle, Currency = Ufida.T.SCM.Base.SCMAA.GetNative(), Idcurrency = Ufida.T.SCM.Base.SCMAA.GetNative().ID, SaleInvoiceDetails = new List<SaleInvoiceDetailDTO>(),
             };
             invoice.SaleInvoiceDetails.Add(new SaleInvoiceDetailDTO
@@ -85,6 +86,7 @@ namespace Tests
                 TaxAmount = quantity * delivered.TaxPrice, OrigTaxAmount = quantity * delivered.TaxPrice, DiscountAmount = quantity * delivered.TaxPrice / 1.13m,
                 IdsourceVoucherType = "SA04", SourceVoucherDetailId = delivered.ID,
             });
+            invoice.SetFieldValue("IsPriceTrace", true);
             invoices.Create(invoice);
             invoices.Audit(invoice);
             return invoice;
@@ -188,6 +190,64 @@ namespace Tests
 
             Assert.Equal(150m, cost);
             Assert.Equal(300m, amount);
+        }
+
+        [Fact]
+        public void TheMobileReportsSumAPeriodsAuditedInvoicesAndFindTheirBestSeller()
+        {
+            // J17: MBBusinessReport over a day of its own: one invoice of 3 at 113 (300 without tax, at a cost of 50 each);
+            // the inventory's stock of 7 in its unit; MBSaleDeliveryBP.FindHistoryPrice gives the customer's invoiced price.
+            DateTime day = new DateTime(2001, 1, 1).AddDays(NewKey() % 3000);
+            string from = "'" + day.ToString("yyyy-MM-dd") + "'", to = "'" + day.AddDays(1).ToString("yyyy-MM-dd") + "'";
+            var archive = Archive(50m);
+            long unit = NewKey();
+            Web.Sql("insert into AA_Unit(id, code, name, isSingleUnit) values (@id, 'U' || @id, 'box', 1); update AA_Inventory set idunit = @id where id = " + archive.Item2.ID + ";"
+                + "insert into ST_CurrentStock(idinventory, basequantity) values (" + archive.Item2.ID + ", 3), (" + archive.Item2.ID + ", 4)", unit);
+            Invoice(Delivery(archive.Item1, archive.Item2, 4, 113m, true, day), 3);
+            var report = new MBBusinessReport();
+
+            Assert.Equal(339m, report.BusinessSaleIncome(from, to));
+            Assert.Equal(new object[] { Convert.ToString(archive.Item2.ID), archive.Item2.Name }, report.BusinessSaleAmountN1(from, to));
+            Assert.Equal(new object[] { Convert.ToString(archive.Item2.ID), archive.Item2.Name }, report.BusinessSaleQuantityN1(from, to));
+            Assert.Equal(archive.Item2.Name, report.InventoryGrossprofitN1(from, to));
+            Assert.Equal("7box", report.BusinessStock(Convert.ToString(archive.Item2.ID)));
+            Ufida.T.EAP.Data.UFTable prices = new MBSaleDeliveryBP().FindHistoryPrice(Convert.ToString(archive.Item1.ID), Convert.ToString(archive.Item2.ID), "1", true);
+            Assert.Equal(113m, Convert.ToDecimal(prices.DataTable.Rows[0]["origtaxprice"]));
+        }
+
+        [Fact]
+        public void AMobileInventorysPricesGiveTheLatestPriceItWasDeliveredAt()
+        {
+            // J17: with receivables booked by the delivery (an option set in a domain of its own), a delivery at 9.5 made
+            // through its service keeps that price as the inventory's latest (SaleControlBP.SetLastedPrice), and
+            // MBInventory.GetInventoryPrices gives it for the unit, with the inventory's retail price of that unit.
+            int inventory = NewKey();
+            AppDomain domain = AppDomain.CreateDomain("price" + inventory, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("inventory", inventory);
+                domain.DoCallBack(DeliverWithReceivablesByDelivery);
+
+                var prices = new MBInventory().GetInventoryPrices(new InventoryDTO { ID = inventory, InventoryPriceDTOs = new List<InventoryPriceDTO>
+                {
+                    new InventoryPriceDTO { Idunit = 2, RetailPriceNew = 15m }, new InventoryPriceDTO { Idunit = 1, RetailPriceNew = 12m },
+                } }, "1");
+                Assert.Equal("9.5", prices["LatestSalePrice"]);
+                Assert.Equal("12", prices["RetailPriceNew"]);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Web.Sql("delete from SA_InventoryPriceTrace where idinventory = @id", inventory);
+            }
+        }
+
+        private static void DeliverWithReceivablesByDelivery()
+        {
+            SignIn();
+            ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsAmountBySaleDelivery", Value = "1" });
+            var customer = new PartnerDTO { ID = NewKey(), Code = "C", Name = "Customer" };
+            Delivery(customer, new InventoryDTO { ID = (int)AppDomain.CurrentDomain.GetData("inventory"), Code = "I", Name = "Item" }, 2, 9.5m);
         }
     }
 }

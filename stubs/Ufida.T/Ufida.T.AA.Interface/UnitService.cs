@@ -57,7 +57,17 @@ namespace Ufida.T.AA.Interface
 
         public List<dynamic> FindList(string p0, object p1) { throw new NotImplementedException(); }
 
-        public System.Collections.IList FindList(string p0) { throw new NotImplementedException(); }
+        /// <summary>The archive's units that the condition (SQL over AA_Unit, as the callers give it) takes, by ID.</summary>
+        public System.Collections.IList FindList(string p0)
+        {
+            var units = new List<UnitDTO>();
+            foreach (System.Data.DataRow row in Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(
+                "select id from AA_Unit where " + (string.IsNullOrEmpty(p0) ? "1=1" : p0) + " order by id", new Dictionary<string, object>()).DataTable.Rows)
+            {
+                units.Add(FindByIdNoAuth(row["id"]));
+            }
+            return units;
+        }
 
         public List<dynamic> FindListWithLevel(string p0, object p1, int p2)
         {

@@ -41,10 +41,11 @@ namespace Ufida.T.EAP.Domains
             return new Ufida.T.EAP.Data.UFTable(table);
         }
 
-        /// <summary>The DTOs of p0's type (kept vouchers or their lines) that meet the command's where, in its order.</summary>
+        /// <summary>The DTOs of p0's type (kept vouchers or their lines, else an archive's rows: VoucherStore.ArchiveRows)
+        /// that meet the command's where, in its order.</summary>
         public System.Collections.IList Search(object p0, OqlCommand command)
         {
-            System.Collections.Generic.List<object[]> rows = Rows(p0);
+            System.Collections.Generic.List<object[]> rows = Rows(p0) ?? VoucherStore.ArchiveRows(p0.GetType());
             if (rows == null)
             {
                 throw new NotSupportedException("No OQL engine here for " + p0.GetType().Name);

@@ -2,8 +2,9 @@
 // a DTO of Ufida.T.{M}.DTO named {X}DTO is kept in the table {M}_{X} where db/schema.sql has one, its lines
 // ({X}Details) in {M}_{X}_b with the link column id{X}DTO. A head row holds the voucher's whole DTO graph (column dto,
 // JSON) and each column that the table has from the property of its name (a reference as id{Name}: its ID; an
-// enumeration item: its Id); a line row its columns. Reading takes the graph, then each column's current value where it
-// differs from the graph's, so a change that the given SQL makes to the tables shows. New IDs come from voucher_id_seq.
+// enumeration item: its Id), else from its dynamic field of that name; a line row its columns. Reading takes the graph,
+// then each column's current value where it differs from the graph's, so a change that the given SQL makes to the tables
+// shows. New IDs come from voucher_id_seq.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -206,10 +207,12 @@ namespace Ufida.T.EAP.Domains
 
         private static bool HasSource(object dto, string column)
         {
-            return HasProperty(dto, column) || (column.StartsWith("id", StringComparison.OrdinalIgnoreCase) && column.Length > 2 && HasProperty(dto, column.Substring(2)));
+            return HasProperty(dto, column) || (column.StartsWith("id", StringComparison.OrdinalIgnoreCase) && column.Length > 2 && HasProperty(dto, column.Substring(2)))
+                || (dto is DTO && ((DTO)dto).GetDynamicFieldValue(column) != null);
         }
 
-        /// <summary>The DTO's value for the column: its property of that name, else for id{Name} the ID of its reference {Name}.</summary>
+        /// <summary>The DTO's value for the column: its property of that name, else for id{Name} the ID of its reference {Name},
+        /// else its dynamic field of that name (IsPriceTrace).</summary>
         private static object ValueFor(object dto, string column)
         {
             if (HasProperty(dto, column))
@@ -221,7 +224,7 @@ namespace Ufida.T.EAP.Domains
                 object reference = Read(dto, column.Substring(2));
                 return reference == null || reference is string || reference.GetType().IsValueType ? null : reference is EnumItem ? reference : Read(reference, "ID");
             }
-            return null;
+            return dto is DTO ? ((DTO)dto).GetDynamicFieldValue(column) : null;
         }
 
         private static bool HasProperty(object dto, string name)
@@ -450,6 +453,32 @@ namespace Ufida.T.EAP.Domains
                     }
                 }
             }
+        }
+
+        /// <summary>The rows of an archive's DTO type (Ufida.T.{M}.DTO.{X}DTO of a table {M}_{X} that keeps no DTO graph:
+        /// AA_Inventory), each row a new DTO of its ID and columns; null where there is no such table.</summary>
+        public static List<object[]> ArchiveRows(Type type)
+        {
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(type.Namespace ?? string.Empty, @"^Ufida\.T\.(\w+)\.DTO$");
+            if (!m.Success || !type.Name.EndsWith("DTO") || type.GetConstructor(Type.EmptyTypes) == null)
+            {
+                return null;
+            }
+            string table = m.Groups[1].Value + "_" + type.Name.Substring(0, type.Name.Length - 3);
+            Dictionary<string, string> columns = Columns(table);
+            if (!columns.ContainsKey("id") || columns.ContainsKey("dto"))
+            {
+                return null;
+            }
+            var rows = new List<object[]>();
+            foreach (DataRow row in Query("select * from " + table + " order by id", null).Rows)
+            {
+                object dto = Activator.CreateInstance(type);
+                NewDTOPersister.SetValue(dto, "ID", row["id"]);
+                Overlay(dto, row, columns, null);
+                rows.Add(new[] { dto });
+            }
+            return rows;
         }
 
         /// <summary>The saved voucher of the type and ID, or null.</summary>

@@ -39,9 +39,12 @@ namespace Ufida.T.SA.BE
             persister.SaveMultilayer(dto);
         }
 
-        /// <summary>Saves the voucher, audited: in effect.</summary>
+        /// <summary>Saves the voucher, audited: in effect, in the name of the signed-in user.</summary>
         public void Audit(T dto)
         {
+            Ufida.T.EAP.DataStruct.Context.UserInfo user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            NewDTOPersister.SetValue(dto, "Auditor", user != null ? user.UserName : null);
+            NewDTOPersister.SetValue(dto, "AuditorId", user != null ? user.UserID : null);
             NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Effective);
             persister.SaveMultilayer(dto);
         }
@@ -49,6 +52,8 @@ namespace Ufida.T.SA.BE
         /// <summary>Saves the voucher whose audit is undone: unaudited again.</summary>
         public void Unaudit(T dto)
         {
+            NewDTOPersister.SetValue(dto, "Auditor", null);
+            NewDTOPersister.SetValue(dto, "AuditorId", null);
             NewDTOPersister.SetValue(dto, "VoucherState", Ufida.T.SA.DTO.VoucherState.Unaudit);
             persister.SaveMultilayer(dto);
         }

@@ -13,6 +13,7 @@ namespace Ufida.T.SA.BP
             SCMCollaborate = new Ufida.T.SCM.Base.SCMCollaborate();
             SCMVoucherCode = new Ufida.T.SCM.Base.SCMVoucherCode();
             TransportDistributionGenVoucherSv = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.LM.DTO.TransportDistribution.ITransportDistributionGenVoucher>();
+            isAmountBySaleDelivery = Ufida.T.SA.BE.SaleOption.IsAmountBySaleDelivery();
         }
 
         public dynamic SCMCollaborate { get; set; }
@@ -383,9 +384,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Adds the points that the delivery earns its member: the members' point rules are not here, so none are added.</summary>
         public void AddMemberIntegral(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The receivables' book of the delivery: the receivables module is not here, so nothing is booked.</summary>
@@ -419,9 +420,9 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>The points that the delivery earns its member: the members' point rules are not here, so none.</summary>
         public void CreateThisBalanceIntegral(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>Whether the invoice medium fits the customer: the customers' invoice settings are not here, so any does.</summary>

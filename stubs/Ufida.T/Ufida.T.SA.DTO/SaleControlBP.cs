@@ -26,9 +26,22 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>Keeps each line's price with tax as its inventory's latest sale price in its unit (SA_InventoryPriceTrace).</summary>
         public void SetLastedPrice(object saleDeliveryDTO, object p1)
         {
-            throw new NotImplementedException();
+            foreach (SaleDeliveryDetailDTO line in ((SaleDeliveryDTO)saleDeliveryDTO).SaleDeliveryDetails)
+            {
+                object unit = line.Idunit != 0 ? line.Idunit : line.Unit == null ? null : line.Unit.ID;
+                if (line.Idinventory == 0 || unit == null || line.OrigTaxPrice == null)
+                {
+                    continue;
+                }
+                Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().executeNonQuery(
+                    "insert into SA_InventoryPriceTrace (idinventory, idunit, latestsaleprice) values (@inventory, @unit, @price) "
+                    + "on conflict (idinventory, idunit) do update set latestsaleprice = excluded.latestsaleprice",
+                    new[] { new System.Data.SqlClient.SqlParameter("@inventory", Convert.ToInt64(line.Idinventory)), new System.Data.SqlClient.SqlParameter("@unit", Convert.ToInt64(unit)),
+                        new System.Data.SqlClient.SqlParameter("@price", (decimal)line.OrigTaxPrice) });
+            }
         }
     }
 }

@@ -40,6 +40,7 @@ namespace Ufida.T.SA.DTO
         public decimal? OrigAllowances { get; set; }
         public dynamic VoucherState { get; set; }
         public string Auditor { get; set; }
+        public string AuditorId { get; set; }
         public DateTime AuditedDate { get; set; }
         public Ufida.T.EAP.Domains.EnumItem LogisticsStatus { get; set; }
         public string TransDriverName { get; set; }

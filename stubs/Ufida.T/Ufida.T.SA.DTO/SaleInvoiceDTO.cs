@@ -14,6 +14,9 @@ namespace Ufida.T.SA.DTO
         /// <summary>The amount with tax in the invoice's currency (SA_SaleInvoice.origTaxAmount, which the mobile debt sums).</summary>
         public decimal? OrigTaxAmount { get; set; }
 
+        public string Auditor { get; set; }
+        public string AuditorId { get; set; }
+
         /// <summary>A copy of the invoice without its lines.</summary>
         public SaleInvoiceDTO CloneHead()
         {

@@ -28,9 +28,9 @@ namespace Ufida.T.SCM.Base
                 p => p.Name.StartsWith("Promotion", StringComparison.Ordinal)), p => p.Name));
         }
 
+        /// <summary>Counts the voucher's uses of its promotions: the promotion schemes are not kept here, so there is none to count.</summary>
         public static void UpdateUsePromotionTimes(object saleDeliveryDTO, object oldDTO, string p2, object p3)
         {
-            throw new NotImplementedException();
         }
 
         public static void SetPromotionBatchMemo(Ufida.T.SA.DTO.SaleOrderDetailDTO saleOrderDetailDTO)
