@@ -196,7 +196,8 @@ namespace Tests
         public void TheMobileReportsSumAPeriodsAuditedInvoicesAndFindTheirBestSeller()
         {
             // J17: MBBusinessReport over a day of its own: one invoice of 3 at 113 (300 without tax, at a cost of 50 each);
-            // the inventory's stock of 7 in its unit; MBSaleDeliveryBP.FindHistoryPrice gives the customer's invoiced price.
+            // the inventory's stock of 7 in its unit; MBSaleDeliveryBP.FindHistoryPrice gives the customer's invoiced price;
+            // MBInventory.GetWareHourse lists a warehouse of the archive.
             DateTime day = new DateTime(2001, 1, 1).AddDays(NewKey() % 3000);
             string from = "'" + day.ToString("yyyy-MM-dd") + "'", to = "'" + day.AddDays(1).ToString("yyyy-MM-dd") + "'";
             var archive = Archive(50m);
@@ -211,6 +212,8 @@ namespace Tests
             Assert.Equal(new object[] { Convert.ToString(archive.Item2.ID), archive.Item2.Name }, report.BusinessSaleQuantityN1(from, to));
             Assert.Equal(archive.Item2.Name, report.InventoryGrossprofitN1(from, to));
             Assert.Equal("7box", report.BusinessStock(Convert.ToString(archive.Item2.ID)));
+            Web.Sql("insert into AA_Warehouse(id, code, name) values (@id, 'W' || @id, 'Shop')", unit);
+            Assert.Contains(new MBInventory().GetWareHourse(), w => w["ID"] == unit.ToString() && w["Name"] == "Shop");
             Ufida.T.EAP.Data.UFTable prices = new MBSaleDeliveryBP().FindHistoryPrice(Convert.ToString(archive.Item1.ID), Convert.ToString(archive.Item2.ID), "1", true);
             Assert.Equal(113m, Convert.ToDecimal(prices.DataTable.Rows[0]["origtaxprice"]));
         }
@@ -248,6 +251,49 @@ namespace Tests
             ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsAmountBySaleDelivery", Value = "1" });
             var customer = new PartnerDTO { ID = NewKey(), Code = "C", Name = "Customer" };
             Delivery(customer, new InventoryDTO { ID = (int)AppDomain.CurrentDomain.GetData("inventory"), Code = "I", Name = "Item" }, 2, 9.5m);
+        }
+
+        [Fact]
+        public void AMobileOrderLineIsPricedAtTheCustomersAgreementPriceAndItsPromotion()
+        {
+            // J17: MBInventory.GetInventoryPrice for an order line of 3 in the inventory's unit: the customer's agreement
+            // price of 20 (AA_InventoryPrice, a detail for 1 to 10 effective today) gives the line's price and amount; and
+            // GetInventoryPromotionPrice takes a cash back off it.
+            var archive = Archive(8m);
+            long customer = Convert.ToInt64(archive.Item1.ID), inventory = Convert.ToInt64(archive.Item2.ID), unit = NewKey();
+            Web.Sql("insert into AA_Unit(id, code, name, isSingleUnit) values (@id, 'U' || @id, 'box', 1);"
+                + "insert into AA_InventoryUnitPrice(id, idinventory, idunit, rateofexchange) values (@id, " + inventory + ", @id, 1);"
+                + "insert into AA_InventoryPrice(id, pricetype, idpartner, idinventory) values (@id, 0, " + customer + ", " + inventory + ");"
+                + "insert into AA_InventoryPriceDetail(idinventoryprice, quantityfloor, quantityceiling, agreementprice, agreementdiscount, transactionprice, effectivestartdate, effectiveenddate)"
+                + " values (@id, 1, 10, 25, 0.8, 20, current_date - 1, current_date + 1)", unit);
+            SignIn();
+            // The account's price precision, as Web.config sets it for the served program.
+            ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "PricePrecision", Value = "2" });
+
+            var line = Assert.Single(new MBInventory().GetInventoryPrice(new Ufida.T.AA.Interface.PriceStrategy.GetInventoryPriceParam
+            {
+                BizCode = "SA03", CustomerID = customer.ToString(), VoucherDate = DateTime.Today.ToString("yyyy-MM-dd"),
+                InventoryList = new List<PriceParamEntity> { new PriceParamEntity { InventoryID = inventory.ToString(), UnitID = unit.ToString(), Quantity = 3, PromotionKey = "k" } },
+            }).PriceList);
+
+            Assert.Equal(20m, decimal.Parse(line.Price));
+            Assert.Equal(60m, decimal.Parse(line.Amount));
+            Assert.Equal("CustomerPrice", line.PriceStrategyTypeId);
+            Assert.Equal(25m, decimal.Parse(line.UnitPrice));
+            Assert.Equal(8m, decimal.Parse(line.LatestCost));
+
+            // A cash back of 10 over two lines of one group (1 and 3 of the inventory) is spread by quantity, 2.5 and 7.5.
+            var promoted = new MBInventory().GetInventoryPromotionPrice(new Ufida.T.AA.Interface.PriceStrategy.GetInventoryPromotionPriceParam
+            {
+                BizCode = "SA03", CustomerID = customer.ToString(), VoucherDate = DateTime.Today.ToString("yyyy-MM-dd"),
+                InventoryList = new[] { 1m, 3m }.Select(q => new Ufida.T.AA.Interface.PriceStrategy.PricePromotionCashParamEntity
+                {
+                    InventoryID = inventory.ToString(), UnitID = unit.ToString(), Quantity = q, PromotionKey = "k" + q, PromotionSingleGroupID = "g",
+                    CashbackWayID = CashBackWay.CashBack.Id, DiscountValue = "10",
+                }).ToList(),
+            }).PriceList;
+            Assert.Equal(new[] { 17.5m, 17.5m }, promoted.Select(p => decimal.Parse(p.Price)));
+            Assert.Equal(new[] { 17.5m, 52.5m }, promoted.Select(p => decimal.Parse(p.Amount)));
         }
     }
 }

@@ -13,9 +13,10 @@ namespace Ufida.T.AA.DTO.PriceStrategy
 
         public dynamic LastPrice { get; set; }
 
+        /// <summary>The price's promotion (field promotionprice), which the promotion engine sets: none is kept here.</summary>
         public Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO GetFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            return null;
         }
     }
 }

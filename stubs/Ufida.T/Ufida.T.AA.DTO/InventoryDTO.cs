@@ -27,9 +27,26 @@ namespace Ufida.T.AA.DTO
         public bool IsBatch { get; set; }
         public bool IsQualityPeriod { get; set; }
 
+        // Fields that the class does not declare, by name.
+        private readonly System.Collections.Generic.Dictionary<string, object> fields = new System.Collections.Generic.Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
         public void SetFieldValue(string p0, bool isBatch)
         {
-            throw new NotImplementedException();
+            SetFieldValue(p0, (object)isBatch);
+        }
+
+        /// <summary>Sets the property of the name, else the field of the name.</summary>
+        public void SetFieldValue(string p0, object value)
+        {
+            System.Reflection.PropertyInfo property = GetType().GetProperty(p0, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+            if (property != null && property.CanWrite && (value == null || property.PropertyType.IsInstanceOfType(value)))
+            {
+                property.SetValue(this, value, null);
+            }
+            else
+            {
+                fields[p0] = value;
+            }
         }
 
         public string Idwarehouse { get; set; }
@@ -56,29 +73,21 @@ namespace Ufida.T.AA.DTO
         public dynamic IdMarketingOrgan { get; set; }
         public decimal? InvSCost { get; set; }
 
+        /// <summary>The field of the name that the class does not declare, or null.</summary>
         public dynamic GetDynamicFieldValue(object fieldName)
         {
-            throw new NotImplementedException();
-        }
-
-        public void SetFieldValue(string p0, System.Collections.Generic.Dictionary<string, Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO> dic)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetFieldValue(string p0, string p1)
-        {
-            throw new NotImplementedException();
+            object value;
+            return fields.TryGetValue(Convert.ToString(fieldName), out value) ? value : null;
         }
 
         public void SetDynamicFieldValue(string p0, string p1)
         {
-            throw new NotImplementedException();
+            fields[p0] = p1;
         }
 
         public void RemoveDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            fields.Remove(p0);
         }
 
         public dynamic Idpartner { get; set; }

@@ -1,7 +1,8 @@
 // Stand-in for the platform's price strategy service (IPriceStrategyService): keeps the highest purchase prices set
 // for inventories in memory (SetHighestPurchasePrice is where the archive's price is set) and looks them up. Detail
 // prices are generated for the agreement prices (AA_InventoryPrice, by their price type) that a condition chooses, into
-// AA_InventoryPriceDetail; a price given as a formula is kept as its text (the formula engine isn't here).
+// AA_InventoryPriceDetail; a price given as a formula is kept as its text (the formula engine isn't here). A sale price
+// is the customer's agreement price, else the latest sale price (GetSalePrice); no promotion schemes are kept.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -143,14 +144,57 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             throw new NotImplementedException();
         }
 
+        /// <summary>The promotion prices of the lines, by their keys: the promotion schemes aren't kept here, so none.</summary>
         public System.Collections.Generic.Dictionary<string, Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO> GetPromotionPriceByBulk(Ufida.T.SA.DTO.QueryPromotionParameterDTO pm_promotion)
         {
-            throw new NotImplementedException();
+            return new Dictionary<string, Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO>();
         }
 
+        /// <summary>The name of the price source (PriceLevelSource), or null.</summary>
         public dynamic getPriceStragegyName(string priceSource)
         {
-            throw new NotImplementedException();
+            PriceLevelSource source = PriceLevelSource.Find(priceSource);
+            return source == null ? null : source.Name;
+        }
+
+        /// <summary>The sale price of the inventory in the unit for the customer at the date and quantity: the customer's
+        /// agreement price (AA_InventoryPrice of price type 0, its detail whose quantities and dates take them: the
+        /// transaction price), else the inventory's latest sale price in the unit (SA_InventoryPriceTrace); null where
+        /// neither is.</summary>
+        private static Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO SalePrice(object customer, Ufida.T.AA.DTO.InventoryDTO inventory, object unit, DateTime voucherDate, decimal? quantity)
+        {
+            var session = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession();
+            long idInventory, idCustomer, idUnit;
+            if (inventory == null || !long.TryParse(Convert.ToString((object)inventory.ID), out idInventory))
+            {
+                return null;
+            }
+            object partner = customer is Ufida.T.AA.DTO.PartnerDTO ? ((Ufida.T.AA.DTO.PartnerDTO)customer).ID : null;
+            if (long.TryParse(Convert.ToString(partner), out idCustomer))
+            {
+                var agreed = session.findTable("select d.transactionprice, d.agreementprice, d.agreementdiscount from AA_InventoryPrice p join AA_InventoryPriceDetail d on d.idinventoryprice = p.id "
+                    + "where p.pricetype = 0 and p.idpartner = @customer and p.idinventory = @inventory and d.transactionprice is not null "
+                    + "and (d.quantityfloor is null or @quantity >= d.quantityfloor) and (d.quantityceiling is null or @quantity <= d.quantityceiling) "
+                    + "and (d.effectivestartdate is null or d.effectivestartdate <= @date) and (d.effectiveenddate is null or d.effectiveenddate >= @date) order by d.id desc limit 1",
+                    new Dictionary<string, object> { { "@customer", idCustomer }, { "@inventory", idInventory }, { "@quantity", quantity ?? 0m }, { "@date", voucherDate.Date } }).DataTable;
+                if (agreed.Rows.Count > 0)
+                {
+                    decimal price = (decimal)agreed.Rows[0]["transactionprice"];
+                    return new Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO { PriceSource = PriceLevelSource.CustomerPrice.Id, LastPrice = price, TransactionPrice = price,
+                        UnitPrice = agreed.Rows[0]["agreementprice"] as decimal?, Discount = agreed.Rows[0]["agreementdiscount"] as decimal? };
+                }
+            }
+            object idunit = unit is Ufida.T.AA.DTO.UnitDTO ? ((Ufida.T.AA.DTO.UnitDTO)unit).ID : unit;
+            if (long.TryParse(Convert.ToString(idunit), out idUnit))
+            {
+                object latest = session.findTable("select latestsaleprice from SA_InventoryPriceTrace where idinventory = @inventory and idunit = @unit",
+                    new Dictionary<string, object> { { "@inventory", idInventory }, { "@unit", idUnit } }).DataTable.Rows.Cast<System.Data.DataRow>().Select(r => r[0]).FirstOrDefault();
+                if (latest is decimal)
+                {
+                    return new Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO { PriceSource = PriceLevelSource.LatestSalePrice.Id, LastPrice = (decimal)latest, UnitPrice = (decimal)latest };
+                }
+            }
+            return null;
         }
 
         private readonly List<HighestPrice> lowestSalePrices = new List<HighestPrice>();
@@ -183,9 +227,11 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             throw new NotImplementedException();
         }
 
+        /// <summary>The sale price (GetSalePrice) as a list of one, empty where there is none.</summary>
         public System.Collections.Generic.IList<Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO> GetSalePriceCommon(object department, object customer, Ufida.T.AA.DTO.InventoryDTO inventoryDTO, Ufida.T.AA.DTO.UnitDTO unitDTO, DateTime voucherDate, decimal quantity, object warehouseID, object batch, object p8, string iD, Ufida.T.PR.DTO.SaleSingleCashBackReturnDTO singleCashBackReturnDTO)
         {
-            throw new NotImplementedException();
+            Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO price = SalePrice(customer, inventoryDTO, unitDTO, voucherDate, quantity);
+            return price == null ? new List<Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO>() : new List<Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO> { price };
         }
 
         /// <summary>The lowest sale price set for the inventory and unit, for the customer where the target is 1, else for
@@ -209,19 +255,21 @@ namespace Ufida.T.AA.Interface.PriceStrategy
             return GetLowestSalePriceByTarget(departmentDTO, partnerDTO, inventoryDTO, unitDTO, lowestPriceControlPar, out lowestPriceTemp, out compare);
         }
 
+        /// <summary>The sale price of the inventory for the customer (SalePrice); department, organisation, warehouse and
+        /// batch don't change it here.</summary>
         public Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO GetSalePrice(object department, object customer, Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, object voucherDate, decimal quantity, object idmarketingOrgan, string idwarehouse, object batch)
         {
-            throw new NotImplementedException();
+            return SalePrice(customer, inventory, unit, Convert.ToDateTime(voucherDate ?? DateTime.Today), quantity);
         }
 
         public Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO GetSalePrice(Ufida.T.AA.DTO.DepartmentDTO department, object customer, Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, DateTime voucherDate, decimal? quantity, string idmarketingOrgan, string idwarehouse, object batch)
         {
-            throw new NotImplementedException();
+            return SalePrice(customer, inventory, unit, voucherDate, quantity);
         }
 
         public Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO GetSalePrice(Ufida.T.AA.DTO.DepartmentDTO department, object customer, Ufida.T.AA.DTO.InventoryDTO inventory, Ufida.T.AA.DTO.UnitDTO unit, object voucherDate, decimal? quantity, string idmarketingOrgan, string idwarehouse, object batch)
         {
-            throw new NotImplementedException();
+            return SalePrice(customer, inventory, unit, Convert.ToDateTime(voucherDate ?? DateTime.Today), quantity);
         }
     }
 }

@@ -5,9 +5,14 @@ namespace Ufida.T.AA.Interface.PriceStrategy
 {
     public class SetPriceForPorcessor
     {
+        /// <summary>Gives the returned price the price found's list price (its unit price, else the price found) where it
+        /// has none.</summary>
         public void Execute(Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO priceTraceDTODTO, ReturnPriceEntity newDTO, string invoiceTypeID)
         {
-            throw new NotImplementedException();
+            if (string.IsNullOrEmpty(newDTO.UnitPrice))
+            {
+                newDTO.UnitPrice = Convert.ToString(priceTraceDTODTO.UnitPrice ?? (decimal?)priceTraceDTODTO.LastPrice);
+            }
         }
     }
 }

@@ -26,7 +26,8 @@ namespace Ufida.T.AA.Interface
             }
         }
 
-        /// <summary>The kept inventory of the ID, else the archive's (ID, code, name, specification), or null.</summary>
+        /// <summary>The kept inventory of the ID, else the archive's (ID, code, name, specification, latest cost, its units
+        /// and their rates from AA_InventoryUnitPrice), or null.</summary>
         public InventoryDTO FindByIdNoAuth(int idinventory)
         {
             lock (inventories)
@@ -37,8 +38,23 @@ namespace Ufida.T.AA.Interface
                     return inventory;
                 }
             }
-            var rows = Sql("select id, code, name, specification from AA_Inventory where id = @id", "@id", (long)idinventory).Rows;
-            return rows.Count == 0 ? null : new InventoryDTO { ID = rows[0]["id"].ToString(), Code = rows[0]["code"] as string, Name = rows[0]["name"] as string, Specification = rows[0]["specification"] as string };
+            var rows = Sql("select id, code, name, specification, latestcost from AA_Inventory where id = @id", "@id", (long)idinventory).Rows;
+            if (rows.Count == 0)
+            {
+                return null;
+            }
+            var units = new List<InvUnitPriceDTO>();
+            foreach (System.Data.DataRow unit in Sql("select idunit, rateofexchange from AA_InventoryUnitPrice where idinventory = @id order by id", "@id", (long)idinventory).Rows)
+            {
+                units.Add(new InvUnitPriceDTO { Idunit = unit["idunit"], Unit = ServiceFactoryUnit(unit["idunit"]), RateOfExchange = unit["rateofexchange"] as decimal? });
+            }
+            return new InventoryDTO { ID = rows[0]["id"].ToString(), Code = rows[0]["code"] as string, Name = rows[0]["name"] as string, Specification = rows[0]["specification"] as string,
+                LatestCost = rows[0]["latestcost"] as decimal?, InvUnitPriceDTOs = units };
+        }
+
+        private static UnitDTO ServiceFactoryUnit(object idunit)
+        {
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<IUnitService>().FindById(idunit);
         }
 
         private static System.Data.DataTable Sql(string sql, string name, object value)
@@ -191,7 +207,8 @@ namespace Ufida.T.AA.Interface
             return GetFreeEnumGotten(p0, invid);
         }
 
-        public InventoryDTO FindByIdWithoutRevise(object inventoryID) { throw new NotImplementedException(); }
+        /// <summary>The inventory of the ID as FindById gives it.</summary>
+        public InventoryDTO FindByIdWithoutRevise(object inventoryID) { return FindById(inventoryID); }
 
         public dynamic FindByIdNoAuth(System.Data.DataTable idinventory) { throw new NotImplementedException(); }
 

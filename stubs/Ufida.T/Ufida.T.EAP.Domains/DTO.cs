@@ -83,12 +83,18 @@ namespace Ufida.T.EAP.Domains
             SetFieldValue(p0, (object)p1);
         }
 
-        /// <summary>Sets the property of the name, else the dynamic field.</summary>
+        /// <summary>Sets the property of the name (a value of another simple type converted to the property's: "12" to an
+        /// int), else the dynamic field.</summary>
         public void SetFieldValue(string p0, object isAutoNewCode)
         {
             System.Reflection.PropertyInfo property = Property(p0);
             if (property != null && property.CanWrite)
             {
+                System.Type type = System.Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                if (isAutoNewCode is System.IConvertible && type.IsPrimitive && !type.IsInstanceOfType(isAutoNewCode))
+                {
+                    isAutoNewCode = System.Convert.ChangeType(isAutoNewCode, type, System.Globalization.CultureInfo.InvariantCulture);
+                }
                 property.SetValue(this, isAutoNewCode, null);
             }
             else

@@ -47,15 +47,10 @@ namespace Ufida.T.SCM.Base
             return Math.Round(p0 == null ? 0m : Convert.ToDecimal(p0), 2, MidpointRounding.AwayFromZero);
         }
 
-        public static decimal? FormatPrice(decimal? p0)
+        /// <summary>A price held as a number or as text (null or empty where there is none), rounded as above.</summary>
+        public static decimal? FormatPrice(object price)
         {
-            return p0.HasValue ? Math.Round(p0.Value, GetPricePrecision(), MidpointRounding.AwayFromZero) : p0;
-        }
-
-        /// <summary>A price held as text (empty where there is none), rounded as above.</summary>
-        public static decimal? FormatPrice(string price)
-        {
-            return string.IsNullOrEmpty(price) ? (decimal?)null : FormatPrice(Convert.ToDecimal(price));
+            return price == null || price as string == string.Empty ? (decimal?)null : FormatPrice(Convert.ToDecimal(price, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static dynamic FormatQuantityIsControlQuantityValidDecimal(decimal p0)
