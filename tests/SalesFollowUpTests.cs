@@ -15,8 +15,18 @@ namespace Tests
     /// Issues 19 and 20, what was left: sale orders, deliveries and invoices made through their services, and what reads
     /// them (credit occupancy, the invoice's update-back, the mobile debt, prices and reports, the gross profit query).
     /// </summary>
-    public class SalesFollowUpTests
+    public class SalesFollowUpTests : IDisposable
     {
+        public SalesFollowUpTests()
+        {
+            SignIn();
+        }
+
+        public void Dispose()
+        {
+            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
+        }
+
         private static readonly Random random = new Random();
 
         private static int NewKey()
@@ -27,12 +37,13 @@ namespace Tests
             }
         }
 
+        /// <summary>Runs the test's calls as the administrator, in a session of their own (the call context's c_u_i_d), so
+        /// that the other tests' users don't change theirs.</summary>
         private static void SignIn()
         {
-            if (TPContext.Current.User == null || !TPContext.Current.User.IsAccountAdmin)
-            {
-                TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, LoginDate = DateTime.Today, SessionID = "sf-" + Guid.NewGuid() });
-            }
+            string call = "sf-" + Guid.NewGuid();
+            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
+            TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         /// <summary>A new customer and inventory of the archive (AA_Partner, AA_Inventory), as a user gives them.</summary>
@@ -49,7 +60,6 @@ namespace Tests
         /// <summary>An audited delivery of the quantity at the price with tax (the card's amounts), through the delivery service.</summary>
         private static SaleDeliveryDTO Delivery(PartnerDTO customer, InventoryDTO inventory, decimal quantity, decimal taxPrice, bool audit = true, DateTime? date = null)
         {
-            SignIn();
             var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
             var delivery = new SaleDeliveryDTO
             {
@@ -266,7 +276,6 @@ namespace Tests
                 + "insert into AA_InventoryPrice(id, pricetype, idpartner, idinventory) values (@id, 0, " + customer + ", " + inventory + ");"
                 + "insert into AA_InventoryPriceDetail(idinventoryprice, quantityfloor, quantityceiling, agreementprice, agreementdiscount, transactionprice, effectivestartdate, effectiveenddate)"
                 + " values (@id, 1, 10, 25, 0.8, 20, current_date - 1, current_date + 1)", unit);
-            SignIn();
             // The account's price precision, as Web.config sets it for the served program.
             ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "PricePrecision", Value = "2" });
 

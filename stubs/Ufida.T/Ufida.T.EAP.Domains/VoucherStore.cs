@@ -828,10 +828,17 @@ namespace Ufida.T.EAP.Domains
                 string code = (string)o["Code"];
                 long number;
                 // A numeric Id is the one that the enumeration service of the writing process handed out: this
-                // process's item of the enumeration and code stands for it. Another Id (SCMEnum's) is the same in each.
+                // process's item of the enumeration and code stands for it, as the service's item that ships does for
+                // another Id (SCMEnum's own, the same in each process, where none ships).
+                var enums = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
                 if (!string.IsNullOrEmpty(enumId) && code != null && long.TryParse((string)o["Id"], out number))
                 {
-                    return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().GetEnumItembyCode(enumId, code);
+                    return enums.GetEnumItembyCode(enumId, code);
+                }
+                EnumItem shipped = string.IsNullOrEmpty(enumId) || code == null || !(enums is Ufida.T.EAP.Interface.EnumService) ? null : ((Ufida.T.EAP.Interface.EnumService)enums).Shipped(enumId, code);
+                if (shipped != null)
+                {
+                    return shipped;
                 }
                 return new EnumItem { Id = (string)o["Id"], Code = code, Name = (string)o["Name"], EnumId = enumId };
             }

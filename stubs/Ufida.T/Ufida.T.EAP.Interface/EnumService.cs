@@ -28,7 +28,20 @@ namespace Ufida.T.EAP.Interface
                     {
                         items.Add(new EnumItem { Id = (string)item.Attribute("Id"), EnumId = (string)element.Attribute("Name"), Code = (string)item.Attribute("Code"), Name = (string)item.Attribute("Name") });
                     }
+                    shipped = items.Count;
                 }
+            }
+        }
+
+        // How many of the items are the ones that ship (the first ones).
+        private readonly int shipped;
+
+        /// <summary>The item of the enumeration and code that ships with the program (Appserver/config/Enum), or null.</summary>
+        internal EnumItem Shipped(string enumName, string code)
+        {
+            lock (items)
+            {
+                return items.Take(shipped).FirstOrDefault(i => i.EnumId == enumName && i.Code == code);
             }
         }
 

@@ -20,7 +20,8 @@ namespace Ufida.T.SCM.Base
         /// the tables and the given SQL hold it), else an item of this enumeration's own.</summary>
         internal static EnumItem Item(string enumName, string code, string name)
         {
-            EnumItem known = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().getEnumValue(enumName, code, false);
+            var service = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>() as Ufida.T.EAP.Interface.EnumService;
+            EnumItem known = service == null ? null : service.Shipped(enumName, code);
             return known ?? new EnumItem { Id = enumName + "." + code, Code = code, Name = name, EnumId = enumName };
         }
 
