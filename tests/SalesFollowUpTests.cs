@@ -233,7 +233,8 @@ namespace Tests
         {
             // J17: with receivables booked by the delivery (an option set in a domain of its own), a delivery at 9.5 made
             // through its service keeps that price as the inventory's latest (SaleControlBP.SetLastedPrice), and
-            // MBInventory.GetInventoryPrices gives it for the unit, with the inventory's retail price of that unit.
+            // MBInventory.GetInventoryPrices gives it for the unit, with the inventory's retail price of that unit; and an
+            // inventory's user-defined item that a user gave shows with its value.
             int inventory = NewKey();
             AppDomain domain = AppDomain.CreateDomain("price" + inventory, null, AppDomain.CurrentDomain.SetupInformation);
             try
@@ -247,6 +248,7 @@ namespace Tests
                 } }, "1");
                 Assert.Equal("9.5", prices["LatestSalePrice"]);
                 Assert.Equal("12", prices["RetailPriceNew"]);
+                Assert.Equal("Colour=red", domain.GetData("items"));
             }
             finally
             {
@@ -261,6 +263,16 @@ namespace Tests
             ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsAmountBySaleDelivery", Value = "1" });
             var customer = new PartnerDTO { ID = NewKey(), Code = "C", Name = "Customer" };
             Delivery(customer, new InventoryDTO { ID = (int)AppDomain.CurrentDomain.GetData("inventory"), Code = "I", Name = "Item" }, 2, 9.5m);
+
+            // An inventory's user-defined item that a user gave, with its value (GetInventoryUserDefineItems).
+            var voucher = ((Ufida.T.EAP.Interface.IVoucherService)ServiceFactory.getService<Ufida.T.EAP.Interface.IVoucherService>()).getVoucherInfo("Inventory");
+            ServiceFactory.getService<Ufida.T.EAP.Interface.IUserDefineService>().SaveUserDefineItems(voucher, voucher.DtoName, new List<Ufida.T.EAP.SystemObject.UserDefineItemInfo>
+            {
+                new Ufida.T.EAP.SystemObject.UserDefineItemInfo { FieldName = "priuserdefnvc1", Title = "Colour", Visible = true },
+            });
+            var inventory = new InventoryDTO();
+            inventory.SetDynamicFieldValue("priuserdefnvc1", "red");
+            AppDomain.CurrentDomain.SetData("items", string.Join(";", new MBInventory().GetInventoryUserDefineItems(inventory).Select(i => i["Title"] + "=" + i["Value"])));
         }
 
         [Fact]
