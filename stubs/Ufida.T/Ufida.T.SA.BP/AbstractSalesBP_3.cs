@@ -13,11 +13,11 @@ namespace Ufida.T.SA.BP
             SCMCollaborate = new Ufida.T.SCM.Base.SCMCollaborate();
             SCMVoucherCode = new Ufida.T.SCM.Base.SCMVoucherCode();
             TransportDistributionGenVoucherSv = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.LM.DTO.TransportDistribution.ITransportDistributionGenVoucher>();
+            isAmountBySaleDelivery = Ufida.T.SA.BE.SaleOption.IsAmountBySaleDelivery();
         }
 
         public dynamic SCMCollaborate { get; set; }
         public dynamic log { get; set; }
-        public dynamic VoucherSettleState { get; set; }
         public bool isAmountBySaleDelivery { get; set; }
         public dynamic SCMVoucherCode { get; set; }
         public dynamic AutoGenerateSaleOutHolder { get; set; }
@@ -68,9 +68,10 @@ namespace Ufida.T.SA.BP
             ((dynamic)saleOrderDTO).Status = Ufida.T.EAP.Domains.DTOStatus.New;
         }
 
+        /// <summary>What every sales voucher's update starts with: a changed voucher.</summary>
         public virtual void Update(T2 saleOrderDTO)
         {
-            throw new NotImplementedException();
+            ((dynamic)saleOrderDTO).Status = Ufida.T.EAP.Domains.DTOStatus.Modified;
         }
 
         public virtual void Delete(T2 saleOrderDTO)
@@ -108,9 +109,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>The voucher's own rules of an update (SaleOrderBP's override); a voucher that has none has nothing more to check.</summary>
         public virtual void ValidateUpdate(T2 saleOrderDTO)
         {
-            throw new NotImplementedException();
         }
 
         public virtual T2 Copy(T2 saleOrderDTO)
@@ -306,9 +307,10 @@ namespace Ufida.T.SA.BP
             return Ufida.T.SCM.Base.SCMOption.IsNeedAudit("SA04");
         }
 
+        /// <summary>Whether the change is handed to the transport management server (TMS): that server is not here, so never.</summary>
         public bool CheckDistributionToTMS(object saleDeliveryDTO, object p1)
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         /// <summary>Whether the delivery is handed to the transport management server (TMS): that server is not here, so never.</summary>
@@ -382,9 +384,9 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Adds the points that the delivery earns its member: the members' point rules are not here, so none are added.</summary>
         public void AddMemberIntegral(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The receivables' book of the delivery: the receivables module is not here, so nothing is booked.</summary>
@@ -418,9 +420,9 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>The points that the delivery earns its member: the members' point rules are not here, so none.</summary>
         public void CreateThisBalanceIntegral(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>Whether the invoice medium fits the customer: the customers' invoice settings are not here, so any does.</summary>
@@ -475,14 +477,15 @@ namespace Ufida.T.SA.BP
             throw new NotImplementedException();
         }
 
+        /// <summary>Books the goods sent out in the stock ledger, which records nothing here (CurrentStockContext).</summary>
         public void DoAccountSendOutGoodsBook(object saleDeliveryDTO, object saleDeliveryOldDTO, bool p2)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>Whether the delivery makes its sale out at once, as SetIsAutoGenerateSaleOut(dto) gives it: as given.</summary>
         public void SetIsAutoGenerateSaleOut(Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryDTO, Ufida.T.SA.DTO.SaleDeliveryDTO saleDeliveryOldDTO, bool p2)
         {
-            throw new NotImplementedException();
+            SetIsAutoGenerateSaleOut(saleDeliveryDTO);
         }
 
                 /// <summary>Available-quantity control: the stock module's available quantities are not here, so nothing is held back.</summary>

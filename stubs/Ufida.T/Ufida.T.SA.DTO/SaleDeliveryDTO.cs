@@ -40,6 +40,7 @@ namespace Ufida.T.SA.DTO
         public decimal? OrigAllowances { get; set; }
         public dynamic VoucherState { get; set; }
         public string Auditor { get; set; }
+        public string AuditorId { get; set; }
         public DateTime AuditedDate { get; set; }
         public Ufida.T.EAP.Domains.EnumItem LogisticsStatus { get; set; }
         public string TransDriverName { get; set; }
@@ -121,14 +122,16 @@ namespace Ufida.T.SA.DTO
             return head;
         }
 
+        /// <summary>Whether the delivery came from a PDA (its dynamic field FromPDA, which SetFromPDAgDy sets).</summary>
         public bool GetFromPDADy()
         {
-            throw new NotImplementedException();
+            return Convert.ToBoolean(GetDynamicFieldValue("FromPDA") ?? false);
         }
 
+        /// <summary>Marks the delivery as come from a PDA (GetFromPDADy).</summary>
         public void SetFromPDAgDy()
         {
-            throw new NotImplementedException();
+            SetDynamicFieldValue("FromPDA", true);
         }
 
         public SaleDeliveryDTO CloneWithStatus()
