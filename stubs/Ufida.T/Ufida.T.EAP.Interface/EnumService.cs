@@ -1,5 +1,6 @@
 // Stand-in for the platform's enumeration service (IEnumService): keeps the enumerations' items in memory. An item is
-// registered the first time it is asked for by its enumeration and code, and gets the next numeric Id.
+// registered the first time it is asked for by its enumeration and code, and gets the next numeric Id above
+// every Id held.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,6 +46,13 @@ namespace Ufida.T.EAP.Interface
             }
         }
 
+        // The next numeric Id, above every Id that an item holds (the shipped ones among them).
+        private string NextId()
+        {
+            long id;
+            return (items.Select(i => long.TryParse(i.Id, out id) ? id : 0).DefaultIfEmpty(0).Max() + 1).ToString();
+        }
+
         /// <summary>The enumeration of the name with its items; null where no call has named it yet.</summary>
         private EnumObj FindEnum(string name)
         {
@@ -65,7 +73,7 @@ namespace Ufida.T.EAP.Interface
                 EnumItem item = items.FirstOrDefault(i => i.EnumId == enumName && i.Code == code);
                 if (item == null)
                 {
-                    item = new EnumItem { Id = (items.Count + 1).ToString(), EnumId = enumName, Code = code, Name = code };
+                    item = new EnumItem { Id = NextId(), EnumId = enumName, Code = code, Name = code };
                     items.Add(item);
                 }
                 return item;
@@ -162,7 +170,7 @@ namespace Ufida.T.EAP.Interface
         {
             lock (items)
             {
-                newItem.Id = (items.Count + 1).ToString();
+                newItem.Id = NextId();
                 newItem.EnumId = Convert.ToString(id);
                 enums.Add(newItem.EnumId);
                 userAdded.Add(newItem.EnumId);
