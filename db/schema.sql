@@ -803,3 +803,77 @@ ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS refunddifferenceflag int;
 ALTER TABLE SA_SaleInvoice_b ADD COLUMN IF NOT EXISTS refunddifferenceflag int;
 ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS ispricetrace int;
 ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS ispricetrace int;
+-- 005 MrpSuggestVoucherBp (J8; VoucherStore keeps MRPSuggestionDTO here) and the given SQL of MrpSuggestVoucherBp,
+-- MrpVoucherBp.CheckDeleteSuggestion, MrpGenerateSuggestion and MrpBomTreeWorkFlow: the MRP suggestions.
+CREATE TABLE IF NOT EXISTS MP_MRP_Suggestion (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherdate timestamp,
+    voucherstate int,
+    suggestiontype varchar(100),
+    idmrpdto bigint,
+    origsuggestionid bigint,
+    isgeneratevoucher int DEFAULT 0,
+    iduser bigint,
+    idinventory bigint,
+    idpartner bigint,
+    iddepartment bigint,
+    idwarehouse bigint,
+    quantity numeric(28,8),
+    executedquantity numeric(28,8),
+    executedquantity2 numeric(28,8),
+    historygeneratedvoucher varchar(500),
+    currentgeneratedvoucher varchar(500),
+    dto text
+);
+-- 005 AvailableQualityHelper (J5): a voucher type's audit flag, the account options as the given SQL reads them
+-- (AccountOptionService writes each option it keeps here too), and SQL Server's `+` that joins strings
+-- (GetFreeItemSqlWhere).
+ALTER TABLE SM_VoucherType ADD COLUMN IF NOT EXISTS isNeedAudit int;
+CREATE TABLE IF NOT EXISTS EAP_AccInformation (
+    sysid varchar(50) NOT NULL DEFAULT '',
+    name varchar(200) NOT NULL,
+    value varchar(2000),
+    PRIMARY KEY (sysid, name)
+);
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND oprleft = 'text'::regtype AND oprright = 'text'::regtype) THEN
+        CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+    END IF;
+END $$;
+-- 005 MrpSuggestVoucherBp.GetInventoryClassLev (J8): an inventory class's depth in its tree.
+ALTER TABLE AA_InventoryClass ADD COLUMN IF NOT EXISTS depth int;
+-- 005 MRPResultHistoryBp.GetSubstituteResultsBySuggestionID (J8): the results of the multi-into-production runs and the
+-- suggestions that they went to (the runs fill them; they are not rebuilt).
+CREATE TABLE IF NOT EXISTS MP_Mip_Result_History (
+    id bigint PRIMARY KEY,
+    idvoucher bigint,
+    idmainresult bigint,
+    idsubstitutedto bigint,
+    idsubstituteitemdto bigint,
+    idbomchild bigint,
+    substituteproperty int,
+    subpriority int,
+    idresultrealparent bigint,
+    idresultrealparentnovirtual bigint,
+    idinventory bigint,
+    freeitem0 varchar(200), freeitem1 varchar(200), freeitem2 varchar(200), freeitem3 varchar(200), freeitem4 varchar(200),
+    freeitem5 varchar(200), freeitem6 varchar(200), freeitem7 varchar(200), freeitem8 varchar(200), freeitem9 varchar(200),
+    idunit bigint,
+    idunit2 bigint,
+    unitexchangerate numeric(28,8),
+    submainitemquantity numeric(28,8),
+    subsubitemquantity numeric(28,8),
+    substituterate numeric(28,8),
+    substitutequantity numeric(28,8),
+    submainsubstitutequantity numeric(28,8),
+    distributerequiredquantity numeric(28,8)
+);
+CREATE TABLE IF NOT EXISTS MP_MIP_MutiSourceReation (
+    id bigint PRIMARY KEY,
+    resultid bigint,
+    idmrpsuggestion bigint
+);
+-- 005 ManufactureReportBP's generated product receipts (ProductReceiveService, J11): the product receipt's voucher type,
+-- by which the receipts and the report's checks (IsExecuting, IsProductReceiveAudit) find them.
+INSERT INTO SM_VoucherType (id, code, name) VALUES (1002, 'ST1002', '产成品入库单') ON CONFLICT (id) DO NOTHING;

@@ -73,7 +73,7 @@ namespace Tests
         {
             SaleOrderDTO order = Order(false);
 
-            Assert.Throws<NotSupportedException>(() => new SaleOrderBP().FindList("SaleOrderDTO.ID in (select id from SA_SaleOrder)"));
+            Assert.Throws<NotSupportedException>(() => new SaleOrderBP().FindList("SaleOrderDTO.ID = (select max(id) from SA_SaleOrder)"));
             Assert.Equal(order.ID, Assert.Single(new SaleOrderBP().FindList("SaleOrderDTO.ID in ('" + order.ID + "') and SaleOrderDTO.VoucherState.Id = '181'").Cast<SaleOrderDTO>()).ID);
         }
 

@@ -19,12 +19,10 @@ namespace Ufida.T.BAP.Base
             get { return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User ?? new Ufida.T.EAP.DataStruct.Context.UserInfo(); }
         }
 
-        private static readonly System.Collections.Generic.Dictionary<string, bool> auditProcessTable = new System.Collections.Generic.Dictionary<string, bool>();
-
-        /// <summary>By voucher type code: whether the vouchers generated of that type are audited at once. None is set up here.</summary>
-        public System.Collections.Generic.Dictionary<string, bool> AuditProcessTable
+        /// <summary>By voucher type code: whether vouchers of that type wait for an audit.</summary>
+        public AuditProcessTable AuditProcessTable
         {
-            get { return auditProcessTable; }
+            get { return new AuditProcessTable(); }
         }
 
         /// <summary>The account set's information, read from the account option service.</summary>

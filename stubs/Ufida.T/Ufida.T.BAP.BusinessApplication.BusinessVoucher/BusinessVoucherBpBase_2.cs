@@ -26,9 +26,10 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             get { return Ufida.T.BAP.Base.BusinessContext.Current; }
         }
 
+        /// <summary>A new voucher of the type, which the BP fills with its defaults.</summary>
         public virtual T2 GetInstance(object args)
         {
-            throw new NotImplementedException();
+            return (T2)Activator.CreateInstance(typeof(T2));
         }
 
         public virtual System.Collections.IList FindList(string selectedFields, string whereOql)

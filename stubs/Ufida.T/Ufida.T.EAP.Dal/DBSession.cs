@@ -89,14 +89,16 @@ namespace Ufida.T.EAP.Dal
             return new Ufida.T.EAP.Data.UFTable(findDataTable(sql));
         }
 
+        /// <summary>The first column of the first row, as executeScalar.</summary>
         public object executeScalar(string p0, bool p1)
         {
-            throw new System.NotImplementedException();
+            return executeScalar(p0);
         }
 
+        /// <summary>Runs the statement, as executeNonQuery.</summary>
         public void execute(string p0)
         {
-            throw new System.NotImplementedException();
+            executeNonQuery(p0);
         }
 
         public void openConn()

@@ -7,7 +7,8 @@ namespace Ufida.T.EAP.Dal
 {
     /// <summary>[name] becomes "name" (in lower case, as PostgreSQL keeps plain names); SELECT [DISTINCT] TOP n becomes a
     /// LIMIT n at the end of that SELECT; UPDATE t SET … FROM t [INNER JOIN a ON c …] [WHERE w], with the target repeated
-    /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]. String literals and comments are left alone.</summary>
+    /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]; UPDATE x SET x.c = … FROM t x …, the target named
+    /// by its alias, becomes UPDATE t x SET c = … the same way. String literals and comments are left alone.</summary>
     public static class TSqlDialect
     {
         private enum Kind { Space, Comment, Text, Name, Word, Symbol }
@@ -225,15 +226,27 @@ namespace Ufida.T.EAP.Dal
             int from = Find(tokens, set + 1, end, new[] { "from" }, false);
             int first = Next(tokens, from + 1);
             int firstEnd = NameEnd(tokens, first);
-            if (from >= end || firstEnd == first || Unquoted(tokens[firstEnd - 1]) != Unquoted(tokens[targetEnd - 1]))
+            if (from >= end || firstEnd == first)
             {
                 return;
             }
             int rest = Next(tokens, firstEnd);
+            int alias = -1;
+            if (Unquoted(tokens[firstEnd - 1]) != Unquoted(tokens[targetEnd - 1]))
+            {
+                // UPDATE a SET … FROM t [AS] a …: the target named by its alias in FROM.
+                alias = rest < end && tokens[rest].Is("as") ? Next(tokens, rest + 1) : rest;
+                if (alias >= end || tokens[alias].Kind != Kind.Word || Unquoted(tokens[alias]) != Unquoted(tokens[targetEnd - 1]))
+                {
+                    return;
+                }
+                rest = Next(tokens, alias + 1);
+            }
             if (rest < end && !IsAny(tokens[rest], JoinWords))
             {
                 return;
             }
+            string aliased = alias < 0 ? null : Text(tokens, first, firstEnd) + " " + tokens[alias].Text;
             List<string> tables = new List<string>();
             List<string> conditions = new List<string>();
             while (rest < end && !tokens[rest].Is("where"))
@@ -260,6 +273,33 @@ namespace Ufida.T.EAP.Dal
                 + (conditions.Count > 0 ? "WHERE " + string.Join(" AND ", conditions) + " " : "");
             tokens.RemoveRange(from, end - from);
             tokens.Insert(from, new Token(Kind.Space, replaced));
+            if (aliased != null)
+            {
+                // UPDATE t a SET c = …: PostgreSQL names the target's columns in SET without the alias.
+                string name = Unquoted(tokens[targetEnd - 1]);
+                int depth = 0;
+                bool start = true;
+                for (int i = set + 1; i < from; i++)
+                {
+                    Token token = tokens[i];
+                    if (token.Kind == Kind.Space || token.Kind == Kind.Comment)
+                    {
+                        continue;
+                    }
+                    int dot = Next(tokens, i + 1);
+                    if (start && depth == 0 && token.Kind == Kind.Word && Unquoted(token) == name && dot < from && tokens[dot].Is("."))
+                    {
+                        int column = Next(tokens, dot + 1);
+                        tokens.RemoveRange(i, column - i);
+                        from -= column - i;
+                        token = tokens[i];
+                    }
+                    start = depth == 0 && token.Is(",");
+                    depth += token.Is("(") ? 1 : token.Is(")") ? -1 : 0;
+                }
+                tokens.RemoveRange(target, targetEnd - target);
+                tokens.Insert(target, new Token(Kind.Space, aliased));
+            }
         }
 
         private static string Text(List<Token> tokens, int start, int end)

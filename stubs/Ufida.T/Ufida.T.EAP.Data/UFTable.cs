@@ -68,6 +68,17 @@ namespace Ufida.T.EAP.Data
             return list;
         }
 
+        /// <summary>The DTOs that the table's DTO column holds.</summary>
+        public System.Collections.IList getDTOs(Ufida.T.EAP.Domains.DTO type, int p1)
+        {
+            var list = new System.Collections.ArrayList();
+            foreach (DataRow row in DataTable.Rows)
+            {
+                list.Add(row["DTO"]);
+            }
+            return list;
+        }
+
         /// <summary>The inventory classes of the table's rows (its ID, Name and Idparent columns).</summary>
         public System.Collections.IList getDTOs(Ufida.T.AA.DTO.InventoryClassDTO p0)
         {

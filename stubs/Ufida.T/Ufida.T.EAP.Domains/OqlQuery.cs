@@ -2,7 +2,8 @@
 // over the kept vouchers' DTO graphs in memory. A row is the DTO asked about and the DTOs that hold it (a line, its
 // voucher). A path's first name may name one of them by its type (SaleOrderDetailDTO, SaleOrder) or be a field of one;
 // [a.b] is a.b; a reference compares by its ID, an enumeration item by its Id. Conditions: and, or, not, = <> < > <= >=,
-// like, in (...), between, is null, + - * /, isnull/coalesce/abs/upper/lower. A sub-query is refused. A column is
+// like, in (...), between, is null, + - * /, isnull/coalesce/abs/upper/lower. A sub-query in `in (select ...)` runs as SQL on
+// the database (the kept vouchers' tables); one elsewhere is refused. A column is
 // named by its path ('.' as '_') or its alias; an empty select list gives each field of the row's DTOs and the code
 // and name of their references that holds a value in some row.
 using System;
@@ -434,7 +435,25 @@ namespace Ufida.T.EAP.Domains
                 if (Take("in"))
                 {
                     Expect("(");
-                    if (Word("select")) throw new NotSupportedException("OQL: no sub-queries here");
+                    if (Word("select"))
+                    {
+                        // A sub-query is SQL on the database, where the vouchers are kept: its first column's values, read once.
+                        var sql = new List<string>();
+                        for (int depth = 0; Peek() != null && !(depth == 0 && Word(")")); at++)
+                        {
+                            depth += Word("(") ? 1 : Word(")") ? -1 : 0;
+                            sql.Add(Peek());
+                        }
+                        Expect(")");
+                        var found = new Lazy<List<object>>(() => Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findDataTable(string.Join(" ", sql))
+                            .Rows.Cast<DataRow>().Select(r => r[0]).Where(v => v != DBNull.Value).ToList());
+                        return row =>
+                        {
+                            object v = left(row);
+                            if (v == null) return null;
+                            return found.Value.Any(i => Compare(v, i) == 0) != negate;
+                        };
+                    }
                     var items = new List<Func<object[], object>>();
                     if (!Word(")"))
                     {

@@ -1,5 +1,6 @@
 // Stand-in for the platform's object-relational mapping of vouchers (what NewDTOPersister saves to the account's database):
-// a DTO of Ufida.T.{M}.DTO named {X}DTO is kept in the table {M}_{X} where db/schema.sql has one, its lines
+// a DTO of Ufida.T.{M}.DTO named {X}DTO is kept in the table {M}_{X} where db/schema.sql has one (an {X} that begins with
+// an acronym in {M}_{acronym}_{rest}, as MRPSuggestion in MP_MRP_Suggestion), its lines
 // ({X}Details) in {M}_{X}_b with the link column id{X}DTO. A head row holds the voucher's whole DTO graph (column dto,
 // JSON) and each column that the table has from the property of its name (a reference as id{Name}: its ID; an
 // enumeration item: its Id); a line row its columns. Reading takes the graph, then each column's current value where it
@@ -70,6 +71,13 @@ namespace Ufida.T.EAP.Domains
                 string name = t.Name.Substring(0, t.Name.Length - 3);
                 var map = new Mapping { Head = m.Groups[1].Value + "_" + name };
                 map.HeadColumns = Columns(map.Head);
+                System.Text.RegularExpressions.Match acronym = System.Text.RegularExpressions.Regex.Match(name, "^([A-Z]+)([A-Z][a-z].*)$");
+                if (map.HeadColumns.Count == 0 && acronym.Success)
+                {
+                    // A name that begins with an acronym (MRPSuggestion): the table of the given SQL (MP_MRP_Suggestion).
+                    map.Head = m.Groups[1].Value + "_" + acronym.Groups[1].Value + "_" + acronym.Groups[2].Value;
+                    map.HeadColumns = Columns(map.Head);
+                }
                 if (!map.HeadColumns.ContainsKey("dto"))
                 {
                     return null;

@@ -67,9 +67,10 @@ namespace Ufida.T.EAP.VCache
                 return values.ContainsKey(key);
             }
 
+            /// <summary>Keeps the value under the key, in place of one kept before (the pages add again to save anew).</summary>
             public void Add(object key, object value)
             {
-                values.Add(key, value);
+                values[key] = value;
             }
 
             public void Remove(object key)

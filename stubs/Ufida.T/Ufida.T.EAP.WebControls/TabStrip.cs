@@ -42,6 +42,13 @@ namespace Ufida.T.EAP.WebControls
 
         public bool ClickSelectedTab { get; set; }
 
-        public dynamic SelectedTab { get; set; }
+        private dynamic selectedTab;
+
+        /// <summary>The tab selected: as set, else the first of its tabs whose Selected is set.</summary>
+        public dynamic SelectedTab
+        {
+            get { return selectedTab ?? System.Linq.Enumerable.FirstOrDefault(Tabs, t => t is Tab && ((Tab)t).Selected); }
+            set { selectedTab = value; }
+        }
     }
 }

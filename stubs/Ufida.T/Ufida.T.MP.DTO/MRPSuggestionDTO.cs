@@ -20,11 +20,11 @@ namespace Ufida.T.MP.DTO
         public dynamic VoucherState { get; set; }
         public dynamic ClosedBy { get; set; }
         public DateTime? ClosedTime { get; set; }
-        public DataTable ID { get; set; }
+        public dynamic ID { get; set; }
         public dynamic Ts { get; set; }
         public object AuditorId { get; set; }
         public object MakerId { get; set; }
-        public DataTable IdMRPDTO { get; set; }
+        public dynamic IdMRPDTO { get; set; }
         public dynamic ExecutedQuantity { get; set; }
         public decimal? TaxRate { get; set; }
         public DateTime PreStartDate { get; set; }
@@ -43,25 +43,9 @@ namespace Ufida.T.MP.DTO
         public object SourceVoucherDetailId { get; set; }
         public object Idunit { get; set; }
         public dynamic DemandingDate { get; set; }
-        public DataTable OrigSuggestionID { get; set; }
+        public dynamic OrigSuggestionID { get; set; }
         public decimal? UnitExchangeRate { get; set; }
         public object Inventory { get; set; }
 
-
-        public string GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetDynamicFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
-
-        public object Clone()
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -67,7 +67,7 @@ namespace Ufida.T.MP.DTO
         public decimal? QualifiedQuantity { get; set; }
         public decimal? QualifiedRate { get; set; }
         public bool IsDistributionByQuantity { get; set; }
-        public dynamic IsNeedQualityInspection { get; set; }
+        public bool IsNeedQualityInspection { get; set; }
         public dynamic IsNeedTransfer { get; set; }
         public bool IsAutoTransfer { get; set; }
         public dynamic Batch { get; set; }

@@ -81,7 +81,7 @@ namespace Ufida.T.SA.Report.Interface
         }
 
         /// <summary>The node's orders, the deliveries drawn from their lines and the invoices drawn from those, of the voucher
-        /// type (its ID or code; "1": all), one row a line.</summary>
+        /// type (its ID or code; "1" or none: all), one row a line.</summary>
         public DataTable FindSaleVoucher(string saleVoucherType, Dictionary<string, object> queryParameters, int pageSize, int pageIndex, out int pTotalPage, out int pTotalCount, string p6)
         {
             var persister = new NewDTOPersister();
@@ -91,7 +91,7 @@ namespace Ufida.T.SA.Report.Interface
             {
                 table.Columns.Add(column);
             }
-            Func<dynamic, bool> wanted = type => saleVoucherType == null || saleVoucherType == "1" || saleVoucherType == Convert.ToString(type.ID) || saleVoucherType == Convert.ToString(type.Code);
+            Func<dynamic, bool> wanted = type => string.IsNullOrEmpty(saleVoucherType) || saleVoucherType == "1" || saleVoucherType == Convert.ToString(type.ID) || saleVoucherType == Convert.ToString(type.Code);
             if (wanted(VoucherType.SaleOrder))
             {
                 foreach (DataRow row in orders.Rows)

@@ -210,9 +210,10 @@ namespace Ufida.T.SCM.Base
             return IsSet("PS");
         }
 
+        /// <summary>Whether the account set's function StdIERP is enabled (the account option StdIERP is 1 or true).</summary>
         public static bool StdIERP()
         {
-            throw new NotImplementedException();
+            return IsSet("StdIERP");
         }
     }
 }

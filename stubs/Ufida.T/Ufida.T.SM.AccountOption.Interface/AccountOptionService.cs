@@ -1,5 +1,6 @@
 // Stand-in for the platform's account option service (IAccountOptionService): the product's table of options by function is
-// not in this repository, so each enabled item names the option of its own name.
+// not in this repository, so each enabled item names the option of its own name. The options are kept in memory and
+// written to EAP_AccInformation, which the given SQL reads.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -92,12 +93,19 @@ namespace Ufida.T.SM.AccountOption.Interface
             return GetAccountInfo(null, p0);
         }
 
+        /// <summary>Keeps the option, and writes it to EAP_AccInformation, where the given SQL reads the options.</summary>
         public void Update(Ufida.T.SM.AccountInfo.DTO.AccInformationDTO dtoInfo)
         {
             lock (options)
             {
                 options[dtoInfo.Name] = dtoInfo;
             }
+            Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().executeNonQuery("insert into EAP_AccInformation (sysid, name, value) values (@sysid, @name, @value)"
+                + " on conflict (sysid, name) do update set value = excluded.value", new[]
+                {
+                    new System.Data.SqlClient.SqlParameter("@sysid", dtoInfo.SysID ?? string.Empty), new System.Data.SqlClient.SqlParameter("@name", dtoInfo.Name),
+                    new System.Data.SqlClient.SqlParameter("@value", (object)dtoInfo.Value ?? System.DBNull.Value),
+                });
         }
 
         /// <summary>Keeps each of the options given; true once all are kept.</summary>

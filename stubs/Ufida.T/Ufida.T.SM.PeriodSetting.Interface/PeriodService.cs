@@ -45,9 +45,11 @@ namespace Ufida.T.SM.PeriodSetting.Interface
             return int.TryParse(Convert.ToString(id), out value) && value % 100 >= 1 && value % 100 <= 12 ? Period(value / 100, value % 100) : null;
         }
 
+        /// <summary>Whether the kind's terminal processing ("Biz", "FI") has done the period (month) of the date.</summary>
         public bool IsTerminalProcess(DateTime voucherDate, string p1)
         {
-            throw new NotImplementedException();
+            int latest = LatestTerminal(p1);
+            return latest != 0 && voucherDate.Year * 100 + voucherDate.Month <= latest;
         }
 
         /// <summary>The year of the date: the periods are the months of the calendar year.</summary>
