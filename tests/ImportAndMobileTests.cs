@@ -14,6 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>J16 the sales imports through the import engine, J17 the mobile sale order, J69 the opening balances import.</summary>
+    [Collection("Shared archive rows")]
     public class ImportAndMobileTests
     {
         private static long NewId()

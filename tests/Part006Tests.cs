@@ -16,6 +16,7 @@ using OperationType = Ufida.T.SA.DTO.OperationType;
 namespace Tests
 {
     /// <summary>006: sales business logic (the parts of it that compile: see the README).</summary>
+    [Collection("Shared archive rows")]
     public class Part006Tests
     {
         [Fact]
