@@ -913,3 +913,22 @@ CREATE TABLE IF NOT EXISTS MP_MIP_MutiSourceReation (
 -- 005 ManufactureReportBP's generated product receipts (ProductReceiveService, J11): the product receipt's voucher type,
 -- by which the receipts and the report's checks (IsExecuting, IsProductReceiveAudit) find them.
 INSERT INTO SM_VoucherType (id, code, name) VALUES (1002, 'ST1002', '产成品入库单') ON CONFLICT (id) DO NOTHING;
+-- 008 SM/MessageCenter/MassModifyReceivers (J89, through IMessageReceivers) and GZQ/SubscribeRpt (J57): the message rules'
+-- receivers and the search (subscription) message rules, as the given SQL names them.
+CREATE TABLE IF NOT EXISTS SM_SearchMessageRule (
+    id bigint PRIMARY KEY,
+    name varchar(200),
+    messageobject varchar(200),
+    messagetype bigint,
+    gzq int DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS SM_MessageReceivers (
+    id bigint PRIMARY KEY,
+    idMessageRule bigint,
+    messagetype bigint,
+    iduser varchar(100),
+    username varchar(200),
+    useraccount varchar(200),
+    email varchar(200),
+    phone varchar(100)
+);

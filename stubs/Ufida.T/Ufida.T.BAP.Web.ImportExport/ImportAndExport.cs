@@ -14,10 +14,11 @@ namespace Ufida.T.BAP.Web.ImportExport
 
     public class ImportAndExport
     {
-        /// <summary>The import's template (a workbook whose first row holds its columns' captions), written afresh.</summary>
+        /// <summary>The import's template (a workbook whose first row holds its columns' captions), written afresh under a
+        /// name of its own ({ticks}_{voucher}.xlsx), which the pages rename to the part after its first '_'.</summary>
         public string GetTemplate(object metaData, Ufida.T.BAP.Web.ImportExport.VoucherType vType)
         {
-            string path = TemplatesFolder() + "\\" + ((DTO)metaData).GetFieldValue("VoucherName") + ".xlsx";
+            string path = TemplatesFolder() + "\\" + DateTime.Now.Ticks + "_" + ((DTO)metaData).GetFieldValue("VoucherName") + ".xlsx";
             Write(path, ImportExportService.Columns(metaData).Select(c => (string)c.GetFieldValue("Caption")), Enumerable.Empty<IEnumerable<object>>());
             return path;
         }
@@ -314,9 +315,13 @@ namespace Ufida.T.BAP.Web.ImportExport
             throw new NotImplementedException();
         }
 
+        /// <summary>An actor's rights (the table's rows under its columns' names) as a workbook in the Templates folder, named
+        /// after the actor; its path.</summary>
         public string ExportExcelWithAspose(System.Data.DataTable table, string actorName, bool isField)
         {
-            throw new NotImplementedException();
+            string path = TemplatesFolder() + "\\" + DateTime.Now.Ticks + "_" + actorName + ".xlsx";
+            Write(path, table.Columns.Cast<System.Data.DataColumn>().Select(c => c.ColumnName), table.Rows.Cast<System.Data.DataRow>().Select(r => r.ItemArray));
+            return path;
         }
     }
 }

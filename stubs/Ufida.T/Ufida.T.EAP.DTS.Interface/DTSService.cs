@@ -36,9 +36,12 @@ namespace Ufida.T.EAP.DTS.Interface
             }
         }
 
+        /// <summary>The import/export kind (its number, as TypeTransfer reads it) of the named import: its description's
+        /// RecordType (Appserver/config/ImportExport/).</summary>
         public dynamic GetSpecialDisposal(string str)
         {
-            throw new NotImplementedException();
+            var meta = new Ufida.T.BAP.Web.ImportExport.ImportExportService().GetDetaMeta(str, Ufida.T.BAP.Web.ImportExport.VoucherType.Archive);
+            return (int)Enum.Parse(typeof(Ufida.T.BAP.Web.ImportExport.VoucherType), (string)meta.GetFieldValue("RecordType"));
         }
 
         public System.Data.DataTable GetPrintGetTemplate()

@@ -43,6 +43,16 @@ namespace Ufida.T.EAP.Host
                 IsAccountAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase) || known != null && known.IsAdmin,
                 LoginDate = DateTime.Now
             });
+            // The marketing organisation that the user works in and belongs to: the account set's head office (a user's own
+            // organisation isn't kept here); none where the account set has none.
+            try
+            {
+                var user = (UserInfo)TPContext.Current.User;
+                user.CurrentMarketOrg = user.BelongMarketOrg = Ufida.T.SCM.Base.SCMSystem.GetCurrentMarketingOrgan();
+            }
+            catch (Ufida.T.EAP.ErrorInfo.BusinessException)
+            {
+            }
             // The user's locks of an earlier sign-in end with it.
             ServiceFactory.getService<Ufida.T.EAP.Mutex.Interface.IMutex>().ClearApplyAsUser();
             // The session's theme, which the pages read as the sign-in left it ("Ufida", the pages' own default).

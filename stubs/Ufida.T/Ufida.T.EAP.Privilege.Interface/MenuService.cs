@@ -90,9 +90,21 @@ namespace Ufida.T.EAP.Privilege.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The menu tree (ID, ParentID, Text, ShowIndex): the menus that Menus.xml names, each at the tree's root (the
+        /// product's tree isn't here), in the file's order.</summary>
         public dynamic GetMenuTreeDS()
         {
-            throw new NotImplementedException();
+            if (menus == null)
+            {
+                menus = System.Xml.Linq.XDocument.Load(Ufida.T.EAP.Aop.AppserverConfig.Path("Menu", "Menus.xml")).Root;
+            }
+            Ufida.T.EAP.Data.UFTable tree = Table("ID", "ParentID", "Text");
+            tree.DataTable.Columns.Add("ShowIndex", typeof(int));
+            foreach (System.Xml.Linq.XElement menu in menus.Elements("Menu"))
+            {
+                tree.DataTable.Rows.Add((string)menu.Attribute("Code"), DBNull.Value, (string)menu.Attribute("Name"), tree.DataTable.Rows.Count);
+            }
+            return tree;
         }
     }
 }

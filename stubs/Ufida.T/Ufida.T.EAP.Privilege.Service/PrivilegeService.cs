@@ -499,19 +499,29 @@ namespace Ufida.T.EAP.Privilege.Service
             return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.Interface.ISystemOptionService>().GetValue("IsSetupMarketOrgan") == "1";
         }
 
+        /// <summary>The condition on the menu tree's rows (DataTable.Select) that the actor may be granted: all but the head
+        /// office's menus for an actor outside the head office; every menu for the head office.</summary>
         public string GetFilterCantAuth(string actorID)
         {
-            throw new NotImplementedException();
+            IList<string> headOffice = Ufida.T.EAP.Aop.ServiceFactory.getService<IMenuService>().GetALLHeadOfficeMenuCode();
+            return IsHeadMarketingOrgan(actorID) || headOffice.Count == 0 ? "1=1"
+                : "ID not in ('" + string.Join("','", headOffice.Select(c => c.Replace("'", "''"))) + "')";
         }
 
+        /// <summary>The condition on the menu tree's rows of the finance multi-organisation menus (ConstantVar's): none where
+        /// none is named.</summary>
         public string GetFinanceMultiOrganMenueAuthSql(string actorID)
         {
-            throw new NotImplementedException();
+            var menus = Ufida.T.EAP.Privilege.DTO.ConstantVar.FinanceMultiOrganMenus as System.Collections.IEnumerable;
+            List<string> codes = menus == null ? new List<string>() : menus.Cast<object>().Select(m => Convert.ToString(m).Replace("'", "''")).ToList();
+            return codes.Count == 0 ? "1=2" : "ID in ('" + string.Join("','", codes) + "')";
         }
 
+        /// <summary>The three multi-organisation finance options: none is set up in this program (no organisations are
+        /// collaborated: SCMCollaborate), so all off.</summary>
         public dynamic MulitOrgOptionValues()
         {
-            throw new NotImplementedException();
+            return Tuple.Create(false, false, false);
         }
     }
 }

@@ -93,9 +93,18 @@ namespace Ufida.T.EAP.UIP.Base
 
         public dynamic CacheInstance { get; set; }
 
+        /// <summary>Adds to the call's context the result of each control that the page added, where the host maps its type
+        /// to one (MapperInstance), so that the page's changed controls reach the browser.</summary>
         public void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
         {
-            throw new System.NotImplementedException();
+            foreach (global::Lanmeria.EAP.TSystem.Web.UI.Control control in Controls)
+            {
+                var result = global::Lanmeria.EAP.RWS.Base.Results.MapperInstance.ConvertToResult(control.Target);
+                if (result != null)
+                {
+                    context.AddResults(result);
+                }
+            }
         }
 
         public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext> p0)

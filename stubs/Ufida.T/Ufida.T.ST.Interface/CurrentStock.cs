@@ -56,9 +56,11 @@ namespace Ufida.T.ST.Interface
                 + " group by d.idinventory, h.idwarehouse, d.idinvlocation; commit;");
         }
 
+        /// <summary>The rebuild as a task (the page's task mode): no task scheduler is here, so the task's one job, the
+        /// rebuild, runs at once.</summary>
         public void AddJobRebuildCurrentStock(string taskID, string whereSql)
         {
-            throw new NotImplementedException();
+            RebuildCurrentStock(whereSql);
         }
 
         /// <summary>The line's existing and available stock: not looked up here, 0.</summary>
