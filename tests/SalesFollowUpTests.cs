@@ -43,7 +43,7 @@ namespace Tests
         {
             string call = "sf-" + Guid.NewGuid();
             System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
-            TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, LoginDate = DateTime.Today, SessionID = call });
+            TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         /// <summary>A new customer and inventory of the archive (AA_Partner, AA_Inventory), as a user gives them.</summary>
