@@ -913,3 +913,30 @@ CREATE TABLE IF NOT EXISTS MP_MIP_MutiSourceReation (
 -- 005 ManufactureReportBP's generated product receipts (ProductReceiveService, J11): the product receipt's voucher type,
 -- by which the receipts and the report's checks (IsExecuting, IsProductReceiveAudit) find them.
 INSERT INTO SM_VoucherType (id, code, name) VALUES (1002, 'ST1002', '产成品入库单') ON CONFLICT (id) DO NOTHING;
+-- 005 InventoryLineFromBomTreeGnerator.GetUnAuditBOM, GetUnAuditSubstitute and its checks (J5): the BOMs and default
+-- substitutes that a user's MRP/PRA run relates to its lines (the BOM-tree stored procedures write these rows; they are
+-- not rebuilt), and the substitutes' archive.
+CREATE TABLE IF NOT EXISTS MP_BomRelation (
+    id bigint PRIMARY KEY,
+    idUser bigint,
+    voucherTypeID bigint,
+    idBOM bigint,
+    IdSubstituteDTO bigint
+);
+CREATE TABLE IF NOT EXISTS AA_Substitute (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    voucherstate bigint,
+    disabled int DEFAULT 0,
+    isDefault int DEFAULT 0
+);
+-- 005 ManufactureReportBP's generated arrival inspections and process transfers (QualityProductArrivalService,
+-- ProcessTransferService, J11): the arrival inspection's voucher type, and each voucher's day and its lines' inventory
+-- and quantity.
+INSERT INTO SM_VoucherType (id, code, name) VALUES (1010, 'QM10', '成品报检单') ON CONFLICT (id) DO NOTHING;
+ALTER TABLE QM_QualityArrival ADD COLUMN IF NOT EXISTS voucherdate timestamp;
+ALTER TABLE QM_QualityArrival_b ADD COLUMN IF NOT EXISTS idinventory bigint, ADD COLUMN IF NOT EXISTS quantity numeric(28, 8);
+ALTER TABLE SW_ProcessTransfer ADD COLUMN IF NOT EXISTS voucherdate timestamp;
+ALTER TABLE SW_ProcessTransfer_b ADD COLUMN IF NOT EXISTS manufactureReportDetailId bigint, ADD COLUMN IF NOT EXISTS idinventory bigint,
+    ADD COLUMN IF NOT EXISTS quantity numeric(28, 8);

@@ -12,8 +12,9 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issues 19 and 20, round 2: a manufacture report's follow-up vouchers, the trace pages' grids over the kept
-    /// vouchers, the MRP suggestions kept in MP_MRP_Suggestion, and the availability checks' SQL (J5, J8, J11, J62, J77).</summary>
+    /// <summary>Issues 19 and 20, rounds 2 and 3: a manufacture report's follow-up vouchers, the trace pages' grids over the
+    /// kept vouchers, the MRP suggestions kept in MP_MRP_Suggestion, the availability checks' SQL and unaudited BOMs, and
+    /// the coding of new vouchers (J5, J8, J11, J62, J77).</summary>
     public class ManufactureFollowUpTests
     {
         private static readonly Random random = new Random();
@@ -37,8 +38,8 @@ namespace Tests
         }
 
         /// <summary>A manufacture order of one line of 10, audited, and a report of 4 on it (3 qualified, 1 not), saved
-        /// through their BPs; the report's line finished with its receipt generated where asked.</summary>
-        private static ManufactureReportDTO OrderAndReport(bool receipt)
+        /// through their BPs; the report's line finished with its receipt generated where asked, then shaped as given.</summary>
+        private static ManufactureReportDTO OrderAndReport(bool receipt, Action<ManufactureReportDTO> shape = null)
         {
             SignIn();
             var inventory = new InventoryDTO { ID = (int)NewKey(), Code = "P" + NewKey(), Name = "Product" };
@@ -63,6 +64,7 @@ namespace Tests
                         IsFinishProcess = receipt, ManufactureOrderId = order.ID, ManufactureOrderDetailId = order.ManufactureOrderDetails[0].ID,
                     },
                 } };
+            if (shape != null) shape(report);
             new ManufactureReportBP().Create(report);
             return report;
         }
@@ -208,6 +210,72 @@ namespace Tests
                 options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "PU", Name = "IsPurchaseOrderAutoStockOrder", Value = "0" });
             }
             Assert.False(AvailableQualityHelper.IsPurchaseOrderAutoStockOrder());
+        }
+
+        [Fact]
+        public void AnMrpRunsUnauditedBomsAndDefaultSubstitutesAreFoundInTheirArchives()
+        {
+            // J5: of the BOMs and substitutes related to the user's MRP run, the enabled unaudited ones (substitutes: the defaults).
+            SignIn();
+            long b = NewKey();
+            Web.Sql("insert into AA_BOM (id, code, voucherstate, disabled) values (@id, 'B0', '181', 0), (@id + 1, 'B1', '189', 0), (@id + 2, 'B2', '181', 1), (@id + 3, 'B3', '181', 0);"
+                + "insert into AA_Substitute (id, code, voucherstate, disabled, isDefault) values (@id + 10, 'S0', 181, 0, 1), (@id + 11, 'S1', 181, 0, 0), (@id + 12, 'S2', 189, 0, 1);"
+                + "insert into MP_BomRelation (id, idUser, voucherTypeID, idBOM, IdSubstituteDTO) values (@id, 1, 51, @id, @id + 10), (@id + 1, 1, 51, @id + 1, @id + 11),"
+                + " (@id + 2, 1, 51, @id + 2, @id + 12), (@id + 3, 2, 51, @id + 3, null)", b);
+            var generator = (InventoryLineFromBomTreeGnerator)AbstractInventoryLineGenerator.GetInventoryLineGenerator(new MRPDTO(),
+                new CommonAvailableOptionDTO { VoucherTypeID = "51", IdUser = 1, IsConsiderSubstitute = true }, SourceTypeEnum.FromBomTree);
+            Func<IEnumerable<object>, long[]> mine = ids => ids.Select(i => Convert.ToInt64(i) - b).Where(i => i >= 0 && i < 20).ToArray();
+
+            Assert.Equal(new[] { 0L }, mine(generator.GetUnAuditBOM(null, "51").Cast<BOMDTO>().Select(d => d.ID)));
+            Assert.Equal(new[] { 10L }, mine(generator.GetUnAuditSubstitute(null, "51").Cast<SubstituteDTO>().Select(d => (object)d.ID)));
+        }
+
+        [Fact]
+        public void ANewManufactureReportAndANewMrpVoucherAreNumberedAfterTheCodesOfTheirType()
+        {
+            // J11, J8: GetInstance codes the new voucher {type}-{day}-{number}, after the highest code of its type kept.
+            string prefix = "MR10-" + DateTime.Today.ToString("yyyyMMdd") + "-";
+            int held = Convert.ToInt32(Sql("select coalesce(max(substring(code from 15)::int), 0) from MP_ManufactureReport where code like '" + prefix + "%'"));
+            ManufactureReportDTO kept = OrderAndReport(false);
+            Web.Sql("update MP_ManufactureReport set code = '" + prefix + (held + 5).ToString("0000") + "' where id = @id", Convert.ToInt64((object)kept.ID));
+            Assert.Equal(prefix + (held + 6).ToString("0000"), new ManufactureReportBP().GetInstance(null).Code);
+
+            var mrp = new MrpVoucherBp();
+            string first = mrp.GetInstance(null).Code, second = mrp.GetInstance(null).Code;
+            Assert.StartsWith("MRP05-" + DateTime.Today.ToString("yyyyMMdd") + "-", first);
+            Assert.Equal(int.Parse(first.Substring(15)) + 1, int.Parse(second.Substring(15)));
+        }
+
+        [Fact]
+        public void AReportsArrivalInspectionAndProcessTransferFollowItsSaveRevisionAndDelete()
+        {
+            // J11: the finished line that needs inspection goes to an arrival inspection (3 qualified + 1 not), the line that
+            // transfers on to a process transfer (its 2 qualified); the report counts both generated; a revision makes
+            // them anew from its lines, the delete takes them away.
+            ManufactureReportDTO report = OrderAndReport(true, r =>
+            {
+                ManufactureReportDetailDTO finished = r.ManufactureReportDetails[0];
+                finished.IsNeedQualityInspection = true;
+                r.ManufactureReportDetails.Add(new ManufactureReportDetailDTO
+                {
+                    Code = "1", Inventory = finished.Inventory, Quantity = 2, QualifiedQuantity = 2, UnQualifiedQuantity = 0, IdPerson = 7, Unit = new UnitDTO { IsSingleUnit = true },
+                    IsAutoTransfer = true, ManufactureOrderId = finished.ManufactureOrderId, ManufactureOrderDetailId = finished.ManufactureOrderDetailId,
+                });
+            });
+            Func<string, decimal> quantity = table => Convert.ToDecimal(Sql("select coalesce(sum(d.quantity), 0) from " + table + "_b d join " + table + " h on h.id = d.id"
+                + table.Substring(3) + "DTO where h.isAutoGenerateByMR = 1 and d.ManufactureReportId = " + report.ID));
+            Func<decimal[]> generated = () => new[] { quantity("QM_QualityArrival"), quantity("SW_ProcessTransfer") };
+            Assert.Equal(new[] { 4m, 2m }, generated());
+            var counts = (Dictionary<string, int>)report.GetDynamicFieldValue("AutoGenerateProductReceive");
+            Assert.Equal(new[] { 1, 1 }, new[] { counts["QM10_V"], counts["MR20_V"] });
+
+            ManufactureReportBP bp = new ManufactureReportBP();
+            ManufactureReportDTO revised = bp.FindById(report.ID);
+            revised.ManufactureReportDetails.ForEach(d => { d.QualifiedQuantity -= 1; d.Status = Ufida.T.EAP.Domains.DTOStatus.Modified; });
+            bp.Update(revised);
+            Assert.Equal(new[] { 3m, 1m }, generated());
+            bp.Delete(bp.FindById(report.ID));
+            Assert.Equal(new[] { 0m, 0m }, generated());
         }
     }
 }

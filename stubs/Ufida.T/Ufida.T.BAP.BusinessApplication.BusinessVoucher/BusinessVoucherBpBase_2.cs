@@ -1,7 +1,8 @@
 // Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherBpBase<T1,T2>, which no part holds: written from its callers.
 // Its voucher entity (Be) keeps the vouchers in their tables; the finds and the voucher operations hand on to it. The module's
 // reserved entry points (SetDefaultValueForCreate, CheckCreate, CheckDelete, ...) run the BP's own method of that name
-// where it writes one; Create runs those of a new voucher before it saves it.
+// where it writes one; Create runs those of a new voucher before it saves it. SetVoucherCode numbers the voucher that
+// GetInstance made last, as the sales vouchers are numbered (SCMVoucherCode, by Be's voucher type).
 using System;
 using System.Collections.Generic;
 
@@ -29,8 +30,11 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         /// <summary>A new voucher of the type, which the BP fills with its defaults.</summary>
         public virtual T2 GetInstance(object args)
         {
-            return (T2)Activator.CreateInstance(typeof(T2));
+            instance = (T2)Activator.CreateInstance(typeof(T2));
+            return instance;
         }
+
+        private T2 instance;
 
         public virtual System.Collections.IList FindList(string selectedFields, string whereOql)
         {
@@ -174,9 +178,10 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             throw new NotImplementedException();
         }
 
+        /// <summary>Gives the new voucher of GetInstance the next code of its type.</summary>
         public void SetVoucherCode()
         {
-            throw new NotImplementedException();
+            SCMVoucherCode.SetVoucherCodeForCreate(Be.VoucherTypeCode, instance);
         }
 
         public dynamic GetMultiUnqualifiedReasonFromTeamDetail(Ufida.T.MP.DTO.ManufactureReportDetailDTO entity, string p1)

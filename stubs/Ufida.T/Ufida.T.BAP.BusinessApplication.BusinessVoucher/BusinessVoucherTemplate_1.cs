@@ -1,7 +1,7 @@
 // Stand-in for Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherTemplate<T>, the platform's voucher entity,
 // which no part holds: keeps the vouchers through NewDTOPersister (in their tables: MP_IntendSaleOrder,
 // MP_ManufactureOrder, MP_ManufactureReport and their _b), finds them and their lines with OQL, and moves their
-// VoucherState (00 unaudited, 01 audited, 02 closed).
+// VoucherState (00 unaudited, 01 audited, 02 closed). Its voucher type's code is that of T as the files give it.
 using System;
 using System.Linq;
 using Ufida.T.EAP.Domains;
@@ -10,7 +10,19 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 {
     public class BusinessVoucherTemplate<T>
     {
-        public string VoucherTypeCode { get; set; }
+        public string VoucherTypeCode { get; set; } = CodeOf(typeof(T).Name);
+
+        private static string CodeOf(string dto)
+        {
+            switch (dto)
+            {
+                case "MRPDTO": return (string)Ufida.T.BAP.Base.BusinessVoucherTypeEnum.MP.MRPVoucherDTO.Code;
+                case "IntendSaleOrderDTO": return (string)Ufida.T.BAP.Base.BusinessVoucherTypeEnum.MP.IntendSaleOrderDTO.Code;
+                case "ManufactureOrderDTO": return (string)Ufida.T.MP.DTO.VoucherTypeConst.VchCode_ManufactureOrder;
+                case "ManufactureReportDTO": return Ufida.T.MP.DTO.VoucherTypeConst.VchCode_ManufactureReport;
+                default: return null;
+            }
+        }
         public object HasAuditProcess { get; set; }
 
         /// <summary>Saves a new voucher, unaudited; it and its lines get an ID where they have none.</summary>

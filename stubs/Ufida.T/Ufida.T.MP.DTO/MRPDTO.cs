@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.MP.DTO.MRPDTO, which no part holds: written from its callers.
+// Stand-in for Ufida.T.MP.DTO.MRPDTO, which no part holds: written from its callers. Fields that it doesn't declare
+// are its dynamic fields.
 using System;
 using System.Collections.Generic;
 
@@ -22,14 +23,16 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
+        private readonly Dictionary<string, object> dynamicFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
         public void SetDynamicFieldValue(string p0, string p1)
         {
-            throw new NotImplementedException();
+            dynamicFields[p0] = p1;
         }
 
         public void RemoveDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            dynamicFields.Remove(p0);
         }
 
         public dynamic GetFieldValue(string p0)

@@ -52,7 +52,7 @@ namespace Ufida.T.MP.DTO
         public object Idcustomer { get; set; }
         public dynamic Customer { get; set; }
 
-        public dynamic GetDynamicFieldValue(string p0)
+        public object GetDynamicFieldValue(string p0)
         {
             return base.GetDynamicFieldValue(p0);
         }
@@ -67,7 +67,7 @@ namespace Ufida.T.MP.DTO
             base.SetFieldValue(p0, p1);
         }
 
-        public dynamic GetFieldValue(string p0)
+        public object GetFieldValue(string p0)
         {
             return base.GetFieldValue(p0);
         }

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.MP.DTO.VoucherCodeHelper, which no part holds: written from its callers.
+// Stand-in for Ufida.T.MP.DTO.VoucherCodeHelper, which no part holds: numbers a manufacturing voucher as the sales
+// vouchers are numbered (SCMVoucherCode): one without a code gets the next of its type; a code given stays.
 using System;
 
 namespace Ufida.T.MP.DTO
@@ -7,7 +8,7 @@ namespace Ufida.T.MP.DTO
     {
         public static void SetVoucherCode(string p0, MRPDTO dto)
         {
-            throw new NotImplementedException();
+            new Ufida.T.SCM.Base.SCMVoucherCode().SetVoucherCodeForCreate(p0, dto);
         }
     }
 }

@@ -65,14 +65,18 @@ namespace Ufida.T.SCM.Base
             return GetAccValue("OM", "HPPriceControlOccasionOutSource");
         }
 
+        /// <summary>How a receipt of products that need no arrival inspection counts their quantities (01: the qualified
+        /// only): the QM option of the name; none where it is not set.</summary>
         public static string GetNoProductArrivalQIStockInQuantityControlMode()
         {
-            throw new NotImplementedException();
+            return GetAccValue("QM", "NoProductArrivalQIStockInQuantityControlMode");
         }
 
+        /// <summary>How a product arrival inspection counts the quantities (01: the qualified only): the QM option of the
+        /// name; none where it is not set.</summary>
         public static string GetProductArrivalQuantityControlMode()
         {
-            throw new NotImplementedException();
+            return GetAccValue("QM", "ProductArrivalQuantityControlMode");
         }
 
         /// <summary>Whether a manufacture report's line amounts are checked against the labour price (the MP option of the name).</summary>

@@ -1,0 +1,71 @@
+// Stand-in for the quality module's product arrival inspection service (IQualityProductArrival), which no part holds:
+// the arrival inspections (QM_QualityArrival of voucher type QM10, and their lines) that a manufacture report generates
+// (isAutoGenerateByMR = 1), one for its finished lines that need inspection, each line the quantity to inspect: its
+// qualified quantity, and its unqualified unless the QM option ProductArrivalQuantityControlMode is 01. Saved audited
+// (189) unless QM10 waits for an audit (IVoucherTypeService.IsNeedAudit), then unaudited, as product receipts are.
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using Ufida.T.MP.DTO;
+
+namespace Ufida.T.MP.Interface
+{
+    public class QualityProductArrivalService : IQualityProductArrival
+    {
+        private static Ufida.T.EAP.Dal.DBSession Db
+        {
+            get { return Ufida.T.EAP.Dal.DBSessionFactory.getDBSession(); }
+        }
+
+        /// <summary>The arrival inspection of the report's finished lines that need inspection: its code and 1 (generated);
+        /// none where it has no such line.</summary>
+        public Dictionary<string, int> AutoGenCreate(ManufactureReportDTO dto)
+        {
+            var result = new Dictionary<string, int>();
+            List<ManufactureReportDetailDTO> lines = (dto.ManufactureReportDetails ?? new List<ManufactureReportDetailDTO>())
+                .Where(l => l.IsFinishProcess && l.IsNeedQualityInspection).ToList();
+            object type = Db.findValue("select id from SM_VoucherType where code = 'QM10' order by id limit 1");
+            if (lines.Count == 0 || type == null)
+            {
+                return result;
+            }
+            bool qualifiedOnly = Ufida.T.SCM.Base.SCMOption.GetProductArrivalQuantityControlMode() == "01";
+            long id = Ufida.T.EAP.Domains.VoucherStore.NewId();
+            string code = "QM10-" + id;
+            bool audit = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().IsNeedAudit("QM10");
+            Db.executeNonQuery("insert into QM_QualityArrival (id, code, idvouchertype, voucherdate, isAutoGenerateByMR, voucherState)"
+                + " values (@id, @code, @type, @date, 1, @state)", new[]
+                {
+                    new SqlParameter("@id", id), new SqlParameter("@code", code), new SqlParameter("@type", Convert.ToInt64(type)),
+                    new SqlParameter("@date", dto.VoucherDate), new SqlParameter("@state", audit ? 181 : 189),
+                });
+            foreach (ManufactureReportDetailDTO line in lines)
+            {
+                decimal quantity = line.QualifiedQuantity.GetValueOrDefault() + (qualifiedOnly ? 0 : line.UnQualifiedQuantity.GetValueOrDefault());
+                Db.executeNonQuery("insert into QM_QualityArrival_b (id, idQualityArrivalDTO, ManufactureReportId, manufactureReportDetailId, idinventory, quantity)"
+                    + " values (@id, @head, @report, @line, @inventory, @quantity)", new[]
+                    {
+                        new SqlParameter("@id", (long)Ufida.T.EAP.Domains.VoucherStore.NewId()), new SqlParameter("@head", id),
+                        new SqlParameter("@report", Convert.ToInt64((object)dto.ID)), new SqlParameter("@line", Convert.ToInt64((object)line.ID)),
+                        new SqlParameter("@inventory", line.Inventory == null || line.Inventory.ID == null ? (object)DBNull.Value : Convert.ToInt64((object)line.Inventory.ID)),
+                        new SqlParameter("@quantity", quantity),
+                    });
+            }
+            result[code] = 1;
+            return result;
+        }
+
+        /// <summary>Takes away the arrival inspections generated from the report as it was (oldDto), and generates the one
+        /// of the report as it is now (dto; none where it is deleted).</summary>
+        public Dictionary<string, int> AutoGenUpdate(ManufactureReportDTO oldDto, ManufactureReportDTO dto)
+        {
+            object report = (oldDto ?? dto).ID;
+            Db.executeNonQuery("delete from QM_QualityArrival_b where idQualityArrivalDTO in (select id from QM_QualityArrival where isAutoGenerateByMR = 1) and ManufactureReportId = @report;"
+                + " delete from QM_QualityArrival h where isAutoGenerateByMR = 1 and not exists (select 1 from QM_QualityArrival_b d where d.idQualityArrivalDTO = h.id)"
+                + " and h.idvouchertype in (select id from SM_VoucherType where code = 'QM10')",
+                new[] { new SqlParameter("@report", Convert.ToInt64(report)) });
+            return dto == null ? new Dictionary<string, int>() : AutoGenCreate(dto);
+        }
+    }
+}
