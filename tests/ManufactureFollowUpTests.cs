@@ -233,7 +233,7 @@ namespace Tests
         [Fact]
         public void ANewManufactureReportAndANewMrpVoucherAreNumberedAfterTheCodesOfTheirType()
         {
-            // J11, J8: GetInstance codes the new voucher {type}-{day}-{number}, after the highest code of its type kept.
+            // J11, J8, J9: GetInstance codes the new voucher {type}-{day}-{number}, after the highest code of its type kept.
             string prefix = "MR10-" + DateTime.Today.ToString("yyyyMMdd") + "-";
             int held = Convert.ToInt32(Sql("select coalesce(max(substring(code from 15)::int), 0) from MP_ManufactureReport where code like '" + prefix + "%'"));
             ManufactureReportDTO kept = OrderAndReport(false);
@@ -244,6 +244,7 @@ namespace Tests
             string first = mrp.GetInstance(null).Code, second = mrp.GetInstance(null).Code;
             Assert.StartsWith("MRP05-" + DateTime.Today.ToString("yyyyMMdd") + "-", first);
             Assert.Equal(int.Parse(first.Substring(15)) + 1, int.Parse(second.Substring(15)));
+            Assert.StartsWith("MP05-" + DateTime.Today.ToString("yyyyMMdd") + "-", new ManufactureOrderBP().GetInstance(null).Code);
         }
 
         [Fact]

@@ -36,9 +36,12 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The business type of the code (AA_BusiType, through the business type service), or null.</summary>
         public static Ufida.T.AA.DTO.BusiTypeDTO GetBusiTypeByCode(string p0)
         {
-            throw new NotImplementedException();
+            System.Data.DataTable table = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession()
+                .findTable("select id from AA_BusiType where code = @code order by id", new System.Collections.Generic.Dictionary<string, object> { { "@code", p0 } }).DataTable;
+            return table.Rows.Count == 0 ? null : Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SCM.BusinessApplication.IBusiTypeService>().FindById(table.Rows[0][0]);
         }
 
         public static decimal? GetUnitExchangeRate(Ufida.T.AA.DTO.InventoryDTO inventoryDTO, string mipMutiSourceRelationDTOUint)
