@@ -932,3 +932,8 @@ CREATE TABLE IF NOT EXISTS SM_MessageReceivers (
     email varchar(200),
     phone varchar(100)
 );
+-- Stand-in IRowAuthService.GetSubLevelId (008 SM/Privilege/Main.GetAllLevel, J94): the trees of the archives whose rows
+-- the rights page grants, by idparent (departments, projects, and the partner classes of clients and suppliers).
+ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS idparent bigint;
+CREATE TABLE IF NOT EXISTS AA_Project (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
+CREATE TABLE IF NOT EXISTS AA_PartnerClass (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);

@@ -9,7 +9,7 @@ namespace Ufida.T.EAP.Dal
     /// LIMIT n at the end of that SELECT; UPDATE t SET … FROM t [INNER JOIN a ON c …] [WHERE w], with the target repeated
     /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]; UPDATE x SET x.c = … FROM t x …, the target named
     /// by its alias, becomes UPDATE t x SET c = … the same way; a number that a word follows at once (12group) gets a
-    /// space. String literals and comments are left alone.</summary>
+    /// space; a statement that follows another with no separator gets a ';'. String literals and comments are left alone.</summary>
     public static class TSqlDialect
     {
         private enum Kind { Space, Comment, Text, Name, Word, Symbol }
@@ -37,7 +37,7 @@ namespace Ufida.T.EAP.Dal
             {
                 return sql;
             }
-            List<Token> tokens = MoveTopToLimit(Tokenize(sql));
+            List<Token> tokens = MoveTopToLimit(SeparateStatements(Tokenize(sql)));
             for (int i = 0; i < tokens.Count; i++)
             {
                 if (tokens[i].Is("update"))
@@ -224,6 +224,37 @@ namespace Ufida.T.EAP.Dal
                 depth += token.Is("(") ? 1 : token.Is(")") ? -1 : 0;
             }
             return end;
+        }
+
+        private static readonly string[] Separated = { "update", "insert", "delete" };
+        private static readonly string[] Continuing = { "then", "for", "on", "else", "do" };
+
+        /// <summary>An UPDATE, INSERT or DELETE at the batch's level after a complete statement (T-SQL runs "update a … update
+        /// b …" as two statements) gets the ';' before it that PostgreSQL needs; one after THEN, FOR, ON, ELSE or DO belongs to
+        /// the statement before it.</summary>
+        private static List<Token> SeparateStatements(List<Token> tokens)
+        {
+            int depth = 0;
+            bool started = false;
+            Token previous = null;
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                Token token = tokens[i];
+                if (depth == 0 && IsAny(token, StatementStarts))
+                {
+                    if (started && IsAny(token, Separated) && !previous.Is(";") && !IsAny(previous, Continuing))
+                    {
+                        tokens.Insert(i++, new Token(Kind.Symbol, ";"));
+                    }
+                    started = true;
+                }
+                depth += token.Is("(") ? 1 : token.Is(")") ? -1 : 0;
+                if (token.Kind != Kind.Space && token.Kind != Kind.Comment)
+                {
+                    previous = token;
+                }
+            }
+            return tokens;
         }
 
         private static void DropRepeatedUpdateTarget(List<Token> tokens, int update)

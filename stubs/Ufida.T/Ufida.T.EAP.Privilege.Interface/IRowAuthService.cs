@@ -13,7 +13,7 @@ namespace Ufida.T.EAP.Privilege.Interface
 
         dynamic FindTable(string requestId, string p1);
 
-        string GetSubLevelId(string levelId, object department);
+        string GetSubLevelId(string levelId, ArchieveLevel department);
 
         dynamic Create(string actorID, string p1, bool isControlFie);
     }

@@ -128,11 +128,17 @@ namespace Ufida.T.EAP.UIP.Base
             get { return groupManager ?? (groupManager = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IGroupService>()); }
             set { groupManager = value; }
         }
-        public dynamic ArchieveLevel { get; set; }
 
+        /// <summary>The rights page's saved rows (IHoldRowAuthService.FindRowAuth) for its script's SetInitCheckBox, which ticks
+        /// them: each row as its archive, class type and id ("75_0_12"), comma-separated.</summary>
         public System.Text.StringBuilder SetArchCheck(System.Data.DataTable hxd)
         {
-            throw new System.NotImplementedException();
+            var rows = new System.Text.StringBuilder();
+            foreach (System.Data.DataRow row in hxd.Rows)
+            {
+                rows.Append(rows.Length == 0 ? "" : ",").Append(row["AuthObjectId"]).Append('_').Append(row["type"]).Append('_').Append(row["id"]);
+            }
+            return rows;
         }
 
 
