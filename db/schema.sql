@@ -959,3 +959,8 @@ ALTER TABLE QM_QualityArrival_b ADD COLUMN IF NOT EXISTS idinventory bigint, ADD
 ALTER TABLE SW_ProcessTransfer ADD COLUMN IF NOT EXISTS voucherdate timestamp;
 ALTER TABLE SW_ProcessTransfer_b ADD COLUMN IF NOT EXISTS manufactureReportDetailId bigint, ADD COLUMN IF NOT EXISTS idinventory bigint,
     ADD COLUMN IF NOT EXISTS quantity numeric(28, 8);
+-- Stand-in IRowAuthService.GetSubLevelId (008 SM/Privilege/Main.GetAllLevel, J94): the trees of the archives whose rows
+-- the rights page grants, by idparent (departments, projects, and the partner classes of clients and suppliers).
+ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS idparent bigint;
+CREATE TABLE IF NOT EXISTS AA_Project (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
+CREATE TABLE IF NOT EXISTS AA_PartnerClass (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
