@@ -913,3 +913,49 @@ CREATE TABLE IF NOT EXISTS MP_MIP_MutiSourceReation (
 -- 005 ManufactureReportBP's generated product receipts (ProductReceiveService, J11): the product receipt's voucher type,
 -- by which the receipts and the report's checks (IsExecuting, IsProductReceiveAudit) find them.
 INSERT INTO SM_VoucherType (id, code, name) VALUES (1002, 'ST1002', '产成品入库单') ON CONFLICT (id) DO NOTHING;
+-- 008 CommonPage/CardDesigner/SetSalaryItemSequence and SetMobileSumSalaryItem (SalaryItemService, J36): the wage module's
+-- salary items, their display order and the items that the mobile report sums.
+CREATE TABLE IF NOT EXISTS AA_SalaryItem (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    salaryclassid bigint,
+    display int DEFAULT 1,
+    issystem int DEFAULT 0,
+    sequencenumber int DEFAULT 0,
+    ismobiletotalitem int DEFAULT 0,
+    mobiletotalitemindex int,
+    mobiletotalitemshowtitle varchar(200)
+);
+-- 006 order sharing (SaleOrderExecuteTemplate, SaleDeliveryExecuteTemplate, J14): the execution panels that a shared
+-- voucher's view shows (a view model solution per voucher type, its displayed panels) and the mobile voucher's controls
+-- of its execution-state tab.
+CREATE TABLE IF NOT EXISTS scm_ViewModelDisplaySolution (
+    id bigint PRIMARY KEY,
+    code varchar(50),
+    searchname varchar(100)
+);
+CREATE TABLE IF NOT EXISTS scm_ViewModelExecutedInfo (
+    id bigint PRIMARY KEY,
+    idviewmodeldisplaysolution bigint,
+    name varchar(100),
+    display int DEFAULT 1
+);
+CREATE TABLE IF NOT EXISTS eap_MBVoucher (
+    id bigint PRIMARY KEY,
+    name varchar(100)
+);
+CREATE TABLE IF NOT EXISTS eap_MBVoucherTab (
+    id bigint PRIMARY KEY,
+    mbvoucherid bigint,
+    name varchar(100)
+);
+CREATE TABLE IF NOT EXISTS eap_MBVoucherControls (
+    id bigint PRIMARY KEY,
+    mbvoucherid bigint,
+    mbtabid bigint,
+    name varchar(100),
+    showtitle varchar(200),
+    isselected varchar(10),
+    ctlindex int
+);

@@ -17,9 +17,10 @@ namespace Lanmeria.EAP.RWS.Base.Abstractions
         protected PageAscx()
         {
             // A control that AjaxPro's handler creates for an [AjaxMethod] stands on no page: it takes a page of the
-            // request's context, so that its Request, Response and Session are those of the call.
+            // request's context, so that its Request, Response and Session are those of the call. One that a page creates
+            // while the call runs the page (Server.Execute: the page is the current handler) stands on that page.
             System.Web.HttpContext current = System.Web.HttpContext.Current;
-            if (current != null && current.Handler != null && current.Handler.GetType().Namespace == "AjaxPro")
+            if (current != null && current.CurrentHandler != null && current.CurrentHandler.GetType().Namespace == "AjaxPro")
             {
                 var page = new Lanmeria.EAP.TSystem.Web.UI.Page();
                 RwsHost.BindToRequest(page, current);

@@ -5,7 +5,20 @@ namespace Lanmeria.EAP.RWS.Base.Results
 {
     public abstract class ControlResult : IControlResult
     {
+        /// <summary>The control; an [AjaxMethod]'s answer gives it as its Id and Html.</summary>
+        [Newtonsoft.Json.JsonIgnore]
         public Control Control { get; set; }
+
+        /// <summary>The control's HTML, as rendered now.</summary>
+        public string Html
+        {
+            get
+            {
+                var html = new System.IO.StringWriter();
+                Control.RenderControl(new HtmlTextWriter(html));
+                return html.ToString();
+            }
+        }
 
         /// <summary>The control's id.</summary>
         public virtual string Id

@@ -24,9 +24,10 @@ namespace Ufida.T.AA.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The partner of the ID without row rights: none are set up, so as FindById.</summary>
         public dynamic FindByIdNoAuth(object idcustomer)
         {
-            throw new NotImplementedException();
+            return FindById(idcustomer);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the platform's implementation of Ufida.T.AA.Interface.IPersonService: the account set's persons,
 // read from the AA_Person table. Its callers hand a where clause of one column compared with a quoted text
-// (e.g. "name='Li'" or "id='12'"); that is read into a parameter, never pasted into the SQL.
+// (e.g. "name='Li'" or "id='12'"); that is read into a parameter, never pasted into the SQL. The print pages'
+// condition given with a field list (FindTable(fields, condition)) is SQL of theirs, and runs as given.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,9 +42,11 @@ namespace Ufida.T.AA.Interface
                 new Dictionary<string, object> { { "@v", parameter } });
         }
 
+        /// <summary>The persons (id, code, name, iddepartment, disabled) of the caller's condition on AA_Person, run as given
+        /// (the print pages' "id in (...) order by code").</summary>
         public UFTable FindTable(string p0, string condition)
         {
-            throw new NotImplementedException();
+            return DBSessionFactory.getDBSession().findTable("select id, code, name, iddepartment, disabled from AA_Person PersonDTO where " + condition);
         }
 
         /// <summary>The persons that the condition selects, as PersonDTOs.</summary>

@@ -4,6 +4,7 @@
 // where it writes one; Create runs those of a new voucher before it saves it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
 {
@@ -72,9 +73,26 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             return Be.FindDetailList(selectedFields, whereOql);
         }
 
+        /// <summary>A new voucher of the voucher's fields and lines: no ID, code, audit or state (Create gives it its own).</summary>
         public virtual T2 Copy(T2 dto)
         {
-            throw new NotImplementedException();
+            var settings = Ufida.T.EAP.Domains.VoucherStore.Settings;
+            var copy = (T2)Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(dto, typeof(T2), settings), typeof(T2), settings);
+            var items = new List<object> { copy };
+            foreach (var lines in typeof(T2).GetProperties().Where(p => p.Name.EndsWith("Details") && p.GetIndexParameters().Length == 0))
+            {
+                items.AddRange((lines.GetValue(copy, null) as System.Collections.IEnumerable ?? new object[0]).Cast<object>());
+            }
+            foreach (object item in items)
+            {
+                Ufida.T.EAP.Domains.NewDTOPersister.SetValue(item, "ID", null);
+                Ufida.T.EAP.Domains.NewDTOPersister.SetValue(item, "Ts", null);
+            }
+            foreach (string field in new[] { "Code", "Auditor", "VoucherState" })
+            {
+                Ufida.T.EAP.Domains.NewDTOPersister.SetValue(copy, field, null);
+            }
+            return copy;
         }
 
         public virtual void Create(T2 dto)
@@ -119,9 +137,10 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the user may see the voucher of the ID: no row rights are set up, so every user may.</summary>
         public virtual bool IsAuthById(object id)
         {
-            throw new NotImplementedException();
+            return true;
         }
 
         public virtual void CheckBeforeAudit(T2 dto)

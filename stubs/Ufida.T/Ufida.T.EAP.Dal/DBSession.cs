@@ -119,9 +119,10 @@ namespace Ufida.T.EAP.Dal
             return value == System.DBNull.Value ? null : value;
         }
 
+        /// <summary>How many rows of the table (p0) meet the caller's condition (p1).</summary>
         public int getCount(string p0, string p1)
         {
-            throw new System.NotImplementedException();
+            return System.Convert.ToInt32(executeScalar("select count(*) from " + p0 + " where " + p1));
         }
 
         /// <summary>The rows that the SQL selects.</summary>

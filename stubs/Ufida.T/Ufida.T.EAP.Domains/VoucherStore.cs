@@ -521,6 +521,11 @@ namespace Ufida.T.EAP.Domains
                 {
                     OverlayLines(map, dto, lines.Select(map.Link + " = " + Convert.ToInt64(row["id"])));
                 }
+                // As read, the voucher and its lines are saved ones: unchanged.
+                foreach (object read in new[] { dto }.Concat(((map.Lines == null ? null : map.Lines.GetValue(dto, null)) as IEnumerable ?? new object[0]).Cast<object>()))
+                {
+                    NewDTOPersister.SetValue(read, "Status", DTOStatus.Unchanged);
+                }
                 found.Add(dto);
             }
             return found;

@@ -99,9 +99,21 @@ namespace Ufida.T.EAP.Interface
             return depth;
         }
 
+        /// <summary>The archives that a reference may point at: the DTO of each archive layout (VoucherStyle 6) that the
+        /// voucher service holds, titled as its layout.</summary>
         public IList<Ufida.T.EAP.Domains.DTOInfo> getBaseDtoList()
         {
-            throw new NotImplementedException();
+            var list = new List<Ufida.T.EAP.Domains.DTOInfo>();
+            foreach (VoucherInfo voucher in Ufida.T.EAP.Aop.ServiceFactory.getService<IVoucherService>().getAllVoucher(6, string.Empty))
+            {
+                Ufida.T.EAP.Domains.DTOInfo dto = GetRefSetDtoInfoByDtoName(voucher.DtoName);
+                if (dto != null && !list.Any(d => d.Name == dto.Name))
+                {
+                    dto.Title = voucher.Title;
+                    list.Add(dto);
+                }
+            }
+            return list;
         }
 
         /// <summary>The public item of the field and type (1 header, 2 lines); null where none is saved.</summary>

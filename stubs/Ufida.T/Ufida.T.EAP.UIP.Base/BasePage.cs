@@ -93,9 +93,14 @@ namespace Ufida.T.EAP.UIP.Base
 
         public dynamic CacheInstance { get; set; }
 
+        /// <summary>Puts each control that the page added, as the result that the host maps its type to, into the context
+        /// (the results that a page's load gives, for an [AjaxMethod] that rebinds them).</summary>
         public void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
         {
-            throw new System.NotImplementedException();
+            foreach (global::Lanmeria.EAP.TSystem.Web.UI.Control control in Controls)
+            {
+                context.AddResults((object)global::Lanmeria.EAP.RWS.Base.Results.MapperInstance.ConvertToResult(control.Target));
+            }
         }
 
         public global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext ProcessPostData(System.Action<global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext> p0)

@@ -1,5 +1,7 @@
-// Stand-in for Ufida.T.MP.DTO.CommonFunctionHelper, which no part holds: written from its callers.
+// Stand-in for Ufida.T.MP.DTO.CommonFunctionHelper, which no part holds: written from its callers (a row right's condition
+// joined with a find's).
 using System;
+using System.Linq;
 
 namespace Ufida.T.MP.DTO
 {
@@ -7,12 +9,13 @@ namespace Ufida.T.MP.DTO
     {
         public static string JoinOql(string dataRowAuth, string whereOql)
         {
-            throw new NotImplementedException();
+            return JoinOql(new[] { dataRowAuth, whereOql });
         }
 
+        /// <summary>The conditions given (the empty ones left out), each in brackets, joined by "and"; empty where none is.</summary>
         public static string JoinOql(string[] p0)
         {
-            throw new NotImplementedException();
+            return string.Join(" and ", p0.Where(c => !string.IsNullOrWhiteSpace(c)).Select(c => "(" + c + ")"));
         }
     }
 }

@@ -24,9 +24,18 @@ namespace Ufida.T.MP.DTO
         public dynamic Ts { get; set; }
         public dynamic VoucherDate { get; set; }
 
+        private readonly Dictionary<string, object> dynamicFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The value set under the name (the card gives the saved voucher as "__old_dto__"); null where none is.</summary>
         public object GetDynamicFieldValue(string p0)
         {
-            throw new NotImplementedException();
+            object value;
+            return dynamicFields.TryGetValue(p0, out value) ? value : null;
+        }
+
+        public void SetDynamicFieldValue(string p0, object p1)
+        {
+            dynamicFields[p0] = p1;
         }
     }
 }

@@ -6,14 +6,38 @@ namespace Ufida.T.MP.DTO
 {
     public class MPComm
     {
+        /// <summary>Gives each inventory of the list its units and rates (InvUnitPriceDTOs), as the inventory service reads them
+        /// (AA_InventoryUnitPrice).</summary>
         public static void FindInventoryUnitPriceList(IList<Ufida.T.EAP.Domains.DTO> dtoList)
         {
-            throw new NotImplementedException();
+            foreach (Ufida.T.EAP.Domains.DTO inventory in dtoList)
+            {
+                Ufida.T.AA.DTO.InventoryDTO read = inventory == null ? null : Inventory(inventory.GetFieldValue("ID"));
+                if (read != null)
+                {
+                    inventory.SetFieldValue("InvUnitPriceDTOs", read.InvUnitPriceDTOs);
+                }
+            }
         }
 
+        /// <summary>Gives each line of the list its inventory (Idinventory) as the inventory service reads it, where its
+        /// Inventory takes one.</summary>
         public static void SyncReferencePropertiesForInventory(IList<Ufida.T.EAP.Domains.DTO> dtoList)
         {
-            throw new NotImplementedException();
+            foreach (Ufida.T.EAP.Domains.DTO line in dtoList)
+            {
+                System.Reflection.PropertyInfo property = line == null ? null : line.GetType().GetProperty("Inventory");
+                Ufida.T.AA.DTO.InventoryDTO read = property == null ? null : Inventory(line.GetFieldValue("Idinventory"));
+                if (read != null && property.PropertyType.IsInstanceOfType(read))
+                {
+                    property.SetValue(line, read, null);
+                }
+            }
+        }
+
+        private static Ufida.T.AA.DTO.InventoryDTO Inventory(object id)
+        {
+            return id == null ? null : Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>().FindById(id) as Ufida.T.AA.DTO.InventoryDTO;
         }
 
         public static void SetBarCodeInfo(object dto, string p1)

@@ -69,6 +69,51 @@ namespace Ufida.T.SA.BE
             }
         }
 
+        /// <summary>Saves the voucher closed, each of its lines closed.</summary>
+        public void Close(T dto)
+        {
+            SaveState(dto, Ufida.T.SA.DTO.VoucherState.Closed, true);
+        }
+
+        /// <summary>Saves the closed voucher open again (in effect, audited), each of its lines open.</summary>
+        public void Open(T dto)
+        {
+            SaveState(dto, Ufida.T.SA.DTO.VoucherState.Effective, false);
+        }
+
+        private void SaveState(T dto, object state, bool closed)
+        {
+            NewDTOPersister.SetValue(dto, "VoucherState", state);
+            foreach (object line in ((Ufida.T.SCM.DTO.SCMVoucherBaseDTO)(object)dto).GetDetails())
+            {
+                NewDTOPersister.SetValue(line, "IsClose", closed);
+            }
+            persister.SaveMultilayer(dto);
+        }
+
+        /// <summary>A new voucher of the voucher's fields and lines: no ID or code, unaudited, its lines new and open.</summary>
+        public T Copy(T dto)
+        {
+            var copy = (T)((DTO)(object)dto).Clone();
+            foreach (object item in new object[] { copy }.Concat(((Ufida.T.SCM.DTO.SCMVoucherBaseDTO)(object)copy).GetDetails().Cast<object>()))
+            {
+                NewDTOPersister.SetValue(item, "ID", null);
+                NewDTOPersister.SetValue(item, "Ts", null);
+                NewDTOPersister.SetValue(item, "IsClose", false);
+            }
+            foreach (string field in new[] { "Code", "Auditor", "AuditorId" })
+            {
+                NewDTOPersister.SetValue(copy, field, null);
+            }
+            NewDTOPersister.SetValue(copy, "VoucherState", Ufida.T.SA.DTO.VoucherState.Unaudit);
+            return copy;
+        }
+
+        /// <summary>Whether a delivery must come from a sale order: no account option kept here asks it, so any may.</summary>
+        public void MustHasSourceOrder(T dto)
+        {
+        }
+
         /// <summary>Removes the voucher.</summary>
         public void Delete(T dto)
         {

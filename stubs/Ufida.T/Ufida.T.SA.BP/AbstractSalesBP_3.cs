@@ -39,17 +39,27 @@ namespace Ufida.T.SA.BP
         public dynamic SCMOpenEcologInteVoucher { get; set; }
         public dynamic AccCode { get; set; }
         public bool HasAuditProcess { get; set; }
-        public dynamic BusinessContext { get; set; }
-        public dynamic UserInfo { get; set; }
+        /// <summary>The current request's context, and its user (the signed-in one).</summary>
+        public dynamic BusinessContext
+        {
+            get { return Ufida.T.BAP.Base.BusinessContext.Current; }
+        }
+
+        public dynamic UserInfo
+        {
+            get { return Ufida.T.BAP.Base.BusinessContext.Current.UserInfo; }
+        }
 
         public virtual Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectFields, string aggregateField)
         {
             throw new NotImplementedException();
         }
 
+        /// <summary>The find's condition for the voucher's own fields: no replacement common to the sales vouchers is known
+        /// (each voucher's override makes its own), so it stays as given.</summary>
         protected virtual string ReplaceWhereOql(string whereOql)
         {
-            throw new NotImplementedException();
+            return whereOql;
         }
 
         protected virtual string ReplaceSelectFields(string selectFields)
@@ -144,9 +154,10 @@ namespace Ufida.T.SA.BP
             }
         }
 
+        /// <summary>The copy's prices from the price strategy: no price history per voucher line is kept to look up here, so
+        /// the copy keeps the prices of the voucher copied.</summary>
         public void SetRefPriceCollection(T2 result)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The saved vouchers that meet the OQL where.</summary>
@@ -374,14 +385,15 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>Takes back the points that the delivery earned its member: none were added (AddMemberIntegral), so none.</summary>
         public void DeleteMemberIntergral(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
+        /// <summary>Removes the stock requests that the delivery's save made: stock requests (stock module) are not here, so none
+        /// was made.</summary>
         public void DeleteAutoStockRequestTransferPurchaseBase(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>Adds the points that the delivery earns its member: the members' point rules are not here, so none are added.</summary>
@@ -394,14 +406,33 @@ namespace Ufida.T.SA.BP
         {
         }
 
+        /// <summary>Refuses to undo the audit of a voucher that isn't audited (Unaudit_NotAudited) or whose lines were already
+        /// invoiced or sent out (Voucher_Executed): these codes are this stand-in's.</summary>
         public void ValidateUnaudit(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            var voucher = (Ufida.T.SCM.DTO.SCMVoucherBaseDTO)saleDeliveryDTO;
+            dynamic state = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(voucher, "VoucherState");
+            if (state == null || Convert.ToString(state.Id) != Convert.ToString(Ufida.T.SA.DTO.VoucherState.Effective.Id))
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("Unaudit_NotAudited");
+            }
+            foreach (object line in voucher.GetDetails())
+            {
+                foreach (string executed in new[] { "InvoiceQuantity", "SaleOutQuantity" })
+                {
+                    object quantity = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(line, executed);
+                    if (quantity != null && Convert.ToDecimal(quantity) != 0m)
+                    {
+                        throw new Ufida.T.EAP.ErrorInfo.BusinessException("Voucher_Executed");
+                    }
+                }
+            }
         }
 
+        /// <summary>Undoes the stock request transfers that the audit made: stock requests (stock module) are not here, so none
+        /// was made.</summary>
         public void UnauditStockRequestAutoTransfer(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The saved voucher of the code, or null.</summary>

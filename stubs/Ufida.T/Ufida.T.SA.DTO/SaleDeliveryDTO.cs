@@ -134,9 +134,10 @@ namespace Ufida.T.SA.DTO
             SetDynamicFieldValue("FromPDA", true);
         }
 
+        /// <summary>A copy of the delivery and its lines, each with its status (Clone keeps them).</summary>
         public SaleDeliveryDTO CloneWithStatus()
         {
-            throw new NotImplementedException();
+            return (SaleDeliveryDTO)Clone();
         }
     }
 }

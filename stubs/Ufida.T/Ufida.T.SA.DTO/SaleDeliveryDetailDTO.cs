@@ -38,7 +38,7 @@ namespace Ufida.T.SA.DTO
         public dynamic LatestSaleOrigTaxPrice { get; set; }
         public dynamic LowestSalePrice { get; set; }
         public dynamic LatestCost { get; set; }
-        public IList<InventoryLocationDTO> InventoryLocations { get; set; }
+        public IList<InventoryLocationDTO> InventoryLocations { get; set; } = new List<InventoryLocationDTO>();
         public int SNCount { get; set; }
         public string SerialNumbers { get; set; }
         public dynamic SNObject { get; set; }

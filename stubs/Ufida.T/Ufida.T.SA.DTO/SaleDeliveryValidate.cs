@@ -5,9 +5,16 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleDeliveryValidate
     {
+        private bool executed;
+
+        /// <summary>Refuses what the checks before found (Voucher_Executed, this stand-in's code: a line already invoiced or
+        /// sent out).</summary>
         public void Validate()
         {
-            throw new NotImplementedException();
+            if (executed)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("Voucher_Executed");
+            }
         }
 
         /// <summary>Refuses the change of a delivery that a sale dispatch was generated from: no sale dispatch is made here
@@ -25,9 +32,13 @@ namespace Ufida.T.SA.DTO
             }
         }
 
+        /// <summary>Notes whether a line of the delivery was already invoiced or sent out, which Validate refuses.</summary>
         public void IsExecuting(object saleDeliveryDTO)
         {
-            throw new NotImplementedException();
+            foreach (SaleDeliveryDetailDTO line in ((SaleDeliveryDTO)saleDeliveryDTO).SaleDeliveryDetails)
+            {
+                executed |= Convert.ToDecimal(line.InvoiceQuantity ?? 0m) != 0m || Convert.ToDecimal(line.SaleOutQuantity ?? 0m) != 0m;
+            }
         }
     }
 }

@@ -142,9 +142,10 @@ namespace Ufida.T.SCM.Base
             public static readonly EnumItem WarehouseTypeManufacture = Item("WarehouseType", "00", "WarehouseTypeManufacture");
         }
 
-        public static string VoucherTypeCode { get; set; }
-        public static string BusiTypeCode { get; set; }
-        public static string SourceVoucherTypeCode { get; set; }
+        // The names of the dynamic fields that the current stock reads off a voucher.
+        public const string VoucherTypeCode = "VoucherTypeCode";
+        public const string BusiTypeCode = "BusiTypeCode";
+        public const string SourceVoucherTypeCode = "SourceVoucherTypeCode";
 
         public static Ufida.T.EAP.Domains.EnumItem GetEnumValue(string id)
         {

@@ -68,9 +68,10 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The date as the vouchers show it (yyyy-MM-dd); empty where none is given.</summary>
         public static dynamic FormatDate(object voucherDate)
         {
-            throw new NotImplementedException();
+            return voucherDate == null || voucherDate is string && (string)voucherDate == string.Empty ? string.Empty : Convert.ToDateTime(voucherDate).ToString("yyyy-MM-dd");
         }
 
         public static string FormatQuantityIsControlQuantityValidDecimal(object p0)

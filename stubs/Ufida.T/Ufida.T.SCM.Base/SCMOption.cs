@@ -176,9 +176,10 @@ namespace Ufida.T.SCM.Base
             return IsSet("MultiCurrency");
         }
 
+        /// <summary>Whether the approval-flow app is opened: apps come from the app store, which answers unpaid, so none is.</summary>
         public static bool App_lanmeria_ApprovalFlow()
         {
-            throw new NotImplementedException();
+            return false;
         }
 
         /// <summary>How a price below the lowest sale price is controlled: the item of MinimumSellingPriceControlMode whose
@@ -194,14 +195,18 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether sale orders near their delivery date are warned of (the SA option of this name is 1 or true).</summary>
         public static bool UseDeliveryWarning()
         {
-            throw new NotImplementedException();
+            return GetBoolAccValue("SA", "UseDeliveryWarning");
         }
 
+        /// <summary>How many days before its delivery date an order is warned of: the SA option DeliveryWarningDays, 0 where
+        /// it is not set.</summary>
         public static int GetDeliveryWarningDays()
         {
-            throw new NotImplementedException();
+            int days;
+            return int.TryParse(GetAccValue("SA", "DeliveryWarningDays"), out days) ? days : 0;
         }
 
         /// <summary>Whether the account set's function PS is enabled (the account option PS is 1 or true).</summary>

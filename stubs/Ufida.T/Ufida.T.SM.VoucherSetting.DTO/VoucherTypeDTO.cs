@@ -6,7 +6,12 @@ namespace Ufida.T.SM.VoucherSetting.DTO
 {
     public class VoucherTypeDTO : Ufida.T.EAP.Domains.DTO
     {
-        public object ID { get; set; }
+        /// <summary>The type's ID, the DTO's own (callers read it as either).</summary>
+        public new object ID
+        {
+            get { return base.ID; }
+            set { base.ID = value; }
+        }
         public string Code { get; set; }
         public string Name { get; set; }
 
