@@ -959,3 +959,49 @@ CREATE TABLE IF NOT EXISTS eap_MBVoucherControls (
     isselected varchar(10),
     ctlindex int
 );
+-- 008 SM/MessageCenter/MassModifyReceivers (J89, through IMessageReceivers) and GZQ/SubscribeRpt (J57): the message rules'
+-- receivers and the search (subscription) message rules, as the given SQL names them.
+CREATE TABLE IF NOT EXISTS SM_SearchMessageRule (
+    id bigint PRIMARY KEY,
+    name varchar(200),
+    messageobject varchar(200),
+    messagetype bigint,
+    gzq int DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS SM_MessageReceivers (
+    id bigint PRIMARY KEY,
+    idMessageRule bigint,
+    messagetype bigint,
+    iduser varchar(100),
+    username varchar(200),
+    useraccount varchar(200),
+    email varchar(200),
+    phone varchar(100)
+);
+-- 005 InventoryLineFromBomTreeGnerator.GetUnAuditBOM, GetUnAuditSubstitute and its checks (J5): the BOMs and default
+-- substitutes that a user's MRP/PRA run relates to its lines (the BOM-tree stored procedures write these rows; they are
+-- not rebuilt), and the substitutes' archive.
+CREATE TABLE IF NOT EXISTS MP_BomRelation (
+    id bigint PRIMARY KEY,
+    idUser bigint,
+    voucherTypeID bigint,
+    idBOM bigint,
+    IdSubstituteDTO bigint
+);
+CREATE TABLE IF NOT EXISTS AA_Substitute (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    name varchar(200),
+    voucherstate bigint,
+    disabled int DEFAULT 0,
+    isDefault int DEFAULT 0
+);
+-- 005 ManufactureReportBP's generated arrival inspections and process transfers (QualityProductArrivalService,
+-- ProcessTransferService, J11): the arrival inspection's voucher type, and each voucher's day and its lines' inventory
+-- and quantity.
+INSERT INTO SM_VoucherType (id, code, name) VALUES (1010, 'QM10', '成品报检单') ON CONFLICT (id) DO NOTHING;
+ALTER TABLE QM_QualityArrival ADD COLUMN IF NOT EXISTS voucherdate timestamp;
+ALTER TABLE QM_QualityArrival_b ADD COLUMN IF NOT EXISTS idinventory bigint, ADD COLUMN IF NOT EXISTS quantity numeric(28, 8);
+ALTER TABLE SW_ProcessTransfer ADD COLUMN IF NOT EXISTS voucherdate timestamp;
+ALTER TABLE SW_ProcessTransfer_b ADD COLUMN IF NOT EXISTS manufactureReportDetailId bigint, ADD COLUMN IF NOT EXISTS idinventory bigint,
+    ADD COLUMN IF NOT EXISTS quantity numeric(28, 8);

@@ -93,13 +93,17 @@ namespace Ufida.T.EAP.UIP.Base
 
         public dynamic CacheInstance { get; set; }
 
-        /// <summary>Puts each control that the page added, as the result that the host maps its type to, into the context
-        /// (the results that a page's load gives, for an [AjaxMethod] that rebinds them).</summary>
+        /// <summary>Adds to the call's context the result of each control that the page added, where the host maps its type
+        /// to one (MapperInstance), so that the page's changed controls reach the browser.</summary>
         public void ConvertToResult(global::Lanmeria.EAP.RWS.Base.Contexts.PageLoadContext context)
         {
             foreach (global::Lanmeria.EAP.TSystem.Web.UI.Control control in Controls)
             {
-                context.AddResults((object)global::Lanmeria.EAP.RWS.Base.Results.MapperInstance.ConvertToResult(control.Target));
+                var result = global::Lanmeria.EAP.RWS.Base.Results.MapperInstance.ConvertToResult(control.Target);
+                if (result != null)
+                {
+                    context.AddResults(result);
+                }
             }
         }
 
