@@ -3,6 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Pages that run through the user's column sets and the dialog page base, signed in.</summary>
+    [Collection("Current stock rebuilds")]
     public class PagesColumnSetTests
     {
         [Fact]

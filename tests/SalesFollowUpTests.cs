@@ -15,6 +15,7 @@ namespace Tests
     /// Issues 19 and 20, what was left: sale orders, deliveries and invoices made through their services, and what reads
     /// them (credit occupancy, the invoice's update-back, the mobile debt, prices and reports, the gross profit query).
     /// </summary>
+    [Collection("Current stock rebuilds")]
     public class SalesFollowUpTests : IDisposable
     {
         public SalesFollowUpTests()
