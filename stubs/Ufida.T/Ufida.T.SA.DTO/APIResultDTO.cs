@@ -5,9 +5,22 @@ namespace Ufida.T.SA.DTO
 {
     public class APIResultDTO
     {
-        public dynamic AddCode(string p0)
+        public string Code { get; set; }
+
+        public string Message { get; set; }
+
+        /// <summary>Sets the result's code; the result, to go on with.</summary>
+        public APIResultDTO AddCode(string p0)
         {
-            throw new NotImplementedException();
+            Code = p0;
+            return this;
+        }
+
+        /// <summary>Sets the result's message; the result.</summary>
+        public APIResultDTO AddMessage(string p0)
+        {
+            Message = p0;
+            return this;
         }
     }
 }

@@ -5,9 +5,10 @@ namespace Ufida.T.SA.DTO
 {
     public class FindSaleOrderByRelationFactory
     {
+        /// <summary>The conditions that find the sale order lines made from vouchers of the type.</summary>
         public static Ufida.T.AA.Interface.IFindSaleOrderByRelation GetFindByRelationInstance(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO voucherTypeDTO)
         {
-            throw new NotImplementedException();
+            return new FindSaleOrderByRelation(voucherTypeDTO);
         }
     }
 }

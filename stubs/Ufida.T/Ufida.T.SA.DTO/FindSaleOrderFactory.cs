@@ -5,9 +5,10 @@ namespace Ufida.T.SA.DTO
 {
     public class FindSaleOrderFactory
     {
+        /// <summary>The condition of the sale orders that a voucher of the type (code or voucher type) may be made from.</summary>
         public static dynamic GetFindForSelectionInstance(object code, object destBusiType)
         {
-            throw new NotImplementedException();
+            return new FindSaleOrderForSelection();
         }
     }
 }

@@ -9,10 +9,13 @@ namespace Ufida.T.SA.DTO
         {
         }
 
+        /// <summary>The queries over the orders of the BP.</summary>
         public SaleOrderForPortal(Ufida.T.SA.BP.AbstractSalesBP<Ufida.T.SA.BE.SaleOrder, SaleOrderDTO, SaleOrderDetailDTO> p0)
         {
-            throw new NotImplementedException();
+            bp = p0;
         }
+
+        private readonly Ufida.T.SA.BP.AbstractSalesBP<Ufida.T.SA.BE.SaleOrder, SaleOrderDTO, SaleOrderDetailDTO> bp;
 
         public Ufida.T.EAP.Data.UFTable GetSaleOrderUnOut(string selectField, string orderOql, int beginIndex, int endIndex, string whereOql, out int count)
         {

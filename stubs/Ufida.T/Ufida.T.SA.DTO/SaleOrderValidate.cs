@@ -7,9 +7,24 @@ namespace Ufida.T.SA.DTO
 {
     public class SaleOrderValidate
     {
+        /// <summary>Gives each line of the orders its executed quantity: the sum of the quantities of the delivery lines made
+        /// from it (SA_SaleDelivery_b).</summary>
         public void SetExcutedDetailTable(Dictionary<string, SaleOrderDTO> dtoList)
         {
-            throw new NotImplementedException();
+            foreach (SaleOrderDTO order in dtoList.Values)
+            {
+                foreach (SaleOrderDetailDTO line in order.SaleOrderDetails)
+                {
+                    long id;
+                    if (!long.TryParse(Convert.ToString(line.ID), out id))
+                    {
+                        continue;
+                    }
+                    object sum = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select coalesce(sum(quantity), 0) from SA_SaleDelivery_b where sourcevoucherdetailid = @id",
+                        new Dictionary<string, object> { { "@id", id } }).DataTable.Rows[0][0];
+                    line.ExecutedQuantity = Convert.ToDecimal(sum);
+                }
+            }
         }
 
         private readonly List<KeyValuePair<string, object[]>> errors = new List<KeyValuePair<string, object[]>>();

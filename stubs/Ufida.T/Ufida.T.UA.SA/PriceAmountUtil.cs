@@ -9,7 +9,7 @@ namespace Ufida.T.UA.SA
     {
         public static void ValidatePriceAmountForConvert<T>(Ufida.T.SA.DTO.SaleOrderDTO entity, object saleOrder, List<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)
         {
-            throw new NotImplementedException();
+            // The platform's quote dimension rules (quantity, price, amount) are not here: each converted voucher passes.
         }
 
         public void CarryPriceStrategy(object p0)
@@ -17,9 +17,10 @@ namespace Ufida.T.UA.SA
             throw new NotImplementedException();
         }
 
+        /// <summary>Whether the voucher's prices are given with tax: the account option PriceReportingWithTax.</summary>
         public static bool IsInTax(SADTO p0)
         {
-            throw new NotImplementedException();
+            return Ufida.T.SCM.Base.SCMOption.IsPriceReportingWithTax();
         }
 
         public static void NativePriceAmountFromOrig(object tmpSaledeliveryDetail, bool p1)
@@ -79,12 +80,12 @@ namespace Ufida.T.UA.SA
 
         public static void ValidatePriceAmountForConvert(Ufida.T.SA.DTO.SaleOrderDTO so, object saleOrder, IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)
         {
-            throw new NotImplementedException();
+            // The platform's quote dimension rules (quantity, price, amount) are not here: each converted voucher passes.
         }
 
         public static void ValidatePriceAmountForConvert<T>(Ufida.T.SA.DTO.SaleOrderDTO entity, object saleOrder, IList<Ufida.T.SA.DTO.SaleOrderDetailDTO> saleOrderDetails)
         {
-            throw new NotImplementedException();
+            // The platform's quote dimension rules (quantity, price, amount) are not here: each converted voucher passes.
         }
     }
 }

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.EAP.ErrorInfo;
+using Ufida.T.SA.BP;
+using Ufida.T.SA.DTO;
+using Ufida.T.SA.Interface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J13: a sale order made from its source order and found by that relation.</summary>
+    [Collection("Shared archive rows")]
+    public class SaleOrderCallsTests
+    {
+        private static SaleOrderDTO Order(bool audit, params decimal[] quantities)
+        {
+            if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", SessionID = "sa-" + Guid.NewGuid() });
+            ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
+            var order = new SaleOrderDTO
+            {
+                BusinessType = new Ufida.T.AA.DTO.BusiTypeDTO { ID = "65", Code = "15" },
+                IdsettleCustomer = Guid.NewGuid().ToString("N"),
+                SaleOrderDetails = quantities.Select(q => new SaleOrderDetailDTO { Quantity = q, TaxPrice = 10m, TaxAmount = 10m * q }).ToList(),
+            };
+            orders.Create(order);
+            if (audit) orders.Audit(order);
+            return orders.FindByCode(order.Code);
+        }
+
+        [Fact]
+        public void J13AnOrderMadeFromItsSourceOrderIsSavedAndFoundByThatRelation()
+        {
+            SaleOrderDTO source = Order(true, 3m, 4m);
+            var bp = new SaleOrderBP();
+
+            SaleOrderDTO made = bp.ConvertFromSourceId(source.ID, VoucherType.SaleOrder);
+            Assert.Equal(new[] { 30m, 40m }, made.SaleOrderDetails.Select(l => (decimal)l.TaxAmount));
+            Assert.Equal(source.SaleOrderDetails.Select(l => Convert.ToString(l.ID)), made.SaleOrderDetails.Select(l => Convert.ToString(l.SourceVoucherDetailId)));
+            Assert.Equal(source.IdsettleCustomer, made.IdsettleCustomer);
+            bp.Create(made);
+
+            DataTable found = bp.FindByRelation(source.ID, VoucherType.SaleOrder, "Quantity", "", "", 0).DataTable;
+            Assert.Equal(new[] { 3m, 4m }, found.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[0])).OrderBy(q => q));
+        }
+
+        [Fact]
+        public void J13AnOrderFromAVoucherThatTheProgramDoesNotKeepIsRefused()
+        {
+            var bp = new SaleOrderBP();
+            Assert.Equal("SaleOrder_SourceNotKept", Assert.Throws<BusinessException>(() => bp.ConvertFromSourceId(1, VoucherType.SaleQuotation)).ErrorCode);
+        }
+    }
+}
