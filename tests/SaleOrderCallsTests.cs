@@ -12,18 +12,18 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J13: a sale order made from its source order and found by that relation.</summary>
+    /// <summary>J13: a sale order made from its source order, found by that relation; audited orders found for selection.</summary>
     [Collection("Shared archive rows")]
     public class SaleOrderCallsTests
     {
-        private static SaleOrderDTO Order(bool audit, params decimal[] quantities)
+        private static SaleOrderDTO Order(bool audit, string customer, params decimal[] quantities)
         {
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", SessionID = "sa-" + Guid.NewGuid() });
             ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
             var order = new SaleOrderDTO
             {
                 BusinessType = new Ufida.T.AA.DTO.BusiTypeDTO { ID = "65", Code = "15" },
-                IdsettleCustomer = Guid.NewGuid().ToString("N"),
+                IdsettleCustomer = customer ?? Guid.NewGuid().ToString("N"),
                 SaleOrderDetails = quantities.Select(q => new SaleOrderDetailDTO { Quantity = q, TaxPrice = 10m, TaxAmount = 10m * q }).ToList(),
             };
             orders.Create(order);
@@ -34,7 +34,7 @@ namespace Tests
         [Fact]
         public void J13AnOrderMadeFromItsSourceOrderIsSavedAndFoundByThatRelation()
         {
-            SaleOrderDTO source = Order(true, 3m, 4m);
+            SaleOrderDTO source = Order(true, null, 3m, 4m);
             var bp = new SaleOrderBP();
 
             SaleOrderDTO made = bp.ConvertFromSourceId(source.ID, VoucherType.SaleOrder);
@@ -52,6 +52,19 @@ namespace Tests
         {
             var bp = new SaleOrderBP();
             Assert.Equal("SaleOrder_SourceNotKept", Assert.Throws<BusinessException>(() => bp.ConvertFromSourceId(1, VoucherType.SaleQuotation)).ErrorCode);
+        }
+
+        [Fact]
+        public void J13TheAuditedOrdersLinesAreFoundForSelection()
+        {
+            string customer = Guid.NewGuid().ToString("N");
+            SaleOrderDTO audited = Order(true, customer, 6m);
+            SaleOrderDTO unaudited = Order(false, customer, 7m);
+            Ufida.T.EAP.Data.UFTable[] found = new SaleOrderBP().FindForSelection(VoucherType.SaleDelivery, null, "Code", "Quantity,SaleOrder.ID as IdSaleOrderDTO", "SaleOrder.IdsettleCustomer = '" + customer + "'", new Dictionary<string, object>(), "", "");
+            var codes = found[1].DataTable.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["SaleOrder_Code"])).ToList();
+            Assert.Contains(audited.Code, codes);
+            Assert.DoesNotContain(unaudited.Code, codes);
+            Assert.Equal(new[] { audited.Code }, found[0].DataTable.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["Code"])));
         }
     }
 }

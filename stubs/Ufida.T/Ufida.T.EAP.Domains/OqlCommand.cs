@@ -9,9 +9,11 @@ namespace Ufida.T.EAP.Domains
         {
         }
 
+        /// <summary>The command of the select list and where (the two flags change nothing that the OQL stand-in reads).</summary>
         public OqlCommand(string selectFields, string whereOql, bool p2, bool p3)
         {
-            throw new NotImplementedException();
+            SelectOql = selectFields;
+            WhereOql = whereOql;
         }
 
         public int StandardLevel { get; set; }

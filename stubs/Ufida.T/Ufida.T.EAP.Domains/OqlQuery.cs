@@ -23,6 +23,7 @@ namespace Ufida.T.EAP.Domains
         private readonly Func<object[], object> condition;
         private readonly List<Tuple<Func<object[], object>, bool>> order = new List<Tuple<Func<object[], object>, bool>>();
         private readonly bool distinct;
+        private readonly int? top;
 
         public OqlQuery(string select, string where) : this(select, where, false)
         {
@@ -34,6 +35,10 @@ namespace Ufida.T.EAP.Domains
             Match d = Regex.Match(select, @"^distinct\s+", RegexOptions.IgnoreCase);
             this.distinct = distinct || d.Success;
             select = select.Substring(d.Length);
+            // TOP n (SQL Server's): at most n rows.
+            Match t = Regex.Match(select, @"^top\s+(\d+)\s+", RegexOptions.IgnoreCase);
+            top = t.Success ? int.Parse(t.Groups[1].Value) : (int?)null;
+            select = select.Substring(t.Length);
             foreach (string field in Split(select))
             {
                 Match alias = Regex.Match(field, @"^(.*?)\s+as\s+(\w+)$", RegexOptions.IgnoreCase);
@@ -93,7 +98,7 @@ namespace Ufida.T.EAP.Domains
                     return 0;
                 });
             }
-            return found;
+            return top.HasValue ? found.Take(top.Value).ToList() : found;
         }
 
         /// <summary>The select list's columns of the rows that meet the where.</summary>

@@ -12,15 +12,15 @@ namespace Ufida.T.SA.DTO
         public static dynamic OrigSaleOut { get; set; }
         public static Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO SaleOut { get; set; } = Type("ST1021", "SaleOut");
         public static dynamic SaleInvoice { get; set; } = Type("SA05", "SaleInvoice", 20);
-        public static dynamic PackBox { get; set; }
+        public static dynamic PackBox { get; set; } = Type("PackBox", "PackBox");
         public static dynamic ManufactureOrder { get; set; } = Type("MP05", "ManufactureOrder");
         public static dynamic OutSourceOrder { get; set; } = Type("OM05", "OutSourceOrder");
-        public static dynamic MrpVoucher { get; set; }
-        public static dynamic TransVoucher { get; set; }
-        public static dynamic Distribution { get; set; }
+        public static dynamic MrpVoucher { get; set; } = Type("MRP05", "MrpVoucher");
+        public static dynamic TransVoucher { get; set; } = Type("TransVoucher", "TransVoucher");
+        public static dynamic Distribution { get; set; } = Type("Distribution", "Distribution");
         public static dynamic PurchaseOrder { get; set; } = Type("PU02", "PurchaseOrder");
         public static dynamic PurchaseRequisition { get; set; } = Type("PU01", "PurchaseRequisition");
-        public static dynamic PraVoucher { get; set; }
+        public static dynamic PraVoucher { get; set; } = Type("PraVoucher", "PraVoucher");
         public static dynamic SaleQuotation { get; set; } = Type("SA01", "SaleQuotation");
 
         public static object StockSalesReport { get; set; }

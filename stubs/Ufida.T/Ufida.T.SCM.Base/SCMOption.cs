@@ -127,7 +127,15 @@ namespace Ufida.T.SCM.Base
         public static bool IsInstallmentPlanEnabled { get; set; }
         public static bool IsMarkDeliveryInUse { get; set; }
         public static bool LMDeliverFromSaleOrder { get; set; }
-        public static object SelectCount { get; set; }
+        /// <summary>How many lines a selection lists at most: the account option SelectCount where set, else all.</summary>
+        public static object SelectCount
+        {
+            get
+            {
+                object count = SCMFormat.AccountOption("SelectCount");
+                return string.IsNullOrEmpty(Convert.ToString(count)) ? int.MaxValue : count;
+            }
+        }
 
         /// <summary>Whether the sales flow is merged (deliveries do their own stock-out): the account set's HasSAProcessMerge.</summary>
         public static bool HasSAProcessMerge()
@@ -158,9 +166,10 @@ namespace Ufida.T.SCM.Base
             return Ufida.T.SA.BE.SaleOption.IsAmountBySaleDelivery();
         }
 
+        /// <summary>Whether a delivery may go beyond its order (the account option IsExceedingOrderWhenDelivery is 1 or true).</summary>
         public static bool IsExceedingOrderWhenDelivery()
         {
-            throw new NotImplementedException();
+            return IsSet("IsExceedingOrderWhenDelivery");
         }
 
         public static bool SAProcessSaleDispatchToSaleDelivery()
