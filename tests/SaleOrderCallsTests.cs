@@ -42,6 +42,9 @@ namespace Tests
             Assert.Equal(source.SaleOrderDetails.Select(l => Convert.ToString(l.ID)), made.SaleOrderDetails.Select(l => Convert.ToString(l.SourceVoucherDetailId)));
             Assert.Equal(source.IdsettleCustomer, made.IdsettleCustomer);
             bp.Create(made);
+            SaleOrderDTO fromLine = bp.ConvertFromSourceDetailIds(new SaleOrderDTO { BusinessType = source.BusinessType }, new object[] { source.SaleOrderDetails[1].ID }, VoucherType.SaleOrder);
+            Assert.Equal(40m, (decimal)fromLine.SaleOrderDetails.Single().TaxAmount);
+            Assert.Equal(source.IdsettleCustomer, fromLine.IdsettleCustomer);
 
             DataTable found = bp.FindByRelation(source.ID, VoucherType.SaleOrder, "Quantity", "", "", 0).DataTable;
             Assert.Equal(new[] { 3m, 4m }, found.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[0])).OrderBy(q => q));
@@ -65,6 +68,24 @@ namespace Tests
             Assert.Contains(audited.Code, codes);
             Assert.DoesNotContain(unaudited.Code, codes);
             Assert.Equal(new[] { audited.Code }, found[0].DataTable.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["Code"])));
+        }
+
+        [Fact]
+        public void J13ThePortalListsTheOpenLinesOfAuditedOrdersThatAreNotAllDelivered()
+        {
+            string customer = Guid.NewGuid().ToString("N");
+            SaleOrderDTO order = Order(true, customer, 5m, 3m);
+            Order(false, customer, 7m);
+            var delivery = new SaleDeliveryDTO { IdsettleCustomer = customer };
+            delivery.SaleDeliveryDetails.Add(new SaleDeliveryDetailDTO { Quantity = 3, TaxPrice = 10m, TaxAmount = 30m, SourceVoucherType = Ufida.T.SCM.Base.SCMVoucherType.GetVoucherType("SA03"), IdsourceVoucherType = "SA03", SourceVoucherCode = order.Code, SourceVoucherDetailId = Convert.ToInt32(order.SaleOrderDetails[1].ID) });
+            var deliveries = new SaleDeliveryBP();
+            deliveries.Create(delivery);
+            deliveries.Audit(delivery);
+
+            int count;
+            DataTable lines = new SaleOrderBP().GetSaleOrderUnDelivery("Quantity", "", 0, 0, "SaleOrder.IdsettleCustomer = '" + customer + "'", out count).DataTable;
+            Assert.Equal(1, count);
+            Assert.Equal(5m, Convert.ToDecimal(lines.Rows[0]["Quantity"]));
         }
     }
 }
