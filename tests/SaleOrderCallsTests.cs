@@ -51,10 +51,10 @@ namespace Tests
         }
 
         [Fact]
-        public void J13AnOrderFromAVoucherThatTheProgramDoesNotKeepIsRefused()
+        public void J13FindByRelationRefusesAnOrderThatIsNoListOfFields()
         {
             var bp = new SaleOrderBP();
-            Assert.Equal("SaleOrder_SourceNotKept", Assert.Throws<BusinessException>(() => bp.ConvertFromSourceId(1, VoucherType.SaleQuotation)).ErrorCode);
+            Assert.Equal("orderFields", Assert.Throws<ArgumentException>(() => bp.FindByRelation(1, VoucherType.SaleOrder, "Quantity", "", "Quantity; delete", 0)).Message);
         }
 
         [Fact]
