@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13ThePortalListsTheOpenLinesOfAuditedOrdersThatAreNotAllDelivered()
+        public void J13ThePortalListsTheOpenLinesOfAuditedOrdersThatAreNotAllDeliveredAndTheirExecutionIsGiven()
         {
             string customer = Guid.NewGuid().ToString("N");
             SaleOrderDTO order = Order(true, customer, 5m, 3m);
@@ -86,6 +86,10 @@ namespace Tests
             DataTable lines = new SaleOrderBP().GetSaleOrderUnDelivery("Quantity", "", 0, 0, "SaleOrder.IdsettleCustomer = '" + customer + "'", out count).DataTable;
             Assert.Equal(1, count);
             Assert.Equal(5m, Convert.ToDecimal(lines.Rows[0]["Quantity"]));
+
+            // The lines' executed quantities, as the deliveries made from them give them.
+            new SaleOrderBP().SetExcutedDetailTable(new Dictionary<string, SaleOrderDTO> { { order.Code, order } });
+            Assert.Equal(new[] { 0m, 3m }, order.SaleOrderDetails.Select(l => (decimal)l.ExecutedQuantity));
         }
     }
 }
