@@ -85,9 +85,10 @@ namespace Ufida.T.EAP.VoucherExt.Interface
             return deployment != DeploymentType.Standard && deployment != DeploymentType.SingleMachine;
         }
 
+        /// <summary>The number of attachments of the voucher (its ID the associate) kept under the voucher scheme (the template).</summary>
         public int GetVchAttCount(string p0, string iD)
         {
-            throw new NotImplementedException();
+            return Query("TemplateName = @template AND AssociateID = @associate", new { template = p0, associate = iD }).Count;
         }
 
         public void OuterAttachmentCollaborate(string p0, string p1, string voucherID, System.Collections.Generic.List<Ufida.T.EAP.VoucherExt.DTO.AttachmentInfo> attachmentInfos)

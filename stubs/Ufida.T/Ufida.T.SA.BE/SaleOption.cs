@@ -11,9 +11,22 @@ namespace Ufida.T.SA.BE
         public static dynamic IsValidateUserdefdecm { get; set; }
         public static dynamic OrderUsingQuantityControlTime { get; set; }
 
+        /// <summary>The credit that the occupancy takes up, as the credit check's SQL adds it (CreditOccupancyBP's
+        /// GetCreditOccupationVarianceValue): the amounts of the items that the credit options count, as saved or as audited,
+        /// less the pre-receipts and expenses; nought where there is no occupancy.</summary>
         public static decimal? GetCreditValue(Ufida.T.SA.DTO.CreditOccupancyDTO p0, bool isControlBySave)
         {
-            throw new NotImplementedException();
+            if (p0 == null) return 0;
+            Func<decimal?, decimal?, decimal> item = (saved, audited) => (isControlBySave ? saved : audited).GetValueOrDefault();
+            decimal value = 0;
+            if (Ufida.T.SCM.Base.SCMCredit.IsOrderedButNoSend) value += item(p0.OrderUnOutAmount, p0.OrderUnOutAmountForAudit);
+            if (Ufida.T.SCM.Base.SCMCredit.IsSendedButNoBalance) value += item(p0.OutUnSettleAmount, p0.OutUnSettleAmountForAudit);
+            if (Ufida.T.SCM.Base.SCMCredit.IsReceivableAccount) value += item(p0.SaleSettleAmount, p0.SaleSettleAmountForAudit);
+            if (Ufida.T.SCM.Base.SCMCredit.IsRevenueBill) value += item(p0.IncomeUnSettleAmount, p0.IncomeUnSettleAmountForAudit);
+            if (Ufida.T.SCM.Base.SCMCredit.IsPrepay) value -= item(p0.ReceiveUnCancelAmount, p0.ReceiveUnCancelAmountForAudit);
+            if (Ufida.T.SCM.Base.SCMCredit.IsExpenseBill) value -= item(p0.ExpenseSettleAmount, p0.ExpenseSettleAmountForAudit);
+            if (Ufida.T.SCM.Base.SCMCredit.IsRetailOrder) value += item(p0.RetailOrderSettleAmount, p0.RetailOrderSettleAmountForAudit);
+            return value;
         }
 
         /// <summary>The account set's sales option of the name; one with no value where none is set.</summary>

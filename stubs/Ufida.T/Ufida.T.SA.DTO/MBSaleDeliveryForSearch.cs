@@ -20,9 +20,19 @@ namespace Ufida.T.SA.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>The delivery of the id for the mobile card, as MBSaleOrderBP.GetDetailAvailable reads an order: through
+        /// the delivery service, each line with its inventory and unit; a delivery that isn't there is refused.</summary>
         public void GetDetailAvailable(string iD, out SaleDeliveryDTO dto)
         {
-            throw new NotImplementedException();
+            dto = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SA.Interface.ISaleDeliveryService>().FindById(iD);
+            if (dto == null) throw new Ufida.T.EAP.ErrorInfo.BusinessException("SA_MB00012");
+            var inventories = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>();
+            var units = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IUnitService>();
+            foreach (SaleDeliveryDetailDTO detail in dto.SaleDeliveryDetails)
+            {
+                if (detail.Inventory == null) detail.Inventory = inventories.FindById(detail.Idinventory);
+                if (detail.Unit == null) detail.Unit = units.FindById(detail.Idunit);
+            }
         }
     }
 }

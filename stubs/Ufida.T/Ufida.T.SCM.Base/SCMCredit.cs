@@ -5,14 +5,16 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMCredit
     {
-        public static string CreditControlOccasion { get; set; }
-        public static bool IsOrderedButNoSend { get; set; }
-        public static bool IsSendedButNoBalance { get; set; }
-        public static bool IsReceivableAccount { get; set; }
-        public static bool IsRevenueBill { get; set; }
-        public static bool IsPrepay { get; set; }
-        public static bool IsExpenseBill { get; set; }
-        public static bool IsRetailOrder { get; set; }
+        // The credit options are the account set's sales options of these names (EAP_AccInformation, which the warning's
+        // given SQL reads too): SAVE or AUDIT, and which items take up credit.
+        public static string CreditControlOccasion { get { return SCMOption.GetAccValue("SA", "CreditControlOccasion"); } }
+        public static bool IsOrderedButNoSend { get { return SCMOption.GetBoolAccValue("SA", "IsOrderedButNoSend"); } }
+        public static bool IsSendedButNoBalance { get { return SCMOption.GetBoolAccValue("SA", "IsSendedButNoBalance"); } }
+        public static bool IsReceivableAccount { get { return SCMOption.GetBoolAccValue("SA", "IsReceivableAccount"); } }
+        public static bool IsRevenueBill { get { return SCMOption.GetBoolAccValue("SA", "IsRevenueBill"); } }
+        public static bool IsPrepay { get { return SCMOption.GetBoolAccValue("SA", "IsPrepay"); } }
+        public static bool IsExpenseBill { get { return SCMOption.GetBoolAccValue("SA", "IsExpenseBill"); } }
+        public static bool IsRetailOrder { get { return SCMOption.GetBoolAccValue("SA", "IsRetailOrder"); } }
         public static bool IsCustomerCreditControl { get; set; }
         public static bool IsSalerCreditControl { get; set; }
         public static string CustomerCreditControlPassword { get; set; }

@@ -53,9 +53,10 @@ namespace Ufida.T.SCM.Base
             return price == null || price as string == string.Empty ? (decimal?)null : FormatPrice(Convert.ToDecimal(price, System.Globalization.CultureInfo.InvariantCulture));
         }
 
+        /// <summary>The quantity rounded to the quantity precision, with no trailing zeros (its valid decimals).</summary>
         public static dynamic FormatQuantityIsControlQuantityValidDecimal(decimal p0)
         {
-            throw new NotImplementedException();
+            return FormatQuantity(p0) / 1.000000000000000000000000000000000m;
         }
 
         public static dynamic FormatDecimal(object origTaxAmount, object p1)
@@ -74,14 +75,16 @@ namespace Ufida.T.SCM.Base
             return voucherDate == null || voucherDate is string && (string)voucherDate == string.Empty ? string.Empty : Convert.ToDateTime(voucherDate).ToString("yyyy-MM-dd");
         }
 
+        /// <summary>As above, as text (0 where there is none).</summary>
         public static string FormatQuantityIsControlQuantityValidDecimal(object p0)
         {
-            throw new NotImplementedException();
+            return FormatQuantityIsControlQuantityValidDecimal(FormatQuantity(p0)).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The price rounded to the price precision, with no trailing zeros (0 where there is none).</summary>
         public static dynamic FormatPriceIsControlPriceValidDecimal(decimal? p0)
         {
-            throw new NotImplementedException();
+            return FormatPrice(p0.GetValueOrDefault()).Value / 1.000000000000000000000000000000000m;
         }
 
         /// <summary>An invoice's price, rounded as a price (the account set's price precision).</summary>

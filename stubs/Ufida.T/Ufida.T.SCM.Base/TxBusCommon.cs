@@ -1,14 +1,15 @@
-// Stand-in for the platform's implementation of ITxBusCommon: a user's field rights (none are set up here, so every
-// field is seen, as SCMAuth answers) and the rounding of a value to its digits.
+// Stand-in for the platform's implementation of ITxBusCommon: a user's function rights (the function right service's), field
+// rights (none are set up here, so every field is seen, as SCMAuth answers) and the rounding of a value to its digits.
 using System;
 
 namespace Ufida.T.SCM.Base
 {
     public class TxBusCommon : ITxBusCommon
     {
+        /// <summary>Whether the user holds the voucher's function right (the function right service's answer).</summary>
         public bool IsHaveOperatAuth(string userID, string vchCode_ManufactureReport, string p2)
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IHoldFunctionAuthService>().IsHasAuth(userID, vchCode_ManufactureReport, p2);
         }
 
         public bool IsHaveFieldAuth(string userID, string vchCode_ManufactureReport, string p2)

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using Ufida.T.AA.DTO;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.SA.BP;
+using Ufida.T.SA.DTO;
+using Ufida.T.SA.Interface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// J14, J15, J17 (006): the calls that stopped in stand-ins: an order's mini-program view (order sharing), the credit a
+    /// customer's occupancy takes up, a delivery read for the mobile card.
+    /// </summary>
+    public class SalesCallsTests : IDisposable
+    {
+        public SalesCallsTests()
+        {
+            SignIn();
+        }
+
+        public void Dispose()
+        {
+            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
+        }
+
+        private static readonly Random random = new Random();
+
+        private static int NewKey()
+        {
+            lock (random)
+            {
+                return random.Next(100000000, int.MaxValue);
+            }
+        }
+
+        private static void SignIn()
+        {
+            string call = "sc-" + Guid.NewGuid();
+            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
+            TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
+        }
+
+        private static InventoryDTO Inventory()
+        {
+            int id = NewKey();
+            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Item' || @id)", (long)id);
+            return new InventoryDTO { ID = id, Code = "I" + id, Name = "Item" + id };
+        }
+
+        [Fact]
+        public void J14AnOrdersMiniProgramViewHoldsItsCodeAmountAndLines()
+        {
+            // The share page reads the view through the adapters' base type (OrderShareTemplate.GetTemplate).
+            InventoryDTO inventory = Inventory();
+            var orders = ServiceFactory.getService() as ISaleOrderService;
+            var unit = new UnitDTO { ID = NewKey(), Name = "box" };
+            Web.Sql("insert into AA_Unit(id, code, name) values (@id, 'U' || @id, 'box')", Convert.ToInt64(unit.ID));
+            var order = new SaleOrderDTO { IdsettleCustomer = NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, OrigTaxAmount = 60m };
+            order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Unit = unit, Idunit = Convert.ToInt32(unit.ID), Quantity = 3m, TaxPrice = 20m, OrigTaxPrice = 20m, TaxAmount = 60m, OrigTaxAmount = 60m });
+            orders.Create(order);
+
+            MiniProgramAdapter adapter = new Ufida.T.SA.BP.MB.OrderShare.SaleOrder.SaleOrderMiniProgramAdapter();
+            var view = adapter.GetData(orders.FindByCode(order.Code));
+
+            Assert.Equal(order.Code, view.VoucherCode);
+            Assert.Equal(1, view.MiniProgramViewModelDetailResponses.Count);
+            Assert.Equal("【" + inventory.Code + "】" + inventory.Name, view.MiniProgramViewModelDetailResponses[0].InventoryCodeName);
+            Assert.Equal("3box", view.MiniProgramViewModelDetailResponses[0].Quantity);
+            Assert.Equal(60m, decimal.Parse(view.MiniProgramViewModelDetailResponses[0].TaxAmount, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void J15ACustomersCreditValueIsItsCountedItemsAsAuditedLessItsPreReceipts()
+        {
+            // With credit controlled on audit and orders, deliveries and pre-receipts counted, the occupancy's audited
+            // amounts 80 + 30 - 25; the saved ones and the uncounted invoices' don't count. The options are set in a domain
+            // of their own.
+            long customer = NewKey();
+            Web.Sql("insert into SA_CreditOccupancy(id, idcustomer, orderunoutamount, orderunoutamountforaudit, outunsettleamount, outunsettleamountforaudit, receiveuncancelamountforaudit, salesettleamountforaudit) values (@id, @id, 500, 80, 500, 30, 25, 1000)", customer);
+            AppDomain domain = AppDomain.CreateDomain("credit" + customer, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("customer", customer);
+                domain.DoCallBack(CreditValueOnAudit);
+                Assert.Equal(85m, (decimal?)domain.GetData("value"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Web.Sql("delete from SA_CreditOccupancy where id = @id", customer);
+            }
+        }
+
+        private static void CreditValueOnAudit()
+        {
+            SignIn();
+            var options = ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
+            var set = new Dictionary<string, string> { { "CreditControlOccasion", "AUDIT" }, { "IsOrderedButNoSend", "1" }, { "IsSendedButNoBalance", "1" }, { "IsPrepay", "1" } };
+            foreach (var option in set) options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SA", Name = option.Key, Value = option.Value });
+            try
+            {
+                var credit = (Ufida.T.SA.BP.Credit.CreditOccupancyBP)ServiceFactory.getService<ICreditOccupancyService>();
+                AppDomain.CurrentDomain.SetData("value", credit.GetCreditValue(AppDomain.CurrentDomain.GetData("customer")));
+            }
+            finally
+            {
+                foreach (var option in set) options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SA", Name = option.Key, Value = "" });
+            }
+        }
+
+        [Fact]
+        public void J17AMobileDeliveryIsReadWithItsLinesInventoryAndAnUnknownOneIsRefused()
+        {
+            InventoryDTO inventory = Inventory();
+            var customer = new PartnerDTO { ID = NewKey(), Name = "Customer" };
+            var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
+            var delivery = new SaleDeliveryDTO
+            {
+                Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = "1", VoucherDate = DateTime.Today,
+                IdbusinessType = "65", OrigTaxAmount = 40m, Currency = Ufida.T.SCM.Base.SCMAA.GetNative(), Idcurrency = Ufida.T.SCM.Base.SCMAA.GetNative().ID,
+            };
+            delivery.SaleDeliveryDetails.Add(new SaleDeliveryDetailDTO { Idinventory = (int)inventory.ID, Idunit = 1, Quantity = 2m, TaxPrice = 20m, OrigTaxPrice = 20m, TaxAmount = 40m, OrigTaxAmount = 40m });
+            deliveries.Create(delivery);
+
+            var read = (SaleDeliveryDTO)new MBSaleDeliveryBP().FindById(delivery.ID.ToString()).VoucherDto;
+
+            Assert.Equal(delivery.Code, read.Code);
+            Assert.Equal(inventory.Name, read.SaleDeliveryDetails[0].Inventory.Name);
+            Assert.Throws<Ufida.T.EAP.ErrorInfo.BusinessException>(() => new MBSaleDeliveryBP().FindById("-1"));
+        }
+    }
+}
