@@ -6,6 +6,7 @@ using Ufida.T.EAP.DataStruct.Context;
 using Ufida.T.SA.BP;
 using Ufida.T.SA.DTO;
 using Ufida.T.SA.Interface;
+using Ufida.T.AA.Interface.PriceStrategy;
 using Xunit;
 
 namespace Tests
@@ -130,6 +131,55 @@ namespace Tests
             Assert.Equal(delivery.Code, read.Code);
             Assert.Equal(inventory.Name, read.SaleDeliveryDetails[0].Inventory.Name);
             Assert.Throws<Ufida.T.EAP.ErrorInfo.BusinessException>(() => new MBSaleDeliveryBP().FindById("-1"));
+        }
+            [Fact]
+        public void J18ADeliveryInvoiceOrQuotationLineBelowItsLowestPriceIsListedAndOneAboveItPasses()
+        {
+            int inventory = NewKey(), unit = NewKey();
+            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'lp', 'lp')", (long)inventory);
+            var prices = ServiceFactory.getService<IPriceStrategyService>() as PriceStrategyService;
+            prices.SetLowestSalePrice(null, inventory, unit, 10m);
+            // The account's price precisions, as Web.config sets them for the served program.
+            foreach (string precision in new[] { "PricePrecision", "InvoicePricePrecision" })
+            {
+                ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = precision, Value = "2" });
+            }
+            Func<SaDetailDTO, decimal, SaDetailDTO> line = (made, price) =>
+            {
+                made.Quantity = 2; made.DiscountPrice = price; made.OrigDiscountPrice = price; made.OrigTaxPrice = price; made.TaxPrice = price;
+                // Each voucher's line has its own Inventory and Unit.
+                ((dynamic)made).Inventory = new InventoryDTO { ID = inventory, Code = "lp", Name = "lp" }; made.Idinventory = inventory;
+                ((dynamic)made).Unit = new UnitDTO { ID = unit, Name = "pc" }; made.Idunit = unit;
+                return made;
+            };
+            var controls = new List<Tuple<ILowestPriceControlBP, Func<decimal, SADTO>>>
+            {
+                Tuple.Create<ILowestPriceControlBP, Func<decimal, SADTO>>(new SaleDeliveryLowestPriceControlBP(), price =>
+                {
+                    var made = new SaleDeliveryDTO { IdsettleCustomer = Guid.NewGuid().ToString("N"), MarketingOrgan = new MarketingOrganDTO { IsHeaderQuaters = true } };
+                    made.SaleDeliveryDetails.Add((SaleDeliveryDetailDTO)line(new SaleDeliveryDetailDTO(), price));
+                    return made;
+                }),
+                Tuple.Create<ILowestPriceControlBP, Func<decimal, SADTO>>(new SaleInvoiceLowestPriceControlBP(), price => new SaleInvoiceDTO
+                {
+                    IdsettleCustomer = Guid.NewGuid().ToString("N"), MarketingOrgan = new MarketingOrganDTO { IsHeaderQuaters = true },
+                    SaleInvoiceDetails = new List<SaleInvoiceDetailDTO> { (SaleInvoiceDetailDTO)line(new SaleInvoiceDetailDTO(), price) },
+                }),
+                Tuple.Create<ILowestPriceControlBP, Func<decimal, SADTO>>(new SaleQuotationLowestPriceControlBP(), price => new SaleQuotationDTO
+                {
+                    MarketingOrgan = new MarketingOrganDTO { IsHeaderQuaters = true },
+                    SaleQuotationDetails = new List<SaleQuotationDetailDTO> { (SaleQuotationDetailDTO)line(new SaleQuotationDetailDTO(), price) },
+                }),
+            };
+            foreach (var control in controls)
+            {
+                System.Data.DataTable table;
+                Assert.False(control.Item1.Execute(control.Item2(8m), out table).IsPassed, control.Item1.GetType().Name);
+                Assert.Equal(1, table.Rows.Count);
+                Assert.Equal("lp", table.Rows[0][1]);
+                Assert.Equal("10.00", table.Rows[0][table.Columns.Count - 1]);
+                Assert.True(control.Item1.Execute(control.Item2(12m), out table).IsPassed);
+            }
         }
     }
 }

@@ -39,9 +39,10 @@ namespace Ufida.T.SCM.Base
             return string.IsNullOrEmpty(p0);
         }
 
+        /// <summary>Whether the two IDs are the same, whatever type holds them (as their text; none is empty).</summary>
         public static bool IdCompare(object memberId, object idcustomer)
         {
-            throw new NotImplementedException();
+            return Convert.ToString(memberId).Trim() == Convert.ToString(idcustomer).Trim();
         }
 
         /// <summary>The marketing organisation that the signed-in user works in (CurrentMarketOrg), else the account set's head
