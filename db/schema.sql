@@ -1010,3 +1010,32 @@ ALTER TABLE SW_ProcessTransfer_b ADD COLUMN IF NOT EXISTS manufactureReportDetai
 ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS idparent bigint;
 CREATE TABLE IF NOT EXISTS AA_Project (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
 CREATE TABLE IF NOT EXISTS AA_PartnerClass (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
+
+-- 006 MBSaleOrderBP (J17: GetSaleOrderDTOForShow, GetSaleOrderDTOForCopy): an order's subscriptions (the receipts taken
+-- with it), read through NewDTOPersister.Search as SaleOrderSubscriptionDTO.
+CREATE TABLE IF NOT EXISTS SA_SaleOrderSubscription (
+    id bigint PRIMARY KEY,
+    idsaleOrderDTO bigint,
+    code varchar(100),
+    billNo varchar(100),
+    idsettleStyle bigint,
+    idbankAccount bigint,
+    origAmount numeric(28,8),
+    amount numeric(28,8)
+);
+-- 006 MBSaleOrderBP.GetInventoryInfo (J17: GetSaleOrderDTOForShow): the order lines' free items, memo, timestamp,
+-- promotion gift flag and project, as its given SQL reads them.
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem0 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem1 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem2 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem3 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem4 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem5 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem6 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem7 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem8 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem9 varchar(200);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS detailmemo varchar(500);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS Ts varchar(50);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;

@@ -133,6 +133,21 @@ namespace Tests
             Assert.Throws<Ufida.T.EAP.ErrorInfo.BusinessException>(() => new MBSaleDeliveryBP().FindById("-1"));
         }
             [Fact]
+        public void J17AMobileOrderCopiedIsReadWithItsLinesInventory()
+        {
+            InventoryDTO inventory = Inventory();
+            var orders = ServiceFactory.getService() as ISaleOrderService;
+            var order = new SaleOrderDTO { IdsettleCustomer = NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, IdbusinessType = "65" };
+            order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Idinventory = (int)inventory.ID, Idunit = 1, Quantity = 3m, TaxPrice = 20m, OrigTaxPrice = 20m, TaxAmount = 60m, OrigTaxAmount = 60m });
+            orders.Create(order);
+
+            var copy = (SaleOrderDTO)new MBSaleOrderBP().GetSaleOrderDTOForCopy(order.ID.ToString())["VoucherDto"];
+
+            Assert.Equal(inventory.Name, copy.SaleOrderDetails[0].Inventory.Name);
+            Assert.Equal(3m, copy.SaleOrderDetails[0].Quantity);
+        }
+
+        [Fact]
         public void J18ADeliveryInvoiceOrQuotationLineBelowItsLowestPriceIsListedAndOneAboveItPasses()
         {
             int inventory = NewKey(), unit = NewKey();

@@ -32,9 +32,10 @@ namespace Ufida.T.EAP.Dal
             return new DBSession(new NpgsqlConnectionStringBuilder(ConnectionString) { Database = instance }.ConnectionString);
         }
 
+        /// <summary>A session on the account set's database (the setting's).</summary>
         public static DBSession getUserCtrlTranSession()
         {
-            throw new NotImplementedException();
+            return getDBSession();
         }
 
         public static DBSession getDBSession(string dataSource)

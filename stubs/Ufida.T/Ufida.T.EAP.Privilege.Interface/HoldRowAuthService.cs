@@ -62,9 +62,11 @@ namespace Ufida.T.EAP.Privilege.Interface
             return "1=1";
         }
 
+        /// <summary>Whether the user's vouchers are controlled by their maker: the maker archive's (551) control of vouchers
+        /// as the rights page saved it for the user.</summary>
         public bool IsHasVoucherByMaker(string userID)
         {
-            throw new NotImplementedException();
+            return Settings(userID, "551").IsControlVoucher == 1;
         }
 
         public bool? IsHasVoucherUnAuditByMaker(string userID)

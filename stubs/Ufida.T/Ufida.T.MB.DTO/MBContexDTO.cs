@@ -16,9 +16,15 @@ namespace Ufida.T.MB.DTO
         public bool IsTip { get; set; }
         public bool IsCopy { get; set; }
 
+        /// <summary>The context as the mobile client reads it: each of its properties by name.</summary>
         public Dictionary<string, object> GetDictory()
         {
-            throw new NotImplementedException();
+            var values = new Dictionary<string, object>();
+            foreach (System.Reflection.PropertyInfo property in GetType().GetProperties())
+            {
+                values[property.Name] = property.GetValue(this, null);
+            }
+            return values;
         }
     }
 }

@@ -137,9 +137,10 @@ namespace Ufida.T.SA.DTO
             return base.GetDynamicFieldValue(Convert.ToString(p0));
         }
 
+        /// <summary>The voucher's lines.</summary>
         public List<SaleOrderDetailDTO> GetDetails()
         {
-            throw new NotImplementedException();
+            return SaleOrderDetails as List<SaleOrderDetailDTO> ?? new List<SaleOrderDetailDTO>(SaleOrderDetails);
         }
 
         public new void RemoveDynamicFieldValue(string p0)

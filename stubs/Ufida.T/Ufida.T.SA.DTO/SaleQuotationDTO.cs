@@ -46,9 +46,10 @@ namespace Ufida.T.SA.DTO
         public dynamic VoucherState { get; set; }
         public dynamic DynamicPropertyKeys { get; set; }
 
+        /// <summary>The voucher's lines.</summary>
         public List<SaleQuotationDetailDTO> GetDetails()
         {
-            throw new NotImplementedException();
+            return SaleQuotationDetails;
         }
 
         public decimal? OrigTaxAmount { get; set; }

@@ -30,9 +30,17 @@ namespace Ufida.T.SCM.Base
             throw new NotImplementedException();
         }
 
+        /// <summary>The select list's user-defined fields of the voucher's DTO (", alias.field" each), as the user-define
+        /// service keeps them for the voucher; none where none is defined.</summary>
         public static string GetUserDefineFields(string p0, string p1, string p2, string p3, UserDefineFieldsEnum aLL)
         {
-            throw new NotImplementedException();
+            var voucher = new Ufida.T.EAP.SystemObject.VoucherInfo { Name = p0 };
+            var fields = new System.Text.StringBuilder();
+            foreach (Ufida.T.EAP.SystemObject.UserDefineItemInfo item in Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IUserDefineService>().GetUserDefineItems(voucher, p1))
+            {
+                fields.Append(", " + p2 + p3 + item.FieldName);
+            }
+            return fields.ToString();
         }
     }
 }
