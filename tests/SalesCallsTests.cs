@@ -62,6 +62,7 @@ namespace Tests
             var order = new SaleOrderDTO { IdsettleCustomer = NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, OrigTaxAmount = 60m };
             order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Unit = unit, Idunit = Convert.ToInt32(unit.ID), Quantity = 3m, TaxPrice = 20m, OrigTaxPrice = 20m, TaxAmount = 60m, OrigTaxAmount = 60m });
             orders.Create(order);
+            orders.Audit(order);
 
             MiniProgramAdapter adapter = new Ufida.T.SA.BP.MB.OrderShare.SaleOrder.SaleOrderMiniProgramAdapter();
             var view = adapter.GetData(orders.FindByCode(order.Code));
