@@ -72,6 +72,13 @@ namespace Tests
             Assert.Equal("【" + inventory.Code + "】" + inventory.Name, view.MiniProgramViewModelDetailResponses[0].InventoryCodeName);
             Assert.Equal("3box", view.MiniProgramViewModelDetailResponses[0].Quantity);
             Assert.Equal(60m, decimal.Parse(view.MiniProgramViewModelDetailResponses[0].TaxAmount, System.Globalization.CultureInfo.InvariantCulture));
+            var shown = new Lanmeria.T.MiniProgram.Model.ViewModelDisplaySolution { items = new List<Lanmeria.T.MiniProgram.Model.ViewModelDisplayItem>
+            {
+                new Lanmeria.T.MiniProgram.Model.ViewModelDisplayItem { groupCode = "Header", name = "VoucherCode", title = "Code", canDisplay = true, display = true },
+            } };
+            string page = new OrderShareTemplate("Order").GetTemplate(orders.FindByCode(order.Code), adapter, shown);
+            Assert.Contains(">Code<", page);
+            Assert.Contains(">" + order.Code + "<", page);
         }
 
         [Fact]
