@@ -80,7 +80,7 @@ namespace Tests
             string before = (string)admin.Ajax("cache", "CacheStatistic", null)["value"]["Data"];
             Assert.True((bool)admin.Ajax("FunctionEnabledSetController", "NextStepMethod", new { functions = new object[0] })["value"]);
             string key = ((string)admin.Ajax("cache", "CacheStatistic", null)["value"]["Data"]).Split('\n')
-                .Except(before.Split('\n')).Single(l => l.EndsWith("CreateAccount\t1")).Split('\t')[0];
+                .Except(before.Split('\n')).Single(l => l == admin.SessionId + "CreateAccount\t1").Split('\t')[0];
             Assert.Contains("CreateAccount\t | System.Collections.Hashtable", (string)admin.Ajax("cache", "GetICache", new { searchKey = key })["value"]["Data"]);
             Assert.Equal("0", (string)admin.Ajax("cache", "RemoveCacheByProfix", new { profix = key })["value"]["Code"]);
             Assert.Equal("不存在的缓存名！", (string)admin.Ajax("cache", "GetICache", new { searchKey = key })["value"]["Message"]);

@@ -127,6 +127,12 @@ namespace Tests
             return this;
         }
 
+        /// <summary>The session's id, which the program keys its per-session caches by.</summary>
+        public string SessionId
+        {
+            get { return cookies.GetCookies(new Uri(Web.BaseUrl + "/erp/"))["ASP.NET_SessionId"].Value; }
+        }
+
         public string Get(string path)
         {
             HttpStatusCode status;
