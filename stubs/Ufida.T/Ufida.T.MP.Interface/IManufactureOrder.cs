@@ -20,5 +20,7 @@ namespace Ufida.T.MP.Interface
         void AutoDelete(Ufida.T.SA.DTO.SaleDeliveryDTO dto);
 
         Ufida.T.EAP.Data.UFTable FindDetailTable(string findOql, string searchOql, bool p2);
+
+        Ufida.T.MP.DTO.ManufactureOrderDTO GetInstance(object args);
     }
 }

@@ -1,14 +1,16 @@
-// Stand-in for Ufida.T.UA.MP.ManufactureOrder.ManufactureOrderSysncReference, which no part holds: written from its callers.
+// Stand-in for Ufida.T.UA.MP.ManufactureOrder.ManufactureOrderSysncReference, which no part holds: the manufacture order
+// lines' references, from their archives (AbstractSyncReference).
 using System;
 using System.Collections.Generic;
 
 namespace Ufida.T.UA.MP.ManufactureOrder
 {
-    public class ManufactureOrderSysncReference
+    public class ManufactureOrderSysncReference : Ufida.T.UA.MP.AbstractSyncReference
     {
+        /// <summary>Gives the lines their references (p1 is not read).</summary>
         public void SyncReferencePropertyForDetail(IList<Ufida.T.EAP.Domains.DTO> dtos, bool p1)
         {
-            throw new NotImplementedException();
+            SyncReferenceProperty(dtos);
         }
     }
 }

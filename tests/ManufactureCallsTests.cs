@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.DataStruct.Context;
+using Ufida.T.EAP.Domains;
+using Ufida.T.MP.BE;
+using Ufida.T.MP.BP;
+using Ufida.T.MP.DTO;
+using Ufida.T.SA.DTO;
+using Ufida.T.SA.Interface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Round 4: J9's manufacture orders made from source vouchers and J10's new intend sale order and references.</summary>
+    [Collection("Shared archive rows")]
+    public class ManufactureCallsTests
+    {
+        private static void SignIn()
+        {
+            if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "mc-" + Guid.NewGuid(), LoginDate = DateTime.Today });
+        }
+
+        [Fact]
+        public void J9AManufactureOrderIsMadeFromASaleOrderOfWhatItsLinesHaveLeftToManufacture()
+        {
+            SignIn();
+            ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
+            var inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Code = "P1" };
+            var order = new SaleOrderDTO
+            {
+                BusinessType = new Ufida.T.AA.DTO.BusiTypeDTO { ID = "65", Code = "15" },
+                IdsettleCustomer = Guid.NewGuid().ToString("N"),
+                SaleOrderDetails = new List<SaleOrderDetailDTO>
+                {
+                    new SaleOrderDetailDTO { Inventory = inventory, Quantity = 5, ManufactureQuantity = 2m, TaxPrice = 10m, TaxAmount = 50m, DeliveryDate = DateTime.Today.AddDays(9) },
+                    new SaleOrderDetailDTO { Inventory = inventory, Quantity = 3, ManufactureQuantity = 3m, TaxPrice = 10m, TaxAmount = 30m },
+                },
+            };
+            orders.Create(order);
+            orders.Audit(order);
+            var bp = new ManufactureOrderBP();
+            long id = Guid.NewGuid().GetHashCode() & int.MaxValue;
+            Web.Sql("insert into AA_BusiType(id, code, name) values (@id, 'PT01', 'Production' || @id)", id);
+            try
+            {
+                ManufactureOrderDTO made = bp.ConvertFromSourceVoucherId(AAInforHelper.GetVoucherTypeExt("SA03"), order.ID, null);
+                ManufactureOrderDetailDTO line = Assert.Single(made.ManufactureOrderDetails);
+                Assert.Equal(3m, line.Quantity);
+                Assert.Equal(order.Code, line.SaleOrderCode);
+                Assert.Equal(DateTime.Today.AddDays(9), line.PreFinishDate);
+                Assert.StartsWith("MP05-", (string)made.Code);
+                line.ManufactureOrderMaterialDetails.Add(new ManufactureOrderMaterialDetailDTO());
+                bp.Create(made);
+                ManufactureOrderDetailDTO saved = bp.FindById(made.ID).ManufactureOrderDetails[0];
+                Assert.Equal(Convert.ToString(order.SaleOrderDetails[0].ID), Convert.ToString(saved.SourceVoucherDetailId));
+                Assert.Equal(Convert.ToString(inventory.ID), Convert.ToString(saved.Inventory.ID));
+
+                // Vouchers of types that aren't kept here (a purchase arrival) are refused.
+                Assert.Throws<NotSupportedException>(() => bp.ConvertFromSourceVoucherDetailIds(made, AAInforHelper.GetVoucherTypeExt("PU01"), new List<object> { 1 }, null));
+            }
+            finally
+            {
+                Web.Sql("delete from AA_BusiType where id = @id", id);
+            }
+        }
+
+        [Fact]
+        public void J10ANewIntendSaleOrderTakesItsBusinessTypeAndItsLinesTheirBomsFromTheArchives()
+        {
+            SignIn();
+            long id = Guid.NewGuid().GetHashCode() & int.MaxValue;
+            Web.Sql("insert into AA_BusiType(id, code, name) values (@id, '61', 'Intend' || @id); insert into AA_BOM(id, code, name) values (@id, 'B' || @id, 'Bike' || @id)", id);
+            try
+            {
+                var bp = new IntendSaleOrderBP();
+                IntendSaleOrderDTO order = bp.GetInstance(null);
+                Assert.Equal("61", (string)order.BusiType.Code);
+                Assert.Equal(id, Convert.ToInt64(order.IdbusiType));
+
+                var detail = new IntendSaleOrderDetailDTO { Idbom = id };
+                bp.SyncReferenceProperty(new List<DTO> { detail });
+                Assert.Equal("Bike" + id, (string)detail.Bom.Name);
+            }
+            finally
+            {
+                Web.Sql("delete from AA_BusiType where id = @id; delete from AA_BOM where id = @id", id);
+            }
+        }
+    }
+}
