@@ -1010,3 +1010,6 @@ ALTER TABLE SW_ProcessTransfer_b ADD COLUMN IF NOT EXISTS manufactureReportDetai
 ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS idparent bigint;
 CREATE TABLE IF NOT EXISTS AA_Project (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
 CREATE TABLE IF NOT EXISTS AA_PartnerClass (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
+
+-- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
+ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);

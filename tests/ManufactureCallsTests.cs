@@ -87,5 +87,55 @@ namespace Tests
                 Web.Sql("delete from AA_BusiType where id = @id; delete from AA_BOM where id = @id", id);
             }
         }
+
+        [Fact]
+        public void J9AnAuditedManufactureOrderIsFinishedOnItsLinesLatestFinishDateAndAnUnauditedOneIsRefused()
+        {
+            SignIn();
+            var finished = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().getEnumValue("MPFinishStateEnumType", "01");
+            var order = new ManufactureOrderDTO { Code = "MO" + Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new Ufida.T.AA.DTO.BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            {
+                new ManufactureOrderDetailDTO
+                {
+                    Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = 7, Code = "P7" }, Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
+                    ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                },
+            } };
+            var bp = new ManufactureOrderBP();
+            bp.Create(order);
+            Func<ManufactureOrderDTO> lineFinished = () =>
+            {
+                ManufactureOrderDTO saved = bp.FindById(order.ID);
+                saved.ManufactureOrderDetails[0].FinishDate = DateTime.Today.AddDays(3);
+                saved.ManufactureOrderDetails[0].FinishState = finished;
+                return saved;
+            };
+            Assert.Equal("MP_UA_00041", Assert.Throws<Ufida.T.EAP.ErrorInfo.BusinessException>(() => bp.Finish(lineFinished())).ErrorCode);
+
+            bp.Audit(bp.FindById(order.ID));
+            bp.Finish(lineFinished());
+            ManufactureOrderDTO read = bp.FindById(order.ID);
+            Assert.Equal("01", (string)read.FinishState.Code);
+            Assert.Equal(DateTime.Today.AddDays(3), read.FinishDate);
+        }
+
+        [Fact]
+        public void J10AnIntendSaleOrderLineUpdatedBackHasExecutedWhatWasManufacturedAndPurchased()
+        {
+            SignIn();
+            var bp = new IntendSaleOrderBP();
+            var order = new IntendSaleOrderDTO { Code = Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, IntendSaleOrderDetails = new List<IntendSaleOrderDetailDTO> { new IntendSaleOrderDetailDTO { Status = DTOStatus.New } } };
+            bp.Create(order);
+            IntendSaleOrderDetailDTO line = bp.FindById(order.ID).IntendSaleOrderDetails[0];
+            line.TotalManufactureQuantity = 2m;
+            line.TotalPurchaseQuantity = 1.5m;
+            line.TotalMRPCount = 1;
+
+            bp.UpdateBackDetail(line);
+            IntendSaleOrderDetailDTO read = bp.FindById(order.ID).IntendSaleOrderDetails[0];
+            Assert.Equal(3.5m, read.TotalExecutedQuantity);
+            Assert.True(read.HasMRP);
+        }
     }
 }

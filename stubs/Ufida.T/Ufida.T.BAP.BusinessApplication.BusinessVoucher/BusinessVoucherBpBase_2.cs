@@ -219,9 +219,16 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             throw new NotImplementedException();
         }
 
+        /// <summary>Sets the voucher's finish state (MPFinishStateEnumType) from its lines: finished (01), on its lines' latest
+        /// finish date, when each line not deleted is; else not finished (00), with no finish date.</summary>
         public void UpdateFinishedProperty(T2 dto)
         {
-            throw new NotImplementedException();
+            var lines = ((System.Collections.IEnumerable)Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, typeof(T2).Name.Substring(0, typeof(T2).Name.Length - 3) + "Details"))
+                .Cast<dynamic>().Where(l => !Equals(l.Status, Ufida.T.EAP.Domains.DTOStatus.Deleted)).ToList();
+            bool finished = lines.Count > 0 && lines.All(l => l.FinishState != null && Convert.ToString(l.FinishState.Code) == "01");
+            var enums = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>();
+            Ufida.T.EAP.Domains.NewDTOPersister.SetValue(dto, "FinishState", enums.getEnumValue("MPFinishStateEnumType", finished ? "01" : "00"));
+            Ufida.T.EAP.Domains.NewDTOPersister.SetValue(dto, "FinishDate", finished ? lines.Max(l => (DateTime)l.FinishDate) : DateTime.MinValue);
         }
 
         public void AutoDeleteVoucher(T2 dtoOne)

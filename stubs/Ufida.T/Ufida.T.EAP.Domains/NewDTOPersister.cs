@@ -3,6 +3,7 @@
 // voucher or of its lines runs its OQL (OqlQuery); of other DTOs, a table search answers every DTO of the type asked
 // for, whatever its where, and a count takes a where of `Field = 'value'` terms joined by `and` (and `1=1`).
 using System;
+using System.Linq;
 
 namespace Ufida.T.EAP.Domains
 {
@@ -64,17 +65,21 @@ namespace Ufida.T.EAP.Domains
             SaveMultilayer(praVoucher);
         }
 
-        /// <summary>The saved DTO of p0's type and the ID, or null.</summary>
+        /// <summary>The saved DTO of p0's type and the ID (a kept voucher, a kept voucher's line), or null.</summary>
         public object SearchByID(object p0, object id, OqlCommand command)
         {
             if (VoucherStore.Keeps(p0.GetType()))
             {
                 return VoucherStore.Find(p0.GetType(), id);
             }
+            object found;
             lock (saved)
             {
-                return saved.Find(d => d.GetType() == p0.GetType() && Convert.ToString(GetValue(d, "ID")) == Convert.ToString(id));
+                found = saved.Find(d => d.GetType() == p0.GetType() && Convert.ToString(GetValue(d, "ID")) == Convert.ToString(id));
             }
+            // A kept voucher's line (or a line's material) of the ID.
+            System.Collections.Generic.List<object[]> rows = found == null ? Rows(p0) : null;
+            return rows == null ? found : rows.Select(r => r[0]).FirstOrDefault(d => Convert.ToString(GetValue(d, "ID")) == Convert.ToString(id));
         }
 
         public object SearchByID(Ufida.T.MP.DTO.MRPSuggestionDTO suggestion, object id, OqlCommand oqlCommand, bool p3)

@@ -72,20 +72,5 @@ namespace Ufida.T.MP.DTO
         {
             throw new NotImplementedException();
         }
-
-        public object GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetDynamicFieldValue(string p0, object p1)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void RemoveDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
     }
 }
