@@ -121,6 +121,26 @@ namespace Tests
         }
 
         [Fact]
+        public void J9AManufactureOrderCreatedAutomaticallyKeepsItsLinesBatchAndDatesGivenAsFieldsOrAsText()
+        {
+            SignIn();
+            var line = new ManufactureOrderDetailDTO
+            {
+                Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = 7, Code = "P7" }, Quantity = 4, PreStartDate = DateTime.Today.AddDays(1),
+                Batch = "B9", ProductionDate = new DateTime(2026, 1, 5),
+                ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
+                ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+            };
+            line.SetDynamicFieldValue("ExpiryDate", "2026-03-01");
+            var order = new ManufactureOrderDTO { Code = "MO" + Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new Ufida.T.AA.DTO.BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO> { line } };
+
+            ManufactureOrderDetailDTO made = new ManufactureOrderBP().CreateByAuto(order).ManufactureOrderDetails[0];
+            Assert.Equal("B9", made.Batch);
+            Assert.Equal(new DateTime(2026, 1, 5), made.ProductionDate);
+            Assert.Equal(new DateTime(2026, 3, 1), made.ExpiryDate);
+        }
+
+        [Fact]
         public void J10AnIntendSaleOrderLineUpdatedBackHasExecutedWhatWasManufacturedAndPurchased()
         {
             SignIn();

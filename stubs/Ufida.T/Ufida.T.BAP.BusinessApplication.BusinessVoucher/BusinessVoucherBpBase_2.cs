@@ -177,9 +177,14 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             throw new NotImplementedException();
         }
 
+        /// <summary>Refuses a voucher dated in a period whose business processing is done (IPeriodService.IsTerminalProcess).</summary>
         public void CheckForPeriodValidate(T2 dto)
         {
-            throw new NotImplementedException();
+            object date = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, "VoucherDate");
+            if (date is DateTime && Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.PeriodSetting.Interface.IPeriodService>().IsTerminalProcess((DateTime)date, "Biz"))
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("CheckIsTerminalProcess", "The voucher's date falls in a period whose business processing is done.");
+            }
         }
 
         public void GetBOM(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item, ref Dictionary<object, object> dictDTO)

@@ -65,7 +65,7 @@ namespace Ufida.T.EAP.Domains
             SaveMultilayer(praVoucher);
         }
 
-        /// <summary>The saved DTO of p0's type and the ID (a kept voucher, a kept voucher's line), or null.</summary>
+        /// <summary>The saved DTO of p0's type and the ID (a kept voucher, a kept voucher's line, an archive's row), or null.</summary>
         public object SearchByID(object p0, object id, OqlCommand command)
         {
             if (VoucherStore.Keeps(p0.GetType()))
@@ -77,8 +77,8 @@ namespace Ufida.T.EAP.Domains
             {
                 found = saved.Find(d => d.GetType() == p0.GetType() && Convert.ToString(GetValue(d, "ID")) == Convert.ToString(id));
             }
-            // A kept voucher's line (or a line's material) of the ID.
-            System.Collections.Generic.List<object[]> rows = found == null ? Rows(p0) : null;
+            // A kept voucher's line (or a line's material), or an archive's row, of the ID.
+            System.Collections.Generic.List<object[]> rows = found == null ? Rows(p0) ?? VoucherStore.ArchiveRows(p0.GetType()) : null;
             return rows == null ? found : rows.Select(r => r[0]).FirstOrDefault(d => Convert.ToString(GetValue(d, "ID")) == Convert.ToString(id));
         }
 

@@ -31,14 +31,12 @@ namespace Ufida.T.MP.DTO
         public dynamic IdmarketingOrgan { get; set; }
         public string Memo { get; set; }
 
-        public object Clone()
-        {
-            throw new NotImplementedException();
-        }
-
+        /// <summary>A copy of the order with no lines.</summary>
         public object CloneHead()
         {
-            throw new NotImplementedException();
+            ManufactureOrderDTO head = (ManufactureOrderDTO)Clone();
+            head.ManufactureOrderDetails = new System.Collections.Generic.List<ManufactureOrderDetailDTO>();
+            return head;
         }
 
         public void RemoveDynamicFieldValue(string p0)

@@ -42,9 +42,12 @@ namespace Ufida.T.SCM.Base
             return p0 == null || p0 is DBNull ? empty : p0.ToString();
         }
 
+        /// <summary>The value as a date; the default where it holds none or no date.</summary>
         public static DateTime ToDate(object startTime, DateTime minValue)
         {
-            throw new NotImplementedException();
+            DateTime value;
+            return startTime is DateTime ? (DateTime)startTime
+                : startTime != null && DateTime.TryParse(startTime.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out value) ? value : minValue;
         }
 
         /// <summary>The value, or the default where it is null.</summary>
