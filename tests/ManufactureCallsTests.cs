@@ -97,7 +97,7 @@ namespace Tests
             {
                 new ManufactureOrderDetailDTO
                 {
-                    Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = 7, Code = "P7" }, Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
+                    Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Code = "P7" }, Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
                     ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
                     ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
                 },
@@ -126,7 +126,7 @@ namespace Tests
             SignIn();
             var line = new ManufactureOrderDetailDTO
             {
-                Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = 7, Code = "P7" }, Quantity = 4, PreStartDate = DateTime.Today.AddDays(1),
+                Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Code = "P7" }, Quantity = 4, PreStartDate = DateTime.Today.AddDays(1),
                 Batch = "B9", ProductionDate = new DateTime(2026, 1, 5),
                 ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
                 ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
