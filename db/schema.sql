@@ -1039,3 +1039,5 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS detailmemo varchar(500);
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS Ts varchar(50);
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;
+-- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
+ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);
