@@ -14,11 +14,20 @@ namespace Tests
 {
     /// <summary>Round 4: J9's manufacture orders made from source vouchers and J10's new intend sale order and references.</summary>
     [Collection("Shared archive rows")]
-    public class ManufactureCallsTests
+    public class ManufactureCallsTests : IDisposable
     {
+        public void Dispose()
+        {
+            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
+        }
+
+        /// <summary>Runs the test's calls as the administrator in a session of their own (the call context's c_u_i_d), so that
+        /// another test's process user can't audit without a name.</summary>
         private static void SignIn()
         {
-            if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "mc-" + Guid.NewGuid(), LoginDate = DateTime.Today });
+            string call = "mc-" + Guid.NewGuid();
+            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
+            new TPContext().SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace Tests
         {
             string call = "sc-" + Guid.NewGuid();
             System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
-            TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
+            new TPContext().SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         private static InventoryDTO Inventory()

@@ -39,12 +39,12 @@ namespace Tests
         }
 
         /// <summary>Runs the test's calls as the administrator, in a session of their own (the call context's c_u_i_d), so
-        /// that the other tests' users don't change theirs.</summary>
+        /// that the other tests' users don't change theirs, nor theirs the process's user.</summary>
         private static void SignIn()
         {
             string call = "sf-" + Guid.NewGuid();
             System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
-            TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
+            new TPContext().SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         /// <summary>A new customer and inventory of the archive (AA_Partner, AA_Inventory), as a user gives them.</summary>
