@@ -18,22 +18,13 @@ namespace Tests
     {
         public void Dispose()
         {
-            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
-        }
-
-        /// <summary>Runs the test's calls as the administrator in a session of their own (the call context's c_u_i_d), so that
-        /// another test's process user can't audit without a name.</summary>
-        private static void SignIn()
-        {
-            string call = "mc-" + Guid.NewGuid();
-            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
-            new TPContext().SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
+            Web.SignOutCalls();
         }
 
         [Fact]
         public void J9AManufactureOrderIsMadeFromASaleOrderOfWhatItsLinesHaveLeftToManufacture()
         {
-            SignIn();
+            Web.SignInCalls();
             ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
             var inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Code = "P1" };
             var order = new SaleOrderDTO
@@ -77,7 +68,7 @@ namespace Tests
         [Fact]
         public void J10ANewIntendSaleOrderTakesItsBusinessTypeAndItsLinesTheirBomsFromTheArchives()
         {
-            SignIn();
+            Web.SignInCalls();
             long id = Guid.NewGuid().GetHashCode() & int.MaxValue;
             Web.Sql("insert into AA_BusiType(id, code, name) values (@id, '61', 'Intend' || @id); insert into AA_BOM(id, code, name) values (@id, 'B' || @id, 'Bike' || @id)", id);
             try
@@ -100,7 +91,7 @@ namespace Tests
         [Fact]
         public void J9AnAuditedManufactureOrderIsFinishedOnItsLinesLatestFinishDateAndAnUnauditedOneIsRefused()
         {
-            SignIn();
+            Web.SignInCalls();
             var finished = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().getEnumValue("MPFinishStateEnumType", "01");
             var order = new ManufactureOrderDTO { Code = "MO" + Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new Ufida.T.AA.DTO.BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
             {
@@ -132,7 +123,7 @@ namespace Tests
         [Fact]
         public void J9AManufactureOrderCreatedAutomaticallyKeepsItsLinesBatchAndDatesGivenAsFieldsOrAsText()
         {
-            SignIn();
+            Web.SignInCalls();
             var line = new ManufactureOrderDetailDTO
             {
                 Code = "0", Inventory = new Ufida.T.AA.DTO.InventoryDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Code = "P7" }, Quantity = 4, PreStartDate = DateTime.Today.AddDays(1),
@@ -152,7 +143,7 @@ namespace Tests
         [Fact]
         public void J10AnIntendSaleOrderLineUpdatedBackHasExecutedWhatWasManufacturedAndPurchased()
         {
-            SignIn();
+            Web.SignInCalls();
             var bp = new IntendSaleOrderBP();
             var order = new IntendSaleOrderDTO { Code = Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, IntendSaleOrderDetails = new List<IntendSaleOrderDetailDTO> { new IntendSaleOrderDetailDTO { Status = DTOStatus.New } } };
             bp.Create(order);

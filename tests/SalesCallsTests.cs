@@ -19,12 +19,12 @@ namespace Tests
     {
         public SalesCallsTests()
         {
-            SignIn();
+            Web.SignInCalls();
         }
 
         public void Dispose()
         {
-            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
+            Web.SignOutCalls();
         }
 
         private static readonly Random random = new Random();
@@ -35,13 +35,6 @@ namespace Tests
             {
                 return random.Next(100000000, int.MaxValue);
             }
-        }
-
-        private static void SignIn()
-        {
-            string call = "sc-" + Guid.NewGuid();
-            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
-            new TPContext().SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         private static InventoryDTO Inventory()
@@ -105,7 +98,7 @@ namespace Tests
 
         private static void CreditValueOnAudit()
         {
-            SignIn();
+            Web.SignInCalls();
             var options = ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
             var set = new Dictionary<string, string> { { "CreditControlOccasion", "AUDIT" }, { "IsOrderedButNoSend", "1" }, { "IsSendedButNoBalance", "1" }, { "IsPrepay", "1" } };
             foreach (var option in set) options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SA", Name = option.Key, Value = option.Value });

@@ -20,12 +20,12 @@ namespace Tests
     {
         public SalesFollowUpTests()
         {
-            SignIn();
+            Web.SignInCalls();
         }
 
         public void Dispose()
         {
-            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
+            Web.SignOutCalls();
         }
 
         private static readonly Random random = new Random();
@@ -36,15 +36,6 @@ namespace Tests
             {
                 return random.Next(100000000, int.MaxValue);
             }
-        }
-
-        /// <summary>Runs the test's calls as the administrator, in a session of their own (the call context's c_u_i_d), so
-        /// that the other tests' users don't change theirs, nor theirs the process's user.</summary>
-        private static void SignIn()
-        {
-            string call = "sf-" + Guid.NewGuid();
-            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
-            new TPContext().SetUser(new UserInfo { UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call });
         }
 
         /// <summary>A new customer and inventory of the archive (AA_Partner, AA_Inventory), as a user gives them.</summary>
@@ -168,7 +159,7 @@ namespace Tests
 
         private static void AuditOrderWithCreditRecorded()
         {
-            SignIn();
+            Web.SignInCalls();
             long id = (long)AppDomain.CurrentDomain.GetData("customer");
             ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsRecordCreditValue", Value = "1" });
             ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().UpdateIsNeedAudit(new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = "SA03", IsNeedAudit = true });
@@ -260,7 +251,7 @@ namespace Tests
 
         private static void DeliverWithReceivablesByDelivery()
         {
-            SignIn();
+            Web.SignInCalls();
             ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsAmountBySaleDelivery", Value = "1" });
             var customer = new PartnerDTO { ID = NewKey(), Code = "C", Name = "Customer" };
             Delivery(customer, new InventoryDTO { ID = (int)AppDomain.CurrentDomain.GetData("inventory"), Code = "I", Name = "Item" }, 2, 9.5m);

@@ -113,6 +113,23 @@ namespace Tests
                 return reader.ReadToEnd();
             }
         }
+
+        /// <summary>Runs this thread's in-process calls as the administrator, in a session of their own (the call context's
+        /// c_u_i_d), so that the other tests' users don't change theirs, nor theirs the process's user; SignOutCalls ends it.</summary>
+        public static void SignInCalls()
+        {
+            string call = "call-" + Guid.NewGuid();
+            System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", call);
+            new Ufida.T.EAP.DataStruct.Context.TPContext().SetUser(new Ufida.T.EAP.DataStruct.Context.UserInfo
+            {
+                UserID = "1", UserName = "admin", IsAccountAdmin = true, IsLogin = true, LoginDate = DateTime.Today, SessionID = call,
+            });
+        }
+
+        public static void SignOutCalls()
+        {
+            System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
+        }
     }
 
     /// <summary>One browser session, under the application's own path /erp (where its session cookie holds): its cookies

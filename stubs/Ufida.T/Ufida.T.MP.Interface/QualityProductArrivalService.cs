@@ -33,25 +33,14 @@ namespace Ufida.T.MP.Interface
             bool qualifiedOnly = Ufida.T.SCM.Base.SCMOption.GetProductArrivalQuantityControlMode() == "01";
             long id = Ufida.T.EAP.Domains.VoucherStore.NewId();
             string code = "QM10-" + id;
-            bool audit = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().IsNeedAudit("QM10");
             Db.executeNonQuery("insert into QM_QualityArrival (id, code, idvouchertype, voucherdate, isAutoGenerateByMR, voucherState)"
                 + " values (@id, @code, @type, @date, 1, @state)", new[]
                 {
                     new SqlParameter("@id", id), new SqlParameter("@code", code), new SqlParameter("@type", Convert.ToInt64(type)),
-                    new SqlParameter("@date", dto.VoucherDate), new SqlParameter("@state", audit ? 181 : 189),
+                    new SqlParameter("@date", dto.VoucherDate), new SqlParameter("@state", ReportGeneratedVouchers.State("QM10")),
                 });
-            foreach (ManufactureReportDetailDTO line in lines)
-            {
-                decimal quantity = line.QualifiedQuantity.GetValueOrDefault() + (qualifiedOnly ? 0 : line.UnQualifiedQuantity.GetValueOrDefault());
-                Db.executeNonQuery("insert into QM_QualityArrival_b (id, idQualityArrivalDTO, ManufactureReportId, manufactureReportDetailId, idinventory, quantity)"
-                    + " values (@id, @head, @report, @line, @inventory, @quantity)", new[]
-                    {
-                        new SqlParameter("@id", (long)Ufida.T.EAP.Domains.VoucherStore.NewId()), new SqlParameter("@head", id),
-                        new SqlParameter("@report", Convert.ToInt64((object)dto.ID)), new SqlParameter("@line", Convert.ToInt64((object)line.ID)),
-                        new SqlParameter("@inventory", line.Inventory == null || line.Inventory.ID == null ? (object)DBNull.Value : Convert.ToInt64((object)line.Inventory.ID)),
-                        new SqlParameter("@quantity", quantity),
-                    });
-            }
+            ReportGeneratedVouchers.InsertLines("QM_QualityArrival", "idQualityArrivalDTO", "quantity", id, dto, lines,
+                line => line.QualifiedQuantity.GetValueOrDefault() + (qualifiedOnly ? 0 : line.UnQualifiedQuantity.GetValueOrDefault()));
             result[code] = 1;
             return result;
         }
@@ -60,11 +49,7 @@ namespace Ufida.T.MP.Interface
         /// of the report as it is now (dto; none where it is deleted).</summary>
         public Dictionary<string, int> AutoGenUpdate(ManufactureReportDTO oldDto, ManufactureReportDTO dto)
         {
-            object report = (oldDto ?? dto).ID;
-            Db.executeNonQuery("delete from QM_QualityArrival_b where idQualityArrivalDTO in (select id from QM_QualityArrival where isAutoGenerateByMR = 1) and ManufactureReportId = @report;"
-                + " delete from QM_QualityArrival h where isAutoGenerateByMR = 1 and not exists (select 1 from QM_QualityArrival_b d where d.idQualityArrivalDTO = h.id)"
-                + " and h.idvouchertype in (select id from SM_VoucherType where code = 'QM10')",
-                new[] { new SqlParameter("@report", Convert.ToInt64(report)) });
+            ReportGeneratedVouchers.Delete("QM_QualityArrival", "idQualityArrivalDTO", (oldDto ?? dto).ID, "QM10");
             return dto == null ? new Dictionary<string, int>() : AutoGenCreate(dto);
         }
     }

@@ -29,25 +29,14 @@ namespace Ufida.T.ST.Interface
             }
             long id = Ufida.T.EAP.Domains.VoucherStore.NewId();
             string code = "ST1002-" + id;
-            bool audit = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().IsNeedAudit("ST1002");
             Db.executeNonQuery("insert into ST_RDRecord (id, code, idvouchertype, voucherdate, rddirectionflag, isAutoGenerateByMR, voucherState)"
                 + " values (@id, @code, @type, @date, 1, 1, @state)", new[]
                 {
                     new System.Data.SqlClient.SqlParameter("@id", id), new System.Data.SqlClient.SqlParameter("@code", code),
                     new System.Data.SqlClient.SqlParameter("@type", Convert.ToInt64(type)), new System.Data.SqlClient.SqlParameter("@date", dto.VoucherDate),
-                    new System.Data.SqlClient.SqlParameter("@state", audit ? 181 : 189),
+                    new System.Data.SqlClient.SqlParameter("@state", Ufida.T.MP.Interface.ReportGeneratedVouchers.State("ST1002")),
                 });
-            foreach (ManufactureReportDetailDTO line in lines)
-            {
-                Db.executeNonQuery("insert into ST_RDRecord_b (id, idRDRecordDTO, ManufactureReportId, manufactureReportDetailId, idinventory, basequantity)"
-                    + " values (@id, @head, @report, @line, @inventory, @quantity)", new[]
-                    {
-                        new System.Data.SqlClient.SqlParameter("@id", (long)Ufida.T.EAP.Domains.VoucherStore.NewId()), new System.Data.SqlClient.SqlParameter("@head", id),
-                        new System.Data.SqlClient.SqlParameter("@report", Convert.ToInt64((object)dto.ID)), new System.Data.SqlClient.SqlParameter("@line", Convert.ToInt64((object)line.ID)),
-                        new System.Data.SqlClient.SqlParameter("@inventory", line.Inventory == null || line.Inventory.ID == null ? (object)DBNull.Value : Convert.ToInt64((object)line.Inventory.ID)),
-                        new System.Data.SqlClient.SqlParameter("@quantity", (object)line.QualifiedQuantity ?? DBNull.Value),
-                    });
-            }
+            Ufida.T.MP.Interface.ReportGeneratedVouchers.InsertLines("ST_RDRecord", "idRDRecordDTO", "basequantity", id, dto, lines, line => line.QualifiedQuantity);
             result[code] = 1;
             return result;
         }
@@ -56,11 +45,7 @@ namespace Ufida.T.ST.Interface
         /// report as it is now (dto; none where it is deleted).</summary>
         public Dictionary<string, int> AutoGenUpdate(ManufactureReportDTO oldDto, ManufactureReportDTO dto)
         {
-            object report = (oldDto ?? dto).ID;
-            Db.executeNonQuery("delete from ST_RDRecord_b where idRDRecordDTO in (select id from ST_RDRecord where isAutoGenerateByMR = 1) and ManufactureReportId = @report;"
-                + " delete from ST_RDRecord h where isAutoGenerateByMR = 1 and not exists (select 1 from ST_RDRecord_b d where d.idRDRecordDTO = h.id)"
-                + " and h.idvouchertype in (select id from SM_VoucherType where code = 'ST1002')",
-                new[] { new System.Data.SqlClient.SqlParameter("@report", Convert.ToInt64(report)) });
+            Ufida.T.MP.Interface.ReportGeneratedVouchers.Delete("ST_RDRecord", "idRDRecordDTO", (oldDto ?? dto).ID, "ST1002");
             return dto == null ? new Dictionary<string, int>() : AutoGenCreate(dto);
         }
 

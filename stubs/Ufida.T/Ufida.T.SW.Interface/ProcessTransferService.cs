@@ -30,22 +30,11 @@ namespace Ufida.T.SW.Interface
             }
             long id = Ufida.T.EAP.Domains.VoucherStore.NewId();
             string code = "MR20-" + id;
-            bool audit = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.SM.VoucherSetting.Interface.IVoucherTypeService>().IsNeedAudit("MR20");
             Db.executeNonQuery("insert into SW_ProcessTransfer (id, code, voucherdate, IsAutoGenerateByMR, VoucherState) values (@id, @code, @date, 1, @state)", new[]
             {
-                new SqlParameter("@id", id), new SqlParameter("@code", code), new SqlParameter("@date", dto.VoucherDate), new SqlParameter("@state", audit ? 181 : 189),
+                new SqlParameter("@id", id), new SqlParameter("@code", code), new SqlParameter("@date", dto.VoucherDate), new SqlParameter("@state", Ufida.T.MP.Interface.ReportGeneratedVouchers.State("MR20")),
             });
-            foreach (ManufactureReportDetailDTO line in lines)
-            {
-                Db.executeNonQuery("insert into SW_ProcessTransfer_b (id, idProcessTransferDTO, ManufactureReportId, manufactureReportDetailId, idinventory, quantity)"
-                    + " values (@id, @head, @report, @line, @inventory, @quantity)", new[]
-                    {
-                        new SqlParameter("@id", (long)Ufida.T.EAP.Domains.VoucherStore.NewId()), new SqlParameter("@head", id),
-                        new SqlParameter("@report", Convert.ToInt64((object)dto.ID)), new SqlParameter("@line", Convert.ToInt64((object)line.ID)),
-                        new SqlParameter("@inventory", line.Inventory == null || line.Inventory.ID == null ? (object)DBNull.Value : Convert.ToInt64((object)line.Inventory.ID)),
-                        new SqlParameter("@quantity", (object)line.QualifiedQuantity ?? DBNull.Value),
-                    });
-            }
+            Ufida.T.MP.Interface.ReportGeneratedVouchers.InsertLines("SW_ProcessTransfer", "idProcessTransferDTO", "quantity", id, dto, lines, line => line.QualifiedQuantity);
             result[code] = 1;
             return result;
         }
@@ -54,10 +43,7 @@ namespace Ufida.T.SW.Interface
         /// report as it is now (dto; none where it is deleted).</summary>
         public Dictionary<string, int> AutoUpdate(ManufactureReportDTO dto, ManufactureReportDTO oldDto)
         {
-            object report = (oldDto ?? dto).ID;
-            Db.executeNonQuery("delete from SW_ProcessTransfer_b where idProcessTransferDTO in (select id from SW_ProcessTransfer where IsAutoGenerateByMR = 1) and ManufactureReportId = @report;"
-                + " delete from SW_ProcessTransfer h where IsAutoGenerateByMR = 1 and not exists (select 1 from SW_ProcessTransfer_b d where d.idProcessTransferDTO = h.id)",
-                new[] { new SqlParameter("@report", Convert.ToInt64(report)) });
+            Ufida.T.MP.Interface.ReportGeneratedVouchers.Delete("SW_ProcessTransfer", "idProcessTransferDTO", (oldDto ?? dto).ID, null);
             return dto == null ? new Dictionary<string, int>() : AutoCreate(dto);
         }
     }
