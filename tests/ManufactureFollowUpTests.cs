@@ -17,16 +17,6 @@ namespace Tests
     /// the coding of new vouchers (J5, J8, J11, J62, J77).</summary>
     public class ManufactureFollowUpTests
     {
-        private static readonly Random random = new Random();
-
-        private static long NewKey()
-        {
-            lock (random)
-            {
-                return random.Next(100000000, int.MaxValue);
-            }
-        }
-
         private static void SignIn()
         {
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "mf-" + Guid.NewGuid(), LoginDate = DateTime.Today });
@@ -42,8 +32,8 @@ namespace Tests
         private static ManufactureReportDTO OrderAndReport(bool receipt, Action<ManufactureReportDTO> shape = null)
         {
             SignIn();
-            var inventory = new InventoryDTO { ID = (int)NewKey(), Code = "P" + NewKey(), Name = "Product" };
-            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = "MO" + NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            var inventory = new InventoryDTO { ID = (int)Web.NewKey(), Code = "P" + Web.NewKey(), Name = "Product" };
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = "MO" + Web.NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
             {
                 new ManufactureOrderDetailDTO
                 {
@@ -55,7 +45,7 @@ namespace Tests
             ManufactureOrderBP orders = new ManufactureOrderBP();
             orders.Create(order);
             orders.Audit(orders.FindById(order.ID));
-            ManufactureReportDTO report = new ManufactureReportDTO { Code = "MR" + NewKey(), VoucherDate = DateTime.Today, BusinessType = new BusiTypeDTO { Code = "PO01" }, IsAutoGenerateRecieveVoucher = receipt,
+            ManufactureReportDTO report = new ManufactureReportDTO { Code = "MR" + Web.NewKey(), VoucherDate = DateTime.Today, BusinessType = new BusiTypeDTO { Code = "PO01" }, IsAutoGenerateRecieveVoucher = receipt,
                 ManufactureReportDetails = new List<ManufactureReportDetailDTO>
                 {
                     new ManufactureReportDetailDTO
@@ -82,7 +72,7 @@ namespace Tests
             ManufactureReportDTO saved = bp.FindById(OrderAndReport(false).ID);
             bp.ValidateUpdate(saved);
 
-            long receipt = NewKey();
+            long receipt = Web.NewKey();
             Web.Sql("insert into ST_RDRecord (id, code, idvouchertype, isAutoGenerateByMR) values (@id, 'RC' || @id, 1002, 0);"
                 + "insert into ST_RDRecord_b (id, idRDRecordDTO, ManufactureReportId) values (@id, @id, " + Convert.ToInt64((object)saved.ID) + ")", receipt);
             BusinessException e = Assert.Throws<BusinessException>(() => bp.ValidateUpdate(saved));
@@ -110,11 +100,11 @@ namespace Tests
         {
             // J77: the trace opened for an audited order binds its grid; the grid's AJAX calls page through the kept order.
             SignIn();
-            var customer = new PartnerDTO { ID = (int)NewKey(), Code = "C" + NewKey(), Name = "Customer" };
+            var customer = new PartnerDTO { ID = (int)Web.NewKey(), Code = "C" + Web.NewKey(), Name = "Customer" };
             var order = new Ufida.T.SA.DTO.SaleOrderDTO { Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = 1, VoucherDate = DateTime.Today };
             foreach (decimal quantity in new[] { 2m, 3m })
             {
-                var inventory = new InventoryDTO { ID = (int)NewKey(), Code = "I" + NewKey(), Name = "Item" + NewKey() };
+                var inventory = new InventoryDTO { ID = (int)Web.NewKey(), Code = "I" + Web.NewKey(), Name = "Item" + Web.NewKey() };
                 order.SaleOrderDetails.Add(new Ufida.T.SA.DTO.SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Idunit = 1, Quantity = quantity, TaxPrice = 10, OrigTaxPrice = 10, TaxAmount = quantity * 10 });
             }
             var orders = ServiceFactory.getService() as Ufida.T.SA.Interface.ISaleOrderService;
@@ -162,7 +152,7 @@ namespace Tests
             // J8: two suggestions of one MRP voucher, coded after the highest code kept; the given SQL deletes them.
             SignIn();
             var bp = new MrpSuggestVoucherBp();
-            int mrp = (int)NewKey();
+            int mrp = (int)Web.NewKey();
             MRPSuggestionDTO first = Suggestion(mrp, 5), second = Suggestion(mrp, 7);
             Assert.Equal(int.Parse(first.Code) + 1, int.Parse(second.Code));
 
@@ -181,8 +171,8 @@ namespace Tests
             // J8: SysUserSuggestion's UPDATE SuggestionUser … FROM MP_MRP_Suggestion SuggestionUser JOIN … (the aliased target).
             SignIn();
             var bp = new MrpSuggestVoucherBp();
-            MRPSuggestionDTO suggestion = Suggestion((int)NewKey(), 5);
-            long copy = NewKey();
+            MRPSuggestionDTO suggestion = Suggestion((int)Web.NewKey(), 5);
+            long copy = Web.NewKey();
             Web.Sql("insert into MP_MRP_Suggestion (id, origsuggestionid, isgeneratevoucher, iduser, voucherstate) values (@id, " + suggestion.ID + ", 1, 1, 181)", copy);
             try
             {
@@ -217,7 +207,7 @@ namespace Tests
         {
             // J5: of the BOMs and substitutes related to the user's MRP run, the enabled unaudited ones (substitutes: the defaults).
             SignIn();
-            long b = NewKey();
+            long b = Web.NewKey();
             Web.Sql("insert into AA_BOM (id, code, voucherstate, disabled) values (@id, 'B0', '181', 0), (@id + 1, 'B1', '189', 0), (@id + 2, 'B2', '181', 1), (@id + 3, 'B3', '181', 0);"
                 + "insert into AA_Substitute (id, code, voucherstate, disabled, isDefault) values (@id + 10, 'S0', 181, 0, 1), (@id + 11, 'S1', 181, 0, 0), (@id + 12, 'S2', 189, 0, 1);"
                 + "insert into MP_BomRelation (id, idUser, voucherTypeID, idBOM, IdSubstituteDTO) values (@id, 1, 51, @id, @id + 10), (@id + 1, 1, 51, @id + 1, @id + 11),"

@@ -27,19 +27,9 @@ namespace Tests
             Web.SignOutCalls();
         }
 
-        private static readonly Random random = new Random();
-
-        private static int NewKey()
-        {
-            lock (random)
-            {
-                return random.Next(100000000, int.MaxValue);
-            }
-        }
-
         private static InventoryDTO Inventory()
         {
-            int id = NewKey();
+            int id = Web.NewKey();
             Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Item' || @id)", (long)id);
             return new InventoryDTO { ID = id, Code = "I" + id, Name = "Item" + id };
         }
@@ -50,9 +40,9 @@ namespace Tests
             // The share page reads the view through the adapters' base type (OrderShareTemplate.GetTemplate).
             InventoryDTO inventory = Inventory();
             var orders = ServiceFactory.getService() as ISaleOrderService;
-            var unit = new UnitDTO { ID = NewKey(), Name = "box" };
+            var unit = new UnitDTO { ID = Web.NewKey(), Name = "box" };
             Web.Sql("insert into AA_Unit(id, code, name) values (@id, 'U' || @id, 'box')", Convert.ToInt64(unit.ID));
-            var order = new SaleOrderDTO { IdsettleCustomer = NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, OrigTaxAmount = 60m };
+            var order = new SaleOrderDTO { IdsettleCustomer = Web.NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, OrigTaxAmount = 60m };
             order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Unit = unit, Idunit = Convert.ToInt32(unit.ID), Quantity = 3m, TaxPrice = 20m, OrigTaxPrice = 20m, TaxAmount = 60m, OrigTaxAmount = 60m });
             orders.Create(order);
             orders.Audit(order);
@@ -80,7 +70,7 @@ namespace Tests
             // With credit controlled on audit and orders, deliveries and pre-receipts counted, the occupancy's audited
             // amounts 80 + 30 - 25; the saved ones and the uncounted invoices' don't count. The options are set in a domain
             // of their own.
-            long customer = NewKey();
+            long customer = Web.NewKey();
             Web.Sql("insert into SA_CreditOccupancy(id, idcustomer, orderunoutamount, orderunoutamountforaudit, outunsettleamount, outunsettleamountforaudit, receiveuncancelamountforaudit, salesettleamountforaudit) values (@id, @id, 500, 80, 500, 30, 25, 1000)", customer);
             AppDomain domain = AppDomain.CreateDomain("credit" + customer, null, AppDomain.CurrentDomain.SetupInformation);
             try
@@ -117,7 +107,7 @@ namespace Tests
         public void J17AMobileDeliveryIsReadWithItsLinesInventoryAndAnUnknownOneIsRefused()
         {
             InventoryDTO inventory = Inventory();
-            var customer = new PartnerDTO { ID = NewKey(), Name = "Customer" };
+            var customer = new PartnerDTO { ID = Web.NewKey(), Name = "Customer" };
             var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
             var delivery = new SaleDeliveryDTO
             {
@@ -138,7 +128,7 @@ namespace Tests
         {
             InventoryDTO inventory = Inventory();
             var orders = ServiceFactory.getService() as ISaleOrderService;
-            var order = new SaleOrderDTO { IdsettleCustomer = NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, IdbusinessType = "65" };
+            var order = new SaleOrderDTO { IdsettleCustomer = Web.NewKey().ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today, IdbusinessType = "65" };
             order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Idinventory = (int)inventory.ID, Idunit = 1, Quantity = 3m, TaxPrice = 20m, OrigTaxPrice = 20m, TaxAmount = 60m, OrigTaxAmount = 60m });
             orders.Create(order);
 
@@ -151,7 +141,7 @@ namespace Tests
         [Fact]
         public void J18ADeliveryInvoiceOrQuotationLineBelowItsLowestPriceIsListedAndOneAboveItPasses()
         {
-            int inventory = NewKey(), unit = NewKey();
+            int inventory = Web.NewKey(), unit = Web.NewKey();
             Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'lp', 'lp')", (long)inventory);
             var prices = ServiceFactory.getService<IPriceStrategyService>() as PriceStrategyService;
             prices.SetLowestSalePrice(null, inventory, unit, 10m);

@@ -28,21 +28,11 @@ namespace Tests
             Web.SignOutCalls();
         }
 
-        private static readonly Random random = new Random();
-
-        private static int NewKey()
-        {
-            lock (random)
-            {
-                return random.Next(100000000, int.MaxValue);
-            }
-        }
-
         /// <summary>A new customer and inventory of the archive (AA_Partner, AA_Inventory), as a user gives them.</summary>
         private static Tuple<PartnerDTO, InventoryDTO> Archive(decimal latestCost)
         {
-            var customer = new PartnerDTO { ID = NewKey(), Code = "C" + NewKey(), Name = "Customer" };
-            var inventory = new InventoryDTO { ID = NewKey(), Code = "I" + NewKey(), Name = "Item" + NewKey() };
+            var customer = new PartnerDTO { ID = Web.NewKey(), Code = "C" + Web.NewKey(), Name = "Customer" };
+            var inventory = new InventoryDTO { ID = Web.NewKey(), Code = "I" + Web.NewKey(), Name = "Item" + Web.NewKey() };
             Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'C' || @id, 'Customer')", Convert.ToInt64(customer.ID));
             Web.Sql("insert into AA_Inventory(id, code, name, latestcost) values (@id, 'I' || @id, 'Item' || @id, " + latestCost.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")", Convert.ToInt64(inventory.ID));
             inventory.Name = "Item" + inventory.ID;
@@ -137,7 +127,7 @@ namespace Tests
             // J15: with credit recording on and orders audited, the customer's occupancy (SA_CreditOccupancy, made through the
             // credit service) gains the order's 2 x 10 + 3 x 20 as saved, then as audited. The options are set in a domain of
             // their own.
-            long customer = NewKey();
+            long customer = Web.NewKey();
             AppDomain domain = AppDomain.CreateDomain("credit" + customer, null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
@@ -170,7 +160,7 @@ namespace Tests
             SaleOrderDTO order = new SaleOrderDTO { Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = id.ToString(), IdmarketingOrgan = 1, VoucherDate = DateTime.Today };
             foreach (var line in new[] { Tuple.Create(2m, 10m), Tuple.Create(3m, 20m) })
             {
-                var inventory = new InventoryDTO { ID = NewKey(), Code = "I" + NewKey(), Name = "Item" };
+                var inventory = new InventoryDTO { ID = Web.NewKey(), Code = "I" + Web.NewKey(), Name = "Item" };
                 order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Idunit = 1, Quantity = line.Item1, TaxPrice = line.Item2, OrigTaxPrice = line.Item2, TaxAmount = line.Item1 * line.Item2 });
             }
             var orders = ServiceFactory.getService() as ISaleOrderService;
@@ -200,10 +190,10 @@ namespace Tests
             // J17: MBBusinessReport over a day of its own: one invoice of 3 at 113 (300 without tax, at a cost of 50 each);
             // the inventory's stock of 7 in its unit; MBSaleDeliveryBP.FindHistoryPrice gives the customer's invoiced price;
             // MBInventory.GetWareHourse lists a warehouse of the archive.
-            DateTime day = new DateTime(2001, 1, 1).AddDays(NewKey() % 3000);
+            DateTime day = new DateTime(2001, 1, 1).AddDays(Web.NewKey() % 3000);
             string from = "'" + day.ToString("yyyy-MM-dd") + "'", to = "'" + day.AddDays(1).ToString("yyyy-MM-dd") + "'";
             var archive = Archive(50m);
-            long unit = NewKey();
+            long unit = Web.NewKey();
             Web.Sql("insert into AA_Unit(id, code, name, isSingleUnit) values (@id, 'U' || @id, 'box', 1); update AA_Inventory set idunit = @id where id = " + archive.Item2.ID + ";"
                 + "insert into ST_CurrentStock(idinventory, basequantity) values (" + archive.Item2.ID + ", 3), (" + archive.Item2.ID + ", 4)", unit);
             Invoice(Delivery(archive.Item1, archive.Item2, 4, 113m, true, day), 3);
@@ -227,7 +217,7 @@ namespace Tests
             // through its service keeps that price as the inventory's latest (SaleControlBP.SetLastedPrice), and
             // MBInventory.GetInventoryPrices gives it for the unit, with the inventory's retail price of that unit; and an
             // inventory's user-defined item that a user gave shows with its value.
-            int inventory = NewKey();
+            int inventory = Web.NewKey();
             AppDomain domain = AppDomain.CreateDomain("price" + inventory, null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
@@ -253,7 +243,7 @@ namespace Tests
         {
             Web.SignInCalls();
             ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = "IsAmountBySaleDelivery", Value = "1" });
-            var customer = new PartnerDTO { ID = NewKey(), Code = "C", Name = "Customer" };
+            var customer = new PartnerDTO { ID = Web.NewKey(), Code = "C", Name = "Customer" };
             Delivery(customer, new InventoryDTO { ID = (int)AppDomain.CurrentDomain.GetData("inventory"), Code = "I", Name = "Item" }, 2, 9.5m);
 
             // An inventory's user-defined item that a user gave, with its value (GetInventoryUserDefineItems).
@@ -274,7 +264,7 @@ namespace Tests
             // price of 20 (AA_InventoryPrice, a detail for 1 to 10 effective today) gives the line's price and amount; and
             // GetInventoryPromotionPrice takes a cash back off it.
             var archive = Archive(8m);
-            long customer = Convert.ToInt64(archive.Item1.ID), inventory = Convert.ToInt64(archive.Item2.ID), unit = NewKey();
+            long customer = Convert.ToInt64(archive.Item1.ID), inventory = Convert.ToInt64(archive.Item2.ID), unit = Web.NewKey();
             Web.Sql("insert into AA_Unit(id, code, name, isSingleUnit) values (@id, 'U' || @id, 'box', 1);"
                 + "insert into AA_InventoryUnitPrice(id, idinventory, idunit, rateofexchange) values (@id, " + inventory + ", @id, 1);"
                 + "insert into AA_InventoryPrice(id, pricetype, idpartner, idinventory) values (@id, 0, " + customer + ", " + inventory + ");"

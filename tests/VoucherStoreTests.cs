@@ -21,16 +21,6 @@ namespace Tests
     /// </summary>
     public class VoucherStoreTests
     {
-        private static readonly Random random = new Random();
-
-        private static int NewKey()
-        {
-            lock (random)
-            {
-                return random.Next(100000000, int.MaxValue);
-            }
-        }
-
         private static ISaleOrderService Orders
         {
             get
@@ -43,11 +33,11 @@ namespace Tests
         /// <summary>An order of a new customer for two new inventories (2 at 10, 3 at 20), audited where asked.</summary>
         private static SaleOrderDTO Order(bool audit)
         {
-            var customer = new PartnerDTO { ID = NewKey(), Code = "C" + NewKey(), Name = "Customer" };
+            var customer = new PartnerDTO { ID = Web.NewKey(), Code = "C" + Web.NewKey(), Name = "Customer" };
             SaleOrderDTO order = new SaleOrderDTO { Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = 1, VoucherDate = DateTime.Today };
             foreach (var line in new[] { Tuple.Create(2m, 10m), Tuple.Create(3m, 20m) })
             {
-                var inventory = new InventoryDTO { ID = NewKey(), Code = "I" + NewKey(), Name = "Item" + NewKey() };
+                var inventory = new InventoryDTO { ID = Web.NewKey(), Code = "I" + Web.NewKey(), Name = "Item" + Web.NewKey() };
                 order.SaleOrderDetails.Add(new SaleOrderDetailDTO { Inventory = inventory, Idinventory = inventory.ID, Idunit = 1, Quantity = line.Item1, TaxPrice = line.Item2, OrigTaxPrice = line.Item2, TaxAmount = line.Item1 * line.Item2 });
             }
             Orders.Create(order);
@@ -135,8 +125,8 @@ namespace Tests
         {
             // J9, J62: an order made through its BP is a root of the tree, its line the order's node.
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "vs-" + Guid.NewGuid() });
-            var inventory = new InventoryDTO { ID = NewKey(), Code = "I" + NewKey(), Name = "Product" };
-            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = "MO" + NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            var inventory = new InventoryDTO { ID = Web.NewKey(), Code = "I" + Web.NewKey(), Name = "Product" };
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = "MO" + Web.NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
             {
                 new ManufactureOrderDetailDTO
                 {
@@ -160,7 +150,7 @@ namespace Tests
         {
             // J20, J75: two invoices at 12.5 and one at 14; the price query of the customer and inventory, with tax.
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "vs-" + Guid.NewGuid() });
-            int customer = NewKey(), inventory = NewKey();
+            int customer = Web.NewKey(), inventory = Web.NewKey();
             var invoices = ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService;
             foreach (decimal price in new[] { 12.5m, 14m, 12.5m })
             {

@@ -126,6 +126,17 @@ namespace Tests
             });
         }
 
+        private static readonly Random random = new Random();
+
+        /// <summary>A new key for the rows and vouchers that a test gives, above those of the shipped data.</summary>
+        public static int NewKey()
+        {
+            lock (random)
+            {
+                return random.Next(100000000, int.MaxValue);
+            }
+        }
+
         public static void SignOutCalls()
         {
             System.Runtime.Remoting.Messaging.CallContext.FreeNamedDataSlot("c_u_i_d");
