@@ -1,6 +1,7 @@
 // Stand-in for the B2B mall's message recipient settings (the mall is an outside cloud server, not rebuilt): which users
 // are told of the mall's sale orders, payments and customer registrations to audit. Keeps the lists given to it in
-// memory; the grid's rows are the users named in them, with their names from the user service.
+// memory; the grid's rows are the account set's users (and any other user named in them), with their names from the user
+// service and their saved choices.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,7 +18,7 @@ namespace Ufida.T.B2BMall.Service
         private List<string> paymentOrder = new List<string>();
         private List<string> registryOrder = new List<string>();
 
-        /// <summary>A row a recipient: its user's id, person name, account name and contact, and the three flags.</summary>
+        /// <summary>A row a user: its id, person name, account name and contact, and the three flags.</summary>
         public DataTable GetDataSource()
         {
             var table = new DataTable();
@@ -32,9 +33,10 @@ namespace Ufida.T.B2BMall.Service
             lock (this)
             {
                 var users = ServiceFactory.getService<IUserService>();
-                foreach (string id in saleOrder.Concat(paymentOrder).Concat(registryOrder).Distinct())
+                var listed = users.FindList("ActorType=0");
+                foreach (string id in listed.Select(u => u.ID).Concat(saleOrder).Concat(paymentOrder).Concat(registryOrder).Distinct())
                 {
-                    var user = users.FindById(id);
+                    var user = listed.FirstOrDefault(u => u.ID == id) ?? users.FindById(id);
                     table.Rows.Add(id, user == null ? null : user.PersonName, user == null ? null : user.Name,
                         user == null ? null : (string.IsNullOrEmpty(user.Mobile) ? user.Email : user.Mobile),
                         paymentOrder.Contains(id), saleOrder.Contains(id), registryOrder.Contains(id));

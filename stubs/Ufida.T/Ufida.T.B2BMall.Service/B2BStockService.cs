@@ -2,6 +2,7 @@
 // upload settings given to it, and a manual upload that runs to its end at once.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ufida.T.B2BMall.Interface;
 using Ufida.T.EAP.Aop;
 
@@ -27,8 +28,10 @@ namespace Ufida.T.B2BMall.Service
             return config;
         }
 
+        /// <summary>Keeps the settings, the warehouses' IDs as the numbers that the page looks up (int), however posted.</summary>
         public void SaveConfigDTO(B2BStockSyncConfigDTO dto)
         {
+            dto.WarehouseIds = (dto.WarehouseIds ?? new List<dynamic>()).Select(id => (dynamic)Convert.ToInt32((object)id)).ToList();
             config = dto;
         }
     }
