@@ -1041,3 +1041,21 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;
 -- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
 ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);
+
+-- Issue 30. J27 TotalCopyBOM.ValidateVersion (BOMDTO.ID<>''), the OM price query without a unit and the purchase BOM
+-- match without an inventory compare an empty string with a number, which SQL Server reads as 0: TSqlDialect types
+-- such a string text, and these operators compare text with a number as SQL Server converts it.
+CREATE OR REPLACE FUNCTION tsql_number(text) RETURNS numeric
+    AS 'SELECT CASE WHEN btrim($1) = '''' THEN 0 ELSE $1::numeric END' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION tsql_eq(numeric, text) RETURNS boolean AS 'SELECT $1 = tsql_number($2)' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION tsql_eq(text, numeric) RETURNS boolean AS 'SELECT tsql_number($1) = $2' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION tsql_ne(numeric, text) RETURNS boolean AS 'SELECT $1 <> tsql_number($2)' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION tsql_ne(text, numeric) RETURNS boolean AS 'SELECT tsql_number($1) <> $2' LANGUAGE sql IMMUTABLE;
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '=' AND oprleft = 'numeric'::regtype AND oprright = 'text'::regtype) THEN
+        CREATE OPERATOR = (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_eq);
+        CREATE OPERATOR = (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_eq);
+        CREATE OPERATOR <> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_ne);
+        CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_ne);
+    END IF;
+END $$;

@@ -44,5 +44,25 @@ namespace Tests
             Assert.Equal("<input type=\"checkbox\" checked=\"checked\" />", saleOrderBox());
         }
 
+        [Fact]
+        public void J27TheAdministratorCopiesABomWhoseLineHasABomOfItsOwn()
+        {
+            int id = Web.NewKey();
+            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'BI' || @id, 'Bike'), (@id + 1, 'BW' || @id, 'Wheel'), (@id + 2, 'BS' || @id, 'Spoke');"
+                + "insert into AA_BOM(id, idinventory, code, version, isdefaultbom, voucherstate) values (@id, @id, 'B' || @id, '1', 1, '189'), (@id + 1, @id + 1, 'W' || @id, '1', 1, '189');"
+                + "insert into AA_BOMChild(id, idbom, idinventory, idchildbom) values (@id, @id, @id + 1, @id + 1), (@id + 1, @id + 1, @id + 2, null)", id);
+            var copy = new { Inventory = id.ToString(), Inventory_Code = id.ToString(), ChildBOM = id.ToString(), NewVersion = "2" };
+            Assert.Equal("MessageBox.Alert('d','TotalCopyBomOK',ClickCancel);", (string)new WebSession().SignIn("admin").Ajax("TotalCopyBOM", "CopyButton_Click", copy)["value"]["Data"][0]);
+            Assert.Equal("2", Scalar("select count(*) from AA_BOM where idinventory in (@id, @id + 1) and version = '2' and maker = 'admin'", id));
+        }
+
+        [Fact]
+        public void AnEmptyStringComparedWithANumberIsReadAsZeroAndFindsNoRows()
+        {
+            var admin = new WebSession().SignIn("admin");
+            Assert.Contains("id=\"lblHighestPrice\"", admin.Get("/OM/PriceSearch/PriceQuery.aspx?InventoryID=" + Web.NewKey()));
+            Assert.False((bool)admin.Ajax("Purchase_SelectMatchPurchase", "IsExistBomOfInventory", new { InventoryId = "" })["value"]);
+        }
+
     }
 }

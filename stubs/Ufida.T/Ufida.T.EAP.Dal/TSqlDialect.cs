@@ -9,7 +9,9 @@ namespace Ufida.T.EAP.Dal
     /// LIMIT n at the end of that SELECT; UPDATE t SET … FROM t [INNER JOIN a ON c …] [WHERE w], with the target repeated
     /// in FROM, becomes UPDATE t SET … [FROM a, … WHERE c AND … AND (w)]; UPDATE x SET x.c = … FROM t x …, the target named
     /// by its alias, becomes UPDATE t x SET c = … the same way; a number that a word follows at once (12group) gets a
-    /// space; a statement that follows another with no separator gets a ';'. String literals and comments are left alone.</summary>
+    /// space; a statement that follows another with no separator gets a ';'; an empty string compared (=, &lt;&gt;, !=) with
+    /// a value is typed text, which db/schema.sql's operators compare with a number as SQL Server does ('' as 0). String
+    /// literals and comments are left alone otherwise.</summary>
     public static class TSqlDialect
     {
         private enum Kind { Space, Comment, Text, Name, Word, Symbol }
@@ -37,7 +39,7 @@ namespace Ufida.T.EAP.Dal
             {
                 return sql;
             }
-            List<Token> tokens = MoveTopToLimit(SeparateStatements(Tokenize(sql)));
+            List<Token> tokens = MoveTopToLimit(SeparateStatements(TypeComparedEmptyStrings(Tokenize(sql))));
             for (int i = 0; i < tokens.Count; i++)
             {
                 if (tokens[i].Is("update"))
@@ -120,6 +122,39 @@ namespace Ufida.T.EAP.Dal
                 tokens.Add(new Token(kind, sql.Substring(start, i - start)));
             }
             return tokens;
+        }
+
+        /// <summary>'' beside =, &lt;&gt; or != becomes ''::text: PostgreSQL would read it as the number that it is compared
+        /// with, and refuse it.</summary>
+        private static List<Token> TypeComparedEmptyStrings(List<Token> tokens)
+        {
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                if (tokens[i].Kind != Kind.Text || tokens[i].Text != "''")
+                {
+                    continue;
+                }
+                string before = "", after = "";
+                for (int k = Previous(tokens, i - 1); k >= 0 && tokens[k].Kind == Kind.Symbol && "<>!=".Contains(tokens[k].Text); k--)
+                {
+                    before = tokens[k].Text + before;
+                }
+                for (int k = Next(tokens, i + 1); k < tokens.Count && tokens[k].Kind == Kind.Symbol && "<>!=".Contains(tokens[k].Text); k++)
+                {
+                    after += tokens[k].Text;
+                }
+                if (System.Array.IndexOf(new[] { "=", "<>", "!=" }, before.Length > 0 ? before : after) >= 0)
+                {
+                    tokens[i] = new Token(Kind.Text, "''::text");
+                }
+            }
+            return tokens;
+        }
+
+        private static int Previous(List<Token> tokens, int i)
+        {
+            while (i >= 0 && (tokens[i].Kind == Kind.Space || tokens[i].Kind == Kind.Comment)) i--;
+            return i;
         }
 
         private static int Next(List<Token> tokens, int i)

@@ -1,6 +1,6 @@
 // Stand-in for the platform's sign-in service, which is not rebuilt: /signin.ashx?user=NAME[&account=NUM] signs the browser
 // session in as the user that it names (the user service's user of that name where there is one; "admin", the system's
-// administrator), without a password;
+// administrator, of the ID that the user service keeps for it), without a password;
 // [&skin=THEME] sets the session's theme; /signin.ashx?out=1 signs it out.
 using System;
 using System.Web;
@@ -29,18 +29,19 @@ namespace Ufida.T.EAP.Host
                 return;
             }
             UserDTO known = ServiceFactory.getService<IUserService>().GetUserByName(name).Find(u => true);
+            bool admin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase);
             TPContext.Current.SetUser(new UserInfo
             {
-                UserID = known != null ? known.ID : name,
+                UserID = known != null ? known.ID : admin ? Ufida.T.EAP.Privilege.Service.PrivilegeService.SystemAdministratorId : name,
                 UserName = name,
                 PersonName = known != null ? known.PersonName : name,
                 SessionID = context.Session.SessionID,
                 AccountNum = context.Request.QueryString["account"] ?? "001",
                 IsLogin = true,
                 // The system's administrator is the user named admin, a name that no user of an account set may take.
-                IsAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase),
+                IsAdmin = admin,
                 // The account set's administrator: the system's administrator, or a user that the user service marks so.
-                IsAccountAdmin = string.Equals(name, "admin", StringComparison.OrdinalIgnoreCase) || known != null && known.IsAdmin,
+                IsAccountAdmin = admin || known != null && known.IsAdmin,
                 LoginDate = DateTime.Now
             });
             // The marketing organisation that the user works in and belongs to: the account set's head office (a user's own

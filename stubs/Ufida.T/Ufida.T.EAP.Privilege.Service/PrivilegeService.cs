@@ -14,6 +14,8 @@ namespace Ufida.T.EAP.Privilege.Service
     {
         /// <summary>The group whose members manage the account set.</summary>
         public const string AccountManagerGroupId = "5";
+        /// <summary>The system's administrator (admin), whom the sign-in gives this ID and no user list holds.</summary>
+        public const string SystemAdministratorId = "1";
 
         private readonly List<UserDTO> users = new List<UserDTO>();
         private readonly Dictionary<string, string> groupOfUser = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -132,14 +134,15 @@ namespace Ufida.T.EAP.Privilege.Service
             return Update(user);
         }
 
-        /// <summary>A new user or group id; 5 and 15 are the account managers' and the public cloud's groups.</summary>
+        /// <summary>A new user or group id; 1 is the system's administrator, 5 and 15 the account managers' and the public
+        /// cloud's groups.</summary>
         private string NextId()
         {
             do
             {
                 ++lastId;
             }
-            while (lastId == 5 || lastId == 15);
+            while (lastId == 1 || lastId == 5 || lastId == 15);
             return lastId.ToString();
         }
 
