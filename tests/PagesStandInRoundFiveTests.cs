@@ -64,5 +64,20 @@ namespace Tests
             Assert.False((bool)admin.Ajax("Purchase_SelectMatchPurchase", "IsExistBomOfInventory", new { InventoryId = "" })["value"]);
         }
 
+        [Fact]
+        public void J69TheInventoryStartUpStepOffersToExtractFreeItemsOnceOneIsInUse()
+        {
+            var admin = new WebSession().SignIn("admin");
+            var grid = new
+            {
+                Columns = new[] { "ID", "Name", "Title", "beUsed", "AutoAdd", "cValueFrom", "FieldType", "MaxLength", "ValueConcrete", "EnumName", "AllowEdit" },
+                Rows = new[] { new { ID = "10-Freeitem8", Name = "Freeitem8", Title = "Colour", beUsed = true, AutoAdd = false, cValueFrom = "Voucher8026", FieldType = "Text", MaxLength = "20", ValueConcrete = "", EnumName = "", AllowEdit = true } }
+            };
+            Assert.Equal(0, (int)admin.Ajax("CommonPage_CardDesigner_CustomVoucherAdvanceDesign", "SaveFreeItemListData", new { dtAjax = grid })["value"]);
+            string page = admin.Get("/Portal/Init/Initialization/InitializationImportExprot.aspx?VoucherName=Inventory");
+            Assert.Equal("<input id=\"InitializationImport_chkExtractFreeItems\" type=\"checkbox\" name=\"InitializationImport$chkExtractFreeItems\" />",
+                Regex.Match(page, "<input[^>]*chkExtractFreeItems[^>]*>").Value);
+        }
+
     }
 }

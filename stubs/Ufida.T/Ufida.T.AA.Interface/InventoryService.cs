@@ -3,6 +3,7 @@
 // enumerations marked so (eap_Enum), the e-commerce goods are DST_Product's rows.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ufida.T.AA.DTO;
 
 namespace Ufida.T.AA.Interface
@@ -176,7 +177,12 @@ namespace Ufida.T.AA.Interface
             return dto;
         }
 
-        public bool IsStartUseFreeItems() { throw new NotImplementedException(); }
+        /// <summary>True when an inventory free item is in use, as the free item settings (SM/FreeItem) keep it.</summary>
+        public bool IsStartUseFreeItems()
+        {
+            System.Data.DataTable items = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IVoucherDesignService>().GetFreeItemInfoListTable(10).DataTable;
+            return items.Rows.Cast<System.Data.DataRow>().Any(row => (bool)row["beUsed"]);
+        }
 
         /// <summary>The units of the inventory that the condition names (idInventory = '...'), from AA_InventoryUnitPrice and
         /// AA_Unit, in the columns the callers read (Unit_ID, Unit_Name, Unit_IsMainUnit, RateOfExchange, IdInventory): the
