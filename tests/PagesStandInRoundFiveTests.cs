@@ -79,5 +79,20 @@ namespace Tests
                 Regex.Match(page, "<input[^>]*chkExtractFreeItems[^>]*>").Value);
         }
 
+        [Fact]
+        public void J36TheDesignersTreeOffersTheLayoutsThatItOpensAndADialogsLayoutIsNotCopied()
+        {
+            var admin = new WebSession().SignIn("admin");
+            var names = ((JArray)admin.Ajax("DragDesign_VoucherDesign", "LoadTreeNodes", new { value = "" })["value"]).Select(n => (string)n["Value"]).ToList();
+            Assert.Contains("Group", names);
+            Assert.Contains("MultiColumnSet", names);
+            Assert.DoesNotContain("User", names);
+            foreach (string name in names)
+            {
+                admin.Get("/CommonPage/CardDesigner/VoucherDesignRight.aspx?VoucherName=" + name);
+            }
+            Assert.False((bool)admin.Ajax("CommonPage_CardDesigner_CopyVoucher", "CopyAction", new { selectedValue = "User", newTitleName = "u-" + Guid.NewGuid().ToString("N") })["value"]);
+        }
+
     }
 }

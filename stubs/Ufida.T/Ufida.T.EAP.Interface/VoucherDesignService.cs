@@ -106,8 +106,8 @@ namespace Ufida.T.EAP.Interface
             throw new NotImplementedException();
         }
 
-        /// <summary>The designer's tree in one table (Text, Value, IsLeaf): the vouchers that the voucher service knows, each a
-        /// leaf (its name the value, its title, else its name, the text), in the order of their names; where a text is given,
+        /// <summary>The designer's tree in one table (Text, Value, IsLeaf): the vouchers that the voucher service knows and the
+        /// designer opens (VoucherService.IsDesigned), each a leaf (its name the value, its title, else its name, the text), in the order of their names; where a text is given,
         /// only those whose title or name holds it. The vouchers here belong to no module, so the tree has no module nodes.</summary>
         public DataTable getAllVoucherTreeByNode(int p0, string empty, string value)
         {
@@ -117,7 +117,7 @@ namespace Ufida.T.EAP.Interface
             table.Columns.Add("IsLeaf", typeof(bool));
             string text = (value ?? string.Empty).Trim();
             var all = ((VoucherService)Ufida.T.EAP.Aop.ServiceFactory.getService<IVoucherService>()).AllVouchers();
-            foreach (var voucher in all.OrderBy(v => v.Name, StringComparer.OrdinalIgnoreCase))
+            foreach (var voucher in all.Where(VoucherService.IsDesigned).OrderBy(v => v.Name, StringComparer.OrdinalIgnoreCase))
             {
                 string title = string.IsNullOrEmpty(voucher.Title) ? voucher.Name : voucher.Title;
                 if (text.Length == 0 || title.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0

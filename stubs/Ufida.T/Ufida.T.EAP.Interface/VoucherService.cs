@@ -135,11 +135,18 @@ namespace Ufida.T.EAP.Interface
             });
         }
 
+        /// <summary>True for a voucher that the field designer opens: one with a tab or a table, whose fields it lists (the
+        /// layouts of neither are dialogs' layouts).</summary>
+        public static bool IsDesigned(Ufida.T.EAP.SystemObject.VoucherInfo voucher)
+        {
+            return voucher.Tabs.Count > 0 || voucher.Tables.Count > 0;
+        }
+
         /// <summary>Copies the voucher under the new title and a name of its own ({name}Copy{n}), which the user may rename
-        /// and delete; false where there is no voucher, no title, or a voucher already has the title.</summary>
+        /// and delete; false where there is no voucher that the designer opens, no title, or a voucher already has the title.</summary>
         public bool CopyVoucherInfoToNewVoucher(Ufida.T.EAP.SystemObject.VoucherInfo info, string newTitleName)
         {
-            if (info == null || string.IsNullOrWhiteSpace(newTitleName))
+            if (info == null || !IsDesigned(info) || string.IsNullOrWhiteSpace(newTitleName))
             {
                 return false;
             }
