@@ -94,5 +94,11 @@ namespace Tests
             Assert.False((bool)admin.Ajax("CommonPage_CardDesigner_CopyVoucher", "CopyAction", new { selectedValue = "User", newTitleName = "u-" + Guid.NewGuid().ToString("N") })["value"]);
         }
 
+        [Fact]
+        public void J4BusinessProcessIsNoCombinedReportWhereNoGlobalOptionIsKept()
+        {
+            Assert.False((bool)new WebSession().SignIn("admin").Ajax("BusinessProcessController", "OnlyCombine", null)["value"]);
+        }
+
     }
 }
