@@ -100,5 +100,13 @@ namespace Tests
             Assert.False((bool)new WebSession().SignIn("admin").Ajax("BusinessProcessController", "OnlyCombine", null)["value"]);
         }
 
+        [Fact]
+        public void TheWagesUploadKeepsTheFilesNameAloneInItsFolder()
+        {
+            string name = "wages" + Web.NewKey() + ".csv";
+            var saved = new WebSession().Upload("WagesSettleVoucherDataImport.ashx", "btnImport_Click", "UpLoadControl1", "../../etc/" + name, Encoding.UTF8.GetBytes("a,b\n1,2\n"))["value"];
+            Assert.Equal("0", (string)saved["Code"]);
+            Assert.Matches("toJSON\\(\"\\\\u0011/[^\"]*/userfiles/[0-9]+_" + name + "\"\\)", (string)saved["Data"][0]);
+        }
     }
 }
