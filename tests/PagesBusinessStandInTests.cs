@@ -28,7 +28,7 @@ namespace Tests
             return ajaxNamespace + ".ashx?" + query + "&_=";
         }
 
-        private static string Scalar(string sql, long id)
+        internal static string Scalar(string sql, long id)
         {
             using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
             using (var command = new Npgsql.NpgsqlCommand(sql, connection))

@@ -13,17 +13,6 @@ namespace Tests
     /// </summary>
     public class PagesStandInRoundFiveTests
     {
-        private static string Scalar(string sql, long id)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
-            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-            {
-                command.Parameters.AddWithValue("id", id);
-                connection.Open();
-                return Convert.ToString(command.ExecuteScalar());
-            }
-        }
-
         [Fact]
         public void J23TheSavedWarehouseComesBackTickedAndTheRecipientsPageListsTheUserWithItsChoices()
         {
@@ -53,7 +42,7 @@ namespace Tests
                 + "insert into AA_BOMChild(id, idbom, idinventory, idchildbom) values (@id, @id, @id + 1, @id + 1), (@id + 1, @id + 1, @id + 2, null)", id);
             var copy = new { Inventory = id.ToString(), Inventory_Code = id.ToString(), ChildBOM = id.ToString(), NewVersion = "2" };
             Assert.Equal("MessageBox.Alert('d','TotalCopyBomOK',ClickCancel);", (string)new WebSession().SignIn("admin").Ajax("TotalCopyBOM", "CopyButton_Click", copy)["value"]["Data"][0]);
-            Assert.Equal("2", Scalar("select count(*) from AA_BOM where idinventory in (@id, @id + 1) and version = '2' and maker = 'admin'", id));
+            Assert.Equal("2", PagesBusinessStandInTests.Scalar("select count(*) from AA_BOM where idinventory in (@id, @id + 1) and version = '2' and maker = 'admin'", id));
         }
 
         [Fact]
