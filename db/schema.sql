@@ -1041,3 +1041,22 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;
 -- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
 ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);
+
+-- 008 SM/CodingSetting (J84) and SM/DTS (J85), and the voucher numbering (SCMVoucherCode): the program's voucher types,
+-- with their module, place and visibility in the coding tree, the voucher (layout, template) of the type and the start
+-- number of its codes, which the coding page saves (VoucherTypeService). The sales types have the IDs that the given
+-- SQL names (43, 104, 20).
+ALTER TABLE SM_VoucherType ADD COLUMN IF NOT EXISTS moduleName varchar(100), ADD COLUMN IF NOT EXISTS isCodingVisible int DEFAULT 1,
+    ADD COLUMN IF NOT EXISTS displayOrder int, ADD COLUMN IF NOT EXISTS voucherName varchar(100),
+    ADD COLUMN IF NOT EXISTS startOrdenalNumber int DEFAULT 1;
+INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, displayOrder, voucherName) VALUES
+    (2301, 'SA01', '销售报价单', '销售管理', 1, 0, 'SaleQuotation'),
+    (43, 'SA03', '销售订单', '销售管理', 1, 1, 'SaleOrder'),
+    (104, 'SA04', '销货单', '销售管理', 1, 2, 'SaleDelivery'),
+    (20, 'SA05', '销售发票', '销售管理', 1, 3, 'SaleInvoice'),
+    (2001, 'MP01', '意向销售订单', '生产管理', 1, 11, 'IntendSaleOrder'),
+    (2005, 'MP05', '生产加工单', '生产管理', 1, 12, 'ManufactureOrder'),
+    (2010, 'MR10', '生产汇报单', '生产管理', 1, 13, 'ManufactureReport'),
+    (2105, 'MRP05', 'MRP运算单', '生产管理', 1, 14, 'MRP'),
+    (2205, 'OM05', '委外加工单', '委外管理', 1, 21, 'OutSourceOrder')
+    ON CONFLICT (id) DO NOTHING;

@@ -98,16 +98,28 @@ namespace Tests
         [Fact]
         public void J84CodingRulesAreSavedFromTwoSessionsInTurn()
         {
-            string module = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var first = new WebSession().SignIn("cr-a" + module);
-            var second = new WebSession().SignIn("cr-b" + module);
-            foreach (var saving in new[] { first, second, first })
+            long id = Web.NewKey();
+            string module = "M" + id;
+            // Three voucher types of a module of their own, none shown in the coding tree until its rule is saved.
+            Web.Sql("insert into SM_VoucherType(id, code, name, moduleName, isCodingVisible) values (@id, 'T' || @id, 'Order', 'M' || @id, 0),"
+                + " (@id + 1, 'U' || @id, 'Order', 'M' || @id, 0), (@id + 2, 'V' || @id, 'Order', 'M' || @id, 0)", id);
+            try
             {
-                var rule = new { ID = module + "-" + Guid.NewGuid().ToString("N"), Code = "C1", Name = "Order", moduleName = module, isCodingVisible = 1, displayOrder = 1 };
-                Assert.Equal("true", (string)saving.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1", dto = rule })["value"]);
+                var first = new WebSession().SignIn("cr-a" + module);
+                var second = new WebSession().SignIn("cr-b" + module);
+                int n = 0;
+                foreach (var saving in new[] { first, second, first })
+                {
+                    var rule = new { ID = id + n++, isCodingVisible = 1, displayOrder = 1 };
+                    Assert.Equal("true", (string)saving.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1", dto = rule })["value"]);
+                }
+                var types = second.Ajax("Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main", "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"];
+                Assert.Equal(3, types.Count());
             }
-            var types = second.Ajax("Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main", "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"];
-            Assert.Equal(3, types.Count());
+            finally
+            {
+                Web.Sql("delete from SM_VoucherType where id between @id and @id + 2", id);
+            }
         }
 
         [Fact]

@@ -65,25 +65,34 @@ namespace Tests
         }
 
         [Fact]
-        public void J84VoucherCodingTreeListsTheModulesOfTheKeptRulesAndTheirVisibleTypesInOrder()
+        public void J84VoucherCodingTreeListsTheModulesOfTheSavedRulesAndTheirVisibleTypesInOrder()
         {
             var session = new WebSession().SignIn("hsm-codingtree");
-            string module = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            long id = Web.NewKey();
+            string module = "M" + id;
             const string page = "Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main";
-            foreach (var rule in new object[]
+            Web.Sql("insert into SM_VoucherType(id, code, name) values (@id, 'C1', 'Order'), (@id + 1, 'C2', 'Quote'), (@id + 2, 'C3', 'Hidden')", id);
+            try
             {
-                new { ID = module + "-1", Code = "C1", Name = "Order", moduleName = module, isCodingVisible = 1, displayOrder = 2 },
-                new { ID = module + "-2", Code = "C2", Name = "Quote", moduleName = module, isCodingVisible = 1, displayOrder = 1 },
-                new { ID = module + "-3", Code = "C3", Name = "Hidden", moduleName = module, isCodingVisible = 0, displayOrder = 3 }
-            })
-            {
-                // Saved from the archives' coding page (its own lock, SYS0802, apart from the voucher coding page's).
-                Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=baseInfo&r=1", dto = rule })["value"]);
+                foreach (var rule in new object[]
+                {
+                    new { ID = id, moduleName = module, isCodingVisible = 1, displayOrder = 2 },
+                    new { ID = id + 1, moduleName = module, isCodingVisible = 1, displayOrder = 1 },
+                    new { ID = id + 2, moduleName = module, isCodingVisible = 0, displayOrder = 3 }
+                })
+                {
+                    // Saved from the archives' coding page (its own lock, SYS0802, apart from the voucher coding page's).
+                    Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=baseInfo&r=1", dto = rule })["value"]);
+                }
+                var modules = session.Ajax(page, "LoadTreeNodes", new { value = "root", codingType = "voucher" })["value"];
+                Assert.Contains(modules, n => (string)n["Value"] == module && !(bool)n["IsLeaf"]);
+                var types = session.Ajax(page, "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"];
+                Assert.Equal(new[] { "Quote", "Order" }, types.Select(n => (string)n["Text"]).ToArray());
             }
-            var modules = session.Ajax(page, "LoadTreeNodes", new { value = "root", codingType = "voucher" })["value"];
-            Assert.Contains(modules, n => (string)n["Value"] == module && !(bool)n["IsLeaf"]);
-            var types = session.Ajax(page, "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"];
-            Assert.Equal(new[] { "Quote", "Order" }, types.Select(n => (string)n["Text"]).ToArray());
+            finally
+            {
+                Web.Sql("delete from SM_VoucherType where id between @id and @id + 2", id);
+            }
         }
     }
 }

@@ -366,14 +366,22 @@ namespace Tests
         public void J84CodingRuleIsSavedAndReadBackAndAPageUrlWithoutItsArgumentsIsRefused()
         {
             var session = new WebSession().SignIn("hsm-coding");
-            string id = "vt-" + Guid.NewGuid().ToString("N");
-            var rule = new { ID = id, Code = "SA01", Name = "Sale order", StartOrdenalNumber = 5 };
-            Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1", dto = rule })["value"]);
-            var saved = session.Ajax("CodingSetting", "GetCodingTypeDTO", new { nodeValue = id })["value"];
-            Assert.Equal("SA01", (string)saved["Code"]);
-            Assert.Equal(5, (int)saved["StartOrdenalNumber"]);
-            // The lock's key is cut from the page's URL at its last '&': a URL without one is refused with the fault's text.
-            Assert.NotEqual("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx", dto = rule })["value"]);
+            long id = Web.NewKey();
+            Web.Sql("insert into SM_VoucherType(id, code, name) values (@id, 'T' || @id, 'Sale order')", id);
+            try
+            {
+                var rule = new { ID = id, StartOrdenalNumber = 5 };
+                Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1", dto = rule })["value"]);
+                var saved = session.Ajax("CodingSetting", "GetCodingTypeDTO", new { nodeValue = id.ToString() })["value"];
+                Assert.Equal("T" + id, (string)saved["Code"]);
+                Assert.Equal(5, (int)saved["StartOrdenalNumber"]);
+                // The lock's key is cut from the page's URL at its last '&': a URL without one is refused with the fault's text.
+                Assert.NotEqual("true", (string)session.Ajax("CodingSetting", "Save", new { url = "/SM/CodingSetting/CodingSetting.aspx", dto = rule })["value"]);
+            }
+            finally
+            {
+                Web.Sql("delete from SM_VoucherType where id = @id", id);
+            }
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 // Stand-in for the supply chain's voucher numbering: a voucher without a code gets its voucher type's code, the day
 // and the next number of that type and day ({type}-{yyyyMMdd}-{0001}), after those given in this process and those that
-// the voucher's table holds; a code given by hand stays.
+// the voucher's table holds, and from the start number that the type's coding rule keeps (SM_VoucherType); a code given
+// by hand stays.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ufida.T.SCM.Base
 {
@@ -29,6 +31,9 @@ namespace Ufida.T.SCM.Base
                         last = number;
                     }
                 }
+                object start = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select startOrdenalNumber from SM_VoucherType where code = @code order by id limit 1",
+                    new Dictionary<string, object> { { "@code", voucherTypeCode ?? "" } }).DataTable.Rows.Cast<System.Data.DataRow>().Select(r => r[0]).FirstOrDefault();
+                last = Math.Max(last, start == null || start == DBNull.Value ? 0 : Convert.ToInt32(start) - 1);
                 lastNumbers[key] = ++last;
                 return key + "-" + last.ToString("0000");
             }

@@ -1,8 +1,8 @@
-// Stand-in for the platform's voucher type settings (IVoucherTypeService): whether each voucher type waits for an audit
-// (and a mobile audit), kept in memory by the type's ID, which is its code here (none does until set), the types that can
-// be audited (Appserver/config/VoucherAudit.xml), the coding rules saved, and the code prefixes that a type's
-// shipped layout offers. The voucher types known are those whose coding rule is kept (the coding tree reads their module,
-// visibility and order from the fields that the rules carry); the platform's table of types is not here.
+// Stand-in for the platform's voucher type settings (IVoucherTypeService): the voucher types are the rows of SM_VoucherType
+// (db/schema.sql ships the program's own), with their module, place in the coding tree and coding rule, which the coding
+// page saves there; whether each type waits for an audit (and a mobile audit) is kept in memory by the type's ID, which
+// is its code here (none does until set), with the types that can be audited (Appserver/config/VoucherAudit.xml), and the
+// code prefixes that a type's shipped layout offers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,10 +14,6 @@ namespace Ufida.T.SM.VoucherSetting.Interface
         private static readonly Dictionary<string, bool> needAudit = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
         private static readonly Dictionary<string, bool> needGzqAudit = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
-
-        // The coding rules saved so far (SaveCodeRule), by the voucher type's ID.
-        private static readonly Dictionary<string, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> codeRules =
-            new Dictionary<string, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO>(StringComparer.OrdinalIgnoreCase);
 
         public System.Collections.IList FindList(string p0)
         {
@@ -71,14 +67,11 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             }
         }
 
-        /// <summary>The voucher type of the ID with the coding rule last saved for it; null where none is saved.</summary>
+        /// <summary>The voucher type of the ID (or of the code, which stands for a type's ID elsewhere here); null where
+        /// SM_VoucherType has none.</summary>
         public Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindById(string id)
         {
-            lock (codeRules)
-            {
-                Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto;
-                return id != null && codeRules.TryGetValue(id, out dto) ? dto : null;
-            }
+            return Types("cast(id as varchar(30)) = @id or code = @id order by id", new Dictionary<string, object> { { "@id", id ?? "" } }).FirstOrDefault();
         }
 
         public List<string> GetInCodePrefixNames(Ufida.T.SM.DTO.VoucherSetting.GetInCodePrefixNamesParaDTO param)
@@ -102,47 +95,48 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             return false;
         }
 
-        /// <summary>The voucher types known here, the ones whose coding rule is kept, as a table of them: for the archives'
-        /// module ("AA") its types; for the system ("System") one row a module of the other types (its name its code).</summary>
+        /// <summary>The voucher types for the coding tree, as a table of them: for the archives' module ("AA") its types; for
+        /// the system ("System") one row a module of the other types (its name its code), in the order of their types.</summary>
         public dynamic FindDocCodeTable(string moduleName)
         {
-            var rules = KeptRules();
-            var rows = Same(moduleName, "AA")
-                ? rules.Where(r => Same(Field(r, "moduleName"), "AA")).ToList()
-                : rules.Select(r => Field(r, "moduleName")).Where(m => m != "" && !Same(m, "AA")).Distinct(StringComparer.OrdinalIgnoreCase)
-                    .Select(m => new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = m, Code = m, Name = m }).ToList();
-            return Table(rows);
+            if (Same(moduleName, "AA"))
+            {
+                return Table(Types("modulename = 'AA' order by displayorder, id", null));
+            }
+            var modules = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findDataTable(
+                "select modulename from SM_VoucherType where modulename <> 'AA' and modulename <> '' group by modulename order by min(displayorder), modulename");
+            return Table(modules.Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0])
+                .Select(m => new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO { ID = m, Code = m, Name = m }));
         }
 
-        /// <summary>The voucher types whose coding rule is kept that meet the condition's "field=value" terms ("1=1" aside),
-        /// in the order of its "order by" field.</summary>
+        /// <summary>The voucher types that meet the caller's condition (SQL over SM_VoucherType's columns, as the pages
+        /// write it, an "order by" included).</summary>
         public dynamic FindTable(string p0)
         {
-            string condition = p0 ?? string.Empty;
-            var order = System.Text.RegularExpressions.Regex.Match(condition, @"order\s+by\s+(\w+)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            var terms = System.Text.RegularExpressions.Regex.Matches(order.Success ? condition.Substring(0, order.Index) : condition, @"([A-Za-z_]\w*)\s*=\s*(?:'((?:[^']|'')*)'|(\w+))");
-            var rows = KeptRules().Where(r => terms.Cast<System.Text.RegularExpressions.Match>().All(t =>
-                Same(Field(r, t.Groups[1].Value), t.Groups[2].Success ? t.Groups[2].Value.Replace("''", "'") : t.Groups[3].Value)));
-            if (order.Success)
-            {
-                rows = rows.OrderBy(r => { decimal n; string v = Field(r, order.Groups[1].Value); return decimal.TryParse(v, out n) ? n : decimal.MaxValue; });
-            }
-            return Table(rows.ToList());
+            return Table(Types(p0, null));
         }
 
-        private static List<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> KeptRules()
+        // The rows of SM_VoucherType that meet the condition, each a voucher type with its columns as its fields.
+        private static List<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> Types(string condition, Dictionary<string, object> parameters)
         {
-            lock (codeRules)
+            var types = new List<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO>();
+            foreach (System.Data.DataRow row in Ufida.T.EAP.Dal.DBSessionFactory.getDBSession()
+                .findTable("select * from SM_VoucherType where " + condition, parameters ?? new Dictionary<string, object>()).DataTable.Rows)
             {
-                return codeRules.Values.ToList();
+                var type = new Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO();
+                foreach (System.Data.DataColumn column in row.Table.Columns)
+                {
+                    if (row[column] != DBNull.Value)
+                    {
+                        type.SetFieldValue(column.ColumnName, row[column]);
+                    }
+                }
+                ((Ufida.T.EAP.Domains.DTO)type).Code = type.Code;
+                ((Ufida.T.EAP.Domains.DTO)type).Name = type.Name;
+                type.IsNeedAudit = type.Code != null && new VoucherTypeService().IsNeedAudit(type.Code);
+                types.Add(type);
             }
-        }
-
-        // A field of the type as text ("1" for true); empty where the type holds none.
-        private static string Field(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO type, string name)
-        {
-            object value = type.GetFieldValue(name);
-            return value is bool ? ((bool)value ? "1" : "0") : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
+            return types;
         }
 
         private static Ufida.T.EAP.Data.UFTable Table(IEnumerable<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> types)
@@ -203,17 +197,29 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             return 0;
         }
 
-        /// <summary>Keeps the voucher type's coding rule, by its ID; a type without an ID is refused.</summary>
+        /// <summary>Saves the voucher type's coding rule in its row of SM_VoucherType: each column that the rule gives a value
+        /// (its start number, module, place in the tree), but the type's ID, code, name and audit flag; a type that
+        /// SM_VoucherType doesn't hold is refused.</summary>
         public void SaveCodeRule(Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO dto)
         {
-            string id = dto == null ? null : Convert.ToString(dto.ID);
-            if (string.IsNullOrEmpty(id))
+            var type = dto == null ? null : FindById(Convert.ToString(dto.ID));
+            if (type == null)
             {
-                throw new ArgumentException("The voucher type has no ID.");
+                throw new ArgumentException("No voucher type of the ID " + (dto == null ? null : dto.ID) + ".");
             }
-            lock (codeRules)
+            Ufida.T.EAP.Dal.DBSession session = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession();
+            var values = new Dictionary<string, object> { { "@id", Convert.ToInt64(type.ID) } };
+            foreach (System.Data.DataColumn column in session.findDataTable("select * from SM_VoucherType where 1 = 0").Columns)
             {
-                codeRules[id] = dto;
+                object value = dto.GetFieldValue(column.ColumnName);
+                if (value != null && !new[] { "id", "code", "name", "isneedaudit" }.Contains(column.ColumnName))
+                {
+                    values["@" + column.ColumnName] = value is bool ? ((bool)value ? 1 : 0) : value;
+                }
+            }
+            if (values.Count > 1)
+            {
+                session.findTable("update SM_VoucherType set " + string.Join(", ", values.Keys.Skip(1).Select(k => k.Substring(1) + " = " + k)) + " where id = @id", values);
             }
         }
 
@@ -224,24 +230,22 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             return string.Empty;
         }
 
+        /// <summary>The first voucher type that meets the caller's condition (as FindTable), and how many do; null where none.</summary>
         public Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO FindFirst(out int resultCount, Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO p1, string p2, int p3)
         {
-            throw new NotImplementedException();
+            List<Ufida.T.SM.VoucherSetting.DTO.VoucherTypeDTO> types = Types(p2, null);
+            resultCount = types.Count;
+            return types.FirstOrDefault();
         }
 
-        /// <summary>The voucher type of the code: the one whose coding rule is kept, else, where whether it waits for an
-        /// audit was set, one of that code (its code its ID); null where neither is known.</summary>
+        /// <summary>The voucher type of the code (its row in SM_VoucherType), else, where whether it waits for an audit was
+        /// set, one of that code (its code its ID); null where neither is known.</summary>
         public dynamic FindByCode(string menuCode)
         {
-            lock (codeRules)
+            var type = Types("code = @code order by id", new Dictionary<string, object> { { "@code", menuCode ?? "" } }).FirstOrDefault();
+            if (type != null)
             {
-                foreach (var dto in codeRules.Values)
-                {
-                    if (string.Equals(dto.Code, menuCode, StringComparison.OrdinalIgnoreCase))
-                    {
-                        return dto;
-                    }
-                }
+                return type;
             }
             lock (needAudit)
             {
