@@ -6,7 +6,7 @@ namespace Ufida.T.EAP.DTS.DTO
     {
         public dynamic VoucherName { get; set; }
         public dynamic Title { get; set; }
-        public dynamic OperateDateTime { get; set; }
+        public System.DateTime OperateDateTime { get; set; }
         public dynamic SucceedCount { get; set; }
         public int FailCount { get; set; }
     }
