@@ -1060,3 +1060,12 @@ INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, display
     (2105, 'MRP05', 'MRP运算单', '生产管理', 1, 14, 'MRP'),
     (2205, 'OM05', '委外加工单', '委外管理', 1, 21, 'OutSourceOrder')
     ON CONFLICT (id) DO NOTHING;
+-- 008 SA/SaleOrder/InstallmentPlan GetPreAmount (J79, ArapDetailService) and 006's given SQL (SaleOrderReceiveInfo,
+-- SaleOrderBP's import): the receivables' receipts, their lines (what each settles) and details (what each received).
+CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment (id bigint PRIMARY KEY, code varchar(100), idpartner bigint,
+    voucherdate timestamp, idvouchertype bigint, idbusitype bigint, sourceVoucherId bigint, sourceVoucherCode varchar(100),
+    SaleOrderID bigint, voucherstate bigint);
+CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment_b (id bigint PRIMARY KEY, idArapReceivePaymentDTO bigint, idvouchertype bigint,
+    voucherDetailID bigint, origCurrentAmount numeric(28,8));
+CREATE TABLE IF NOT EXISTS ARAP_Detail (id bigint PRIMARY KEY, voucherID bigint, idvouchertype bigint,
+    origSettleAmount numeric(28,8), origAmount numeric(28,8), settleAmount numeric(28,8), amount numeric(28,8));

@@ -143,6 +143,5 @@ namespace Ufida.T.BAP.Web.Base
         }
 
         public dynamic ProessBarStatus { get; set; }
-        public dynamic UserButtonScope { get; set; }
     }
 }
