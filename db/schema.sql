@@ -1069,3 +1069,11 @@ CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment_b (id bigint PRIMARY KEY, idArapR
     voucherDetailID bigint, origCurrentAmount numeric(28,8));
 CREATE TABLE IF NOT EXISTS ARAP_Detail (id bigint PRIMARY KEY, voucherID bigint, idvouchertype bigint,
     origSettleAmount numeric(28,8), origAmount numeric(28,8), settleAmount numeric(28,8), amount numeric(28,8));
+-- The import engine's archive tables (ImportExportService.WriteRow, J109, J31, J56): a user-defined archive's records
+-- (its code and name, its own columns' values as JSON), which IUserDefineArticleService reads, and the wages'
+-- accumulated special deductions.
+CREATE TABLE IF NOT EXISTS AA_UserDefineArticleRecord (id bigint PRIMARY KEY, idarticledict bigint, code varchar(100),
+    name varchar(200), columnvalues text);
+CREATE TABLE IF NOT EXISTS WA_AccumulatedSpecialAD (id bigint PRIMARY KEY, EmployeeCode varchar(100), EmployeeName varchar(200),
+    ChildrenEducation numeric(28,8), ContinuingEducation numeric(28,8), HousingLoanInterest numeric(28,8),
+    HousingRent numeric(28,8), ElderlySupport numeric(28,8));

@@ -3,7 +3,8 @@
 // The rows that the workbook's reading failed come back as failures. Of the others: a voucher's rows, gathered into
 // vouchers, go to the import class that the description names (Importer: its ImportVoucher, which answers the refused
 // vouchers by code); an archive's rows go to the service member that it names (Service, Method: called with each row, as
-// the description's Dto where it names one), else are kept in memory, by the import and the row's key.
+// the description's Dto where it names one), else into the archive's table (Table, a column a field; a user-defined
+// archive's in AA_UserDefineArticleRecord), where a row of the same key is replaced.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,9 +20,6 @@ namespace Ufida.T.BAP.Web.ImportExport
 
     public class ImportExportService : Ufida.T.AA.Interface.IDataTransfer
     {
-        /// <summary>The rows imported so far: by import, by the row's key.</summary>
-        private static readonly Dictionary<string, Dictionary<string, DTO>> imported = new Dictionary<string, Dictionary<string, DTO>>(StringComparer.OrdinalIgnoreCase);
-
         public Ufida.T.BAP.Web.ImportExport.VoucherType GetRecordType(string voucherName)
         {
             return (VoucherType)Enum.Parse(typeof(VoucherType), (string)Description(voucherName).Attribute("RecordType"), true);
@@ -146,7 +144,7 @@ namespace Ufida.T.BAP.Web.ImportExport
         }
 
         /// <summary>Hands each row to the description's service member (as the description's Dto where it names one), else
-        /// keeps it under its key.</summary>
+        /// writes it into the archive's table.</summary>
         private static int KeepRows(object metaData, string voucherName, List<object> rows, OperateLogs logs)
         {
             DTO keyColumn = Columns(metaData).FirstOrDefault(c => (string)c.GetFieldValue("Key") == "true");
@@ -170,15 +168,14 @@ namespace Ufida.T.BAP.Web.ImportExport
                 }
                 else
                 {
-                    string key = keyColumn != null ? Convert.ToString(row.GetFieldValue((string)keyColumn.GetFieldValue("Field"))) : Guid.NewGuid().ToString();
-                    lock (imported)
+                    try
                     {
-                        Dictionary<string, DTO> kept;
-                        if (!imported.TryGetValue(voucherName, out kept))
-                        {
-                            imported[voucherName] = kept = new Dictionary<string, DTO>();
-                        }
-                        kept[key] = row;
+                        WriteRow(metaData, voucherName, keyColumn, row);
+                    }
+                    catch (Exception e)
+                    {
+                        logs.Add(new FailLogDTO(Message(e), row));
+                        continue;
                     }
                 }
                 succeeded++;
@@ -186,12 +183,55 @@ namespace Ufida.T.BAP.Web.ImportExport
             return succeeded;
         }
 
+        /// <summary>Writes the row into the archive's table: the description's (Table: a column a field), or, for a
+        /// user-defined archive's layout, AA_UserDefineArticleRecord under the archive (its code and name, its own columns'
+        /// values as JSON); the row of the same key (and archive) is replaced, else one is added under a new ID.</summary>
+        private static void WriteRow(object metaData, string voucherName, DTO keyColumn, DTO row)
+        {
+            var values = new Dictionary<string, object>();
+            var keys = new List<string>();
+            string table;
+            if (metaData is Ufida.T.EAP.SystemObject.TongGrid.TableInfo)
+            {
+                table = "AA_UserDefineArticleRecord";
+                var article = (Ufida.T.AA.DTO.UserDefineArticle.UserDefineArticleDictDTO)new Ufida.T.AA.Interface.UserDefineArticle.UserDefineArticleDictService().GetInstanceByName(voucherName);
+                values["idarticledict"] = article.ID;
+                values["code"] = row.GetFieldValue("Code");
+                values["name"] = row.GetFieldValue("Name");
+                values["columnvalues"] = Newtonsoft.Json.JsonConvert.SerializeObject(Columns(metaData).Select(c => (string)c.GetFieldValue("Field"))
+                    .Where(f => f != "Code" && f != "Name").ToDictionary(f => f, f => row.GetFieldValue(f)));
+                keys.AddRange(new[] { "idarticledict", "code" });
+            }
+            else
+            {
+                table = (string)((DTO)metaData).GetFieldValue("Table");
+                if (table == null)
+                {
+                    throw new InvalidOperationException("The import " + voucherName + " names no archive's table.");
+                }
+                foreach (DTO column in Columns(metaData))
+                {
+                    values[(string)column.GetFieldValue("Field")] = row.GetFieldValue((string)column.GetFieldValue("Field"));
+                }
+                keys.Add((string)keyColumn.GetFieldValue("Field"));
+            }
+            Ufida.T.EAP.Dal.DBSession session = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession();
+            var parameters = values.ToDictionary(v => "@" + v.Key, v => v.Value);
+            if (session.findTable("update " + table + " set " + string.Join(", ", values.Keys.Select(c => c + " = @" + c))
+                + " where " + string.Join(" and ", keys.Select(k => k + " = @" + k)) + " returning id", parameters).DataTable.Rows.Count == 0)
+            {
+                parameters["@id"] = Ufida.T.EAP.Domains.VoucherStore.NewId();
+                session.findTable("insert into " + table + " (id, " + string.Join(", ", values.Keys) + ") values (@id, "
+                    + string.Join(", ", values.Keys.Select(c => "@" + c)) + ") returning id", parameters);
+            }
+        }
+
         public Ufida.T.EAP.SystemObject.VoucherInfo GetVoucherInfoAltered(string voucherName)
         {
             throw new NotImplementedException();
         }
 
-        /// <summary>The same; a row under a key already imported replaces it (as ImportData does).</summary>
+        /// <summary>The same (as ImportData does).</summary>
         public Ufida.T.EAP.DTS.DTO.OperateLogs ImportData(Ufida.T.EAP.Domains.DTO meta, string voucherName, System.Collections.IList dtos, bool p3, bool p4)
         {
             return ImportData((object)meta, voucherName, dtos, p3);
