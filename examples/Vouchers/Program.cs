@@ -126,7 +126,7 @@ namespace Examples.Vouchers
             return new SaleOrderDTO
             {
                 Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = 1,
-                VoucherDate = DateTime.Today, SaleOrderDetails = new List<SaleOrderDetailDTO>(lines),
+                BusinessType = BusinessType.Common, VoucherDate = DateTime.Today, SaleOrderDetails = new List<SaleOrderDetailDTO>(lines),
             };
         }
 

@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Ufida.T.AA.DTO;
+using Ufida.T.EAP.Aop;
+using Ufida.T.SA.BP;
+using Ufida.T.SA.DTO;
+using Ufida.T.SA.Interface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Issue 29: the voucher types' coding rules (J84), the data export (J85), an order's instalment plans (J79), the
+    /// archives' imports (J109, J31) and the README's example, each from its page or command on new input.
+    /// </summary>
+    public class CodingExportImportTests
+    {
+        private static object Value(string sql, Dictionary<string, object> parameters)
+        {
+            return Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(sql, parameters).DataTable.Rows.Cast<System.Data.DataRow>().Select(r => r[0]).FirstOrDefault();
+        }
+
+        /// <summary>A new sale order of one line, made through the sale order service (under a call session of its own).</summary>
+        private static SaleOrderDTO NewOrder()
+        {
+            var order = new SaleOrderDTO { BusinessType = BusinessType.Common, IdsettleCustomer = Web.NewKey().ToString(), VoucherDate = DateTime.Today, SaleOrderDetails = new List<SaleOrderDetailDTO> { new SaleOrderDetailDTO { Quantity = 1 } } };
+            (ServiceFactory.getService() as ISaleOrderService).Create(order);
+            return order;
+        }
+
+        [Fact]
+        public void J84ARuleSavedForASaleOrderFromTheCodingTreeNumbersTheNextOrderFromItsStart()
+        {
+            var session = new WebSession().SignIn("admin");
+            const string tree = "Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main";
+            string module = (string)session.Ajax(tree, "LoadTreeNodes", new { value = "root", codingType = "voucher" })["value"].First(n => (string)n["Text"] == "销售管理")["Value"];
+            string id = (string)session.Ajax(tree, "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"].First(n => (string)n["Text"] == "销售订单")["Value"];
+            JObject type = (JObject)session.Ajax("CodingSetting", "GetCodingTypeDTO", new { nodeValue = id })["value"];
+            Assert.Equal("SA03", (string)type["Code"]);
+            int start = 100000 + Web.NewKey() % 800000;
+            const string url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1";
+            try
+            {
+                type["StartOrdenalNumber"] = start;
+                Assert.Equal("true", (string)session.Ajax("CodingSetting", "Save", new { url, dto = type })["value"]);
+                Assert.Equal(start, (int)session.Ajax("CodingSetting", "GetCodingTypeDTO", new { nodeValue = "SA03" })["value"]["StartOrdenalNumber"]);
+                Web.SignInCalls();
+                SaleOrderDTO order = NewOrder();
+                int number = int.Parse(order.Code.Substring(order.Code.LastIndexOf('-') + 1));
+                Assert.InRange(number, start, start + 50);
+            }
+            finally
+            {
+                Web.SignOutCalls();
+                type["StartOrdenalNumber"] = 1;
+                session.Ajax("CodingSetting", "Save", new { url, dto = type });
+            }
+        }
+
+        [Fact]
+        public void J85AnExportOfSaleOrdersFindsItsVoucherTypeAndHandsOnToTheEngineUpToItsLog()
+        {
+            var session = new WebSession().SignIn("admin");
+            var items = new[] { new { Name = "SaleOrder", Title = "销售订单", DisposalType = "2", TbHidSqlValue = "" } };
+            Assert.Equal("0", (string)session.Ajax("SYSExportData", "ButtOk_Click", new { items, isExportStopped = false })["value"]["Code"]);
+            string result = "";
+            for (int i = 0; i < 100 && result == ""; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+                result = (string)session.Ajax("SYSExportData", "GetExportResult", null)["value"];
+            }
+            string log = System.Text.RegularExpressions.Regex.Match(result, "SM/DTS/ExportOperateLog.aspx\\?sid=\\w+").Value;
+            Assert.True(log != "", result);
+            Assert.Contains("id=\"LogInfo_0_LabelSucceed\"", session.Get("/" + log));
+        }
+
+        [Fact]
+        public void J79AnInstalmentsAmountsAreTheOrdersPreReceiptsAndTheReceiptsOfItsDeliveriesWithinItsDates()
+        {
+            Web.SignInCalls();
+            SaleOrderDTO order = NewOrder();
+            Web.SignOutCalls();
+            long key = Web.NewKey();
+            // A pre-receipt taken with the order today (20), one a year ago (outside both plans), and a receipt of 15 in
+            // 40 days' time against a delivery line drawn from the order's line.
+            Web.Sql("insert into ARAP_ReceivePayment(id, voucherdate, idvouchertype, idbusitype, sourceVoucherId) values"
+                + " (@id, current_date, 43, 16, " + order.ID + "), (@id + 1, current_date - 365, 43, 16, " + order.ID + "), (@id + 2, current_date + 40, null, null, null);"
+                + "insert into ARAP_Detail(id, voucherID, idvouchertype, origSettleAmount) values (@id, @id, 92, 20), (@id + 1, @id + 1, 92, 7);"
+                + "insert into SA_SaleDelivery_b(id, sourcevoucherdetailid) values (@id, " + order.SaleOrderDetails[0].ID + ");"
+                + "insert into ARAP_ReceivePayment_b(id, idArapReceivePaymentDTO, idvouchertype, voucherDetailID, origCurrentAmount) values (@id, @id + 2, 104, @id, 15)", key);
+            try
+            {
+                var plans = new[]
+                {
+                    new { IdsaleOrderDTO = order.ID, BeginDate = DateTime.Today.AddDays(-10), ReceivingMaturity = DateTime.Today.AddDays(30) },
+                    new { IdsaleOrderDTO = order.ID, BeginDate = DateTime.Today.AddDays(31), ReceivingMaturity = DateTime.Today.AddDays(60) },
+                };
+                JArray amounts = (JArray)Web.Ajax("Lanmeria.EAP.RWS.UIP.SA.SaleOrder.InstallmentPlan", "GetPreAmount", new { planList = plans })["value"];
+                Assert.Equal(new[] { 20m, 0m }, amounts.Select(a => (decimal)a["PrePayAmount"]));
+                Assert.Equal(new[] { 0m, 15m }, amounts.Select(a => (decimal)a["ReceiveAmount"]));
+            }
+            finally
+            {
+                Web.Sql("delete from ARAP_ReceivePayment where id between @id and @id + 2; delete from ARAP_Detail where id between @id and @id + 1;"
+                    + "delete from SA_SaleDelivery_b where id = @id; delete from ARAP_ReceivePayment_b where id = @id", key);
+            }
+        }
+
+        [Fact]
+        public void J79TheSignedInUsersDefaultActionOfAMenusOperationIsKept()
+        {
+            var session = new WebSession().SignIn("admin");
+            Assert.True((bool)session.Ajax("Lanmeria.EAP.RWS.UIP.SA.SaleOrder.InstallmentPlan", "SetBtnDefaultAction", new { menuCode = "SA0301", operationName = "Save", action = "SaveAndNew" })["value"]);
+        }
+
+        [Fact]
+        public void J109MembersImportedFromTheirWorkbookAreFoundByTheMemberQueryAndAReimportReplacesThem()
+        {
+            string code = "M" + Web.NewKey();
+            var session = new WebSession().SignIn("admin");
+            const string page = "Lanmeria.EAP.RWS.UIP.UA.ImportExport.ImportData";
+            string[] captions = { "会员编码", "会员姓名", "会员卡号", "手机号" };
+            try
+            {
+                foreach (string card in new[] { "K" + code, "L" + code })
+                {
+                    session.Upload(page + ".ashx?voucherName=Member", "btnImport_Click", "UpLoadControl1", "members.xlsx", Web.Workbook(captions, new[] { code, "Ann", card, "" }));
+                    Assert.Contains("ImportOperateLog.aspx", session.UploadResult(page));
+                }
+                var found = (JArray)Web.Ajax("MemberAccuracyQuery", "GetMemberRes", new { codeno = code, cardno = "", cellphone = "" })["value"];
+                Assert.Equal("L" + code, (string)Assert.Single(found)["Cardcode"]);
+            }
+            finally
+            {
+                Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("delete from AA_DR_Member where code = @code returning id", new Dictionary<string, object> { { "@code", code } });
+            }
+        }
+
+        [Fact]
+        public void J31AUserDefinedArchivesImportedRowsAreReadBackByItsService()
+        {
+            long id = Web.NewKey();
+            string name = "UDA" + id;
+            Web.Sql("insert into AA_UserDefineArticleDict (id, name, title) values (@id, 'UDA' || @id, 'A' || @id);"
+                + "insert into AA_UserDefineArticleColumn (id, idarticledict, name, title, fieldtype) values (@id, @id, 'Shade', '色调', 'String')", id);
+            try
+            {
+                var saved = new WebSession().SignIn("admin").Upload("Lanmeria.EAP.RWS.UIP.BaseInfo.UserDefineArticle.UDAImportData.ashx?articleName=" + name + "&importType=Article",
+                    "btnImport_Click", "UpLoadControl", "colors.xlsx", Web.Workbook(new[] { "编码", "名称", "色调" }, new[] { "A1", "Red", "dark" }))["value"];
+                Assert.True((string)saved["Code"] == "0", (string)saved["Message"]);
+                object record = Value("select id from AA_UserDefineArticleRecord where idarticledict = @id and code = 'A1'", new Dictionary<string, object> { { "@id", id } });
+                var dto = ServiceFactory.getService<Ufida.T.AA.Interface.UserDefineArticle.IUserDefineArticleService>().GetInstanceById(name, Convert.ToString(record));
+                Assert.Equal("Red", (string)dto.Name);
+                Assert.Equal("dark", (string)dto.GetFieldValue("Shade"));
+            }
+            finally
+            {
+                Web.Sql("delete from AA_UserDefineArticleRecord where idarticledict = @id; delete from AA_UserDefineArticleColumn where id = @id; delete from AA_UserDefineArticleDict where id = @id", id);
+            }
+        }
+
+        [Fact]
+        public void TheExamplesSaleOrdersHaveABusinessTypeAndCopy()
+        {
+            Web.SignInCalls();
+            try
+            {
+                Assert.Equal(0, Examples.Vouchers.Program.Main());
+                string code = (string)Value("select code from SA_SaleOrder where idcustomer = 9001 order by id desc", new Dictionary<string, object>());
+                var orders = new SaleOrderBP();
+                SaleOrderDTO copy = orders.Copy(orders.FindByCode(code));
+                Assert.Equal("15", (string)copy.BusinessType.Code);
+            }
+            finally
+            {
+                Web.SignOutCalls();
+            }
+        }
+    }
+}
