@@ -1059,3 +1059,39 @@ DO $$ BEGIN
         CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_ne);
     END IF;
 END $$;
+
+-- 008 SM/CodingSetting (J84) and SM/DTS (J85), and the voucher numbering (SCMVoucherCode): the program's voucher types,
+-- with their module, place and visibility in the coding tree, the voucher (layout, template) of the type and the start
+-- number of its codes, which the coding page saves (VoucherTypeService). The sales types have the IDs that the given
+-- SQL names (43, 104, 20).
+ALTER TABLE SM_VoucherType ADD COLUMN IF NOT EXISTS moduleName varchar(100), ADD COLUMN IF NOT EXISTS isCodingVisible int DEFAULT 1,
+    ADD COLUMN IF NOT EXISTS displayOrder int, ADD COLUMN IF NOT EXISTS voucherName varchar(100),
+    ADD COLUMN IF NOT EXISTS startOrdenalNumber int DEFAULT 1;
+INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, displayOrder, voucherName) VALUES
+    (2301, 'SA01', '销售报价单', '销售管理', 1, 0, 'SaleQuotation'),
+    (43, 'SA03', '销售订单', '销售管理', 1, 1, 'SaleOrder'),
+    (104, 'SA04', '销货单', '销售管理', 1, 2, 'SaleDelivery'),
+    (20, 'SA05', '销售发票', '销售管理', 1, 3, 'SaleInvoice'),
+    (2001, 'MP01', '意向销售订单', '生产管理', 1, 11, 'IntendSaleOrder'),
+    (2005, 'MP05', '生产加工单', '生产管理', 1, 12, 'ManufactureOrder'),
+    (2010, 'MR10', '生产汇报单', '生产管理', 1, 13, 'ManufactureReport'),
+    (2105, 'MRP05', 'MRP运算单', '生产管理', 1, 14, 'MRP'),
+    (2205, 'OM05', '委外加工单', '委外管理', 1, 21, 'OutSourceOrder')
+    ON CONFLICT (id) DO NOTHING;
+-- 008 SA/SaleOrder/InstallmentPlan GetPreAmount (J79, ArapDetailService) and 006's given SQL (SaleOrderReceiveInfo,
+-- SaleOrderBP's import): the receivables' receipts, their lines (what each settles) and details (what each received).
+CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment (id bigint PRIMARY KEY, code varchar(100), idpartner bigint,
+    voucherdate timestamp, idvouchertype bigint, idbusitype bigint, sourceVoucherId bigint, sourceVoucherCode varchar(100),
+    SaleOrderID bigint, voucherstate bigint);
+CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment_b (id bigint PRIMARY KEY, idArapReceivePaymentDTO bigint, idvouchertype bigint,
+    voucherDetailID bigint, origCurrentAmount numeric(28,8));
+CREATE TABLE IF NOT EXISTS ARAP_Detail (id bigint PRIMARY KEY, voucherID bigint, idvouchertype bigint,
+    origSettleAmount numeric(28,8), origAmount numeric(28,8), settleAmount numeric(28,8), amount numeric(28,8));
+-- The import engine's archive tables (ImportExportService.WriteRow, J109, J31, J56): a user-defined archive's records
+-- (its code and name, its own columns' values as JSON), which IUserDefineArticleService reads, and the wages'
+-- accumulated special deductions.
+CREATE TABLE IF NOT EXISTS AA_UserDefineArticleRecord (id bigint PRIMARY KEY, idarticledict bigint, code varchar(100),
+    name varchar(200), columnvalues text);
+CREATE TABLE IF NOT EXISTS WA_AccumulatedSpecialAD (id bigint PRIMARY KEY, EmployeeCode varchar(100), EmployeeName varchar(200),
+    ChildrenEducation numeric(28,8), ContinuingEducation numeric(28,8), HousingLoanInterest numeric(28,8),
+    HousingRent numeric(28,8), ElderlySupport numeric(28,8));
