@@ -1041,3 +1041,30 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;
 -- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
 ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);
+-- Issue 28 (i28). 005 MrpBomTreeWorkFlow (J8: CreateVoucher, RollBack): the MRP vouchers, kept as the other vouchers
+-- are, their lines (the BOM that each is planned by, its source), and the suggestions' source relations and traces that
+-- a run's rollback deletes with them, and what its update-back of the source lines (MrpVoucherBp.UpdateUpstreamVoucherBack)
+-- writes and deletes; the PRA vouchers (J12: BomTreeWorkFlow.CreateVoucher, PraVoucherBP). 005
+-- MipVoucherService.GetUnAuditBOM (J7): the multi-into-production voucher type.
+CREATE TABLE IF NOT EXISTS MP_MRP (
+    id bigint PRIMARY KEY,
+    code varchar(100),
+    voucherstate int,
+    idmarketingorgan bigint,
+    dto text
+);
+CREATE TABLE IF NOT EXISTS MP_MRP_b (
+    id bigint PRIMARY KEY,
+    idMRPDTO bigint,
+    idbom bigint,
+    sourcevoucherid bigint,
+    sourcevoucherdetailid bigint,
+    idsourcevouchertype bigint
+);
+CREATE TABLE IF NOT EXISTS MP_PraVoucher (id bigint PRIMARY KEY, code varchar(100), voucherstate int, dto text);
+CREATE TABLE IF NOT EXISTS MP_Mrp_SuggestionSourceRelation (id bigint PRIMARY KEY, IDSuggestion bigint);
+CREATE TABLE IF NOT EXISTS MP_Mrp_SuggestionSourceTrace (id bigint PRIMARY KEY, IDSuggestion bigint);
+ALTER TABLE MP_Mip_Result_History ADD COLUMN IF NOT EXISTS voucherTypeCode varchar(50);
+ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS hasMRP int, ADD COLUMN IF NOT EXISTS mrprequiretimes int;
+ALTER TABLE MP_IntendSaleOrder_b ADD COLUMN IF NOT EXISTS hasMRP int, ADD COLUMN IF NOT EXISTS totalMRPCount int;
+INSERT INTO SM_VoucherType (id, code, name) VALUES (1004, 'MP04', '多阶投产') ON CONFLICT (id) DO NOTHING;

@@ -24,9 +24,11 @@ namespace Ufida.T.MP.BP
             return MRP.DAO.MrpPraDistibuteDAO.StepProcesses(userID, voucherTypeCode);
         }
 
+        /// <summary>The enabled unaudited BOMs that the user's run relates to.</summary>
         public IList GetUnAuditBOM(string userID)
         {
-            throw new NotImplementedException();
+            string voucherTypeID = Convert.ToString(MP.BE.AAInforHelper.GetVoucherTypeExt("MP04").ID);
+            return new InventoryLineFromBomTreeGnerator(null, new CommonAvailableOptionDTO { IdUser = userID, VoucherTypeID = voucherTypeID }).GetUnAuditBOM(null, voucherTypeID);
         }
 
         /// <summary>Empties the user's work tables of the last run.</summary>
@@ -49,7 +51,10 @@ namespace Ufida.T.MP.BP
 
         public void GenrateBomRelation(string userID)
         {
-            throw new NotSupportedException("The BOM relations are written by stored procedures, which are not rebuilt.");
+            Process.Base.Request request = new Process.Base.Request();
+            request.Param["idUser"] = userID;
+            request.Param["voucherTypeCode"] = "MP04";
+            new BomRelationGenrate().Execute(request);
         }
 
         public CommonAvailableOptionDTO FindAvailableOption(string userID, string voucherTypeCode)

@@ -71,12 +71,15 @@ namespace Ufida.T.MP.BP
 
         public void RunAlgorithm(PraVoucherDTO mrpVoucherDTO, SourceTypeEnum sourceType, ITimeAqOption timeAq)
         {
-            throw new NotImplementedException();
+            new MrpPraAlgorithm(mrpVoucherDTO, sourceType, timeAq).Run();
         }
 
         public void GenrateBomRelation(object iD)
         {
-            throw new NotSupportedException("The BOM relations are written by stored procedures, which are not rebuilt.");
+            Process.Base.Request request = new Process.Base.Request();
+            request.Param["idVoucherDTO"] = iD;
+            request.Param["voucherTypeCode"] = "MP2810";
+            new BomRelationGenrate().Execute(request);
         }
     }
 }

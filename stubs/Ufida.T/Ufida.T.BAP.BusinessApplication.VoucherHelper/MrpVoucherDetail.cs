@@ -1,13 +1,12 @@
-// Stand-in for Ufida.T.BAP.BusinessApplication.VoucherHelper.MrpVoucherDetail, which no part holds: written from its callers.
-using System;
-
+// Stand-in for Ufida.T.BAP.BusinessApplication.VoucherHelper.MrpVoucherDetail, which no part holds: written from its
+// callers. The lines of the kept MRP vouchers (MP_MRP_b).
 namespace Ufida.T.BAP.BusinessApplication.VoucherHelper
 {
     public class MrpVoucherDetail
     {
         public System.Collections.IList FindList(string selectedFields, string whereOql)
         {
-            throw new NotImplementedException();
+            return new BusinessVoucher.BusinessVoucherTemplate<Ufida.T.MP.DTO.MRPDTO>().FindDetailList(selectedFields, whereOql);
         }
     }
 }

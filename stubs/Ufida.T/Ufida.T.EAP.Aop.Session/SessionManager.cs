@@ -5,9 +5,10 @@ namespace Ufida.T.EAP.Aop.Session
 {
     public class SessionManager
     {
+        /// <summary>Keeps the session of a long call from timing out. Here a session ends only with its browser session
+        /// (ASP.NET's, which no call's work ends), so there is no time stamp of its own to reset.</summary>
         public static void ResetSessionTimeStamp(string p0)
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>The session of the call (work begun off a request names it by "c_u_i_d"), else of the request.</summary>

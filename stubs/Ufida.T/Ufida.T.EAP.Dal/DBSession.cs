@@ -80,7 +80,9 @@ namespace Ufida.T.EAP.Dal
             return connection;
         }
 
-        public IDbCommand Command { get; set; }
+        /// <summary>The session's command for the given code that runs through SQL Server's client itself: that client's, with no
+        /// connection (SQL Server can't be had), so what runs through it refuses.</summary>
+        public IDbCommand Command { get; set; } = new SqlCommand();
         public dynamic Conn { get; set; }
 
         /// <summary>The rows that the SQL selects.</summary>

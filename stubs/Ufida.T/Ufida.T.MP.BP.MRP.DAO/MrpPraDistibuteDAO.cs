@@ -269,9 +269,15 @@ namespace Ufida.T.MP.BP.MRP.DAO
             tables.Lines[index] = inventoryLine;
         }
 
+        /// <summary>The tables that hold the steps of the run's user (a DAO made without an option: the signed-in user's).</summary>
+        private WorkTables StepTables
+        {
+            get { return Tables(key == null ? Ufida.T.EAP.DataStruct.Context.TPContext.Current.User?.UserID : key.Split('|')[0], null); }
+        }
+
         public void UpdateStepMessage(StepMessageDTO message)
         {
-            WorkTables tables = Run;
+            WorkTables tables = StepTables;
             lock (tables.Steps)
             {
                 tables.Steps.RemoveAll(s => s.Step == message.Step && s.IsMRP == message.IsMRP);
@@ -281,7 +287,7 @@ namespace Ufida.T.MP.BP.MRP.DAO
 
         public List<StepMessageDTO> QuerySteps(bool isMrp)
         {
-            WorkTables tables = Run;
+            WorkTables tables = StepTables;
             lock (tables.Steps)
             {
                 return tables.Steps.Where(s => s.IsMRP == (isMrp ? 1 : 0)).OrderBy(s => s.Step).ToList();
@@ -306,7 +312,7 @@ namespace Ufida.T.MP.BP.MRP.DAO
 
         public void AddStopWatch(MpCommonStopWatchDTO watch)
         {
-            Run.StopWatches.Add(watch);
+            Tables(watch.IdUser, watch.VoucherTypeCode).StopWatches.Add(watch);
         }
 
         public void ClearStopWatchData()
@@ -316,7 +322,7 @@ namespace Ufida.T.MP.BP.MRP.DAO
 
         public void ClearStopWatchData(MpCommonStopWatchDTO watch)
         {
-            Run.StopWatches.Clear();
+            Tables(watch.IdUser, watch.VoucherTypeCode).StopWatches.Clear();
         }
 
         /// <summary>"count,endTime" of the rows of the work table named: the demand lines.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for Ufida.T.MP.DTO.AbstractResultGenerator, which no part holds: written from its callers.
+// Stand-in for Ufida.T.MP.DTO.AbstractResultGenerator, which no part holds: written from its callers. The template of a
+// run's results step, whose steps 005's generators write.
 using System;
 
 namespace Ufida.T.MP.DTO
@@ -11,7 +12,10 @@ namespace Ufida.T.MP.DTO
 
         public AbstractResultGenerator(IMrpPraVoucher mrpPraVoucher, SourceTypeEnum sourceVoucherType, ITimeAqOption option)
         {
-            throw new NotImplementedException();
+            this.mrpPraVoucher = mrpPraVoucher;
+            this.sourceVoucherType = sourceVoucherType;
+            this.option = option;
+            dao = new Ufida.T.MP.BP.MRP.DAO.MrpPraDistibuteDAO(option);
         }
 
         public dynamic option { get; set; }
@@ -34,9 +38,12 @@ namespace Ufida.T.MP.DTO
             throw new NotImplementedException();
         }
 
+        /// <summary>The run's results: each demand line's, then those merged as the option says, then their sources.</summary>
         public void Generate()
         {
-            throw new NotImplementedException();
+            GenerateResults();
+            MergeResults(option.ResultMergeType.Code);
+            SourceTrace(option.ResultMergeType.Code);
         }
     }
 }

@@ -3,13 +3,12 @@ using System;
 
 namespace Ufida.T.MP.DTO
 {
-    public class CommonAvailableOptionDTO : ITimeAqOption
+    public class CommonAvailableOptionDTO : Ufida.T.EAP.Domains.DTO, ITimeAqOption
     {
         public bool SaleOrderQuantity { get; set; }
         public bool ISCheckedAvailableQuantityDate { get; set; }
         public dynamic AvailableQuantityDate { get; set; }
         public dynamic ContainsNullWarehouse { get; set; }
-        public dynamic ID { get; set; }
         public dynamic ResultMergeType { get; set; }
         public bool IsCheckedProductRate { get; set; }
         public object IdUser { get; set; }

@@ -45,9 +45,10 @@ namespace Ufida.T.MP.DTO
             // The vouchers' bar and QR codes are the platform's print feature, not rebuilt: a voucher keeps none here.
         }
 
+        /// <summary>The user whose work tables and BOM relations a PRA run keys its rows by: the one who runs it.</summary>
         public static object getPRAUser()
         {
-            throw new NotImplementedException();
+            return Ufida.T.EAP.DataStruct.Context.TPContext.Current.User.UserID;
         }
 
         public static void Log(string p0, object p1)

@@ -3,8 +3,9 @@ using System;
 
 namespace Ufida.T.MP.DTO
 {
-    public class MRPDetailDTO
+    public class MRPDetailDTO : Ufida.T.EAP.Domains.DTO
     {
+        public object IdMRPDTO { get; set; }
         public object Idbom { get; set; }
         public Ufida.T.AA.DTO.BOMDTO Bom { get; set; }
         public object SourceVoucherDetailId { get; set; }

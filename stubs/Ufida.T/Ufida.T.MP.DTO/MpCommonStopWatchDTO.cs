@@ -11,8 +11,12 @@ namespace Ufida.T.MP.DTO
 
         public MpCommonStopWatchDTO(string idUser, string voucherTypeCode)
         {
-            throw new NotImplementedException();
+            IdUser = idUser;
+            VoucherTypeCode = voucherTypeCode;
         }
+
+        public string IdUser { get; set; }
+        public string VoucherTypeCode { get; set; }
 
         public string Code { get; set; }
         public string Name { get; set; }

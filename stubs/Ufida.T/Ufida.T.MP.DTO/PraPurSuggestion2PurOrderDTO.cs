@@ -13,10 +13,5 @@ namespace Ufida.T.MP.DTO
         public Ufida.T.AA.DTO.UnitDTO Unit { get; set; }
         public decimal? TaxPrice { get; set; }
         public decimal? Price { get; set; }
-
-        public object GetFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

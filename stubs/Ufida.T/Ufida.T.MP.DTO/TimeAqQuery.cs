@@ -9,9 +9,9 @@ namespace Ufida.T.MP.DTO
         {
         }
 
+        /// <summary>The query of the option's availability: Query takes the option.</summary>
         public TimeAqQuery(ITimeAqOption option)
         {
-            throw new NotImplementedException();
         }
 
         public void Query(ITimeAqOption option)

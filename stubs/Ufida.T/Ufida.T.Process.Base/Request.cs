@@ -6,6 +6,6 @@ namespace Ufida.T.Process.Base
 {
     public class Request
     {
-        public Dictionary<string, object> Param { get; set; }
+        public Dictionary<string, object> Param { get; set; } = new Dictionary<string, object>();
     }
 }

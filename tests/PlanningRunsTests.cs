@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ufida.T.AA.DTO;
+using Ufida.T.AA.Interface.PriceStrategy;
+using Ufida.T.BAP.Base;
+using Ufida.T.EAP.Aop;
+using Ufida.T.EAP.Data;
+using Ufida.T.EAP.Domains;
+using Ufida.T.MP.BP;
+using Ufida.T.MP.DTO;
+using Ufida.T.MP.Interface;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J5, J7, J8, J12: the planning runs, each from its start on a user's BOM and demand, up to the first stored
+    /// procedure that it calls (the stored procedures and SQL Server's own client are not here).</summary>
+    public class PlanningRunsTests : IDisposable
+    {
+        public PlanningRunsTests()
+        {
+            Web.SignInCalls();
+        }
+
+        public void Dispose()
+        {
+            Web.SignOutCalls();
+        }
+
+        private static object Sql(string sql)
+        {
+            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
+            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
+            {
+                connection.Open();
+                return command.ExecuteScalar();
+            }
+        }
+
+        private static CommonAvailableOptionDTO Option(object voucherType)
+        {
+            return new CommonAvailableOptionDTO { IdUser = "1", VoucherTypeID = Convert.ToString(voucherType), SaleOrderQuantity = true };
+        }
+
+        private static string Steps(bool isMrp)
+        {
+            return string.Join(";", ServiceFactory.getService<IPraVoucherService>().QuerySteps(isMrp).Select(s => s.StatusFlag));
+        }
+
+        [Fact]
+        public void AnMrpRunSavesItsVoucherOnTheBomOfTheOrderLineAndRollsItBackWhereTheBomRelationsProcedureStops()
+        {
+            // J8: a line to plan the table of a sale order line of 12 by the table's BOM.
+            long key = Web.NewKey();
+            Web.Sql("insert into AA_BOM (id, code, voucherstate, disabled) values (@id, 'TABLE', '189', 0);"
+                + "insert into SA_SaleOrder_b (id, idSaleOrderDTO, idbom, quantity) values (@id + 1, @id + 2, @id, 12)", key);
+            ServiceFactory.getService<IPraVoucherService>().InitSteps(true);
+            MRPDTO mrp = new MrpVoucherBp().GetInstance(null);
+            mrp.MRPDetails = new List<MRPDetailDTO> { new MRPDetailDTO { Idbom = key, SourceVoucherId = key + 2, SourceVoucherDetailId = key + 1, IdsourceVoucherType = 43 } };
+
+            var e = Assert.Throws<NotSupportedException>(() => new MrpPraAlgorithm(mrp, SourceTypeEnum.FromForc, Option(BusinessVoucherTypeEnum.MP.MRPVoucherDTO.ID)).Run());
+            Assert.Contains("BOM relations", e.Message);
+
+            // Its first step started and failed; its voucher was saved (the rollback read its line back from MP_MRP_b) and
+            // then deleted, and the order line it had marked planned is counted again without it.
+            Assert.Equal("1;0;0;0;0", Steps(true));
+            Assert.Equal(1, AlgorithmContext.MrpPraFalseStep);
+            Assert.Equal(key, Convert.ToInt64(mrp.MRPDetails.Single().Idbom));
+            Assert.Equal(0L, Sql("select count(*) from MP_MRP where id = " + mrp.ID));
+            Assert.Equal("0 0", Sql("select hasMRP || ' ' || mrprequiretimes from SA_SaleOrder_b where id = " + (key + 1)));
+        }
+
+        [Fact]
+        public void APraRunKeepsItsVoucherAndStopsAtTheProcedureOrReadOfItsSource()
+        {
+            // J12, from the service that the run page calls: from manufacture orders it stops at their stored procedure,
+            // from sale orders at the check of the BOMs' audit, which reads through SQL Server's client.
+            IPraVoucherService service = ServiceFactory.getService<IPraVoucherService>();
+            service.InitSteps(false);
+            var voucher = new PraVoucherDTO();
+            CommonAvailableOptionDTO option = Option(BusinessVoucherTypeEnum.MP.PRAVoucherDTO.ID);
+            var e = Assert.Throws<NotSupportedException>(() => service.RunAlgorithm(voucher, SourceTypeEnum.Maker, option));
+            Assert.Equal("The stored procedure MP_SP_PRA_OSKUFromManufacture is not rebuilt.", e.Message);
+            Assert.Equal("1;0;0;0;0", Steps(false));
+            Assert.Equal(1, service.GetMrpPraErrorStep());
+            Assert.Equal(1L, Sql("select count(*) from MP_PraVoucher where id = " + voucher.ID));
+
+            var read = Assert.Throws<InvalidOperationException>(() => service.RunAlgorithm(new PraVoucherDTO(), SourceTypeEnum.Order, option));
+            Assert.Contains("InventoryLineFromBomTreeGnerator.CheckAudit", read.StackTrace);
+        }
+
+        [Fact]
+        public void AMultiIntoProductionRunStartsItsFirstStepAndStopsAtTheConcurrencyProcedure()
+        {
+            // J7, from the service: the run clears its timing and starts step 1, then checks concurrency through SQL Server's
+            // client (MP_SP_Mip_Concurrency), which isn't here; from the page, the BOM relations' procedures stop it first.
+            string user = "mip-" + Guid.NewGuid().ToString("N");
+            IMipVoucherService service = ServiceFactory.getService<IMipVoucherService>();
+            var e = Assert.Throws<InvalidOperationException>(() => service.RunFirstStep(user, new CommonAvailableOptionDTO { IdUser = user }));
+            Assert.Contains("CheckConcurrencyForFirstStep", e.StackTrace);
+            Assert.Equal(new[] { 1, 0, 0, 0, 0 }, service.QuerySteps(user, "MP04").Select(s => s.StatusFlag));
+            Assert.Equal(1, Ufida.T.SCM.Base.SCMSystem.GetCacheValue("MP04" + user, "MrpPraFalseStep"));
+
+            var session = new WebSession().SignIn(user);
+            Assert.Contains("BOM relations", (string)session.Ajax("MipProgressBar", "RunAlgorithm", new { })["error"]["Message"]);
+        }
+
+        [Fact]
+        public void ThePraDeductionOfSaleOrdersStopsOnlyAtItsProcedure()
+        {
+            // J5: the run's option is the deduction's DTO; the deduction of the sale orders' reservations is a stored procedure.
+            var e = Assert.Throws<NotSupportedException>(() => new BomDeductAq(new PraVoucherDTO { ID = 1 }, Option(BusinessVoucherTypeEnum.MP.PRAVoucherDTO.ID)).GetDeductAq());
+            Assert.Equal("The stored procedure MP_SP_PRA_DeductBomAqForSaleOrder is not rebuilt.", e.Message);
+        }
+
+        [Fact]
+        public void ThePraHighestPriceControlFlagsThePurchaseOrderLinePricedAboveTheCeiling()
+        {
+            // J12: a PRA suggestion's inventory is read through the DTO's own fields.
+            IAccountOptionServiceSet("IsHighestPriceControl", "1");
+            IAccountOptionServiceSet("HighestPriceControlMode", "Password");
+            DTO rim = new DTO { ID = 9006, Code = "RIM2", Name = "Rim" };
+            ((PriceStrategyService)ServiceFactory.getService<IPriceStrategyService>()).SetHighestPurchasePrice(null, 9006, 1, 50m, true);
+            var lines = new[] { 40m, 60m }.Select(price =>
+            {
+                var line = new PraPurSuggestion2PurOrderDTO { Unit = new UnitDTO { ID = 1, Name = "pc" }, Price = price, TaxPrice = price, Partner = new PartnerDTO { Name = "P" } };
+                line.SetFieldValue("Inventory", rim);
+                return line;
+            }).ToList();
+
+            UFTable messages;
+            string mode;
+            Assert.False(((PraHighestPriceControlForPurchaseOrder)HighestPriceControlFactory.Create(typeof(PraPurSuggestion2PurOrderDTO))).MrpPraHighestPriceControl(lines, out messages, out mode));
+            Assert.Equal(new object[] { "2", "50" }, new[] { messages.DataTable.Rows.Cast<System.Data.DataRow>().Single()["RowNo"], messages.DataTable.Rows[0]["HighPrice"] });
+        }
+
+        private static void IAccountOptionServiceSet(string name, string value)
+        {
+            ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = name, Value = value });
+        }
+    }
+}
