@@ -112,7 +112,7 @@ namespace Tests
             Assert.Equal("7 10 10 75", Suggestions(tables.Oskus.ToDictionary(o => o.Key, o => o.Value.Single().SuggestionQuantity)));
         }
 
-        private static void SetOption(string name, string value)
+        internal static void SetOption(string name, string value)
         {
             ServiceFactory.getService<IAccountOptionService>().Update(new AccInformationDTO { Name = name, Value = value });
         }

@@ -30,12 +30,7 @@ namespace Tests
 
         private static object Sql(string sql)
         {
-            using (var connection = new Npgsql.NpgsqlConnection(Ufida.T.EAP.Dal.DBSessionFactory.ConnectionString))
-            using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
-            }
+            return Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findValue(sql);
         }
 
         private static CommonAvailableOptionDTO Option(object voucherType)
@@ -118,8 +113,8 @@ namespace Tests
         public void ThePraHighestPriceControlFlagsThePurchaseOrderLinePricedAboveTheCeiling()
         {
             // J12: a PRA suggestion's inventory is read through the DTO's own fields.
-            IAccountOptionServiceSet("IsHighestPriceControl", "1");
-            IAccountOptionServiceSet("HighestPriceControlMode", "Password");
+            Part005Tests.SetOption("IsHighestPriceControl", "1");
+            Part005Tests.SetOption("HighestPriceControlMode", "Password");
             DTO rim = new DTO { ID = 9006, Code = "RIM2", Name = "Rim" };
             ((PriceStrategyService)ServiceFactory.getService<IPriceStrategyService>()).SetHighestPurchasePrice(null, 9006, 1, 50m, true);
             var lines = new[] { 40m, 60m }.Select(price =>
@@ -133,11 +128,6 @@ namespace Tests
             string mode;
             Assert.False(((PraHighestPriceControlForPurchaseOrder)HighestPriceControlFactory.Create(typeof(PraPurSuggestion2PurOrderDTO))).MrpPraHighestPriceControl(lines, out messages, out mode));
             Assert.Equal(new object[] { "2", "50" }, new[] { messages.DataTable.Rows.Cast<System.Data.DataRow>().Single()["RowNo"], messages.DataTable.Rows[0]["HighPrice"] });
-        }
-
-        private static void IAccountOptionServiceSet(string name, string value)
-        {
-            ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>().Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { Name = name, Value = value });
         }
     }
 }
