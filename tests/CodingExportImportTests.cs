@@ -39,7 +39,8 @@ namespace Tests
             string id = (string)session.Ajax(tree, "LoadTreeNodes", new { value = module, codingType = "voucher" })["value"].First(n => (string)n["Text"] == "销售订单")["Value"];
             JObject type = (JObject)session.Ajax("CodingSetting", "GetCodingTypeDTO", new { nodeValue = id })["value"];
             Assert.Equal("SA03", (string)type["Code"]);
-            int start = 100000 + Web.NewKey() % 800000;
+            // Above the numbers that an earlier run gave today's orders: the next number is after them and from the start.
+            int start = 100000 + (int)(DateTime.Now.TimeOfDay.TotalSeconds * 10);
             const string url = "/SM/CodingSetting/CodingSetting.aspx?type=voucher&r=1";
             try
             {
