@@ -4,11 +4,12 @@ using System.Collections.Generic;
 
 namespace Ufida.T.MP.DTO
 {
-    public class IntendSaleOrderDTO : MRPDTO
+    public class IntendSaleOrderDTO : Ufida.T.EAP.Domains.DTO
     {
+        public new string ID { get { return base.ID; } set { base.ID = value; } }
         public string Auditor { get; set; }
         public dynamic VoucherState { get; set; }
-        public string Code { get; set; }
+        public new string Code { get { return base.Code; } set { base.Code = value; } }
         public dynamic BusiType { get; set; }
         public dynamic IdbusiType { get; set; }
         public dynamic DemandingDate { get; set; }
@@ -24,18 +25,5 @@ namespace Ufida.T.MP.DTO
         public dynamic Ts { get; set; }
         public dynamic VoucherDate { get; set; }
 
-        private readonly Dictionary<string, object> dynamicFields = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-
-        /// <summary>The value set under the name (the card gives the saved voucher as "__old_dto__"); null where none is.</summary>
-        public object GetDynamicFieldValue(string p0)
-        {
-            object value;
-            return dynamicFields.TryGetValue(p0, out value) ? value : null;
-        }
-
-        public void SetDynamicFieldValue(string p0, object p1)
-        {
-            dynamicFields[p0] = p1;
-        }
     }
 }

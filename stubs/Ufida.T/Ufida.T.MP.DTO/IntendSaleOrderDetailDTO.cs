@@ -23,6 +23,5 @@ namespace Ufida.T.MP.DTO
         public dynamic Idproject { get; set; }
         public dynamic Bom { get; set; }
         public dynamic Idbom { get; set; }
-        public dynamic ID { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace Ufida.T.MP.DTO
 {
     public class VoucherCodeHelper
     {
-        public static void SetVoucherCode(string p0, MRPDTO dto)
+        public static void SetVoucherCode(string p0, object dto)
         {
             new Ufida.T.SCM.Base.SCMVoucherCode().SetVoucherCodeForCreate(p0, dto);
         }
