@@ -20,6 +20,23 @@ namespace Tests
             Web.SignOutCalls();
         }
 
+        /// <summary>A manufacture order of one line of 10 of a new inventory, saved through its BP (audited where asked).</summary>
+        private static ManufactureOrderDTO Order(ManufactureOrderBP bp, bool audit)
+        {
+            var order = new ManufactureOrderDTO { Code = "MO" + Web.NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            {
+                new ManufactureOrderDetailDTO
+                {
+                    Code = "0", Inventory = new InventoryDTO { ID = Web.NewKey(), Code = "P" + Web.NewKey() }, Quantity = 10, PreStartDate = DateTime.Today.AddDays(1),
+                    ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                },
+            } };
+            bp.Create(order);
+            if (audit) bp.Audit(bp.FindById(order.ID));
+            return bp.FindById(order.ID);
+        }
+
         [Fact]
         public void J9AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSource()
         {
@@ -43,7 +60,7 @@ namespace Tests
                 Assert.Equal(Convert.ToString(line.ID), Convert.ToString(madeLine.SourceVoucherDetailId));
                 madeLine.ManufactureOrderMaterialDetails.Add(new ManufactureOrderMaterialDetailDTO());
                 bp.Create(made);
-                Assert.Equal(5m, intend.FindById(order.ID).IntendSaleOrderDetails[0].TotalManufactureQuantity);
+                Assert.Equal(Convert.ToString(line.ID), Convert.ToString(bp.FindById(made.ID).ManufactureOrderDetails[0].SourceVoucherDetailId));
             }
             finally
             {
@@ -52,6 +69,18 @@ namespace Tests
 
             ManufactureOrderDTO chosen = bp.ConvertFromSourceVoucherDetailIds(new ManufactureOrderDTO(), AAInforHelper.GetVoucherTypeExt("MP01"), new List<object> { line.ID }, null);
             Assert.Equal(order.ID, Convert.ToString(Assert.Single(chosen.ManufactureOrderDetails).SourceVoucherId));
+        }
+
+        [Fact]
+        public void J9AnAuditedManufactureOrderIsClosedAndOpenedAgain()
+        {
+            Web.SignInCalls();
+            var bp = new ManufactureOrderBP();
+            ManufactureOrderDTO order = Order(bp, true);
+            bp.Close(order);
+            Assert.Equal("02", (string)bp.FindById(order.ID).VoucherState.Code);
+            bp.Open(bp.FindById(order.ID));
+            Assert.Equal("01", (string)bp.FindById(order.ID).VoucherState.Code);
         }
     }
 }

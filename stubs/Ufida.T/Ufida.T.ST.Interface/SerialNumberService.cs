@@ -30,9 +30,9 @@ namespace Ufida.T.ST.Interface
         {
         }
 
+        /// <summary>Releases (on close) or takes up again (on open) the serial numbers of the order's lines: they carry none.</summary>
         public void MOCloseProccess(bool p0, Ufida.T.MP.DTO.ManufactureOrderDTO temp)
         {
-            throw new NotImplementedException();
         }
 
         public List<Ufida.T.MP.DTO.SnAccountDetailTraceBindDTO> GetBindIByProductSerialNumberId(string vchCode_ManufactureReport, object detailId, object idSerialNumber, bool p3)
