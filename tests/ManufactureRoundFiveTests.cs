@@ -21,7 +21,7 @@ namespace Tests
         }
 
         /// <summary>A manufacture order of one line of 10 of a new inventory, saved through its BP (audited where asked).</summary>
-        private static ManufactureOrderDTO Order(ManufactureOrderBP bp, bool audit)
+        private static ManufactureOrderDTO Order(ManufactureOrderBP bp, bool audit, Action<ManufactureOrderDetailDTO> shape = null)
         {
             var order = new ManufactureOrderDTO { Code = "MO" + Web.NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
             {
@@ -32,6 +32,7 @@ namespace Tests
                     ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
                 },
             } };
+            if (shape != null) shape(order.ManufactureOrderDetails[0]);
             bp.Create(order);
             if (audit) bp.Audit(bp.FindById(order.ID));
             return bp.FindById(order.ID);
@@ -81,6 +82,23 @@ namespace Tests
             Assert.Equal("02", (string)bp.FindById(order.ID).VoucherState.Code);
             bp.Open(bp.FindById(order.ID));
             Assert.Equal("01", (string)bp.FindById(order.ID).VoucherState.Code);
+        }
+    
+        [Fact]
+        public void J9AManufactureOrderIsDeletedAndOneMadeFromAnMrpSuggestionGivesItsQuantityBack()
+        {
+            Web.SignInCalls();
+            var bp = new ManufactureOrderBP();
+            ManufactureOrderDTO plain = Order(bp, false);
+            bp.Delete(plain);
+            Assert.Null(bp.FindByIdNoAuth(plain.ID));
+
+            var suggestion = new MRPSuggestionDTO { VoucherCode = "MRP15", IdMRPDTO = Web.NewKey(), Quantity = 10, ExecutedQuantity = 10m, VoucherDate = DateTime.Today };
+            new MrpSuggestVoucherBp().Create(suggestion);
+            ManufactureOrderDTO order = Order(bp, false, line => { line.SourceVoucherType = AAInforHelper.GetVoucherTypeExt("MRP05"); line.SourceVoucherDetailId = suggestion.ID; });
+            bp.Delete(order);
+            Assert.Null(bp.FindByIdNoAuth(order.ID));
+            Assert.Equal(0m, ((MRPSuggestionDTO)new Ufida.T.EAP.Domains.NewDTOPersister().SearchByID(new MRPSuggestionDTO(), suggestion.ID, null)).ExecutedQuantity);
         }
     }
 }

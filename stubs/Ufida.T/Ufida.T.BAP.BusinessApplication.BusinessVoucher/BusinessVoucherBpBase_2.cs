@@ -15,7 +15,14 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         public dynamic FindRelationFacade { get; set; }
         public dynamic FindSelectionFacade { get; set; }
         public dynamic HistoryDataFacade { get; set; }
-        public dynamic UpdateBackFacade { get; set; }
+        private dynamic updateBackFacade;
+
+        /// <summary>Updates back the lines of this BP's vouchers that another voucher's lines were drawn from.</summary>
+        public dynamic UpdateBackFacade
+        {
+            get { return updateBackFacade ?? (updateBackFacade = new UpdateBackFacade(Ufida.T.EAP.Domains.VoucherStore.LineType(typeof(T2)), null, this)); }
+            set { updateBackFacade = value; }
+        }
         public BusinessVoucherTemplate<T2> Be { get; set; } = new BusinessVoucherTemplate<T2>();
         public bool HasWFAuditProcess { get; set; }
         public dynamic UpdateBackForProductReceiveVoucher { get; set; }
