@@ -1041,3 +1041,11 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;
 -- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
 ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);
+-- Issue 27 (J9): a BOM child line's quantity for one of its product (the manufacture order's material scale); the
+-- material dispatches (ST1022) and product receipts that a manufacture order made from a delivery generates, their lines
+-- keyed to the order and its lines (sourcevoucherid, sourcevoucherdetailid), with their business type.
+ALTER TABLE AA_BOMChild ADD COLUMN IF NOT EXISTS requiredquantity numeric(28, 8);
+INSERT INTO SM_VoucherType (id, code, name) VALUES (1022, 'ST1022', '材料出库单') ON CONFLICT (id) DO NOTHING;
+ALTER TABLE ST_RDRecord ADD COLUMN IF NOT EXISTS idbusitype bigint;
+ALTER TABLE ST_RDRecord_b ADD COLUMN IF NOT EXISTS sourcevoucherid bigint,
+    ADD COLUMN IF NOT EXISTS sourcevoucherdetailid bigint;

@@ -100,5 +100,40 @@ namespace Tests
             Assert.Null(bp.FindByIdNoAuth(order.ID));
             Assert.Equal(0m, ((MRPSuggestionDTO)new Ufida.T.EAP.Domains.NewDTOPersister().SearchByID(new MRPSuggestionDTO(), suggestion.ID, null)).ExecutedQuantity);
         }
+    
+        [Fact]
+        public void J9AManufactureOrderMadeFromADeliveryTakesItsMaterialsFromTheProductsBomAndDispatchesAndReceivesThem()
+        {
+            Web.SignInCalls();
+            long id = Web.NewKey();
+            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'P' || @id, 'Bike'), (@id + 1, 'M' || @id, 'Wheel');"
+                + " insert into AA_BOM(id, idinventory, code, name, isdefaultbom) values (@id, @id, 'B' || @id, 'Bike', 1);"
+                + " insert into AA_BOMChild(id, idbom, idinventory, requiredquantity) values (@id, @id, @id + 1, 2);"
+                + " insert into AA_BusiType(id, code, name) values (@id, 'PO01', 'Finished' || @id)", id);
+            try
+            {
+                var delivery = new Ufida.T.SA.DTO.SaleDeliveryDTO { IdsettleCustomer = Convert.ToString(id), IdmarketingOrgan = "1", VoucherDate = DateTime.Today, IdbusinessType = "65" };
+                delivery.SaleDeliveryDetails.Add(new Ufida.T.SA.DTO.SaleDeliveryDetailDTO { Inventory = new InventoryDTO { ID = (int)id, Code = "P" + id, Name = "Bike", Idunit = 1 }, Idinventory = (int)id, Idunit = 1, Quantity = 3m, TaxPrice = 10m, OrigTaxPrice = 10m, TaxAmount = 30m, OrigTaxAmount = 30m });
+                new Ufida.T.SA.BP.SaleDeliveryBP().Create(delivery);
+                var service = Ufida.T.EAP.Aop.ServiceFactory.getService() as Ufida.T.MP.Interface.IManufactureOrder;
+                service.AutoCreate(delivery);
+
+                var bp = new ManufactureOrderBP();
+                ManufactureOrderDTO made = (ManufactureOrderDTO)Assert.Single(bp.FindListNoAuth("*", "ManufactureOrderDetails.SaleDeliveryId=" + delivery.ID));
+                ManufactureOrderMaterialDetailDTO material = Assert.Single(made.ManufactureOrderDetails[0].ManufactureOrderMaterialDetails);
+                Assert.Equal(6m, material.Quantity);
+                Func<string, object> dispatched = type => Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findValue("select sum(d.basequantity) from ST_RDRecord_b d join ST_RDRecord h on h.id = d.idRDRecordDTO join SM_VoucherType t on t.id = h.idvouchertype where t.code = '" + type + "' and d.sourcevoucherid = " + made.ID);
+                Assert.Equal(6m, Convert.ToDecimal(dispatched("ST1022")));
+                Assert.Equal(3m, Convert.ToDecimal(dispatched("ST1002")));
+
+                service.AutoDelete(delivery);
+                Assert.Empty(bp.FindListNoAuth("*", "ManufactureOrderDetails.SaleDeliveryId=" + delivery.ID));
+                Assert.Null(dispatched("ST1022"));
+            }
+            finally
+            {
+                Web.Sql("delete from AA_Inventory where id in (@id, @id + 1); delete from AA_BOM where id = @id; delete from AA_BOMChild where id = @id; delete from AA_BusiType where id = @id", id);
+            }
+        }
     }
 }

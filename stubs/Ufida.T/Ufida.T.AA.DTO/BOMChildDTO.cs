@@ -8,13 +8,9 @@ namespace Ufida.T.AA.DTO
         public dynamic Idinventory { get; set; }
         public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
 
-        public void SetDynamicFieldValue(string p0, string p1)
-        {
-            throw new NotImplementedException();
-        }
-
         public string Idbom { get; set; }
         public string IdchildBOM { get; set; }
         public dynamic ChildBOM { get; set; }
+        public decimal? RequiredQuantity { get; set; }
     }
 }

@@ -79,6 +79,7 @@ namespace Ufida.T.AA.Service
                     Idbom = originalBOMID,
                     Idinventory = row["idinventory"] == DBNull.Value ? null : row["idinventory"].ToString(),
                     IdchildBOM = row["idchildbom"] == DBNull.Value ? null : row["idchildbom"].ToString(),
+                    RequiredQuantity = row["requiredquantity"] as decimal?,
                 });
             }
             return bom;
@@ -91,7 +92,7 @@ namespace Ufida.T.AA.Service
 
         private static DataTable Children(long idbom)
         {
-            return DBSessionFactory.getDBSession().findTable("select id, idinventory, idchildbom from AA_BOMChild where idbom = @id order by id",
+            return DBSessionFactory.getDBSession().findTable("select id, idinventory, idchildbom, requiredquantity from AA_BOMChild where idbom = @id order by id",
                 new Dictionary<string, object> { { "@id", idbom } }).DataTable;
         }
 

@@ -26,7 +26,7 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         public BusinessVoucherTemplate<T2> Be { get; set; } = new BusinessVoucherTemplate<T2>();
         public bool HasWFAuditProcess { get; set; }
         public dynamic UpdateBackForProductReceiveVoucher { get; set; }
-        public dynamic MetaDataProcessor { get; set; }
+        public dynamic MetaDataProcessor { get; set; } = Ufida.T.EAP.DataStruct.AlterMetaData.MetaDataProcessor;
         public dynamic ValidateFacade { get; set; }
         public dynamic SCMColumnSet { get; set; }
         public Ufida.T.SCM.Base.SCMVoucherCode SCMVoucherCode { get; set; } = new Ufida.T.SCM.Base.SCMVoucherCode();
@@ -194,19 +194,49 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
             }
         }
 
+        /// <summary>Puts the line's BOM (IBOMService: with its child lines) in the dictionary under its ID, where it isn't there yet and is kept.</summary>
         public void GetBOM(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item, ref Dictionary<object, object> dictDTO)
         {
-            throw new NotImplementedException();
+            string id = Convert.ToString(item.Idbom);
+            object bom = dictDTO.ContainsKey(id) ? null : Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IBOMService>().FindById(id);
+            if (bom != null)
+            {
+                dictDTO[id] = bom;
+            }
         }
 
+        /// <summary>A new material line for each child line of the line's BOM in the dictionary: its inventory and unit, the
+        /// BOM, and the child's quantity for one of the product as its scale; none where the line's BOM isn't there. (The
+        /// draw calculation option, configProperty, is the stock module's: no dispatch here reads it.)</summary>
         public IList<Ufida.T.MP.DTO.ManufactureOrderMaterialDetailDTO> GetManufactureOrderMaterialDetailDTOsFromBom(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item, string configProperty, ref Dictionary<object, object> dictDTO)
         {
-            throw new NotImplementedException();
+            var materials = new List<Ufida.T.MP.DTO.ManufactureOrderMaterialDetailDTO>();
+            object bom;
+            if (!dictDTO.TryGetValue(Convert.ToString(item.Idbom), out bom))
+            {
+                return materials;
+            }
+            foreach (Ufida.T.AA.DTO.BOMChildDTO child in ((Ufida.T.AA.DTO.BOMDTO)bom).BOMChildDTOs)
+            {
+                materials.Add(new Ufida.T.MP.DTO.ManufactureOrderMaterialDetailDTO
+                {
+                    Status = Ufida.T.EAP.Domains.DTOStatus.New, Code = Convert.ToString(materials.Count), Inventory = child.Inventory, Idinventory = child.Idinventory,
+                    Unit = child.Inventory == null ? null : child.Inventory.Unit, IdBom = item.Idbom, IsFromBom = true,
+                    SonScaleQuantity = child.RequiredQuantity ?? 1m, ParentScaleQuantity = 1m,
+                });
+            }
+            return materials;
         }
 
+        /// <summary>Gives each material line of the product line that has a scale its needed quantity (the product's quantity
+        /// times its scale) as its quantity.</summary>
         public void VoucherCaculate(Ufida.T.MP.DTO.ManufactureOrderDetailDTO item)
         {
-            throw new NotImplementedException();
+            foreach (Ufida.T.MP.DTO.ManufactureOrderMaterialDetailDTO material in item.ManufactureOrderMaterialDetails.Where(m => m.SonScaleQuantity > 0 && m.ParentScaleQuantity > 0))
+            {
+                material.SonNeededQuantity = (item.Quantity ?? 0m) * material.SonScaleQuantity / material.ParentScaleQuantity;
+                material.Quantity = material.SonNeededQuantity + material.SonLossQuantity;
+            }
         }
 
         /// <summary>Gives the new voucher of GetInstance the next code of its type.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the platform's OQL engine, which no part holds: runs an OQL select list and where (with its order by)
 // over the kept vouchers' DTO graphs in memory. A row is the DTO asked about and the DTOs that hold it (a line, its
 // voucher). A path's first name may name one of them by its type (SaleOrderDetailDTO, SaleOrder) or be a field of one;
-// [a.b] is a.b; a reference compares by its ID, an enumeration item by its Id. Conditions: and, or, not, = <> < > <= >=,
+// [a.b] is a.b; a reference compares by its ID, an enumeration item by its Id; a path through a voucher's lines
+// (ManufactureOrderDetails.SaleDeliveryId) compares true where any line's does. Conditions: and, or, not, = <> < > <= >=,
 // like, in (...), between, is null, + - * /, isnull/coalesce/abs/upper/lower. A sub-query in `in (select ...)` runs as SQL on
 // the database (the kept vouchers' tables); one elsewhere is refused. A column is
 // named by its path ('.' as '_') or its alias; an empty select list gives each field of the row's DTOs and the code
@@ -246,6 +247,13 @@ namespace Ufida.T.EAP.Domains
             for (; current != null && i < path.Length; i++)
             {
                 object next = Get(current, path[i]);
+                if (next is IList && i < path.Length - 1)
+                {
+                    string[] rest = path.Skip(i + 1).ToArray();
+                    var values = new AnyOf();
+                    values.AddRange(((IList)next).Cast<object>().Select(line => Resolve(new[] { line }, rest)));
+                    return values;
+                }
                 if (next == null)
                 {
                     // A line's reference to its voucher: the voucher of the row.
@@ -254,6 +262,11 @@ namespace Ufida.T.EAP.Domains
                 current = next;
             }
             return current;
+        }
+
+        // The values of a path through a voucher's lines, one a line.
+        private class AnyOf : List<object>
+        {
         }
 
         /// <summary>A value as compared: a reference's ID, an enumeration item's Id, a flag as 1 or 0, a number as decimal.</summary>
@@ -396,6 +409,21 @@ namespace Ufida.T.EAP.Domains
                 return Predicate();
             }
 
+            // The comparison's result for the order of its two sides (null: either is null).
+            private static bool? Test(string op, int? c)
+            {
+                if (c == null) return null;
+                switch (op)
+                {
+                    case "=": return c == 0;
+                    case "<": return c < 0;
+                    case ">": return c > 0;
+                    case "<=": return c <= 0;
+                    case ">=": return c >= 0;
+                    default: return c != 0;
+                }
+            }
+
             private Func<object[], object> Predicate()
             {
                 Func<object[], object> left = Additive();
@@ -406,17 +434,10 @@ namespace Ufida.T.EAP.Domains
                     Func<object[], object> right = Additive();
                     return row =>
                     {
-                        int? c = Compare(left(row), right(row));
-                        if (c == null) return null;
-                        switch (op)
-                        {
-                            case "=": return c == 0;
-                            case "<": return c < 0;
-                            case ">": return c > 0;
-                            case "<=": return c <= 0;
-                            case ">=": return c >= 0;
-                            default: return c != 0;
-                        }
+                        object l = left(row), r = right(row);
+                        AnyOf lines = l as AnyOf;
+                        if (lines != null) return lines.Any(v => Test(op, Compare(v, r)) == true);
+                        return Test(op, Compare(l, r));
                     };
                 }
                 if (Take("is"))

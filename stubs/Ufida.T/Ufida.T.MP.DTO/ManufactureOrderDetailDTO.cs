@@ -60,6 +60,7 @@ namespace Ufida.T.MP.DTO
         public dynamic ManufactureOrder { get; set; }
         public string MipSourceIds { get; set; }
         public dynamic SaleDeliveryDetailId { get; set; }
+        public dynamic SaleDeliveryId { get; set; }
         public dynamic IdParentInventory { get; set; }
         public DateTime PreStartDate { get; set; }
         public DateTime PreFinishDate { get; set; }

@@ -15,9 +15,9 @@ namespace Ufida.T.MP.DTO
         public Ufida.T.EAP.Domains.DTOStatus Status { get; set; }
         public string Code { get; set; }
         public string SubstituteGroupID { get; set; }
-        public int? SonNeededQuantity { get; set; }
-        public int? SonScaleQuantity { get; set; }
-        public int? ParentScaleQuantity { get; set; }
+        public decimal? SonNeededQuantity { get; set; }
+        public decimal? SonScaleQuantity { get; set; }
+        public decimal? ParentScaleQuantity { get; set; }
         public decimal? Quantity { get; set; }
         public object IsInvertedMaterial { get; set; }
         public object UnitExchangeRate { get; set; }
@@ -40,27 +40,12 @@ namespace Ufida.T.MP.DTO
         public decimal? SubstituteQuantity { get; set; }
         public int SonLossQuantity { get; set; }
 
-        public object GetDynamicFieldValue(string p0)
-        {
-            throw new NotImplementedException();
-        }
-
         public new object GetFieldValue(string fieldName)
         {
             return base.GetFieldValue(fieldName);
         }
 
-        public void SetDynamicFieldValue(string p0, string p1)
-        {
-            throw new NotImplementedException();
-        }
-
         public object CloneOnlySelf()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SetDynamicFieldValue(string p0, bool p1)
         {
             throw new NotImplementedException();
         }

@@ -22,5 +22,7 @@ namespace Ufida.T.MP.Interface
         Ufida.T.EAP.Data.UFTable FindDetailTable(string findOql, string searchOql, bool p2);
 
         Ufida.T.MP.DTO.ManufactureOrderDTO GetInstance(object args);
+
+        void GetMaterialByProductApplyBom(System.Collections.Generic.IList<Ufida.T.MP.DTO.ManufactureOrderDetailDTO> detailDTOs);
     }
 }

@@ -26,9 +26,10 @@ namespace Ufida.T.SA.DTO
             }
         }
 
+        /// <summary>The DTOs' empty references given by their IDs (the units of Idunit, Idunit2), from the archives (MP's sync).</summary>
         public void SyncReferenceProperty(IList<Ufida.T.EAP.Domains.DTO> dtos, Ufida.T.AA.DTO.UnitDTO p1, string p2, string properties, string dependProperties)
         {
-            throw new NotImplementedException();
+            new Ufida.T.UA.MP.AbstractSyncReference().SyncReferenceProperty(dtos);
         }
     }
 }

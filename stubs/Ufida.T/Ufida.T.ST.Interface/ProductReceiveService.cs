@@ -1,7 +1,8 @@
 // Stand-in for the stock module's product receipt service (IProductReceive), which no part holds: the product receipts
 // (ST_RDRecord of voucher type ST1002, and their lines) that a manufacture report generates (isAutoGenerateByMR = 1), one
 // for its finished lines that need no inspection, each line the qualified quantity of its report line. A receipt is saved
-// audited (189) unless product receipts wait for an audit (IVoucherTypeService.IsNeedAudit("ST1002")), then unaudited.
+// audited (189) unless product receipts wait for an audit (IVoucherTypeService.IsNeedAudit("ST1002")), then unaudited;
+// and those of a manufacture order made from a sale delivery, one line for each of its lines.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,14 +50,16 @@ namespace Ufida.T.ST.Interface
             return dto == null ? new Dictionary<string, int>() : AutoGenCreate(dto);
         }
 
+        /// <summary>A receipt (ST1002, in) of each order's product lines, of the business type of the code given
+        /// (ManufactureOrderGeneratedVouchers).</summary>
         public void GenerateProductRecFromManufactureForCyvaRia(IList<ManufactureOrderDTO> list, string p1, object p2)
         {
-            throw new NotImplementedException();
+            ManufactureOrderGeneratedVouchers.Create(list, "ST1002", 1, p1, detail => new[] { detail });
         }
 
         public void BatchDeleteProductReceiveVoucher(IList<ManufactureOrderDTO> list)
         {
-            throw new NotImplementedException();
+            ManufactureOrderGeneratedVouchers.Delete(list, "ST1002");
         }
 
         public List<string> GetProductReceiveDetailExistsBatchNums(List<string> queryNums)

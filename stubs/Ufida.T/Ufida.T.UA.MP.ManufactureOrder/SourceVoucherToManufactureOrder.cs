@@ -1,6 +1,7 @@
 // Stand-in for the conversion of a kept source voucher (sale order, intend sale order, sale delivery: VoucherStore) to a
 // manufacture order (ITransferToManufactureOrder, which ManufactureOrderConvertFactory hands out), which no part holds:
-// one manufacture order line for each source line asked for, of what the line has left to manufacture.
+// one manufacture order line for each source line asked for, of what the line has left to manufacture, with its BOM (the
+// source line's, else its inventory's default BOM) and the materials that the order service applies from it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +47,7 @@ namespace Ufida.T.UA.MP.ManufactureOrder
             {
                 manufactureOrderDTO.ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>();
             }
+            var made = new List<ManufactureOrderDetailDTO>();
             foreach (object[] row in Rows().Where(r => detailIds.Any(id => Same(((EntityDTO)r[0]).ID, id))))
             {
                 EntityDTO line = (EntityDTO)row[0];
@@ -58,7 +60,7 @@ namespace Ufida.T.UA.MP.ManufactureOrder
                 object unit = line.GetFieldValue("Unit");
                 object delivery = line.GetFieldValue("DeliveryDate");
                 object start = manufactureOrderDTO.PreStartDate, finish = manufactureOrderDTO.PreFinishDate;
-                manufactureOrderDTO.ManufactureOrderDetails.Add(new ManufactureOrderDetailDTO
+                var detail = new ManufactureOrderDetailDTO
                 {
                     Status = DTOStatus.New,
                     Code = System.Convert.ToString(manufactureOrderDTO.ManufactureOrderDetails.Count),
@@ -78,8 +80,22 @@ namespace Ufida.T.UA.MP.ManufactureOrder
                     SaleOrderCode = head == typeof(Ufida.T.SA.DTO.SaleOrderDTO) ? System.Convert.ToString(voucher.Code) : System.Convert.ToString(line.GetFieldValue("SaleOrderCode")),
                     ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO>(),
                     ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
-                });
+                };
+                if (head == typeof(Ufida.T.SA.DTO.SaleDeliveryDTO))
+                {
+                    detail.SaleDeliveryId = voucher.ID;
+                    detail.SaleDeliveryDetailId = line.ID;
+                }
+                if (detail.Bom == null)
+                {
+                    detail.Bom = Ufida.T.UA.MP.MPUaUtil.GetBomByInventoryAndMustInputFreeitem(detail);
+                    detail.Idbom = detail.Bom == null ? null : detail.Bom.ID;
+                }
+                detail.BomExpandType = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().GetEnumItembyCode("MPBOMDecompositionTypeEnumType", "00");
+                manufactureOrderDTO.ManufactureOrderDetails.Add(detail);
+                made.Add(detail);
             }
+            Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.MP.Interface.IManufactureOrder>().GetMaterialByProductApplyBom(made);
             object code;
             Ufida.T.AA.DTO.BusiTypeDTO busiType = relationDictionary != null && relationDictionary.TryGetValue("BusiTypeCode", out code)
                 ? Ufida.T.SCM.Base.SCMAA.GetBusiTypeByCode(System.Convert.ToString(code)) : null;
