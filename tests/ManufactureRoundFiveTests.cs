@@ -135,5 +135,33 @@ namespace Tests
                 Web.Sql("delete from AA_Inventory where id in (@id, @id + 1); delete from AA_BOM where id = @id; delete from AA_BOMChild where id = @id; delete from AA_BusiType where id = @id", id);
             }
         }
+    
+        [Fact]
+        public void J11AReportRevisedAndDeletedTakesBackFromItsOrderLineWhatItLastReported()
+        {
+            Web.SignInCalls();
+            var orders = new ManufactureOrderBP();
+            ManufactureOrderDTO order = Order(orders, true);
+            var report = new ManufactureReportDTO { Code = "MR" + Web.NewKey(), VoucherDate = DateTime.Today, BusinessType = new BusiTypeDTO { Code = "PO01" }, ManufactureReportDetails = new List<ManufactureReportDetailDTO>
+            {
+                new ManufactureReportDetailDTO
+                {
+                    Code = "0", Inventory = order.ManufactureOrderDetails[0].Inventory, Quantity = 5, QualifiedQuantity = 5, UnQualifiedQuantity = 0, IdPerson = 7, Unit = new UnitDTO { IsSingleUnit = true },
+                    ManufactureOrderId = order.ID, ManufactureOrderDetailId = order.ManufactureOrderDetails[0].ID,
+                },
+            } };
+            var bp = new ManufactureReportBP();
+            bp.Create(report);
+            ManufactureReportDTO revised = bp.FindById(report.ID);
+            revised.ManufactureReportDetails[0].Quantity = 3;
+            revised.ManufactureReportDetails[0].QualifiedQuantity = 3;
+            revised.ManufactureReportDetails[0].Status = DTOStatus.Modified;
+            bp.Update(revised);
+            Func<decimal?> reported = () => orders.FindById(order.ID).ManufactureOrderDetails[0].TotalReportQuantity;
+            Assert.Equal(3m, reported());
+
+            bp.Delete(bp.FindById(report.ID));
+            Assert.Equal(0m, reported());
+        }
     }
 }

@@ -674,7 +674,8 @@ namespace Ufida.T.EAP.Domains
         }
 
         /// <summary>How the DTO graph is written: each object once (later as a reference), a value of a property typed object
-        /// (dynamic) with its type, an enumeration item with its enumeration and code, the DTO's dynamic fields with it.</summary>
+        /// (dynamic) with its type, an enumeration item with its enumeration and code, the DTO's dynamic fields with it but
+        /// those that a call sets for itself (a name that begins with "__": the saved voucher "__old_dto__", "__NotClone").</summary>
         public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             ContractResolver = new GraphResolver(),
@@ -713,6 +714,7 @@ namespace Ufida.T.EAP.Domains
                     fields.PropertyName = "DynamicFields__";
                     fields.Readable = fields.Writable = true;
                     fields.ObjectCreationHandling = ObjectCreationHandling.Reuse;
+                    fields.Converter = new KeptFieldsConverter();
                     properties.Add(fields);
                 }
                 return properties;
@@ -752,6 +754,26 @@ namespace Ufida.T.EAP.Domains
                     contract.ItemConverter = Typed;
                 }
                 return contract;
+            }
+        }
+
+        /// <summary>A DTO's dynamic fields as kept: none whose name begins with "__"; read into the DTO's own.</summary>
+        private class KeptFieldsConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType)
+            {
+                return typeof(IDictionary<string, object>).IsAssignableFrom(objectType);
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                serializer.Serialize(writer, ((IDictionary<string, object>)value).Where(f => !f.Key.StartsWith("__")).ToDictionary(f => f.Key, f => f.Value));
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                serializer.Populate(reader, existingValue);
+                return existingValue;
             }
         }
 
