@@ -163,5 +163,20 @@ namespace Tests
             bp.Delete(bp.FindById(report.ID));
             Assert.Equal(0m, reported());
         }
+    
+        [Fact]
+        public void J61TheRulePagesOpenWithTheirLayoutsAndSaveAndAPraRuleSavedOnThePageIsReadBack()
+        {
+            var session = new WebSession().SignIn("admin");
+            Assert.Contains("id=\"InventoryClassLev\"", session.Get("/MP/MrpPra/Wizard/MRP/Suggest/MrpRule.aspx?targetVoucherCode=MP05"));
+            Assert.Equal("window.close();", (string)session.Ajax("MrpRule.ashx?targetVoucherCode=MP05&_=", "btnOK_Click", new { InventoryClassLev = "" })["value"]["Data"][0]);
+            Assert.Contains("id=\"voucherContainer_Voucher\"", session.Get("/MP/MrpPra/Wizard/MultiIntoProduction/MipRule.aspx"));
+            Assert.Equal("window.close();", (string)session.Ajax("MipRule", "btnOK_Click", null)["value"]["Data"][0]);
+
+            const string rule = "RuleType=PraGeneratePurchaseOrderRuleDTO&VoucherTemplateName=PraGeneratePurchaseOrderRule";
+            string page = "Lanmeria.EAP.RWS.UIP.MP.MrpPra.ConvertToDestination.Rule.ashx?" + rule + "&_=";
+            Assert.Equal("window.close();", (string)session.Ajax(page, "btnOK_Click", new { MergeRule = "57202" })["value"]["Data"][0]);
+            Assert.Contains("<option value=\"57202\" selected=\"selected\">", session.Get("/MP/MrpPra/ConvertToDestination/Rule.aspx?" + rule));
+        }
     }
 }

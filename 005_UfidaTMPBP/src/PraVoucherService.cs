@@ -15,14 +15,19 @@ namespace Ufida.T.MP.BP
         /// <summary>The steps of a run: inventory lines, available quantities, distribution, results, suggestions.</summary>
         private const int StepCount = 5;
 
+        /// <summary>The saved rule of the given rule's type (kept by NewDTOPersister, as MrpTuleBp keeps MRP's); the given
+        /// one where none is saved.</summary>
         public EAP.Domains.DTO FindRule(object p0)
         {
-            throw new NotImplementedException();
+            EAP.Data.UFTable saved = new EAP.Domains.NewDTOPersister().SearchTable(p0, null);
+            return (saved.Count > 0 ? saved.DataTable.Rows[0]["DTO"] : p0) as EAP.Domains.DTO;
         }
 
+        /// <summary>Keeps the rule in place of the saved one of its type (one a type: its ID is the type's name).</summary>
         public void SaveRule(EAP.Domains.DTO ruleDTO)
         {
-            throw new NotImplementedException();
+            ruleDTO.ID = ruleDTO.GetType().Name;
+            new EAP.Domains.NewDTOPersister().SaveMultilayer(ruleDTO);
         }
 
         public PraSourceTypeDTO FindPraSourceType()

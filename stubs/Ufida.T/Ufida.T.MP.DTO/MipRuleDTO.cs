@@ -2,7 +2,7 @@
 
 namespace Ufida.T.MP.DTO
 {
-    public class MipRuleDTO
+    public class MipRuleDTO : Ufida.T.EAP.Domains.DTO
     {
     }
 }
