@@ -122,6 +122,7 @@ namespace Tests
                 ManufactureOrderDTO made = (ManufactureOrderDTO)Assert.Single(bp.FindListNoAuth("*", "ManufactureOrderDetails.SaleDeliveryId=" + delivery.ID));
                 ManufactureOrderMaterialDetailDTO material = Assert.Single(made.ManufactureOrderDetails[0].ManufactureOrderMaterialDetails);
                 Assert.Equal(6m, material.Quantity);
+                Assert.Equal(made.ID, bp.FindMPOrderDTOByMaterialDetailId(material.ID).ID);
                 Func<string, object> dispatched = type => Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findValue("select sum(d.basequantity) from ST_RDRecord_b d join ST_RDRecord h on h.id = d.idRDRecordDTO join SM_VoucherType t on t.id = h.idvouchertype where t.code = '" + type + "' and d.sourcevoucherid = " + made.ID);
                 Assert.Equal(6m, Convert.ToDecimal(dispatched("ST1022")));
                 Assert.Equal(3m, Convert.ToDecimal(dispatched("ST1002")));

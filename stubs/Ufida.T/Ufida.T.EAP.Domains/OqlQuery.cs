@@ -251,7 +251,7 @@ namespace Ufida.T.EAP.Domains
                 {
                     string[] rest = path.Skip(i + 1).ToArray();
                     var values = new AnyOf();
-                    values.AddRange(((IList)next).Cast<object>().Select(line => Resolve(new[] { line }, rest)));
+                    values.AddRange(((IList)next).Cast<object>().Select(line => Resolve(new[] { line }, rest)).SelectMany(v => v as AnyOf ?? new AnyOf { v }));
                     return values;
                 }
                 if (next == null)
