@@ -1124,3 +1124,13 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS hasMRP int, ADD COLUMN IF NO
 ALTER TABLE MP_IntendSaleOrder_b ADD COLUMN IF NOT EXISTS hasMRP int, ADD COLUMN IF NOT EXISTS totalMRPCount int;
 INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, displayOrder) VALUES (1004, 'MP04', '多阶投产', '生产管理', 1, 15)
     ON CONFLICT (id) DO NOTHING;
+
+-- Issue 27 (J9): a BOM child line's quantity for one of its product (the manufacture order's material scale); the
+-- material dispatches (ST1022) and product receipts that a manufacture order made from a delivery generates, their lines
+-- keyed to the order and its lines (sourcevoucherid, sourcevoucherdetailid), with their business type.
+ALTER TABLE AA_BOMChild ADD COLUMN IF NOT EXISTS requiredquantity numeric(28, 8);
+INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, displayOrder) VALUES (1022, 'ST1022', '材料出库单', '库存管理', 1, 31)
+    ON CONFLICT (id) DO NOTHING;
+ALTER TABLE ST_RDRecord ADD COLUMN IF NOT EXISTS idbusitype bigint;
+ALTER TABLE ST_RDRecord_b ADD COLUMN IF NOT EXISTS sourcevoucherid bigint,
+    ADD COLUMN IF NOT EXISTS sourcevoucherdetailid bigint;
