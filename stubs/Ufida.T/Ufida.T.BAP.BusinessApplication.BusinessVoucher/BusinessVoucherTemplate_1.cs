@@ -110,19 +110,13 @@ namespace Ufida.T.BAP.BusinessApplication.BusinessVoucher
         /// <summary>A page (from 1) of the fields of the saved vouchers that meet the OQL where, and how many there are.</summary>
         public Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            Ufida.T.EAP.Data.UFTable all = FindTable(selectedFields, whereOql);
-            totalCount = all.Count;
-            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
-            return OqlQuery.Page(all, currentPage, pageSize);
+            return OqlQuery.Page(FindTable(selectedFields, whereOql), currentPage, pageSize, out totalCount, out totalPage);
         }
 
         /// <summary>The same of the lines.</summary>
         public Ufida.T.EAP.Data.UFTable FindDetailPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            Ufida.T.EAP.Data.UFTable all = FindDetailTable(selectedFields, whereOql);
-            totalCount = all.Count;
-            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
-            return OqlQuery.Page(all, currentPage, pageSize);
+            return OqlQuery.Page(FindDetailTable(selectedFields, whereOql), currentPage, pageSize, out totalCount, out totalPage);
         }
 
         // A voucher that is not saved (deleted by another meanwhile) refuses the change as the platform does.

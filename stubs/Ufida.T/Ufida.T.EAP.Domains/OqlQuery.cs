@@ -144,6 +144,14 @@ namespace Ufida.T.EAP.Domains
             return new Ufida.T.EAP.Data.UFTable(table);
         }
 
+        /// <summary>The same, with how many rows there are and on how many pages (1 where the size is 0 or less).</summary>
+        public static Ufida.T.EAP.Data.UFTable Page(Ufida.T.EAP.Data.UFTable table, int currentPage, int pageSize, out int totalCount, out int totalPage)
+        {
+            totalCount = table.Count;
+            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
+            return Page(table, currentPage, pageSize);
+        }
+
         /// <summary>The rows of the page (from 1; all where the size is 0 or less).</summary>
         public static Ufida.T.EAP.Data.UFTable Page(Ufida.T.EAP.Data.UFTable table, int currentPage, int pageSize)
         {

@@ -11,10 +11,7 @@ namespace Ufida.T.MP.DTO
         /// <summary>A page (from 1) of the fields of the lines that meet the OQL where, and how many there are.</summary>
         public Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string whereOql, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            Ufida.T.EAP.Data.UFTable all = FindTable(selectedFields, whereOql);
-            totalCount = all.Count;
-            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
-            return OqlQuery.Page(all, currentPage, pageSize);
+            return OqlQuery.Page(FindTable(selectedFields, whereOql), currentPage, pageSize, out totalCount, out totalPage);
         }
 
         public Ufida.T.EAP.Data.UFTable FindTable(string selectedFields, string whereOql)

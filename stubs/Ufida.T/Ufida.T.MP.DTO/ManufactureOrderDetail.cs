@@ -39,10 +39,7 @@ namespace Ufida.T.MP.DTO
         /// <summary>A page (from 1) of the same, and how many there are.</summary>
         public Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string p2, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            Ufida.T.EAP.Data.UFTable all = FindTable(selectedFields, p2);
-            totalCount = all.Count;
-            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
-            return OqlQuery.Page(all, currentPage, pageSize);
+            return OqlQuery.Page(FindTable(selectedFields, p2), currentPage, pageSize, out totalCount, out totalPage);
         }
     }
 }

@@ -15,10 +15,7 @@ namespace Ufida.T.MP.DTO
         /// <summary>A page (from 1) of the fields of the process lines that meet the OQL where, and how many there are.</summary>
         public Ufida.T.EAP.Data.UFTable FindPage(out int totalCount, out int totalPage, string p2, int currentPage, int pageSize, string selectedFields, string aggregateFields)
         {
-            Ufida.T.EAP.Data.UFTable all = new NewDTOPersister().SearchTable(new ManufactureOrderProcessDetailDTO(), new OqlCommand { SelectOql = selectedFields, WhereOql = p2 });
-            totalCount = all.Count;
-            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
-            return OqlQuery.Page(all, currentPage, pageSize);
+            return OqlQuery.Page(new NewDTOPersister().SearchTable(new ManufactureOrderProcessDetailDTO(), new OqlCommand { SelectOql = selectedFields, WhereOql = p2 }), currentPage, pageSize, out totalCount, out totalPage);
         }
     }
 }

@@ -171,20 +171,13 @@ namespace Ufida.T.SA.BE
         /// <summary>A page (from 1) of the fields of the saved vouchers that meet the OQL where, and how many there are.</summary>
         public UFTable FindPage(out int totalCount, out int totalPage, string where, int currentPage, int pageSize, string fields, string aggregateFields)
         {
-            return Page(FindTable(fields, where), out totalCount, out totalPage, currentPage, pageSize);
+            return OqlQuery.Page(FindTable(fields, where), currentPage, pageSize, out totalCount, out totalPage);
         }
 
         /// <summary>The same of the lines.</summary>
         public UFTable FindDetailPageSelectField(out int totalCount, out int totalPage, string where, int currentPage, int pageSize, string fields, string aggregateFields = null, object detail = null)
         {
-            return Page(FindDetailTable(fields, where), out totalCount, out totalPage, currentPage, pageSize);
-        }
-
-        private static UFTable Page(UFTable all, out int totalCount, out int totalPage, int currentPage, int pageSize)
-        {
-            totalCount = all.Count;
-            totalPage = pageSize <= 0 ? 1 : (totalCount + pageSize - 1) / pageSize;
-            return OqlQuery.Page(all, currentPage, pageSize);
+            return OqlQuery.Page(FindDetailTable(fields, where), currentPage, pageSize, out totalCount, out totalPage);
         }
 
         private static object Line()
