@@ -33,9 +33,8 @@ namespace Ufida.T.UA.MP.ManufactureOrder
             {
                 throw new Ufida.T.EAP.ErrorInfo.BusinessException("BAP_ConcurrencyException");
             }
-            IList<object> ids = Rows().Where(r => Same(r[r.Length - 1], voucher.ID)).Select(r => (object)((EntityDTO)r[0]).ID).ToList();
             ManufactureOrderDTO order = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.MP.Interface.IManufactureOrder>().GetInstance(null);
-            return ConvertFromSourceVoucherDetailIds(order, sourceVoucherType, ids, parameters);
+            return Convert(order, sourceVoucherType, Rows().Where(r => Same(r[r.Length - 1], voucher.ID)), parameters);
         }
 
         /// <summary>Adds to the order a line for each source line of the IDs that has a quantity left to manufacture (its
@@ -43,12 +42,18 @@ namespace Ufida.T.UA.MP.ManufactureOrder
         /// parameter BusiTypeCode where it is given and kept.</summary>
         public ManufactureOrderDTO ConvertFromSourceVoucherDetailIds(ManufactureOrderDTO manufactureOrderDTO, VoucherTypeDTO sourceVoucherType, IList<object> detailIds, Dictionary<string, object> relationDictionary)
         {
+            return Convert(manufactureOrderDTO, sourceVoucherType, Rows().Where(r => detailIds.Any(id => Same(((EntityDTO)r[0]).ID, id))), relationDictionary);
+        }
+
+        // The same, of the source lines given (each with the vouchers that hold it, the head last).
+        private ManufactureOrderDTO Convert(ManufactureOrderDTO manufactureOrderDTO, VoucherTypeDTO sourceVoucherType, IEnumerable<object[]> rows, Dictionary<string, object> relationDictionary)
+        {
             if (manufactureOrderDTO.ManufactureOrderDetails == null)
             {
                 manufactureOrderDTO.ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>();
             }
             var made = new List<ManufactureOrderDetailDTO>();
-            foreach (object[] row in Rows().Where(r => detailIds.Any(id => Same(((EntityDTO)r[0]).ID, id))))
+            foreach (object[] row in rows)
             {
                 EntityDTO line = (EntityDTO)row[0];
                 EntityDTO voucher = (EntityDTO)row[row.Length - 1];
