@@ -23,12 +23,11 @@ using System.Collections;
 
         /// <summary>
         /// Returns null when the key was never saved, since Hashtable's indexer gives null for a
-        /// missing key; the global common options, which their reader loops over, are then an empty list.
+        /// missing key.
         /// </summary>
         public static dynamic GetAccount(Ufida.T.SM.DTO.Account.AccountEnum AE)
         {
-            return AccountValue.GetObject()[AE] ?? (AE == Ufida.T.SM.DTO.Account.AccountEnum.GlobalCommon
-                ? new System.Collections.Generic.List<Ufida.T.SM.AccountInfo.DTO.AccInformationDTO>() : null);
+            return AccountValue.GetObject()[AE];
         }
 
         /// <summary>

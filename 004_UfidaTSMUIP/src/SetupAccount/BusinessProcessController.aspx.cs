@@ -24,7 +24,7 @@ namespace Ufida.T.SM.UIP.SetupAccount
             // Returns false unless a GlobalCommon option with InfoID "321" exists and its value is
             // exactly "1"; an empty list or a missing entry also gives false.
             bool result = false;
-            IList<AccInformationDTO> iListAccInfo = AccountValue.GetAccount(AccountEnum.GlobalCommon);
+            IList<AccInformationDTO> iListAccInfo = AccountValue.GetAccount(AccountEnum.GlobalCommon) ?? new List<AccInformationDTO>();
             foreach (AccInformationDTO a in iListAccInfo)
             {
                 // InfoID is matched case-insensitively, but the value check below is an exact,
