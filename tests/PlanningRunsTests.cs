@@ -67,6 +67,30 @@ namespace Tests
         }
 
         [Fact]
+        public void AnMrpRunByTheDefaultBomOptionGivesALineWithoutABomItsInventorysDefaultBomAndStopsAtTheSameProcedure()
+        {
+            // J8, IsCalculateNullBomByDefaultBom: the sale order line of 12 tables names no BOM; the table's default BOM is kept.
+            long key = Web.NewKey();
+            Web.Sql("insert into AA_BOM (id, idinventory, code, voucherstate, disabled, isdefaultbom) values (@id, @id + 3, 'TABLE', '189', 0, 1);"
+                + "insert into SA_SaleOrder_b (id, idSaleOrderDTO, quantity) values (@id + 1, @id + 2, 12)", key);
+            ServiceFactory.getService<IPraVoucherService>().InitSteps(true);
+            MRPDTO mrp = new MrpVoucherBp().GetInstance(null);
+            var line = new MRPDetailDTO { SourceVoucherId = key + 2, SourceVoucherDetailId = key + 1, IdsourceVoucherType = 43 };
+            line.SetFieldValue("Idinventory", key + 3);
+            mrp.MRPDetails = new List<MRPDetailDTO> { line };
+            CommonAvailableOptionDTO option = Option(BusinessVoucherTypeEnum.MP.MRPVoucherDTO.ID);
+            option.IsCalculateNullBomByDefaultBom = true;
+
+            var e = Assert.Throws<NotSupportedException>(() => new MrpPraAlgorithm(mrp, SourceTypeEnum.FromForc, option).Run());
+            Assert.Contains("BOM relations", e.Message);
+
+            // Its voucher was saved with the default BOM (the rollback read its line back from MP_MRP_b), then deleted.
+            Assert.Equal("1;0;0;0;0", Steps(true));
+            Assert.Equal(key, Convert.ToInt64(mrp.MRPDetails.Single().Idbom));
+            Assert.Equal(0L, Sql("select count(*) from MP_MRP where id = " + mrp.ID));
+        }
+
+        [Fact]
         public void APraRunKeepsItsVoucherAndStopsAtTheProcedureOrReadOfItsSource()
         {
             // J12, from the service that the run page calls: from manufacture orders it stops at their stored procedure,
