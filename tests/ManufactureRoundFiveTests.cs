@@ -39,37 +39,51 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSource()
+        public void J9AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSourceProductAndBom()
         {
             Web.SignInCalls();
-            var intend = new IntendSaleOrderBP();
-            var line = new IntendSaleOrderDetailDTO { Status = DTOStatus.New, Inventory = new DTO { ID = Web.NewKey(), Code = "P1" }, TotalManufactureQuantity = 2m };
-            line.SetDynamicFieldValue("Quantity", 5m);
-            var order = new IntendSaleOrderDTO { Code = "IS" + Web.NewKey(), VoucherDate = DateTime.Today, IntendSaleOrderDetails = new List<IntendSaleOrderDetailDTO> { line } };
-            intend.Create(order);
-            intend.Audit(intend.FindById(order.ID));
-
-            var bp = new ManufactureOrderBP();
             long id = Web.NewKey();
-            Web.Sql("insert into AA_BusiType(id, code, name) values (@id, 'PT01', 'Production' || @id)", id);
+            Web.Sql("insert into AA_Inventory(id, code, name, idunit) values (@id, 'P' || @id, 'Chair', 1), (@id + 1, 'M' || @id, 'Leg', 1);"
+                + " insert into AA_BOM(id, idinventory, code, name, isdefaultbom) values (@id, @id, 'B' || @id, 'Chair', 1);"
+                + " insert into AA_BOMChild(id, idbom, idinventory, requiredquantity) values (@id, @id, @id + 1, 4);"
+                + " insert into AA_BusiType(id, code, name) values (@id, 'PT01', 'Production' || @id)", id);
             try
             {
+                // The line keeps its product in Idinventory (its Inventory, a platform DTO, takes no InventoryDTO), in its unit.
+                var intend = new IntendSaleOrderBP();
+                var line = new IntendSaleOrderDetailDTO { Status = DTOStatus.New, Idinventory = id, TotalManufactureQuantity = 2m };
+                line.SetDynamicFieldValue("Quantity", 5m);
+                line.SetDynamicFieldValue("Idunit", 1);
+                var order = new IntendSaleOrderDTO { Code = "IS" + Web.NewKey(), VoucherDate = DateTime.Today, IntendSaleOrderDetails = new List<IntendSaleOrderDetailDTO> { line } };
+                intend.Create(order);
+                intend.Audit(intend.FindById(order.ID));
+
+                var bp = new ManufactureOrderBP();
                 ManufactureOrderDTO made = bp.ConvertFromSourceVoucherId(AAInforHelper.GetVoucherTypeExt("MP01"), order.ID, null);
                 ManufactureOrderDetailDTO madeLine = Assert.Single(made.ManufactureOrderDetails);
                 Assert.Equal(3m, madeLine.Quantity);
                 Assert.Equal(order.Code, madeLine.SourceVoucherCode);
                 Assert.Equal(Convert.ToString(line.ID), Convert.ToString(madeLine.SourceVoucherDetailId));
-                madeLine.ManufactureOrderMaterialDetails.Add(new ManufactureOrderMaterialDetailDTO());
+                Assert.Equal(id, Convert.ToInt64(madeLine.Idbom));
+                Assert.Equal(12m, Assert.Single(madeLine.ManufactureOrderMaterialDetails).Quantity);
                 bp.Create(made);
-                Assert.Equal(Convert.ToString(line.ID), Convert.ToString(bp.FindById(made.ID).ManufactureOrderDetails[0].SourceVoucherDetailId));
+                ManufactureOrderDetailDTO saved = bp.FindById(made.ID).ManufactureOrderDetails[0];
+                Assert.Equal(Convert.ToString(line.ID), Convert.ToString(saved.SourceVoucherDetailId));
+                Assert.Equal(id, Convert.ToInt64(saved.Idinventory));
+                Assert.Equal("Chair", (string)saved.Inventory.Name);
+                Assert.Equal(id, Convert.ToInt64(saved.Idbom));
+                Assert.Equal(id, Convert.ToInt64(Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findValue("select idinventory from MP_ManufactureOrder_b where idmanufactureorderdto = " + made.ID)));
+
+                ManufactureOrderDTO chosen = bp.ConvertFromSourceVoucherDetailIds(new ManufactureOrderDTO(), AAInforHelper.GetVoucherTypeExt("MP01"), new List<object> { line.ID }, null);
+                ManufactureOrderDetailDTO chosenLine = Assert.Single(chosen.ManufactureOrderDetails);
+                Assert.Equal(order.ID, Convert.ToString(chosenLine.SourceVoucherId));
+                Assert.Equal(id, Convert.ToInt64(chosenLine.Idinventory));
+                Assert.Equal(id, Convert.ToInt64(chosenLine.Idbom));
             }
             finally
             {
-                Web.Sql("delete from AA_BusiType where id = @id", id);
+                Web.Sql("delete from AA_Inventory where id in (@id, @id + 1); delete from AA_BOM where id = @id; delete from AA_BOMChild where id = @id; delete from AA_BusiType where id = @id", id);
             }
-
-            ManufactureOrderDTO chosen = bp.ConvertFromSourceVoucherDetailIds(new ManufactureOrderDTO(), AAInforHelper.GetVoucherTypeExt("MP01"), new List<object> { line.ID }, null);
-            Assert.Equal(order.ID, Convert.ToString(Assert.Single(chosen.ManufactureOrderDetails).SourceVoucherId));
         }
 
         [Fact]

@@ -27,8 +27,8 @@ namespace Ufida.T.AA.Interface
             }
         }
 
-        /// <summary>The kept inventory of the ID, else the archive's (ID, code, name, specification, latest cost, its units
-        /// and their rates from AA_InventoryUnitPrice), or null.</summary>
+        /// <summary>The kept inventory of the ID, else the archive's (ID, code, name, specification, latest cost, main unit,
+        /// its units and their rates from AA_InventoryUnitPrice), or null.</summary>
         public InventoryDTO FindByIdNoAuth(int idinventory)
         {
             lock (inventories)
@@ -39,7 +39,7 @@ namespace Ufida.T.AA.Interface
                     return inventory;
                 }
             }
-            var rows = Sql("select id, code, name, specification, latestcost from AA_Inventory where id = @id", "@id", (long)idinventory).Rows;
+            var rows = Sql("select id, code, name, specification, latestcost, idunit from AA_Inventory where id = @id", "@id", (long)idinventory).Rows;
             if (rows.Count == 0)
             {
                 return null;
@@ -50,7 +50,7 @@ namespace Ufida.T.AA.Interface
                 units.Add(new InvUnitPriceDTO { Idunit = unit["idunit"], Unit = ServiceFactoryUnit(unit["idunit"]), RateOfExchange = unit["rateofexchange"] as decimal? });
             }
             return new InventoryDTO { ID = rows[0]["id"].ToString(), Code = rows[0]["code"] as string, Name = rows[0]["name"] as string, Specification = rows[0]["specification"] as string,
-                LatestCost = rows[0]["latestcost"] as decimal?, InvUnitPriceDTOs = units };
+                LatestCost = rows[0]["latestcost"] as decimal?, Idunit = rows[0]["idunit"] as long?, InvUnitPriceDTOs = units };
         }
 
         private static UnitDTO ServiceFactoryUnit(object idunit)

@@ -62,6 +62,9 @@ namespace Ufida.T.UA.MP.ManufactureOrder
                 {
                     continue;
                 }
+                // The line's inventory, else the one that its Idinventory names (an intend sale order line keeps it there).
+                var inventory = line.GetFieldValue("Inventory") as Ufida.T.AA.DTO.InventoryDTO
+                    ?? (Ufida.T.AA.DTO.InventoryDTO)Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>().FindById(line.GetFieldValue("Idinventory"));
                 object unit = line.GetFieldValue("Unit");
                 object delivery = line.GetFieldValue("DeliveryDate");
                 object start = manufactureOrderDTO.PreStartDate, finish = manufactureOrderDTO.PreFinishDate;
@@ -69,7 +72,8 @@ namespace Ufida.T.UA.MP.ManufactureOrder
                 {
                     Status = DTOStatus.New,
                     Code = System.Convert.ToString(manufactureOrderDTO.ManufactureOrderDetails.Count),
-                    Inventory = line.GetFieldValue("Inventory"),
+                    Inventory = inventory,
+                    Idinventory = inventory != null ? inventory.ID : line.GetFieldValue("Idinventory"),
                     Quantity = left,
                     Unit = unit,
                     Idunit = unit is EntityDTO ? ((EntityDTO)unit).ID : line.GetFieldValue("Idunit"),
