@@ -1134,3 +1134,7 @@ INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, display
 ALTER TABLE ST_RDRecord ADD COLUMN IF NOT EXISTS idbusitype bigint;
 ALTER TABLE ST_RDRecord_b ADD COLUMN IF NOT EXISTS sourcevoucherid bigint,
     ADD COLUMN IF NOT EXISTS sourcevoucherdetailid bigint;
+
+-- The supply chain's voucher numbering stand-in (SCMVoucherCode): the last number given of each voucher type and day,
+-- shared by the processes that number vouchers (the web server, the tests, the example).
+CREATE TABLE IF NOT EXISTS SCM_VoucherCodeNumber (codekey varchar(100) PRIMARY KEY, lastnumber int NOT NULL);

@@ -1,7 +1,7 @@
 // Stand-in for the supply chain's voucher numbering: a voucher without a code gets its voucher type's code, the day
-// and the next number of that type and day ({type}-{yyyyMMdd}-{0001}), after those given in this process and those that
-// the voucher's table holds, and from the start number that the type's coding rule keeps (SM_VoucherType); a code given
-// by hand stays.
+// and the next number of that type and day ({type}-{yyyyMMdd}-{0001}), after those given before (SCM_VoucherCodeNumber,
+// shared by the processes) and those that the voucher's table holds, and from the start number that the type's coding
+// rule keeps (SM_VoucherType); a code given by hand stays.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,33 +10,31 @@ namespace Ufida.T.SCM.Base
 {
     public class SCMVoucherCode
     {
-        private static readonly Dictionary<string, int> lastNumbers = new Dictionary<string, int>();
-
         /// <summary>The next code of the voucher type for the voucher's day.</summary>
         public string GetVoucherCodeByDTO(string voucherTypeCode, object dto)
         {
             object date = Ufida.T.EAP.Domains.NewDTOPersister.GetValue(dto, "VoucherDate");
             string day = (date is DateTime && (DateTime)date != DateTime.MinValue ? (DateTime)date : DateTime.Today).ToString("yyyyMMdd");
             string key = voucherTypeCode + "-" + day;
-            lock (lastNumbers)
+            int last = 0;
+            // The codes that a voucher kept in its table holds already (given by hand, or before the numbers were kept).
+            foreach (string code in Ufida.T.EAP.Domains.VoucherStore.Codes(dto.GetType(), key + "-"))
             {
-                int last;
-                lastNumbers.TryGetValue(key, out last);
-                // The codes that a voucher kept in its table holds already (another process may have given them).
-                foreach (string code in Ufida.T.EAP.Domains.VoucherStore.Codes(dto.GetType(), key + "-"))
+                int number;
+                if (int.TryParse(code.Substring(key.Length + 1), out number) && number > last)
                 {
-                    int number;
-                    if (int.TryParse(code.Substring(key.Length + 1), out number) && number > last)
-                    {
-                        last = number;
-                    }
+                    last = number;
                 }
-                object start = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("select startOrdenalNumber from SM_VoucherType where code = @code order by id limit 1",
-                    new Dictionary<string, object> { { "@code", voucherTypeCode ?? "" } }).DataTable.Rows.Cast<System.Data.DataRow>().Select(r => r[0]).FirstOrDefault();
-                last = Math.Max(last, start == null || start == DBNull.Value ? 0 : Convert.ToInt32(start) - 1);
-                lastNumbers[key] = ++last;
-                return key + "-" + last.ToString("0000");
             }
+            var session = Ufida.T.EAP.Dal.DBSessionFactory.getDBSession();
+            object start = session.findTable("select startOrdenalNumber from SM_VoucherType where code = @code order by id limit 1",
+                new Dictionary<string, object> { { "@code", voucherTypeCode ?? "" } }).DataTable.Rows.Cast<System.Data.DataRow>().Select(r => r[0]).FirstOrDefault();
+            last = Math.Max(last, start == null || start == DBNull.Value ? 0 : Convert.ToInt32(start) - 1);
+            // The number is taken in one statement, so that two processes never give the same code.
+            last = Convert.ToInt32(session.findTable("insert into SCM_VoucherCodeNumber (codekey, lastnumber) values (@key, @next) on conflict (codekey) "
+                + "do update set lastnumber = greatest(SCM_VoucherCodeNumber.lastnumber + 1, excluded.lastnumber) returning lastnumber",
+                new Dictionary<string, object> { { "@key", key }, { "@next", last + 1 } }).DataTable.Rows[0][0]);
+            return key + "-" + last.ToString("0000");
         }
 
         /// <summary>Gives a new voucher without a code the next code of its type.</summary>
