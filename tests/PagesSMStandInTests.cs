@@ -208,7 +208,7 @@ namespace Tests
                 var admin = new WebSession().SignIn("admin");
                 // The head office's user sees the base records, with the archive among them.
                 Assert.Contains("<td>档案" + id + "</td><td>" + name + "</td><td>6</td>", admin.Get("/SM/DTS/SYSExportData.aspx?group=BaseRecord"));
-                Assert.Empty(admin.Ajax("Lanmeria.EAP.RWS.UIP.SM.DTS.DownLoadTemplate", "LoadTemplates", new { value = "root" })["value"]);
+                Assert.Contains(name + ",6", admin.Ajax("Lanmeria.EAP.RWS.UIP.SM.DTS.DownLoadTemplate", "LoadTemplates", new { value = "BaseRecord" })["value"].Select(n => (string)n["Value"]));
                 // Two rows: the second has no name, which each record needs.
                 var saved = admin.Upload("Lanmeria.EAP.RWS.UIP.BaseInfo.UserDefineArticle.UDAImportData.ashx?articleName=" + name + "&importType=Article",
                     "btnImport_Click", "UpLoadControl", "colors.xlsx", Web.Workbook(new[] { "编码", "名称", "色调" }, new[] { "01", "Red", "dark" }, new[] { "02", "", "light" }))["value"];
