@@ -1,7 +1,7 @@
 // Stand-in for Ufida.T.BAP.Web.ImportExport.ImportAndExport, the platform's workbook side of an import, which no part
-// holds: an import's template, its rows read into DTOs (a voucher's gathered into vouchers) and its failed rows written
-// back, through ClosedXML. A workbook's first row holds its columns' captions; the files lie in the web root's Templates
-// folder, named as the pages name them.
+// holds: an import's template, its rows read into DTOs (a voucher's gathered into vouchers), its failed rows and an
+// export's rows written back, through ClosedXML. A workbook's first row holds its columns' captions; the files lie in the
+// web root's Templates folder, named as the pages name them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,8 +18,16 @@ namespace Ufida.T.BAP.Web.ImportExport
         /// name of its own ({ticks}_{voucher}.xlsx), which the pages rename to the part after its first '_'.</summary>
         public string GetTemplate(object metaData, Ufida.T.BAP.Web.ImportExport.VoucherType vType)
         {
-            string path = TemplatesFolder() + "\\" + DateTime.Now.Ticks + "_" + ((DTO)metaData).GetFieldValue("VoucherName") + ".xlsx";
-            Write(path, ImportExportService.Columns(metaData).Select(c => (string)c.GetFieldValue("Caption")), Enumerable.Empty<IEnumerable<object>>());
+            return WriteRows(metaData, new DTO[0], (string)((DTO)metaData).GetFieldValue("VoucherName"));
+        }
+
+        /// <summary>The rows (DTOs keyed as the import keys them) under their columns' captions in a new workbook of the
+        /// name (NewPath); its path.</summary>
+        private static string WriteRows(object metaData, IEnumerable<DTO> rows, string name)
+        {
+            List<DTO> columns = ImportExportService.Columns(metaData);
+            string path = NewPath(name);
+            Write(path, columns.Select(c => (string)c.GetFieldValue("Caption")), rows.Select(r => columns.Select(c => r.GetFieldValue(Key(c)))));
             return path;
         }
 
@@ -208,6 +216,12 @@ namespace Ufida.T.BAP.Web.ImportExport
                 .Select(c => c.GetString().Trim()).ToList();
         }
 
+        /// <summary>A new workbook's path in the Templates folder: {ticks}_{name}.xlsx.</summary>
+        private static string NewPath(string name)
+        {
+            return TemplatesFolder() + "\\" + DateTime.Now.Ticks + "_" + name + ".xlsx";
+        }
+
         /// <summary>The web root's Templates folder, as the pages write it (created where there is none).</summary>
         private static string TemplatesFolder()
         {
@@ -300,19 +314,37 @@ namespace Ufida.T.BAP.Web.ImportExport
             throw new NotImplementedException();
         }
 
+        /// <summary>An export's rows (ImportExportService.ExportData's) in a workbook under their columns' captions, named
+        /// after the import's title ({ticks}_{title}.xlsx, which the export page renames to the part after its first '_').</summary>
         public string TransferDTOToExcel(object meta, System.Collections.IList dtoWithIDs, VoucherType type)
         {
-            throw new NotImplementedException();
+            return WriteRows(meta, dtoWithIDs.Cast<DTO>(), (string)((DTO)meta).GetFieldValue("Title"));
         }
 
+        /// <summary>The same for the batch of the number (from 0): {ticks}_{title}_{number + 1}.xlsx.</summary>
         public string TransferDTOToExcel(object meta, System.Collections.IList dtoWithIDs, VoucherType type, int i)
         {
-            throw new NotImplementedException();
+            return WriteRows(meta, dtoWithIDs.Cast<DTO>(), ((DTO)meta).GetFieldValue("Title") + "_" + (i + 1));
         }
 
+        /// <summary>The batches' workbooks as one, named as TransferDTOToExcel names it, their rows in order; the batches'
+        /// files are taken away.</summary>
         public string CombineExcel(object meta, System.Collections.Generic.List<string> excelFileNames)
         {
-            throw new NotImplementedException();
+            List<string> captions = ImportExportService.Columns(meta).Select(c => (string)c.GetFieldValue("Caption")).ToList();
+            var rows = new List<IEnumerable<object>>();
+            foreach (string file in excelFileNames)
+            {
+                using (var workbook = new XLWorkbook(file))
+                {
+                    rows.AddRange(workbook.Worksheet(1).RowsUsed().Where(r => r.RowNumber() > 1)
+                        .Select(r => Enumerable.Range(1, captions.Count).Select(c => (object)r.Cell(c).GetString()).ToList()));
+                }
+                File.Delete(file);
+            }
+            string path = NewPath((string)((DTO)meta).GetFieldValue("Title"));
+            Write(path, captions, rows);
+            return path;
         }
 
         /// <summary>An actor's rights (the table's rows under its columns' names) as a workbook in the Templates folder, named

@@ -4,7 +4,7 @@
 // vouchers, go to the import class that the description names (Importer: its ImportVoucher, which answers the refused
 // vouchers by code); an archive's rows go to the service member that it names (Service, Method: called with each row, as
 // the description's Dto where it names one), else into the archive's table (Table, a column a field; a user-defined
-// archive's in AA_UserDefineArticleRecord), where a row of the same key is replaced.
+// archive's in AA_UserDefineArticleRecord), where a row of the same key is replaced. An export reads that table back.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,9 +27,16 @@ namespace Ufida.T.BAP.Web.ImportExport
 
         /// <summary>The import's description: its attributes (Title, RecordType, ...) as fields, and "Columns", a DTO a
         /// column with its Field, Caption and, where given, Type ("decimal", "date", "ref": an archive's code), Required,
-        /// Key and Table (the voucher's list of lines that the column belongs to).</summary>
+        /// Key and Table (the voucher's list of lines that the column belongs to). A user-defined archive, which has no
+        /// description, answers its layout, as its own import page reads it (IUserDefineArticleIOService).</summary>
         public Ufida.T.EAP.Domains.DTO GetDetaMeta(string voucherName, Ufida.T.BAP.Web.ImportExport.VoucherType vType)
         {
+            if (DescriptionPath(voucherName) == null && new Ufida.T.AA.Interface.UserDefineArticle.UserDefineArticleDictService().GetInstanceByName(voucherName) != null)
+            {
+                var layout = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.UserDefineArticle.IUserDefineArticleIOService>().GetArticleTableInfo(voucherName);
+                layout.SetFieldValue("VoucherName", voucherName);
+                return layout;
+            }
             XElement description = Description(voucherName);
             var meta = new DTO();
             meta.SetFieldValue("VoucherName", voucherName);
@@ -77,12 +84,19 @@ namespace Ufida.T.BAP.Web.ImportExport
             return name == null ? null : Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes().First(t => t.FullName == name);
         }
 
-        private static XElement Description(string voucherName)
+        /// <summary>The path of the import's description; null where none ships.</summary>
+        private static string DescriptionPath(string voucherName)
         {
             string path = voucherName != null && Regex.IsMatch(voucherName, "^[A-Za-z0-9_]+$")
                 ? Ufida.T.EAP.Aop.AppserverConfig.Path("ImportExport", voucherName + ".xml")
                 : null;
-            if (path == null || !File.Exists(path))
+            return path != null && File.Exists(path) ? path : null;
+        }
+
+        private static XElement Description(string voucherName)
+        {
+            string path = DescriptionPath(voucherName);
+            if (path == null)
             {
                 throw new Ufida.T.EAP.ErrorInfo.BusinessException("NoSuchImport", "没有此导入：" + voucherName) { DetailMessage = "没有此导入：" + voucherName };
             }
@@ -242,19 +256,87 @@ namespace Ufida.T.BAP.Web.ImportExport
             return ImportData((object)metaData, voucherName, dtos, isImportStopped);
         }
 
+        /// <summary>The rows that one workbook of an export takes; more are exported in batches of this many.</summary>
+        private const int ExportNumOnce = 10000;
+
+        /// <summary>The rows of the import's archive (its description's, else the one that its name gives) under the
+        /// condition, each a DTO keyed as the import keys it; the log counts them.</summary>
         public System.Collections.IList ExportData(ref Ufida.T.EAP.DTS.DTO.OperateLogs oLogs, Ufida.T.EAP.Domains.DTO metaData, string voucherName, string condition, bool isExportStopped)
         {
-            throw new NotImplementedException();
+            return Logged(oLogs, Rows(metaData ?? GetDetaMeta(voucherName, VoucherType.Archive), voucherName, condition, isExportStopped));
         }
 
+        /// <summary>The same, the batch of the number (from 0) of ExportNumOnce rows.</summary>
         public System.Collections.IList ExportData(ref Ufida.T.EAP.DTS.DTO.OperateLogs oLogs, string voucherName, string condition, bool isExportStopped, int exportTimes)
         {
-            throw new NotImplementedException();
+            return Logged(oLogs, Rows(GetDetaMeta(voucherName, VoucherType.Archive), voucherName, condition, isExportStopped)
+                .Skip(exportTimes * ExportNumOnce).Take(ExportNumOnce).ToList());
         }
 
+        /// <summary>How many batches the export takes; -1 where its rows fit in one workbook.</summary>
         public int ExportTimes(string templateName, string condition, bool isExportStopped)
         {
-            throw new NotImplementedException();
+            int count = Rows(GetDetaMeta(templateName, VoucherType.Archive), templateName, condition, isExportStopped).Count;
+            return count <= ExportNumOnce ? -1 : (count + ExportNumOnce - 1) / ExportNumOnce;
+        }
+
+        /// <summary>The rows, their count and the time in the export's log.</summary>
+        private static System.Collections.IList Logged(OperateLogs oLogs, List<DTO> rows)
+        {
+            oLogs.OperateDateTime = DateTime.Now;
+            oLogs.SucceedCount = rows.Count;
+            oLogs.FailCount = oLogs.Count;
+            return rows;
+        }
+
+        /// <summary>The archive's rows, in the order of their IDs, where the condition (a where clause, as the export's
+        /// filter gives it) holds: those of the description's table, or a user-defined archive's records (its own
+        /// columns' values from their JSON); a row whose table marks it disabled only where isExportStopped asks for it.</summary>
+        private static List<DTO> Rows(DTO metaData, string voucherName, string condition, bool isExportStopped)
+        {
+            string where = " where (" + (string.IsNullOrWhiteSpace(condition) ? "1=1" : condition) + ")";
+            var parameters = new Dictionary<string, object>();
+            string sql;
+            if (metaData is Ufida.T.EAP.SystemObject.TongGrid.TableInfo)
+            {
+                parameters["@article"] = ((Ufida.T.AA.DTO.UserDefineArticle.UserDefineArticleDictDTO)new Ufida.T.AA.Interface.UserDefineArticle.UserDefineArticleDictService().GetInstanceByName(voucherName)).ID;
+                sql = "select * from AA_UserDefineArticleRecord" + where + " and idarticledict = @article order by id";
+            }
+            else if (metaData.GetFieldValue("Table") != null)
+            {
+                sql = "select * from " + metaData.GetFieldValue("Table") + where + " order by id";
+            }
+            else
+            {
+                throw new InvalidOperationException("The export of " + voucherName + " names no archive's table.");
+            }
+            var rows = new List<DTO>();
+            foreach (System.Data.DataRow line in Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable(sql, parameters).DataTable.Rows)
+            {
+                System.Data.DataColumnCollection names = line.Table.Columns;
+                if (!isExportStopped && names.Contains("disabled") && Convert.ToString(line["disabled"]) == "1")
+                {
+                    continue;
+                }
+                var values = names.Contains("columnvalues") ? Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(Convert.ToString(line["columnvalues"])) : null;
+                var row = new DTO();
+                foreach (DTO column in Columns(metaData))
+                {
+                    string field = (string)column.GetFieldValue("Field");
+                    object value = null;
+                    if (names.Contains(field))
+                    {
+                        value = line[field] == DBNull.Value ? null : line[field];
+                    }
+                    else if (values != null)
+                    {
+                        values.TryGetValue(field, out value);
+                    }
+                    row.SetFieldValue(ImportAndExport.Key(column), value);
+                }
+                rows.Add(row);
+            }
+            return rows;
         }
     }
 }

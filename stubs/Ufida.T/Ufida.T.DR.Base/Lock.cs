@@ -1,11 +1,12 @@
 // Stand-in for Ufida.T.DR.Base.Lock, which no part holds: written from its callers. A pessimistic lock by name, kept in
-// memory for the process, held by one at a time; a lock older than the timeout (ms) given is stale.
+// memory for the process, held by one at a time; a lock older than the timeout (ms) given is stale. It is also the
+// granule lock service (IGranuleLockService), whose locks by code the pages take around their work on shared files.
 using System;
 using System.Collections.Generic;
 
 namespace Ufida.T.DR.Base
 {
-    public class Lock
+    public class Lock : Ufida.T.EAP.Interface.IGranuleLockService
     {
         private static readonly Dictionary<string, DateTime> held = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
 
@@ -61,6 +62,28 @@ namespace Ufida.T.DR.Base
             {
                 return held.ContainsKey(p0);
             }
+        }
+
+        /// <summary>Whether the lock of the code is held (no holder is told: lockType stays as it is).</summary>
+        public bool IsLocked(string lockCode, ref string lockType)
+        {
+            return HasLock(lockCode);
+        }
+
+        public bool IsLocked(string key, out string uuid, bool unused = false)
+        {
+            uuid = null;
+            return HasLock(key);
+        }
+
+        public void AddLock(string lockCode, string lockType)
+        {
+            AddLock(lockCode);
+        }
+
+        public void ReleaseLock(string lockCode)
+        {
+            RemoveLock(lockCode);
         }
     }
 }
