@@ -98,9 +98,15 @@ namespace AjaxPro
         }
 
         /// <summary>An argument of the type from its JSON; a JSON object's fields that the type doesn't declare reach its
-        /// SetFieldValue(name, value) where it has one (a DTO's dynamic fields, as a voucher card posts them).</summary>
+        /// SetFieldValue(name, value) where it has one (a DTO's dynamic fields, as a voucher card posts them). A text that
+        /// holds a JSON array or object (a multipart form's field) is read as JSON where the type isn't a string.</summary>
         private static object ToArgument(JToken token, Type type)
         {
+            string text = token.Type == JTokenType.String ? ((string)token).Trim() : null;
+            if (text != null && type != typeof(string) && type != typeof(object) && (text.StartsWith("[") || text.StartsWith("{")))
+            {
+                token = JToken.Parse(text);
+            }
             if (type == typeof(JavaScriptObject) && token is JObject)
             {
                 return JavaScriptObject.From((JObject)token);
