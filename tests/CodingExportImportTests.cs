@@ -13,7 +13,8 @@ namespace Tests
 {
     /// <summary>
     /// Issue 29: the voucher types' coding rules (J84), the data export (J85), an order's instalment plans (J79), the
-    /// archives' imports (J109, J31) and the README's example, each from its page or command on new input.
+    /// archives' imports (J109, J31) and the README's example, each from its page or command on new input. Issue 33: the
+    /// data transfer pages' export and upload (J85).
     /// </summary>
     public class CodingExportImportTests
     {
@@ -65,6 +66,12 @@ namespace Tests
         {
             var session = new WebSession().SignIn("admin");
             var items = new[] { new { Name = "SaleOrder", Title = "销售订单", DisposalType = "2", TbHidSqlValue = "" } };
+            Assert.Contains("id=\"LogInfo_0_LabelSucceed\"", session.Get("/SM/DTS/ExportOperateLog.aspx?sid=" + Export(session, items)));
+        }
+
+        /// <summary>Exports the items from the data export page (ButtOk_Click) and waits for its result: the sid of the export's log.</summary>
+        private static string Export(WebSession session, object items)
+        {
             Assert.Equal("0", (string)session.Ajax("SYSExportData", "ButtOk_Click", new { items, isExportStopped = false })["value"]["Code"]);
             string result = "";
             for (int i = 0; i < 100 && result == ""; i++)
@@ -72,9 +79,78 @@ namespace Tests
                 System.Threading.Thread.Sleep(200);
                 result = (string)session.Ajax("SYSExportData", "GetExportResult", null)["value"];
             }
-            string log = System.Text.RegularExpressions.Regex.Match(result, "SM/DTS/ExportOperateLog.aspx\\?sid=\\w+").Value;
-            Assert.True(log != "", result);
-            Assert.Contains("id=\"LogInfo_0_LabelSucceed\"", session.Get("/" + log));
+            string sid = System.Text.RegularExpressions.Regex.Match(result, "SM/DTS/ExportOperateLog.aspx\\?sid=(\\w+)").Groups[1].Value;
+            Assert.True(sid != "", result);
+            return sid;
+        }
+
+        [Fact]
+        public void J85MembersImportedAreExportedIntoAZipOfAWorkbookOfTheirRowsUnderTheirCaptions()
+        {
+            string code = "M" + Web.NewKey();
+            var session = new WebSession().SignIn("admin");
+            const string import = "Lanmeria.EAP.RWS.UIP.UA.ImportExport.ImportData";
+            string[] captions = { "会员编码", "会员姓名", "会员卡号", "手机号" };
+            try
+            {
+                session.Upload(import + ".ashx?voucherName=Member", "btnImport_Click", "UpLoadControl1", "members.xlsx",
+                    Web.Workbook(captions, new[] { code + "1", "Ann", "K" + code, "" }, new[] { code + "2", "Bob", "", "139" }));
+                Assert.Contains("ImportOperateLog.aspx", session.UploadResult(import));
+                // The filter's condition as the page gets it (URL-encoded, then base64): this test's members.
+                string condition = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(Uri.EscapeDataString("code like '" + code + "%'")));
+                string sid = Export(session, new[] { new { Name = "Member", Title = "会员", DisposalType = "15", TbHidSqlValue = condition } });
+                string log = session.Get("/SM/DTS/ExportOperateLog.aspx?sid=" + sid);
+                Assert.Contains("id=\"LogInfo_0_LabelSucceed\">2<", log);
+                Assert.Equal("0", (string)session.Ajax("DTS_ExportOperateLog.ashx?sid=" + sid + "&", "ButtDownFile_Click", null)["value"]["Code"]);
+                // The zip that the page hands over (and its unload script deletes) holds the workbook of the members' rows.
+                string zip = System.Text.RegularExpressions.Regex.Match(log, @"Templates\\\\(\d+_[^']+?\.zip)").Groups[1].Value;
+                byte[] bytes = new System.Net.WebClient().DownloadData(Web.BaseUrl + "/erp/Templates/" + Uri.EscapeDataString(zip));
+                using (var archive = new ICSharpCode.SharpZipLib.Zip.ZipFile(new System.IO.MemoryStream(bytes)))
+                using (var workbook = new System.IO.MemoryStream())
+                {
+                    ICSharpCode.SharpZipLib.Zip.ZipEntry entry = Assert.Single(archive.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>());
+                    Assert.Equal("会员.xlsx", entry.Name);
+                    archive.GetInputStream(entry).CopyTo(workbook);
+                    var rows = new ClosedXML.Excel.XLWorkbook(workbook).Worksheet(1).RowsUsed()
+                        .Select(r => string.Join("|", Enumerable.Range(1, 4).Select(c => r.Cell(c).GetString()))).ToList();
+                    Assert.Equal(new[] { string.Join("|", captions), code + "1|Ann|K" + code + "|", code + "2|Bob||139" }, rows);
+                }
+            }
+            finally
+            {
+                Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("delete from AA_DR_Member where code like @code returning id", new Dictionary<string, object> { { "@code", code + "%" } });
+            }
+        }
+
+        [Fact]
+        public void J85AWorkbookOfMembersUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheRefusedOne()
+        {
+            string code = "M" + Web.NewKey();
+            var session = new WebSession().SignIn("admin");
+            // The page posts its grid's chosen rows as the JSON of the form's items field, beside the file.
+            var form = new Dictionary<string, string>
+            {
+                { "isTempNew", "false" }, { "group", "BaseRecord" }, { "items", "[{\"Name\":\"Member\",\"Title\":\"会员\",\"DisposalType\":\"15\"}]" },
+                { "RButtClear", "false" }, { "btnVouClear", "false" }, { "rbtnNewImport", "false" }, { "rbtnNewCode", "false" },
+                { "chkOverrideImport", "false" }, { "CheckBoxStop", "false" }, { "chkImportMsg", "false" },
+            };
+            try
+            {
+                byte[] file = Web.Workbook(new[] { "会员编码", "会员姓名", "会员卡号", "手机号" },
+                    new[] { code + "1", "Ann", "", "" }, new[] { code + "2", "", "K2", "" }, new[] { code + "3", "Cid", "K3", "" });
+                JObject started = session.Upload("SYSImportData.ashx", "ButtOk_Click", "UpLoadFile", "members.xlsx", file, form);
+                Assert.True((string)started["value"]["Code"] == "0", started.ToString());
+                Assert.Contains("ImportOperateLog.aspx", session.UploadResult("SYSImportData"));
+                string log = session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
+                Assert.Contains("LabelSucceed\">2<", log);
+                Assert.Contains("LabelFail\">1<", log);
+                Assert.Equal(code + "1," + code + "3", Value("select string_agg(code, ',' order by code) from AA_DR_Member where code like @code",
+                    new Dictionary<string, object> { { "@code", code + "%" } }));
+            }
+            finally
+            {
+                Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("delete from AA_DR_Member where code like @code returning id", new Dictionary<string, object> { { "@code", code + "%" } });
+            }
         }
 
         [Fact]

@@ -232,15 +232,18 @@ namespace Tests
                 + "\"\r\nContent-Type: text/plain\r\n\r\n" + text + "\r\n--" + boundary + "--\r\n", out status);
         }
 
-        /// <summary>Sends a file to an [AjaxMethod] as a browser's upload form does (multipart, its field named as given); the JSON that it answers.</summary>
-        public JObject Upload(string ajaxPath, string method, string field, string fileName, byte[] file)
+        /// <summary>Sends a file to an [AjaxMethod] as a browser's upload form does (multipart, its field named as given, after
+        /// the form's other fields where given); the JSON that it answers.</summary>
+        public JObject Upload(string ajaxPath, string method, string field, string fileName, byte[] file, System.Collections.Generic.IDictionary<string, string> fields = null)
         {
             HttpWebRequest request = Web.Request("/erp/ajaxpro/" + ajaxPath, cookies);
             string boundary = Guid.NewGuid().ToString("N");
             request.Method = "POST";
             request.ContentType = "multipart/form-data; boundary=" + boundary;
             request.Headers["X-AjaxPro-Method"] = method;
-            byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName
+            byte[] head = Encoding.UTF8.GetBytes(string.Concat((fields ?? new System.Collections.Generic.Dictionary<string, string>())
+                .Select(f => "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n"))
+                + "--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName
                 + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
             byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
             using (Stream stream = request.GetRequestStream())
