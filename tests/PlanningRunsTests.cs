@@ -9,7 +9,10 @@ using Ufida.T.EAP.Data;
 using Ufida.T.EAP.Domains;
 using Ufida.T.MP.BP;
 using Ufida.T.MP.DTO;
+using Ufida.T.MP.BE;
 using Ufida.T.MP.Interface;
+using Ufida.T.SA.DTO;
+using Ufida.T.SA.Interface;
 using Xunit;
 
 namespace Tests
@@ -44,26 +47,64 @@ namespace Tests
         }
 
         [Fact]
-        public void AnMrpRunSavesItsVoucherOnTheBomOfTheOrderLineAndRollsItBackWhereTheBomRelationsProcedureStops()
+        public void AnMrpVoucherMadeFromAnAuditedSaleOrderMarksItsLinesAndItsRunStopsWhereTheBomRelationsProcedureStops()
         {
-            // J8: a line to plan the table of a sale order line of 12 by the table's BOM.
+            // J8: a sale order of 12 tables on the table's BOM and 5 chairs on none (the chair's default BOM is kept).
             long key = Web.NewKey();
-            Web.Sql("insert into AA_BOM (id, code, voucherstate, disabled) values (@id, 'TABLE', '189', 0);"
-                + "insert into SA_SaleOrder_b (id, idSaleOrderDTO, idbom, quantity) values (@id + 1, @id + 2, @id, 12)", key);
-            ServiceFactory.getService<IPraVoucherService>().InitSteps(true);
-            MRPDTO mrp = new MrpVoucherBp().GetInstance(null);
-            mrp.MRPDetails = new List<MRPDetailDTO> { new MRPDetailDTO { Idbom = key, SourceVoucherId = key + 2, SourceVoucherDetailId = key + 1, IdsourceVoucherType = 43 } };
+            Web.Sql("insert into AA_BOM (id, idinventory, code, voucherstate, disabled, isdefaultbom) values (@id, @id + 2, 'TABLE', '189', 0, 0), (@id + 1, @id + 3, 'CHAIR', '189', 0, 1)", key);
+            var table = new SaleOrderDetailDTO { Inventory = new InventoryDTO { ID = key + 2 }, Quantity = 12, TaxPrice = 10m, TaxAmount = 120m };
+            table.SetDynamicFieldValue("Idbom", key);
+            var order = new SaleOrderDTO
+            {
+                BusinessType = new BusiTypeDTO { ID = "65", Code = "15" },
+                IdsettleCustomer = Guid.NewGuid().ToString("N"),
+                SaleOrderDetails = new List<SaleOrderDetailDTO> { table, new SaleOrderDetailDTO { Inventory = new InventoryDTO { ID = key + 3 }, Quantity = 5, TaxPrice = 10m, TaxAmount = 50m } },
+            };
+            var orders = ServiceFactory.getService() as ISaleOrderService;
+            orders.Create(order);
+            orders.Audit(order);
+            var bp = new MrpVoucherBp();
+            MRPDTO mrp = bp.ConvertFromSourceVoucherId(AAInforHelper.GetVoucherTypeExt("SA03"), order.ID, null);
+            Assert.Equal(new[] { (key + 2) + " 12 " + key, (key + 3) + " 5 " + (key + 1) }, mrp.MRPDetails.Select(Line));
 
+            // By the chairs' line's ID, added to the voucher given: saved, read back, and the order line shows its MRP.
+            object chairs = order.SaleOrderDetails[1].ID;
+            MRPDTO chosen = bp.ConvertFromSourceVoucherDetailIds(bp.GetInstance(null), AAInforHelper.GetVoucherTypeExt("SA03"), new List<object> { chairs }, null);
+            bp.Create(chosen);
+            Assert.Equal((key + 3) + " 5 " + (key + 1), Line(Assert.Single(bp.FindById(chosen.ID).MRPDetails)));
+            Assert.Equal("1 1", Sql("select hasMRP || ' ' || mrprequiretimes from SA_SaleOrder_b where id = " + chairs));
+
+            // The run of the whole order saves its voucher, stops in its first step, deletes the voucher and counts the lines again.
+            ServiceFactory.getService<IPraVoucherService>().InitSteps(true);
             var e = Assert.Throws<NotSupportedException>(() => new MrpPraAlgorithm(mrp, SourceTypeEnum.FromForc, Option(BusinessVoucherTypeEnum.MP.MRPVoucherDTO.ID)).Run());
             Assert.Contains("BOM relations", e.Message);
-
-            // Its first step started and failed; its voucher was saved (the rollback read its line back from MP_MRP_b) and
-            // then deleted, and the order line it had marked planned is counted again without it.
             Assert.Equal("1;0;0;0;0", Steps(true));
             Assert.Equal(1, AlgorithmContext.MrpPraFalseStep);
-            Assert.Equal(key, Convert.ToInt64(mrp.MRPDetails.Single().Idbom));
             Assert.Equal(0L, Sql("select count(*) from MP_MRP where id = " + mrp.ID));
-            Assert.Equal("0 0", Sql("select hasMRP || ' ' || mrprequiretimes from SA_SaleOrder_b where id = " + (key + 1)));
+            Assert.Equal("0 0", Sql("select hasMRP || ' ' || mrprequiretimes from SA_SaleOrder_b where id = " + table.ID));
+            Assert.Equal("1 1", Sql("select hasMRP || ' ' || mrprequiretimes from SA_SaleOrder_b where id = " + chairs));
+        }
+
+        [Fact]
+        public void AnMrpVoucherMadeFromAnIntendSaleOrderCountsItsMrpOnTheIntendLine()
+        {
+            // J8 from an intend sale order (MP01), whose line keeps its product in Idinventory and its MRP count in totalMRPCount.
+            long key = Web.NewKey();
+            Web.Sql("insert into AA_BOM (id, idinventory, code, voucherstate, disabled, isdefaultbom) values (@id, @id, 'CHAIR', '189', 0, 1)", key);
+            var line = new IntendSaleOrderDetailDTO { Status = DTOStatus.New, Idinventory = key };
+            line.SetDynamicFieldValue("Quantity", 5m);
+            var order = new IntendSaleOrderDTO { Code = "IS" + key, VoucherDate = DateTime.Today, IntendSaleOrderDetails = new List<IntendSaleOrderDetailDTO> { line } };
+            new IntendSaleOrderBP().Create(order);
+            var bp = new MrpVoucherBp();
+            MRPDTO mrp = bp.ConvertFromSourceVoucherId(AAInforHelper.GetVoucherTypeExt("MP01"), order.ID, null);
+            bp.Create(mrp);
+            Assert.Equal(key + " 5 " + key, Line(Assert.Single(bp.FindById(mrp.ID).MRPDetails)));
+            Assert.Equal("1 1", Sql("select hasMRP || ' ' || totalMRPCount from MP_IntendSaleOrder_b where id = " + line.ID));
+        }
+
+        private static string Line(MRPDetailDTO line)
+        {
+            return line.Idinventory + " " + (int)line.Quantity + " " + line.Idbom;
         }
 
         [Fact]
@@ -75,9 +116,7 @@ namespace Tests
                 + "insert into SA_SaleOrder_b (id, idSaleOrderDTO, quantity) values (@id + 1, @id + 2, 12)", key);
             ServiceFactory.getService<IPraVoucherService>().InitSteps(true);
             MRPDTO mrp = new MrpVoucherBp().GetInstance(null);
-            var line = new MRPDetailDTO { SourceVoucherId = key + 2, SourceVoucherDetailId = key + 1, IdsourceVoucherType = 43 };
-            line.SetFieldValue("Idinventory", key + 3);
-            mrp.MRPDetails = new List<MRPDetailDTO> { line };
+            mrp.MRPDetails = new List<MRPDetailDTO> { new MRPDetailDTO { Idinventory = key + 3, SourceVoucherId = key + 2, SourceVoucherDetailId = key + 1, IdsourceVoucherType = 43 } };
             CommonAvailableOptionDTO option = Option(BusinessVoucherTypeEnum.MP.MRPVoucherDTO.ID);
             option.IsCalculateNullBomByDefaultBom = true;
 

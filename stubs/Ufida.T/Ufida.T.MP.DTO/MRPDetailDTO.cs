@@ -11,5 +11,10 @@ namespace Ufida.T.MP.DTO
         public object SourceVoucherDetailId { get; set; }
         public object SourceVoucherId { get; set; }
         public object IdsourceVoucherType { get; set; }
+        public Ufida.T.AA.DTO.InventoryDTO Inventory { get; set; }
+        public object Idinventory { get; set; }
+        public decimal? Quantity { get; set; }
+        public Ufida.T.AA.DTO.UnitDTO Unit { get; set; }
+        public object Idunit { get; set; }
     }
 }
