@@ -14,7 +14,7 @@ namespace Tests
     /// <summary>
     /// Issue 29: the voucher types' coding rules (J84), the data export (J85), an order's instalment plans (J79), the
     /// archives' imports (J109, J31) and the README's example, each from its page or command on new input. Issue 33: the
-    /// data transfer pages' export and upload (J85).
+    /// data transfer pages' export and upload (J85); issue 37: their sale orders' export and a user-defined archive's upload.
     /// </summary>
     public class CodingExportImportTests
     {
@@ -84,6 +84,45 @@ namespace Tests
             return sid;
         }
 
+        /// <summary>The rows of the one workbook (of the name) in the zip that the export's log page hands over (and its unload
+        /// script deletes), the captions first, each its columns (from 1) joined by '|'.</summary>
+        private static List<string> Exported(WebSession session, string sid, string name, params int[] columns)
+        {
+            string log = session.Get("/SM/DTS/ExportOperateLog.aspx?sid=" + sid);
+            Assert.Equal("0", (string)session.Ajax("DTS_ExportOperateLog.ashx?sid=" + sid + "&", "ButtDownFile_Click", null)["value"]["Code"]);
+            string zip = System.Text.RegularExpressions.Regex.Match(log, @"Templates\\\\(\d+_[^']+?\.zip)").Groups[1].Value;
+            byte[] bytes = new System.Net.WebClient().DownloadData(Web.BaseUrl + "/erp/Templates/" + Uri.EscapeDataString(zip));
+            using (var archive = new ICSharpCode.SharpZipLib.Zip.ZipFile(new System.IO.MemoryStream(bytes)))
+            using (var workbook = new System.IO.MemoryStream())
+            {
+                ICSharpCode.SharpZipLib.Zip.ZipEntry entry = Assert.Single(archive.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>());
+                Assert.Equal(name, entry.Name);
+                archive.GetInputStream(entry).CopyTo(workbook);
+                return new ClosedXML.Excel.XLWorkbook(workbook).Worksheet(1).RowsUsed().Select(r => string.Join("|", columns.Select(c => r.Cell(c).GetString()))).ToList();
+            }
+        }
+
+        /// <summary>The filter's condition as the export page gets it (URL-encoded, then base64).</summary>
+        private static string Condition(string sql)
+        {
+            return Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(Uri.EscapeDataString(sql)));
+        }
+
+        /// <summary>Uploads the workbook on the data import page (ButtOk_Click: its grid's chosen rows as the JSON of the form's
+        /// items field, beside the file) and waits for the import; the page's log of it.</summary>
+        private static string Upload(WebSession session, string group, string items, byte[] file)
+        {
+            var form = new Dictionary<string, string>
+            {
+                { "isTempNew", "false" }, { "group", group }, { "items", items }, { "RButtClear", "false" }, { "btnVouClear", "false" }, { "rbtnNewImport", "false" },
+                { "rbtnNewCode", "false" }, { "chkOverrideImport", "false" }, { "CheckBoxStop", "false" }, { "chkImportMsg", "false" },
+            };
+            JObject started = session.Upload("SYSImportData.ashx", "ButtOk_Click", "UpLoadFile", "upload.xlsx", file, form);
+            Assert.True((string)started["value"]["Code"] == "0", started.ToString());
+            Assert.Contains("ImportOperateLog.aspx", session.UploadResult("SYSImportData"));
+            return session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
+        }
+
         [Fact]
         public void J85MembersImportedAreExportedIntoAZipOfAWorkbookOfTheirRowsUnderTheirCaptions()
         {
@@ -96,25 +135,10 @@ namespace Tests
                 session.Upload(import + ".ashx?voucherName=Member", "btnImport_Click", "UpLoadControl1", "members.xlsx",
                     Web.Workbook(captions, new[] { code + "1", "Ann", "K" + code, "" }, new[] { code + "2", "Bob", "", "139" }));
                 Assert.Contains("ImportOperateLog.aspx", session.UploadResult(import));
-                // The filter's condition as the page gets it (URL-encoded, then base64): this test's members.
-                string condition = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(Uri.EscapeDataString("code like '" + code + "%'")));
+                string condition = Condition("code like '" + code + "%'");
                 string sid = Export(session, new[] { new { Name = "Member", Title = "会员", DisposalType = "15", TbHidSqlValue = condition } });
-                string log = session.Get("/SM/DTS/ExportOperateLog.aspx?sid=" + sid);
-                Assert.Contains("id=\"LogInfo_0_LabelSucceed\">2<", log);
-                Assert.Equal("0", (string)session.Ajax("DTS_ExportOperateLog.ashx?sid=" + sid + "&", "ButtDownFile_Click", null)["value"]["Code"]);
-                // The zip that the page hands over (and its unload script deletes) holds the workbook of the members' rows.
-                string zip = System.Text.RegularExpressions.Regex.Match(log, @"Templates\\\\(\d+_[^']+?\.zip)").Groups[1].Value;
-                byte[] bytes = new System.Net.WebClient().DownloadData(Web.BaseUrl + "/erp/Templates/" + Uri.EscapeDataString(zip));
-                using (var archive = new ICSharpCode.SharpZipLib.Zip.ZipFile(new System.IO.MemoryStream(bytes)))
-                using (var workbook = new System.IO.MemoryStream())
-                {
-                    ICSharpCode.SharpZipLib.Zip.ZipEntry entry = Assert.Single(archive.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>());
-                    Assert.Equal("会员.xlsx", entry.Name);
-                    archive.GetInputStream(entry).CopyTo(workbook);
-                    var rows = new ClosedXML.Excel.XLWorkbook(workbook).Worksheet(1).RowsUsed()
-                        .Select(r => string.Join("|", Enumerable.Range(1, 4).Select(c => r.Cell(c).GetString()))).ToList();
-                    Assert.Equal(new[] { string.Join("|", captions), code + "1|Ann|K" + code + "|", code + "2|Bob||139" }, rows);
-                }
+                Assert.Contains("id=\"LogInfo_0_LabelSucceed\">2<", session.Get("/SM/DTS/ExportOperateLog.aspx?sid=" + sid));
+                Assert.Equal(new[] { string.Join("|", captions), code + "1|Ann|K" + code + "|", code + "2|Bob||139" }, Exported(session, sid, "会员.xlsx", 1, 2, 3, 4));
             }
             finally
             {
@@ -126,22 +150,11 @@ namespace Tests
         public void J85AWorkbookOfMembersUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheRefusedOne()
         {
             string code = "M" + Web.NewKey();
-            var session = new WebSession().SignIn("admin");
-            // The page posts its grid's chosen rows as the JSON of the form's items field, beside the file.
-            var form = new Dictionary<string, string>
-            {
-                { "isTempNew", "false" }, { "group", "BaseRecord" }, { "items", "[{\"Name\":\"Member\",\"Title\":\"会员\",\"DisposalType\":\"15\"}]" },
-                { "RButtClear", "false" }, { "btnVouClear", "false" }, { "rbtnNewImport", "false" }, { "rbtnNewCode", "false" },
-                { "chkOverrideImport", "false" }, { "CheckBoxStop", "false" }, { "chkImportMsg", "false" },
-            };
             try
             {
                 byte[] file = Web.Workbook(new[] { "会员编码", "会员姓名", "会员卡号", "手机号" },
                     new[] { code + "1", "Ann", "", "" }, new[] { code + "2", "", "K2", "" }, new[] { code + "3", "Cid", "K3", "" });
-                JObject started = session.Upload("SYSImportData.ashx", "ButtOk_Click", "UpLoadFile", "members.xlsx", file, form);
-                Assert.True((string)started["value"]["Code"] == "0", started.ToString());
-                Assert.Contains("ImportOperateLog.aspx", session.UploadResult("SYSImportData"));
-                string log = session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
+                string log = Upload(new WebSession().SignIn("admin"), "BaseRecord", "[{\"Name\":\"Member\",\"Title\":\"会员\",\"DisposalType\":\"15\"}]", file);
                 Assert.Contains("LabelSucceed\">2<", log);
                 Assert.Contains("LabelFail\">1<", log);
                 Assert.Equal(code + "1," + code + "3", Value("select string_agg(code, ',' order by code) from AA_DR_Member where code like @code",
@@ -150,6 +163,51 @@ namespace Tests
             finally
             {
                 Ufida.T.EAP.Dal.DBSessionFactory.getDBSession().findTable("delete from AA_DR_Member where code like @code returning id", new Dictionary<string, object> { { "@code", code + "%" } });
+            }
+        }
+
+        [Fact]
+        public void J85SaleOrdersImportedOnTheDataImportAreExportedARowALineWithTheirHeadAndArchivesCodes()
+        {
+            long id = Web.NewKey();
+            string code = "SO" + id;
+            Web.Sql("insert into AA_Partner (id, code, name) values (@id, 'C' || @id, 'C'); insert into AA_Inventory (id, code, name) values (@id, 'I' || @id, 'I'), (@id + 1, 'J' || @id, 'J')", id);
+            var session = new WebSession().SignIn("admin");
+            try
+            {
+                string log = Upload(session, "Voucher", "[{\"Name\":\"SaleOrder\",\"Title\":\"销售订单\",\"DisposalType\":\"2\"}]", Web.Workbook(new[] { "单据编号", "客户编码", "存货编码", "数量" },
+                    new[] { code + "a", "C" + id, "I" + id, "2" }, new[] { code + "a", "C" + id, "J" + id, "1" }, new[] { code + "b", "C" + id, "I" + id, "3" }));
+                Assert.Contains("LabelSucceed\">2<", log);
+                string sid = Export(session, new[] { new { Name = "SaleOrder", Title = "销售订单", DisposalType = "2", TbHidSqlValue = Condition("code like '" + code + "%'") } });
+                List<string> rows = Exported(session, sid, "销售订单.xlsx", 1, 3, 7, 8);
+                Assert.Equal("单据编号|客户编码|存货编码|数量", rows[0]);
+                Assert.Equal(new[] { code + "a|C" + id + "|I" + id + "|2", code + "a|C" + id + "|J" + id + "|1", code + "b|C" + id + "|I" + id + "|3" },
+                    rows.Skip(1).Select(r => System.Text.RegularExpressions.Regex.Replace(r, @"\.0+$", "")));
+            }
+            finally
+            {
+                Web.Sql("delete from SA_SaleOrder_b where idSaleOrderDTO in (select id from SA_SaleOrder where code like 'SO' || @id || '%'); delete from SA_SaleOrder where code like 'SO' || @id || '%';"
+                    + "delete from AA_Partner where id = @id; delete from AA_Inventory where id in (@id, @id + 1)", id);
+            }
+        }
+
+        [Fact]
+        public void J85AUserDefinedArchivesWorkbookUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheNamelessOne()
+        {
+            long id = Web.NewKey();
+            Web.Sql("insert into AA_UserDefineArticleDict (id, name, title) values (@id, 'UDA' || @id, 'A' || @id);"
+                + "insert into AA_UserDefineArticleColumn (id, idarticledict, name, title, fieldtype) values (@id, @id, 'Shade', '色调', 'String')", id);
+            try
+            {
+                string log = Upload(new WebSession().SignIn("admin"), "BaseRecord", "[{\"Name\":\"UDA" + id + "\",\"Title\":\"A" + id + "\",\"DisposalType\":\"6\"}]",
+                    Web.Workbook(new[] { "编码", "名称", "色调" }, new[] { "A1", "Red", "dark" }, new[] { "A2", "", "pale" }, new[] { "A3", "Blue", "" }));
+                Assert.Contains("LabelSucceed\">2<", log);
+                Assert.Contains("LabelFail\">1<", log);
+                Assert.Equal("A1,A3", Value("select string_agg(code, ',' order by code) from AA_UserDefineArticleRecord where idarticledict = @id", new Dictionary<string, object> { { "@id", id } }));
+            }
+            finally
+            {
+                Web.Sql("delete from AA_UserDefineArticleRecord where idarticledict = @id; delete from AA_UserDefineArticleColumn where id = @id; delete from AA_UserDefineArticleDict where id = @id", id);
             }
         }
 

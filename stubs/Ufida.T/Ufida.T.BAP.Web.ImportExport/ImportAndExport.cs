@@ -185,6 +185,21 @@ namespace Ufida.T.BAP.Web.ImportExport
             }
         }
 
+        /// <summary>The column's field of the target, as Set sets it: an archive's ("ref") as the archive's code; else the
+        /// property's value, else a DTO's dynamic field.</summary>
+        internal static object Get(object target, DTO column)
+        {
+            object value = Value(target, (string)column.GetFieldValue("Field"));
+            return value != null && (string)column.GetFieldValue("Type") == "ref" ? Value(value, "Code") : value;
+        }
+
+        /// <summary>The value of the target's property of the name (the most derived), else of a DTO's dynamic field.</summary>
+        internal static object Value(object target, string field)
+        {
+            System.Reflection.PropertyInfo property = Property(target.GetType(), field);
+            return property != null ? property.GetValue(target, null) : target is DTO ? ((DTO)target).GetDynamicFieldValue(field) : null;
+        }
+
         private static System.Reflection.PropertyInfo Property(Type type, string name)
         {
             for (; type != null; type = type.BaseType)

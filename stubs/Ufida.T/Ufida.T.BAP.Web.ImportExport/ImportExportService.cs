@@ -4,7 +4,8 @@
 // vouchers, go to the import class that the description names (Importer: its ImportVoucher, which answers the refused
 // vouchers by code); an archive's rows go to the service member that it names (Service, Method: called with each row, as
 // the description's Dto where it names one), else into the archive's table (Table, a column a field; a user-defined
-// archive's in AA_UserDefineArticleRecord), where a row of the same key is replaced. An export reads that table back.
+// archive's in AA_UserDefineArticleRecord), where a row of the same key is replaced. An export reads that table back, a
+// voucher's the kept vouchers (VoucherStore) a row a line, or the records that the Service keeps (its member Export).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,9 +21,17 @@ namespace Ufida.T.BAP.Web.ImportExport
 
     public class ImportExportService : Ufida.T.AA.Interface.IDataTransfer
     {
+        /// <summary>The import's kind: its description's RecordType; a user-defined archive's, which has no description, Emp
+        /// (the kind that its own import page reads it as).</summary>
         public Ufida.T.BAP.Web.ImportExport.VoucherType GetRecordType(string voucherName)
         {
-            return (VoucherType)Enum.Parse(typeof(VoucherType), (string)Description(voucherName).Attribute("RecordType"), true);
+            return IsArticle(voucherName) ? VoucherType.Emp : (VoucherType)Enum.Parse(typeof(VoucherType), (string)Description(voucherName).Attribute("RecordType"), true);
+        }
+
+        /// <summary>Whether the name is a user-defined archive's, which no shipped description has.</summary>
+        private static bool IsArticle(string voucherName)
+        {
+            return DescriptionPath(voucherName) == null && new Ufida.T.AA.Interface.UserDefineArticle.UserDefineArticleDictService().GetInstanceByName(voucherName) != null;
         }
 
         /// <summary>The import's description: its attributes (Title, RecordType, ...) as fields, and "Columns", a DTO a
@@ -31,7 +40,7 @@ namespace Ufida.T.BAP.Web.ImportExport
         /// description, answers its layout, as its own import page reads it (IUserDefineArticleIOService).</summary>
         public Ufida.T.EAP.Domains.DTO GetDetaMeta(string voucherName, Ufida.T.BAP.Web.ImportExport.VoucherType vType)
         {
-            if (DescriptionPath(voucherName) == null && new Ufida.T.AA.Interface.UserDefineArticle.UserDefineArticleDictService().GetInstanceByName(voucherName) != null)
+            if (IsArticle(voucherName))
             {
                 var layout = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.UserDefineArticle.IUserDefineArticleIOService>().GetArticleTableInfo(voucherName);
                 layout.SetFieldValue("VoucherName", voucherName);
@@ -291,12 +300,25 @@ namespace Ufida.T.BAP.Web.ImportExport
 
         /// <summary>The archive's rows, in the order of their IDs, where the condition (a where clause, as the export's
         /// filter gives it) holds: those of the description's table, or a user-defined archive's records (its own
-        /// columns' values from their JSON); a row whose table marks it disabled only where isExportStopped asks for it.</summary>
+        /// columns' values from their JSON); a row whose table marks it disabled only where isExportStopped asks for it.
+        /// A voucher's (its description names an Importer): the kept vouchers of its Dto whose heads meet the condition, a
+        /// row a line (RecordRows); where the description names an Export, what its Service's member of that name reads
+        /// (all that the service keeps).</summary>
         private static List<DTO> Rows(DTO metaData, string voucherName, string condition, bool isExportStopped)
         {
             string where = " where (" + (string.IsNullOrWhiteSpace(condition) ? "1=1" : condition) + ")";
             var parameters = new Dictionary<string, object>();
             string sql;
+            if (NamedType(metaData, "Importer") != null)
+            {
+                return RecordRows(metaData, Ufida.T.EAP.Domains.VoucherStore.Select(NamedType(metaData, "Dto"), where));
+            }
+            if (metaData.GetFieldValue("Export") != null)
+            {
+                Type service = NamedType(metaData, "Service");
+                object kept = service.GetMethod((string)metaData.GetFieldValue("Export")).Invoke(Ufida.T.EAP.Aop.ServiceFactory.getService(service), new object[0]);
+                return RecordRows(metaData, ((kept as IDictionary)?.Values ?? (IEnumerable)kept).Cast<object>());
+            }
             if (metaData is Ufida.T.EAP.SystemObject.TongGrid.TableInfo)
             {
                 parameters["@article"] = ((Ufida.T.AA.DTO.UserDefineArticle.UserDefineArticleDictDTO)new Ufida.T.AA.Interface.UserDefineArticle.UserDefineArticleDictService().GetInstanceByName(voucherName)).ID;
@@ -335,6 +357,29 @@ namespace Ufida.T.BAP.Web.ImportExport
                     row.SetFieldValue(ImportAndExport.Key(column), value);
                 }
                 rows.Add(row);
+            }
+            return rows;
+        }
+
+        /// <summary>The rows of the records (vouchers, or kept DTOs): a row a line of the description's lines (the Table of
+        /// its line columns), else a row a record, each column's value as ImportAndExport.Get reads it (a "ref" as the
+        /// archive's code), the record's (head's) columns on each of its lines' rows.</summary>
+        private static List<DTO> RecordRows(DTO metaData, IEnumerable<object> records)
+        {
+            List<DTO> columns = Columns(metaData);
+            string lines = columns.Select(c => (string)c.GetFieldValue("Table")).FirstOrDefault(t => t != null);
+            var rows = new List<DTO>();
+            foreach (object record in records)
+            {
+                foreach (object line in lines == null ? new[] { record } : ((IEnumerable)ImportAndExport.Value(record, lines) ?? new object[0]).Cast<object>())
+                {
+                    var row = new DTO();
+                    foreach (DTO column in columns)
+                    {
+                        row.SetFieldValue(ImportAndExport.Key(column), ImportAndExport.Get(column.GetFieldValue("Table") == null ? record : line, column));
+                    }
+                    rows.Add(row);
+                }
             }
             return rows;
         }

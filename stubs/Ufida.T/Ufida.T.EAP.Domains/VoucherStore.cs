@@ -500,6 +500,13 @@ namespace Ufida.T.EAP.Domains
             return Load(type, " where id = @id", key).FirstOrDefault();
         }
 
+        /// <summary>The saved vouchers of the type whose head rows meet the condition (" where ..." over the head table's
+        /// columns), by ID.</summary>
+        public static List<object> Select(Type type, string where)
+        {
+            return Load(type, where, null);
+        }
+
         /// <summary>Every saved voucher of the type, by ID.</summary>
         public static List<object> All(Type type)
         {
@@ -777,7 +784,7 @@ namespace Ufida.T.EAP.Domains
             }
         }
 
-        /// <summary>A value with its type: {"$t": type, "v": value}.</summary>
+        /// <summary>A value with its type: {"$t": type, "v": value}; one written before, its reference ({"$ref": id}).</summary>
         private class TypedValueConverter : JsonConverter
         {
             public override bool CanConvert(Type objectType)
@@ -815,6 +822,10 @@ namespace Ufida.T.EAP.Domains
                     if (name == "t")
                     {
                         type = Type.GetType((string)reader.Value);
+                    }
+                    else if (name == "$ref")
+                    {
+                        value = serializer.ReferenceResolver.ResolveReference(serializer, (string)reader.Value);
                     }
                     else if (type != null)
                     {

@@ -79,9 +79,12 @@ namespace Ufida.T.SM.VoucherSetting.Interface
             throw new NotImplementedException();
         }
 
+        /// <summary>The business (menu) code of the voucher of the name: the code of its voucher type (SM_VoucherType's
+        /// voucherName); empty where no type names it.</summary>
         public string GetBizCodeByVoucherName(string templateName)
         {
-            throw new NotImplementedException();
+            var type = Types("voucherName = @name order by id", new Dictionary<string, object> { { "@name", templateName ?? "" } }).FirstOrDefault();
+            return type == null ? string.Empty : type.Code ?? string.Empty;
         }
 
         public bool IsHasVoucherCodeSet(object name)
