@@ -28,13 +28,9 @@ namespace Ufida.T.UA.MP.ManufactureOrder
         /// <summary>A new manufacture order (the service's GetInstance) of all the source voucher's lines.</summary>
         public ManufactureOrderDTO ConvertFromSourceVoucherId(VoucherTypeDTO sourceVoucherType, object sourceVoucherId, Dictionary<string, object> parameters)
         {
-            EntityDTO voucher = VoucherStore.Find(head, sourceVoucherId) as EntityDTO;
-            if (voucher == null)
-            {
-                throw new Ufida.T.EAP.ErrorInfo.BusinessException("BAP_ConcurrencyException");
-            }
+            IEnumerable<object[]> lines = VoucherLines(head, sourceVoucherId);
             ManufactureOrderDTO order = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.MP.Interface.IManufactureOrder>().GetInstance(null);
-            return Convert(order, sourceVoucherType, Rows().Where(r => Same(r[r.Length - 1], voucher.ID)), parameters);
+            return Convert(order, sourceVoucherType, lines, parameters);
         }
 
         /// <summary>Adds to the order a line for each source line of the IDs that has a quantity left to manufacture (its
@@ -42,7 +38,7 @@ namespace Ufida.T.UA.MP.ManufactureOrder
         /// parameter BusiTypeCode where it is given and kept.</summary>
         public ManufactureOrderDTO ConvertFromSourceVoucherDetailIds(ManufactureOrderDTO manufactureOrderDTO, VoucherTypeDTO sourceVoucherType, IList<object> detailIds, Dictionary<string, object> relationDictionary)
         {
-            return Convert(manufactureOrderDTO, sourceVoucherType, Rows().Where(r => detailIds.Any(id => Same(((EntityDTO)r[0]).ID, id))), relationDictionary);
+            return Convert(manufactureOrderDTO, sourceVoucherType, DetailLines(head, detailIds), relationDictionary);
         }
 
         // The same, of the source lines given (each with the vouchers that hold it, the head last).
@@ -62,9 +58,7 @@ namespace Ufida.T.UA.MP.ManufactureOrder
                 {
                     continue;
                 }
-                // The line's inventory, else the one that its Idinventory names (an intend sale order line keeps it there).
-                var inventory = line.GetFieldValue("Inventory") as Ufida.T.AA.DTO.InventoryDTO
-                    ?? (Ufida.T.AA.DTO.InventoryDTO)Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>().FindById(line.GetFieldValue("Idinventory"));
+                var inventory = LineInventory(line);
                 object unit = line.GetFieldValue("Unit");
                 object delivery = line.GetFieldValue("DeliveryDate");
                 object start = manufactureOrderDTO.PreStartDate, finish = manufactureOrderDTO.PreFinishDate;
@@ -122,10 +116,29 @@ namespace Ufida.T.UA.MP.ManufactureOrder
             throw new NotSupportedException("A manufacture order is made here from a kept voucher's lines, not from given lines.");
         }
 
-        // Each line of the kept vouchers of the head type, with the vouchers that hold it (the head last).
-        private List<object[]> Rows()
+        /// <summary>The lines of the kept voucher of the head type and ID (each with the vouchers that hold it, the head last),
+        /// which the MRP conversion (MrpConvertFactory) reads too; a voucher that isn't kept is refused.</summary>
+        internal static IEnumerable<object[]> VoucherLines(Type head, object sourceVoucherId)
         {
-            return VoucherStore.Rows(VoucherStore.LineType(head));
+            EntityDTO voucher = VoucherStore.Find(head, sourceVoucherId) as EntityDTO;
+            if (voucher == null)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.BusinessException("BAP_ConcurrencyException");
+            }
+            return VoucherStore.Rows(VoucherStore.LineType(head)).Where(r => Same(r[r.Length - 1], voucher.ID));
+        }
+
+        /// <summary>The kept lines of the head type of the IDs, the same way.</summary>
+        internal static IEnumerable<object[]> DetailLines(Type head, IList<object> detailIds)
+        {
+            return VoucherStore.Rows(VoucherStore.LineType(head)).Where(r => detailIds.Any(id => Same(((EntityDTO)r[0]).ID, id)));
+        }
+
+        /// <summary>The source line's inventory, else the one that its Idinventory names (an intend sale order line keeps it there).</summary>
+        internal static Ufida.T.AA.DTO.InventoryDTO LineInventory(EntityDTO line)
+        {
+            return line.GetFieldValue("Inventory") as Ufida.T.AA.DTO.InventoryDTO
+                ?? (Ufida.T.AA.DTO.InventoryDTO)Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>().FindById(line.GetFieldValue("Idinventory"));
         }
 
         private static bool Same(object a, object b)

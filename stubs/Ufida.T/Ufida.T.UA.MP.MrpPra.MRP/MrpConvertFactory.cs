@@ -8,6 +8,7 @@ using System.Linq;
 using Ufida.T.EAP.Domains;
 using Ufida.T.MP.DTO;
 using Ufida.T.SM.VoucherSetting.DTO;
+using Ufida.T.UA.MP.ManufactureOrder;
 using EntityDTO = Ufida.T.EAP.Domains.DTO;
 using MrpBp = Ufida.T.BAP.BusinessApplication.BusinessVoucher.BusinessVoucherBpBase<Ufida.T.BAP.BusinessApplication.VoucherHelper.MrpVoucherBe, Ufida.T.MP.DTO.MRPDTO>;
 
@@ -40,20 +41,16 @@ namespace Ufida.T.UA.MP.MrpPra.MRP
         /// <summary>Adds to the MRP voucher a line for each source line of the IDs.</summary>
         public MRPDTO ConvertFromSourceVoucherDetailIds(MRPDTO previousDTO, VoucherTypeDTO sourceVoucherType, IList<object> sourceDetailIds, Dictionary<string, object> parameters)
         {
-            return Convert(previousDTO, sourceVoucherType, Rows().Where(r => sourceDetailIds.Any(id => Same(((EntityDTO)r[0]).ID, id))));
+            return Convert(previousDTO, sourceVoucherType, SourceVoucherToManufactureOrder.DetailLines(head, sourceDetailIds));
         }
 
         /// <summary>A new MRP voucher (its BP's GetInstance) of all the source voucher's lines.</summary>
         public MRPDTO ConvertFromSourceVoucherId(VoucherTypeDTO sourceVoucherType, object sourceVoucherId, Dictionary<string, object> parameters)
         {
-            EntityDTO voucher = VoucherStore.Find(head, sourceVoucherId) as EntityDTO;
-            if (voucher == null)
-            {
-                throw new Ufida.T.EAP.ErrorInfo.BusinessException("BAP_ConcurrencyException");
-            }
+            IEnumerable<object[]> lines = SourceVoucherToManufactureOrder.VoucherLines(head, sourceVoucherId);
             // The MRP voucher's BP (005's MrpVoucherBp), found among the loaded types: stubs/ references no part.
             Type bp = Ufida.T.EAP.Aop.ServiceFactory.LoadedTypes().First(t => !t.IsAbstract && typeof(MrpBp).IsAssignableFrom(t));
-            return Convert(((MrpBp)Activator.CreateInstance(bp)).GetInstance(null), sourceVoucherType, Rows().Where(r => Same(r[r.Length - 1], voucher.ID)));
+            return Convert(((MrpBp)Activator.CreateInstance(bp)).GetInstance(null), sourceVoucherType, lines);
         }
 
         // Adds a line for each source line given (each with the vouchers that hold it, the head last).
@@ -66,9 +63,7 @@ namespace Ufida.T.UA.MP.MrpPra.MRP
             foreach (object[] row in rows)
             {
                 EntityDTO line = (EntityDTO)row[0];
-                // The line's inventory, else the one that its Idinventory names (an intend sale order line keeps it there).
-                var inventory = line.GetFieldValue("Inventory") as Ufida.T.AA.DTO.InventoryDTO
-                    ?? (Ufida.T.AA.DTO.InventoryDTO)Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.AA.Interface.IInventoryService>().FindById(line.GetFieldValue("Idinventory"));
+                var inventory = SourceVoucherToManufactureOrder.LineInventory(line);
                 var unit = line.GetFieldValue("Unit") as Ufida.T.AA.DTO.UnitDTO;
                 var detail = new MRPDetailDTO
                 {
@@ -92,17 +87,6 @@ namespace Ufida.T.UA.MP.MrpPra.MRP
                 mrp.MRPDetails.Add(detail);
             }
             return mrp;
-        }
-
-        // Each line of the kept vouchers of the head type, with the vouchers that hold it (the head last).
-        private List<object[]> Rows()
-        {
-            return VoucherStore.Rows(VoucherStore.LineType(head));
-        }
-
-        private static bool Same(object a, object b)
-        {
-            return a is EntityDTO ? Same(((EntityDTO)a).ID, b) : System.Convert.ToString(a) == System.Convert.ToString(b);
         }
     }
 }
