@@ -49,6 +49,7 @@ namespace Ufida.T.SM.UIP
         [AliTrace("cardCdKey")]
         public object ReActive(string cardNo, string cardCdKey, string userName, string orgId, string password)
         {
+            bool sessionSwitched = false;
             try
             {
                 var accountService1 = ServiceFactory.getService<IAccount>();
@@ -82,6 +83,7 @@ namespace Ufida.T.SM.UIP
                     setUser.DataSource = "UFTSystem";
                     setUser.SetFieldValue("ismaster", 0);
                     accountService1.SetSession(setUser);
+                    sessionSwitched = true;
                 }
 
                 var accountService = ServiceFactory.getService() as IAccount;
@@ -156,6 +158,10 @@ namespace Ufida.T.SM.UIP
             catch (Exception ex)
             {
                 log.Error(ex.Message, ex);
+                if (sessionSwitched)
+                {
+                    ServiceFactory.getService<IAccount>().SetSession(null);
+                }
                 return new { result = false, message = ex.Message };
             }
         }
