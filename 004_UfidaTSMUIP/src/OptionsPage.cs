@@ -600,7 +600,8 @@ using System;
                             busiInfo.VersionType = authService.GetVersionType(busiInfo.CardNo, busiInfo.CDKey, out errMsg);
                         }
 
-                        isTPlusPop = busiInfo.VersionType == VersionTypeEnum.POPEditionVersion;//IsTPlusPop
+                        bool isPop = busiInfo.VersionType == VersionTypeEnum.POPEditionVersion;
+                        isTPlusPop = isPop;//IsTPlusPop
 
                         // app current modify
                         IBuildInfo sysInfo = ServiceFactory.getService() as IBuildInfo;
@@ -619,12 +620,13 @@ using System;
                         user.VersionType = busiInfo.VersionType.Value;
                         CurrentVersion = busiInfo.VersionType.Value;
                         acct.SetSession(user);
-                        return isTPlusPop.Value;
+                        return isPop;
                     }
                 }
                 VersionTypeEnum verType = (ServiceFactory.getService() as IBuildInfo).GetProductBuildInfo().VersionType;
-                isTPlusPop = verType == VersionTypeEnum.POPEditionVersion;
-                return isTPlusPop.Value;
+                bool isPopVersion = verType == VersionTypeEnum.POPEditionVersion;
+                isTPlusPop = isPopVersion;
+                return isPopVersion;
             }
             set { isTPlusPop = value; }
         }
