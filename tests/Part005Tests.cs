@@ -332,6 +332,24 @@ namespace Tests
         }
 
         [Fact]
+        public void StockThatASubstituteGivesOneMainItemIsNotGivenAgainToTheNext()
+        {
+            object strategy = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().GetEnumItembyCode("SubstitutionStrategy", "PartSubstitution").Id;
+            string run = Guid.NewGuid().ToString("N");
+            new AlgorithmContext().SetInfo();
+            // Substitute A has 15, used 1 for 1: the first main item's 10 take 10 of it, which leaves 5 for the second's 10.
+            List<decimal?> given = new List<decimal?>();
+            foreach (string main in new[] { "M1", "M2" })
+            {
+                OpeationSku a = new OpeationSku { IdSku = run + "A", OpeningQuantity = 15, SubMainItemQuantity = 1, SubSubItemQuantity = 1 };
+                OpeationSku osku = new OpeationSku { IdSku = run + main, GrossDemand = 10, ActualDemand = 10, OpeningQuantity = 0, MainSubstitutionStrategy = strategy };
+                DistributeSubstitutesGeneratorFactory.GetInstance(osku, new List<OpeationSku> { a }).DistributeSubstitutes();
+                given.Add(a.DistributeQuantity);
+            }
+            Assert.Equal(new decimal?[] { 10, 5 }, given.ToArray());
+        }
+
+        [Fact]
         public void ANewManufactureOrderLineNeedsItsMaterialsRatioAndAMaterialQuantityThatMatchesIt()
         {
             ManufactureOrderBP bp = new ManufactureOrderBP();

@@ -93,6 +93,7 @@ namespace Ufida.T.MP.BP
                     substitute.SubDistributeIndex = ++subDistributeIndex;
 
                     liveDao.SetOpeationSkuSortNo(substitute);
+                    liveDao.SetOpeationSkuLiveAvailableQuantity(substitute, substitute.OpeningQuantity - substitute.DistributeQuantity);
 
                     //主件被替代数
                     osku.SubstituteQuantity = grossDemand;
