@@ -1087,6 +1087,7 @@ temp.SnAccountDetailTraceBinds.Count > 0)
             List<ManufactureReportDetailDTO> canLaborDetailDTOs = new List<ManufactureReportDetailDTO>();
             foreach (var detailDTO in getLaborPriceParam.DetailList)
             {
+                needGetLaborPrice = false;
                 //拿到工序汇报单的子表对应的生产订单子表对应的工序详细信息
                 int manufactureOrderDetailId = Convert.ToInt32(detailDTO.ManufactureOrderDetailId);
                 if (odermDic.ContainsKey(manufactureOrderDetailId))
@@ -1616,7 +1617,7 @@ temp.SnAccountDetailTraceBinds.Count > 0)
                         {
                             sn.SetDynamicFieldValue("isfirstreport", false);
                         }
-                        isFirstReportSNCode(sn, detail.ManufactureOrderDetailId, ID, true);
+                        isFirstReportSNCode(sn, detail.ManufactureOrderId, ID, true);
                     }
                     // orderdetailId is kept in a field because getinfofrommanufactureorder reads
                     // stored binds by it.
