@@ -206,6 +206,23 @@ namespace Tests
             Assert.Equal("01", bp.FindById(order.ID).VoucherState.Code);
         }
 
+        [Fact]
+        public void AManufactureOrderLineWhosePlannedStartIsLeftUnsetIsSaved()
+        {
+            ManufactureOrderBP bp = new ManufactureOrderBP();
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            {
+                new ManufactureOrderDetailDTO
+                {
+                    Status = DTOStatus.New, Code = "0", Quantity = 5, PreStartDate = DateTime.MinValue,
+                    ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                },
+            } };
+            bp.Create(order);
+            Assert.NotNull(bp.FindById(order.ID));
+        }
+
         /// <summary>A new manufacture order (coded as the run) of one line of 10, and a report of 4 on it by worker 7, 3 of them qualified.</summary>
         private static ManufactureReportDTO OrderAndReport(string run, ManufactureOrderBP orders)
         {

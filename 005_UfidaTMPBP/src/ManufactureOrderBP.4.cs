@@ -117,7 +117,7 @@ namespace Ufida.T.MP.BP
                     // finished-product row with an unset PreStartDate (DateTime.MinValue) is never
                     // rejected here. A voucher date later than a real planned start date stops the
                     // save with error 00008.
-                    if (dto.VoucherDate > detail.PreStartDate)
+                    if (dto.VoucherDate > detail.PreStartDate && detail.PreStartDate != DateTime.MinValue)
                     {
                         throw new BusinessException("MP_ManufactureOrder_00008");
                     }
