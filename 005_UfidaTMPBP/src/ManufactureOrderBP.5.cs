@@ -112,8 +112,9 @@ namespace Ufida.T.MP.BP
             // Six formula variants are tried because rounding can happen at different points.
             // Example: detail 3, son scale 1, parent scale 3 gives 3*1/3 = 1, but rounding 1/3
             // first to 0.3333 gives 0.9999, so either 1 or 0.9999 is accepted. A zero parent
-            // scale, son scale or detail quantity reaches a decimal division here and throws
-            // DivideByZeroException before the later variants run.
+            // scale or son scale reaches a decimal division here and throws
+            // DivideByZeroException before the later variants run. A zero detail quantity skips
+            // the last two variants.
             if(materialQuantity == formatPrecisionHelper.FormatQuantity(detailQuantity * materialSonScaleQuantity2 / materialParentScaleQuantity2))
             {
                 isValidF = true;
@@ -130,11 +131,11 @@ namespace Ufida.T.MP.BP
             {
                 isValidF = true;
             }
-            else if (materialSonScaleQuantity2 == formatPrecisionHelper.FormatQuantity(materialQuantity * materialParentScaleQuantity2 / detailQuantity))
+            else if (detailQuantity != 0 && materialSonScaleQuantity2 == formatPrecisionHelper.FormatQuantity(materialQuantity * materialParentScaleQuantity2 / detailQuantity))
             {
                 isValidF = true;
             }
-            else if (materialSonScaleQuantity2 == formatPrecisionHelper.FormatQuantity(materialQuantity * formatPrecisionHelper.FormatQuantity(materialParentScaleQuantity2 / detailQuantity)))
+            else if (detailQuantity != 0 && materialSonScaleQuantity2 == formatPrecisionHelper.FormatQuantity(materialQuantity * formatPrecisionHelper.FormatQuantity(materialParentScaleQuantity2 / detailQuantity)))
             {
                 isValidF = true;
             }
