@@ -171,6 +171,9 @@ namespace Ufida.T.MP.BP
 
             this.CheckModify(dto);
 
+            dto.Status = DTOStatus.Updated;
+            var persister = new NewDTOPersister();
+            persister.SaveMultilayer(dto);
 
             var currentStockContext = ServiceFactory.getService() as ICurrentStockContext;
 
@@ -475,7 +478,7 @@ namespace Ufida.T.MP.BP
                 throw new ArgumentNullException();
             }
 
-            string whereOql = "ManufactureOrderDetailDTO.ManufactureOrderMaterialDetail.ID = '"
+            string whereOql = "ManufactureOrderDetailDTO.ManufactureOrderMaterialDetails.ID = '"
                               + id.ToString().Replace("'", "''") + "'";
             IList list = new ManufactureOrderDetail().FindList(string.Empty, whereOql);
             if (list.Count > 0)
