@@ -116,7 +116,7 @@ namespace Ufida.T.MP.BP
                 {
                     if (string.IsNullOrEmpty(c.Batch))
                         return false;
-                    return !IsChanged(c, oldDTO);
+                    return IsChanged(c, oldDTO);
                 }).Select(c => c.Batch).ToList();
 
                 /// 获取所有明细行ID
