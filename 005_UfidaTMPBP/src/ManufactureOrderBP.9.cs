@@ -188,23 +188,22 @@ namespace Ufida.T.MP.BP
             {
                 //第四步，预警等级，预警天数进行排序
                 string enumOrderBy = string.Empty;
-                // IndexOf must be greater than 0, so a sort key at the very start of the string is
-                // not seen. Only keys that come after some other text trigger the in-memory
-                // re-sort.
-                if (orderByFields.IndexOf("EarlyWarningState ASC") > 0)
+                // A sort key found anywhere in the string, including at the very start, triggers
+                // the in-memory re-sort.
+                if (orderByFields.IndexOf("EarlyWarningState ASC") >= 0)
                 {
                     enumOrderBy = "EarlyWarningState ASC,";
                 }
-                else if (orderByFields.IndexOf("EarlyWarningState DESC") > 0)
+                else if (orderByFields.IndexOf("EarlyWarningState DESC") >= 0)
                 {
                     enumOrderBy = "EarlyWarningState DESC,";
                 }
                 string dayOrderBy = string.Empty;
-                if (orderByFields.IndexOf("WarningDays ASC") > 0)
+                if (orderByFields.IndexOf("WarningDays ASC") >= 0)
                 {
                     dayOrderBy = "WarningDays ASC";
                 }
-                else if (orderByFields.IndexOf("WarningDays DESC") > 0)
+                else if (orderByFields.IndexOf("WarningDays DESC") >= 0)
                 {
                     dayOrderBy = "WarningDays DESC";
                 }
