@@ -86,9 +86,8 @@ namespace Ufida.T.MP.BP {
                     manufacturereportteamdetailDTO.Status = DTOStatus.New;
                 }
             } else {
-                // This branch reads Count directly, so here the team list is expected to be
-                // non-null.
-                if (manufactureReportDetailDTO.ManufactureReportTeamDetails.Count > 0) {
+                // A missing team list leaves nothing to mark here.
+                if (manufactureReportDetailDTO.ManufactureReportTeamDetails != null && manufactureReportDetailDTO.ManufactureReportTeamDetails.Count > 0) {
                     for (int i = 0; i < manufactureReportDetailDTO.ManufactureReportTeamDetails.Count; i++) {
                         manufactureReportDetailDTO.ManufactureReportTeamDetails[i].Status = DTOStatus.Deleted;
                     }
@@ -154,7 +153,7 @@ namespace Ufida.T.MP.BP {
                     continue;
                 }
                 //报工数量
-                if (entity.Quantity.Value == 0) {
+                if (entity.Quantity.GetValueOrDefault() == 0) {
                     detailQuantityList.Add((rowIndex).ToString());
                 }
 
