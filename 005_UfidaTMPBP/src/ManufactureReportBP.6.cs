@@ -401,8 +401,8 @@ namespace Ufida.T.MP.BP {
 				businessParam.Add("BusiTypeCode", businessType);
 				businessParam.Add("BarCodeTypeCode", scmBarCodeType);
 
-				// Each key is a source voucher type. The head is cloned anew from each converted
-				// result.
+				// Each key is a source voucher type. The head is cloned from a converted result
+				// until lines have been collected; later results only add their lines.
 				foreach (string key in dictionary.Keys)
 				{
 					if (IsBarCodeContinue(key))
@@ -411,7 +411,10 @@ namespace Ufida.T.MP.BP {
 					}
 					var voucherType = mpCommService.GetVoucherTypeExt(key);
 					var currentDTO = ManufactureReportConvertFactory.GetInstance(voucherType).ConvertFromSourceVoucherDetailIds(previousDTO, voucherType, dictionary[key], businessParam);
-                    manufactureReportDTO = currentDTO.CloneHead() as ManufactureReportDTO;
+                    if (manufactureReportDTO.ManufactureReportDetails == null || manufactureReportDTO.ManufactureReportDetails.Count == 0)
+                    {
+                        manufactureReportDTO = currentDTO.CloneHead() as ManufactureReportDTO;
+                    }
                     foreach (var detailDTO in currentDTO.ManufactureReportDetails)
                     {
                         var iid = detailDTO.GetDynamicFieldValue("IsExistsDetailData");
