@@ -96,9 +96,9 @@ namespace Ufida.T.MP.BP
 			{
 				return;
 			}
-			var IsNeedQualityInspection = tempFablelist.DataTable.Rows[0]["IsNeedQualityInspection"] != null && Convert.ToBoolean(tempFablelist.DataTable.Rows[0]["IsNeedQualityInspection"]);
-			var IsFirstItemInspection = tempFablelist.DataTable.Rows[0]["IsFirstItemInspection"] != null && Convert.ToBoolean(tempFablelist.DataTable.Rows[0]["IsFirstItemInspection"]);
-			var IsProcessInspection = tempFablelist.DataTable.Rows[0]["IsProcessInspection"] != null && Convert.ToBoolean(tempFablelist.DataTable.Rows[0]["IsProcessInspection"]);
+			var IsNeedQualityInspection = tempFablelist.DataTable.Rows[0]["IsNeedQualityInspection"] != null && tempFablelist.DataTable.Rows[0]["IsNeedQualityInspection"] != DBNull.Value && Convert.ToBoolean(tempFablelist.DataTable.Rows[0]["IsNeedQualityInspection"]);
+			var IsFirstItemInspection = tempFablelist.DataTable.Rows[0]["IsFirstItemInspection"] != null && tempFablelist.DataTable.Rows[0]["IsFirstItemInspection"] != DBNull.Value && Convert.ToBoolean(tempFablelist.DataTable.Rows[0]["IsFirstItemInspection"]);
+			var IsProcessInspection = tempFablelist.DataTable.Rows[0]["IsProcessInspection"] != null && tempFablelist.DataTable.Rows[0]["IsProcessInspection"] != DBNull.Value && Convert.ToBoolean(tempFablelist.DataTable.Rows[0]["IsProcessInspection"]);
 			// The first-article and process-inspection flags count only when the earlier step
 			// requires inspection at all.
 			if (!IsNeedQualityInspection)
