@@ -150,7 +150,8 @@ namespace Ufida.T.MP.BP
                         {
                             var sql1 = "select rateOfExchange from AA_InventoryUnitPrice where idunit='" + row["idSourceUnit2"].ToString() + "' and idinventory='" + row["idinventory"].ToString() + "'";
                             dbSession.Command.CommandText = sql1;
-                            rateRatio = Convert.ToDecimal(dbSession.Command.ExecuteScalar());
+                            var rate1 = dbSession.Command.ExecuteScalar();
+                            rateRatio = rate1 == DBNull.Value ? 0m : Convert.ToDecimal(rate1);
                             unitId = row["idSourceUnit2"].ToString();
                         }
                         else
@@ -159,7 +160,7 @@ namespace Ufida.T.MP.BP
                             var dataTable = dbSession.findDataTable(sql2);
 
                             // Rows[0] throws if the inventory has no other unit price row.
-                            rateRatio = decimal.Parse(dataTable.Rows[0]["rateOfExchange"].ToString());
+                            rateRatio = dataTable.Rows[0]["rateOfExchange"] == DBNull.Value ? 0m : decimal.Parse(dataTable.Rows[0]["rateOfExchange"].ToString());
                             unitId = dataTable.Rows[0]["idunit"].ToString();
                         }
                     }
@@ -167,13 +168,16 @@ namespace Ufida.T.MP.BP
                     {
                         var sql3 = "select rateOfExchange from AA_InventoryUnitPrice where idunit='" + row["idSourceUnit"].ToString() + "' and idinventory='" + row["idinventory"].ToString() + "'";
                         dbSession.Command.CommandText = sql3;
-                        rateRatio = Convert.ToDecimal(dbSession.Command.ExecuteScalar());
+                        var rate3 = dbSession.Command.ExecuteScalar();
+                        rateRatio = rate3 == DBNull.Value ? 0m : Convert.ToDecimal(rate3);
                         unitId = row["idSourceUnit"].ToString();
                     }
 
                     // Quantities are divided by the rate and rounded to the account precision,
                     // e.g. suggestionQuantity 120 with rate 12 and precision 2 gives 10.00.
-                    var sqlTemplate2 = string.Format(sqlTemplate, unitId,
+                    var sqlTemplate2 = rateRatio == 0m
+                        ? string.Format(sqlTemplate, unitId, "null", "null", "null", row["id"].ToString())
+                        : string.Format(sqlTemplate, unitId,
                         "ROUND(suggestionQuantity / " + rateRatio.ToString() + "," + BusinessContext.Current.AccountInfo.QuantityPrecision.ToString() + ")",
                         "ROUND(actualDemand / " + rateRatio.ToString() + "," + BusinessContext.Current.AccountInfo.QuantityPrecision.ToString() + ")",
                         rateRatio.ToString(),

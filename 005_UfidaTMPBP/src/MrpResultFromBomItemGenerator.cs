@@ -401,14 +401,15 @@ namespace Ufida.T.MP.BP
                         {
                             string sqlStr = "select rateOfExchange from AA_InventoryUnitPrice where idunit='" + dr["idSourceUnit2"].ToString() + "' and idinventory='" + dr["idinventory"].ToString() + "'";
                             session.Command.CommandText = sqlStr;
-                            changeRate = Convert.ToDecimal(session.Command.ExecuteScalar());
+                            object rate = session.Command.ExecuteScalar();
+                            changeRate = rate == System.DBNull.Value ? 0 : Convert.ToDecimal(rate);
                             lidSourceUnit = dr["idSourceUnit2"].ToString();
                         }
                         else
                         {
                             string sqlStr = "select top 1 rateOfExchange,idunit from AA_InventoryUnitPrice where idunit <>'" + dr["idSourceUnit"].ToString() + "' and idinventory='" + dr["idinventory"].ToString() + "' order by AA_InventoryUnitPrice.idunit";
                             DataTable rateTable = session.findDataTable(sqlStr);
-                            changeRate = decimal.Parse(rateTable.Rows[0]["rateOfExchange"].ToString());
+                            changeRate = rateTable.Rows[0]["rateOfExchange"] == System.DBNull.Value ? 0 : decimal.Parse(rateTable.Rows[0]["rateOfExchange"].ToString());
                             lidSourceUnit = rateTable.Rows[0]["idunit"].ToString();
                         }
                     }
@@ -416,13 +417,14 @@ namespace Ufida.T.MP.BP
                     {
                         string sqlStr = "select rateOfExchange from AA_InventoryUnitPrice where idunit='" + dr["idSourceUnit"].ToString() + "' and idinventory='" + dr["idinventory"].ToString() + "'";
                         session.Command.CommandText = sqlStr;
-                        changeRate = Convert.ToDecimal(session.Command.ExecuteScalar());
+                        object rate = session.Command.ExecuteScalar();
+                        changeRate = rate == System.DBNull.Value ? 0 : Convert.ToDecimal(rate);
                         lidSourceUnit = dr["idSourceUnit"].ToString();
                     }
 
-                    // The rate is divided inside SQL, so a fixed rate of 0 makes the update fail
-                    // with a divide-by-zero error.
-                    sqlr = string.Format(sql1, lidSourceUnit, "ROUND(suggestionQuantity / " + changeRate + "," + BusinessContext.Current.AccountInfo.QuantityPrecision + ")", "ROUND(actualDemand / " + changeRate + "," + BusinessContext.Current.AccountInfo.QuantityPrecision + ")", changeRate, dr["id"].ToString());
+                    // The rate is divided inside SQL; a rate of 0 sets the second quantities and
+                    // the rate to null instead of dividing by zero.
+                    sqlr = changeRate == 0 ? string.Format(sql1, lidSourceUnit, "null", "null", "null", dr["id"].ToString()) : string.Format(sql1, lidSourceUnit, "ROUND(suggestionQuantity / " + changeRate + "," + BusinessContext.Current.AccountInfo.QuantityPrecision + ")", "ROUND(actualDemand / " + changeRate + "," + BusinessContext.Current.AccountInfo.QuantityPrecision + ")", changeRate, dr["id"].ToString());
                     session.Command.CommandText = sqlr;
                     session.Command.ExecuteNonQuery();
                 }

@@ -95,12 +95,13 @@ namespace Ufida.T.MP.BP
                         var sqlstr = "select rateOfExchange from AA_InventoryUnitPrice where idunit='" + row["idUnitByPurchase"].ToString() + "' and idinventory='" + row["idinventory"].ToString() + "'";
                         var cmd = session.Command;
                         cmd.CommandText = sqlstr;
-                        unitExchangeRate = Convert.ToDecimal(cmd.ExecuteScalar());
+                        var rate = cmd.ExecuteScalar();
+                        unitExchangeRate = rate == DBNull.Value ? 0 : Convert.ToDecimal(rate);
                     }
                     // The rate is written into the SQL text, so the division and ROUND run in the
                     // database. For example, with a rate of 12 and a precision of 2, a suggestion
-                    // of 100 is stored as ROUND(100/12,2) = 8.33.
-                    var updateSql1 = string.Format(updateSql, row["idUnitByPurchase"].ToString(), "ROUND(suggestionQuantity / " + unitExchangeRate.ToString() + "," + AlgorithmContext.QuantityPrecision.ToString() + ")", "ROUND(actualDemand / " + unitExchangeRate.ToString() + "," + AlgorithmContext.QuantityPrecision.ToString() + ")", unitExchangeRate.ToString(), row["id"].ToString());
+                    // of 100 is stored as ROUND(100/12,2) = 8.33. A rate of zero sets them to NULL.
+                    var updateSql1 = unitExchangeRate == 0 ? string.Format(updateSql, row["idUnitByPurchase"].ToString(), "null", "null", "null", row["id"].ToString()) : string.Format(updateSql, row["idUnitByPurchase"].ToString(), "ROUND(suggestionQuantity / " + unitExchangeRate.ToString() + "," + AlgorithmContext.QuantityPrecision.ToString() + ")", "ROUND(actualDemand / " + unitExchangeRate.ToString() + "," + AlgorithmContext.QuantityPrecision.ToString() + ")", unitExchangeRate.ToString(), row["id"].ToString());
                     var cmd1 = session.Command;
                     cmd1.CommandText = updateSql1;
                     cmd1.ExecuteNonQuery();
