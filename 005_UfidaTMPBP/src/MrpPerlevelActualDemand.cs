@@ -29,7 +29,7 @@ namespace Ufida.T.MP.BP
                 }
                 else if (osku.GrossDemand > ECAlgConst.zero)
                 {
-                    osku.ActualDemand = osku.GrossDemand - osku.OpeningQuantitytemp;
+                    osku.ActualDemand = osku.GrossDemand - totalClosingQtytmp;
                 }
                 if (osku.OpeningQuantitytemp != null)
                     osku.OpeningQuantitytemp = osku.OpeningQuantitytemp - totalClosingQtytmp;//再次判断库存和待派发的
