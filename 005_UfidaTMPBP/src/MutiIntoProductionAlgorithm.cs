@@ -459,6 +459,7 @@ namespace Ufida.T.MP.BP
             // in state 189. Disabled BOMs are ignored.
             string sql = "if exists(Select 1 from AA_Bom where id in (select idBOM from dbo.MP_Common_BomRelation where idUser = @IdUser and voucherTypeCode = @VoucherTypeCode) AND voucherstate<> '189' AND disabled=0) SELECT 1 ELSE SELECT 0";
             SqlCommand cmd = DBSessionFactory.getDBSession().Command as SqlCommand;
+            cmd.CommandType = CommandType.Text;
             cmd.CommandText = sql;
             cmd.Parameters.Clear();
             cmd.Parameters.AddWithValue("@IdUser", idUser);
@@ -478,6 +479,7 @@ namespace Ufida.T.MP.BP
             string sql = "if exists(Select 1 from MP_MultiIntoProductionSource_b_Temp where idUser = @IdUser and idbom is not null and inProductionType = {0} and inProductionLevel = 51079) SELECT 1 ELSE SELECT 0";
             sql = string.Format(sql, SCMEnum.InProductionType.AppointLevel.Id);
             SqlCommand cmd = DBSessionFactory.getDBSession().Command as SqlCommand;
+            cmd.CommandType = CommandType.Text;
             cmd.CommandText = sql;
             cmd.Parameters.Clear();
             cmd.Parameters.AddWithValue("@IdUser", idUser);
