@@ -55,7 +55,7 @@ namespace Ufida.T.MP.BP
                     // A child with zero or negative gross demand keeps whatever ActualDemand it
                     // already held.
                     if (osku.GrossDemand > 0) {
-                        osku.ActualDemand = (osku.GrossDemand - osku.OpeningQuantitytemp);
+                        osku.ActualDemand = (osku.GrossDemand - tempAq);
                     }
                 }
                 // After a shortage the opening stock is fully used up. For example, 30 on hand

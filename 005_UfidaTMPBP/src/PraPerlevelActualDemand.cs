@@ -53,7 +53,7 @@ namespace Ufida.T.MP.BP
                 }
                 else {
                     if (osku.GrossDemand > 0) {
-                        osku.ActualDemand = (osku.GrossDemand - osku.OpeningQuantitytemp);
+                        osku.ActualDemand = (osku.GrossDemand - tempAq);
                     }
                 }
                 // Once the shortage is computed, the remaining opening stock is set to 0 for later
