@@ -314,8 +314,8 @@ namespace Tests
             ManufactureReportDTO report = new ManufactureReportDTO { Auditor = "someone", AuditedDate = DateTime.Today };
 
             new SetManufactureReportDefaultHeadProcessor(new Dictionary<string, object> { { "dto", report } }).Execute();
-            Assert.Equal(new object[] { user.UserID, user.UserName, user.LoginDate, null, "00" },
-                new object[] { report.MakerId, report.Maker, report.MadeDate, report.Auditor, report.VoucherState.Code });
+            Assert.Equal(new object[] { user.UserID, user.UserName, user.LoginDate, user.LoginDate, null, "00" },
+                new object[] { report.MakerId, report.Maker, report.MadeDate, report.VoucherDate, report.Auditor, report.VoucherState.Code });
         }
 
         private static List<OpeationSku> Substitute(string strategy)

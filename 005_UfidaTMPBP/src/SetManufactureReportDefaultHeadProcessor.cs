@@ -30,7 +30,7 @@ namespace Ufida.T.MP.BP
             dto.Status = DTOStatus.New;
             dto.MakerId = SCMSystem.GetUserID();
             dto.Maker = SCMSystem.GetUserName();
-            dto.VoucherDate = DateTime.Now;
+            dto.VoucherDate = SCMDate.GetLoginDate();
             dto.MadeDate = SCMDate.GetLoginDate();
             dto.CreatedTime = DateTime.Now;
             dto.Updated = DateTime.MinValue;
