@@ -65,7 +65,7 @@ namespace Ufida.T.MP.BP
                 newTeamDetail.Code = idx.ToString().PadLeft(4, '0');
                 idx++;
 
-                if (newTeamDetail.ID != null)
+                if (newTeamDetail.ID != null && teamDetail.GetFieldValue("Person.ID") != null && !string.IsNullOrEmpty(teamDetail.GetFieldValue("Person.ID").ToString()))
                 {
                     sourceId.Add(newTeamDetail.ID.ToString());
                 }
