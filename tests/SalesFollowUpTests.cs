@@ -185,6 +185,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheGrossProfitQuerySumsAnInventorysInvoicesAndRetailSales()
+        {
+            // J13: the same inventory invoiced (300 without tax, at a cost of 150) and sold at retail (2 for 100, at a cost of
+            // 100) gives one row of both.
+            var archive = Archive(50m);
+            Invoice(Delivery(archive.Item1, archive.Item2, 4, 113m), 3);
+            Web.Sql("insert into RE_Retail(id, voucherstate, issaleout) values (@id, " + VoucherState.Effective.Id + ", 15);"
+                + "insert into RE_Retail_b(id, idRetailDTO, idinventory, quantity, amount) values (@id, @id, " + archive.Item2.ID + ", 2, 100)", Web.NewKey());
+
+            decimal amount = 0;
+            Assert.Equal(250m, new MBBusinessReport().InventoryCostPirce(Convert.ToString(archive.Item2.ID), ref amount));
+            Assert.Equal(400m, amount);
+        }
+
+        [Fact]
         public void TheMobileReportsSumAPeriodsAuditedInvoicesAndFindTheirBestSeller()
         {
             // J17: MBBusinessReport over a day of its own: one invoice of 3 at 113 (300 without tax, at a cost of 50 each);

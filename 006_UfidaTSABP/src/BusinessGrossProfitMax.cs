@@ -116,7 +116,7 @@ namespace Ufida.T.SA.BP
                 sql.Append(PreResolveBussinessSql(saleProFilterCondition));
                 // The GROUP BY columns must match the non-aggregate columns selected at the top of
                 // this half.
-                sql.Append(PreResolveBussinessSql("group by SaleDeliveryDetailDTO.idinventory,Inventory.Name "));
+                sql.Append(PreResolveBussinessSql(" group by SaleDeliveryDetailDTO.idinventory,Inventory.Name "));
             }
 
             if (hasSaleData & hasRetailData)
@@ -142,9 +142,9 @@ namespace Ufida.T.SA.BP
             }
 
 			// The outer query orders by TaxAmount minus CostAmount; for example 500 - 320 = 180
-			// wins over 400 - 300 = 100. The union gives one row per inventory per source, so a
-			// single item can appear twice.
-			return SCMSQL.BCNewRetailTableNameReplace("select top 1 a.idinventory,a.CostAmount,a.TaxAmount, a.InventoryName,(a.TaxAmount-a.CostAmount) as grossprofit from (" + sql + ") a order by grossprofit desc");
+			// wins over 400 - 300 = 100. The union gives one row per inventory per source, so the
+			// outer query sums the rows of each item before ordering.
+			return SCMSQL.BCNewRetailTableNameReplace("select top 1 a.idinventory,sum(a.CostAmount) as CostAmount,sum(a.TaxAmount) as TaxAmount, a.InventoryName,(sum(a.TaxAmount)-sum(a.CostAmount)) as grossprofit from (" + sql + ") a group by a.idinventory,a.InventoryName order by grossprofit desc");
         }
 
 		private String PreResolveBussinessSql(String strSql)
