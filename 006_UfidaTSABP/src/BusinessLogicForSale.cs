@@ -272,11 +272,11 @@ namespace Ufida.T.SA.BP
                                 // its amount, over the same total built in the first loop.
                                 // Example: total 200, line 50, header amount 20 gives 50 * 20 /
                                 // 200 = 5.
-                                SummaryAmount = (originDiscount + voucherDTO.SaleDeliveryDetails[i].OrigDiscountAmount) * voucherDiffAmount / totalAmount;
+                                SummaryAmount = (originDiscount + (voucherDTO.SaleDeliveryDetails[i].OrigDiscountAmount ?? 0.0M)) * voucherDiffAmount / totalAmount;
                             }
                             else
                             {
-                                SummaryAmount = (originDiscount + voucherDTO.SaleDeliveryDetails[i].OrigTaxAmount) * voucherDiffAmount / totalAmount;
+                                SummaryAmount = (originDiscount + (voucherDTO.SaleDeliveryDetails[i].OrigTaxAmount ?? 0.0M)) * voucherDiffAmount / totalAmount;
                             }
                         }
                         // SummaryAmount keeps its value from an earlier line if neither amount is
