@@ -108,20 +108,25 @@ namespace Ufida.T.SA.BP
             request.Headers.Add("Authorization", auSignature);
             request.Timeout = timeOut;
             request.ContentType = "text/html";
-            Stream stream = request.GetRequestStream();
-            foreach (byte by in fileData)
+            using (Stream stream = request.GetRequestStream())
             {
-                stream.WriteByte(by);
-            }
-            Stream resStream = (request.GetResponse() as HttpWebResponse).GetResponseStream();
-            int b = 0;
-            IList<byte> byList1 = new List<byte>();
-            while (b != -1)
-            {
-                b = resStream.ReadByte();
-                if (b != -1)
+                foreach (byte by in fileData)
                 {
-                    byList1.Add((byte)b);
+                    stream.WriteByte(by);
+                }
+            }
+            IList<byte> byList1 = new List<byte>();
+            using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+            using (Stream resStream = response.GetResponseStream())
+            {
+                int b = 0;
+                while (b != -1)
+                {
+                    b = resStream.ReadByte();
+                    if (b != -1)
+                    {
+                        byList1.Add((byte)b);
+                    }
                 }
             }
             byte[] buffer = byList1.ToArray<byte>();
