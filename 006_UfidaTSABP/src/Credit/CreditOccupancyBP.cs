@@ -437,7 +437,7 @@ namespace Ufida.T.SA.BP.Credit
                 }
 
                 string orderBy = string.Empty;
-                if (!string.IsNullOrEmpty(orderFields))
+                if (!string.IsNullOrEmpty(orderFields) && IsSafeOrderFields(orderFields))
                 {
                     orderBy = "order by " + orderFields.Replace(".", "_");
                 }
@@ -472,7 +472,7 @@ namespace Ufida.T.SA.BP.Credit
             }
             else
             {
-                if (!string.IsNullOrEmpty(orderFields))
+                if (!string.IsNullOrEmpty(orderFields) && IsSafeOrderFields(orderFields))
                 {
                     sbWhere.AppendLine("order by " + orderFields.Replace(".", "_"));
                 }
@@ -1214,6 +1214,19 @@ namespace Ufida.T.SA.BP.Credit
             return value;
         }
 
+        private static bool IsSafeOrderFields(string orderFields)
+        {
+            foreach (char ch in orderFields)
+            {
+                if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != '.' && ch != ',' && ch != ' ')
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
         private static string EscapeSqlString(object value)
         {
             if (value == null)
@@ -1394,11 +1407,15 @@ namespace Ufida.T.SA.BP.Credit
                     string strValue = c.SearchPlanInfoForMessage.SearchPlanItems["QueryDate"].BeginValue;
                     if (!String.IsNullOrEmpty(strValue))
                     {
-                        strdateTimeWhere = " and DATEDIFF(day ,recivingMaturity,'"+ strValue +"')>=0";
+                        strdateTimeWhere = " and DATEDIFF(day ,recivingMaturity,'"+ EscapeSqlString(strValue) +"')>=0";
                     }
                 }
             }                 
             string sql = GetWarningDataSql(c.OrderByFields, strWhere, strdateTimeWhere,true,false);
+            if (string.IsNullOrEmpty(sql))
+            {
+                return new UFTable();
+            }
             sql = string.Format(@"with CTE as ({0}) select * from CTE where RowNumber  BETWEEN {1}  AND {2}", sql, c.RecordEntity.BeginIndex + 1, c.RecordEntity.EndIndex + 1);
             return DBSessionFactory.getDBSession().findTable(sql);
         }
