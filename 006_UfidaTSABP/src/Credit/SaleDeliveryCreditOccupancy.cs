@@ -647,7 +647,7 @@ namespace Ufida.T.SA.BP.Credit
                             else
                             {
                                 rdRecordDetail = detail.GetDynamicFieldValue(SCMEnum.DynamicScmSourceDetail) as RDRecordDetailDTO;
-                                if (rdRecordDetail == null)
+                                if (rdRecordDetail == null || rdRecordDetail.RDRecord == null)
                                 {
                                     rdRecordDetail = (service as IVoucherFindService<RDRecordDTO>).FindDetailList("RDRecordDetailDTO.ID,RDRecordDetailDTO.RDRecord.ID,RDRecordDetailDTO.RDRecord.Idclerk,RDRecordDetailDTO.RDRecord.IdSettleCustomer,RDRecordDetailDTO.Unit.*,RDRecordDetailDTO.CumulativeSaleDispatchQuantity,RDRecordDetailDTO.Quantity,RDRecordDetailDTO.TaxSalePrice,RDRecordDetailDTO.TaxSaleAmount", " RDRecordDetailDTO.ID=\'" + ToSqlValue(detail.SourceVoucherDetailId) + "\' ")[0] as RDRecordDetailDTO;
                                 }
