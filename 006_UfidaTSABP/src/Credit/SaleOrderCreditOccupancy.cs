@@ -140,7 +140,7 @@ namespace Ufida.T.SA.BP.Credit
             bool isRowClose = false;
             saleOrderDTO.SaleOrderDetails.ToList().ForEach(item =>
             {
-                if (item.ChangedProperty.Contains("isclose"))
+                if (item.ChangedProperty != null && item.ChangedProperty.Contains("isclose"))
                 {
                     isRowClose = true;
                 }
@@ -151,7 +151,7 @@ namespace Ufida.T.SA.BP.Credit
                 {
                     // When any line carries an "isclose" change, only those changed lines are
                     // summed. Otherwise every line is summed, as for a whole-order close or open.
-                    if (isRowClose == true && !item.ChangedProperty.Contains("isclose"))
+                    if (isRowClose == true && (item.ChangedProperty == null || !item.ChangedProperty.Contains("isclose")))
                     {
                         continue;
                     }
@@ -198,7 +198,7 @@ namespace Ufida.T.SA.BP.Credit
 
                         // A line being closed gives its remaining amount back as a negative value.
                         // A line being reopened adds it again.
-                        if (item.ChangedProperty.Contains("isclose"))
+                        if (item.ChangedProperty != null && item.ChangedProperty.Contains("isclose"))
                         {
                             if (item.IsClose == true)
                             {
@@ -596,7 +596,7 @@ namespace Ufida.T.SA.BP.Credit
                     cur.TryGetValue(item.Key, out v);
                     if (v != null)
                     {
-                        v = v - item.Value;
+                        cur[item.Key] = v - item.Value;
                     }
                     else
                     {
