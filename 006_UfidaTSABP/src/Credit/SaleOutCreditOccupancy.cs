@@ -444,7 +444,7 @@ namespace Ufida.T.SA.BP.Credit
             {
                 CreditOccupancyDTO detailDTO = new CreditOccupancyDTO();
                 detailDTO.Clerk = null;
-                detailDTO.Idclerk = dto.Idclerk;
+                detailDTO.Idclerk = item.Value.Idclerk;
                 // Subtracting from an empty DTO negates the grouped variance, matching the double
                 // negation used in the customer path.
                 detailDTO -= item.Value;
