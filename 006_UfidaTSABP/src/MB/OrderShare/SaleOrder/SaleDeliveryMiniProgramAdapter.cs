@@ -46,13 +46,13 @@ namespace Ufida.T.SA.BP.MB.OrderShare.SaleOrder
             IList<string> unitedStates = new List<string>();
             // State "181" contributes only its own name. Any other state also collects the
             // receive, sale-out and invoice execution states, in that order.
-            if (dto.VoucherState.Id == "181")
+            if (dto.VoucherState != null && dto.VoucherState.Id == "181")
             {
                 unitedStates.Add(dto.VoucherState.Name);
             }
             else
             {
-                unitedStates.Add(dto.VoucherState.Name);
+                unitedStates.Add(dto.VoucherState != null ? dto.VoucherState.Name : string.Empty);
                 //获取收/销票执行状态集合
                 var saleDeliveryVouchers = new List<IDeliveryVoucherInfo>
                 {

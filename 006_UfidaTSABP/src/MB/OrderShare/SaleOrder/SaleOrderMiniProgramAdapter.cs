@@ -66,13 +66,13 @@ namespace Ufida.T.SA.BP.MB.OrderShare.SaleOrder
             infoReader.Add(new SaleOrderPurchaseInfo());
             infoReader.Add(new SaleOrderInvoiceInfo());
             //暂存
-            if (dto.VoucherState.Id == "181")
+            if (dto.VoucherState != null && dto.VoucherState.Id == "181")
             {
                 excuteState.Add(dto.VoucherState.Name);
             }
             else
             {
-                excuteState.Add(dto.VoucherState.Name);
+                excuteState.Add(dto.VoucherState != null ? dto.VoucherState.Name : string.Empty);
                 foreach (IOrderShareVoucherInfo reader in infoReader)
                 {
                     // Readers that check the template return null when their section is not in
