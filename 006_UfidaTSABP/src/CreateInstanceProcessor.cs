@@ -57,7 +57,10 @@ namespace Ufida.T.SA.BP
 
             if (currencyDTO == null)
             {
-
+                if (saleDeliveryDTO.Currency == null)
+                {
+                    saleDeliveryDTO.Currency = SCMAA.GetNative();
+                }
                 saleDeliveryDTO.Idcurrency = saleDeliveryDTO.Currency.ID;
 
             }

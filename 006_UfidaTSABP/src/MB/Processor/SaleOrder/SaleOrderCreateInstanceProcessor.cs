@@ -57,6 +57,10 @@ namespace Ufida.T.SA.BP.MB.Processor.SaleOrder
             // With no input currency, the native currency from the defaults is kept.
             if (inputCurrency == null)
             {
+                if (totalDto.Currency == null)
+                {
+                    totalDto.Currency = SCMAA.GetNative();
+                }
                 totalDto.Idcurrency = totalDto.Currency.ID;
             }
             else
