@@ -416,13 +416,13 @@ namespace Ufida.T.SA.BP
                 singleCashBackReturnDTO.BasePrice = enumService.getEnumItem(detailDTO.BasePriceID);
                 //调用通用取价获取价格
                 IList<PriceTraceDTO> lstPriceTraceDTO = priceSvc.GetSalePriceCommon(department, customer, inventoryDTO, unitDTO, voucherDate, detailDTO.Quantity, detailDTO.WarehouseID, detailDTO.Batch, null, SCMSystem.GetCurrentMarketingOrgan().ID, singleCashBackReturnDTO);
-                // An empty result stops the whole loop, so this line and every later line are left
-                // out of the returned list.
-                if (lstPriceTraceDTO == null || lstPriceTraceDTO.Count == 0)
+                // An empty result leaves this line without a price, but it is still returned and
+                // the later lines are still priced.
+                PriceTraceDTO priceTraceDTODTO = null;
+                if (lstPriceTraceDTO != null && lstPriceTraceDTO.Count > 0)
                 {
-                    break;
+                    priceTraceDTODTO = lstPriceTraceDTO[0];
                 }
-                PriceTraceDTO priceTraceDTODTO = lstPriceTraceDTO[0];
                 decimal? priceDecimal = null;
                 // Without a LastPrice, Price is returned as an empty string, but OrigPrice stays
                 // unset.
