@@ -575,11 +575,10 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                 default:
                     break;
             }
-            string beginDate = BeginDate;
-            string endDate = EndDate;
+            string beginDate = BeginDate ?? string.Empty;
+            string endDate = EndDate ?? string.Empty;
             // An empty string on either side drops that bound. Both empty gives no date filter, so
-            // every voucher date matches. A null BeginDate or EndDate is not equal to
-            // string.Empty, so it reaches DateTime.Parse.
+            // every voucher date matches. A null BeginDate or EndDate is treated as empty.
             if (beginDate == string.Empty && endDate == string.Empty)
             {
                 return string.Empty;
@@ -640,6 +639,22 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                     return null;
                 }
             }
+            if (!isHaveTaxAmount)
+            {
+                return null;
+            }
+            string auth = string.Empty;
+            if (isDeliveryAccount)
+            {
+                AuthHelper<SaleDeliveryDTO> authHelper = new AuthHelper<SaleDeliveryDTO>();
+                auth = authHelper.GetVoucherAuth();
+            }
+            else
+            {
+                AuthHelper<SaleInvoiceDTO> authHelper = new AuthHelper<SaleInvoiceDTO>();
+                auth = authHelper.GetVoucherAuth();
+            }
+            strWhere = strWhere + " and " + auth;
             // There is one row per delivery voucher. max() picks the single currency name that the
             // voucher has.
             string sql = @"select max(Currency.name) as CurrencyName,SaleDeliveryDTO.VoucherDate,SaleDeliveryDTO.code as VoucherCode, sum(isnull(SaleDeliveryDetails.origTaxAmount,0)-isnull(SaleDeliveryDetails.origSettleAmount,0)) as RorigAmount,sum(SaleDeliveryDetails.origTaxAmount) as SaleAmount,SaleDeliveryDTO.RecivingMaturity as ReceivablesDate  from SA_SaleDelivery_b SaleDeliveryDetails
@@ -2471,9 +2486,10 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                     idsunitIds.Add(detail.Idunit.ToString());
                 //map 中放置返回数据的uuid
                 string uuid = detail.GetFieldValue("Uuid").ToString();
-                // Every line needs both an inventory and a unit. The key is "inventory,unit", for
+                // Lines with both an inventory and a unit are keyed as "inventory,unit", for
                 // example "12,3", and a repeated pair throws on Add.
-                zzDic.Add(detail.Idinventory.ToString() + "," + detail.Idunit.ToString(), uuid);
+                if (detail.Idinventory != null && detail.Idunit != null)
+                    zzDic.Add(detail.Idinventory.ToString() + "," + detail.Idunit.ToString(), uuid);
             }
             //行上业务规则
             IList localobjects = Ufida.T.SA.BE.SaleOption.GetCustomerInventoryList(idCustomer, idsInvIds, idsunitIds, "ID,Code,Name,Idinventory,Idunit");
