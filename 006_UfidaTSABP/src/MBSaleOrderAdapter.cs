@@ -99,8 +99,8 @@ public class MBSaleOrderAdapter : MBAdapter
             if (dto.OrigEarnestMoney != dy.EarnestMoney ||
                 dto.Subscriptions.Count > 1 ||
                 (dto.Subscriptions.Count == 1 && (
-                            ((SaleSettlementDTO)dto.Subscriptions[0]).IdsettleStyle.ToString() != dy.IdsettleStyle ||
-                            ((SaleSettlementDTO)dto.Subscriptions[0]).IdbankAccount.ToString() != dy.IdbankAccount)))
+                            ((SaleSettlementDTO)dto.Subscriptions[0]).IdsettleStyle?.ToString() != dy.IdsettleStyle ||
+                            ((SaleSettlementDTO)dto.Subscriptions[0]).IdbankAccount?.ToString() != dy.IdbankAccount)))
             {
                 // Keeps the first row carrying the new deposit and marks every other row Deleted.
                 // The project split below may add fresh rows again.
@@ -306,9 +306,9 @@ public class MBSaleOrderAdapter : MBAdapter
                     // the row amounts still add up to the deposit.
                     if (num > decimal.Zero)
                     {
-                        SaleOrderSubscriptionDTO saleOrderSubscriptionDTO3 = dto.Subscriptions[dto.Subscriptions.Count - 1];
+                        SaleOrderSubscriptionDTO saleOrderSubscriptionDTO3 = dto.Subscriptions.Last((SaleOrderSubscriptionDTO a) => a.Status != DTOStatus.Deleted);
                         saleOrderSubscriptionDTO3.OrigAmount = ((SaleSettlementDTO)saleOrderSubscriptionDTO3).OrigAmount + num;
-                        ((SaleSettlementDTO)dto.Subscriptions[dto.Subscriptions.Count - 1]).Amount = ((SaleSettlementDTO)dto.Subscriptions[dto.Subscriptions.Count - 1]).OrigAmount;
+                        ((SaleSettlementDTO)saleOrderSubscriptionDTO3).Amount = ((SaleSettlementDTO)saleOrderSubscriptionDTO3).OrigAmount;
                     }
                 }
             }
@@ -749,7 +749,9 @@ public class MBSaleOrderAdapter : MBAdapter
             // A missing currency is looked up by Idcurrency. Its ID is read right after, so the
             // lookup must return a currency.
             string sql = " select id, isNative,CalDirection,ExchangeRate from aa_currency where id='" + saleOrderDTO.Idcurrency?.ToString().Replace("'", "''") + "'";
-            currencyDTO = (DBSessionFactory.getUserCtrlTranSession().findValue(sql) as CurrencyDTO);
+            object currencyId = DBSessionFactory.getUserCtrlTranSession().findValue(sql);
+            currencyDTO = new CurrencyDTO();
+            currencyDTO.ID = (currencyId == DBNull.Value) ? null : currencyId;
         }
         saleOrderDTO.Idcurrency = currencyDTO.ID;
         new SetSettleCustomerProcessor().Execute(saleOrderDTO);
