@@ -117,7 +117,7 @@ namespace Ufida.T.SA.BP
                 // the unit is multi-unit with a change type other than the fixed code. The
                 // comparison is ordinal on strings, so the marker must use the same fixed-width
                 // digit format as the cutoff.
-                if (saleDeliveryDTO.GetDynamicFieldValue("PatchTime") == null || saleDeliveryDTO.GetDynamicFieldValue("PatchTime").ToString().CompareTo("20200106") < 0 || !saledeliverydetail.Unit.IsSingleUnit && saledeliverydetail.Unit.ChangeType1.Code != "00")
+                if (saleDeliveryDTO.GetDynamicFieldValue("PatchTime") == null || saleDeliveryDTO.GetDynamicFieldValue("PatchTime").ToString().CompareTo("20200106") < 0 || !saledeliverydetail.Unit.IsSingleUnit && saledeliverydetail.Unit.ChangeType1?.Code != "00")
                 {
                     // 换算率单位
                     SetUnit(saledeliverydetail);

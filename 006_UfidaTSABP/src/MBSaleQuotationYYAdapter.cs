@@ -486,7 +486,7 @@ namespace Ufida.T.SA.BP
                     _dtoDetail.Unit = _unitService.FindById(_dtoDetail.Idunit);
                 }
                 //第二数量=第一数量/换算率    
-                if (_dtoSaleQuotation.GetDynamicFieldValue("PatchTime") == null || _dtoSaleQuotation.GetDynamicFieldValue("PatchTime").ToString().CompareTo("20200106") < 0 || (_dtoDetail.Unit != null && !_dtoDetail.Unit.IsSingleUnit && _dtoDetail.Unit.ChangeType1.Code != "00"))
+                if (_dtoSaleQuotation.GetDynamicFieldValue("PatchTime") == null || _dtoSaleQuotation.GetDynamicFieldValue("PatchTime").ToString().CompareTo("20200106") < 0 || (_dtoDetail.Unit != null && !_dtoDetail.Unit.IsSingleUnit && _dtoDetail.Unit.ChangeType1?.Code != "00"))
                 {
                     //设置单位
                     MBBusinessLogicForSale.SetUnit(_dtoDetail);

@@ -98,7 +98,7 @@ namespace Ufida.T.SA.BP.MB.Processor.SaleOrder
                 // Unit and second quantity are reset when PatchTime is missing or earlier than
                 // "20200106" as text, or when the unit is multi-unit with a change type other than
                 // "00". Since the text is compared ordinally, it must be in yyyyMMdd form.
-                if (totalDto.GetDynamicFieldValue("PatchTime") == null || totalDto.GetDynamicFieldValue("PatchTime").ToString().CompareTo("20200106") < 0 || (!detailDto.Unit.IsSingleUnit && detailDto.Unit.ChangeType1.Code != "00"))
+                if (totalDto.GetDynamicFieldValue("PatchTime") == null || totalDto.GetDynamicFieldValue("PatchTime").ToString().CompareTo("20200106") < 0 || (!detailDto.Unit.IsSingleUnit && detailDto.Unit.ChangeType1?.Code != "00"))
                 {
                     MBBusinessLogicForSale.SetUnit(detailDto);
 
