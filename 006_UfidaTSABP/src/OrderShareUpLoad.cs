@@ -126,29 +126,46 @@ namespace Ufida.T.SA.BP
             request.Timeout = timeOut;
            request.ContentType = "text/html";
 
-            var writerstream = request.GetRequestStream();
-            for (var i = 0; i < byteArray.Length; i++)
+            using (var writerstream = request.GetRequestStream())
             {
-                writerstream.WriteByte(byteArray[i]);
+                for (var i = 0; i < byteArray.Length; i++)
+                {
+                    writerstream.WriteByte(byteArray[i]);
+                }
             }
             #endregion
 
 
 
 
-            var resPonse = request.GetResponse() as HttpWebResponse;
+            HttpWebResponse resPonse;
+            try
+            {
+                resPonse = request.GetResponse() as HttpWebResponse;
+            }
+            catch (WebException ex)
+            {
+                if (ex.Response != null)
+                {
+                    ex.Response.Close();
+                }
+                throw;
+            }
 
 
-            var stream = resPonse.GetResponseStream();
             //获取请求反馈信息
             var readIndex = 0;
             var resultBytes = new List<byte>();
-            while (readIndex != -1)
+            using (resPonse)
+            using (var stream = resPonse.GetResponseStream())
             {
-                readIndex = stream.ReadByte();
-                if (readIndex != -1)
+                while (readIndex != -1)
                 {
-                    resultBytes.Add((byte)readIndex);
+                    readIndex = stream.ReadByte();
+                    if (readIndex != -1)
+                    {
+                        resultBytes.Add((byte)readIndex);
+                    }
                 }
             }
             // The JSON reply is decoded with the system default code page, not UTF-8.
