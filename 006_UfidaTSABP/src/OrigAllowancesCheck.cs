@@ -52,21 +52,21 @@ namespace Ufida.T.SA.BP
             if (((origSettleAmount == 0)) && ((origAllowances * totals) < 0) && Math.Abs(totals) != 0)
             {
                 busEx.ErrorCode = "SA_origAllowances_003";
-                // Data.Add throws on a duplicate key, so if a second rule fails its Add throws
-                // before its ErrorCode is thrown, and that exception is what gets reported.
-                busEx.Data.Add("isShowSettletWindow", true);
+                // Setting the entry by key replaces any earlier value, so a second failing rule
+                // does not throw before its ErrorCode is reported.
+                busEx.Data["isShowSettletWindow"] = true;
             }
 
             if (((origSettleAmount != 0)) && ((origSettleAmount + origAllowances) * totals) < 0 && Math.Abs(totals) != 0)
             {
                 busEx.ErrorCode = "SA_origAllowances_006";
-                busEx.Data.Add("isShowSettletWindow", true);
+                busEx.Data["isShowSettletWindow"] = true;
             }
 
             if ((Math.Abs(origAllowances) > Math.Abs(totals)))
             {
                 busEx.ErrorCode = "SA_origAllowances_005";
-                busEx.Data.Add("isShowSettletWindow", true);
+                busEx.Data["isShowSettletWindow"] = true;
             }
 
             // The amounts are rounded to 2 places before comparing. For example, with a total of
@@ -90,7 +90,7 @@ namespace Ufida.T.SA.BP
                         list.Add(AllowancesDifference.ToString());
                         busEx.Variables = list;
                         busEx.ErrorCode = "SA_origAllowances_002";
-                        busEx.Data.Add("isShowSettletWindow", true);
+                        busEx.Data["isShowSettletWindow"] = true;
                     }
                 }
                 else if (AllowancesDifference > 0)//销售
@@ -101,7 +101,7 @@ namespace Ufida.T.SA.BP
                         list.Add(AllowancesDifference.ToString());
                         busEx.Variables = list;
                         busEx.ErrorCode = "SA_origAllowances_001";
-                        busEx.Data.Add("isShowSettletWindow", true);
+                        busEx.Data["isShowSettletWindow"] = true;
                     }
                 }
 
@@ -118,13 +118,13 @@ namespace Ufida.T.SA.BP
                 && (origPreReceiveAmount != 0) && Math.Abs(origAllowances + origPreReceiveAmount) > Math.Abs(totals))
             {
                 busEx.ErrorCode = "SA_origAllowances_004";
-                busEx.Data.Add("isShowSettletWindow", true);
+                busEx.Data["isShowSettletWindow"] = true;
             }
 
             if (Math.Abs(totals) < Math.Abs(origPreReceiveAmount))
             {
                 busEx.ErrorCode = "SA_TotalTaxAmount";
-                busEx.Data.Add("isShowSettletWindow", true);
+                busEx.Data["isShowSettletWindow"] = true;
             }
 
             if (busEx.ErrorCode != null && busEx.ErrorCode != string.Empty)
