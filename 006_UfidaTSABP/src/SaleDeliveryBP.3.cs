@@ -202,6 +202,7 @@ namespace Ufida.T.SA.BP
                 }
 
                 #region 处理source删除操作
+                UpdateBack = null;
                 if (clone.SourceVoucherType != null)
                 {
                     UpdateBack = UpdateBackBySaleDeliveryHolderFactory.Instance.Create(clone.SourceVoucherType, clone);
