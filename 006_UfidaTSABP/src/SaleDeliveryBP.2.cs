@@ -541,6 +541,10 @@ namespace Ufida.T.SA.BP
                         {
                             throw new Ufida.T.EAP.ErrorInfo.BusinessException("SA_FailedToCreateRdRwitoutCode");
                         }
+                        if (result.Count == 0 && !saleDeliveryDTO.IsReadOnly)
+                        {
+                            throw new Ufida.T.EAP.ErrorInfo.BusinessException("SA_FailedToCreateRdRwitoutCode");
+                        }
                     }
                 }
             }

@@ -266,6 +266,10 @@ namespace Ufida.T.SA.BP
                 {
                     throw new BusinessException("SA_FailedToCreateRdRwitoutCode");
                 }
+                if (genResult.Count == 0 && !saleDeliveryDTO.IsReadOnly)
+                {
+                    throw new BusinessException("SA_FailedToCreateRdRwitoutCode");
+                }
             }
             CollaborateFromList(saleDeliveryDTO);
 

@@ -479,6 +479,10 @@ namespace Ufida.T.SA.BP
                     {
                         throw new BusinessException("SA_FailedToCreateRdRwitoutCode");
                     }
+                    if (listExceptionInfo.Count == 0 && !saleDeliveryDTO.IsReadOnly)
+                    {
+                        throw new BusinessException("SA_FailedToCreateRdRwitoutCode");
+                    }
                 }
             }
 
