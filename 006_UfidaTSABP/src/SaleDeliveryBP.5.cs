@@ -656,9 +656,9 @@ namespace Ufida.T.SA.BP
         {
             //加入追销
             whereOql = whereOql.Replace("SaleDeliveryDetailDTO.SourceVoucherType.Code='SA04'"
-                , "SaleDeliveryDetailDTO.SourceVoucherType.Code='SA04' OR SaleDeliveryDetailDTO.SourceVoucherType.Code='SYS0921' ");
+                , "(SaleDeliveryDetailDTO.SourceVoucherType.Code='SA04' OR SaleDeliveryDetailDTO.SourceVoucherType.Code='SYS0921') ");
             whereOql = whereOql.Replace("SaleDeliveryDetailDTO.SourceVoucherType.Code='ST1021'"
-                , "SaleDeliveryDetailDTO.SourceVoucherType.Code='ST1021' OR SaleDeliveryDetailDTO.SourceVoucherType.Code='SYS0932'");
+                , "(SaleDeliveryDetailDTO.SourceVoucherType.Code='ST1021' OR SaleDeliveryDetailDTO.SourceVoucherType.Code='SYS0932')");
             whereOql = SCMAuthBP.GetVoucherDetailAuthSql(whereOql, "SA", "SA04");
             selectFieldOql += ",SaleDelivery.CreatedTime";
             return ((AbsSABEBase<SaleDeliveryDTO, SaleDeliveryDetailDTO>)base.Be).FindDetailPageSelectField(out totalCount, out totalPage, whereOql, currentPage, pageSize, selectFieldOql, aggregateFields, new SaleDeliveryDetailDTO());
