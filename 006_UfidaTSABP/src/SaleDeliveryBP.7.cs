@@ -181,12 +181,14 @@ namespace Ufida.T.SA.BP
                 SaleDeliverySettlementDTO dto;
                 decimal? origSettleAmountTotal = 0.00M;
                 decimal? settleAmountTotal = 0.00M;
-                // Details are summed regardless of status, unlike CalcSettleAmount, and a null
-                // amount on any line makes the running nullable total null.
+                // Deleted detail rows are skipped and null amounts count as zero in the totals,
+                // as in CalcSettleAmount.
                 foreach (SaleDeliveryDetailDTO detailDTO in saleDeliveryDTO.SaleDeliveryDetails)
                 {
-                    origSettleAmountTotal += detailDTO.OrigTaxAmount;
-                    settleAmountTotal += detailDTO.TaxAmount;
+                    if (detailDTO.Status == DTOStatus.Delete)
+                        continue;
+                    origSettleAmountTotal += detailDTO.OrigTaxAmount ?? 0M;
+                    settleAmountTotal += detailDTO.TaxAmount ?? 0M;
                     if (list.Count > 0)
                     {
                         // Project IDs are matched with Equals, so two rows share a settlement only
