@@ -295,8 +295,8 @@ namespace Ufida.T.SA.BP
                 log.Warn(ex.Message, ex);
                 ServiceMethodResvol.UserCtrlRollBackTrans();
                 //会自动删除时间戳值,需先还原
-                sdBp.FindByIdNoAuth(ID);
-                if (dto.IsSaleOut.Code == VoucherOutStockState.StockOuted.Code)
+                dto = sdBp.FindByIdNoAuth(ID);
+                if (dto.IsSaleOut != null && dto.IsSaleOut.Code == VoucherOutStockState.StockOuted.Code)
                 {
                     return true;
                 }
