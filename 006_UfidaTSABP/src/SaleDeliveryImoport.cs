@@ -224,6 +224,10 @@ namespace Ufida.T.SA.BP
                     // The exception is added to the list from DataCheck, if any, so earlier
                     // messages are kept alongside it.
                     ServiceMethodResvol.UserCtrlRollBackTrans();
+                    if (exceptions == null)
+                    {
+                        exceptions = new List<Exception>();
+                    }
                     exceptions.Add(exc);
                     item.Code = item.GetFieldValue("ImportVoucherCode").ToString();
                     result.Add(item.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
