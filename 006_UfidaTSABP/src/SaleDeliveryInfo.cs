@@ -62,7 +62,7 @@ namespace Ufida.T.SA.BP
                         {
                             completeCount++;
                         }
-                        else if (func(saleDeliveryDetailDTO) == 0 && func2(saleDeliveryDetailDTO) == 0)
+                        else if (func(saleDeliveryDetailDTO).GetValueOrDefault() == 0 && func2(saleDeliveryDetailDTO).GetValueOrDefault() == 0)
                         {
                             nodeliveryCount++;
                         }
@@ -128,7 +128,7 @@ namespace Ufida.T.SA.BP
                         {
                             completeCount++;
                         }
-                        else if (func(saleDeliveryDetailDTO) == 0 && func2(saleDeliveryDetailDTO) == 0)
+                        else if (func(saleDeliveryDetailDTO).GetValueOrDefault() == 0 && func2(saleDeliveryDetailDTO).GetValueOrDefault() == 0)
                         {
                             nodeliveryCount++;
                         }
