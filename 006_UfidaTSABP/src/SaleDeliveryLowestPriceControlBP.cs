@@ -59,10 +59,10 @@ namespace Ufida.T.SA.BP
                 // The currency branch writes DiscountPrice and TaxPrice, the other branch the Orig
                 // prices; column count and order must mirror the columns built in Execute for the
                 // same invoice type.
-                row[column++] = saleDeliveryDetail.DiscountPrice.Value.ToString("f" + accInformationDTO.Value);
+                row[column++] = saleDeliveryDetail.DiscountPrice.GetValueOrDefault().ToString("f" + accInformationDTO.Value);
                 if ((saleDelivery.InvoiceType != null) && (saleDelivery.InvoiceType.Id != SaleDeliveryInvoiceType.Receipt.Id))
                 {
-                    row[column++] = saleDeliveryDetail.TaxPrice.Value.ToString("f" + accInformationDTO.Value);
+                    row[column++] = saleDeliveryDetail.TaxPrice.GetValueOrDefault().ToString("f" + accInformationDTO.Value);
                     row[column++] = lowestPrice.Value.ToString("f" + accInformationDTO.Value);
                 }
                 else
@@ -72,10 +72,10 @@ namespace Ufida.T.SA.BP
             }
             else
             {
-                row[column++] = saleDeliveryDetail.OrigDiscountPrice.Value.ToString("f" + accInformationDTO.Value);
+                row[column++] = saleDeliveryDetail.OrigDiscountPrice.GetValueOrDefault().ToString("f" + accInformationDTO.Value);
                 if ((saleDelivery.InvoiceType != null) && (saleDelivery.InvoiceType.Id != SaleDeliveryInvoiceType.Receipt.Id))
                 {
-                    row[column++] = saleDeliveryDetail.OrigTaxPrice.Value.ToString("f" + accInformationDTO.Value);
+                    row[column++] = saleDeliveryDetail.OrigTaxPrice.GetValueOrDefault().ToString("f" + accInformationDTO.Value);
                     row[column++] = lowestPrice.Value.ToString("f" + accInformationDTO.Value);
                 }
                 else
@@ -231,13 +231,15 @@ namespace Ufida.T.SA.BP
                     // This column is added only when some unit is not single, matching the same
                     // query in AddMessage; if the two conditions ever diverge, row values shift
                     // into the wrong columns.
-                    if (DBSessionFactory.getDBSession().findValue("select id from AA_Unit where isSingleUnit=0") != null)
+                    DBSession unitSession = DBSessionFactory.getDBSession();
+                    if (unitSession.findValue("select id from AA_Unit where isSingleUnit=0") != null)
                     {
                         DataColumn columnAuxiliaryUnit = new DataColumn();
                         columnAuxiliaryUnit.ColumnName = "ClientTip_LowestPriceControlEdit_004";
                         columnAuxiliaryUnit.DataType = typeof(string);
                         table.Columns.Add(columnAuxiliaryUnit);
                     }
+                    unitSession.close();
 
                     if (SCMOption.HasMultiCurrency())
                     {
