@@ -102,6 +102,7 @@ namespace Ufida.T.SA.BP
             CurrentDTO.DiscountRate = ex;
             if (CurrentDTO.BusinessType != null)
                 SAUaUtil.SetCostPriceAmount(CurrentDTO, !SCMOption.HasSAProcessMerge());
+            if (CurrentDTO.SaleDeliverySettlements != null && CurrentDTO.Currency != null)
             foreach (var p in CurrentDTO.SaleDeliverySettlements)
             {
                 // A settlement whose local amount is already set and non-zero keeps it; only empty
