@@ -207,7 +207,7 @@ namespace Ufida.T.SA.BP
         {
             // 如果【是否需要审核】为NULL，需要同步值
             bool needAudit = ((DTO)saleInvoiceDTO).GetDynamicFieldValue(SCMEnum.IsNeedAudit) != null ? (bool)((DTO)saleInvoiceDTO).GetDynamicFieldValue(SCMEnum.IsNeedAudit)
-                : SaleOption.NeedAudit(VoucherType.SaleOrder);
+                : SaleOption.NeedAudit(VoucherType.SaleInvoice);
             ((DTO)saleInvoiceDTO).SetDynamicFieldValue(SCMEnum.IsNeedAudit, needAudit);
         }
 
