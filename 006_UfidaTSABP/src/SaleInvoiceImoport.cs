@@ -66,16 +66,16 @@ namespace Ufida.T.SA.BP
                     if (exceptions != null && exceptions.Count > 0)
                     {                                                
                         // Errors are keyed by ImportVoucherCode, so two invoices with the same
-                        // code make Add throw; the code also replaces dto.Code so callers can
+                        // code share one entry; the code also replaces dto.Code so callers can
                         // match results.
-                        errorList.Add(dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
+                        AddError(errorList, dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                         dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
                         continue;
                     }
                     exceptions = DataCheck(dto);
                     if (exceptions != null && exceptions.Count > 0)
                     {                        
-                        errorList.Add(dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
+                        AddError(errorList, dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                         dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
                         continue;
                     }
@@ -88,10 +88,14 @@ namespace Ufida.T.SA.BP
                 catch (Exception e)
                 {
                     ServiceMethodResvol.UserCtrlRollBackTrans();
+                    if (exceptions == null)
+                    {
+                        exceptions = new List<Exception>();
+                    }
                     exceptions.Add(e);
                     dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
-                    // Add throws if this code already has an entry from an earlier step.
-                    errorList.Add(dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
+                    // Errors are merged into any earlier entry for this code.
+                    AddError(errorList, dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                 }
             }
             return errorList;
@@ -105,6 +109,22 @@ namespace Ufida.T.SA.BP
         private IList<Exception> DataCheck(SADTO dto)
         {
             return new SaleInvoiceCheck(dto as SaleInvoiceDTO, VoucherTypeCode) { VoucherInfo = this.voucherInfo, OrigVoucherInfo = OrigVoucherInfo }.Check();
+        }
+
+        private static void AddError(Dictionary<string, object> errorList, string key, IList<Exception> exceptions)
+        {
+            object existing;
+            if (errorList.TryGetValue(key, out existing) && existing is IList<Exception>)
+            {
+                if (!object.ReferenceEquals(existing, exceptions))
+                {
+                    List<Exception> merged = new List<Exception>((IList<Exception>)existing);
+                    merged.AddRange(exceptions);
+                    errorList[key] = merged;
+                }
+                return;
+            }
+            errorList[key] = exceptions;
         }
 
 
