@@ -284,6 +284,7 @@ namespace Ufida.T.SA.BP
                         column.DataType = typeof(string);
                         table.Columns.Add(column);
                     }
+                    dbSession.close();
                     if (SCMOption.HasMultiCurrency())
                     {
                         DataColumn column4 = new DataColumn();
