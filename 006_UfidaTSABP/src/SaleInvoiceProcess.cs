@@ -105,6 +105,10 @@ namespace Ufida.T.SA.BP
             }
             CurrentDTO.DiscountRate = discountRate;
             var businessType = CurrentDTO.BusinessType;
+            if (CurrentDTO.SaleInvoiceSettlements == null || CurrentDTO.Currency == null)
+            {
+                return;
+            }
             foreach (SaleInvoiceSettlementDTO dto in CurrentDTO.SaleInvoiceSettlements)
             {
                 //结算金额已有值时不再重新计算
