@@ -41,6 +41,7 @@ namespace Tests
             Assert.Equal(new[] { 30m, 40m }, made.SaleOrderDetails.Select(l => (decimal)l.TaxAmount));
             Assert.Equal(source.SaleOrderDetails.Select(l => Convert.ToString(l.ID)), made.SaleOrderDetails.Select(l => Convert.ToString(l.SourceVoucherDetailId)));
             Assert.Equal(source.IdsettleCustomer, made.IdsettleCustomer);
+            Assert.Throws<BusinessException>(() => bp.ConvertFromSourceId(-1, VoucherType.SaleOrder));
             bp.Create(made);
             SaleOrderDTO fromLine = bp.ConvertFromSourceDetailIds(new SaleOrderDTO { BusinessType = source.BusinessType }, new object[] { source.SaleOrderDetails[1].ID }, VoucherType.SaleOrder);
             Assert.Equal(40m, (decimal)fromLine.SaleOrderDetails.Single().TaxAmount);

@@ -389,6 +389,10 @@ namespace Ufida.T.SA.BP
                     SaveDraftWhenErrorForConvert(so);
                     so.SetDynamicFieldValue("error_code", error);
                 }
+                else
+                {
+                    throw;
+                }
             }
 
             return so;

@@ -197,9 +197,10 @@ namespace Ufida.T.SA.BP
             return Be.FindDetailTable(p0, condition);
         }
 
+        /// <summary>The inventory values that the platform copies onto a converted voucher's lines: the archive's fields that
+        /// it copies aren't here, so each line keeps what its conversion gave it.</summary>
         public void SetVal_Inventory(T2 so)
         {
-            throw new NotImplementedException();
         }
 
         public void SaveStockSalesReport(T2 so)
