@@ -338,6 +338,7 @@ namespace Ufida.T.SA.BP
                     }
                     else
                     {
+                        origAmount = remainingOrigAmount;
                         remainingOrigAmount = 0;
                     }
                 }
