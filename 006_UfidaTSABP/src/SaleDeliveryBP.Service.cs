@@ -32,7 +32,10 @@ namespace Ufida.T.SA.BP
             }
             foreach (SaleDeliveryDTO delivery in FindList("SaleDeliveryDTO.SourceVoucherCode in (" + string.Join(",", codes) + ")"))
             {
-                delivery.LogisticsStatus = distributionInfo.TCLogisticsStatus;
+                if (distributionInfo.TCLogisticsStatus != null || (distributionInfo.MustUpdateField != null && distributionInfo.MustUpdateField.Contains("TCLogisticsStatus")))
+                {
+                    delivery.LogisticsStatus = distributionInfo.TCLogisticsStatus;
+                }
                 base.Be.Update(delivery);
             }
         }

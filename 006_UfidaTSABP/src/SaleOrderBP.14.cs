@@ -160,7 +160,7 @@ namespace Ufida.T.SA.BP
                                 {
                                     syncDic[key].VoucherIds.Add(dto.ID);
                                 }
-                                dto.LogisticsStatus = distributionInfo.TCLogisticsStatus;
+                                dto.LogisticsStatus = distributionInfo.TCLogisticsStatus ?? dto.LogisticsStatus;
                                 if (distributionInfo.TCLogisticsStatus != null)
                                 {
                                     dto.LogisticsStatus = distributionInfo.TCLogisticsStatus;
