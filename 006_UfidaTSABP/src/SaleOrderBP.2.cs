@@ -183,7 +183,7 @@ namespace Ufida.T.SA.BP
                     if (!string.IsNullOrEmpty(dimension))
                     {
                         // The check runs only if such a column was found.
-                        PriceAmountUtil.ValidateUserDefAmount(saleOrderDTO, BusinessVoucherTypeEnum.SA.SaleDelivery, saleOrderDTO.SaleOrderDetails, dimension);
+                        PriceAmountUtil.ValidateUserDefAmount(saleOrderDTO, BusinessVoucherTypeEnum.SA.SaleOrder, saleOrderDTO.SaleOrderDetails, dimension);
                     }
                 }
             }

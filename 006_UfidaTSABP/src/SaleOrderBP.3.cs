@@ -275,7 +275,7 @@ namespace Ufida.T.SA.BP
                         }
                         else
                         {
-                            if (detail.IsClose == false)
+                            if (detail.IsClose == false && detail.Status != DTOStatus.Deleted)
                                 IsClose = false;//状态未发生休改变的行，是未关闭行，这个判断主要当做部分关闭且 客户端 没有传（状态=1）的情况
                         }
                     }
@@ -323,7 +323,7 @@ namespace Ufida.T.SA.BP
                     }
                     if (!string.IsNullOrEmpty(columnName))
                     {
-                        PriceAmountUtil.ValidateUserDefAmount(saleOrderDTO, Ufida.T.EAP.DataStruct.Entity.BusinessVoucherTypeEnum.SA.SaleDelivery, saleOrderDTO.SaleOrderDetails, columnName);
+                        PriceAmountUtil.ValidateUserDefAmount(saleOrderDTO, Ufida.T.EAP.DataStruct.Entity.BusinessVoucherTypeEnum.SA.SaleOrder, saleOrderDTO.SaleOrderDetails, columnName);
                     }
                 }
             }
