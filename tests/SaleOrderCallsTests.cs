@@ -69,6 +69,9 @@ namespace Tests
             Assert.Contains(audited.Code, codes);
             Assert.DoesNotContain(unaudited.Code, codes);
             Assert.Equal(new[] { audited.Code }, found[0].DataTable.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["Code"])));
+            // With no condition of the caller's, every audited order is found.
+            found = new SaleOrderBP().FindForSelection(VoucherType.SaleDelivery, null, "Code", "Quantity,SaleOrder.ID as IdSaleOrderDTO", "", new Dictionary<string, object>(), "", "");
+            Assert.Contains(audited.Code, found[0].DataTable.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["Code"])));
         }
 
         [Fact]

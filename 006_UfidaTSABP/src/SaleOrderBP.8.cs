@@ -262,7 +262,7 @@ namespace Ufida.T.SA.BP
             string memberCondition = FindSaleOrderFactory.GetFindForSelectionInstance(voucherTypeDTO, destBusiType).GetFindCondition(new Dictionary<string, object>());
             var loginDate = TPDateTime.ToSQL(this.UserInfo.LoginDate);
             string memberwhere = $" and( SaleOrder.IdMember IS NULL OR ([SaleOrder.Member].expirationdate is null or [SaleOrder.Member].expirationdate>={loginDate}) and ([SaleOrder.Member].effectivedate is null or [SaleOrder.Member].effectivedate<={loginDate}))";
-            whereOql = memberCondition + memberwhere + " And " + whereOql;
+            whereOql = memberCondition + memberwhere + (string.IsNullOrEmpty(whereOql) ? string.Empty : " And " + whereOql);
             #endregion
 
             if (string.IsNullOrEmpty(headOrderFields))
