@@ -75,6 +75,7 @@ namespace Ufida.T.SA.BP
                         // match the error to the source row.
                         result.Add(item.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                         item.Code = item.GetFieldValue("ImportVoucherCode").ToString();
+                        ServiceMethodResvol.UserCtrlRollBackTrans();
                         continue;
                     }
                     exceptions = DataCheck(item);
@@ -99,6 +100,7 @@ namespace Ufida.T.SA.BP
                     {
                         result.Add(item.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                         item.Code = item.GetFieldValue("ImportVoucherCode").ToString();
+                        ServiceMethodResvol.UserCtrlRollBackTrans();
                         continue;
                     }
                     // A document with no logistics status starts as unshipped.

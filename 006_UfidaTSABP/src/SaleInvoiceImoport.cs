@@ -70,6 +70,7 @@ namespace Ufida.T.SA.BP
                         // match results.
                         AddError(errorList, dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                         dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
+                        ServiceMethodResvol.UserCtrlRollBackTrans();
                         continue;
                     }
                     exceptions = DataCheck(dto);
@@ -77,6 +78,7 @@ namespace Ufida.T.SA.BP
                     {                        
                         AddError(errorList, dto.GetFieldValue("ImportVoucherCode").ToString(), exceptions);
                         dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
+                        ServiceMethodResvol.UserCtrlRollBackTrans();
                         continue;
                     }
                     // Each invoice commits on its own after save and audit, and a failure rolls

@@ -95,6 +95,7 @@ namespace Ufida.T.SA.BP
                         // set on every order. If it is null, ToString throws at this point.
                         dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
                         dic.Add(dto.GetFieldValue("ImportVoucherCode").ToString(), checkList);
+                        ServiceMethodResvol.UserCtrlRollBackTrans();
                         continue;
                     }
                     //数据校验
@@ -103,6 +104,7 @@ namespace Ufida.T.SA.BP
                     {
                         dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
                         dic.Add(dto.GetFieldValue("ImportVoucherCode").ToString(), checkList);
+                        ServiceMethodResvol.UserCtrlRollBackTrans();
                         continue;
                     }
                     //保存数据库
@@ -214,6 +216,7 @@ namespace Ufida.T.SA.BP
                 {
                     //回滚事务
                     ServiceMethodResvol.UserCtrlRollBackTrans();
+                    if (checkList == null) checkList = new List<Exception>();
                     checkList.Add(ex);
                     dto.Code = dto.GetFieldValue("ImportVoucherCode").ToString();
                     dic.Add(dto.GetFieldValue("ImportVoucherCode").ToString(), checkList);
