@@ -226,7 +226,10 @@ namespace Ufida.T.SA.BP
 
                     // This must match the condition in AddMessage so the row values line up with
                     // these columns.
-                    if (DBSessionFactory.getDBSession().findValue("select id from AA_Unit where isSingleUnit=0") != null)
+                    DBSession dbSession = DBSessionFactory.getDBSession();
+                    object aaUnitCount = dbSession.findValue("select id from AA_Unit where isSingleUnit=0");
+                    dbSession.close();
+                    if (aaUnitCount != null)
                     {
                         DataColumn dc11 = new DataColumn();
                         dc11.ColumnName = "ClientTip_LowestPriceControlEdit_004";
