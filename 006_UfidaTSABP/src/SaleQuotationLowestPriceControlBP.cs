@@ -68,13 +68,13 @@ namespace Ufida.T.SA.BP
             {
                 // The format string comes from the account price precision; for example a
                 // precision of 2 gives "f2", so 12.5 is written as "12.50".
-                row[i++] = saleQuotationDetail.DiscountPrice.Value.ToString("f" + accountPricePrecision.Value);//含税单价
-                row[i++] = saleQuotationDetail.TaxPrice.Value.ToString("f" + accountPricePrecision.Value);//无税单价
+                row[i++] = saleQuotationDetail.DiscountPrice.GetValueOrDefault().ToString("f" + accountPricePrecision.Value);//含税单价
+                row[i++] = saleQuotationDetail.TaxPrice.GetValueOrDefault().ToString("f" + accountPricePrecision.Value);//无税单价
             }
             else
             {
-                row[i++] = saleQuotationDetail.OrigDiscountPrice.Value.ToString("f" + accountPricePrecision.Value);//原币含税单价
-                row[i++] = saleQuotationDetail.OrigTaxPrice.Value.ToString("f" + accountPricePrecision.Value);//原币无税单价
+                row[i++] = saleQuotationDetail.OrigDiscountPrice.GetValueOrDefault().ToString("f" + accountPricePrecision.Value);//原币含税单价
+                row[i++] = saleQuotationDetail.OrigTaxPrice.GetValueOrDefault().ToString("f" + accountPricePrecision.Value);//原币无税单价
             }
             // lowestPrice is only passed in after ControlCurrentPrice returned true, and that path
             // always gives it a value.
@@ -210,7 +210,10 @@ namespace Ufida.T.SA.BP
                     table.Columns.Add(dc5);
                     // This must match the same test in AddMessage, or row cells would shift into
                     // the wrong columns.
-                    if (DBSessionFactory.getDBSession().findValue("select id from AA_Unit where isSingleUnit=0") != null)
+                    var unitSession = DBSessionFactory.getDBSession();
+                    bool hasMultiUnit = unitSession.findValue("select id from AA_Unit where isSingleUnit=0") != null;
+                    unitSession.close();
+                    if (hasMultiUnit)
                     {
                         DataColumn dc_Unit2 = new DataColumn();
                         dc_Unit2.ColumnName = "ClientTip_LowestPriceControlEdit_004";//辅助计量单位
