@@ -299,7 +299,7 @@ namespace Ufida.T.SA.BP
                     {
                         isNormal = true;
                     }
-                    if (isNormal && !voucherDetailDto.Inventory.IsLaborCost)//劳务费不能录入数量,所以劳务费类不必填写
+                    if (isNormal && voucherDetailDto.Inventory != null && !voucherDetailDto.Inventory.IsLaborCost)//劳务费不能录入数量,所以劳务费类不必填写
                     {
                         if (!voucherDetailDto.Quantity.HasValue || voucherDetailDto.Quantity.Value == 0)
                         {
