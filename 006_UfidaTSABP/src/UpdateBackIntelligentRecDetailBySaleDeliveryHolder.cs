@@ -351,7 +351,8 @@ namespace Ufida.T.SA.BP
 left join SA_SaleDelivery ON SA_SaleDelivery_b.idSaleDeliveryDTO = SA_SaleDelivery.id
              where RefundDifferenceFlag=51185 and isPresent=0 and quantity < 0 and 
                 SA_SaleDelivery.idcustomer='" + recDTO.IdCustomer.ToString() + @"' and idunit='" + recDTO.Idunit.ToString()
-                                + @"' and idinventory='" + recDTO.IdInventory.ToString() + "'";
+                                + @"' and idinventory='" + recDTO.IdInventory.ToString() + "'"
+                                + " and " + GetFreeItemWhereSqlByDetail("SA_SaleDelivery_b", recDTO);
             DBSession session = DBSessionFactory.getDBSession();
             object obj4Origin = session.findValue(strGenerateSql);
             // SUM over no rows returns NULL, which arrives as DBNull; the return count then stays
@@ -395,8 +396,7 @@ left join SA_SaleDelivery ON SA_SaleDelivery_b.idSaleDeliveryDTO = SA_SaleDelive
                 SA_SaleDelivery.idcustomer='" + recDTO.IdCustomer.ToString() + @"' and idunit='" + recDTO.Idunit.ToString()
                                 + @"' and idinventory='" + recDTO.IdInventory.ToString() + "'");
 
-            // The sale sum also matches the free items, but the return sum above is filtered only
-            // by customer, unit and product.
+            // The sale sum also matches the free items, as the return sum above does.
             strGenerate.Append(" and " + GetFreeItemWhereSqlByDetail("SA_SaleDelivery_b", recDTO));
 
             session.executeNonQuery(strGenerate.ToString());
@@ -418,7 +418,8 @@ left join SA_SaleDelivery ON SA_SaleDelivery_b.idSaleDeliveryDTO = SA_SaleDelive
 
         private void GetUpdateList(IList listRecNew, IList listRecUpdate, SaleDeliveryDetailDTO detail, object idcustomer, Func<decimal, decimal, decimal> funOperation)
         {
-            IntelligentRecDetailDTO recDTO = FindRecBySaleDeliveryDetail(listRecUpdate, detail, idcustomer);
+            IntelligentRecDetailDTO recDTO = FindRecBySaleDeliveryDetail(listRecUpdate, detail, idcustomer)
+                ?? FindRecBySaleDeliveryDetail(listRecNew, detail, idcustomer);
             DBSession session = DBSessionFactory.getDBSession();
 
             //在内存中无
@@ -470,28 +471,28 @@ left join SA_SaleDelivery ON SA_SaleDelivery_b.idSaleDeliveryDTO = SA_SaleDelive
                 recDTO = new IntelligentRecDetailDTO();
                 SetProperty(detail, recDTO, idcustomer);
 
-                // This path uses BaseQuantity, while Create uses Quantity. A value of zero or less
+                // This path uses Quantity, as Create does. A value of zero or less
                 // is added to the return count, so returns stay negative.
-                if (detail.BaseQuantity > 0)
+                if (detail.Quantity > 0)
                 {
-                    recDTO.SaleCount = funOperation(0, detail.BaseQuantity.GetValueOrDefault());
+                    recDTO.SaleCount = funOperation(0, detail.Quantity.GetValueOrDefault());
                 }
                 else
                 {
-                    recDTO.SaleReturnCount = funOperation(0, detail.BaseQuantity.GetValueOrDefault());
+                    recDTO.SaleReturnCount = funOperation(0, detail.Quantity.GetValueOrDefault());
                 }
 
                 listRecNew.Add(recDTO);
             }
             else
             {
-                if (detail.BaseQuantity > 0)
+                if (detail.Quantity > 0)
                 {
-                    recDTO.SaleCount = funOperation(recDTO.SaleCount.GetValueOrDefault(), detail.BaseQuantity.GetValueOrDefault());
+                    recDTO.SaleCount = funOperation(recDTO.SaleCount.GetValueOrDefault(), detail.Quantity.GetValueOrDefault());
                 }
                 else
                 {
-                    recDTO.SaleReturnCount = funOperation(recDTO.SaleReturnCount.GetValueOrDefault(), detail.BaseQuantity.GetValueOrDefault());
+                    recDTO.SaleReturnCount = funOperation(recDTO.SaleReturnCount.GetValueOrDefault(), detail.Quantity.GetValueOrDefault());
                 }
             }
         }
