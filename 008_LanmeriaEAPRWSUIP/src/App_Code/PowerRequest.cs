@@ -90,7 +90,7 @@ namespace Lanmeria.EAP.RWS.UIP.App_Code
                 foreach (KeyValuePair<string, string> kvp in powerDic)
                 {
                     result.Append("\"");
-                    result.Append(kvp.Value.Replace("\\", "\\\\"));
+                    result.Append(HttpUtility.JavaScriptStringEncode(kvp.Value));
                     result.Append("\",");
                 }
                 result.Remove(result.Length - 1, 1);
