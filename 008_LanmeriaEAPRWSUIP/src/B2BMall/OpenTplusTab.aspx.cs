@@ -173,10 +173,31 @@ namespace Lanmeria.EAP.RWS.UIP.B2BMall
             var theUrl = menuDto.RequestUrl;
             if (!string.IsNullOrEmpty(GetUrlParamValue("url")))//传参数了，就用传的参数。
             {
-                theUrl = System.Web.HttpUtility.UrlDecode(GetUrlParamValue("url"));
+                var paramUrl = System.Web.HttpUtility.UrlDecode(GetUrlParamValue("url"));
+                if (IsSameHostUrl(paramUrl, menuDto.RequestUrl))
+                {
+                    theUrl = paramUrl;
+                }
+                else
+                {
+                    Warn(string.Format("参数url与菜单地址不在同一站点，已忽略。当前请求url:{0}。", CurrentPage.Request.Url.ToString()));
+                }
             }
             FillQueryString(ref theUrl);
             CurrentPage.ClientScript.RegisterStartupScript(this.GetType(), "", "top.CreateTab('" + System.Web.HttpUtility.JavaScriptStringEncode(theUrl) + "','" + System.Web.HttpUtility.JavaScriptStringEncode(menuDto.Name) + "','" + System.Web.HttpUtility.JavaScriptStringEncode(MenuId) + "');", true);
+        }
+
+        private bool IsSameHostUrl(string url, string trustedUrl)
+        {
+            foreach (char c in url)
+            {
+                if (char.IsControl(c)) return false;
+            }
+            Uri target, trusted;
+            return Uri.TryCreate(CurrentPage.Request.Url, url, out target)
+                && Uri.TryCreate(CurrentPage.Request.Url, trustedUrl ?? string.Empty, out trusted)
+                && (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps)
+                && string.Equals(target.Authority, trusted.Authority, StringComparison.OrdinalIgnoreCase);
         }
     }
 
@@ -203,9 +224,10 @@ namespace Lanmeria.EAP.RWS.UIP.B2BMall
         protected override void InnerDo()
         {
             var theUrl = GetUrlParamValue("url");
-            if (!string.IsNullOrEmpty(theUrl))
+            Uri target;
+            if (!string.IsNullOrEmpty(theUrl) && Uri.TryCreate(CurrentPage.Request.Url, System.Web.HttpUtility.UrlDecode(theUrl), out target) && (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps))
             {
-                theUrl = System.Web.HttpUtility.UrlDecode(theUrl);
+                theUrl = target.AbsoluteUri;
                 FillQueryString(ref theUrl);
                 CurrentPage.ClientScript.RegisterStartupScript(this.GetType(), "", "window.location.href ='" + System.Web.HttpUtility.JavaScriptStringEncode(theUrl) + "'", true);
             }
