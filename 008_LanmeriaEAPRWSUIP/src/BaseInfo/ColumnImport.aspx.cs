@@ -180,7 +180,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo
                 var appPath = HttpContext.Current.Request.ApplicationPath;
                 // Only a relative URL is sent; scheme, authority and application path are read but
                 // not used in it.
-                var url = "UA/ImportExport/DownloadTemplate.aspx?voucherName=" + vname;
+                var url = "UA/ImportExport/DownloadTemplate.aspx?voucherName=" + HttpUtility.UrlEncode(vname);
                 ClientScript.RegisterStartupScript(GetType(), "href", url, true);
             }
             catch (Exception ex)
