@@ -166,7 +166,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.DR.Member
                 memberChangeCardService.Create(memberChangeCardDTO);
                 // Single quotes are escaped because the values are placed inside quoted script
                 // literals.
-                ClientScript.RegisterStartupScript(GetType(), "__CloseWindow", "window.returnValue = eval({CardCode:'" + memberChangeCardDTO.NewCardCode.Replace("'", "\\'") + "',Code:'" + memberChangeCardDTO.NewCode.Replace("'", "\\'") + "',Ts:'" + memberChangeCardDTO.Member.Ts + "'})");
+                ClientScript.RegisterStartupScript(GetType(), "__CloseWindow", "window.returnValue = eval({CardCode:'" + memberChangeCardDTO.NewCardCode.Replace("\\", "\\\\").Replace("'", "\\'") + "',Code:'" + memberChangeCardDTO.NewCode.Replace("\\", "\\\\").Replace("'", "\\'") + "',Ts:'" + memberChangeCardDTO.Member.Ts + "'})");
             }
             catch (Exception ex)
             {
