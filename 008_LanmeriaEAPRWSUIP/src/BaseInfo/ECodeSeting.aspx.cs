@@ -346,11 +346,11 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo
                     {
                         if (info.FieldName == prefixionName)
                         {
-                            info.ShowSysField = true;
+                            info.ShowSysField = false;
                         }
                         if (info.FieldName == lengthName)
                         {
-                            info.ShowSysField = true;
+                            info.ShowSysField = false;
                         }
                     }
                     #endregion
