@@ -374,7 +374,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo
                             mssg = "[" + mssg + "]";
                             string Success = string.Format(this.GetGlobalResourceObject("AA", "AA130131").ToString(), mssg);
 
-                            ClientScript.RegisterStartupScript(GetType(), "eee", "MessageBox.Alert('d','" + Success + "');", true);
+                            ClientScript.RegisterStartupScript(GetType(), "eee", "MessageBox.Alert('d','" + System.Web.HttpUtility.JavaScriptStringEncode(Success) + "');", true);
                             return context;
                         }
                         else
