@@ -485,8 +485,8 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
             UserInfo userInfo = TPContext.Current.User as UserInfo;
             object obj = null;
 
-            // No branch handles priceType 3, so for AA4009 the saved filter is never read and
-            // wherePart stays "1=1".
+            // priceType 0, 1, 2 and 3 read the saved filter of the AA4002, AA4004, AA4007 and
+            // AA4009 pages.
             if (priceType == 0)
             {
                 obj = TPContext.Current.Session[$"AA4002_{userInfo.UserID}_WhereOql"];
@@ -498,6 +498,10 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
             else if (priceType == 2)
             {
                 obj = TPContext.Current.Session[$"AA4007_{userInfo.UserID}_WhereOql"];
+            }
+            else if (priceType == 3)
+            {
+                obj = TPContext.Current.Session[$"AA4009_{userInfo.UserID}_WhereOql"];
             }
 
             String wherePart = obj == null ? "1=1" : obj.ToString();
@@ -513,12 +517,23 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
 
                 string selectValue = string.Empty;
 
-                // Only priceType 1 reads the saved selection. For any other type selectValue stays
-                // empty, so the ID list becomes '' and partString stays empty. Without updateAll,
-                // the condition is then just the saved filter.
+                // Each priceType reads the saved selection of its page, using the same mapping as
+                // the saved filter above.
                 if (priceType == 1 && TPContext.Current.Session[$"PriceBatchUpdate_AA4004{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4004{user.UserID}"].ToString()))
                 {
                     selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4004{user.UserID}"].ToString();
+                }
+                else if (priceType == 0 && TPContext.Current.Session[$"PriceBatchUpdate_AA4002{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4002{user.UserID}"].ToString()))
+                {
+                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4002{user.UserID}"].ToString();
+                }
+                else if (priceType == 2 && TPContext.Current.Session[$"PriceBatchUpdate_AA4007{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4007{user.UserID}"].ToString()))
+                {
+                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4007{user.UserID}"].ToString();
+                }
+                else if (priceType == 3 && TPContext.Current.Session[$"PriceBatchUpdate_AA4009{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4009{user.UserID}"].ToString()))
+                {
+                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4009{user.UserID}"].ToString();
                 }
                 
                 string[] valueList = selectValue.Split('|');
@@ -535,6 +550,18 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
                     if (priceType == 1)
                     {
                         partString = " and VendorInventoryPriceDTO.ID IN(" + priceString + ") ";
+                    }
+                    else if (priceType == 0)
+                    {
+                        partString = " and CustomerInventoryPriceDTO.ID IN(" + priceString + ") ";
+                    }
+                    else if (priceType == 2)
+                    {
+                        partString = " and PartnerClassPriceDTO.ID IN(" + priceString + ") ";
+                    }
+                    else if (priceType == 3)
+                    {
+                        partString = " and OutSourcedVendorInventoryPriceDTO.ID IN(" + priceString + ") ";
                     }
 #pragma warning restore
                 }
