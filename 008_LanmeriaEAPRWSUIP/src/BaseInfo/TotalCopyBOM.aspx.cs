@@ -422,7 +422,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo
         public BOMDTO getBOMInfoByID(string BOMID)
         {
             BOMDTO dto = new BOMDTO();
-            return IBS.FindByIdNoAuth(BOMID);
+            return IBS.FindById(BOMID);
         }
 
         /// <summary>
