@@ -209,8 +209,14 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.UserDefineArticle
                             // The mutex is keyed by the raw URL and the article's menu code and
                             // wraps only the import, so imports for the same list are serialized.
                             MutextManager.RegisterMutex(Request.RawUrl, menuCode);
-                            log = importsvc.ImportData(tableInfo, dtoName, importResult, true);
-                            MutextManager.CancelMutex(Request.RawUrl, menuCode);
+                            try
+                            {
+                                log = importsvc.ImportData(tableInfo, dtoName, importResult, true);
+                            }
+                            finally
+                            {
+                                MutextManager.CancelMutex(Request.RawUrl, menuCode);
+                            }
                         }
                         catch (Exception)
                         {
