@@ -72,7 +72,7 @@ namespace Lanmeria.EAP.RWS.UIP
                 {
                     bool isLocalOp = true;
                     string workspace = HttpContext.Current.Request.Url.Host.ToLower();
-                    if (!workspace.Equals("localhost") && !workspace.Equals("127.0.0.1"))
+                    if (!HttpContext.Current.Request.IsLocal || (!workspace.Equals("localhost") && !workspace.Equals("127.0.0.1")))
                     {
                         isLocalOp = account.ChangeSystemPassWord(UserName, OldPassword, pwd, NewPassword, "");
                     }
