@@ -1916,6 +1916,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         public DataTable GetVoucherMetaData(string voucherName, string tabName, string tabType)
         {
             DataTable dt = null;
+            strVoucherName = voucherName;
             if (tabType == "TabInfo")
             {
                 dt = GetVoucherTabMetaData(voucherName, tabName);
@@ -1984,7 +1985,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             {
                 voucherInfo = VoucherHelper.getVoucherInfo(voucherName, null);
             }
-            DataTable dt = dtSchema.Clone();
+            DataTable dt = newDataTable();
             dt.Clear();
 
             foreach (TabInfo tabInfo in voucherInfo.Tabs)
@@ -2148,7 +2149,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         /// <returns></returns>
         private DataTable GetVoucherTableMetaDataFromVoucherTableColumn(TableInfo tableInfo, string voucherName = "")
         {
-            DataTable dt = dtSchema.Clone();
+            DataTable dt = newDataTable();
             dt.Clear();
 
             foreach (TableColumnInfo tableColumnInfo in tableInfo.Columns)
@@ -2224,7 +2225,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
 
         private DataTable GetVoucherTableMetaDataFromVoucherTableColumnGroup(TableInfo tableInfo)
         {
-            DataTable dt = dtSchema.Clone();
+            DataTable dt = newDataTable();
             dt.Clear();
 
             foreach (TableColumnGroupInfo tablecolumngroupinfo in tableInfo.ColumnGroups)
@@ -2248,12 +2249,12 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                     if (tablecolumnInfo1.Column == null)
                     {
 
-                        dt.Rows.Add(tablecolumngroupinfo.ID, tablecolumngroupinfo.ColIndex, tablecolumngroupinfo.ColIndex,
-                                                          tablecolumngroupinfo.Name, tablecolumngroupinfo.Title,
-                                                          tablecolumngroupinfo.Title, false, false, false, false,
-                                                          tablecolumngroupinfo.Visible, visible, false, false,
+                        dt.Rows.Add(tablecolumnInfo1.ID, tablecolumnInfo1.ColIndex, tablecolumnInfo1.ColIndex,
+                                                          tablecolumnInfo1.Name, tablecolumnInfo1.Title,
+                                                          tablecolumnInfo1.Title, false, false, false, false,
+                                                          tablecolumnInfo1.Visible, visible, false, false,
                                                           string.Empty, string.Empty, string.Empty, 0, 0, 0,
-                                                          false, 0, false, false, tablecolumngroupinfo.ParentGroupID == null ? (object)String.Empty : tablecolumngroupinfo.ParentGroupID, true, Convert.ToInt32(tablecolumngroupinfo.GetDynamicFieldValue("LevelColumn")));
+                                                          false, 0, false, false, tablecolumnInfo1.ParentGroupID == null ? (object)String.Empty : tablecolumnInfo1.ParentGroupID, true, Convert.ToInt32(tablecolumnInfo1.GetDynamicFieldValue("LevelColumn")));
                     }
                     else
                     {
@@ -2293,8 +2294,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                         int Visibility = GetDetailVisibleForSum(tablecolumnInfo1.Column.Name, tableInfo);
 
                         dt.Rows.Add(tablecolumnInfo1.Column.ID, tablecolumnInfo1.Column.ColIndex,
-                                                              tablecolumnInfo1.Column.ColIndex,
                                                               tablecolumnInfo1.ColIndex,
+                                                              tablecolumnInfo1.Column.Name,
                                                               tablecolumnInfo1.Column.OriginalTitle,
                                                               tablecolumnInfo1.Column.Title,
                                                               !tablecolumnInfo1.Column.AllowNull, allowNoll,
@@ -2334,7 +2335,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             {
                 voucherInfo = VoucherHelper.getVoucherInfo(voucherName, null);
             }
-            DataTable dt = dtSchema.Clone();
+            DataTable dt = newDataTable();
             dt.Clear();
 
             foreach (TableInfo tableInfo in voucherInfo.Tables)
@@ -2539,7 +2540,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         /// <returns></returns>
         private System.Data.DataTable ConvertJSONObjectToDataTable(AjaxPro.JavaScriptObject dtAjax)
         {
-            DataTable jsonDataTable = dtSchema;
+            DataTable jsonDataTable = newDataTable();
 
             List<string> noNeedUpdateValueColumnNames = new List<string>();
             noNeedUpdateValueColumnNames.Add("Status");
@@ -2560,8 +2561,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         {
             try
             {
-                DataTable dt = ConvertJSONObjectToDataTable(dtAjax);
                 strVoucherName = voucherName;
+                DataTable dt = ConvertJSONObjectToDataTable(dtAjax);
                 if (tabType == "TabInfo")
                 {
                     return SaveVoucherTabMetaData(voucherName, tabName, dt);
