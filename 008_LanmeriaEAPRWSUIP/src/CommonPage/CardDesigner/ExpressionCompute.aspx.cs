@@ -487,10 +487,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 // prefix and the "[D]" marker. The enum list matches on the item name, and the
                 // session list matches on the value before '~'.
                 System.Collections.Generic.IList<string> exceptTitles = strExceptTitles.Split(',');
-                // Removing items from seldeflst.Items while this foreach is enumerating the same
-                // collection depends on how that collection handles changes during enumeration;
-                // the shown code does not settle it.
-                foreach (Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem li2 in seldeflst.Items)
+                foreach (Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem li2 in seldeflst.Items.Cast<Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem>().ToList())
                 {
                     if (exceptTitles.Contains(li2.Text))
                     {

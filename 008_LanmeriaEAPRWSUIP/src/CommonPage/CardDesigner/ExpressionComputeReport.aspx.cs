@@ -423,7 +423,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 // Exclusion here matches the displayed text, including any "[D]" prefix and tab
                 // title, not the value.
                 IList<string> list2 = this.strExceptTitles.Split(',');
-                foreach (Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem2 in this.seldeflst.Items)
+                foreach (Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem2 in this.seldeflst.Items.Cast<Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem>().ToList())
                 {
                     if (list2.Contains(listItem2.Text))
                     {
