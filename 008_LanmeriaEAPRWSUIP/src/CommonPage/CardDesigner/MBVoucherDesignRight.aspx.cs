@@ -687,13 +687,12 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                         fieldPosDict.Add(fieldName, colPos);
                     }
                 }
-                var colDict = new SortedDictionary<int, SmartGridColumn>();
+                var colDict = new SortedDictionary<int, List<SmartGridColumn>>();
 
                 // Matched columns are removed from the grid and collected by their saved position.
                 // They are then appended after every unmatched column in ascending colpos order.
                 // The index only advances when nothing is removed, because RemoveAt shifts the
-                // next column into slot i. Two fields sharing one colpos make SortedDictionary.Add
-                // throw.
+                // next column into slot i. Fields sharing one colpos keep their grid order.
                 for (int i = 0; i < grid.Columns.Count;)
                 {
                     SmartGridColumn col = grid.Columns[i];
@@ -706,7 +705,11 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                         // example, a two-character title gives a width of 50.
                         grid.Columns[i].Width = grid.Columns[i].HeaderText.Length * 25;
                         int pos = fieldPosDict[columnName];
-                        colDict.Add(pos, grid.Columns[i]);
+                        if (!colDict.ContainsKey(pos))
+                        {
+                            colDict.Add(pos, new List<SmartGridColumn>());
+                        }
+                        colDict[pos].Add(grid.Columns[i]);
                         grid.Columns.RemoveAt(i);
                     }
                     else
@@ -714,9 +717,12 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                         i++;
                     }
                 }
-                foreach (SmartGridColumn col in colDict.Values)
+                foreach (List<SmartGridColumn> cols in colDict.Values)
                 {
-                    grid.Columns.Add(col);
+                    foreach (SmartGridColumn col in cols)
+                    {
+                        grid.Columns.Add(col);
+                    }
                 }
             }
             Grids.Add(grid);
