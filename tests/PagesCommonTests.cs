@@ -22,6 +22,16 @@ namespace Tests
         }
 
         [Fact]
+        public void CardDesignerWageSlipPrintPagesAskForEmployeesOnceTheirCachedListIsGone()
+        {
+            // Reopened with a cache key whose list was already read (and deleted): the page asks for employees.
+            foreach (string page in new[] { "WagesSettleDetailRptPrint", "PieceWageSplitPersonPrint" })
+            {
+                Assert.Contains("top.alert('请勾选需要打印的员工！')", Web.Get("/CommonPage/CardDesigner/" + page + ".aspx?cacheKeyIdPersons=gone"));
+            }
+        }
+
+        [Fact]
         public void LocalPrintSaveAsKeepsTheTemplateNameAndTitleAndEncodesNames()
         {
             Assert.Contains("id=\"results\"", Web.Get("/CommonPage/LocalPrintservices/BillOnePrint/DataSource.aspx"));

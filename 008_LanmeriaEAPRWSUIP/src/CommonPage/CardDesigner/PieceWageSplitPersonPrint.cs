@@ -71,7 +71,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 ICacheService cacheService = Ufida.T.EAP.Aop.ServiceFactory.getService() as ICacheService;
                 // The cached entry is read once and then deleted, so reloading the page with the
                 // same key finds nothing and only the alert is shown.
-                idPersons = cacheService.Get(cacheKeyIdPersons, Ufida.T.EAP.Cache.Interface.DataType.UserDefine, CacheLevel.Session_Level).ToString();
+                idPersons = Convert.ToString(cacheService.Get(cacheKeyIdPersons, Ufida.T.EAP.Cache.Interface.DataType.UserDefine, CacheLevel.Session_Level));
                 cacheService.Delete(cacheKeyIdPersons, Ufida.T.EAP.Cache.Interface.DataType.UserDefine, CacheLevel.Session_Level);
             }
             else
@@ -129,9 +129,13 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             dt.Columns.Add("ItemName");
 
             // The ids are spliced into a filter condition, so each one is reparsed as a number
-            // first; for example "12, x,7" becomes "12,7". If nothing parses, the condition
-            // becomes "id in ()".
-            string condition = string.Format("id in ({0}) order by code", SanitizeIdList(idPersons));
+            // first; for example "12, x,7" becomes "12,7". If nothing parses, no row is read.
+            string ids = SanitizeIdList(idPersons);
+            if (string.IsNullOrEmpty(ids))
+            {
+                return dt;
+            }
+            string condition = string.Format("id in ({0}) order by code", ids);
             IPersonService service = Ufida.T.EAP.Aop.ServiceFactory.getService() as IPersonService;
             Ufida.T.EAP.Data.UFTable itemTable = service.FindTable("id,code,name", condition);
             // The service may return null or no rows; the empty table is still returned so the
