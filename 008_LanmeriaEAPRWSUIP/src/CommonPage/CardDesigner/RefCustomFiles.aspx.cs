@@ -284,7 +284,6 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                                 rcbBaseProps.Code = item.Code;
                                 rcbBaseProps.Value = item.Id;
                                 rcbBaseProps.Text = item.Name;
-                                rcbBasePropsBind(itemAtt.DtoName);
                             }
                             rcbBaseProps.EnumItems.Add(item);
                         }
