@@ -78,12 +78,13 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         {
             try
             {
+                ResponseScriptAfter();
                 InitGrid();
                 LoadData();
-                ResponseScriptAfter();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
             }
         }
 
