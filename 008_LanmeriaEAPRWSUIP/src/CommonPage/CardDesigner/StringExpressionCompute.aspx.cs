@@ -84,11 +84,10 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 try
                 {
                     ctExp = Request.QueryString["ctExp"].Trim();
-                    // Removes the "TString(" wrapper and every trailing ")" so that only the inner
+                    // Removes the "TString(" wrapper and its closing ")" so that only the inner
                     // arguments are kept. For example, "TString(a,b)" becomes "a,b".
-                    if (ctExp.StartsWith("TString("))
-                        ctExp = ctExp.Substring("TString(".Length);
-                    ctExp = ctExp.TrimEnd(')');
+                    if (ctExp.StartsWith("TString(") && ctExp.EndsWith(")"))
+                        ctExp = ctExp.Substring("TString(".Length, ctExp.Length - "TString(".Length - 1);
                 }
                 catch { }
             }
@@ -99,9 +98,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                     cctExp = Request.QueryString["cctExp"].Trim();
                     // Same unwrapping as ctExp, for the Chinese-named wrapper of the string join
                     // function.
-                    if (cctExp.StartsWith("字符串连接("))
-                        cctExp = cctExp.Substring("字符串连接(".Length);
-                    cctExp = cctExp.TrimEnd(')');
+                    if (cctExp.StartsWith("字符串连接(") && cctExp.EndsWith(")"))
+                        cctExp = cctExp.Substring("字符串连接(".Length, cctExp.Length - "字符串连接(".Length - 1);
                 }
                 catch { }
             }

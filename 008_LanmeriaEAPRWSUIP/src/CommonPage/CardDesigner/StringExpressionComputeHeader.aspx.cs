@@ -115,7 +115,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 try
                 {
                     ctExp = this.Request.QueryString["ctExp"].Trim();
-                    ctExp = ctExp.TrimStart("TString(".ToCharArray()).TrimEnd(')');
+                    ctExp = ctExp.StartsWith("TString(", StringComparison.Ordinal) && ctExp.EndsWith(")", StringComparison.Ordinal) ? ctExp.Substring("TString(".Length, ctExp.Length - "TString(".Length - 1) : ctExp;
                 }
                 catch
                 {
@@ -126,7 +126,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 try
                 {
                     cctExp = this.Request.QueryString["cctExp"].Trim();
-                    cctExp = cctExp.TrimStart("字符串连接(".ToCharArray()).TrimEnd(')');
+                    cctExp = cctExp.StartsWith("字符串连接(", StringComparison.Ordinal) && cctExp.EndsWith(")", StringComparison.Ordinal) ? cctExp.Substring("字符串连接(".Length, cctExp.Length - "字符串连接(".Length - 1) : cctExp;
                 }
                 catch
                 {
