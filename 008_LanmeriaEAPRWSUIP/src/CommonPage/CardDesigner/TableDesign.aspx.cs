@@ -588,7 +588,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                     parentgroupid,
                      IsGroupCol,
                     //是否为组列
-                    tcinfo.SortDirection
+                    (int?)tcinfo.SortDirection
                     );
             }
         }
@@ -735,9 +735,9 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                                 tcInfo.ColIndex = Convert.ToInt32(dr["CtlIndex"]);
                                 tcInfo.Visible = Convert.ToBoolean(dr["Visible"]);
                                 tcInfo.Title = dr["Title"].ToString();
-                                // Only the exact ascending, descending and "不排序" labels map to a
-                                // direction, and any other text becomes SortDir.Disabled. The
-                                // grid's no-sort label is "无排序", which is not among those cases.
+                                // Only the exact ascending, descending and "无排序" labels map to a
+                                // direction (a disabled column, shown as "无排序", stays disabled), and
+                                // any other text becomes SortDir.Disabled.
                                 if (dr["OrderModeName"] != null)
                                 {
                                     switch (dr["OrderModeName"]?.ToString() + string.Empty)
@@ -748,8 +748,9 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                                         case "降序":
                                             tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.Desc;
                                             break;
-                                        case "不排序":
-                                            tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.None;
+                                        case "无排序":
+                                            if (tcInfo.SortDirection != Ufida.T.EAP.Interface.SortDir.Disabled)
+                                                tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.None;
                                             break;
                                         default:
                                             tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.Disabled;
@@ -789,8 +790,9 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                                     case "降序":
                                         tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.Desc;
                                         break;
-                                    case "不排序":
-                                        tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.None;
+                                    case "无排序":
+                                        if (tcInfo.SortDirection != Ufida.T.EAP.Interface.SortDir.Disabled)
+                                            tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.None;
                                         break;
                                     default:
                                         tcInfo.SortDirection = Ufida.T.EAP.Interface.SortDir.Disabled;
