@@ -83,7 +83,7 @@ namespace Tests
         {
             string title = "tree-" + Guid.NewGuid().ToString("N");
             Assert.True((bool)Web.Ajax("CommonPage_CardDesigner_CopyVoucher", "CopyAction", new { selectedValue = "Group", newTitleName = title })["value"]);
-            var nodes = (JArray)Web.Ajax("DragDesign_VoucherDesign", "LoadTreeNodes", new { value = title })["value"];
+            var nodes = (JArray)new WebSession().SignIn("admin").Ajax("DragDesign_VoucherDesign", "LoadTreeNodes", new { value = title })["value"];
             Assert.Single(nodes);
             Assert.True((bool)nodes[0]["IsLeaf"]);
             string name = (string)nodes[0]["Value"];

@@ -69,6 +69,11 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         [AjaxPro.AjaxMethod]
         public List<TreeNodeInfo> LoadTreeNodes(string value)
         {
+            Ufida.T.EAP.DataStruct.Context.UserInfo user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
+            if (user == null || !user.IsLogin)
+            {
+                throw new Ufida.T.EAP.ErrorInfo.SessionException();
+            }
             List<TreeNodeInfo> nodes = new List<TreeNodeInfo>();
             Ufida.T.EAP.Interface.IVoucherDesignService IVD = (Ufida.T.EAP.Interface.IVoucherDesignService)Ufida.T.EAP.Aop.ServiceFactory.getService();
             // Passing -1 with an empty string requests the whole tree in one call. Only Text,
