@@ -1710,12 +1710,12 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                             #region 分组创建数据行 Column为空
                             if (vouTabColumnGroupInfo_each.Column == null)
                             {
-                                dt.Rows.Add(new object[] { vouTabColumnGroupInfo.ID, vouTabColumnGroupInfo.Name, vouTabColumnGroupInfo.ColIndex, 
-                                                                vouTabColumnGroupInfo.ColIndex, vouTabColumnGroupInfo.Name, vouTabColumnGroupInfo.Title, 
-                                                                vouTabColumnGroupInfo.Title, vouTabColumnGroupInfo.Visible, false, false,false,
+                                dt.Rows.Add(new object[] { vouTabColumnGroupInfo_each.ID, vouTabColumnGroupInfo_each.Name, vouTabColumnGroupInfo_each.ColIndex, 
+                                                                vouTabColumnGroupInfo_each.ColIndex, vouTabColumnGroupInfo_each.Name, vouTabColumnGroupInfo_each.Title, 
+                                                                vouTabColumnGroupInfo_each.Title, vouTabColumnGroupInfo_each.Visible, false, false,false,
 			                                                    false, false, false, false,
 			                                                    0, false, false, false,string.Empty,string.Empty, string.Empty, 0, 0,
-                                                                0, 0, 0, ((vouTabColumnGroupInfo.ParentGroupID == null) ? string.Empty : (vouTabColumnGroupInfo.ParentGroupID.ToString())), true, Convert.ToInt32(vouTabColumnGroupInfo.GetDynamicFieldValue("LevelColumn")),null,false,false});
+                                                                0, 0, 0, ((vouTabColumnGroupInfo_each.ParentGroupID == null) ? string.Empty : (vouTabColumnGroupInfo_each.ParentGroupID.ToString())), true, Convert.ToInt32(vouTabColumnGroupInfo_each.GetDynamicFieldValue("LevelColumn")),null,false,false});
                             }
                             #endregion
                             #region 列创建数据行 Column不为空
