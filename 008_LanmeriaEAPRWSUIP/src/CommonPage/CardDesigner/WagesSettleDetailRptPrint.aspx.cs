@@ -79,9 +79,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             {
                //优化：大量打印从参数传递转化为缓存中取值后删除缓存
                 var c = ServiceFactory.getService() as ICacheService;
-                // ToString on the cached value throws if the key has already been removed or has
-                // expired.
-                this.idPersons = c.Get(cacheKeyIdPersons, DataType.EAPFormula, CacheLevel.All).ToString();
+                // A key that has already been removed or has expired yields an empty string.
+                this.idPersons = Convert.ToString(c.Get(cacheKeyIdPersons, DataType.EAPFormula, CacheLevel.All));
                 c.Delete(cacheKeyIdPersons, DataType.EAPFormula, CacheLevel.All);
             }
             else
