@@ -230,6 +230,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                 #region 列设置方案走新的创建页面的功能
                 // The grids are rebuilt on every request, including postbacks and Ajax calls, so
                 // cclist is filled before btSystemDefault_Click_Inner walks it.
+                int defaultSearchPlan = idSearchPlan;
                 for (int i = 0; i < strColumnSetKeys.Length; i++)
                 {
                     if (!Page.IsPostBack)
@@ -249,12 +250,15 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                                 strbussCode = BussCodeStr[0];
                             }
                         }
-                        // Once a business code does not support multiple plans, idSearchPlan is
-                        // reset to 0 and stays 0 for every later key in this loop, because nothing
-                        // sets it back.
+                        // idSearchPlan is 0 for a business code that does not support multiple
+                        // plans, and the default plan id otherwise, decided per key.
                         if (!IsSupportMultiSearchPlan(strbussCode))
                         {
                             idSearchPlan = 0;
+                        }
+                        else
+                        {
+                            idSearchPlan = defaultSearchPlan;
                         }
 
                         // Tabs are built only when there are several keys, and only on the first
@@ -338,8 +342,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                         {
                             grde.strBussCode = BussCodeStr[0];
                         }
-                        // strBussCode ends up holding the last grid's code. Restoring the system
-                        // default uses this single value for every grid.
+                        // strBussCode ends up holding the last grid's code.
                         strBussCode = grde.strBussCode;
                     }
                     else
@@ -546,10 +549,9 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                     // Both tables are read with the default flag set to true, which fetches the
                     // system default layout and plan for this grid's key. They are then bound into
                     // the existing control.
-                    UFTable ufTable = columnSetService.GetColumnSetTable(gr.strColumnSetKeys[int.Parse(gr.GridIndex)], strUserID, true, strDBAccount, false, strBussCode, false, idSearchPlan, SourceVoucherType);
-                    UFTable ufTablePlan = columnSetService.GetColumnSetSolutionTable(gr.strColumnSetKeys[int.Parse(gr.GridIndex)], strUserID, true, strDBAccount, idSearchPlan);
+                    UFTable ufTable = columnSetService.GetColumnSetTable(gr.strColumnSetKeys[int.Parse(gr.GridIndex)], strUserID, true, strDBAccount, false, gr.strBussCode, false, gr.idSearchPlan, SourceVoucherType);
+                    UFTable ufTablePlan = columnSetService.GetColumnSetSolutionTable(gr.strColumnSetKeys[int.Parse(gr.GridIndex)], strUserID, true, strDBAccount, gr.idSearchPlan);
                     gr.BindData(ufTable, ufTablePlan);
-                    SetClientcbShowDetailFlag(gr.GetCbIsShowDetail().ToString() + ":");
                 }
 
                 // The client script reads ClickedRecDefButton to know the default was restored and
@@ -589,13 +591,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
 
         public void SetClientcbShowDetailFlag(string strdetailFlag)
         {
-            // The same substring test applies here. Flags are "True:" or "False:", so after the
-            // first of each value is added, a repeated value adds nothing; the field holds at most
-            // one of each.
-            if (ClientcbShowDetailFlag.Value.IndexOf(strdetailFlag) < 0)
-            {
-                ClientcbShowDetailFlag.Value += strdetailFlag;
-            }
+            // Flags are "True:" or "False:", one for each grid that binds its data, in grid order.
+            ClientcbShowDetailFlag.Value += strdetailFlag;
         }
         #endregion
 
