@@ -95,7 +95,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices
                             name = ((Dictionary<string, object>)((object[])ret["data"])[i])["tplName"].ToString();
                             temp = ((Dictionary<string, object>)((object[])ret["data"])[i])["original_path"].ToString();
                             var str = " <input id=\"" + i.ToString() + "\" type=\"radio\" name=\"selecttemplaterad\" />";
-                            str += " <input id=\"hidden" + i.ToString() + "\" type=\"hidden\" value=\"" + temp + "\" name=\"" + name + "\" />";
+                            str += " <input id=\"hidden" + i.ToString() + "\" type=\"hidden\" value=\"" + System.Web.HttpUtility.HtmlAttributeEncode(temp) + "\" name=\"" + System.Web.HttpUtility.HtmlAttributeEncode(name) + "\" />";
                             td = new HtmlTableCell();
                             td.InnerHtml = str;
                             trHead.Controls.Add(td);
