@@ -38,7 +38,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices
                 Enabled = true
             };
 
-        private readonly HtmlInputCheckBox ok_btn = new HtmlInputCheckBox { ID = "ok_btn", Value = "确定" };
+        private readonly HtmlInputButton ok_btn = new HtmlInputButton { ID = "ok_btn", Value = "确定" };
         private readonly HtmlInputButton cancel_btn = new HtmlInputButton { ID = "cancel_btn", Value = "取消" };
 
         private readonly HtmlGenericControl theSysDiv =
