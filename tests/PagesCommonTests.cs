@@ -160,6 +160,13 @@ namespace Tests
         }
 
         [Fact]
+        public void PrintTemplateSelectSavesWithEveryTemplateMovedToTheUnselectedSide()
+        {
+            Assert.Equal("ok", (string)Web.Ajax("Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices.TemplateSelect", "ButtOk_Click",
+                new { voucherName = "SaleOrder", isnew = (string)null, leftItems = "", rightItems = "" })["value"]);
+        }
+
+        [Fact]
         public void J41PrintDesignerTreeShowsTheVouchersTitleAndFallsBackToTheFirstDirectory()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));

@@ -127,7 +127,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices {
             Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem li = null;
             bool isFirst = true;
             object userinfo = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
-            string[] select1 = rightItems.Split('|');
+            string[] select1 = rightItems.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             string[] leftary1 = leftItems.Split('|');
             foreach (string item in select1) {
                 if (((item.Split(',')[1].ToLower() == "true") 
