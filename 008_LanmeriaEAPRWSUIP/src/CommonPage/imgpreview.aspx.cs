@@ -439,7 +439,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                     FileName = FileName.Replace("\"", string.Empty).Replace("'", string.Empty);
 
                     bool IsInIframe = TQueryString("ifr") != string.Empty;
-                    if (File.Exists(Path.Combine(ImageFileDir, FileName)))
+                    if (File.Exists(Path.Combine(ImageFileDir, FileName)) && (TQueryString("FileName") == string.Empty || IsUnderDir(ImageFileDir, Path.Combine(ImageFileDir, FileName))))
                     {
                         if (IsInIframe)
                         {
@@ -488,6 +488,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                                     tempstream.Write(buffer, 0, readCount);
                                 }
                                 stream.Close();
+                                tempstream.Position = 0;
                                 System.Drawing.Image objImage = System.Drawing.Image.FromStream(tempstream);
                                 if (objImage != null)
                                 {
@@ -587,6 +588,18 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
               (new System.IO.MemoryStream(wc.DownloadData(url)));
             wc.Dispose();
             return img;
+        }
+
+        private static bool IsUnderDir(string dir, string path)
+        {
+            try
+            {
+                return Path.GetFullPath(path).StartsWith(Path.GetFullPath(dir), StringComparison.OrdinalIgnoreCase);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         private void ClearCache()
