@@ -221,6 +221,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint
                 Dictionary<string, object> parm = new Dictionary<string, object> { { "PrintTemplateID", templateid }, { "printoption", templatename }, { "isDel", isDel }, { "reasonstr", reasonstr } };
                 Ufida.T.EAP.AppBase.AppEventArgs arg = new Ufida.T.EAP.AppBase.AppEventArgs(parm);
                 Ufida.T.EAP.AppBase.AppManager.Web["Ufida.T.EAP.Print.DelPeintTemplateBefore/" + vouchername].Invoke(this, arg);
+                isDel = Convert.ToBoolean(parm["isDel"]);
+                reasonstr = Convert.ToString(parm["reasonstr"]);
                 if (isDel)
                 {
                     if (string.IsNullOrEmpty(reasonstr))//没有提示就用默认的提示
