@@ -172,7 +172,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint {
                         else {
                             chk.Checked = Convert.ToBoolean(dr["defval"]);
                         }
-                        divList[i] .Controls.Add(chk);
+                        divList[Math.Min(i, divList.Count - 1)] .Controls.Add(chk);
                     }                                      
                 }
 
@@ -367,8 +367,8 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint {
                         }
                         temp.Items.Add(item);
                     });
-                    divList[i].Controls.Add(new Literal { Text = title + "  :" });
-                    divList[i].Controls.Add(temp);
+                    divList[Math.Min(i, divList.Count - 1)].Controls.Add(new Literal { Text = title + "  :" });
+                    divList[Math.Min(i, divList.Count - 1)].Controls.Add(temp);
                 }
             }
         }
