@@ -196,7 +196,10 @@ namespace Tests
         public void J41PrintPageOpensAndRefusesAPrintTaskItNeverStarted()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
-            Assert.Contains("id=\"_configinf\"", session.Get("/CommonPage/printservices/BillOnePrint/PrintPage.aspx?vouchername=SaleOrder&printclass=voucher&action=print"));
+            string html = session.Get("/CommonPage/printservices/BillOnePrint/PrintPage.aspx?vouchername=SaleOrder&printclass=voucher&action=print");
+            Assert.Contains("id=\"_configinf\"", html);
+            // Each of the page's client variables is written, not only the first.
+            Assert.Contains("var p_vouchername='SaleOrder'", html);
             // An asynchronous print task that this session never started is refused.
             Assert.Equal("ERR:不存在的任务", (string)session.Ajax("PrintPage", "GetBillOneTask", new { tparam = new { Async = "1", TaskID = Guid.NewGuid().ToString(), PrintClass = "Voucher" } })["value"]);
             Assert.Contains("id=\"psw\"", session.Get("/CommonPage/printservices/BillOnePrint/PrintPswCheck.aspx?voucherName=SaleOrder"));

@@ -243,7 +243,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint
                     foreach (var n in es.Children)
                     {
                         string src = "../../../" + n.Src;
-                        this.Page.ClientScript.RegisterClientScriptInclude(GetType(), "myjs", src);
+                        this.Page.ClientScript.RegisterClientScriptInclude(GetType(), "myjs" + src, src);
 
                     }
                 });
@@ -350,6 +350,21 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint
                         catch (Exception ex)
                         {
                             log.Error("GetBillOneTaskAsync error." + ex.Message);
+                            try
+                            {
+                                if (distributed)
+                                {
+                                    ReportFileService.Write(taskFilePath, "ERR:Build task error.", "Report/Print");
+                                }
+                                else
+                                {
+                                    File.WriteAllText(taskFilePath, "ERR:Build task error.");
+                                }
+                            }
+                            catch (Exception writeEx)
+                            {
+                                log.Error("GetBillOneTaskAsync write error file failed." + writeEx.Message);
+                            }
                         }
                     });
                     return "PEDDING:" + taskid;
@@ -682,7 +697,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint
         }
         private void AddJs2Head(string js)
         {
-            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PrintPage", js);
+            this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PrintPage" + js, js);
         }
 
         static List<string> AsyncVoucher = new List<string>
