@@ -120,7 +120,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
         public bool notExistTemplateTitle(string voucherName,string title,string wherestr)
         {
             bool _rs;
-            if (wherestr == string.Empty)
+            if ((wherestr ?? string.Empty).Trim() != "and isnewprint=1")
             {
               _rs=printService.HasTheTemplateByTitle(voucherName, title);
             }
