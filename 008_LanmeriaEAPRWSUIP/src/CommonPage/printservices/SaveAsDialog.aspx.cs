@@ -25,7 +25,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
         private readonly HtmlTextArea describe;
         private readonly HiddenField hiddescribe;
         private readonly RadioButtonList RBTLTemplateType;
-        private readonly HtmlInputCheckBox ok_btn;
+        private readonly HtmlInputButton ok_btn;
         private readonly HtmlInputButton cancel_btn;
         private readonly HtmlGenericControl theSysDiv;
         private readonly Label label_name;
@@ -248,7 +248,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
                 Visible = false,
                 Enabled = true,
             };
-             this.ok_btn = new HtmlInputCheckBox()
+             this.ok_btn = new HtmlInputButton()
             {
                 ID = "ok_btn",
                 Value = "确定"
