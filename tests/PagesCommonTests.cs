@@ -157,6 +157,8 @@ namespace Tests
             string html = Web.Get("/CommonPage/printservices/TemplateSelect.aspx");
             Assert.Contains("id=\"DoubleSelectList1_leftList\"", html);
             Assert.Contains("id=\"DoubleSelectList1_rightList\"", html);
+            // With every template moved out of the chosen list, OK still saves.
+            Assert.Equal("ok", (string)Web.Ajax("TemplateSelect", "ButtOk_Click", new { voucherName = "NoSuchVoucher", isnew = (string)null, leftItems = "", rightItems = "" })["value"]);
         }
 
         [Fact]

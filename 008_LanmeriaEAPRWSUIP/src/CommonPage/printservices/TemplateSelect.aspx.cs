@@ -153,7 +153,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
             bool bref = true;
             Ufida.T.EAP.DataStruct.Context.UserInfo user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
             //已选择控件里面的单据模板
-            string[] rightItems1 = rightItems.Split('|');
+            string[] rightItems1 = rightItems.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             //未选择控件里面的单据模板
             string[] leftItems1 = leftItems.Split('|');
             //已经被选中
