@@ -360,9 +360,11 @@ namespace Tests
             string html = session.Get("/DR/Distributor/RRA/PriorityLevel.aspx");
             Assert.Contains("<th data-column=\"PriorityLevel\">", html);
             Assert.Contains("disabled=\"disabled\" id=\"btnOK\"", html);
-            int before = ((JArray)session.Ajax("PriorityLevel", "Select", null)["value"]).Count;
-            session.Ajax("PriorityLevel", "Save", new { dtolist = new[] { new { Status = "New" }, new { Status = "New" } } });
-            Assert.True(((JArray)session.Ajax("PriorityLevel", "Select", null)["value"]).Count >= before + 2);
+            // The account set's administrator holds the right, and saves.
+            var admin = new WebSession().SignIn("admin");
+            int before = ((JArray)admin.Ajax("PriorityLevel", "Select", null)["value"]).Count;
+            admin.Ajax("PriorityLevel", "Save", new { dtolist = new[] { new { Status = "New" }, new { Status = "New" } } });
+            Assert.True(((JArray)admin.Ajax("PriorityLevel", "Select", null)["value"]).Count >= before + 2);
         }
 
         [Fact]

@@ -274,6 +274,11 @@ namespace Lanmeria.EAP.RWS.UIP.DR.Distributor.RRA
         [AjaxMethodAttribute()]
         public void Save(List<ReplenishmentPriorityLevelDTO> dtolist)
         {
+            IHoldFunctionAuthService operationService = ServiceFactory.getService() as IHoldFunctionAuthService;
+            if (operationService == null || !operationService.IsHasHoldFunctionAuth(BusinessContext.Current.UserInfo.UserID, "DI1010", "Operation"))
+            {
+                throw new Exception("没有操作权限");
+            }
             IMutex mutex = (IMutex)ServiceFactory.getService();
             string modeName = string.Empty;
             IReplenishmentPriorityLevelService service = ServiceFactory.getService() as IReplenishmentPriorityLevelService;
