@@ -46,15 +46,15 @@ namespace Lanmeria.EAP.RWS.UIP.DR.Retail.RetailSettle
         };
 
         /// <summary>
-        /// This control reuses the RE_Retail_RetailDataClear search name, while
-        /// CurrentSearchPlanInfo and SearchManager use RE_RetailSettle_BatchUpd.
+        /// This control uses the RE_RetailSettle_BatchUpd search name, as do
+        /// CurrentSearchPlanInfo and SearchManager.
         /// </summary>
         private readonly SimpleSearchControl s = new SimpleSearchControl()
         {
             ID = "s",
             Align = HorizontalAlign.Center,
             IsAutoValidation = true,
-            SearchName = "RE_Retail_RetailDataClear",
+            SearchName = "RE_RetailSettle_BatchUpd",
             SearchStyle = SearchStyle.Normal,
             Visible = true,
             Height = new Unit("130px")
