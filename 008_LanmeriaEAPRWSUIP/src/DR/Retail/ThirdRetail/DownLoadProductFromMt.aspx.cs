@@ -183,8 +183,15 @@ namespace Lanmeria.EAP.RWS.UIP.DR.Retail.ThirdRetail
         /// </summary>
         private void DownloadProductCallback(IAsyncResult callBack)
         {
-
-            Page.ClientScript.RegisterStartupScript(this.GetType(), "eee", "MessageBox.Alert('d','下载完毕');", true);
+            try
+            {
+                ((DownloadProductHandler)((AsyncResult)callBack).AsyncDelegate).EndInvoke(callBack);
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "eee", "MessageBox.Alert('d','下载完毕');", true);
+            }
+            catch (Exception)
+            {
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "eee", "MessageBox.Alert('d','下载失败');", true);
+            }
 
             string dataSource = TPContext.Current.User.DataSource;
             UserInfo userInfo = (UserInfo)TPContext.Current.User;
