@@ -51,14 +51,7 @@ namespace Lanmeria.EAP.RWS.UIP
 			#region 显示错误信息
 			if (lastError != null)
 			{
-				if (lastError.InnerException != null)
-				{
-                    msg = lastError.InnerException.Message + "堆栈是：" + lastError.InnerException.StackTrace;
-                }
-                else
-                {
-                    msg = lastError.Message + "堆栈是：" + lastError.StackTrace;
-				}
+                msg = "服务器处理请求时发生错误，请联系管理员。";
                 msg += "(日志:UIPLog.log)";
                 if(lastError is OutOfMemoryException)
                 {
