@@ -67,13 +67,13 @@ namespace Lanmeria.EAP.RWS.UIP.FI.AM.Asset
             {
                 try
                 {
+                    ResponseScriptAfter();
                     InitGrid();
                     LoadData();
-                    ResponseScriptAfter();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
                 }
             }
         }
