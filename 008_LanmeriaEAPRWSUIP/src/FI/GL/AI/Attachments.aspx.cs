@@ -589,7 +589,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.AI
                     ReadOnly = false;
 
 
-                if ((ServiceFactory.getService() as IAccount).IsCarryPerioded(user.DataSource))
+                if (user != null && (ServiceFactory.getService() as IAccount).IsCarryPerioded(user.DataSource))
                 {
                     this.GridView1.Columns[0].Visible = false;
                     ReadOnly = true;
@@ -646,7 +646,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.AI
             else if (this.accessState.ToLower() != "edit")
                 toolbardelItemInfo.Enable = false;
 
-            if ((ServiceFactory.getService() as IAccount).IsCarryPerioded(user.DataSource))
+            if (user != null && (ServiceFactory.getService() as IAccount).IsCarryPerioded(user.DataSource))
             {
                 toolbardelItemInfo.Enable = false;
             }
