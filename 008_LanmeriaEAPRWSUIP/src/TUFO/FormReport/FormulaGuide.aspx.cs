@@ -231,13 +231,13 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 			foreach (ReportFormulaDTO dto in formulaList)
 			{
 				node = format.Replace("$id$", dto.FormulaId);
-				node = node.Replace("$name$", dto.FormulaName);
-				node = node.Replace("$code$", dto.FormulaCode);
-				node = node.Replace("$title$", dto.FormulaTitle);
-				node = node.Replace("$format$", dto.FormulaFormat);
-				node = node.Replace("$description$", dto.FormulaDescription);
-				node = node.Replace("$func$", dto.FormulaHelp);
-				node = node.Replace("$Example$", dto.Example);
+				node = node.Replace("$name$", System.Security.SecurityElement.Escape(dto.FormulaName));
+				node = node.Replace("$code$", System.Security.SecurityElement.Escape(dto.FormulaCode));
+				node = node.Replace("$title$", System.Security.SecurityElement.Escape(dto.FormulaTitle));
+				node = node.Replace("$format$", System.Security.SecurityElement.Escape(dto.FormulaFormat));
+				node = node.Replace("$description$", System.Security.SecurityElement.Escape(dto.FormulaDescription));
+				node = node.Replace("$func$", System.Security.SecurityElement.Escape(dto.FormulaHelp));
+				node = node.Replace("$Example$", System.Security.SecurityElement.Escape(dto.Example));
 				// Only the first formula gets select='1'; for the rest the attribute is empty.
 				if (i == 0)
 				{

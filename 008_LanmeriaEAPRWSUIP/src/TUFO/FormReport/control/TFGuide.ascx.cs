@@ -551,24 +551,22 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
         {
             StringBuilder result = new StringBuilder();
             result.Append("<formulas>");
-            // Values are put into single-quoted attributes without escaping. A value containing '
-            // or < produces XML that CXmlToDataSet cannot parse, and it then returns an empty
-            // DataSet.
+            // Text values are XML-escaped, so a ' or < in one still gives XML that CXmlToDataSet parses.
             string formula = "<formula id='$id$' name='$name$' code='$code$' title='$title$' func='$func$' format='$format$' description='$description$'  select='$sel$' referenceurl='$referenceurl$' Example='$Example$' ></formula>";
             string sFormula = string.Empty;
             int index = 0;
             foreach (ReportFormulaDTO item in formulaList)
             {
                 sFormula = formula.Replace("$id$", item.FormulaId);
-                sFormula = sFormula.Replace("$name$", item.FormulaName);
-                sFormula = sFormula.Replace("$code$", item.FormulaCode);
-                sFormula = sFormula.Replace("$title$", item.FormulaTitle);
-                sFormula = sFormula.Replace("$format$", item.FormulaFormat);
-                sFormula = sFormula.Replace("$description$", item.FormulaDescription);
+                sFormula = sFormula.Replace("$name$", System.Security.SecurityElement.Escape(item.FormulaName));
+                sFormula = sFormula.Replace("$code$", System.Security.SecurityElement.Escape(item.FormulaCode));
+                sFormula = sFormula.Replace("$title$", System.Security.SecurityElement.Escape(item.FormulaTitle));
+                sFormula = sFormula.Replace("$format$", System.Security.SecurityElement.Escape(item.FormulaFormat));
+                sFormula = sFormula.Replace("$description$", System.Security.SecurityElement.Escape(item.FormulaDescription));
                 // The $func$ placeholder is filled from FormulaHelp, so the "func" column holds
                 // the help text and not the code.
-                sFormula = sFormula.Replace("$func$", item.FormulaHelp);
-                sFormula = sFormula.Replace("$Example$", item.Example);
+                sFormula = sFormula.Replace("$func$", System.Security.SecurityElement.Escape(item.FormulaHelp));
+                sFormula = sFormula.Replace("$Example$", System.Security.SecurityElement.Escape(item.Example));
                 // Only the first formula gets select='1'. All the others get an empty select.
                 if (index == 0)
                 {

@@ -155,8 +155,8 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.GLDocTrans.UserDefinedTransform
         {
             StringBuilder result = new StringBuilder();
             result.Append("<formulas>");
-            // The title and description attributes are both filled from Description. Only the
-            // reference URL is HTML-encoded; every other value is inserted as it stands.
+            // The title and description attributes are both filled from Description. The reference
+            // URL is HTML-encoded; every other text value is XML-escaped.
             string formulaString = "<formula id='$id$' name='$name$' code='$code$' title='$title$' func='$func$' format='$format$' description='$description$'  select='$sel$' referenceurl='$referenceurl$' Example='$Example$' ></formula>";
 
             string formulaStr = string.Empty;
@@ -167,13 +167,13 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.GLDocTrans.UserDefinedTransform
             {
                 formulaStr = formulaString;
                 formulaStr = formulaStr.Replace("$id$", intId.ToString());
-                formulaStr = formulaStr.Replace("$name$", funcDefinitionDTO.Name);
-                formulaStr = formulaStr.Replace("$code$", funcDefinitionDTO.Code);
-                formulaStr = formulaStr.Replace("$title$", funcDefinitionDTO.Description);
-                formulaStr = formulaStr.Replace("$format$", funcDefinitionDTO.Format);
-                formulaStr = formulaStr.Replace("$description$", funcDefinitionDTO.Description);
-                formulaStr = formulaStr.Replace("$func$", funcDefinitionDTO.Function);
-                formulaStr = formulaStr.Replace("$Example$", funcDefinitionDTO.Demo);
+                formulaStr = formulaStr.Replace("$name$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Name));
+                formulaStr = formulaStr.Replace("$code$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Code));
+                formulaStr = formulaStr.Replace("$title$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Description));
+                formulaStr = formulaStr.Replace("$format$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Format));
+                formulaStr = formulaStr.Replace("$description$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Description));
+                formulaStr = formulaStr.Replace("$func$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Function));
+                formulaStr = formulaStr.Replace("$Example$", System.Security.SecurityElement.Escape(funcDefinitionDTO.Demo));
                 if (intInd == 0)
                 {
                     formulaStr = formulaStr.Replace("$sel$", "1");
