@@ -581,7 +581,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.WA.AccumulatedSpecialAD
 			{
 				var dto = oLogs[0].Dto;
 				object tf = dto.GetFieldValue("TableFrist");
-				if (tf != null && Convert.ToBoolean(tf))
+				if (tf != null && Convert.ToBoolean(tf) && vInfo != null)
 				{
 					OperateLogs newLogs = new OperateLogs();
 					newLogs.SucceedCount = oLogs.SucceedCount;
