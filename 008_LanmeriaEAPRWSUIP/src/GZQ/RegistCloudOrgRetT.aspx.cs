@@ -45,7 +45,7 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
         {
             AddControls(new Control[] { error });
             txtCloudAccountName.Attributes["class"] = "marginleft20";
-            AddControls(new Control[] { txtCloudAccountName });
+            AddControls(new Control[] { txtCloudAccountName, txtCloudOrgName });
         }
 
         protected override void Page_LoadComplete(PageLoadContext context)
