@@ -398,7 +398,7 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
 			{
 				UFMessage msg = new UFMessage();
 				msg.Subject = TPContext.Current.User.PersonName + MSGDIV_MSGSUBJECT;
-				msg.Body = msgContent;
+				msg.Body = HttpUtility.HtmlEncode(msgContent);
 				msg.Type = MessageType.COCOC;
 				msg.Priority = MessagePriority.NORMAL;
 				msg.IsBodyHtml = true;
