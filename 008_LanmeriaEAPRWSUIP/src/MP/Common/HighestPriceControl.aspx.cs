@@ -68,6 +68,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Common
                 lblPassword.Text = GetGlobalResourceObject("PU", "Password").ToString();
 
                 ControlMode = Request.QueryString["ControlMode"];
+                Session["MP_High_ControlMode" + BusinessContext.Current.UserInfo.UserID] = ControlMode;
                 VoucherTypeCode = Request.QueryString["VoucherTypeCode"];
                 ColumnSetName = Request.QueryString["ColumnSetName"];
                 btnOK.Text = GetGlobalResourceObject("UA", "UA_Common_ClientTip_OK").ToString();
@@ -137,11 +138,13 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Common
 
         /// <summary>
         /// Called by Ajax on a fresh page instance, where ControlMode is set only in Page_Load on
-        /// first load, so this returns null.
+        /// first load, so the mode is read back from the per-user session entry.
         /// </summary>
-        [AjaxMethod]
+        [AjaxMethod(HttpSessionStateRequirement.Read)]
         public string GetControlMode()
         {
+            if (ControlMode == null && System.Web.HttpContext.Current.Session != null)
+                ControlMode = System.Web.HttpContext.Current.Session["MP_High_ControlMode" + BusinessContext.Current.UserInfo.UserID] as string;
             return ControlMode;
         }
     }
