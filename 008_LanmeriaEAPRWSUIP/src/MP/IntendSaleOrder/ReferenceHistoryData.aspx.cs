@@ -355,7 +355,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.IntendSaleOrder
             object[] objsResult = new object[2];
 
             //设置结束期间为上一个会计期
-            PeriodDTO periodDateEndDTO = periodService.GetPreNumPeriodInfo(lastPeriodDTO, 1);
+            PeriodDTO periodDateEndDTO = periodService.GetPreNumPeriodInfo(lastPeriodDTO, 1) ?? firstPeriodDTO;
             periodDateEnd = BuildPeriod(periodDateEndDTO);
             objsResult[1] = GetInstance(periodDateEnd);
 
