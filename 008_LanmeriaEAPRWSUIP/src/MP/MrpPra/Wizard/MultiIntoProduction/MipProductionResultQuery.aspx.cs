@@ -109,8 +109,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.MrpPra.Wizard.MultiIntoProduction
              catch (Exception ex)
              {
                 // Only a PlatformException yields a return address. Any other exception is
-                // swallowed and leaves returnUrl empty, so the startup script registered below is
-                // empty.
+                // rethrown to the caller.
                 if (ex is Ufida.T.EAP.ErrorInfo.PlatformException)
                  {
                     returnUrl = ReturnPayload.Data.ToString();
@@ -118,6 +117,10 @@ namespace Lanmeria.EAP.RWS.UIP.MP.MrpPra.Wizard.MultiIntoProduction
                     // "/tplus/a.aspx" becomes "a.aspx". A payload shorter than 7 characters makes
                     // Substring throw.
                     returnUrl = returnUrl.Substring(1 + "tplus/".Length);
+                 }
+                 else
+                 {
+                     throw;
                  }
              }
 
