@@ -142,6 +142,10 @@ namespace Lanmeria.EAP.RWS.UIP.MP.MrpPra.Wizard.MultiIntoProduction
                     // makes Substring throw.
                     EAPJsUrls = EAPJsUrls.Substring(1 + "tplus/".Length);
                 } 
+                else
+                {
+                    throw;
+                }
             }
             // Code is always "0", even when the catch ran. The result travels as the script
             // registered below, not as the code.

@@ -148,6 +148,10 @@ namespace Lanmeria.EAP.RWS.UIP.MP.MrpPra.Wizard.PRA
                     returnURL = ReturnPayload.Data.ToString();
                     returnURL = returnURL.Substring("tplus/".Length + 1);
                 }
+                else
+                {
+                    throw;
+                }
             }
             context.Code = "0";
             context.Data = this.Page.ClientScript.Scripts;
