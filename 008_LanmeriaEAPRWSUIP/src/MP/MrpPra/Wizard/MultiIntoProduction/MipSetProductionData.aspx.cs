@@ -138,8 +138,12 @@ namespace Lanmeria.EAP.RWS.UIP.MP.MrpPra.Wizard.MultiIntoProduction
                     // makes Substring throw.
                     EAPJsUrls = EAPJsUrls.Substring(1 + "tplus/".Length);
                 }
+                else
+                {
+                    throw;
+                }
             }
-            // Code is always "0", even when the catch ran. The caller gets the outcome only
+            // Code is "0" here, even when a PlatformException was caught. The caller gets the outcome only
             // through the scripts returned in Data.
             context.Code = "0";
             context.Data = Page.ClientScript.Scripts;
