@@ -751,8 +751,8 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
         /// <param name="e"></param>
         protected void Page_Load(object sender, EventArgs e)
         {
-            // The whole load is wrapped. HandleException is empty, so any failure here renders the
-            // page with whatever state was reached, without an error.
+            // The whole load is wrapped. HandleException rethrows, so any failure here ends the
+            // request with the error instead of rendering a partly initialised page.
             try
             {
                 // Caching is turned off in every form the response allows: past expiry, no-cache
@@ -780,8 +780,8 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
 
                 //设置上下文，提取User对象
                 userInfo = BusinessContext.Current.UserInfo;
-                // Copied to a static field that GetOrderFields reads. Each load overwrites it for
-                // the whole app domain.
+                // Copied to a static field shared by the whole app domain. GetOrderFields reads
+                // the current request's user from the context instead.
                 user = userInfo;
                 //判断是否为ajax请求
                 var isAjaxRquest = SCMSession.GetSession("IsAjaxRquest");
@@ -1509,7 +1509,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
             try
             {
                 // A missing or logged-out user raises a session exception before any service call.
-                // HandleException is empty, so the exception is swallowed.
+                // HandleException rethrows it to the caller.
                 if (BusinessContext.Current.UserInfo == null || !BusinessContext.Current.UserInfo.IsLogin)
                 {
                     throw new Ufida.T.EAP.ErrorInfo.SessionException();
@@ -2046,14 +2046,13 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
                 {
                     columnsetname += "r";
                 }
-                // This uses the static user captured by the latest Page_Load. Because the field is
-                // static, it is shared by all requests in the app domain, not only this one.
-                str = ColumnSetHelp.GetSortClauseFromColumnSet(user.UserName, columnsetname);
+                // This uses the user of the current request, taken from the business context.
+                str = ColumnSetHelp.GetSortClauseFromColumnSet(BusinessContext.Current.UserInfo.UserName, columnsetname);
             }
             catch (Exception)
             {
                 columnsetname += "r";
-                str = ColumnSetHelp.GetSortClauseFromColumnSet(user.UserName, columnsetname);
+                str = ColumnSetHelp.GetSortClauseFromColumnSet(BusinessContext.Current.UserInfo.UserName, columnsetname);
             }
             return str;
         }
@@ -2262,6 +2261,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
         /// <param name="e">The e.</param>
         protected void HandleException(Exception e)
         {
+            throw e;
         }
         #endregion
         #region 左侧点击触发
