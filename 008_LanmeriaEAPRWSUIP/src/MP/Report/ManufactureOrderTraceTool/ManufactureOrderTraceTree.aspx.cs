@@ -265,7 +265,10 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
                 row[0] = da[0];
                 row[1] = Ufida.T.EAP.DataStruct.TPDateTime.ToString(Convert.ToDateTime(da[1]), Ufida.T.EAP.DataStruct.TPDateTime.ToStringStyle.DefaultV2_0);
                 row[2] = da[2];
-                row[3] = da[3];
+                if (dt.Columns.Count > 3)
+                {
+                    row[3] = da[3];
+                }
                 if (!newDt.Rows.Contains(da[2]))
                 {
                     newDt.Rows.Add(row);
