@@ -149,6 +149,11 @@ namespace Lanmeria.EAP.RWS.UIP.OM.HighestPriceControl
         [AjaxMethod]
         public string GetControlMode()
         {
+            // An Ajax call gets a fresh page without Page_Load, so the mode is read from the calling page's URL.
+            if (ControlMode == null && HttpContext.Current != null && HttpContext.Current.Request.UrlReferrer != null)
+            {
+                ControlMode = HttpUtility.ParseQueryString(HttpContext.Current.Request.UrlReferrer.Query)["ControlMode"];
+            }
             return ControlMode;
         }
     }
