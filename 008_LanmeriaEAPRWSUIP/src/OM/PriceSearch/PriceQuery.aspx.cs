@@ -281,10 +281,10 @@ namespace Lanmeria.EAP.RWS.UIP.OM.PriceSearch
             int count = 0;
             if (data.Rows.Count > 0)
             {
-                // A DBNull first row gives null here, and comparisons with null are false, so
-                // highest and lowest then stay null for the whole loop.
-                topPrice = data.Rows[0][columnName] as decimal?;
-                minPrice = data.Rows[0][columnName] as decimal?;
+                // A DBNull first row counts as 0 for highest and lowest, as it does in the loop
+                // below.
+                topPrice = (data.Rows[0][columnName] as decimal?) ?? 0.0M;
+                minPrice = (data.Rows[0][columnName] as decimal?) ?? 0.0M;
                 avgPrice = data.Rows[0][columnName] as decimal?;
                 lastPrice = data.Rows[0][columnName] as decimal?;
             }
