@@ -244,9 +244,9 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
                 BindGrid(whereOql);
                 SetFilterDefaultValue();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
             }
         }
 
