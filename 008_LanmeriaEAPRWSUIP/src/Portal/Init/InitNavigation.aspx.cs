@@ -29,7 +29,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
     public class InitNavigation : PageAspx
     {
         /// <summary>
-        /// Set in Page_Load before any list is built, because CheckEnable reads it to enable every
+        /// Set from the current user before any list is built, because CheckEnable reads it to enable every
         /// step for managers.
         /// </summary>
         private bool isUserManager = false;
@@ -158,6 +158,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init
                     // user is stored in a field because CheckEnable reads user.IsPeriodOver for
                     // import rights, so this assignment must come before the loop.
                     user = (UserInfo)Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;//20160526 添加 产品线处理
+                    isUserManager = IsManager(user.UserID);
                     IAccountOptionService accountOptionService = ServiceFactory.getService<IAccountOptionService>();
                     AccInformationDTO dto = accountOptionService.GetAccountInfo("Manufacture");
                     bool IsManufacture = false;
