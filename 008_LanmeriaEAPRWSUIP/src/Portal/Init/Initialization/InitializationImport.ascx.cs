@@ -440,8 +440,8 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization
 
                         string code = key1 + key2;
                         // The mutex is keyed by the page URL and the operation code so two imports
-                        // of the same kind cannot run together. It is cancelled only at the end of
-                        // the happy path, so an early return above leaves it registered.
+                        // of the same kind cannot run together. It is cancelled at the end of the
+                        // happy path and before the early returns when staging or import fails.
                         Ufida.T.UIP.MutextManager.RegisterMutex(Request.RawUrl, code);
 
                         Dictionary<string, Dictionary<string, object>> fileTempTableColumnsAndType = new Dictionary<string, Dictionary<string, object>>();
@@ -460,6 +460,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization
                         }
                         catch (Exception ex)
                         {
+                            Ufida.T.UIP.MutextManager.CancelMutex(Request.RawUrl, code);
                             // Template mismatches carry a readable message, so it is shown as is;
                             // the message is JavaScript-encoded because it is placed inside a
                             // single-quoted script string.
@@ -515,6 +516,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization
                         }
                         catch (Exception ex)
                         {
+                            Ufida.T.UIP.MutextManager.CancelMutex(Request.RawUrl, code);
                             eventContext.Code = "1";
                             eventContext.Data = "top.window.Talert('" + ResourceHelper.GetResourceValue("UA", "ClientTip_Common_WrongType") + "',5);";
                             return eventContext;
