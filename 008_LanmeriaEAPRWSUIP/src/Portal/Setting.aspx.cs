@@ -552,7 +552,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal
                     }
                     // The index is taken as Count - 1 after the possible add. When the matching
                     // item was added, this is its position in the dropdown.
-                    if (li.Value.Equals(strSelectedName))
+                    if (li.Value.Equals(strSelectedName) && this.cmbAllModules.Items.Contains(li))
                     {
                         SelectedIndex = this.cmbAllModules.Items.Count - 1;
                     }
@@ -929,8 +929,8 @@ namespace Lanmeria.EAP.RWS.UIP.Portal
         {
             StringBuilder sbScript = new StringBuilder();
             //再次回调客户端执行方法，将更新后的数据返回
-            sbScript.Append(string.Format("AlertTip({0});", isSaveSuccess));
-            sbScript.Append("var IsRre = " + IsRre.ToString() + ";");
+            sbScript.Append(string.Format("AlertTip({0});", isSaveSuccess.ToString().ToLower()));
+            sbScript.Append("var IsRre = " + IsRre.ToString().ToLower() + ";");
             return sbScript.ToString();
         }
 
