@@ -69,7 +69,10 @@ namespace Tests
         public void PendingBusinessIsSelectedByTheBusinessItWaitsOn()
         {
             var session = new WebSession().SignIn("admin");
-            Assert.Contains("var selectValue = 'MoInWarehousePending';", session.Get("/Portal/PendingBiz.aspx?mId=MP05"));
+            string html = session.Get("/Portal/PendingBiz.aspx?mId=MP05");
+            Assert.Contains("var selectValue = 'MoInWarehousePending';", html);
+            // The script is written once inside its own tag, not as a tag within a tag.
+            Assert.DoesNotContain("<script language='javascript'>var selectValue", html);
             Assert.Contains("var selectValue = '';", session.Get("/Portal/PendingBiz.aspx?mId=SA01"));
             Assert.Equal("待入库的生产加工单", (string)session.Ajax("_PendingBiz", "GetCode", new { mId = "MoInWarehousePending" })["value"]);
             Assert.Equal("", (string)session.Ajax("_PendingBiz", "GetCode", new { mId = "SA01" })["value"]);

@@ -37,7 +37,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal
             if (!string.IsNullOrEmpty(mId))
             {
                 string code = Ufida.T.EAP.Aop.ServiceFactory.getService<Ufida.T.EAP.Portal.Interface.IMessage>().GetCodeByBizCode(mId);
-                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PendingBiz", "<script language='javascript'>var selectValue = '" + code + "';</script>", true);
+                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "PendingBiz", "var selectValue = '" + code + "';", true);
             }
             Utility_RWS.RegisterTypeForAjaxNonDefaultScript(typeof(PendingBiz));
             ITController controller = new PendingBizController();
