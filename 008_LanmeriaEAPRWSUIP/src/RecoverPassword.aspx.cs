@@ -83,6 +83,7 @@ namespace Lanmeria.EAP.RWS.UIP
                     sbTemp = "邮件已发送，请在30分钟内填入收到的验证码";
                     TPContext.Current.Session["AutoVerCode"] = verCode;
                     TPContext.Current.Session["SendTime"] = sendTime;
+                    TPContext.Current.Session["VerCodeFailCount"] = 0;
                 }
                 else
                 {
@@ -114,6 +115,13 @@ namespace Lanmeria.EAP.RWS.UIP
             else if (string.Compare(verCode.ToLower(), userVerCode.ToLower()) != 0)
             {
                 sbTemp = "验证码错误，请重新输入";
+                int failCount = Convert.ToInt32(TPContext.Current.Session["VerCodeFailCount"]) + 1;
+                TPContext.Current.Session["VerCodeFailCount"] = failCount;
+                if (failCount >= 5)
+                {
+                    TPContext.Current.Session["AutoVerCode"] = null;
+                    TPContext.Current.Session["SendTime"] = null;
+                }
             }
             else if (string.Compare(verCode.ToLower(), userVerCode.ToLower()) == 0)
             {
