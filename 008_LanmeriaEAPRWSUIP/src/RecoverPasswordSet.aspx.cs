@@ -72,6 +72,10 @@ namespace Lanmeria.EAP.RWS.UIP
         [AjaxMethod]
         public bool ValidPwd(string pwd)
         {
+            if (!IsLocalRequest())
+            {
+                return false;
+            }
             ILogin LoginService = ServiceFactory.getService<ILogin>();
             string pwdDes = LoginService.EncodeMD5(pwd);
             pwdDes = LoginService.EncodeBase64(pwdDes);
