@@ -855,6 +855,10 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.VoucherExt
                     item.Close();
                     this.Response.End();
                 }
+                catch (System.Threading.ThreadAbortException)
+                {
+                    throw;
+                }
                 catch (Exception x)
                 {
                     ExceptionHandlerFactory.GetExceptionHandler(x).Handle(this);

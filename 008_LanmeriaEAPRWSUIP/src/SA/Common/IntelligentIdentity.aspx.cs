@@ -508,6 +508,10 @@ window.setTimeout(arguments.callee,0);
                     reader.Close();
                     Response.End();
                 }
+                catch (System.Threading.ThreadAbortException)
+                {
+                    throw;
+                }
                 catch (Exception ex)
                 {
                     ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
