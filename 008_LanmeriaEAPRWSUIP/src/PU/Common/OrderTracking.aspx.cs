@@ -437,7 +437,8 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
 
                 if (defaultWhereOql != string.Empty)
                 {
-                    whereOql += " and ";
+                    if (!string.IsNullOrEmpty(whereOql))
+                        whereOql += " and ";
                     whereOql += defaultWhereOql;
                 }
 
@@ -474,7 +475,8 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
             whereOql = SimpleSearchControl1.SearchPlanSQLWhere;
             if (defaultWhereOql != string.Empty)
             {
-                whereOql += " and ";
+                if (!string.IsNullOrEmpty(whereOql))
+                    whereOql += " and ";
                 whereOql += defaultWhereOql;
             }
 

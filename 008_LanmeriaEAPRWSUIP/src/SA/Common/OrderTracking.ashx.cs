@@ -284,8 +284,9 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
 
                 SetFilterDefaultValue();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
             }
 
         }
@@ -477,7 +478,8 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
 
                 if (defaultWhereOql != String.Empty)
                 {
-                    whereOql += " and ";
+                    if (!String.IsNullOrEmpty(whereOql))
+                        whereOql += " and ";
                     whereOql += defaultWhereOql;
                 }
 
