@@ -165,7 +165,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
 
                         if (columnName != "id")
                         {
-                            if (!columnName.Contains("retailpricenew") || !columnName.Contains("memberprice"))
+                            if (!columnName.Contains("retailpricenew") && !columnName.Contains("memberprice"))
                                 columnName += "formula";
 
                             if (Array.IndexOf(notauthFieldsArr, columnName) != -1)
