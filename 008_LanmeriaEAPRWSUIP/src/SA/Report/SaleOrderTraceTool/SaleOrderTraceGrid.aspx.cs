@@ -119,7 +119,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
         bool OutSource = true;
         //当前操作人
         UserInfo userInfo;
-        static UserInfo user;
+        UserInfo user;
 
         /// <summary>
         /// 查询AOP服务
@@ -339,6 +339,10 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
                 {
                     isManufacture = true;
                     
+                }
+                else
+                {
+                    isManufacture = false;
                 }
                 if (((Ufida.T.SM.AccountInfo.DTO.AccInformationDTO)resultData2).Value == "1")
                 {
@@ -1639,6 +1643,8 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
 			string columnSetName = grid.ID.Replace("grid", "SaleOrderTraceRpt-");
 			if (columnSetName.Substring(columnSetName.Length - 1) != "r")
 				columnSetName += "r";
+			if (user == null)
+				user = TPContext.Current.User as UserInfo;
 			string sortFields = "";
 			try
 			{
@@ -1880,7 +1886,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
 			Dictionary<string, object> queryParameters = GetQuaryParameters("queryParameters");
 			// If no node has been queried yet, nothing is bound and null goes back to the client.
 			// In that case the session state is also not saved.
-			if (queryParameters.Count == 0)
+			if (queryParameters == null || queryParameters.Count == 0)
 			{
 				return null;
 			}
@@ -1905,6 +1911,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
 		{
 			// The value "1" means "All" and is turned into an empty type filter.
 			selectedValue = selectedValue == "1" ? "" : selectedValue;
+			this.tabStockMpSelected = GetSessionValue("tabStockMpSelected") ?? this.tabStockMpSelected;
 
 			//更新票据类型下拉框选中状态
 			RefComboBox refComboxBox = this.getRefVoucherType();
@@ -1953,7 +1960,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
 			// BindSupplyInfoGrid.
 			string bindFunctionName = "Bind" + gridName.Replace("grid", "") + "Grid";
 			Dictionary<string, object> queryParameters = GetQuaryParameters("queryParameters");
-			if (queryParameters.Count == 0)
+			if (queryParameters == null || queryParameters.Count == 0)
 			{
 				return null;
 			}
