@@ -235,11 +235,15 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
                     if (!string.IsNullOrEmpty(partnerID) && partnerID != "undefined" && partnerID != "null")
                     {
                         // Quotes are stripped from the permitted ID list so it can be compared
-                        // with the bare partner ID. If the partner is not permitted, no customer
-                        // filter is added here.
+                        // with the bare partner ID. If the partner is not permitted, the
+                        // permitted customer list is applied instead.
                         if (new List<string>(rowAuth.Replace("'", "").Split(',')).Contains(partnerID))
                         {
                             where += " and SaleOrder.idcustomer='" + EscapeSqlValue(partnerID) + "'";
+                        }
+                        else
+                        {
+                            where += "and SaleOrder.idcustomer in (" + rowAuth + " )";
                         }
                     }
                     else
