@@ -121,9 +121,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 {
                     IAccountOptionService accountOptionService = ServiceFactory.getService() as IAccountOptionService;
                     AccInformationDTO accountInfo = accountOptionService.GetAccountInfo("PrintDefaultLogo");
-                    // The enable flag comes from the IsPrint control, not from the isChecked
-                    // argument. The value is the trimmed text, or empty when unchecked.
-                    accountInfo.IsEnable = this.IsPrint.Checked;
+                    // The enable flag comes from the isChecked argument. The value is the trimmed
+                    // text, or empty when unchecked.
+                    accountInfo.IsEnable = isChecked;
                     accountInfo.Value = text2;
                     accountOptionService.UpdateAccInformation(userInfo.DataSource, accountInfo, true);
                 }
