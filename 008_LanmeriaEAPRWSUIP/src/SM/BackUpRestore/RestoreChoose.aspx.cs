@@ -1414,7 +1414,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                     }
                     catch (Exception ex)
                     {
-                        string strMsgInt = "恢复账套失败，输入的账套号必须为数值型。accountNum:" + accountNum + ".";
+                        string strMsgInt = "恢复账套失败，输入的账套号必须为数值型。accountNum:" + System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.HtmlEncode(accountNum)) + ".";
                         UIPLogManager.Log("恢复账套报错，" + ex.Message);
                         Label4.Text = "HideProcessBar();TalertOnServer('" + strMsgInt + "',5);";
                         return;
@@ -1782,7 +1782,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                                         else
                                         {
                                             IAccountService accountService = ServiceFactory.getService<IAccountService>();
-                                            accountService.UpdateUnOpenBCRetail(datasource);
+                                            accountService.UpdateUnOpenBCRetail(datasource1);
                                         }
 
                                         AfterRestore();
@@ -2049,7 +2049,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                             else
                             {
                                 IAccountService accountService = ServiceFactory.getService<IAccountService>();
-                                accountService.UpdateUnOpenBCRetail(datasource);
+                                accountService.UpdateUnOpenBCRetail(datasource1);
                             }
 
                             AfterRestore();
@@ -2737,7 +2737,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
             {
                 IMutex mutex = (IMutex)ServiceFactory.getService();
                 string taskId2 = this.curMutexUrl;
-                if (this.rdoCoverAccount != null)
+                if (this.rdoCoverAccount != null && this.rdoCoverAccount.Checked == true)
                 {
                     if (this.rdoCoverAccount.Checked == true)
                     {
