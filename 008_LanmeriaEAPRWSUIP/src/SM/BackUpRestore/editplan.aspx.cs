@@ -853,7 +853,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                             tbPlanID.Text = utable.DataTable.Rows[0][0].ToString();
                             this.addPlan(); //创建新的计划
                             //删除原来的计划
-                            back.DeleteBackupPlans(planid, Cacc_Id);
+                            if (Label12.Text == "returnValue=true;window.close();")
+                            {
+                                back.DeleteBackupPlans(planid, Cacc_Id);
+                            }
                         }
                         else
                         {
