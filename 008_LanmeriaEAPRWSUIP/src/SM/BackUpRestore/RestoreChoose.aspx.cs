@@ -682,6 +682,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 
         protected override void OnLoadComplete(EventArgs e)
         {
+            base.OnLoadComplete(e);
             AjaxPro.Utility_RWS.RegisterTypeForAjax(typeof(DialogPageBase));
             UserInfo userInfo = this.CurrentUser;
             if (userInfo != null)

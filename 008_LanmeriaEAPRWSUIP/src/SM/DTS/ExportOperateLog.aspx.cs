@@ -224,6 +224,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS {
                     ClientScript.RegisterClientScriptBlock(this.GetType(), "clientScript", clinetScriptCache.ToString());
                 }
             }
+            base.OnLoadComplete(e);
         }
         //页面关闭时删除本次导出的文件，操作的目录为相对目录
         [AjaxPro.AjaxMethod]

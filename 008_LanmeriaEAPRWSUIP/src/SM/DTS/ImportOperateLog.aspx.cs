@@ -172,6 +172,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                 webControlsActiveEventHandle.Append("}");
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "DeleteImportFileName",  webControlsActiveEventHandle.ToString(), true);
             }            
+            base.OnLoadComplete(e);
         }
 
         [AjaxMethod]
