@@ -1237,7 +1237,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
     var bizCodeTb = new Hashtable();
     foreach (UpLoadInfo it in upLoadInfo)
     {
-     if (menuCodeBizCodeDict.ContainsKey(it.Title) && !bizCodeTb.ContainsKey(it.Title))
+     if (menuCodeBizCodeDict.ContainsKey(it.Title) && !bizCodeTb.ContainsKey(menuCodeBizCodeDict[it.Title]))
       bizCodeTb.Add(menuCodeBizCodeDict[it.Title], it.Title);
     }
 
@@ -1314,7 +1314,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
        var str = strs[i].ToString();
        if (!string.IsNullOrWhiteSpace(str))
        {
-        var fileName = path + @"\" + str;
+        var fileName = path + @"\" + Path.GetFileName(str);
         string msg = string.Empty;
         if (File.Exists(fileName))
         {
@@ -1716,6 +1716,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
        sw.Write(errInfo);
        files.Add(errFileFullName);
       }
+      continue;
      }
      LoadData();
      return js;
