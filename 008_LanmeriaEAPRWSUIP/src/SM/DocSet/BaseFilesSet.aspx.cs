@@ -928,7 +928,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DocSet
             {
                 setDataByNodeValue(voucherInfo.Name);
             }
-            Page.ClientScript.RegisterClientScriptBlock(GetType(), null, "bChanged=false;TalertOnServer('" + SaveSuccess +"',5);", true);
+            Page.ClientScript.RegisterClientScriptBlock(GetType(), "SaveSuccessNotice", "bChanged=false;TalertOnServer('" + SaveSuccess +"',5);", true);
 			Grids[RadMultiPage1.SelectedIndex].AfterLoadGrid = "LoadData";            
 		}
 
