@@ -304,16 +304,16 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Enum
                     catch (Exception exp)
                     {
                         // SessionException is rethrown so the outer catch can turn it into code
-                        // 999 with a handler message. Any other failure is only logged and the
-                        // method returns code "0". In that case Message holds an empty string or a
-                        // partial script, and the page fields become strCode "" and strName
-                        // "catch".
+                        // 999 with a handler message. Any other failure is logged, the page fields
+                        // become strCode "" and strName "catch", and it is then rethrown to the
+                        // same outer catch.
                         if (exp is SessionException)
                             throw exp;
 
                         strCode = "";
                         strName = "catch";
                         log.Warn("枚举值保存错误：" + exp.Message + exp.StackTrace);
+                        throw;
                     }
                 }
             }
