@@ -713,7 +713,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.FreeItem
                         tbUsed = true;
                     }
                     FreeItemInfo item = new FreeItemInfo();
-                    if (item.beUsed)
+                    FreeItemInfo oldItem = vouDService.GetFreeItemInfoByID(dr["ID"].ToString());
+                    if (oldItem != null && oldItem.beUsed)
                     {
                         original = true;
                     }
