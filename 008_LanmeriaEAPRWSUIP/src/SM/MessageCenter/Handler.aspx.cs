@@ -201,6 +201,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter {
                             mutex.ClearApplyAsRefresh(HttpContext.Current.Session.SessionID);
                             mutex.ClearApplyAsRefresh(TPContext.Current.User.SessionID);
                         }
+                        service.UnRegister();
                     }
                     catch
                     {
@@ -381,6 +382,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter {
                 EmailHander();
             } else if (sign == "gzq") {
                 GZQHandler();
+            } else {
+                ESNHander();
             }
         }
 
@@ -407,7 +410,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter {
                 string furl = TPContext.Current.Session["RSURL"] + string.Empty;
                 string jfurl = TPContext.Current.Session["JSRSURL"] + string.Empty;
                 string ajfurl = TPContext.Current.Session["AJAXJSRSURL"] + string.Empty;
-                foreach (object key in TPContext.Current.Session.Keys) {
+                foreach (object key in TPContext.Current.Session.Keys.Cast<object>().ToList()) {
                     TPContext.Current.Session.Remove(Convert.ToString(key));
                 }
                 if (furl == string.Empty) {
