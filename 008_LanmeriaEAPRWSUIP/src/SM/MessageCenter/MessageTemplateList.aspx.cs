@@ -443,6 +443,17 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
         [AjaxMethod]
         public bool Del(string itemId)
         {
+            UserInfo userInfo = TPContext.Current.User as UserInfo;
+            if (!userInfo.IsLogin)
+            {
+                throw new SessionException();
+            }
+            IOperationAuthService opAuthService = ServiceFactory.getService() as IOperationAuthService;
+            IAccount accountService = ServiceFactory.getService() as IAccount;
+            if (!opAuthService.IsHasAuth(userInfo.UserID, "SYS2535", "Delete") || accountService.IsCarryPerioded(userInfo.DataSource))
+            {
+                return false;
+            }
             string[] ids = itemId.Split(';');
             for (int i = 0; i < ids.Length; i++)
             {
