@@ -143,7 +143,9 @@ namespace Tests
         public void J89SmsIsNotSentWithoutSmsSettingsAndTheTemplateCardOpens()
         {
             var session = new WebSession().SignIn("hsm-sms");
-            Assert.Contains("id=\"txtReceivedPhoneNo\"", session.Get("/SM/MessageCenter/SMSTemplate/SendSMS.aspx"));
+            string sms = session.Get("/SM/MessageCenter/SMSTemplate/SendSMS.aspx");
+            Assert.Contains("id=\"txtReceivedPhoneNo\"", sms);
+            Assert.Contains("id=\"txtSendContent\"", sms);
             Assert.Equal("1:msgcenter0167", (string)session.Ajax("SendSMS", "SendMsg", new { phoneNo = "13800000000", content = "hello" })["value"]);
             // The template card takes the first of the comma-separated values that it is opened with.
             string card = session.Get("/SM/MessageCenter/TemplateSetting.aspx?Flag=add,edit&id=7");

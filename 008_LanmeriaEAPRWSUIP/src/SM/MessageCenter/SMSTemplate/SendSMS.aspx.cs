@@ -46,6 +46,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
         protected override void Page_PreLoad()
         {
             AddControls(this.txtReceivedPhoneNo);
+            AddControls(this.txtSendContent);
 
             SMSOnlineTip.Text = this.GetGlobalResourceObject("SM", "SM_MessageCenter_SendSMSTips");
             AddControls(SMSOnlineTip);
