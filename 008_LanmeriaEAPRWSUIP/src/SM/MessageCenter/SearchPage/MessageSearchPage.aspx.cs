@@ -368,15 +368,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SearchPage
             try
             {
                 // A missing user means the page state was not rebuilt by Page_Load; the user is
-                // re-read and a logged-out session raises a session error, and nothing is saved on
-                // this path.
+                // re-read and a logged-out session raises a session error before anything is
+                // saved.
                 if (userInfo == null)
                 {
                     this.userInfo = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
                     if (!userInfo.IsLogin)
                         throw new Ufida.T.EAP.ErrorInfo.SessionException();
                 }
-                else
                 {
                     if (messageType.Equals("SearchMessageSetting", StringComparison.OrdinalIgnoreCase))
                     {
@@ -389,7 +388,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SearchPage
                             if (!searchPlanInfo.Attributes.ContainsKey("OldPlanId") 
                                 || searchPlanInfo.Attributes["OldPlanId"] == null)
                             {
-                                searchPlanInfo.Attributes.Add("OldPlanId", searchPlanInfo.ID);
+                                searchPlanInfo.Attributes["OldPlanId"] = searchPlanInfo.ID;
                             }
                             TPContext.Current.Session[userInfo.UserID + "_MessageSearchPlan"] = searchPlanInfo;
 
