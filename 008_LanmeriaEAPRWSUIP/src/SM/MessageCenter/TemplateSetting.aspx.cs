@@ -10,6 +10,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
     using Lanmeria.EAP.TSystem.Web.UI.WebControls;
     using System;
     using System.Collections.Generic;
+    using System.Net;
     using Ufida.T.EAP.Aop;
     using Ufida.T.EAP.CommonInterface.SystemManagement;
     using Ufida.T.EAP.DataStruct.Context;
@@ -86,7 +87,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
         protected override void Page_LoadComplete(PageLoadContext context)
         {
             context.AddResults(new ReplaceTextResult[] { new ReplaceTextResult(){ Id = "Resources.MessageCenter.msgcenter0108" ,Text = GetGlobalResourceObject("MessageCenter","msgcenter0108") } });
-            context.AddResults(new ReplaceTextResult[] { new ReplaceTextResult(){ Id = "this.flag" ,Text = flag } });
+            context.AddResults(new ReplaceTextResult[] { new ReplaceTextResult(){ Id = "this.flag" ,Text = WebUtility.HtmlEncode(flag) } });
             context.AddResults(new ReplaceTextResult[] { new ReplaceTextResult(){ Id = "GetGlobalResourceObject(\"MessageCenter\", \"msgcenter0126\").ToString()" ,Text = GetGlobalResourceObject("MessageCenter","msgcenter0126").ToString() } });
             context.AddResults(new ReplaceTextResult[] { new ReplaceTextResult(){ Id = "GetGlobalResourceObject(\"MessageCenter\", \"msgcenter0112\").ToString()" ,Text = GetGlobalResourceObject("MessageCenter","msgcenter0112").ToString() } });
             context.AddResults(new ReplaceTextResult[] { new ReplaceTextResult(){ Id = "GetGlobalResourceObject(\"MessageCenter\", \"msgcenter0127\").ToString()" ,Text = GetGlobalResourceObject("MessageCenter","msgcenter0127").ToString() } });
@@ -179,6 +180,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
 
                 if (flag.ToLower() == "edit")
                 {
+                    this.SetControlSate();
+                    if (!this.btnOK.Visible)
+                    {
+                        throw new UnauthorizedAccessException();
+                    }
                     MessageTemplate messageTemplate = null;
                     messageTemplate = new MessageTemplate();
                     messageTemplate.ID = itemIdValue.Value;
