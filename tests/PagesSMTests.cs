@@ -259,6 +259,9 @@ namespace Tests
             // The page cleared the carry-forward state: no message, not done, no fault.
             Assert.Equal(",False,False", (string)session.Ajax("CommonPage_CarryForward_CarryForward", "GetStateMessage", null)["value"]);
             Assert.False((bool)session.Ajax("CommonPage_CarryForward_CarryForward", "ValidateCancelCarryForward", new { accountInfo = "001,a" })["value"]);
+            // A carry-forward that fails answers its error: here no period end was done.
+            Assert.Equal("未进行过期末处理，不能进行期间结转", (string)session.Ajax("CommonPage_CarryForward_CarryForward", "StartPeriodCarryForward", new { accountCode = "1,a,b,nods",
+                newAccountCode = "2", newAccountName = "n", periodID = "1", cfDetailGL = 0, cfDetailArap = 0, hiddenSale = "false", hiddenStock = "false" })["error"]["Message"]);
         }
 
         [Fact]

@@ -734,6 +734,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PeriodCarryForward
                 UIPLogManager.Log("期间结转--结转失败\n\t错误原因：" + ex.Message);
                 this.ClientScript.RegisterClientScriptBlock(this.GetType(), null,
                     "TalertOnServer('" + ResourceHelper.GetResourceValue("SysManage", "SysManage2261") + ex.Message + "',5);window.close();", true);
+                throw;
             }
         }
 
