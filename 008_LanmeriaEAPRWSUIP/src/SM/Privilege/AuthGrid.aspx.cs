@@ -214,11 +214,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         {
             get
             {
-                return innerTreeSelect;
+                return Convert.ToString(HttpContext.Current.Session["AuthGrid.TreeSelect"]);
             }
             set
             {
-                innerTreeSelect = value;
+                HttpContext.Current.Session["AuthGrid.TreeSelect"] = value;
             }
         }
 
@@ -237,9 +237,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 this.actorType = Request.QueryString["actorType"];
                 this.actorID = GetGroupID(Request.QueryString["actorID"]);
 
-                // "field" reuses the tree stored from an earlier request. TreeSelect is backed by
-                // a static field, so it is shared by all requests and users of the application
-                // domain, not just this session.
+                // "field" reuses the tree stored from an earlier request. TreeSelect is kept in
+                // the session, so it is shared only by the requests of this session.
                 if (paraSome[0] != "field")
                 {
                     TreeSelect = paraSome[0];
