@@ -199,7 +199,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                     sbTxts.AppendFormat("    </td>\r\n");
                     sbTxts.AppendFormat("    <td colspan=\"3\" align=\"left\">\r\n");
                     sbTxts.AppendFormat("        <input style=\"width: 137px\" class=\"textbox_normal\" type=\"text\" id=\"txt{0}\" value=\"{1}\" fieldName=\"{0}\" columnName=\"{0}\" onkeyup=\"TxtChange(this);\" onKeyDown=\"inputDown();\" {2}/>\r\n", drFun["privilegeName"],
-                                        GetTag(drFun["privilegeName"].ToString())
+                                        HttpUtility.HtmlEncode(GetTag(drFun["privilegeName"].ToString()))
                                         , isReadyOnly ? "disabled=\"disabled\"" : "");
                     sbTxts.AppendFormat("    </td>\r\n");
                     sbTxts.AppendFormat("</tr>");
@@ -365,6 +365,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                     dtAuth.Rows.Add(drAuth);
                 }
             }
+            foreach (string tagValue in Tags)
+            {
+            Tag = tagValue.Split('|');
             if (Tag != null && Tag.Length == 3)
             {
                 string operationID = Tag[0];
@@ -396,6 +399,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                     drAuth["Type"] = "0";
                     dtAuth.Rows.Add(drAuth);
                 }
+            }
             }
             oprtLog.AddLog(BringType.Manual, "SYS", "SYS05", ResourceHelper.GetResourceValue("Privilege", "FunctionAuth"), Status.Succeed, "", string.Format("pos端授权，autharray:{0},actorid:{1}", AuthArray, ActorID));
 
