@@ -147,16 +147,15 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
 
             for (int i = 0; i < dr.Length; i++)
             {
-                // For type 10 each id gets the "AA_Account:" prefix. Ids are appended with no
-                // separator, so the ',' trim only removes a trailing comma that is already in the
-                // data.
+                // For type 10 each id gets the "AA_Account:" prefix. Each id is followed by ',',
+                // and the trailing comma is trimmed below.
                 if (Type == 10)
                 {
-                    value.Append("AA_Account:" + dr[i]["id"]?.ToString());
+                    value.Append("AA_Account:" + dr[i]["id"]?.ToString() + ",");
                 }
                 else
                 {
-                    value.Append(dr[i]["id"]);
+                    value.Append(dr[i]["id"]).Append(",");
                 }
             }
             string returnStr = value.ToString();
