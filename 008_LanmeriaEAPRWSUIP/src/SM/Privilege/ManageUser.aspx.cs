@@ -251,11 +251,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             }
             set { innerGroupID = value; }
         }
-        private static string innerEmployeeCode;
+        private string innerEmployeeCode;
         private string innerEmployeeName;
-        private static string innerEmployeeID;
-        private static string innerUserPassword;
-        private static string innerGroupID;
+        private string innerEmployeeID;
+        private string innerUserPassword;
+        private string innerGroupID;
         protected void Page_Load(object sender, EventArgs e)
         {
             AjaxPro.Utility_RWS.RegisterTypeForAjaxNonDefaultScript(typeof(ManageUser));
@@ -295,7 +295,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             tbUser.Text = Convert.ToString(udto.Code) != ""&&Request.Params["Action"].ToString()=="Add" ? "[" + udto.Code + "] " + udto.PersonName : udto.PersonName;
             EmployeeCode = udto.Code;
             EmployeeName = udto.PersonName;
-            EmployeeID = udto.IdPerson.ToString();
+            EmployeeID = Convert.ToString(udto.IdPerson);
             tbUserNum.Text = udto.Name;
             tbMemo.Text = udto.Memo;
             tbUser.Text = udto.PersonName;
@@ -477,6 +477,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             {
                 return;
             }
+            if (Request.Params["Action"].ToString() == "Modify")
+            {
+                UserPassword = us.FindById(Request["UserID"].ToString()).Password;
+            }
             UserDTO u = GetUserDTO();
             if (Request.Params["Action"].ToString() == "Modify")
             {
@@ -484,6 +488,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 if (dt.Rows.Count > 0)
                 {
                     string gid = Convert.ToString(dt.Rows[0]["GroupId"]);
+                    GroupID = gid;
                     if (IsLastAccountManager(gid))
                     {
                         if (rcbGroup.Value.ToUpper() != "5")
