@@ -245,7 +245,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege.RefPage {
             if (refDataSourceKey.Equals("RefUserArchTable", StringComparison.CurrentCultureIgnoreCase))
             {
                 var singleWhere = Decode(refWhere);
-                var refCondition = string.Format("(UserDTO.isSystem=0 and UserDTO.ActorType=0 {0} ) or UserDTO.Code='lanmeriasimulateuser'", string.IsNullOrWhiteSpace(singleWhere) ? "" : "and UserDTO." + singleWhere);
+                var refCondition = string.Format("(UserDTO.isSystem=0 and UserDTO.ActorType=0 {0} ) or UserDTO.Code='lanmeriasimulateuser'", string.IsNullOrWhiteSpace(singleWhere) || !IsEnclosedCondition(singleWhere) ? "" : "and (UserDTO." + singleWhere + ")");
                 ((DTO)gh.TableInfo.Columns[0]).SetFieldValue("RefWhere", refCondition);
                 gh.TableInfo.Columns[0].DropDownWhere = refCondition;
                 ((DTO)gh.TableInfo.Columns[1]).SetFieldValue("RefWhere", refCondition);
@@ -256,6 +256,19 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege.RefPage {
                     gh.TableInfo.Columns[2].DropDownWhere = refCondition;
                 }
             }
+        }
+
+        private static bool IsEnclosedCondition(string condition)
+        {
+            int depth = 0;
+            bool inQuote = false;
+            foreach (var ch in condition)
+            {
+                if (ch == '\'') inQuote = !inQuote;
+                else if (!inQuote && ch == '(') depth++;
+                else if (!inQuote && ch == ')' && --depth < 0) return false;
+            }
+            return depth == 0 && !inQuote;
         }
 
         private string Decode(string para, Encoding encoding = null)
