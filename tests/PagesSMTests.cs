@@ -342,8 +342,9 @@ namespace Tests
             // The headquarters field shows only where marketing organisations are set up (IsSetupMarketOrgan: not here).
             Assert.DoesNotContain("id=\"IsHeadQuarters\"", group);
             Assert.Contains("<span id=\"action\" data-result=\"ReplaceText\">add</span>", group);
-            // A group that no one holds is refused as the page refuses it.
+            // A group or a user that no one holds is refused as the page refuses it.
             Assert.Contains("该组不存在或已经被删除", admin.Get("/SM/Privilege/GroupCard.aspx?Action=modify&GroupID=g-" + Guid.NewGuid().ToString("N")));
+            Assert.Contains("该用户不存在或已经被删除", admin.Get("/SM/Privilege/UserCard.aspx?Action=modify&UserID=u-" + Guid.NewGuid().ToString("N")));
             string user = admin.Get("/SM/Privilege/UserCard.aspx");
             Assert.Contains("id=\"IdUserType\"", user);
             Assert.DoesNotContain("非法操作", user);

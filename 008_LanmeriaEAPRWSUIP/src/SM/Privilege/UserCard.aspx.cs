@@ -700,6 +700,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         {
             String isGalvorioSys = IsGalvorioSys();
             udto = jm.FindById(uid);
+            if (udto == null) return;
             if (isGalvorioSys == "1" && string.IsNullOrWhiteSpace(udto.Mobile) && string.IsNullOrWhiteSpace(udto.Email))
             {
                 udto.Mobile = udto.Name;
