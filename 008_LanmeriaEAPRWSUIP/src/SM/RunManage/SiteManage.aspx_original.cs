@@ -490,6 +490,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.RunManage
         [AjaxMethod]
         public void DeleteUser(string sessionID)
         {
+            if (!TPContext.Current.User.IsLogin)
+            {
+                throw new SessionException();
+            }
+            if (!((UserInfo)TPContext.Current.User).IsAdmin)
+            {
+                return;
+            }
             // 新增清楚在线用户逻辑
             UserOnlineStatusInfo UserOnline = UserOnlineStatusHelp.GetUserOnlineInfoBySession(sessionID);
             if (UserOnline != null)
@@ -528,6 +536,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.RunManage
             }
             else
             {
+                if (!((UserInfo)TPContext.Current.User).IsAdmin)
+                {
+                    return;
+                }
                 LoadGeneralData();
                 LoadDynamicData();
 
