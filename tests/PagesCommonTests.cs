@@ -22,6 +22,16 @@ namespace Tests
         }
 
         [Fact]
+        public void CardDesignerWageSlipPrintPagesAskForEmployeesOnceTheirCachedListIsGone()
+        {
+            // Reopened with a cache key whose list was already read (and deleted): the page asks for employees.
+            foreach (string page in new[] { "WagesSettleDetailRptPrint", "PieceWageSplitPersonPrint" })
+            {
+                Assert.Contains("top.alert('请勾选需要打印的员工！')", Web.Get("/CommonPage/CardDesigner/" + page + ".aspx?cacheKeyIdPersons=gone"));
+            }
+        }
+
+        [Fact]
         public void LocalPrintSaveAsKeepsTheTemplateNameAndTitleAndEncodesNames()
         {
             Assert.Contains("id=\"results\"", Web.Get("/CommonPage/LocalPrintservices/BillOnePrint/DataSource.aspx"));
@@ -147,6 +157,15 @@ namespace Tests
             string html = Web.Get("/CommonPage/printservices/TemplateSelect.aspx");
             Assert.Contains("id=\"DoubleSelectList1_leftList\"", html);
             Assert.Contains("id=\"DoubleSelectList1_rightList\"", html);
+            // With every template moved out of the chosen list, OK still saves.
+            Assert.Equal("ok", (string)Web.Ajax("TemplateSelect", "ButtOk_Click", new { voucherName = "NoSuchVoucher", isnew = (string)null, leftItems = "", rightItems = "" })["value"]);
+        }
+
+        [Fact]
+        public void PrintTemplateSelectSavesWithEveryTemplateMovedToTheUnselectedSide()
+        {
+            Assert.Equal("ok", (string)Web.Ajax("Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices.TemplateSelect", "ButtOk_Click",
+                new { voucherName = "SaleOrder", isnew = (string)null, leftItems = "", rightItems = "" })["value"]);
         }
 
         [Fact]
@@ -179,7 +198,10 @@ namespace Tests
         public void J41PrintPageOpensAndRefusesAPrintTaskItNeverStarted()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
-            Assert.Contains("id=\"_configinf\"", session.Get("/CommonPage/printservices/BillOnePrint/PrintPage.aspx?vouchername=SaleOrder&printclass=voucher&action=print"));
+            string html = session.Get("/CommonPage/printservices/BillOnePrint/PrintPage.aspx?vouchername=SaleOrder&printclass=voucher&action=print");
+            Assert.Contains("id=\"_configinf\"", html);
+            // Each of the page's client variables is written, not only the first.
+            Assert.Contains("var p_vouchername='SaleOrder'", html);
             // An asynchronous print task that this session never started is refused.
             Assert.Equal("ERR:不存在的任务", (string)session.Ajax("PrintPage", "GetBillOneTask", new { tparam = new { Async = "1", TaskID = Guid.NewGuid().ToString(), PrintClass = "Voucher" } })["value"]);
             Assert.Contains("id=\"psw\"", session.Get("/CommonPage/printservices/BillOnePrint/PrintPswCheck.aspx?voucherName=SaleOrder"));

@@ -143,7 +143,9 @@ namespace Tests
         public void J89SmsIsNotSentWithoutSmsSettingsAndTheTemplateCardOpens()
         {
             var session = new WebSession().SignIn("hsm-sms");
-            Assert.Contains("id=\"txtReceivedPhoneNo\"", session.Get("/SM/MessageCenter/SMSTemplate/SendSMS.aspx"));
+            string sms = session.Get("/SM/MessageCenter/SMSTemplate/SendSMS.aspx");
+            Assert.Contains("id=\"txtReceivedPhoneNo\"", sms);
+            Assert.Contains("id=\"txtSendContent\"", sms);
             Assert.Equal("1:msgcenter0167", (string)session.Ajax("SendSMS", "SendMsg", new { phoneNo = "13800000000", content = "hello" })["value"]);
             // The template card takes the first of the comma-separated values that it is opened with.
             string card = session.Get("/SM/MessageCenter/TemplateSetting.aspx?Flag=add,edit&id=7");
@@ -257,6 +259,9 @@ namespace Tests
             // The page cleared the carry-forward state: no message, not done, no fault.
             Assert.Equal(",False,False", (string)session.Ajax("CommonPage_CarryForward_CarryForward", "GetStateMessage", null)["value"]);
             Assert.False((bool)session.Ajax("CommonPage_CarryForward_CarryForward", "ValidateCancelCarryForward", new { accountInfo = "001,a" })["value"]);
+            // A carry-forward that fails answers its error: here no period end was done.
+            Assert.Equal("未进行过期末处理，不能进行期间结转", (string)session.Ajax("CommonPage_CarryForward_CarryForward", "StartPeriodCarryForward", new { accountCode = "1,a,b,nods",
+                newAccountCode = "2", newAccountName = "n", periodID = "1", cfDetailGL = 0, cfDetailArap = 0, hiddenSale = "false", hiddenStock = "false" })["error"]["Message"]);
         }
 
         [Fact]
@@ -337,8 +342,9 @@ namespace Tests
             // The headquarters field shows only where marketing organisations are set up (IsSetupMarketOrgan: not here).
             Assert.DoesNotContain("id=\"IsHeadQuarters\"", group);
             Assert.Contains("<span id=\"action\" data-result=\"ReplaceText\">add</span>", group);
-            // A group that no one holds is refused as the page refuses it.
+            // A group or a user that no one holds is refused as the page refuses it.
             Assert.Contains("该组不存在或已经被删除", admin.Get("/SM/Privilege/GroupCard.aspx?Action=modify&GroupID=g-" + Guid.NewGuid().ToString("N")));
+            Assert.Contains("该用户不存在或已经被删除", admin.Get("/SM/Privilege/UserCard.aspx?Action=modify&UserID=u-" + Guid.NewGuid().ToString("N")));
             string user = admin.Get("/SM/Privilege/UserCard.aspx");
             Assert.Contains("id=\"IdUserType\"", user);
             Assert.DoesNotContain("非法操作", user);

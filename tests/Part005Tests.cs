@@ -206,6 +206,23 @@ namespace Tests
             Assert.Equal("01", bp.FindById(order.ID).VoucherState.Code);
         }
 
+        [Fact]
+        public void AManufactureOrderLineWhosePlannedStartIsLeftUnsetIsSaved()
+        {
+            ManufactureOrderBP bp = new ManufactureOrderBP();
+            ManufactureOrderDTO order = new ManufactureOrderDTO { Code = Guid.NewGuid().ToString("N"), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
+            {
+                new ManufactureOrderDetailDTO
+                {
+                    Status = DTOStatus.New, Code = "0", Quantity = 5, PreStartDate = DateTime.MinValue,
+                    ManufactureOrderMaterialDetails = new List<ManufactureOrderMaterialDetailDTO> { new ManufactureOrderMaterialDetailDTO() },
+                    ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
+                },
+            } };
+            bp.Create(order);
+            Assert.NotNull(bp.FindById(order.ID));
+        }
+
         /// <summary>A new manufacture order (coded as the run) of one line of 10, and a report of 4 on it by worker 7, 3 of them qualified.</summary>
         private static ManufactureReportDTO OrderAndReport(string run, ManufactureOrderBP orders)
         {
@@ -297,8 +314,8 @@ namespace Tests
             ManufactureReportDTO report = new ManufactureReportDTO { Auditor = "someone", AuditedDate = DateTime.Today };
 
             new SetManufactureReportDefaultHeadProcessor(new Dictionary<string, object> { { "dto", report } }).Execute();
-            Assert.Equal(new object[] { user.UserID, user.UserName, user.LoginDate, null, "00" },
-                new object[] { report.MakerId, report.Maker, report.MadeDate, report.Auditor, report.VoucherState.Code });
+            Assert.Equal(new object[] { user.UserID, user.UserName, user.LoginDate, user.LoginDate, null, "00" },
+                new object[] { report.MakerId, report.Maker, report.MadeDate, report.VoucherDate, report.Auditor, report.VoucherState.Code });
         }
 
         private static List<OpeationSku> Substitute(string strategy)
@@ -329,6 +346,24 @@ namespace Tests
             List<OpeationSku> part = Substitute("PartSubstitution");
             Assert.Equal(10m, part[0].SubstituteQuantity);
             Assert.Equal(new decimal?[] { 4, 12 }, part.Skip(1).Select(o => o.DistributeQuantity).ToArray());
+        }
+
+        [Fact]
+        public void StockThatASubstituteGivesOneMainItemIsNotGivenAgainToTheNext()
+        {
+            object strategy = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().GetEnumItembyCode("SubstitutionStrategy", "PartSubstitution").Id;
+            string run = Guid.NewGuid().ToString("N");
+            new AlgorithmContext().SetInfo();
+            // Substitute A has 15, used 1 for 1: the first main item's 10 take 10 of it, which leaves 5 for the second's 10.
+            List<decimal?> given = new List<decimal?>();
+            foreach (string main in new[] { "M1", "M2" })
+            {
+                OpeationSku a = new OpeationSku { IdSku = run + "A", OpeningQuantity = 15, SubMainItemQuantity = 1, SubSubItemQuantity = 1 };
+                OpeationSku osku = new OpeationSku { IdSku = run + main, GrossDemand = 10, ActualDemand = 10, OpeningQuantity = 0, MainSubstitutionStrategy = strategy };
+                DistributeSubstitutesGeneratorFactory.GetInstance(osku, new List<OpeationSku> { a }).DistributeSubstitutes();
+                given.Add(a.DistributeQuantity);
+            }
+            Assert.Equal(new decimal?[] { 10, 5 }, given.ToArray());
         }
 
         [Fact]

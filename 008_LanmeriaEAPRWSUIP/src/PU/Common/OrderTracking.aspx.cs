@@ -244,9 +244,9 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
                 BindGrid(whereOql);
                 SetFilterDefaultValue();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
             }
         }
 
@@ -437,7 +437,8 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
 
                 if (defaultWhereOql != string.Empty)
                 {
-                    whereOql += " and ";
+                    if (!string.IsNullOrEmpty(whereOql))
+                        whereOql += " and ";
                     whereOql += defaultWhereOql;
                 }
 
@@ -474,7 +475,8 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
             whereOql = SimpleSearchControl1.SearchPlanSQLWhere;
             if (defaultWhereOql != string.Empty)
             {
-                whereOql += " and ";
+                if (!string.IsNullOrEmpty(whereOql))
+                    whereOql += " and ";
                 whereOql += defaultWhereOql;
             }
 
