@@ -643,18 +643,9 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
             {
                 return null;
             }
-            string auth = string.Empty;
-            if (isDeliveryAccount)
-            {
-                AuthHelper<SaleDeliveryDTO> authHelper = new AuthHelper<SaleDeliveryDTO>();
-                auth = authHelper.GetVoucherAuth();
-            }
-            else
-            {
-                AuthHelper<SaleInvoiceDTO> authHelper = new AuthHelper<SaleInvoiceDTO>();
-                auth = authHelper.GetVoucherAuth();
-            }
-            strWhere = strWhere + " and " + auth;
+            // The statement lists delivery vouchers, so the delivery's voucher rights apply
+            // whichever voucher the account settles by.
+            strWhere = strWhere + " and " + new AuthHelper<SaleDeliveryDTO>().GetVoucherAuth();
             // There is one row per delivery voucher. max() picks the single currency name that the
             // voucher has.
             string sql = @"select max(Currency.name) as CurrencyName,SaleDeliveryDTO.VoucherDate,SaleDeliveryDTO.code as VoucherCode, sum(isnull(SaleDeliveryDetails.origTaxAmount,0)-isnull(SaleDeliveryDetails.origSettleAmount,0)) as RorigAmount,sum(SaleDeliveryDetails.origTaxAmount) as SaleAmount,SaleDeliveryDTO.RecivingMaturity as ReceivablesDate  from SA_SaleDelivery_b SaleDeliveryDetails
