@@ -791,7 +791,7 @@ namespace Ufida.T.SA.BP
         /// passes, while an empty item, a third token or any other character fails.
         /// char.IsLetterOrDigit also accepts non-Latin letters.
         /// </summary>
-        private static bool IsOrderByList(string orderFields)
+        internal static bool IsOrderByList(string orderFields)
         {
             foreach (string item in orderFields.Split(','))
             {

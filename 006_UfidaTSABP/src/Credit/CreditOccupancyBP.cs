@@ -437,7 +437,7 @@ namespace Ufida.T.SA.BP.Credit
                 }
 
                 string orderBy = string.Empty;
-                if (!string.IsNullOrEmpty(orderFields) && IsSafeOrderFields(orderFields))
+                if (!string.IsNullOrEmpty(orderFields) && SaleOrderBP.IsOrderByList(orderFields))
                 {
                     orderBy = "order by " + orderFields.Replace(".", "_");
                 }
@@ -472,7 +472,7 @@ namespace Ufida.T.SA.BP.Credit
             }
             else
             {
-                if (!string.IsNullOrEmpty(orderFields) && IsSafeOrderFields(orderFields))
+                if (!string.IsNullOrEmpty(orderFields) && SaleOrderBP.IsOrderByList(orderFields))
                 {
                     sbWhere.AppendLine("order by " + orderFields.Replace(".", "_"));
                 }
@@ -1212,19 +1212,6 @@ namespace Ufida.T.SA.BP.Credit
             }
 
             return value;
-        }
-
-        private static bool IsSafeOrderFields(string orderFields)
-        {
-            foreach (char ch in orderFields)
-            {
-                if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != '.' && ch != ',' && ch != ' ')
-                {
-                    return false;
-                }
-            }
-
-            return true;
         }
 
         private static string EscapeSqlString(object value)

@@ -321,6 +321,79 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
                 return "URL配置错误，缺少mId参数";
             }
 
+            String wherePart = PriceRowsCondition(priceType, updateAll);
+            if (wherePart == null)
+            {
+                return "请选择您要生成协议价的记录！";
+            }
+
+            IPriceStrategyService pricePlan = ServiceFactory.getService() as IPriceStrategyService;
+
+#pragma warning disable
+            // Only the vendor (1) and outsourced (3) paths pass the effective dates to the
+            // service. The customer (0) and class (2) paths drop them after the date check. Any
+            // priceType not matched here, including values above 3, goes to
+            // GenerateCustomerClassDetailPrice.
+            if (priceType == 1)
+            {
+                return pricePlan.GenerateDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden, dtStartDate, dtEndDate);
+            }
+            else if (priceType == 0)
+            {
+                return pricePlan.GenerateCustomerDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden);
+            }
+            else if (priceType == 3)
+            {
+                return pricePlan.GenerateOutSourcedDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden, dtStartDate, dtEndDate);
+            }
+            else
+            {
+                return pricePlan.GenerateCustomerClassDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden);
+            }
+#pragma warning restore
+
+        }
+
+        /// <summary>
+        /// 存货协议价明细批量生成
+        /// </summary>
+        /// <param name="priceType">控制生成往来单位方式参数</param>
+        /// <param name="dtoList">全名称、协议价、协议折扣、成交价DTOLIst集合</param>
+        /// <param name="dtStartDate">生效开始日期</param>
+        /// <param name="dtEndDate">生效结束日期</param>
+        /// <param name="updateAll">是否转换所有</param>
+        [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
+        public string Execute2(int priceType, object dtoList, DateTime dtStartDate, DateTime dtEndDate, int updateAll)
+        {
+            if (dtStartDate > dtEndDate)
+            {
+                return this.GetGlobalResourceObject("AA", "AA_PriceDetail_DateError").ToString();
+            }
+
+            if (priceType < 0)
+            {
+                return "URL配置错误，缺少mId参数";
+            }
+
+            String wherePart = PriceRowsCondition(priceType, updateAll);
+            if (wherePart == null)
+            {
+                return "请选择您要生成协议价的记录！";
+            }
+
+            IPriceStrategyService pricePlan = ServiceFactory.getService() as IPriceStrategyService;
+
+            // This overload passes dtoList, the tier rows from the grid, in place of the single
+            // price and discount values Execute1 uses.
+            return pricePlan.GenerateDetailPrice(priceType, wherePart, dtoList, dtStartDate, dtEndDate);
+        }
+
+        /// <summary>
+        /// The condition on the price rows that Execute1 and Execute2 generate details for: the user's saved list
+        /// filter of the price type's page, and unless updateAll is 1 the rows selected there; null when none is selected.
+        /// </summary>
+        private String PriceRowsCondition(int priceType, int updateAll)
+        {
             UserInfo userInfo = TPContext.Current.User as UserInfo;
             object obj = null;
 
@@ -426,7 +499,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
                 }
                 else
                 {
-                    return "请选择您要生成协议价的记录！";
+                    return null;
                 }
 
                 // partString starts with " and ", so it must be appended to a complete condition.
@@ -434,150 +507,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceStrategy
                 wherePart = wherePart + partString;
             }
 
-            IPriceStrategyService pricePlan = ServiceFactory.getService() as IPriceStrategyService;
-
-#pragma warning disable
-            // Only the vendor (1) and outsourced (3) paths pass the effective dates to the
-            // service. The customer (0) and class (2) paths drop them after the date check. Any
-            // priceType not matched here, including values above 3, goes to
-            // GenerateCustomerClassDetailPrice.
-            if (priceType == 1)
-            {
-                return pricePlan.GenerateDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden, dtStartDate, dtEndDate);
-            }
-            else if (priceType == 0)
-            {
-                return pricePlan.GenerateCustomerDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden);
-            }
-            else if (priceType == 3)
-            {
-                return pricePlan.GenerateOutSourcedDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden, dtStartDate, dtEndDate);
-            }
-            else
-            {
-                return pricePlan.GenerateCustomerClassDetailPrice(priceType, wherePart, agreementPrice, agreementPriceHidden, agreementDiscount, transactionPrice, transactionPriceHidden);
-            }
-#pragma warning restore
-
-        }
-
-        /// <summary>
-        /// 存货协议价明细批量生成
-        /// </summary>
-        /// <param name="priceType">控制生成往来单位方式参数</param>
-        /// <param name="dtoList">全名称、协议价、协议折扣、成交价DTOLIst集合</param>
-        /// <param name="dtStartDate">生效开始日期</param>
-        /// <param name="dtEndDate">生效结束日期</param>
-        /// <param name="updateAll">是否转换所有</param>
-        [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
-        public string Execute2(int priceType, object dtoList, DateTime dtStartDate, DateTime dtEndDate, int updateAll)
-        {
-            if (dtStartDate > dtEndDate)
-            {
-                return this.GetGlobalResourceObject("AA", "AA_PriceDetail_DateError").ToString();
-            }
-
-            if (priceType < 0)
-            {
-                return "URL配置错误，缺少mId参数";
-            }
-
-            UserInfo userInfo = TPContext.Current.User as UserInfo;
-            object obj = null;
-
-            // priceType 0, 1, 2 and 3 read the saved filter of the AA4002, AA4004, AA4007 and
-            // AA4009 pages.
-            if (priceType == 0)
-            {
-                obj = TPContext.Current.Session[$"AA4002_{userInfo.UserID}_WhereOql"];
-            }
-            else if (priceType == 1)
-            {
-                obj = TPContext.Current.Session[$"AA4004_{userInfo.UserID}_WhereOql"];
-            }
-            else if (priceType == 2)
-            {
-                obj = TPContext.Current.Session[$"AA4007_{userInfo.UserID}_WhereOql"];
-            }
-            else if (priceType == 3)
-            {
-                obj = TPContext.Current.Session[$"AA4009_{userInfo.UserID}_WhereOql"];
-            }
-
-            String wherePart = obj == null ? "1=1" : obj.ToString();
-
-            if (updateAll == 1) //如果默认转换则按照条件转
-            {
-            }
-            else //否则按选中的转换
-            {
-                UserInfo user = (UserInfo)TPContext.Current.User;
-                string partString = string.Empty;
-                string priceString = string.Empty;
-
-                string selectValue = string.Empty;
-
-                // Each priceType reads the saved selection of its page, using the same mapping as
-                // the saved filter above.
-                if (priceType == 1 && TPContext.Current.Session[$"PriceBatchUpdate_AA4004{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4004{user.UserID}"].ToString()))
-                {
-                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4004{user.UserID}"].ToString();
-                }
-                else if (priceType == 0 && TPContext.Current.Session[$"PriceBatchUpdate_AA4002{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4002{user.UserID}"].ToString()))
-                {
-                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4002{user.UserID}"].ToString();
-                }
-                else if (priceType == 2 && TPContext.Current.Session[$"PriceBatchUpdate_AA4007{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4007{user.UserID}"].ToString()))
-                {
-                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4007{user.UserID}"].ToString();
-                }
-                else if (priceType == 3 && TPContext.Current.Session[$"PriceBatchUpdate_AA4009{user.UserID}"] != null && !string.IsNullOrEmpty(TPContext.Current.Session[$"PriceBatchUpdate_AA4009{user.UserID}"].ToString()))
-                {
-                    selectValue = TPContext.Current.Session[$"PriceBatchUpdate_AA4009{user.UserID}"].ToString();
-                }
-                
-                string[] valueList = selectValue.Split('|');
-
-                foreach (string s in valueList)
-                {
-                    priceString = priceString + "'" + s.Replace("'", "''") + "',";
-                }
-                priceString = priceString.TrimEnd(',');
-
-                if (priceString.Length > 1)
-                {
-#pragma warning disable
-                    if (priceType == 1)
-                    {
-                        partString = " and VendorInventoryPriceDTO.ID IN(" + priceString + ") ";
-                    }
-                    else if (priceType == 0)
-                    {
-                        partString = " and CustomerInventoryPriceDTO.ID IN(" + priceString + ") ";
-                    }
-                    else if (priceType == 2)
-                    {
-                        partString = " and PartnerClassPriceDTO.ID IN(" + priceString + ") ";
-                    }
-                    else if (priceType == 3)
-                    {
-                        partString = " and OutSourcedVendorInventoryPriceDTO.ID IN(" + priceString + ") ";
-                    }
-#pragma warning restore
-                }
-                else
-                {
-                    return "请选择您要生成协议价的记录！";
-                }
-
-                wherePart = wherePart + partString;
-            }
-
-            IPriceStrategyService pricePlan = ServiceFactory.getService() as IPriceStrategyService;
-
-            // This overload passes dtoList, the tier rows from the grid, in place of the single
-            // price and discount values Execute1 uses.
-            return pricePlan.GenerateDetailPrice(priceType, wherePart, dtoList, dtStartDate, dtEndDate);
+            return wherePart;
         }
 
         /// <summary>

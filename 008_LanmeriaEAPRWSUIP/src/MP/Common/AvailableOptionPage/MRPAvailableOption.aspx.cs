@@ -105,7 +105,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Common.AvailableOptionPage
             return Loader.LoadObjectByType<IController>("Ufida.T.MP.UIP." + Action + ",Ufida.T.MP.UIP_RWS");
         }
 
-        private static bool IsControllerName(string name)
+        internal static bool IsControllerName(string name)
         {
             foreach (char c in name)
             {

@@ -84,25 +84,13 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Common.AvailableOptionPage
         {
             Action = Server.UrlDecode(Request["Controller"]);
             VoucherCode = Server.UrlDecode(Request["VoucherCode"]);
-            if (!string.IsNullOrEmpty(Action) && !IsSafeTypeName(Action))
+            if (!string.IsNullOrEmpty(Action) && !MRPAvailableOption.IsControllerName(Action))
             {
                 throw new HttpException(400, "Invalid controller.");
             }
             return Ufida.T.BAP.Base.Util.Loader.LoadObjectByType<IController>("Ufida.T.MP.UIP." + Action + ",Ufida.T.MP.UIP_RWS");
 
 
-        }
-
-        private static bool IsSafeTypeName(string name)
-        {
-            foreach (char c in name)
-            {
-                if (!char.IsLetterOrDigit(c) && c != '.' && c != '_' && c != '+')
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         protected override Dictionary<string, Control> CollectControls()
