@@ -239,9 +239,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
 				BingDropDownListIndustryType();
 				BindDropDownListVoucherType();
 				BingDropDownListValuation("1", DropDownListValuation);
-				// Value "31" selects the item whose text is 32 under the zero-based mapping. No
-				// such item exists, because the values run from "0" to "30".
-				BingDropDownListValuation("2", DropDownListValuationForFullMonAvg, "31");
+				// Value "30" selects the item whose text is 31 under the zero-based mapping, the
+				// last item, because the values run from "0" to "30".
+				BingDropDownListValuation("2", DropDownListValuationForFullMonAvg, "30");
 				BindCashierCheckAccount();
 				BindOptionValue();
 			}
