@@ -186,7 +186,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount.VersionUpdate
                     cloudPw.Value = Request.QueryString["code"];
                     cloudid.Value = Request.QueryString["cloudid"];
 
-                    accName.Text = accnum.PadLeft(3, '0') + " " + accname;
+                    accName.Text = HttpUtility.HtmlEncode(accnum.PadLeft(3, '0') + " " + accname);
                     directRadio.Checked = true;
                     selectRestorePath.Enabled = false;
                     cbNeedBackupAccount.Disabled = false;
