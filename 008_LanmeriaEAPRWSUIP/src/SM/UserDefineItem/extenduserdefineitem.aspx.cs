@@ -326,10 +326,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.UserDefineItem
                     {
                         kqType = 2;
                     }
-                    // The DTO name is resolved against voucher2's tables, but the property is
-                    // still created through the original voucher object.
+                    // The DTO name is resolved against voucher2's tables, and the property is
+                    // created through voucher2.
                     string voucherDTOName2 = GetVoucherOtherDTOName(voucher2, dtoName, tabName, kqType);
-                    userDefItemExtendSvc.CreateDTOProperty(voucher, voucherDTOName2, userInfo, true);
+                    userDefItemExtendSvc.CreateDTOProperty(voucher2, voucherDTOName2, userInfo, true);
                 }
                
                 // A return of "1" means success, and any other string is an exception message. If
