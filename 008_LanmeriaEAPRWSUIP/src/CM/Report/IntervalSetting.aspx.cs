@@ -83,8 +83,8 @@ namespace Lanmeria.EAP.RWS.UIP.CM.Report
         }
 
         /// <summary>
-        /// The grid is built and filled only on the first request. Any exception is swallowed, so
-        /// the page still renders, possibly with an empty grid.
+        /// The grid is built and filled only on the first request. Any exception is shown to
+        /// the user as an error.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -97,8 +97,9 @@ namespace Lanmeria.EAP.RWS.UIP.CM.Report
                     LoadData();
                     ResponseScriptAfter();
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
                 }
 
             }
@@ -246,8 +247,8 @@ namespace Lanmeria.EAP.RWS.UIP.CM.Report
             string FieldName = Request.QueryString["marketingAchievingData"];
             string devValue = Request.QueryString["devValue"];
             ArrayList daysList = GetDays(ReportName, FieldName);//天数
-            // decimal.Parse throws if devValue is missing or not numeric; Page_Load swallows that
-            // exception, leaving the grid unfilled.
+            // decimal.Parse throws if devValue is missing or not numeric; Page_Load shows that
+            // exception to the user.
             ArrayList daysNameList = CalcDays(daysList, decimal.Parse(devValue));//天数名称
             for (int i = 0; i < daysList.Count; i++)
             {

@@ -103,7 +103,7 @@ namespace Lanmeria.EAP.RWS.UIP.ST.Report
                     LoadData();
                     ResponseScriptAfter();
                 }
-                catch (Exception ) { }
+                catch (Exception ex) { Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this); }
             }
         }
         

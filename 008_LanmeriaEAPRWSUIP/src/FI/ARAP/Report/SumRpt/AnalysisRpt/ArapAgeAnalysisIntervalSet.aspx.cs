@@ -117,16 +117,17 @@ namespace Lanmeria.EAP.RWS.UIP.FI.ARAP.Report.SumRpt.AnalysisRpt
             Response.Cache.SetCacheability(System.Web.HttpCacheability.NoCache);
             if (!IsPostBack)
             {
-                // Exceptions during setup are swallowed, so a failure in setup, loading or script
-                // registration leaves the grid partly built or empty with no error shown.
+                // An exception during setup is shown to the user, so a failed load is not taken for
+                // an empty grid.
                 try
                 {
                     InitGrid();
                     LoadData();
                     ResponseScriptAfter();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
                 }
             }
         }
@@ -232,7 +233,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.ARAP.Report.SumRpt.AnalysisRpt
                     dr["Order"] = (i + 1).ToString();
                 }
                 // Assumes intervalList has at least as many items as aList; a shorter list throws,
-                // which the catch in Page_Load hides.
+                // which Page_Load shows to the user.
                 dr["Interval"] = intervalList[i].ToString();
                 dr["Days"] = aList[i].ToString();
                 

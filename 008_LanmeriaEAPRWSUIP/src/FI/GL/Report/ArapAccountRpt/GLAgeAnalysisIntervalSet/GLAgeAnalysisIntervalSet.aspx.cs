@@ -63,8 +63,8 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.Report.ArapAccountRpt.GLAgeAnalysisInterval
         protected void Page_Load(object sender, EventArgs e)
         {
             Response.Cache.SetCacheability(HttpCacheability.NoCache);
-            // Setup runs only on the first request; any exception is swallowed, so a failed load
-            // leaves an empty or partly built grid and no error page.
+            // Setup runs only on the first request; any exception is shown to the user, so a
+            // failed load shows as an error.
             if (!IsPostBack)
             {
                 try
@@ -73,8 +73,9 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.Report.ArapAccountRpt.GLAgeAnalysisInterval
                     LoadData();
                     ResponseScriptAfter();
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
                 }
             }
         }
@@ -142,7 +143,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.Report.ArapAccountRpt.GLAgeAnalysisInterval
             dt.Columns.Add("Interval");
             dt.Columns.Add("Days");
             IAgeAnalysisSumRpt iAgeAnalysisSumRpt = ServiceFactory.getService() as IAgeAnalysisSumRpt;
-            // A missing Flag converts to 0; a non-numeric Flag throws, which Page_Load swallows.
+            // A missing Flag converts to 0; a non-numeric Flag throws, which Page_Load shows to the user.
             int SouceType = Convert.ToInt32(Request.QueryString["Flag"]);
             ArrayList arInterval = iAgeAnalysisSumRpt.GetInterval(SouceType);
             ArrayList arLIntervalName = iAgeAnalysisSumRpt.GetIntervalName(arInterval);
