@@ -396,11 +396,11 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockTools
         }
         public DataTable GetProCostTable(String selPeriod)
         {
-            // The period is taken first from the session, then from the first search-plan item. If
-            // both are empty, the current year and month are used.
-            string[] periods = null;
+            // The period is taken first from selPeriod, then from the session, then from the first
+            // search-plan item. If all are empty, the current year and month are used.
+            string[] periods = string.IsNullOrEmpty(selPeriod) ? null : selPeriod.Split('.');
             String year = string.Empty, month = string.Empty;
-            if (TPContext.Current.Session["period"] != null)
+            if (periods == null && TPContext.Current.Session["period"] != null)
             {
                 periods = TPContext.Current.Session["period"].ToString().Split('.');
             }
@@ -687,8 +687,9 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockTools
                 // The service is obtained with this page as the listener, so the outcome arrives
                 // later through notify rather than as a return value.
                 IInventoryCosting service = ServiceFactory.getAyncService(this) as IInventoryCosting;
-                // whereOQL is the field set by InventoryRestartCosting_BeforOperation on this
-                // instance.
+                // whereOQL is read from the current search plan here, as in
+                // InventoryRestartCosting_BeforOperation, since each Ajax call has its own instance.
+                this.whereOQL = this.searchService.GetCurrentSearchPlanSQLWhere("Stock_RestartInventoryCosting", SearchStyle.dialog);
                 service.RestartCosting(whereOQL);
             }
             catch (Exception ex)
