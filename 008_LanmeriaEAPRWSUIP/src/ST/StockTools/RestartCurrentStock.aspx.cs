@@ -170,9 +170,9 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockTools
             {
                 cache.Remove(key_str);
             }
-            // The cache is stored back under the user key, while notify and CheckIsFinished use
-            // the data source key.
-            CacheManager.SetMemoryCache(key_str, cache);
+            // The cache is stored back under the data source key that notify and CheckIsFinished
+            // use.
+            CacheManager.SetMemoryCache(user.DataSource + "_" + "RestartCurrentStock".ToString(), cache);
         }
 
         private string whereSql = string.Empty;
