@@ -69,10 +69,10 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockTools
                 rbl_toVoucher.DataTextField = "Text";
                 rbl_toVoucher.DataValueField = "Value";
                 rbl_toVoucher.DataBind();
-                if (!string.IsNullOrEmpty(toVoucherTypeCode))
+                if (!string.IsNullOrEmpty(toVoucherTypeCode)
+                    && toVoucherItemSource.Any(ele => ele.IsVisible && ele.Value == toVoucherTypeCode))
                 {
-                    // The stored value must be among the bound options; for a source type with
-                    // different options, setting it can fail.
+                    // The stored value is used only when it is among the bound options.
                     rbl_toVoucher.SelectedValue = toVoucherTypeCode;
                 }
                 else
