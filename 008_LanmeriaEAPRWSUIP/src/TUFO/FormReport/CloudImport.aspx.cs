@@ -544,6 +544,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         }
         catch (XmlException)
         {
+          isSuccess = false;
         }
       }
 

@@ -639,6 +639,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 }
                 catch (XmlException)
                 {
+                    result = false;
                 }
             }
             return result;
