@@ -314,9 +314,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 		/// <returns>校验结果</returns>
 		public string Guider_verifyFormulaEventHandler(string formula)
 		{
-			// cols below 1 means InitForm did not fill it for this request, so it is read again
-			// from the query string.
-			if (cols < 1)
+			// cols of 1 or below may mean InitForm did not fill it for this request, so it is read
+			// again from the query string.
+			if (cols <= 1)
 			{
 				cols = Ufida.T.EAP.UFWeb.UI.HttpGetter.GetInt("cols");
 				rows = Ufida.T.EAP.UFWeb.UI.HttpGetter.GetInt("rows");
