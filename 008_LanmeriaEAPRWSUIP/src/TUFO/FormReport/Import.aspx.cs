@@ -2507,10 +2507,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 for (int i = 0; i < totalSheet; i++)
                 {
                     reportModelData = new ReportDataDTO();
-                    // Rows and Cols are written crosswise here, Cols = Rows and Rows = Cols,
-                    // unlike CreateReport.
-                    reportModelData.Cols = Rows;
-                    reportModelData.Rows = Cols;
+                    // Rows and Cols are written as in CreateReport.
+                    reportModelData.Cols = Cols;
+                    reportModelData.Rows = Rows;
                     reportMainData = string.Empty;
                     reportModelData.ReportData = reportMainData;
                     reportModelData.ReportID = reportId;

@@ -1891,8 +1891,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 {
                     reportDataDTO = new ReportDataDTO();
 
-                    reportDataDTO.Cols = Rows;
-                    reportDataDTO.Rows = Cols;
+                    reportDataDTO.Cols = Cols;
+                    reportDataDTO.Rows = Rows;
                     reportData = string.Empty;
                     reportDataDTO.ReportData = reportData;
                     reportDataDTO.ReportID = reportId;
