@@ -20,10 +20,10 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.Ref
         protected override void Page_LoadComplete(PageLoadContext context)
         {
             context.AddResults(new ReplaceTextResult { Id = "frameInfo", Text = frameInfo });
-            context.AddResults(new ReplaceTextResult { Id = "operatorType", Text = operatorType });
+            context.AddResults(new ReplaceTextResult { Id = "operatorType", Text = HttpUtility.HtmlEncode(operatorType) });
 
-            context.AddResults(new ReplaceTextResult { Id = "subSysId", Text = subSysId });
-            context.AddResults(new ReplaceTextResult { Id = "formulaName", Text = formulaName });
+            context.AddResults(new ReplaceTextResult { Id = "subSysId", Text = HttpUtility.HtmlEncode(subSysId) });
+            context.AddResults(new ReplaceTextResult { Id = "formulaName", Text = HttpUtility.HtmlEncode(formulaName) });
             base.Page_LoadComplete(context);
         }    
         protected void Page_Load(object sender, EventArgs e)
