@@ -2575,7 +2575,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         public string Download(string ID, string OperatorType)
         {
             byte[] myBT = new byte[1];
-            if (string.Compare(OperatorType, "ReportData", StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(OperatorType, "ReportData", StringComparison.OrdinalIgnoreCase) == 0
+                || string.Compare(OperatorType, "Report", StringComparison.OrdinalIgnoreCase) == 0)
             {
                 if (ID.Length > 0)
                 {

@@ -75,10 +75,10 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.Ref
             context.AddResults(new ReplaceTextResult() { Id = "base.CurrentSubSys.ToString()", Text = base.CurrentSubSys.ToString() });
             context.AddResults(new ReplaceTextResult() { Id = "refWindowbaseJsPath", Text = refWindowbaseJsPath });
             context.AddResults(new ReplaceTextResult() { Id = "clientScript", Text = clientScript });
-            // InfoId comes from the query string and is escaped before it goes into script. Code
-            // and clientScript are written as they are.
+            // InfoId comes from the query string and is escaped before it goes into script, as is
+            // Code. clientScript is written as it is.
             context.AddResults(new ReplaceTextResult() { Id = "InfoId", Text = HttpUtility.JavaScriptStringEncode(InfoId) });
-            context.AddResults(new ReplaceTextResult() { Id = "Code", Text = Code });
+            context.AddResults(new ReplaceTextResult() { Id = "Code", Text = HttpUtility.JavaScriptStringEncode(Code) });
             context.AddResults(new ReplaceTextResult() { Id = "formulaName", Text = HttpUtility.JavaScriptStringEncode(formulaName) });
             context.AddResults(new ReplaceTextResult() { Id = "style", Text = style });
             context.AddResults(new ReplaceTextResult() { Id = "close_left", Text = close_left });
@@ -401,7 +401,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.Ref
             byte[] arr = new byte[1];
 
             // 下载报表格式
-            if (string.Compare(OperatorType, "ReportData", System.StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(OperatorType, "ReportData", System.StringComparison.OrdinalIgnoreCase) == 0
+                || string.Compare(OperatorType, "Report", System.StringComparison.OrdinalIgnoreCase) == 0)
             {
                 // ID must not be null. A null ID throws before the try block is entered.
                 if (ID.Length > 0)
