@@ -58,9 +58,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             //把工具栏数据转存到列表
             foreach (ToolButtonInfo toolButton in toolButtons)
             {
-                // The first test is case-sensitive and the second is an exact, case-insensitive
-                // match, so a name like "Export" alone also counts.
-                if (toolButton.Name.IndexOf("export") > -1 || toolButton.Name.ToLower() == "export")
+                // Both tests ignore case, so names like "ExportExcel" and "Export" alone count.
+                if (toolButton.Name.ToLower().IndexOf("export") > -1 || toolButton.Name.ToLower() == "export")
                 {
                     bDisplayExportButton = true;
                     break;
@@ -89,6 +88,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 // ToolTip does not hold hover text here. It encodes the button kind and its
                 // toolbar group. A value ending in gif or jpg is the image path for a plain
                 // command button.
+                btnHtml = string.Empty;
                 if (toolButton.ToolTip.ToLower().EndsWith("gif") || toolButton.ToolTip.ToLower().EndsWith("jpg")) //图片按钮
                 {
                     btnHtml = cmdBtnTemplate.Replace("$cmdid$", toolButton.Name);
