@@ -1664,7 +1664,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 _IReportInterface = ServiceFactory.getService() as Ufida.T.TUFO.FormReport.Interface.IReportInterface;
             if (string.Compare(currentOperate, OperatorType.Report.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+                ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+                if (basicDTO != null && basicDTO.ReportName.Length > 0)
                     return true;
                 else
                     return false;

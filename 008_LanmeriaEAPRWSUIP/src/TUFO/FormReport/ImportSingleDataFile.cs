@@ -2056,7 +2056,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             if (String.Compare(currentOperate, OperatorType.ReportData.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+                ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+                if (basicDTO != null && basicDTO.ReportName.Length > 0)
                 {
                     return true;
                 }

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Web.UI;
 using System.Collections;
 using System.Web;
+using System.Security;
+using System.Text.RegularExpressions;
 
 using Ufida.T.TUFO.FormReport.Interface;
 using Ufida.T.TUFO.FormReport.DTO;
@@ -308,6 +310,7 @@ public partial class ReportPage : Ufida.T.TUFO.FormReport.UIP.FormReportControle
         
         try
         {
+            reportId = _IReportInterface.GetReportId().ToString();
             ReportFormatDTO reportFormatDTO = new ReportFormatDTO();
             ReportBasicDTO updateDTO = new ReportBasicDTO();
             updateDTO.CreateDate = DateTime.Now.Date;
@@ -402,7 +405,8 @@ public partial class ReportPage : Ufida.T.TUFO.FormReport.UIP.FormReportControle
         }
         if (String.Compare(currentOperate, OperatorType.ShowList.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
         {
-            if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+            ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+            if (basicDTO != null && basicDTO.ReportName.Length > 0)
             {
                 return true;
             }
@@ -607,7 +611,7 @@ public partial class ReportPage : Ufida.T.TUFO.FormReport.UIP.FormReportControle
             }
         }
 
-        resultString = resultString.Replace("/0", "*0");
+        resultString = Regex.Replace(resultString, @"/0(?![.\d])", "*0");
         resultString = "<formula>" + resultString + "</formula>";
 
         TPContext.Current.Session[sessionId] = keywordsList;
@@ -630,7 +634,7 @@ public partial class ReportPage : Ufida.T.TUFO.FormReport.UIP.FormReportControle
 
         XmlDocument xDoc = new XmlDocument();
 
-        formula= formula.Replace("/0", "*0");
+        formula= Regex.Replace(formula, @"/0(?![.\d])", "*0");
 
         if (String.IsNullOrEmpty(formula))
         {
@@ -710,7 +714,7 @@ public partial class ReportPage : Ufida.T.TUFO.FormReport.UIP.FormReportControle
 
         XmlDocument xDoc = new XmlDocument();
 
-        formula = formula.Replace("/0", "*0");
+        formula = Regex.Replace(formula, @"/0(?![.\d])", "*0");
         xDoc.LoadXml(formula);
         XmlElement rootRef = xDoc.DocumentElement;
 
@@ -773,8 +777,8 @@ public partial class ReportPage : Ufida.T.TUFO.FormReport.UIP.FormReportControle
             {
                 string cell = patten.Replace("$row$", item.R);
                 cell = cell.Replace("$col$", item.C);
-                cell = cell.Replace("$formula$", item.F);
-                cell = cell.Replace("$title$", item.T);
+                cell = cell.Replace("$formula$", SecurityElement.Escape(item.F));
+                cell = cell.Replace("$title$", SecurityElement.Escape(item.T));
 
                 newXml.Append(cell);
             }

@@ -111,9 +111,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                     break;
                 }
             }
-            // Every /0 becomes *0, so a division by a literal zero gives 0 instead of failing.
-            // This also touches longer numbers such as /05.
-            formulaAll = formulaAll.Replace("/0", "*0");
+            // A /0 that no digit or decimal point follows becomes *0, so a division by a literal
+            // zero gives 0 instead of failing, while /0.5 stays a division.
+            formulaAll = System.Text.RegularExpressions.Regex.Replace(formulaAll, @"/0(?![.\d])", "*0");
             formulaAll = "<formula>" + formulaAll + "</formula>";
 
             #endregion

@@ -876,7 +876,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 
 
             }
-            setFormulaResultXML = setFormulaResultXML.Replace("/0", "*0");
+            setFormulaResultXML = System.Text.RegularExpressions.Regex.Replace(setFormulaResultXML, @"/0(?![.\d])", "*0");
             setFormulaResultXML = "<formula>" + setFormulaResultXML + "</formula>";
             TPContext.Current.Session[sessionId] = keywordsList;
             CalcAssistFormula(sessionId);
@@ -899,7 +899,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             XmlDocument _xmlDoc = new XmlDocument();
 
             //preform数据强制转换
-            formula = formula.Replace("/0", "*0");
+            formula = System.Text.RegularExpressions.Regex.Replace(formula, @"/0(?![.\d])", "*0");
 
             _xmlDoc.LoadXml(formula);
             XmlElement _xmlElement = _xmlDoc.DocumentElement;
@@ -974,8 +974,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 {
                     string rowtemplate = Row.Replace("$row$", di.R);
                     rowtemplate = rowtemplate.Replace("$col$", di.C);
-                    rowtemplate = rowtemplate.Replace("$formula$", di.F);
-                    rowtemplate = rowtemplate.Replace("$title$", di.T);
+                    rowtemplate = rowtemplate.Replace("$formula$", System.Security.SecurityElement.Escape(di.F));
+                    rowtemplate = rowtemplate.Replace("$title$", System.Security.SecurityElement.Escape(di.T));
                     rows.Append(rowtemplate);
                 }
                 this.assistFormulaString = "<formula>" + rows.ToString() + "</formula>";
@@ -1800,7 +1800,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             if (string.Compare(currentOperate, OperatorType.ReportData.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+                ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+                if (basicDTO != null && basicDTO.ReportName.Length > 0)
                 {
                     result = true;
                 }
