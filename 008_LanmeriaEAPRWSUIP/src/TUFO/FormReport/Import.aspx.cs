@@ -2491,7 +2491,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 
         /// <summary>
         /// Stages an update of an existing report. A missing report makes GetReportBasicByID's
-        /// result be dereferenced, and that exception is swallowed, so nothing is staged.
+        /// result be dereferenced, and that exception is passed on, so nothing is staged.
         /// </summary>
         private void UpdateReport(string reportId, string updateID, byte[] bt, List<ReportKeyWordsDataDTO> keyWordsDataList)
         {
@@ -2542,12 +2542,10 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (ReportKeyWordsDataDTO dkey in keyWordsDataList)
                 {
                     // For reports flagged File, the department keyword is replaced by a resource
-                    // text and the loop stops there. Keys after it keep their existing ID and
-                    // type.
+                    // text.
                     if (_ReportBasicDTO.ReportFlag == ReportFlagDTO.File && string.Compare(dkey.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         dkey.KeyValue = GetResourceName("FPTool0063");
-                        break;
                     }
                     dkey.ID = reportId;
                     dkey.KeyDataType = ReportKeyWordsDataTypeDTO.PersonalKey;
@@ -2562,6 +2560,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         /// <summary>

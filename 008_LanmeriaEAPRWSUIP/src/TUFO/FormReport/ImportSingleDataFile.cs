@@ -1929,7 +1929,6 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         && string.Compare(rpKeyWordsDTO.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         rpKeyWordsDTO.KeyValue = GetResourceName("FPTool0063");
-                        break;
                     }
                     rpKeyWordsDTO.ID = reportId;
                     rpKeyWordsDTO.KeyDataType = ReportKeyWordsDataTypeDTO.String;
@@ -1943,6 +1942,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

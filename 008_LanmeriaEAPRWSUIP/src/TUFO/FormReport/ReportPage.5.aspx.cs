@@ -550,7 +550,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -618,7 +618,6 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         && string.Compare(item.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         item.KeyValue = this.GetResourceName("FPTool0063");
-                        break;
                     }
                     item.ID = reportId;
                     item.KeyDataType = ReportKeyWordsDataTypeDTO.Report;
@@ -633,7 +632,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 

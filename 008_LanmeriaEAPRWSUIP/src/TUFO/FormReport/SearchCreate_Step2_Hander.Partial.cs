@@ -2225,7 +2225,6 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         string.Compare(keyWordsData.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         keyWordsData.KeyValue = GetResourceName("FPTool0063");
-                        break;
                     }
                     keyWordsData.ID = reportId;
                     keyWordsData.KeyDataType = ReportKeyWordsDataTypeDTO.SYSTEM;
@@ -2238,6 +2237,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
