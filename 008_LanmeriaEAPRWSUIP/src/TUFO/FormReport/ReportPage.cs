@@ -250,10 +250,11 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         // The whole Check(...) call is JavaScript-string encoded together with its
                         // quotes, so quotes or backslashes in a formula or error text cannot end
                         // the script literal early.
-                        sbFormalCheckJavaScript.Append("var formula=" + HttpUtility.JavaScriptStringEncode("Check(\"" + dto.Formulas + "\",\"" + dto.ErrDescript + "\")", true) + ";alert(k);").Append("\r\n");
+                        sbFormalCheckJavaScript.Append("var formula=" + HttpUtility.JavaScriptStringEncode("Check(\"" + dto.Formulas + "\",\"" + dto.ErrDescript + "\")", true) + ";").Append("\r\n");
                         sbFormalCheckJavaScript.Append("SetFormula(col,row,sheet,formula);").Append("\r\n");
                         sbFormalCheckJavaScript.Append("CalculateAll();").Append("\r\n");
                         sbFormalCheckJavaScript.Append("var x= GetCellString(col,row,sheet);").Append("\r\n");
+                        sbFormalCheckJavaScript.Append("if(x.length>0){k++;alert(x);}").Append("\r\n");
                     }
                 }
                 sbFormalCheckJavaScript.Append("}\r\n");
@@ -553,9 +554,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (KeyValuePair<string, string> pair in formulaValueList)
                 {
                     stb.Append("<FormulaValue Formula=\"" + System.Web.HttpUtility.HtmlEncode(pair.Key) + "\" >");
-                    // An empty value reuses v from the previous entry, or 0.00 for the first
-                    // entry. A non-numeric value makes double.Parse throw, which leaves the
-                    // session entries in place.
+                    // An empty value is stored as 0.00. A non-numeric value makes double.Parse
+                    // throw, which leaves the session entries in place.
+                    v = 0;
                     if (pair.Value != string.Empty)
                     {
                         // Values are rounded to two decimals. For example, "12.345" becomes 12.35
@@ -570,6 +571,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (KeyValuePair<string, string> pair in formulaValueForGetDataList)
                 {
                     stb.Append("<FormulaValue Formula=\"" + System.Web.HttpUtility.HtmlEncode(pair.Key) + "\" >");
+                    v = 0;
                     if (pair.Value != string.Empty)
                     {
                         v = Math.Round(double.Parse(pair.Value), 2);
@@ -582,9 +584,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 
                 string detailContent = stb.ToString();
                 IReportFormulaValue iReportFormulaValue = ServiceFactory.getService() as IReportFormulaValue;
-                // When formula values exist, flag5 is overwritten by this save result, so a failed
-                // data save can still return true.
-                flag5 = iReportFormulaValue.UpdateReportFormulaValue(reportId, formulaTemplateId, detailContent, curSheet);
+                // When formula values exist, their save result is combined with flag5, so a failed
+                // data save still returns false.
+                flag5 = iReportFormulaValue.UpdateReportFormulaValue(reportId, formulaTemplateId, detailContent, curSheet) && flag5;
             }
             // The four save entries and ReportFlag are removed on every path past the guard, so a
             // retry needs the session to be filled again.

@@ -1877,6 +1877,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (KeyValuePair<string, string> tmpValue in dicFormulaValue)
                 {
                     xmlResult.Append("<FormulaValue Formula=\"" + System.Web.HttpUtility.HtmlEncode(tmpValue.Key) + "\" >");
+                    tmpResultValue = 0.0;
                     if (tmpValue.Value != string.Empty)
                     {
                         tmpResultValue = Math.Round(double.Parse(tmpValue.Value), 2);
@@ -1888,6 +1889,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (KeyValuePair<string, string> tmpValue in dicFormulaValueGetdata_Get)
                 {
                     xmlResult.Append("<FormulaValue Formula=\"" + System.Web.HttpUtility.HtmlEncode(tmpValue.Key) + "\" >");
+                    tmpResultValue = 0.0;
                     if (tmpValue.Value != string.Empty)
                     {
                         tmpResultValue = Math.Round(double.Parse(tmpValue.Value), 2);
