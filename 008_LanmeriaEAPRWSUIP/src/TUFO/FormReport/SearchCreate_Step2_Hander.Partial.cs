@@ -1596,7 +1596,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             {
                 urlquery += "&from=session";
             }
-            string strScript = "window.location.href='/tplus/TUFO/FormReport/SearchCreate_Step2_Hander.aspx" + urlquery.Replace("method=btnExecute_Click&", "") + "';";
+            string strScript = "window.location.href='/tplus/TUFO/FormReport/SearchCreate_Step2_Hander.aspx" + HttpUtility.JavaScriptStringEncode(urlquery.Replace("method=btnExecute_Click&", "")) + "';";
             this.ClientScript.RegisterStartupScript(GetType(), String.Empty, strScript);
             ctx.Data = Page.ClientScript.Scripts;
         }
@@ -1902,7 +1902,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 xmlResult.Append("</Sheet>");
                 xmlResult.Append("</ReportModel>");
                 string valueXML = xmlResult.ToString();
-                result = (ServiceFactory.getService() as IReportFormulaValue).UpdateReportFormulaValue(reportId, templateId, valueXML, curSheet);
+                result = (ServiceFactory.getService() as IReportFormulaValue).UpdateReportFormulaValue(reportId, templateId, valueXML, curSheet) && result;
             }
             #endregion
 
@@ -2192,8 +2192,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 for (int i = 0; i < totalSheet; i++)
                 {
                     reportDataDTO = new ReportDataDTO();
-                    reportDataDTO.Cols = Rows;
-                    reportDataDTO.Rows = Cols;
+                    reportDataDTO.Cols = Cols;
+                    reportDataDTO.Rows = Rows;
                     reportData = string.Empty;
                     reportDataDTO.ReportData = reportData;
                     reportDataDTO.ReportID = reportId;
