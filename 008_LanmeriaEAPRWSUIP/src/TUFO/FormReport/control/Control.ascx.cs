@@ -167,6 +167,10 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             funcTypeList.Items.Clear();
             DataSet set = CXmlToDataSet(FuncTypeXML);
             DataTable dt = set.Tables["formulaType"];
+            if (dt == null)
+            {
+                return;
+            }
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 ListItem item = new ListItem(dt.Rows[i]["name"].ToString(), dt.Rows[i]["id"].ToString());
@@ -330,6 +334,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
                     // script decodes it. The client HtmlDecode then strips "amp;" to undo encoding
                     // that was applied twice.
                     val = Server.HtmlEncode(val);
+                    val = val.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
                     jsonBuilder.Append(val);
 
                     jsonBuilder.Append("\",");

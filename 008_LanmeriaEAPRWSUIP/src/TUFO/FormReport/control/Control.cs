@@ -82,7 +82,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
 
     var objCallType = new CallType();
 
-    var funcJson = '" + funcListJson + @"';
+    var funcJson = '" + System.Web.HttpUtility.JavaScriptStringEncode(funcListJson) + @"';
     function getFuncList()
     {
         if (funcJson == '')

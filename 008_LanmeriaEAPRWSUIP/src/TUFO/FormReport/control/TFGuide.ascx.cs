@@ -374,6 +374,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
                     // the JSON string. The client decodes with htmlDecode before it shows the
                     // value.
                     dtString = this.Server.HtmlEncode(dtString);
+                    dtString = dtString.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
                     jsonBuilder.Append(dtString);
                     jsonBuilder.Append("\",");
                 }
@@ -1913,7 +1914,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
  
     var objCallType=new CallType();
        
-    var funcJson = '" + funcListJson + @"';
+    var funcJson = '" + HttpUtility.JavaScriptStringEncode(funcListJson) + @"';
     function getFuncList() {
         if (funcJson == '') {
             return null;
