@@ -236,7 +236,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             var example = document.getElementById('Example');
             if ((objCurrent.Example == undefined) && (objCurrent.format == undefined))
                 example.innerText = '';
-            else if ((objCurrent.Example == '') && (objCurrent.format != ''))
+            else if ((objCurrent.Example == undefined || objCurrent.Example == '') && (objCurrent.format != ''))
                 example.innerText = htmlDecode(HtmlDecode(objCurrent.format));
             else
                 example.innerText = htmlDecode(HtmlDecode(objCurrent.Example));
@@ -282,7 +282,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             }
             else
             {
-                if (formulaText.charAt(formulaText.length - 1) == ' + ' || formulaText.charAt(formulaText.length - 1) == '-' || formulaText.charAt(formulaText.length - 1) == '*' || formulaText.charAt(formulaText.length - 1) == '/' || formulaText.charAt(formulaText.length - 1) == '(')
+                if (formulaText.charAt(formulaText.length - 1) == '+' || formulaText.charAt(formulaText.length - 1) == '-' || formulaText.charAt(formulaText.length - 1) == '*' || formulaText.charAt(formulaText.length - 1) == '/' || formulaText.charAt(formulaText.length - 1) == '(')
                 {
                     if (symbol == '')
                         document.getElementById('" + formulaBox.ClientID + @"').value = formulaText + objCurrent.name + '()';

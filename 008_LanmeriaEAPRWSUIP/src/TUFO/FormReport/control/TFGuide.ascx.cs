@@ -2064,7 +2064,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             var example=document.getElementById('Example');
             if((objCurrent.Example==undefined)&&(objCurrent.format==undefined))
                 example.innerText ='';
-            else if((objCurrent.Example=='')&&(objCurrent.format!=''))
+            else if((objCurrent.Example==undefined || objCurrent.Example=='')&&(objCurrent.format!=''))
                 example.innerText =htmlDecode(HtmlDecode(objCurrent.format));
             else
                 example.innerText =htmlDecode(HtmlDecode(objCurrent.Example));
@@ -2738,7 +2738,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             var example = document.getElementById('Example');
             if ((objCurrent.Example == undefined) && (objCurrent.FormulaFormat == undefined))
                 example.innerText = '';
-            else if ((objCurrent.Example == '') && (objCurrent.FormulaFormat != ''))
+            else if ((objCurrent.Example == undefined || objCurrent.Example == '') && (objCurrent.FormulaFormat != ''))
                 example.innerText = htmlDecode(HtmlDecode(objCurrent.FormulaFormat));
             else
                 example.innerText = htmlDecode(HtmlDecode(objCurrent.Example));
