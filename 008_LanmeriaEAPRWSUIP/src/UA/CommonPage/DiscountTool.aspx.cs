@@ -105,7 +105,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.CommonPage {
 		        origTaxAmount = "0";
             amountLable.Text = string.Format(this.GetGlobalResourceObject("SCM", "ClientTip_Discounttool_Tip1").ToString(), origTaxAmount + currencyName);
 
-            this.ClientScript.RegisterClientScriptBlock(this.GetType(), "__tip", "var __noZero='" + this.GetGlobalResourceObject("SCM", "UADiscountToolNoZero").ToString() + "';var _origTaxAmount=" + HttpInterceptor.HtmlEncode(origTaxAmount), true);
+            this.ClientScript.RegisterClientScriptBlock(this.GetType(), "__tip", "var __noZero='" + this.GetGlobalResourceObject("SCM", "UADiscountToolNoZero").ToString() + "';var _origTaxAmount=Number('" + System.Web.HttpUtility.JavaScriptStringEncode(origTaxAmount) + "')", true);
         }
     }
 }
