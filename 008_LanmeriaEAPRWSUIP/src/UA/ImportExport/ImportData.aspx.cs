@@ -391,11 +391,11 @@ namespace Lanmeria.EAP.RWS.UIP.UA.ImportExport
             try
             {
                 //回调函数：处理上传结果，上传结果保存在缓存中
-                new ExecUploadHandler(ImportData2).BeginInvoke(UpLoadControl1, FileUpload2, FileUpload3, voucherNameList, ob, SetUploadResult, null);
-                // This marker is written after the work has been queued. Until SetUploadResult
+                // This marker is written before the work is queued. Until SetUploadResult
                 // replaces it, GetUploadResult hands "loading..." to the poller, so the client has
                 // to treat that text as "not finished".
                 SetCache(_cacheDataKey, _cacheDataKey, "loading...", false);
+                new ExecUploadHandler(ImportData2).BeginInvoke(UpLoadControl1, FileUpload2, FileUpload3, voucherNameList, ob, SetUploadResult, null);
             }
             catch (Exception ex)
             {
@@ -732,9 +732,10 @@ namespace Lanmeria.EAP.RWS.UIP.UA.ImportExport
                     iMutex.ClearMutex(appfunctionname, string.Format("{0}{1}", appfunctioncode, "01"));
                     // This keeps the part after the last backslash, e.g.
                     // "C:\site\Templates\123_Stock.xls" becomes "123_Stock.xls". An empty txt
-                    // gives LastIndexOf = -1 and an empty name, which is still added to files.
+                    // gives LastIndexOf = -1 and an empty name, which is not added to files.
                     string FileName = txt.Substring(txt.LastIndexOf('\\') + 1);
-                    files.Add(FileName);
+                    if (!string.IsNullOrEmpty(FileName))
+                        files.Add(FileName);
                     list.Add(fLogs);
                     #endregion
                 }
@@ -748,6 +749,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.ImportExport
                     IList dtos = null;
                     VoucherInfo vInfo = null;
                     DTO meta = importservice.GetDetaMeta(voucherName, voucherType);
+                    vInfo = meta as VoucherInfo;
                     if (meta != null)
                     {
                         object fieldValue = meta.GetFieldValue("Title");
@@ -1000,7 +1002,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.ImportExport
                         return resurn;
                     }
                     // A run with no failures and at least one row adds no log file. An empty sheet
-                    // falls into the else branch and adds an empty file name.
+                    // falls into the else branch, whose empty file name is not added.
                     if (fLogs.Count == 0 && dtos.Count != 0)
                     {
                         if (voucherType == VoucherType.VoucherType_Field)
@@ -1014,7 +1016,8 @@ namespace Lanmeria.EAP.RWS.UIP.UA.ImportExport
                         if (fLogs.Count > 0)
                             txt = v.GenerateFailLog(fLogs, voucherType, meta);
                         string FileName = txt.Substring(txt.LastIndexOf('\\') + 1);
-                        files.Add(FileName);
+                        if (!string.IsNullOrEmpty(FileName))
+                            files.Add(FileName);
                         //把文件ID和文件名插入session供下载使用，
                         TPContext.Current.Session["FileName"] = FileName;//多凭证导入场景下会存在刷新issue,所以这里缓存改为session级别的
                         if (voucherType == VoucherType.VoucherType_Field)
@@ -1188,7 +1191,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.ImportExport
             {
                 DTO dto = oLogs[0].Dto;
                 object fieldValue = dto.GetFieldValue("TableFrist");
-                if (fieldValue != null && Convert.ToBoolean(fieldValue))
+                if (fieldValue != null && Convert.ToBoolean(fieldValue) && vInfo != null)
                 {
                     OperateLogs oLogsForTableFirst = new OperateLogs();
                     oLogsForTableFirst.SucceedCount = oLogs.SucceedCount;

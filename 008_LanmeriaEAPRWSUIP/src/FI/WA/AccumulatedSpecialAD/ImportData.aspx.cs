@@ -134,13 +134,12 @@ namespace Lanmeria.EAP.RWS.UIP.FI.WA.AccumulatedSpecialAD
 			try
 			{
 				ExecUploadHandler hander = new ExecUploadHandler(ImportData2);
+				// "loading..." is cached before the start, so a worker that finishes first is not
+				// overwritten by it.
+				SetCache(_cacheDataKey, _cacheDataKey, "loading...", false);
 				// Returns at once; the result reaches the cache through SetUploadResult when the
 				// worker ends.
 				hander.BeginInvoke(this.UpLoadControl1, voucherNameList, param, new AsyncCallback(this.SetUploadResult), null);
-
-				// "loading..." is cached right after the start, so if the worker finishes first
-				// its result is overwritten and the poll gets "loading..." instead.
-				SetCache(_cacheDataKey, _cacheDataKey, "loading...", false);
 				return context;
 			}
 			catch (Exception ex)
@@ -388,10 +387,11 @@ namespace Lanmeria.EAP.RWS.UIP.FI.WA.AccumulatedSpecialAD
 							iAccumulatedSpecialAD.HideMetaColumns(metaData);
 							voucherlogName = import.GenerateFailLog(operLogs, vType, metaData);
 						}
-						// With no failure entries voucherlogName stays empty, so an empty name is
-						// still added to files.
+						// With no failure entries voucherlogName stays empty, and the empty name is
+						// not added to files.
 						string resultName = voucherlogName.Substring(voucherlogName.LastIndexOf('\\') + 1);
-						files.Add(resultName);
+						if (!string.IsNullOrEmpty(resultName))
+							files.Add(resultName);
 						var session = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session;
 						session["FileName"] = resultName;
 						if (vType == VoucherType.TC)
