@@ -538,7 +538,7 @@ namespace Lanmeria.EAP.RWS.UIP.UA.VoucherTypeSetting
                 }
                    
                 this.Page.ClientScript = new ClientScriptManager();
-                this.ClientScript.RegisterStartupScript(this.GetType(), "tip", string.Format("MessageOk('{0}');", resultToShow), true);
+                this.ClientScript.RegisterStartupScript(this.GetType(), "tip", string.Format("MessageOk('{0}');", System.Web.HttpUtility.JavaScriptStringEncode(resultToShow)), true);
                 Lanmeria.EAP.RWS.Base.Results.ScriptResult retResult = new Lanmeria.EAP.RWS.Base.Results.ScriptResult();
                 ctx.Data = this.Page.ClientScript.Scripts;
             }
