@@ -247,10 +247,15 @@ namespace Tests
         public void ToVoucherOffersTheTargetsOfTheSourceTypeAndChoosesTheFirst()
         {
             // J102: a production order goes on to a material issue or a finished goods receipt; nothing remembered, the first.
-            string html = new WebSession().SignIn("tv-" + Guid.NewGuid().ToString("N")).Get("/ST/StockTools/ToVoucher.aspx?voucherTypeCode=MP05&voucherCode=A%201");
+            var session = new WebSession().SignIn("tv-" + Guid.NewGuid().ToString("N"));
+            const string path = "/ST/StockTools/ToVoucher.aspx?voucherTypeCode=MP05&voucherCode=A%201";
+            string html = session.Get(path);
             Assert.Matches("value=\"ST1022\" checked=\"checked\"", html);
             Assert.Contains("value=\"ST1002\"", html);
             Assert.DoesNotContain("value=\"ST1024\"", html);
+            // A transfer (ST1031), chosen from another source type, isn't offered here: the first again.
+            session.Ajax("ToVoucher", "btnOK_Click", new { rbl_toVoucher = "ST1031" });
+            Assert.Matches("value=\"ST1022\" checked=\"checked\"", session.Get(path));
         }
 
         [Fact]
