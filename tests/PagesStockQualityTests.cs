@@ -63,7 +63,8 @@ namespace Tests
             int id = NewId();
             Web.Sql("insert into AA_Warehouse(id, code, name) values (@id, 'WA' || @id, 'North'), (@id + 1, 'WB' || @id, 'South');"
                 + "insert into SM_VoucherType(id, code, name) values (@id, 'ST1002', 'Product receipt');"
-                + "insert into ST_RDRecord(id, code, idvouchertype, voucherdate) values (@id, 'PR' || @id, @id, now())", id);
+                + "insert into ST_RDRecord(id, code, idvouchertype, voucherdate) values (@id, 'PR' || @id, @id, now()),"
+                + " (@id + 1, 'PL' || @id, @id, date_trunc('month', now()) - interval '1 month')", id);
             try
             {
                 WebSession session = new WebSession().SignIn("admin");
@@ -72,6 +73,9 @@ namespace Tests
                 session.Ajax(ajax, "SaveWarehouse", new { isProduct = false, param = "1," + (id + 1) });
                 JToken saved = session.Ajax(ajax, "btnSave_Click", new { Period = DateTime.Today.ToString("yyyy.MM") })["value"]["Data"];
                 Assert.Contains("RestartCosting();", saved.ToString());
+                // The date-change callback lists the receipts from the period chosen, last month's too.
+                string lastMonth = DateTime.Today.AddMonths(-1).ToString("yyyy.MM");
+                Assert.Contains("PL" + id, session.Ajax(ajax, "OnDateChange", new { period = lastMonth })["value"].ToString());
                 string html = session.Get("/ST/StockTools/RestartCostingVoucher.aspx");
                 Assert.DoesNotContain("alert(", html);
                 Assert.Contains("<td data-column=\"code\">PR" + id + "</td>", html);
@@ -84,7 +88,7 @@ namespace Tests
             }
             finally
             {
-                Web.Sql("delete from AA_Warehouse where id in (@id, @id + 1); delete from SM_VoucherType where id = @id; delete from ST_RDRecord where id = @id", id);
+                Web.Sql("delete from AA_Warehouse where id in (@id, @id + 1); delete from SM_VoucherType where id = @id; delete from ST_RDRecord where id in (@id, @id + 1)", id);
             }
         }
 
