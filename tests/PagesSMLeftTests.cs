@@ -31,6 +31,8 @@ namespace Tests
             // The options stored say "not yet", but both switches are open, so a new account set is coded by trade kind.
             string page = session.Get("/SM/SetupAccount/FunctionEnabledOptions.aspx");
             Assert.Contains("<input id=\"cbIsSetAccountCodingByTradeKind\" type=\"checkbox\" name=\"cbIsSetAccountCodingByTradeKind\" checked=\"checked\" />", page);
+            // The month-end valuation's day list (values 0 to 30) starts on its last day, 31.
+            Assert.Contains("<option selected=\"selected\" value=\"30\">31</option>", page);
             var next = session.Ajax("FunctionEnabledOptions", "ButtonNext_Click", null)["value"];
             Assert.Equal("0", (string)next["Code"]);
             Assert.Contains("parent.Next();", next["Data"].ToString());
