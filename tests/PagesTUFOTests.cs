@@ -45,6 +45,8 @@ namespace Tests
             // Staged data is saved once: a second save without a new upload is refused.
             Assert.False((bool)session.Ajax(Import, "UpdateReportData", new { reportId = report, dataSource = "", cols = 3, rows = 4, curSheet = 0, sheetName = "", updateId = "u" })["value"]);
             Assert.Equal(file, (string)session.Ajax(Import, "Download", new { ID = report, OperatorType = "ReportData" })["value"]);
+            // The reference preview's script asks for a report's layout by the type name Report.
+            Assert.Equal(file, (string)session.Ajax("Refmain", "Download", new { ID = report, OperatorType = "Report" })["value"]);
 
             // Without key words the report is keyed by the login year and period; empty arguments fall back to them.
             string name = (string)session.Ajax(Import, "HasSameReport", new { templateId = template, year = "", month = "", deptName = "" })["value"];
