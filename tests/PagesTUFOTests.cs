@@ -89,6 +89,24 @@ namespace Tests
             Assert.False((bool)session.Ajax("RefLeft", "LoadTreeNodes", new { value = type, level = 1, valueType = "Type", CurrentOperatorType = "Report" })["value"].Single()["IsLeaf"]);
         }
 
+        [Fact]
+        public void ReportCreatedOnTheReportPageGetsAnIdThatExistsAndAnUnknownIdDoesNot()
+        {
+            var session = new WebSession().SignIn("alice");
+            const string page = "Lanmeria.EAP.RWS.UIP.TUFO.FormReport.ReportPage";
+            string report = (string)session.Ajax(page, "CreateReport", new { reportName = "r", templateId = ImportTemplate(session), rows = 4, cols = 3, sheet = 0 })["value"];
+            Assert.True((bool)session.Ajax(page, "ExistReport", new { reportId = report, currentOperate = "ShowList" })["value"]);
+            Assert.False((bool)session.Ajax(page, "ExistReport", new { reportId = Guid.NewGuid().ToString(), currentOperate = "ShowList" })["value"]);
+        }
+
+        [Fact]
+        public void SearchCreateExecuteKeepsAQuoteOfTheQueryInsideItsScriptString()
+        {
+            var session = new WebSession().SignIn("alice");
+            string page = "Lanmeria.EAP.RWS.UIP.TUFO.FormReport.SearchCreate_Step2_Hander.ashx?infoId=" + ImportTemplate(session) + "&reportName=O'Brien&KeyMonth=2025-05&_=";
+            Assert.Contains("reportName=O\\u0027Brien", (string)session.Ajax(page, "btnExecute_Click", null)["value"]["Data"][0]);
+        }
+
         private static string ImportTemplate(WebSession session, string type = "ty")
         {
             string data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("template " + Guid.NewGuid()));
