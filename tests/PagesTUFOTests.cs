@@ -45,6 +45,8 @@ namespace Tests
             // Staged data is saved once: a second save without a new upload is refused.
             Assert.False((bool)session.Ajax(Import, "UpdateReportData", new { reportId = report, dataSource = "", cols = 3, rows = 4, curSheet = 0, sheetName = "", updateId = "u" })["value"]);
             Assert.Equal(file, (string)session.Ajax(Import, "Download", new { ID = report, OperatorType = "ReportData" })["value"]);
+            // The reference preview's script asks for a report's layout by the type name Report.
+            Assert.Equal(file, (string)session.Ajax("Refmain", "Download", new { ID = report, OperatorType = "Report" })["value"]);
 
             // Without key words the report is keyed by the login year and period; empty arguments fall back to them.
             string name = (string)session.Ajax(Import, "HasSameReport", new { templateId = template, year = "", month = "", deptName = "" })["value"];
@@ -85,6 +87,24 @@ namespace Tests
             Assert.Equal(template, (string)templates.Single()["Value"]);
             Assert.True((bool)templates.Single()["IsLeaf"]);
             Assert.False((bool)session.Ajax("RefLeft", "LoadTreeNodes", new { value = type, level = 1, valueType = "Type", CurrentOperatorType = "Report" })["value"].Single()["IsLeaf"]);
+        }
+
+        [Fact]
+        public void ReportCreatedOnTheReportPageGetsAnIdThatExistsAndAnUnknownIdDoesNot()
+        {
+            var session = new WebSession().SignIn("alice");
+            const string page = "Lanmeria.EAP.RWS.UIP.TUFO.FormReport.ReportPage";
+            string report = (string)session.Ajax(page, "CreateReport", new { reportName = "r", templateId = ImportTemplate(session), rows = 4, cols = 3, sheet = 0 })["value"];
+            Assert.True((bool)session.Ajax(page, "ExistReport", new { reportId = report, currentOperate = "ShowList" })["value"]);
+            Assert.False((bool)session.Ajax(page, "ExistReport", new { reportId = Guid.NewGuid().ToString(), currentOperate = "ShowList" })["value"]);
+        }
+
+        [Fact]
+        public void SearchCreateExecuteKeepsAQuoteOfTheQueryInsideItsScriptString()
+        {
+            var session = new WebSession().SignIn("alice");
+            string page = "Lanmeria.EAP.RWS.UIP.TUFO.FormReport.SearchCreate_Step2_Hander.ashx?infoId=" + ImportTemplate(session) + "&reportName=O'Brien&KeyMonth=2025-05&_=";
+            Assert.Contains("reportName=O\\u0027Brien", (string)session.Ajax(page, "btnExecute_Click", null)["value"]["Data"][0]);
         }
 
         private static string ImportTemplate(WebSession session, string type = "ty")

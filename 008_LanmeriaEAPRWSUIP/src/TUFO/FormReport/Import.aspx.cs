@@ -1664,7 +1664,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 _IReportInterface = ServiceFactory.getService() as Ufida.T.TUFO.FormReport.Interface.IReportInterface;
             if (string.Compare(currentOperate, OperatorType.Report.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+                ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+                if (basicDTO != null && basicDTO.ReportName.Length > 0)
                     return true;
                 else
                     return false;
@@ -2490,7 +2491,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 
         /// <summary>
         /// Stages an update of an existing report. A missing report makes GetReportBasicByID's
-        /// result be dereferenced, and that exception is swallowed, so nothing is staged.
+        /// result be dereferenced, and that exception is passed on, so nothing is staged.
         /// </summary>
         private void UpdateReport(string reportId, string updateID, byte[] bt, List<ReportKeyWordsDataDTO> keyWordsDataList)
         {
@@ -2507,10 +2508,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 for (int i = 0; i < totalSheet; i++)
                 {
                     reportModelData = new ReportDataDTO();
-                    // Rows and Cols are written crosswise here, Cols = Rows and Rows = Cols,
-                    // unlike CreateReport.
-                    reportModelData.Cols = Rows;
-                    reportModelData.Rows = Cols;
+                    // Rows and Cols are written as in CreateReport.
+                    reportModelData.Cols = Cols;
+                    reportModelData.Rows = Rows;
                     reportMainData = string.Empty;
                     reportModelData.ReportData = reportMainData;
                     reportModelData.ReportID = reportId;
@@ -2542,12 +2542,10 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (ReportKeyWordsDataDTO dkey in keyWordsDataList)
                 {
                     // For reports flagged File, the department keyword is replaced by a resource
-                    // text and the loop stops there. Keys after it keep their existing ID and
-                    // type.
+                    // text.
                     if (_ReportBasicDTO.ReportFlag == ReportFlagDTO.File && string.Compare(dkey.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         dkey.KeyValue = GetResourceName("FPTool0063");
-                        break;
                     }
                     dkey.ID = reportId;
                     dkey.KeyDataType = ReportKeyWordsDataTypeDTO.PersonalKey;
@@ -2562,6 +2560,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -2576,7 +2575,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         public string Download(string ID, string OperatorType)
         {
             byte[] myBT = new byte[1];
-            if (string.Compare(OperatorType, "ReportData", StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(OperatorType, "ReportData", StringComparison.OrdinalIgnoreCase) == 0
+                || string.Compare(OperatorType, "Report", StringComparison.OrdinalIgnoreCase) == 0)
             {
                 if (ID.Length > 0)
                 {

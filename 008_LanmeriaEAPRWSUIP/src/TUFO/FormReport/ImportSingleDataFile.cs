@@ -639,6 +639,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 }
                 catch (XmlException)
                 {
+                    result = false;
                 }
             }
             return result;
@@ -1890,8 +1891,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 {
                     reportDataDTO = new ReportDataDTO();
 
-                    reportDataDTO.Cols = Rows;
-                    reportDataDTO.Rows = Cols;
+                    reportDataDTO.Cols = Cols;
+                    reportDataDTO.Rows = Rows;
                     reportData = string.Empty;
                     reportDataDTO.ReportData = reportData;
                     reportDataDTO.ReportID = reportId;
@@ -1928,7 +1929,6 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         && string.Compare(rpKeyWordsDTO.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         rpKeyWordsDTO.KeyValue = GetResourceName("FPTool0063");
-                        break;
                     }
                     rpKeyWordsDTO.ID = reportId;
                     rpKeyWordsDTO.KeyDataType = ReportKeyWordsDataTypeDTO.String;
@@ -1942,6 +1942,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -2055,7 +2056,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             if (String.Compare(currentOperate, OperatorType.ReportData.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+                ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+                if (basicDTO != null && basicDTO.ReportName.Length > 0)
                 {
                     return true;
                 }

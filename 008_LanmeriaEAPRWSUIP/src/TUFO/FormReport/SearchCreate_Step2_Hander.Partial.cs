@@ -876,7 +876,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 
 
             }
-            setFormulaResultXML = setFormulaResultXML.Replace("/0", "*0");
+            setFormulaResultXML = System.Text.RegularExpressions.Regex.Replace(setFormulaResultXML, @"/0(?![.\d])", "*0");
             setFormulaResultXML = "<formula>" + setFormulaResultXML + "</formula>";
             TPContext.Current.Session[sessionId] = keywordsList;
             CalcAssistFormula(sessionId);
@@ -899,7 +899,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             XmlDocument _xmlDoc = new XmlDocument();
 
             //preform数据强制转换
-            formula = formula.Replace("/0", "*0");
+            formula = System.Text.RegularExpressions.Regex.Replace(formula, @"/0(?![.\d])", "*0");
 
             _xmlDoc.LoadXml(formula);
             XmlElement _xmlElement = _xmlDoc.DocumentElement;
@@ -974,8 +974,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 {
                     string rowtemplate = Row.Replace("$row$", di.R);
                     rowtemplate = rowtemplate.Replace("$col$", di.C);
-                    rowtemplate = rowtemplate.Replace("$formula$", di.F);
-                    rowtemplate = rowtemplate.Replace("$title$", di.T);
+                    rowtemplate = rowtemplate.Replace("$formula$", System.Security.SecurityElement.Escape(di.F));
+                    rowtemplate = rowtemplate.Replace("$title$", System.Security.SecurityElement.Escape(di.T));
                     rows.Append(rowtemplate);
                 }
                 this.assistFormulaString = "<formula>" + rows.ToString() + "</formula>";
@@ -1596,7 +1596,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             {
                 urlquery += "&from=session";
             }
-            string strScript = "window.location.href='/tplus/TUFO/FormReport/SearchCreate_Step2_Hander.aspx" + urlquery.Replace("method=btnExecute_Click&", "") + "';";
+            string strScript = "window.location.href='/tplus/TUFO/FormReport/SearchCreate_Step2_Hander.aspx" + HttpUtility.JavaScriptStringEncode(urlquery.Replace("method=btnExecute_Click&", "")) + "';";
             this.ClientScript.RegisterStartupScript(GetType(), String.Empty, strScript);
             ctx.Data = Page.ClientScript.Scripts;
         }
@@ -1800,7 +1800,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             if (string.Compare(currentOperate, OperatorType.ReportData.ToString(), StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (_IReportInterface.GetReportBasicByID(reportId).ReportName.Length > 0)
+                ReportBasicDTO basicDTO = _IReportInterface.GetReportBasicByID(reportId);
+                if (basicDTO != null && basicDTO.ReportName.Length > 0)
                 {
                     result = true;
                 }
@@ -1876,6 +1877,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (KeyValuePair<string, string> tmpValue in dicFormulaValue)
                 {
                     xmlResult.Append("<FormulaValue Formula=\"" + System.Web.HttpUtility.HtmlEncode(tmpValue.Key) + "\" >");
+                    tmpResultValue = 0.0;
                     if (tmpValue.Value != string.Empty)
                     {
                         tmpResultValue = Math.Round(double.Parse(tmpValue.Value), 2);
@@ -1887,6 +1889,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 foreach (KeyValuePair<string, string> tmpValue in dicFormulaValueGetdata_Get)
                 {
                     xmlResult.Append("<FormulaValue Formula=\"" + System.Web.HttpUtility.HtmlEncode(tmpValue.Key) + "\" >");
+                    tmpResultValue = 0.0;
                     if (tmpValue.Value != string.Empty)
                     {
                         tmpResultValue = Math.Round(double.Parse(tmpValue.Value), 2);
@@ -1899,7 +1902,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 xmlResult.Append("</Sheet>");
                 xmlResult.Append("</ReportModel>");
                 string valueXML = xmlResult.ToString();
-                result = (ServiceFactory.getService() as IReportFormulaValue).UpdateReportFormulaValue(reportId, templateId, valueXML, curSheet);
+                result = (ServiceFactory.getService() as IReportFormulaValue).UpdateReportFormulaValue(reportId, templateId, valueXML, curSheet) && result;
             }
             #endregion
 
@@ -2189,8 +2192,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 for (int i = 0; i < totalSheet; i++)
                 {
                     reportDataDTO = new ReportDataDTO();
-                    reportDataDTO.Cols = Rows;
-                    reportDataDTO.Rows = Cols;
+                    reportDataDTO.Cols = Cols;
+                    reportDataDTO.Rows = Rows;
                     reportData = string.Empty;
                     reportDataDTO.ReportData = reportData;
                     reportDataDTO.ReportID = reportId;
@@ -2224,7 +2227,6 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         string.Compare(keyWordsData.KeyName.ToLower(), "KeyDeptName", StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         keyWordsData.KeyValue = GetResourceName("FPTool0063");
-                        break;
                     }
                     keyWordsData.ID = reportId;
                     keyWordsData.KeyDataType = ReportKeyWordsDataTypeDTO.SYSTEM;
@@ -2237,6 +2239,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

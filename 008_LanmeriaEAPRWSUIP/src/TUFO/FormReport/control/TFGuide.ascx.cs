@@ -374,6 +374,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
                     // the JSON string. The client decodes with htmlDecode before it shows the
                     // value.
                     dtString = this.Server.HtmlEncode(dtString);
+                    dtString = dtString.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
                     jsonBuilder.Append(dtString);
                     jsonBuilder.Append("\",");
                 }
@@ -1913,7 +1914,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
  
     var objCallType=new CallType();
        
-    var funcJson = '" + funcListJson + @"';
+    var funcJson = '" + HttpUtility.JavaScriptStringEncode(funcListJson) + @"';
     function getFuncList() {
         if (funcJson == '') {
             return null;
@@ -2063,7 +2064,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             var example=document.getElementById('Example');
             if((objCurrent.Example==undefined)&&(objCurrent.format==undefined))
                 example.innerText ='';
-            else if((objCurrent.Example=='')&&(objCurrent.format!=''))
+            else if((objCurrent.Example==undefined || objCurrent.Example=='')&&(objCurrent.format!=''))
                 example.innerText =htmlDecode(HtmlDecode(objCurrent.format));
             else
                 example.innerText =htmlDecode(HtmlDecode(objCurrent.Example));
@@ -2737,7 +2738,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
             var example = document.getElementById('Example');
             if ((objCurrent.Example == undefined) && (objCurrent.FormulaFormat == undefined))
                 example.innerText = '';
-            else if ((objCurrent.Example == '') && (objCurrent.FormulaFormat != ''))
+            else if ((objCurrent.Example == undefined || objCurrent.Example == '') && (objCurrent.FormulaFormat != ''))
                 example.innerText = htmlDecode(HtmlDecode(objCurrent.FormulaFormat));
             else
                 example.innerText = htmlDecode(HtmlDecode(objCurrent.Example));
