@@ -333,8 +333,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
                     // The values are HTML-encoded, so the page shows text as entities until the
                     // script decodes it. The client HtmlDecode then strips "amp;" to undo encoding
                     // that was applied twice.
-                    val = Server.HtmlEncode(val);
-                    val = val.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
+                    val = HttpUtility.JavaScriptStringEncode(Server.HtmlEncode(val));
                     jsonBuilder.Append(val);
 
                     jsonBuilder.Append("\",");

@@ -373,8 +373,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport.control
                     // Values are HTML-encoded, so a double quote becomes &quot; and does not end
                     // the JSON string. The client decodes with htmlDecode before it shows the
                     // value.
-                    dtString = this.Server.HtmlEncode(dtString);
-                    dtString = dtString.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n");
+                    dtString = HttpUtility.JavaScriptStringEncode(this.Server.HtmlEncode(dtString));
                     jsonBuilder.Append(dtString);
                     jsonBuilder.Append("\",");
                 }
