@@ -1,4 +1,4 @@
-// Stand-in for Ufida.T.UA.MP.AbstractSyncReference (MP's; Ufida.T.SA.DTO holds the one that SA's files and ManufactureOrderBP.7 name), which no part holds:
+// Stand-in for Ufida.T.UA.MP.AbstractSyncReference (MP's; Ufida.T.SA.DTO holds the one that SA's files and ManufactureOrderBP.ModifyFinishAndFind name), which no part holds:
 // gives a DTO's empty references the archive's rows of the ids that it holds for them.
 using System;
 using System.Collections.Generic;
