@@ -196,13 +196,13 @@ namespace Ufida.T.MP.BP
             {
                 whereClip += @"and (AA_Department.ID is null or AA_Department.ID in (" + rowauthString + "))";
             }
-            string textSql2 = MPAuthHelper.GetRowAuthByArchiveName("UserDTO");
-            if (!string.IsNullOrEmpty(textSql2))
+            string userRowAuth = MPAuthHelper.GetRowAuthByArchiveName("UserDTO");
+            if (!string.IsNullOrEmpty(userRowAuth))
             {
-                whereClip += @"and (EAP_User.ID is null or EAP_User.ID in (" + textSql2 + "))";
+                whereClip += @"and (EAP_User.ID is null or EAP_User.ID in (" + userRowAuth + "))";
             }
 
-            var tmp = new ToBeAuditResult();
+            var result = new ToBeAuditResult();
             string selectSql = @"SELECT {mainTable}.id AS id, 
                                    (SELECT name FROM SM_VoucherType WHERE code='{code}') AS vouchertypename,
                                    {mainTable}.code AS code,                                                                   
@@ -223,9 +223,9 @@ namespace Ufida.T.MP.BP
             selectSql = selectSql.Replace("{code}", parameter.ToBeAuditName);
             selectSql = selectSql.Replace("{requestUrl}", requestUrl);
             selectSql = selectSql.Replace("{whereOql}", whereClip);
-            tmp.DataRecordSql = selectSql;
+            result.DataRecordSql = selectSql;
 
-            return tmp;
+            return result;
         }
 
         public VoucherQueryResult Execute(VoucherQueryContext queryContext)
@@ -605,15 +605,15 @@ WHERE MP_ManufactureOrder_b.id = tempDetail.idManufactureOrderDetailDTO;";
 
         private void GetAuth(List<string> filters, string head = "ManufactureOrder")
         {
-            var rowAuthItemIdString = MPAuthHelper.GetRowAuthByArchiveName("DepartmentDTO");
-            if (rowAuthItemIdString != null)
+            var departmentAuthItemIdString = MPAuthHelper.GetRowAuthByArchiveName("DepartmentDTO");
+            if (departmentAuthItemIdString != null)
             {
-                filters.Add(" (" + head + ".iddepartment is null or " + head + ".Department.ID in (" + rowAuthItemIdString + "))");
+                filters.Add(" (" + head + ".iddepartment is null or " + head + ".Department.ID in (" + departmentAuthItemIdString + "))");
             }
-            var rowAuthItemIdString2 = MPAuthHelper.GetRowAuthByArchiveName("PersonDTO");
-            if (rowAuthItemIdString2 != null)
+            var personAuthItemIdString = MPAuthHelper.GetRowAuthByArchiveName("PersonDTO");
+            if (personAuthItemIdString != null)
             {
-                filters.Add(" (" + head + ".idperson is null or " + head + ".Person.ID in (" + rowAuthItemIdString2 + "))");
+                filters.Add(" (" + head + ".idperson is null or " + head + ".Person.ID in (" + personAuthItemIdString + "))");
             }
             var inventoryAuthItemIdString = MPAuthHelper.GetRowAuthByArchiveName("InventoryDTO");
             if (inventoryAuthItemIdString != null)

@@ -103,7 +103,7 @@ namespace Ufida.T.MP.BP
                     // Displayed row numbers are the zero-based Code plus one, so Code "0" is shown
                     // as row 1. Code must parse as an int, or this line throws FormatException
                     // before any business error is raised.
-                    var rowNoToBeDisplayed0 = int.Parse(detail.Code) + 1;
+                    var rowNoToBeDisplayed = int.Parse(detail.Code) + 1;
                     //1.检查产成品行之间是否重复
                     if (detail.Idinventory != null && detail.IdParentInventory != null && detail.Idinventory.ToString() == detail.IdParentInventory.ToString())
                     {
@@ -135,7 +135,7 @@ namespace Ufida.T.MP.BP
                     {
                         if (detail.Quantity <= 0)
                         {
-                            throw new BusinessException("MP_ConsignManufactureOrder_00043", rowNoToBeDisplayed0.ToString());
+                            throw new BusinessException("MP_ConsignManufactureOrder_00043", rowNoToBeDisplayed.ToString());
                         }
                     }
                     else
@@ -145,16 +145,16 @@ namespace Ufida.T.MP.BP
                         {
                             if (detail.Quantity <= 0)
                             {
-                                throw new BusinessException("MP_ConsignManufactureOrder_00043", rowNoToBeDisplayed0.ToString());
+                                throw new BusinessException("MP_ConsignManufactureOrder_00043", rowNoToBeDisplayed.ToString());
                             }
                         }
                         else if (detail.Unit2.IsMainUnit && (detail.Quantity2 == null || (detail.Quantity2 != null && detail.Quantity2 <= 0)))
                         {
-                            throw new BusinessException("MP_ConsignManufactureOrder_00043", rowNoToBeDisplayed0.ToString());
+                            throw new BusinessException("MP_ConsignManufactureOrder_00043", rowNoToBeDisplayed.ToString());
                         }
                         if (detail.UnitExchangeRate != null && detail.UnitExchangeRate < 0)
                         {
-                            throw new BusinessException("MP_ManufactureOrder_00023", rowNoToBeDisplayed0.ToString());
+                            throw new BusinessException("MP_ManufactureOrder_00023", rowNoToBeDisplayed.ToString());
                         }
                         // Whenever a second unit is set, Quantity2 must be present and not
                         // negative. Zero is allowed here unless the branch above already required

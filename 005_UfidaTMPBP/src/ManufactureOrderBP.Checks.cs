@@ -558,23 +558,23 @@ namespace Ufida.T.MP.BP
             }
             foreach (var manufactureOrderDetail in oldDTO.ManufactureOrderDetails)
             {
-                var detai = orderDTO.ManufactureOrderDetails.FirstOrDefault(detail =>
+                var newDetail = orderDTO.ManufactureOrderDetails.FirstOrDefault(detail =>
                     Convert.ToString(detail.ID).Equals(Convert.ToString(manufactureOrderDetail.ID)));
-                var d = manufactureOrderDetail.ManufactureOrderProcessDetails.FirstOrDefault(detail =>
+                var dispatchedProcess = manufactureOrderDetail.ManufactureOrderProcessDetails.FirstOrDefault(detail =>
                     detail.TotalDispatchingCount.GetValueOrDefault() > 0 || detail.TotalTranferCount.GetValueOrDefault() > 0);
                 // Once a finished-goods row has stock, or any process row has dispatching or
                 // transfer counts, it cannot be removed or given another inventory.
-                if ((manufactureOrderDetail.TotalStockCount > 0 || d != null) && (detai == null || !Convert.ToString(manufactureOrderDetail.Idinventory).Equals(Convert.ToString(detai.Idinventory))))
+                if ((manufactureOrderDetail.TotalStockCount > 0 || dispatchedProcess != null) && (newDetail == null || !Convert.ToString(manufactureOrderDetail.Idinventory).Equals(Convert.ToString(newDetail.Idinventory))))
                 {
                     throw new BusinessException("MP_ManufactureOrder_00025");
                 }
 
                 foreach (var manufactureOrderMaterialDetail in manufactureOrderDetail.ManufactureOrderMaterialDetails)
                 {
-                    // detai is null when the old detail is missing from the new order. That only
+                    // newDetail is null when the old detail is missing from the new order. That only
                     // gets past the check above when nothing was issued, and then this lookup
                     // dereferences null.
-                    var materialDetail = detai.ManufactureOrderMaterialDetails.FirstOrDefault(detail =>
+                    var materialDetail = newDetail.ManufactureOrderMaterialDetails.FirstOrDefault(detail =>
                         Convert.ToString(detail.ID).Equals(
                             Convert.ToString(manufactureOrderMaterialDetail.ID)));
                     if (manufactureOrderMaterialDetail.TotalStockCount > 0 ||

@@ -223,17 +223,17 @@ namespace Ufida.T.MP.BP
 			{
 				if (!string.IsNullOrEmpty(newDetailDTO.MipSourceIds))
 				{
-					bool flag = false;
+					bool foundInOld = false;
 					foreach (var oldDetailDTO in oldTempDTO.ManufactureOrderDetails)
 					{
 						if (oldDetailDTO.ID.ToString() == newDetailDTO.ID.ToString())
 						{
-							flag = true;
+							foundInOld = true;
 							break;
 						}
 					}
 
-					if (!flag)
+					if (!foundInOld)
 					{
 						newDetailDTO.Status = DTOStatus.New;
 					}
@@ -244,17 +244,17 @@ namespace Ufida.T.MP.BP
 			{
 				if (!string.IsNullOrEmpty(oldDetailDTO.MipSourceIds))
 				{
-					bool flag = false;
+					bool foundInNew = false;
 					foreach (var newDetailDTO in newTempDTO.ManufactureOrderDetails)
 					{
 						if (oldDetailDTO.ID.ToString() == newDetailDTO.ID.ToString())
 						{
-							flag = true;
+							foundInNew = true;
 							break;
 						}
 					}
 
-					if (!flag)
+					if (!foundInNew)
 					{
 						var oldDetailDTOClone = oldDetailDTO.Clone() as ManufactureOrderDetailDTO;
 						oldMipDetails.Add(oldDetailDTOClone);
@@ -592,8 +592,8 @@ namespace Ufida.T.MP.BP
                 return;
 
             //取派工单对应的来源单据类型是否为“完工报工”
-            var bd = ServiceFactory.getService<IMPComm>();
-            VoucherTypeDTO vt = bd.GetVoucherTypeExt("MP05");
+            var mpComm = ServiceFactory.getService<IMPComm>();
+            VoucherTypeDTO vt = mpComm.GetVoucherTypeExt("MP05");
             bool existReport = base.FindList("", @"1 = 1 AND ManufactureOrderDTO.ID = " + dto.ID + @" AND NOT EXISTS (SELECT 1 FROM MP_ManufactureReportSelected WHERE IDVoucher = " + vt.ID + @" AND IDValue = " + dto.ID + ")").Count < 1;
             if (existReport)
             {

@@ -616,7 +616,7 @@ namespace Ufida.T.MP.BP
 
             // The header clone collects only the details whose manual finish is undone here, with
             // copies of their material rows. Stock reopens just those details.
-            ManufactureOrderDTO temp = dto.CloneHead() as ManufactureOrderDTO;
+            ManufactureOrderDTO reopenedOrder = dto.CloneHead() as ManufactureOrderDTO;
             var nofinishState = (Ufida.T.EAP.Aop.ServiceFactory.getService() as Ufida.T.EAP.Interface.IEnumService).getEnumValue("MPFinishStateEnumType", "00");
             foreach (var item in dto.ManufactureOrderDetails)
             {
@@ -629,12 +629,12 @@ namespace Ufida.T.MP.BP
                     // The header finish state is reset whenever any detail is reset.
                     dto.FinishState = nofinishState;
                     dto.FinishDate = DateTime.MinValue;
-                    ManufactureOrderDetailDTO temp1 = item.CloneOnlySelf() as ManufactureOrderDetailDTO;
+                    ManufactureOrderDetailDTO reopenedDetail = item.CloneOnlySelf() as ManufactureOrderDetailDTO;
                     foreach (var mItem in item.ManufactureOrderMaterialDetails)
                     {
-                        temp1.ManufactureOrderMaterialDetails.Add(mItem.CloneOnlySelf() as ManufactureOrderMaterialDetailDTO);
+                        reopenedDetail.ManufactureOrderMaterialDetails.Add(mItem.CloneOnlySelf() as ManufactureOrderMaterialDetailDTO);
                     }
-                    temp.ManufactureOrderDetails.Add(temp1);
+                    reopenedOrder.ManufactureOrderDetails.Add(reopenedDetail);
                 }
 
                 if (item.ManufactureOrderMaterialDetails != null)
@@ -658,13 +658,13 @@ namespace Ufida.T.MP.BP
             Be.Unaudit(dto);
 
             #region 通知当前库存数据
-            if (temp.ManufactureOrderDetails.Count > 0)
+            if (reopenedOrder.ManufactureOrderDetails.Count > 0)
             {
                 ICurrentStockContext icsc = Ufida.T.EAP.Aop.ServiceFactory.getService() as ICurrentStockContext;
                 dto.SetDynamicFieldValue("isneedaudit", this.Be.HasAuditProcess);
                 // The flag marks this reopen as undoing a manual finish.
-                temp.SetFieldValue("IsManualFinish", true);
-                icsc.Open(temp);
+                reopenedOrder.SetFieldValue("IsManualFinish", true);
+                icsc.Open(reopenedOrder);
             }
 
             if (dto.ManufactureOrderDetails.Count > 0)

@@ -252,7 +252,7 @@ namespace Ufida.T.MP.BP
 
             this.GetAuth(conditions, "ManufactureOrder");
 
-            string ok = string.Join(" AND ", conditions.ToArray());          
+            string whereOql = string.Join(" AND ", conditions.ToArray());          
 
             //查询方案中的where条件
             if (c.IsMessagePattern && c.SearchPlanInfoForMessage != null)
@@ -260,7 +260,7 @@ namespace Ufida.T.MP.BP
                 string where = (ServiceFactory.getService() as ISearchService).GetSearchPlanSQLWhere(c.SearchPlanInfoForMessage);
                 if (!string.IsNullOrEmpty(where))
                 {
-                    ok = ok + " and " + where;
+                    whereOql = whereOql + " and " + where;
                 }                
             }
             if (!isNullOrderByFields)
@@ -270,14 +270,14 @@ namespace Ufida.T.MP.BP
                 // date and then order code.
                 if (orderByFields.Trim().Equals(string.Empty) || !IsSafeOrderByFields(orderByFields))
                 {
-                    ok += " order by PreFinishDate asc,ManufactureOrder.Code asc";
+                    whereOql += " order by PreFinishDate asc,ManufactureOrder.Code asc";
                 }
                 else
                 {
-                    ok = ok + " order by " + orderByFields;
+                    whereOql = whereOql + " order by " + orderByFields;
                 }
             }       
-            return ok;
+            return whereOql;
         }
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace Ufida.T.MP.BP
             conditions.Add(" (ManufactureOrderDetail.ManufactureOrder.VoucherState='189' or ManufactureOrderDetail.ManufactureOrder.VoucherState='231')");
             this.GetAuth(conditions, "ManufactureOrderDetail.ManufactureOrder");
 
-            string ok = string.Join(" AND ", conditions.ToArray());
+            string whereOql = string.Join(" AND ", conditions.ToArray());
            
             //查询方案中的where条件
             if (c.IsMessagePattern && c.SearchPlanInfoForMessage != null)
@@ -488,7 +488,7 @@ namespace Ufida.T.MP.BP
                     {
                         where = where.Replace(item, "ManufactureOrderDetail." + item);
                     }
-                    ok = ok + " and " + where;
+                    whereOql = whereOql + " and " + where;
                 }
             }
      
@@ -496,14 +496,14 @@ namespace Ufida.T.MP.BP
             {
                 if (orderByFields.Trim().Equals(string.Empty) || !IsSafeOrderByFields(orderByFields))
                 {
-                    ok += " order by ManufactureOrderDetail.ManufactureOrder.VoucherDate asc,ManufactureOrder.Code asc,ManufactureOrderDetail.Inventory.Code asc";
+                    whereOql += " order by ManufactureOrderDetail.ManufactureOrder.VoucherDate asc,ManufactureOrder.Code asc,ManufactureOrderDetail.Inventory.Code asc";
                 }
                 else
                 {
-                    ok = ok + " order by " + orderByFields;
+                    whereOql = whereOql + " order by " + orderByFields;
                 }
             }       
-            return ok;
+            return whereOql;
         }
 
         #endregion
@@ -593,30 +593,30 @@ namespace Ufida.T.MP.BP
                     if (Convert.ToString(relation.IdsourceVoucherType) == "43" ||
                         Convert.ToString(relation.IdsourceVoucherType) == "68")
                     {
-                        var d = newdetail.CloneOnlySelf() as ManufactureOrderDetailDTO;
+                        var relationDetail = newdetail.CloneOnlySelf() as ManufactureOrderDetailDTO;
                         // The synthetic ID joins the order line ID, the source voucher type and
                         // the source detail ID, so each relation yields a distinct line ID even
                         // when several relations hang off the same order line.
-                        d.ID = dtl.ID.ToString() + Convert.ToString(relation.IdsourceVoucherType) + Convert.ToString(relation.SourceVoucherDetailId);
-                        d.Idunit = relation.Idunit;
-                        d.Unit = null;
-                        d.Idunit2 = relation.Idunit2;
-                        d.Unit2 = null;
-                        d.Quantity = relation.Quantity;
-                        d.UnitExchangeRate = relation.UnitExchangeRate;
-                        d.Quantity2 = relation.Quantity2;
-                        d.SourceVoucherDetailId = relation.SourceVoucherDetailId;
-                        d.SourceVoucherType = relation.SourceVoucherType;
-                        d.IdsourceVoucherType = relation.IdsourceVoucherType;
-                        d.SourceVoucherId = relation.SourceVoucherId;
-                        d.BaseQuantity = relation.BaseQuantity;
-                        d.SubQuantity = relation.SubQuantity;
+                        relationDetail.ID = dtl.ID.ToString() + Convert.ToString(relation.IdsourceVoucherType) + Convert.ToString(relation.SourceVoucherDetailId);
+                        relationDetail.Idunit = relation.Idunit;
+                        relationDetail.Unit = null;
+                        relationDetail.Idunit2 = relation.Idunit2;
+                        relationDetail.Unit2 = null;
+                        relationDetail.Quantity = relation.Quantity;
+                        relationDetail.UnitExchangeRate = relation.UnitExchangeRate;
+                        relationDetail.Quantity2 = relation.Quantity2;
+                        relationDetail.SourceVoucherDetailId = relation.SourceVoucherDetailId;
+                        relationDetail.SourceVoucherType = relation.SourceVoucherType;
+                        relationDetail.IdsourceVoucherType = relation.IdsourceVoucherType;
+                        relationDetail.SourceVoucherId = relation.SourceVoucherId;
+                        relationDetail.BaseQuantity = relation.BaseQuantity;
+                        relationDetail.SubQuantity = relation.SubQuantity;
 
                         hasMipSource = true;
                         if (isSetStatus)
-                            d.Status = relation.Status;
+                            relationDetail.Status = relation.Status;
 
-                        copy.ManufactureOrderDetails.Add(d);
+                        copy.ManufactureOrderDetails.Add(relationDetail);
                     }
                     
                 }
