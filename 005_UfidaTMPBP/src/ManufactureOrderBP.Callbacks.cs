@@ -230,11 +230,11 @@ namespace Ufida.T.MP.BP
 
         public VoucherQueryResult Execute(VoucherQueryContext queryContext)
         {
-            VoucherQueryResult item = new VoucherQueryResult();
+            VoucherQueryResult result = new VoucherQueryResult();
             string requestUrl = "BAPView/Voucher.aspx?sysId=mp&mId=" + queryContext.VoucherTypeCode.ToLower()
                               + "&pId=voucherView";
             string mainTableName = "MP_ManufactureOrder";
-            string textSql = @"SELECT 
+            string selectSql = @"SELECT 
                             {mainTable}.id AS id, 
                             (SELECT name FROM SM_VoucherType where code='{code}' ) AS vouchertypename, 
                             AA_BusiType.name AS busitypename,
@@ -248,8 +248,8 @@ namespace Ufida.T.MP.BP
                             '{code}' AS busicode    
                             ";
             //只有出入库单据，才关联业务类型
-            textSql = textSql.Replace("AA_BusiType.name", "null");
-            textSql += @" FROM 
+            selectSql = selectSql.Replace("AA_BusiType.name", "null");
+            selectSql += @" FROM 
                              {mainTable}
                            LEFT JOIN AA_Person  on {mainTable}.idperson = AA_Person.id
                            LEFT JOIN AA_Department on {mainTable}.iddepartment = AA_Department.id
@@ -257,26 +257,26 @@ namespace Ufida.T.MP.BP
                            WHERE {whereOql}";
             // 过滤条件
 
-            string textSql2 = " 1=1 ";
+            string whereClip = " 1=1 ";
             //单据编码
             if (!string.IsNullOrEmpty(queryContext.SearchEntity.VoucherCode))
             {
-                textSql2 += " AND {mainTable}.code like '%" + queryContext.SearchEntity.VoucherCode.Replace("'", "''") + "%'";
+                whereClip += " AND {mainTable}.code like '%" + queryContext.SearchEntity.VoucherCode.Replace("'", "''") + "%'";
             }
             //单据日期
 
             if (!string.IsNullOrEmpty(queryContext.SearchEntity.VoucherDate[0]))
             {
-                textSql2 += " AND {mainTable}.voucherDate >= " + TPDateTime.ToSQL(TPDateTime.ToDateTime(queryContext.SearchEntity.VoucherDate[0]));
+                whereClip += " AND {mainTable}.voucherDate >= " + TPDateTime.ToSQL(TPDateTime.ToDateTime(queryContext.SearchEntity.VoucherDate[0]));
             }
             if (!string.IsNullOrEmpty(queryContext.SearchEntity.VoucherDate[1]))
             {
-                textSql2 += " AND {mainTable}.voucherDate <= " + TPDateTime.ToSQL(TPDateTime.ToDateTime(queryContext.SearchEntity.VoucherDate[1]).AddHours(23).AddMinutes(59).AddSeconds(59));
+                whereClip += " AND {mainTable}.voucherDate <= " + TPDateTime.ToSQL(TPDateTime.ToDateTime(queryContext.SearchEntity.VoucherDate[1]).AddHours(23).AddMinutes(59).AddSeconds(59));
             }
             //部门
             if (!string.IsNullOrEmpty(queryContext.SearchEntity.Department))
             {
-                textSql2 += " AND AA_Department.id in (" + ToIdList(queryContext.SearchEntity.Department) + ")";
+                whereClip += " AND AA_Department.id in (" + ToIdList(queryContext.SearchEntity.Department) + ")";
             }
             else
             {
@@ -284,34 +284,34 @@ namespace Ufida.T.MP.BP
                 if (!string.IsNullOrEmpty(departmentAuth))
                 {
                     //部门后面跟的设置模板是空时
-                    textSql2 += "and (AA_Department.ID is null or AA_Department.ID in (" + departmentAuth + "))";
+                    whereClip += "and (AA_Department.ID is null or AA_Department.ID in (" + departmentAuth + "))";
                 }
 
             }
             //制单人从过滤条件获取
             if (!string.IsNullOrEmpty(queryContext.SearchEntity.Maker))
             {
-                textSql2 += " AND {mainTable}.maker like '%" + queryContext.SearchEntity.Maker.Replace("'", "''") + "%'";
+                whereClip += " AND {mainTable}.maker like '%" + queryContext.SearchEntity.Maker.Replace("'", "''") + "%'";
             }
             //一般还要加上复合审批人的条件
-            string textSql3 = MPAuthHelper.GetRowAuthByArchiveName("UserDTO");
-            if (!string.IsNullOrEmpty(textSql3))
+            string userRowAuth = MPAuthHelper.GetRowAuthByArchiveName("UserDTO");
+            if (!string.IsNullOrEmpty(userRowAuth))
             {
-                textSql2 += @"and (EAP_User.ID is null or EAP_User.ID in (" + textSql3 + "))";
+                whereClip += @"and (EAP_User.ID is null or EAP_User.ID in (" + userRowAuth + "))";
             }
 
             if (!string.IsNullOrWhiteSpace(queryContext.SearchEntity.VoucherState))
             {
-                textSql2 += " and {mainTable}.VoucherState in ( " + ToIdList(queryContext.SearchEntity.VoucherState) + " ) ";
+                whereClip += " and {mainTable}.VoucherState in ( " + ToIdList(queryContext.SearchEntity.VoucherState) + " ) ";
             }
 
-            textSql2 = textSql2.Replace("{mainTable}", mainTableName);
+            whereClip = whereClip.Replace("{mainTable}", mainTableName);
 
-            item.DataRecordSql = textSql.Replace("{mainTable}", mainTableName);
-            item.DataRecordSql = item.DataRecordSql.Replace("{requestUrl}", requestUrl);
-            item.DataRecordSql = item.DataRecordSql.Replace("{code}", queryContext.VoucherTypeCode);
-            item.DataRecordSql = item.DataRecordSql.Replace("{whereOql}", textSql2);
-            return item;
+            result.DataRecordSql = selectSql.Replace("{mainTable}", mainTableName);
+            result.DataRecordSql = result.DataRecordSql.Replace("{requestUrl}", requestUrl);
+            result.DataRecordSql = result.DataRecordSql.Replace("{code}", queryContext.VoucherTypeCode);
+            result.DataRecordSql = result.DataRecordSql.Replace("{whereOql}", whereClip);
+            return result;
         }
 
         private static string ToIdList(string ids)

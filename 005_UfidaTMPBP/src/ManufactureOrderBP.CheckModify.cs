@@ -58,14 +58,14 @@ namespace Ufida.T.MP.BP
                 string wrongRow = string.Join(",", wrongVoucherRow.ToArray());
                 // IsFromGZQ may be missing, boxed as bool, or a string. Anything that does not
                 // parse as "true" leaves the flag false and keeps the default error code.
-                object IsFrom05Obj = dto.GetFieldValue("IsFromGZQ");
-                bool IsFrom05 = false;
-                if (IsFrom05Obj != null)
+                object isFromGZQObj = dto.GetFieldValue("IsFromGZQ");
+                bool isFromGZQ = false;
+                if (isFromGZQObj != null)
                 {
-                    bool.TryParse(Convert.ToString(IsFrom05Obj), out IsFrom05);
+                    bool.TryParse(Convert.ToString(isFromGZQObj), out isFromGZQ);
                 }
                 string errorCode = "MP_ManufactureOrder_00003";
-                if (IsFrom05)
+                if (isFromGZQ)
                 {
                     errorCode = "MP_ManufactureOrder_00031";
                 }

@@ -158,11 +158,11 @@ namespace Ufida.T.MP.BP
                             {
                                 if (processDetailDto.Status != DTOStatus.Deleted)
                                 {
-                                    int row2 = GetRowNo(processDetailDto);
+                                    int processRow = GetRowNo(processDetailDto);
                                     if (processDetailDto.ProcessingType == null)
                                     {
                                         throw new BusinessException("MP_GenerateVoucher_AllowNone_Exception",
-                                            string.Format("产成品明细页签,行号{0};" + "工序明细页签,行号{1}" + ",加工类型", row, row2));
+                                            string.Format("产成品明细页签,行号{0};" + "工序明细页签,行号{1}" + ",加工类型", row, processRow));
                                     }
                                 }
                             }

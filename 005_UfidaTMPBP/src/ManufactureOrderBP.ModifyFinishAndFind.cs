@@ -824,9 +824,9 @@ namespace Ufida.T.MP.BP
             // A temporary order header wraps the details so that the header-level sync can fill
             // references on the new material lines, which are flagged with __ReSyn. Quantities are
             // recalculated only after that sync.
-            ManufactureOrderDTO dto1 = new ManufactureOrderDTO();
-            dto1.ManufactureOrderDetails = detailDTOs;
-            foreach (ManufactureOrderDetailDTO item in dto1.ManufactureOrderDetails)
+            ManufactureOrderDTO wrapperDTO = new ManufactureOrderDTO();
+            wrapperDTO.ManufactureOrderDetails = detailDTOs;
+            foreach (ManufactureOrderDetailDTO item in wrapperDTO.ManufactureOrderDetails)
             {
                 foreach (ManufactureOrderMaterialDetailDTO matDTO in item.ManufactureOrderMaterialDetails)
                 {
@@ -834,8 +834,8 @@ namespace Ufida.T.MP.BP
                 }
             }
 
-            SyncReferenceHelper.SyncReferenceProperty(dto1, null);
-            foreach (ManufactureOrderDetailDTO item in dto1.ManufactureOrderDetails)
+            SyncReferenceHelper.SyncReferenceProperty(wrapperDTO, null);
+            foreach (ManufactureOrderDetailDTO item in wrapperDTO.ManufactureOrderDetails)
             {
                 VoucherCaculate(item);
             }
