@@ -485,8 +485,8 @@ detail.ManufactureReportId = {dto.ID.ToString()} AND ISNULL(headDTO.IsAutoGenera
         protected void CheckAmountLaborPrice(ManufactureReportDTO dto)
         {
             Request request = new Request();
-            List<ManufactureReportDetailDTO> toList1 = new List<ManufactureReportDetailDTO>();
-            List<ManufactureReportDetailDTO> toList2 = new List<ManufactureReportDetailDTO>();
+            List<ManufactureReportDetailDTO> amountList = new List<ManufactureReportDetailDTO>();
+            List<ManufactureReportDetailDTO> priceList = new List<ManufactureReportDetailDTO>();
 
             foreach (var item in dto.ManufactureReportDetails)
             {
@@ -503,19 +503,19 @@ detail.ManufactureReportId = {dto.ID.ToString()} AND ISNULL(headDTO.IsAutoGenera
                 clone.SetDynamicFieldValue("LaborPrice", (item.IsUseProcessSubUnit ? clone.ProcessSubUnitLabourPrice : clone.LabourPrice));
                 clone.SetDynamicFieldValue("TypeOfLabourPriceSource", clone.SalaryType);
                 clone.SetDynamicFieldValue("Amount", clone.Amount);
-                toList1.Add(clone);
+                amountList.Add(clone);
                 // Each recalculation block gets its own copy so that one block's changes to a row
-                // never feed into the other's result. toList1 yields recomputed amounts and
-                // toList2 yields recomputed prices.
-                toList2.Add((ManufactureReportDetailDTO)clone.Clone());
+                // never feed into the other's result. amountList yields recomputed amounts and
+                // priceList yields recomputed prices.
+                priceList.Add((ManufactureReportDetailDTO)clone.Clone());
             }
 
             request = new Request();
-            request.Param["CanLaborPriceList"] = toList1;
+            request.Param["CanLaborPriceList"] = amountList;
             new ReCalculateWorkAmountByLaborPriceSettingBlock().Execute(request);
 
             request = new Request();
-            request.Param["CanLaborPriceList"] = toList2;
+            request.Param["CanLaborPriceList"] = priceList;
             new ReCalculateLaborPriceByWorkAmountBlock().Execute(request);
 
             string invalidRows = string.Empty;
@@ -523,15 +523,15 @@ detail.ManufactureReportId = {dto.ID.ToString()} AND ISNULL(headDTO.IsAutoGenera
             {
                 // Rows are matched back by Code, so Code must be unique within the report. A
                 // duplicate Code would compare against the first clone with that Code.
-                ManufactureReportDetailDTO dtoCS = toList1.FirstOrDefault(o => o.Code == item.Code);
-                ManufactureReportDetailDTO dtoCS1 = toList2.FirstOrDefault(o => o.Code == item.Code);
+                ManufactureReportDetailDTO amountDetail = amountList.FirstOrDefault(o => o.Code == item.Code);
+                ManufactureReportDetailDTO priceDetail = priceList.FirstOrDefault(o => o.Code == item.Code);
                 if (!item.IsUseProcessSubUnit)
                 {
                     // A row is rejected only when both recalculations disagree with it: the amount
                     // recomputed from the stored price differs and the price recomputed from the
                     // stored amount differs. If either direction matches, the row passes.
-                    if (dtoCS.Amount != item.Amount
-                    && dtoCS1.LabourPrice != item.LabourPrice)
+                    if (amountDetail.Amount != item.Amount
+                    && priceDetail.LabourPrice != item.LabourPrice)
                     {
                         // The number shown is the 1-based position in the list, not the Code. For
                         // example, the third row gives "3、".
@@ -543,8 +543,8 @@ detail.ManufactureReportId = {dto.ID.ToString()} AND ISNULL(headDTO.IsAutoGenera
                     // With process sub-units the amount mismatch is paired with either price: the
                     // base labour price or the sub-unit labour price. A row passes only if its
                     // amount matches, or if both prices match.
-                    if ((dtoCS.Amount != item.Amount && dtoCS1.LabourPrice != item.LabourPrice) ||
-                        (dtoCS.Amount != item.Amount && dtoCS1.ProcessSubUnitLabourPrice != item.ProcessSubUnitLabourPrice))
+                    if ((amountDetail.Amount != item.Amount && priceDetail.LabourPrice != item.LabourPrice) ||
+                        (amountDetail.Amount != item.Amount && priceDetail.ProcessSubUnitLabourPrice != item.ProcessSubUnitLabourPrice))
                     {
                         invalidRows += (dto.ManufactureReportDetails.IndexOf(item) + 1).ToString() + "、";
                     }

@@ -106,9 +106,9 @@ namespace Ufida.T.MP.BP
 				return;
 			}
 			//查询是否汇报通过首检、或者工序检验
-			string wherestr11 = "1 = 1 AND ManufactureOrderId = " + detailDTO.ManufactureOrderId?.ToString() + " AND ManufactureOrderDetailId = " + detailDTO.ManufactureOrderDetailId?.ToString() + " AND ManufactureOrderProcessDetailId = " + tempFablelist.DataTable.Rows[0]["Id"]?.ToString() + " ";
+			string preReportWhere = "1 = 1 AND ManufactureOrderId = " + detailDTO.ManufactureOrderId?.ToString() + " AND ManufactureOrderDetailId = " + detailDTO.ManufactureOrderDetailId?.ToString() + " AND ManufactureOrderProcessDetailId = " + tempFablelist.DataTable.Rows[0]["Id"]?.ToString() + " ";
 
-			List<ManufactureReportDetailDTO> PreReportDetailDTOList = (List<ManufactureReportDetailDTO>)new ManufactureReportDetail().FindList("Id,FirstQualityInspectionState,IdManufactureReportDTO", wherestr11).Cast<ManufactureReportDetailDTO>().ToList();
+			List<ManufactureReportDetailDTO> PreReportDetailDTOList = (List<ManufactureReportDetailDTO>)new ManufactureReportDetail().FindList("Id,FirstQualityInspectionState,IdManufactureReportDTO", preReportWhere).Cast<ManufactureReportDetailDTO>().ToList();
 			// The check applies only when both the caller's option and the earlier step's own flag
 			// are set. Either one off skips the first-article check.
 			if (IsFirstItemInspectionOption && IsFirstItemInspection)
@@ -146,8 +146,8 @@ namespace Ufida.T.MP.BP
 				// Passes only when at least one of the earlier step's report rows appears on an
 				// inspection detail whose voucher state is 189. One such row satisfies the whole
 				// check. The number itself is used exactly as it stands.
-				var where11 = "manufactureReportDetailID IN (" + ManufactureReportDetailIds + ") AND QualityInspect.voucherState = 189";
-				if (qualityProcessInspectService.FindDetailList("Id", where11).Count == 0)
+				var inspectedWhere = "manufactureReportDetailID IN (" + ManufactureReportDetailIds + ") AND QualityInspect.voucherState = 189";
+				if (qualityProcessInspectService.FindDetailList("Id", inspectedWhere).Count == 0)
 				{
                     errorDic.Add(rowNo.ToString(), "产品：" + detailDTO.Inventory.Name + "，工序：" + detailDTO.Process.Name + "的前续工序未完成工序检验，禁止本道工序汇报！");
 					return;
@@ -166,34 +166,34 @@ namespace Ufida.T.MP.BP
 			if (!detailDTO.IsFirstQualityInspection) {
 				return true;
 			}
-			var temp = "";
+			var missingTypeNames = "";
 
 			// The control type is matched by substring, so one value can name several control
 			// types. Each named type whose field is empty adds its name to the message. For
 			// example, a value containing both the work-center and worker ids, with neither field
 			// filled, lists both names.
 			if (detailDTO.FirstQualityInspectionControlType != null && detailDTO.FirstQualityInspectionControlType.ToString().Contains(SCMEnum.QMFirstItemInspectionControlType.WorkCenter.Id) && detailDTO.IdWorkCenter == null) {
-                temp += SCMEnum.QMFirstItemInspectionControlType.WorkCenter.Name + "、";
+                missingTypeNames += SCMEnum.QMFirstItemInspectionControlType.WorkCenter.Name + "、";
             }
 
 			if (detailDTO.FirstQualityInspectionControlType != null && detailDTO.FirstQualityInspectionControlType.ToString().Contains(SCMEnum.QMFirstItemInspectionControlType.Equipment.Id) && detailDTO.IdEquipment == null) {
-                temp += SCMEnum.QMFirstItemInspectionControlType.Equipment.Name + "、";
+                missingTypeNames += SCMEnum.QMFirstItemInspectionControlType.Equipment.Name + "、";
 
 			}
 			if (detailDTO.FirstQualityInspectionControlType != null && detailDTO.FirstQualityInspectionControlType.ToString().Contains(SCMEnum.QMFirstItemInspectionControlType.TeamGroup.Id) && detailDTO.IdProcessTeam == null) {
-                temp += SCMEnum.QMFirstItemInspectionControlType.TeamGroup.Name + "、";
+                missingTypeNames += SCMEnum.QMFirstItemInspectionControlType.TeamGroup.Name + "、";
 
 			}
 			if (detailDTO.FirstQualityInspectionControlType != null && detailDTO.FirstQualityInspectionControlType.ToString().Contains(SCMEnum.QMFirstItemInspectionControlType.Worker.Id) && detailDTO.IdPerson == null) {
-                temp += SCMEnum.QMFirstItemInspectionControlType.Worker.Name + "、";
+                missingTypeNames += SCMEnum.QMFirstItemInspectionControlType.Worker.Name + "、";
 
 			}
 
-			// temp ends with a trailing "、" that is trimmed for the message. The message repeats
+			// missingTypeNames ends with a trailing "、" that is trimmed for the message. The message repeats
 			// the list of missing type names twice. Returning false tells the caller this row
 			// failed, and the reason is stored under the row number.
-			if (!string.IsNullOrWhiteSpace(temp)) {
-                errorDicFirstQualityInspectionTypeValidate.Add(rowNo.ToString(), "首件检控制方式包含" + temp.TrimEnd('、') + "，" +temp.TrimEnd('、') + "必须录入值！");
+			if (!string.IsNullOrWhiteSpace(missingTypeNames)) {
+                errorDicFirstQualityInspectionTypeValidate.Add(rowNo.ToString(), "首件检控制方式包含" + missingTypeNames.TrimEnd('、') + "，" +missingTypeNames.TrimEnd('、') + "必须录入值！");
 				return false;
 			}
 

@@ -417,8 +417,8 @@ namespace Ufida.T.MP.BP {
                     }
                     foreach (var detailDTO in currentDTO.ManufactureReportDetails)
                     {
-                        var iid = detailDTO.GetDynamicFieldValue("IsExistsDetailData");
-                        if (iid==null)
+                        var existsDetailData = detailDTO.GetDynamicFieldValue("IsExistsDetailData");
+                        if (existsDetailData==null)
                         {
                             manufactureReportDTO.ManufactureReportDetails.Add(detailDTO);
                         }
