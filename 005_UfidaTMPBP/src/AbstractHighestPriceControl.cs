@@ -183,12 +183,12 @@ namespace Ufida.T.MP.BP
         {
             // Returns true only when a ceiling price is found and the compared price, rounded, is
             // strictly above it. A partner without an ID is looked up as no partner.
-            var priceStrategyService1 = (ServiceFactory.getService() as IPriceStrategyService);
+            var priceStrategyService = (ServiceFactory.getService() as IPriceStrategyService);
             if (partnerDTO == null || partnerDTO.ID == null)
             {
                 partnerDTO = null;
             }
-            bool flag = priceStrategyService1.GetHighestPurchasePrice(partnerDTO, inventoryDTO, unitDTO, out outHighPrice, out priceSource);
+            bool flag = priceStrategyService.GetHighestPurchasePrice(partnerDTO, inventoryDTO, unitDTO, out outHighPrice, out priceSource);
             if (!flag)
             {
                 return false;

@@ -121,12 +121,12 @@ namespace Ufida.T.MP.BP
             NewDTOPersister persister = new NewDTOPersister();
             OqlCommand command = new OqlCommand();
             command.StandardLevel = 0;
-            IntendSaleOrderDTO aa = persister.SearchByID(new IntendSaleOrderDTO(), id, command) as IntendSaleOrderDTO;
-            if (aa == null)
+            IntendSaleOrderDTO dto = persister.SearchByID(new IntendSaleOrderDTO(), id, command) as IntendSaleOrderDTO;
+            if (dto == null)
             {
                 throw new BusinessException("BAP_ConcurrencyException");
             }
-            return aa;
+            return dto;
         }
         public override IntendSaleOrderDTO GetInstance(object args)
         {

@@ -141,12 +141,12 @@ namespace Ufida.T.MP.BP
 
                 Distribute(osku);
 
-                object oh = SCMSystem.GetCacheValue(keyCache, "ResultCodeLength");
+                object resultCodeLength = SCMSystem.GetCacheValue(keyCache, "ResultCodeLength");
 
                 int oskuTotalCountTemp = 0;
-                if (oh != null)
+                if (resultCodeLength != null)
                 {
-                    int.TryParse(oh.ToString(), out oskuTotalCountTemp);
+                    int.TryParse(resultCodeLength.ToString(), out oskuTotalCountTemp);
                 }
 
                 // Codes are numbered across all skus of the run. If the cached length is missing,

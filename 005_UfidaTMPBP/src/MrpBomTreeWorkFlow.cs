@@ -147,7 +147,7 @@ namespace Ufida.T.MP.BP
                 return;
             }
             MrpVoucherBp mrpVoucherBp = new MrpVoucherBp();
-            int m = 0;
+            int page = 0;
             MrpSuggestVoucherBp mrpSuggestVoucherBp = new MrpSuggestVoucherBp();
             UFTable ufTable = mrpSuggestVoucherBp.FindTable("min(ID) as min_ID", "idMRPDTO =" + mrpPraVoucher.ID);
             if (ufTable == null || ufTable.DataTable == null || ufTable.DataTable.Rows == null || ufTable.DataTable.Rows.Count < 1)
@@ -164,8 +164,8 @@ namespace Ufida.T.MP.BP
             // at the first empty window, so a gap of 20000 or more in the IDs ends it early.
             while (true)
             {
-                string fromId = Convert.ToString(minId + (m * 20000));
-                string toId = Convert.ToString(minId + ((m + 1) * 20000));
+                string fromId = Convert.ToString(minId + (page * 20000));
+                string toId = Convert.ToString(minId + ((page + 1) * 20000));
                 System.Collections.IList iList = mrpSuggestVoucherBp.FindListWithLevel("ID,Code,TS,idbomchild,SuggestionType"
                     + ",IdsourceVoucherType,IDBom,SourceVoucherDetailId", " id>=" + fromId + " and id <=" + toId + " and idMRPDTO =" + mrpPraVoucher.ID, 2);
                 if (iList == null || iList.Count < 1)
@@ -186,7 +186,7 @@ namespace Ufida.T.MP.BP
                 // Committing each page keeps each transaction and the memory use bounded.
                 Ufida.T.EAP.Aop.Util.ServiceMethodResvol.UserCtrlCommitTrans();
                 iList = null;
-                m++;
+                page++;
             }
         }
         /// <summary>

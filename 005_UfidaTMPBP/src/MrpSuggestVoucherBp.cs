@@ -926,9 +926,9 @@ namespace Ufida.T.MP.BP
         public IList<EnumItem> GetInventoryClassLev()
         {
             string sql = "select max(depth) maxlevel from AA_InventoryClass";
-            object o = DBSessionFactory.getDBSession().executeScalar(sql, false);
+            object maxLevel = DBSessionFactory.getDBSession().executeScalar(sql, false);
             int lev = 0;
-            int.TryParse(o.ToString(), out lev);
+            int.TryParse(maxLevel.ToString(), out lev);
             IList<EnumItem> iLstEnumitem = new List<EnumItem>();
             for (int i = 1; i <= lev; i++)
             {

@@ -180,8 +180,8 @@ namespace Ufida.T.MP.BP
                 var suggestService = ServiceFactory.getService() as IMrpSuggestVoucherService;
                 // Any suggestion for this plan whose state differs from "01" blocks approval. A
                 // plain Exception without a message is thrown in that case.
-                int i = suggestService.FindTotalCount(new MRPSuggestionDTO(), "idMRPDTO =" + ToIdValue(dto.ID) + " and voucherstate!=" + enumItemExecuted.Id);
-                if (i != 0)
+                int blockingCount = suggestService.FindTotalCount(new MRPSuggestionDTO(), "idMRPDTO =" + ToIdValue(dto.ID) + " and voucherstate!=" + enumItemExecuted.Id);
+                if (blockingCount != 0)
                 {
                     throw new Exception();
                 }
@@ -205,9 +205,9 @@ namespace Ufida.T.MP.BP
 
 
                 var suggestService = ServiceFactory.getService() as IMrpSuggestVoucherService;
-                int i = suggestService.FindTotalCount(new MRPSuggestionDTO(), "idMRPDTO =" + ToIdValue(dto.ID) + " and voucherstate!=" + enumItemNotAudit.Id);
+                int blockingCount = suggestService.FindTotalCount(new MRPSuggestionDTO(), "idMRPDTO =" + ToIdValue(dto.ID) + " and voucherstate!=" + enumItemNotAudit.Id);
 
-                if (i != 0)
+                if (blockingCount != 0)
                 {
                     throw new Exception();
                 }

@@ -68,13 +68,13 @@ namespace Ufida.T.MP.BP
             MpCommonStopWatchDTO stopWatchDTO = new MpCommonStopWatchDTO(idUser, voucherTypeCode);
             DateTime nowTime;
             //运算步骤 1-生成存货需求表 2-查询可用量 3-可用量分配 4-生成运算结果 5-生成最终结果
-            int flag = 1;
+            int step = 1;
             // The logger name carries the user id, so log lines from concurrent users can be told
             // apart.
             ILog log = LogManager.GetLogger("多阶投产-操作人ID：" + idUser);
             #endregion
 
-            // flag tracks the running step (1 to 5) so the catch block can record where a
+            // step tracks the running step (1 to 5) so the catch block can record where a
             // non-business failure happened.
             try
             {
@@ -85,8 +85,8 @@ namespace Ufida.T.MP.BP
                 #region 检测并发
 
                 //设置当前步骤
-                processDTO = processList[flag - 1];
-                // processList is indexed by flag - 1, so InitStepProcess must return at least five
+                processDTO = processList[step - 1];
+                // processList is indexed by step - 1, so InitStepProcess must return at least five
                 // entries in step order, or this throws.
                 SetStepProcess(processDTO, 1);
                 //校验计划员中的清空标志是否有人操作，已经并发修改问题
@@ -112,9 +112,9 @@ namespace Ufida.T.MP.BP
 
                 #region 查询可用量
                 //可用量选项（覆盖）、扣减库存量
-                flag = 2;
+                step = 2;
                 log.Warn("查询可用量开始");
-                processDTO = processList[flag - 1];
+                processDTO = processList[step - 1];
                 SetStepProcess(processDTO, 1);
                 nowTime = DateTime.Now;
                 QueryAq();
@@ -127,9 +127,9 @@ namespace Ufida.T.MP.BP
 
                 #region 可用量分配
                 //可用量分配
-                flag = 3;
+                step = 3;
                 log.Warn("可用量分配开始");
-                processDTO = processList[flag - 1];
+                processDTO = processList[step - 1];
                 SetStepProcess(processDTO, 1);
                 nowTime = DateTime.Now;
                 Distribute();
@@ -142,8 +142,8 @@ namespace Ufida.T.MP.BP
                 #region 生成运算结果
                 //生成运算结果
                 log.Warn("生成运算结果开始");
-                flag = 4;
-                processDTO = processList[flag - 1];
+                step = 4;
+                processDTO = processList[step - 1];
                 SetStepProcess(processDTO, 1);
                 nowTime = DateTime.Now;
                 GenerateResults();
@@ -158,8 +158,8 @@ namespace Ufida.T.MP.BP
                 #region 步骤
                 //生成投料单和工单
                 log.Warn("生成最终结果开始");
-                flag = 5;
-                processDTO = processList[flag - 1];
+                step = 5;
+                processDTO = processList[step - 1];
                 SetStepProcess(processDTO, 1);
                 nowTime = DateTime.Now;
                 GenerateProductionData();
@@ -178,7 +178,7 @@ namespace Ufida.T.MP.BP
             catch (Exception e)
             {
                 // Business errors store their error code and a false step of 0; other errors store
-                // flag as the failing step. The cache is written before rethrowing, and the
+                // step as the failing step. The cache is written before rethrowing, and the
                 // exception still propagates.
                 if (e is BusinessException)
                 {
@@ -187,7 +187,7 @@ namespace Ufida.T.MP.BP
                 }
                 else
                 {
-                    SCMSystem.SetCacheValue(keyCache, "MrpPraFalseStep", flag);
+                    SCMSystem.SetCacheValue(keyCache, "MrpPraFalseStep", step);
                 }
                 throw;
             }

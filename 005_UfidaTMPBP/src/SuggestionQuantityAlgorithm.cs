@@ -128,7 +128,7 @@ namespace Ufida.T.MP.BP
         /// <returns></returns>
         protected virtual bool LotsOfProductionValidate(OpeationSku osku)
         {
-            bool flag = false;
+            bool useProductionBatch = false;
             //过滤掉 所有计算选项是PRA情况；
             if (option is PraOptionDTO)
             {
@@ -149,12 +149,12 @@ namespace Ufida.T.MP.BP
                         {
                             // Batch sizes apply to non-end items. They apply to end items only
                             // when suggestions are generated without a BOM.
-                            flag = true;
+                            useProductionBatch = true;
                         }
                     }
                 }
             }
-            return flag;
+            return useProductionBatch;
         }
 
         /// <summary>
@@ -163,12 +163,12 @@ namespace Ufida.T.MP.BP
         /// <returns></returns>
         protected virtual bool LotsOfPurchaseValidate(OpeationSku osku)
         {
-            bool flag = false;
+            bool usePurchaseBatch = false;
             // Unlike the production check, a forecast run does not return here, so purchase
             // batches can still apply if the option is enabled.
             if (option is PraOptionDTO)
             {
-                flag = false;
+                usePurchaseBatch = false;
             }
             //如果启用了采购批量约束
             if (option.ISConsiderPurchaseBatch)
@@ -181,12 +181,12 @@ namespace Ufida.T.MP.BP
                     {
                         if (osku.ProcureBatch.HasValue || osku.ProcureMinBatch.HasValue)
                         {
-                            flag = true;
+                            usePurchaseBatch = true;
                         }
                     }
                 }
             }
-            return flag;
+            return usePurchaseBatch;
         }
 
         /// <summary>
