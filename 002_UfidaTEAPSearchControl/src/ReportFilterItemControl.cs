@@ -47,10 +47,10 @@ namespace Ufida.T.EAP.SearchControl
             {
                 if (!DesignMode)
                 {
-                    string s = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"] as string;
-                    if (!string.IsNullOrEmpty(s))
+                    string skin = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"] as string;
+                    if (!string.IsNullOrEmpty(skin))
                     {
-                        return s;
+                        return skin;
                     }
                 }
                 return "Ufida";

@@ -346,11 +346,11 @@ namespace Ufida.T.EAP.SearchControl
             {
                 if (!this.DesignMode)
                 {
-                    string sk = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"] as string;
+                    string skin = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"] as string;
 
-                    if (!string.IsNullOrEmpty(sk))
+                    if (!string.IsNullOrEmpty(skin))
                     {
-                        return sk;
+                        return skin;
                     }
                     else
                     {

@@ -25,15 +25,15 @@ namespace Ufida.T.SM.UIP.SetupAccount
             // exactly "1"; an empty list or a missing entry also gives false.
             bool result = false;
             IList<AccInformationDTO> iListAccInfo = AccountValue.GetAccount(AccountEnum.GlobalCommon) ?? new List<AccInformationDTO>();
-            foreach (AccInformationDTO a in iListAccInfo)
+            foreach (AccInformationDTO accInfo in iListAccInfo)
             {
                 // InfoID is matched case-insensitively, but the value check below is an exact,
                 // case-sensitive string compare.
-                if (string.Equals(a.InfoID, "321", StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(accInfo.InfoID, "321", StringComparison.OrdinalIgnoreCase))
                 {
                     // Only the first matching entry counts; the loop stops at it whether or not
                     // its value is "1".
-                    if (a.Value != "1") break;
+                    if (accInfo.Value != "1") break;
                     result = true;
                     break;
                 }
@@ -48,10 +48,10 @@ namespace Ufida.T.SM.UIP.SetupAccount
         [AjaxMethod]
         public bool GetCyvaRiaSpecialEditionType()
         {
-            IAccountService ac = ServiceFactory.getService<IAccountService>();
+            IAccountService accountService = ServiceFactory.getService<IAccountService>();
             // The service is called with an empty string argument; the result comes straight from
             // the service.
-            return ac.IsCyvariaType("");
+            return accountService.IsCyvariaType("");
         }
         [AjaxMethod(HttpSessionStateRequirement.None)]
         public bool NextStepMethod(string DropDownListSalesval, string DropDownListBuyval, bool cbSalesBusinessMangment,

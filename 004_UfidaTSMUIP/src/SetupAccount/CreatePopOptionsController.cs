@@ -171,18 +171,18 @@ namespace Ufida.T.SM.UIP.SetupAccount
             }
             // The coding-level entry is always added, whatever the option list holds, so the
             // account coding lengths are saved even when the page shows no related option.
-            AccInformationDTO tempAccInfoDTO1 = new AccInformationDTO();
+            AccInformationDTO codingLevelAccInfoDTO = new AccInformationDTO();
             {
-                tempAccInfoDTO1.SysID = "FI";
-                tempAccInfoDTO1.InfoID = "442";
-                tempAccInfoDTO1.Name = "AccountCodingLevelItemLength";
-                tempAccInfoDTO1.Caption = ResourceHelper.GetResourceValue("Account", "Account2057");
-                tempAccInfoDTO1.Type = "string";
-                tempAccInfoDTO1.Value = codingLevel;
-                tempAccInfoDTO1.Default = "0";
-                tempAccInfoDTO1.IsVisible = true;
-                tempAccInfoDTO1.IsEnable = true;
-                accInformationList1.Add(tempAccInfoDTO1);
+                codingLevelAccInfoDTO.SysID = "FI";
+                codingLevelAccInfoDTO.InfoID = "442";
+                codingLevelAccInfoDTO.Name = "AccountCodingLevelItemLength";
+                codingLevelAccInfoDTO.Caption = ResourceHelper.GetResourceValue("Account", "Account2057");
+                codingLevelAccInfoDTO.Type = "string";
+                codingLevelAccInfoDTO.Value = codingLevel;
+                codingLevelAccInfoDTO.Default = "0";
+                codingLevelAccInfoDTO.IsVisible = true;
+                codingLevelAccInfoDTO.IsEnable = true;
+                accInformationList1.Add(codingLevelAccInfoDTO);
             }
 
             // 保存行业类型。
