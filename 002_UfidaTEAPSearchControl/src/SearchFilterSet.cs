@@ -123,7 +123,6 @@ namespace Ufida.T.EAP.SearchControl
 
         protected override void OnLoad(EventArgs e)
         {
-            bool user = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User == null;
             if (string.IsNullOrWhiteSpace(Ufida.T.EAP.DataStruct.Context.TPContext.Current.User?.UserID))
             {
                 throw new Ufida.T.EAP.ErrorInfo.ServiceException("没有登录，无法得到当前用户信息！");

@@ -188,8 +188,7 @@ namespace Ufida.T.MP.BP
             {
                 partnerDTO = null;
             }
-            bool flag = priceStrategyService.GetHighestPurchasePrice(partnerDTO, inventoryDTO, unitDTO, out outHighPrice, out priceSource);
-            if (!flag)
+            if (!priceStrategyService.GetHighestPurchasePrice(partnerDTO, inventoryDTO, unitDTO, out outHighPrice, out priceSource))
             {
                 return false;
             }

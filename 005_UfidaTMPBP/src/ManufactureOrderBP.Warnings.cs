@@ -242,11 +242,9 @@ namespace Ufida.T.MP.BP
             conditions.Add("DATEDIFF(Day,'" + loginDate.ToString() + "',ManufactureOrderDetailDTO.PreFinishDate)<=" + dueDays.ToString());
             // Lines that are fully stocked in, or that have a finish date, are left out. A null
             // stocked-in quantity counts as zero.
-            string condition0 = " isnull(TotalStockInQuantity,0)<Quantity";
-            conditions.Add(condition0);
+            conditions.Add(" isnull(TotalStockInQuantity,0)<Quantity");
 
-            string condition1 = " ManufactureOrderDetailDTO.finishDate is null";
-            conditions.Add(condition1);
+            conditions.Add(" ManufactureOrderDetailDTO.finishDate is null");
 
             conditions.Add(" ManufactureOrder.VoucherState='189' ");
 
@@ -465,8 +463,7 @@ namespace Ufida.T.MP.BP
             // login day itself are left out.
             string compareDate = loginDate.Year.ToString()+"-"+ loginDate.Month.ToString("00")+"-"+loginDate.Day.ToString("00")+" 00:00:00";
             conditions.Add("ManufactureOrderDetail.ManufactureOrder.VoucherDate<='" +compareDate+"'");
-            string condition0 = warningCondition0;
-            conditions.Add(condition0);
+            conditions.Add(warningCondition0);
             conditions.Add(" (ManufactureOrderDetail.ManufactureOrder.VoucherState='189' or ManufactureOrderDetail.ManufactureOrder.VoucherState='231')");
             this.GetAuth(conditions, "ManufactureOrderDetail.ManufactureOrder");
 

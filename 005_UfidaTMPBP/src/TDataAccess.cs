@@ -17,8 +17,7 @@ namespace Ufida.T.MP.BP
             {
                 return 0;
             }
-            int back = DBSessionFactory.getDBSession().executeNonQuery(commandText);
-            return back;
+            return DBSessionFactory.getDBSession().executeNonQuery(commandText);
         }
 
         public DataTable FillTable(string commandText)
@@ -28,8 +27,7 @@ namespace Ufida.T.MP.BP
             {
                 return null;
             }
-            DataTable dt = DBSessionFactory.getDBSession().findTable(commandText).DataTable;
-            return dt;
+            return DBSessionFactory.getDBSession().findTable(commandText).DataTable;
         }
     }
 }
