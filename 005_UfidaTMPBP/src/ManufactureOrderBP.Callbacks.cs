@@ -124,7 +124,7 @@ namespace Ufida.T.MP.BP
             }
             if (queryNums.Count == 0)
                 return;
-            //#181536 生产制造单、工序转移单和产品入库单保存时，需要检查三个单据的批次是否存在重复（前面已经放入需要检查的批次主表ID列表），
+            //生产制造单、工序转移单和产品入库单保存时，需要检查三个单据的批次是否存在重复（前面已经放入需要检查的批次主表ID列表），
             //有则提示xxx行，批特：XXXX，已存在，请重新录入
             //需要取出存在相同批号的制单的信息
             List<string> existsBatchNums = GetManufactureDetailExistsBatchNums(queryNums, excludeDetailIds);
@@ -513,7 +513,7 @@ WHERE MP_ManufactureOrder_b.id = tempDetail.idManufactureOrderDetailDTO;";
             var whereOql = PendingMoInWarehouseWhereOql(orderByFields, isNullOrderByFields);
             if (String.IsNullOrEmpty(selectFields))
             {
-                /// #166250 看板不显示色组名称
+                /// 看板不显示色组名称
                 selectFields = @"ManufactureOrder.VoucherDate,
                                      ManufactureOrder.Code,
                                      ManufactureOrder.Department.Code,

@@ -637,7 +637,7 @@ namespace Ufida.T.MP.BP
             }
 
             string newWhereOql = whereOql;
-            //FMP-223298 下转生产加工单支持的对照方式改为“加工通知单”不包含“销售订货单”和“生产计划单”，并发现系统按照该更改后，会出现转换生产加工单错
+            //下转生产加工单支持的对照方式改为“加工通知单”不包含“销售订货单”和“生产计划单”，并发现系统按照该更改后，会出现转换生产加工单错
             if ("SW10".Equals(voucherType.Code))
             {
                 // The "Details" style filters on detail-level properties without a prefix. Other

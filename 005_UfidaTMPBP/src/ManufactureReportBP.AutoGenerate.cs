@@ -127,7 +127,7 @@ namespace Ufida.T.MP.BP
                   }
                   foreach (var snmgkey in dict.Keys)
                   {
-                      #region SPEC147589 生产报工单使用启用了SN管理的物料并修订被下游单据参照的面单时，发现修订报错-针对新添加行而非修改行
+                      #region 生产报工单使用启用了SN管理的物料并修订被下游单据参照的面单时，发现修订报错-针对新添加行而非修改行
                       //新添加，此处设计为true，修订场景不会走到这次
                       if (dict[snmgkey].Status == DTOStatus.Added)
                       {
@@ -277,7 +277,7 @@ namespace Ufida.T.MP.BP
 
                 foreach (var snmgkey in dict.Keys)
                 {
-                    #region SPEC147589 生产报工单使用启用了SN管理的物料并修订被下游单据参照的面单时，发现修订报错-针对新添加行而非修改行
+                    #region 生产报工单使用启用了SN管理的物料并修订被下游单据参照的面单时，发现修订报错-针对新添加行而非修改行
                     //新添加，此处设计为true，修订场景不会走到这次
                     if (dict[snmgkey].Status == DTOStatus.Added)
                     {
