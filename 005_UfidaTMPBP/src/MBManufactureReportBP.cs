@@ -1917,14 +1917,14 @@ temp.SnAccountDetailTraceBinds.Count > 0)
             IList oM5Lst = null;
             if (mPO5Ids.Count > 0)
             {
-                var exp = new ManufactureOrderProcessorDetail();
+                var processDetailEntity = new ManufactureOrderProcessorDetail();
                 // Ids are joined straight into the filter, e.g. {3, 7} gives " id in (3,7) ".
-                mp5Lst = exp.FindList(string.Empty, $" id in ({string.Join(",", mPO5Ids.ToList())}) ");
+                mp5Lst = processDetailEntity.FindList(string.Empty, $" id in ({string.Join(",", mPO5Ids.ToList())}) ");
             }
             if (oM5Ids.Count > 0)
             {
-                var ordexp = ServiceFactory.getService() as IOutSourceOrder;
-                oM5Lst = ordexp.FindDetailList(string.Empty, $"id in ({string.Join(",", oM5Ids.ToList())}) ");
+                var outSourceOrderService = ServiceFactory.getService() as IOutSourceOrder;
+                oM5Lst = outSourceOrderService.FindDetailList(string.Empty, $"id in ({string.Join(",", oM5Ids.ToList())}) ");
             }
 
             Dictionary<string, ManufactureOrderProcessDetailDTO> processDic = new Dictionary<string, ManufactureOrderProcessDetailDTO>();

@@ -182,11 +182,11 @@ namespace Ufida.T.MP.BP
         {
             MRPSuggestionDTO dto = new MRPSuggestionDTO();
             string sFindCondition = new MRPVoucherFindMrpSuggestVoucher().GetFindCondition(sourceVoucherId, sourceVoucherType, suggestionEnumType);
-            NewDTOPersister bp = new NewDTOPersister();
-            OqlCommand bd = new OqlCommand();
-            bd.SelectOql = selectedFields;
-            bd.WhereOql = sFindCondition;
-            return bp.SearchTable(dto, bd);
+            NewDTOPersister persister = new NewDTOPersister();
+            OqlCommand command = new OqlCommand();
+            command.SelectOql = selectedFields;
+            command.WhereOql = sFindCondition;
+            return persister.SearchTable(dto, command);
         }
         public override void Create(MRPSuggestionDTO dto)
         {
@@ -1154,18 +1154,18 @@ namespace Ufida.T.MP.BP
                 return dicDTO;
             }
 
-            List<object> ss = new List<object>();
-            ss.Add("-1");
+            List<object> mrpIds = new List<object>();
+            mrpIds.Add("-1");
 
             foreach (MRPSuggestionDTO dto in mRPSuggestions)
             {
                 string idMrp = Convert.ToString(dto.IdMRPDTO);
-                if (!ss.Contains(idMrp))
+                if (!mrpIds.Contains(idMrp))
                 {
-                    ss.Add(idMrp);
+                    mrpIds.Add(idMrp);
                 }
             }
-            IList<string> lstSqlTemp = SyncReferenceHelper.GetIdSqlList(ss, 900);
+            IList<string> lstSqlTemp = SyncReferenceHelper.GetIdSqlList(mrpIds, 900);
             MrpVoucherBp mrpVoucherBp = new MrpVoucherBp();
             foreach (string t in lstSqlTemp)
             {
@@ -1957,7 +1957,7 @@ WHERE detail.idManufactureOrderDTO = {0}", orderId);
             strDetailType = "IdOutSourceOrderDTO";
             voucherType = BusinessVoucherTypeEnum.MP.MRPVoucherSuggestionOMDTO;
         }
-        UFTable us = new ManufactureOrdeMutiSourceReationDetail().GetManufactureOrde_MutiSourceReation(
+        UFTable relationTable = new ManufactureOrdeMutiSourceReationDetail().GetManufactureOrde_MutiSourceReation(
            Convert.ToString(detailDTO.GetFieldValue(strDetailType)), Convert.ToString(detailDTO.ID), Convert.ToString(voucherType.ID));
         if (idList != null && idList.Count > 0)
         {
@@ -1966,11 +1966,11 @@ WHERE detail.idManufactureOrderDTO = {0}", orderId);
                 mrpSuggestIdList.Add(item);
             }
         }
-        if (us != null && us.DataTable != null && us.DataTable.Rows != null && us.DataTable.Rows.Count > 0)
+        if (relationTable != null && relationTable.DataTable != null && relationTable.DataTable.Rows != null && relationTable.DataTable.Rows.Count > 0)
         {
-            for (int j = 0; j < us.DataTable.Rows.Count; j++)
+            for (int j = 0; j < relationTable.DataTable.Rows.Count; j++)
             {
-                string sourceVoucherDetailId = Convert.ToString(us.DataTable.Rows[j]["sourceVoucherDetailId"]);
+                string sourceVoucherDetailId = Convert.ToString(relationTable.DataTable.Rows[j]["sourceVoucherDetailId"]);
                 mrpSuggestIdList.Add(sourceVoucherDetailId);
             }
         }
