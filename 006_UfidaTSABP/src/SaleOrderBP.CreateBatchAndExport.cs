@@ -89,7 +89,7 @@ namespace Ufida.T.SA.BP
         }
         
 
-#if SALEORDERBP_REPEAT // a repeat of SaleOrderBP.11.cs's member: built once, there
+#if SALEORDERBP_REPEAT // a repeat of SaleOrderBP.QueriesAndExternalApi.cs's member: built once, there
         private string GetVoucherIDByExternVoucherCode(string ExternVoucherCode)
         {
             string sql = string.Empty;
