@@ -15,7 +15,7 @@ namespace Ufida.T.SA.BP
 			{
 				IList<SaleOrderSubscriptionDTO> subscriptions = dto.Subscriptions;
 				dto.Subscriptions = dy.Subscriptions;
-				int num = 0;
+				int lineNumber = 0;
 				foreach (SaleOrderSubscriptionDTO subscription in dy.Subscriptions)
 				{
 					if (subscription.IdsettleStyle == null && subscription.SettleStyle != null)
@@ -32,10 +32,10 @@ namespace Ufida.T.SA.BP
 					}
 					// Codes are renumbered from 0000 in incoming order, so the first line is
 					// "0000" and the third is "0002".
-					subscription.Code = num.ToString("0000").ToString();
+					subscription.Code = lineNumber.ToString("0000").ToString();
 					// Amount is copied from OrigAmount with no exchange-rate conversion.
 					subscription.Amount = subscription.OrigAmount;
-					num++;
+					lineNumber++;
 					subscription.Status = DTOStatus.New;
 				}
 				{
@@ -59,25 +59,25 @@ namespace Ufida.T.SA.BP
 			else
 			{
 				dto.Subscriptions = dy.Subscriptions;
-				int num2 = 0;
-				foreach (SaleOrderSubscriptionDTO subscription2 in dto.Subscriptions)
+				int lineNumber = 0;
+				foreach (SaleOrderSubscriptionDTO subscription in dto.Subscriptions)
 				{
-					if (subscription2.IdsettleStyle == null && subscription2.SettleStyle != null)
+					if (subscription.IdsettleStyle == null && subscription.SettleStyle != null)
 					{
-						subscription2.IdsettleStyle = subscription2.SettleStyle.ID;
+						subscription.IdsettleStyle = subscription.SettleStyle.ID;
 					}
-					if (subscription2.IdbankAccount == null && subscription2.BankAccount != null)
+					if (subscription.IdbankAccount == null && subscription.BankAccount != null)
 					{
-						subscription2.IdbankAccount = subscription2.BankAccount.ID;
+						subscription.IdbankAccount = subscription.BankAccount.ID;
 					}
-					if (subscription2.Idproject == null && subscription2.Project != null)
+					if (subscription.Idproject == null && subscription.Project != null)
 					{
-						subscription2.Idproject = subscription2.Project.ID;
+						subscription.Idproject = subscription.Project.ID;
 					}
-					subscription2.Code = num2.ToString("0000").ToString();
-					subscription2.Amount = subscription2.OrigAmount;
-					num2++;
-					subscription2.Status = DTOStatus.New;
+					subscription.Code = lineNumber.ToString("0000").ToString();
+					subscription.Amount = subscription.OrigAmount;
+					lineNumber++;
+					subscription.Status = DTOStatus.New;
 				}
 			}
 			// The deposit total is always taken from the incoming order, whichever path ran.

@@ -19,27 +19,27 @@ namespace Ufida.T.SA.BP
 		/// </summary>
 		public void ConvertSettlementDTOs(SaleDeliveryDTO dto, SaleDeliveryDTO dy)
 		{
-			string text = "";
-			string text2 = "";
-			string text3 = "";
-			string text4 = "";
+			string storedSettleStyleId = "";
+			string storedBankAccountId = "";
+			string settleStyleId = "";
+			string bankAccountId = "";
 			// Payment method and bank account come only from the first incoming line; later
 			// incoming lines are ignored.
 			if (dy.SaleDeliverySettlements != null && dy.SaleDeliverySettlements.Count > 0)
 			{
 				if (dy.SaleDeliverySettlements[0].SettleStyle != null && dy.SaleDeliverySettlements[0].SettleStyle.ID != null)
 				{
-					text3 = dy.SaleDeliverySettlements[0].SettleStyle.ID.ToString();
+					settleStyleId = dy.SaleDeliverySettlements[0].SettleStyle.ID.ToString();
 				}
 				if (dy.SaleDeliverySettlements[0].BankAccount != null && dy.SaleDeliverySettlements[0].BankAccount.ID != null)
 				{
-					text4 = dy.SaleDeliverySettlements[0].BankAccount.ID.ToString();
+					bankAccountId = dy.SaleDeliverySettlements[0].BankAccount.ID.ToString();
 				}
 			}
 			if (dy.GetDynamicFieldValue("operation").ToString() == "1")
 			{
 				// On edit the stored rows are appended to dto and the first one's ids are
-				// upper-cased so they compare case-insensitively with text3 and text4.
+				// upper-cased so they compare case-insensitively with settleStyleId and bankAccountId.
 				IList saleDeliverySybDTO = GetSaleDeliverySybDTO(dto.ID);
 				if (saleDeliverySybDTO.Count > 0)
 				{
@@ -49,11 +49,11 @@ namespace Ufida.T.SA.BP
 					}
 					if (dto.SaleDeliverySettlements[0].IdsettleStyle != null)
 					{
-						text = dto.SaleDeliverySettlements[0].IdsettleStyle.ToString().ToUpper();
+						storedSettleStyleId = dto.SaleDeliverySettlements[0].IdsettleStyle.ToString().ToUpper();
 					}
 					if (dto.SaleDeliverySettlements[0].IdbankAccount != null)
 					{
-						text2 = dto.SaleDeliverySettlements[0].IdbankAccount.ToString().ToUpper();
+						storedBankAccountId = dto.SaleDeliverySettlements[0].IdbankAccount.ToString().ToUpper();
 					}
 				}
 				// A missing or zero amount deletes every settlement line and zeroes both header
@@ -72,16 +72,16 @@ namespace Ufida.T.SA.BP
 				}
 				// The stored lines are kept when the amount is unchanged and either no method or
 				// account came in, or both match the first stored line.
-				if (dto.OrigSettleAmount == dy.OrigSettleAmount && (text3 == null || text4 == null || text3 == string.Empty || text4 == string.Empty || (text == text3.ToUpper() && text2 == text4.ToUpper())))
+				if (dto.OrigSettleAmount == dy.OrigSettleAmount && (settleStyleId == null || bankAccountId == null || settleStyleId == string.Empty || bankAccountId == string.Empty || (storedSettleStyleId == settleStyleId.ToUpper() && storedBankAccountId == bankAccountId.ToUpper())))
 				{
 					// If the stored lines no longer add up to the amount, for example 60 + 30
 					// against 100, all are deleted except the first, which is rewritten to carry
 					// the full 100.
 					if (dto.SaleDeliverySettlements.Sum((SaleDeliverySettlementDTO subscription) => subscription.OrigAmount ?? 0m) != dy.OrigSettleAmount)
 					{
-						foreach (SaleDeliverySettlementDTO saleDeliverySettlement3 in dto.SaleDeliverySettlements)
+						foreach (SaleDeliverySettlementDTO saleDeliverySettlement in dto.SaleDeliverySettlements)
 						{
-							saleDeliverySettlement3.Status = DTOStatus.Delete;
+							saleDeliverySettlement.Status = DTOStatus.Delete;
 						}
 						dto.SaleDeliverySettlements[0].Status = DTOStatus.Modified;
 						if (dto.SaleDeliverySettlements[0].IdbankAccount == null || dto.SaleDeliverySettlements[0].IdbankAccount == string.Empty)
@@ -117,14 +117,14 @@ namespace Ufida.T.SA.BP
 						return;
 					}
 					{
-						foreach (SaleDeliverySettlementDTO saleDeliverySettlement2 in dto.SaleDeliverySettlements)
+						foreach (SaleDeliverySettlementDTO saleDeliverySettlement in dto.SaleDeliverySettlements)
 						{
-							saleDeliverySettlement2.Status = DTOStatus.Delete;
+							saleDeliverySettlement.Status = DTOStatus.Delete;
 						}
 						SaleDeliverySettlementDTO saleDeliverySettlementDTO = new SaleDeliverySettlementDTO();
 						saleDeliverySettlementDTO.IdsaleDeliveryDTO = dto.ID;
-						saleDeliverySettlementDTO.IdbankAccount = text4;
-						saleDeliverySettlementDTO.IdsettleStyle = text3;
+						saleDeliverySettlementDTO.IdbankAccount = bankAccountId;
+						saleDeliverySettlementDTO.IdsettleStyle = settleStyleId;
 						saleDeliverySettlementDTO.OrigAmount = dy.OrigSettleAmount;
 						saleDeliverySettlementDTO.Amount = dy.OrigSettleAmount;
 						saleDeliverySettlementDTO.Status = DTOStatus.New;
@@ -137,18 +137,18 @@ namespace Ufida.T.SA.BP
 				{
 					// Any other change deletes the stored lines and adds one new line using the
 					// incoming method, account and amount.
-					foreach (SaleDeliverySettlementDTO saleDeliverySettlement4 in dto.SaleDeliverySettlements)
+					foreach (SaleDeliverySettlementDTO saleDeliverySettlement in dto.SaleDeliverySettlements)
 					{
-						saleDeliverySettlement4.Status = DTOStatus.Delete;
+						saleDeliverySettlement.Status = DTOStatus.Delete;
 					}
-					SaleDeliverySettlementDTO saleDeliverySettlementDTO2 = new SaleDeliverySettlementDTO();
-					saleDeliverySettlementDTO2.IdsaleDeliveryDTO = dto.ID;
-					saleDeliverySettlementDTO2.IdbankAccount = text4;
-					saleDeliverySettlementDTO2.IdsettleStyle = text3;
-					saleDeliverySettlementDTO2.OrigAmount = dy.OrigSettleAmount;
-					saleDeliverySettlementDTO2.Amount = dy.OrigSettleAmount;
-					saleDeliverySettlementDTO2.Status = DTOStatus.New;
-					dto.SaleDeliverySettlements.Add(saleDeliverySettlementDTO2);
+					SaleDeliverySettlementDTO saleDeliverySettlementDTO = new SaleDeliverySettlementDTO();
+					saleDeliverySettlementDTO.IdsaleDeliveryDTO = dto.ID;
+					saleDeliverySettlementDTO.IdbankAccount = bankAccountId;
+					saleDeliverySettlementDTO.IdsettleStyle = settleStyleId;
+					saleDeliverySettlementDTO.OrigAmount = dy.OrigSettleAmount;
+					saleDeliverySettlementDTO.Amount = dy.OrigSettleAmount;
+					saleDeliverySettlementDTO.Status = DTOStatus.New;
+					dto.SaleDeliverySettlements.Add(saleDeliverySettlementDTO);
 					dto.OrigSettleAmount = dy.OrigSettleAmount;
 					dto.SettleAmount = dto.OrigSettleAmount;
 					return;
@@ -159,46 +159,46 @@ namespace Ufida.T.SA.BP
 			if (!dy.OrigSettleAmount.HasValue || !(dy.OrigSettleAmount == 0m))
 			{
 				List<SaleDeliverySettlementDTO> list = new List<SaleDeliverySettlementDTO>();
-				SaleDeliverySettlementDTO saleDeliverySettlementDTO3 = new SaleDeliverySettlementDTO();
-				if (text4 != null && text4 != string.Empty)
+				SaleDeliverySettlementDTO saleDeliverySettlementDTO = new SaleDeliverySettlementDTO();
+				if (bankAccountId != null && bankAccountId != string.Empty)
 				{
-					saleDeliverySettlementDTO3.IdbankAccount = text4;
+					saleDeliverySettlementDTO.IdbankAccount = bankAccountId;
 				}
 				else
 				{
-					IBankAccountService bankAccountService2 = ServiceFactory.getService() as IBankAccountService;
-					if (bankAccountService2.IsAuthById("1"))
+					IBankAccountService bankAccountService = ServiceFactory.getService() as IBankAccountService;
+					if (bankAccountService.IsAuthById("1"))
 					{
-						saleDeliverySettlementDTO3.IdbankAccount = "1";
+						saleDeliverySettlementDTO.IdbankAccount = "1";
 					}
 					else
 					{
 						throw new Exception("请输入账号");
 					}
 				}
-				if (text3 != null && text3 != string.Empty)
+				if (settleStyleId != null && settleStyleId != string.Empty)
 				{
-					saleDeliverySettlementDTO3.IdsettleStyle = text3;
+					saleDeliverySettlementDTO.IdsettleStyle = settleStyleId;
 				}
 				else
 				{
 					// Payment method "1" is the default when none is given.
-					saleDeliverySettlementDTO3.IdsettleStyle = "1";
+					saleDeliverySettlementDTO.IdsettleStyle = "1";
 				}
-				saleDeliverySettlementDTO3.Status = DTOStatus.New;
-				saleDeliverySettlementDTO3.IdsaleDeliveryDTO = dto.ID;
-				saleDeliverySettlementDTO3.OrigAmount = dy.OrigSettleAmount;
-				saleDeliverySettlementDTO3.Amount = dy.OrigSettleAmount;
-				list.Add(saleDeliverySettlementDTO3);
+				saleDeliverySettlementDTO.Status = DTOStatus.New;
+				saleDeliverySettlementDTO.IdsaleDeliveryDTO = dto.ID;
+				saleDeliverySettlementDTO.OrigAmount = dy.OrigSettleAmount;
+				saleDeliverySettlementDTO.Amount = dy.OrigSettleAmount;
+				list.Add(saleDeliverySettlementDTO);
 				dto.SaleDeliverySettlements = list;
 			}
 			else
 			{
 				dto.OrigSettleAmount = 0m;
 				dto.SettleAmount = 0m;
-				foreach (SaleDeliverySettlementDTO saleDeliverySettlement5 in dto.SaleDeliverySettlements)
+				foreach (SaleDeliverySettlementDTO saleDeliverySettlement in dto.SaleDeliverySettlements)
 				{
-					saleDeliverySettlement5.Status = DTOStatus.Delete;
+					saleDeliverySettlement.Status = DTOStatus.Delete;
 				}
 			}
 		}
