@@ -893,7 +893,7 @@ public class MBSaleOrderAdapter : MBAdapter
                     {
                         // num is 1, so with no customer-inventory discount the rate is 1, meaning
                         // no discount.
-                        saleOrderDetailDTO.DiscountRate = new decimal?((decimal)num);
+                        saleOrderDetailDTO.DiscountRate = new decimal?(num);
                     }
                     saleOrderDetailDTO.PriceStrategyTypeId = 11;
                     AlgorithmHelper<SaleOrderDetailDTO> algorithmHelper =
@@ -957,7 +957,7 @@ public class MBSaleOrderAdapter : MBAdapter
             {
                 dto.VoucherDate = DateTime.Now.Date;
             }
-            dto.DiscountRate = new decimal?((decimal)num);
+            dto.DiscountRate = new decimal?(num);
         }
         if (dto.Idcustomer != null)
         {
@@ -1023,9 +1023,9 @@ public class MBSaleOrderAdapter : MBAdapter
         int num = 1;
         dto.VoucherDate = SCMDate.GetLoginDate();
         dto.Currency = SCMAA.GetNative();
-        dto.ExchangeRate = new decimal?((decimal)num);
+        dto.ExchangeRate = new decimal?(num);
         dto.BusinessType = SaleDeliveryBusinessType.Common;
-        dto.DiscountRate = new decimal?((decimal)num);
+        dto.DiscountRate = new decimal?(num);
         dto.MakerId = SCMSystem.GetUserID();
         dto.Maker = SCMSystem.GetUserName();
         dto.MadeDate = SCMDate.GetLoginDate();

@@ -94,12 +94,12 @@ namespace Ufida.T.SA.BP {
                 // rate makes the division throw.
                 QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + nullable3.GetValueOrDefault());
                 decimal? unitExchangeRate = orderDetail.UnitExchangeRate;
-                QuantiyDic[key]["quantity2"] = QuantiyDic[key]["quantity2"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((unitExchangeRate == null) ? null : new decimal?((decimal) (nullable3.GetValueOrDefault() / unitExchangeRate.GetValueOrDefault())));
+                QuantiyDic[key]["quantity2"] = QuantiyDic[key]["quantity2"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((unitExchangeRate == null) ? null : new decimal?(nullable3.GetValueOrDefault() / unitExchangeRate.GetValueOrDefault()));
             } else {
                 decimal? nullable4 = orderDetail.UnitExchangeRate;
                 // Otherwise the roles are swapped. The first quantity gets the converted and
                 // rounded value, and the second quantity gets the raw column 5 value.
-                QuantiyDic[key]["quantity1"] = QuantiyDic[key]["quantity1"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((nullable4 == null) ? null : new decimal?((decimal) (nullable3.GetValueOrDefault() / nullable4.GetValueOrDefault())));
+                QuantiyDic[key]["quantity1"] = QuantiyDic[key]["quantity1"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((nullable4 == null) ? null : new decimal?(nullable3.GetValueOrDefault() / nullable4.GetValueOrDefault()));
                 QuantiyDic[key]["quantity2"] = new decimal?(QuantiyDic[key]["quantity2"].GetValueOrDefault() + nullable3.GetValueOrDefault());
             }
         }

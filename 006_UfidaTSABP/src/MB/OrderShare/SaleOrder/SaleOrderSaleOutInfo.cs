@@ -83,7 +83,7 @@ namespace Ufida.T.SA.BP.MB.OrderShare.SaleOrder
                     executeQuantity.Quanlitity2 = 0;
 
                 // docNum is the order-wide shipped total, checked after the status is chosen.
-                docNum += (decimal)(executeQuantity.Quanlitity ?? 0);
+                docNum += executeQuantity.Quanlitity ?? 0;
                 dic.Add(recordRow["sourceVoucherDetailId"].ToString(), executeQuantity);
             }
 
