@@ -22,7 +22,7 @@ namespace Ufida.T.SA.BP {
         /// no lines gives 0. Deleted lines never count.
         /// </summary>
         public decimal GetSaleOrderOrigTaxAmountForInstallmentPlan(SaleOrderDTO saleOrderDTO) {
-            decimal num = 0M;
+            decimal origTaxAmount = 0M;
             if ((saleOrderDTO != null) && (saleOrderDTO.SaleOrderDetails.Count > 0)) {
                 Enumerable.ToList<SaleOrderDetailDTO>(saleOrderDTO.SaleOrderDetails).ForEach(delegate (SaleOrderDetailDTO item) {
                     if (item.Status != DTOStatus.Deleted) {
@@ -32,14 +32,14 @@ namespace Ufida.T.SA.BP {
                         // closed line that executed more than ordered falls back to its stored
                         // amount.
                         if (item.IsClose && (item.ExecutedQuantity.GetValueOrDefault() <= item.Quantity.GetValueOrDefault())) {
-                            num += item.ExecutedQuantity.GetValueOrDefault() * item.OrigTaxPrice.GetValueOrDefault();
+                            origTaxAmount += item.ExecutedQuantity.GetValueOrDefault() * item.OrigTaxPrice.GetValueOrDefault();
                         } else {
-                            num += item.OrigTaxAmount.GetValueOrDefault();
+                            origTaxAmount += item.OrigTaxAmount.GetValueOrDefault();
                         }
                     }
                 });
             }
-            return num;
+            return origTaxAmount;
         }
 
         /// <summary>
@@ -48,20 +48,20 @@ namespace Ufida.T.SA.BP {
         /// otherwise the lookup throws.
         /// </summary>
         private static void InitQuantityDic(Dictionary<string, SaleOrderDetailDTO> orderDetailDic, Dictionary<string, Dictionary<string, decimal?>> QuantiyDic, IList arrivalDetailList, string code) {
-            foreach (ArrayList list in arrivalDetailList) {
-                string str = list[6].ToString();
-                if (list[7].Equals(code)) {
-                    SaleOrderDetailDTO orderDetail = orderDetailDic[str];
-                    if (QuantiyDic.ContainsKey(str)) {
-                        CalQuantityDic(QuantiyDic, list, orderDetail);
+            foreach (ArrayList detailRow in arrivalDetailList) {
+                string orderDetailId = detailRow[6].ToString();
+                if (detailRow[7].Equals(code)) {
+                    SaleOrderDetailDTO orderDetail = orderDetailDic[orderDetailId];
+                    if (QuantiyDic.ContainsKey(orderDetailId)) {
+                        CalQuantityDic(QuantiyDic, detailRow, orderDetail);
                     } else {
                         // Both quantities start at 0 so the first row and every later row are
                         // added the same way.
-                        Dictionary<string, decimal?> dictionary = new Dictionary<string, decimal?>();
-                        dictionary.Add("quantity1", new decimal?(0M));
-                        dictionary.Add("quantity2", new decimal?(0M));
-                        QuantiyDic.Add(str, dictionary);
-                        CalQuantityDic(QuantiyDic, list, orderDetail);
+                        Dictionary<string, decimal?> quantities = new Dictionary<string, decimal?>();
+                        quantities.Add("quantity1", new decimal?(0M));
+                        quantities.Add("quantity2", new decimal?(0M));
+                        QuantiyDic.Add(orderDetailId, quantities);
+                        CalQuantityDic(QuantiyDic, detailRow, orderDetail);
                     }
                 }
             }
@@ -75,32 +75,32 @@ namespace Ufida.T.SA.BP {
             string key = orderDetail.ID.ToString();
             // A blank cell means no value and adds 0. A non-blank cell must already hold a
             // decimal, because the cast does not parse text.
-            decimal? nullable = string.IsNullOrWhiteSpace(arrivalDetail[3].ToString()) ? null : ((decimal?) arrivalDetail[3]);
-            decimal? nullable2 = string.IsNullOrWhiteSpace(arrivalDetail[4].ToString()) ? null : ((decimal?) arrivalDetail[4]);
-            decimal? nullable3 = string.IsNullOrWhiteSpace(arrivalDetail[5].ToString()) ? null : ((decimal?) arrivalDetail[5]);
+            decimal? quantity = string.IsNullOrWhiteSpace(arrivalDetail[3].ToString()) ? null : ((decimal?) arrivalDetail[3]);
+            decimal? quantity2 = string.IsNullOrWhiteSpace(arrivalDetail[4].ToString()) ? null : ((decimal?) arrivalDetail[4]);
+            decimal? baseQuantity = string.IsNullOrWhiteSpace(arrivalDetail[5].ToString()) ? null : ((decimal?) arrivalDetail[5]);
             // With no unit change type, only the first quantity from column 3 is counted, and the
             // second quantity stays unchanged.
             if (orderDetail.Unit.ChangeType1 == null) {
-                QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + nullable.GetValueOrDefault());
+                QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + quantity.GetValueOrDefault());
             } else if (orderDetail.Unit.ChangeType1.Code == "00") {
                 // For change type code "00", both quantities are taken as given, from columns 3
                 // and 4, with no conversion.
-                QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + nullable.GetValueOrDefault());
-                QuantiyDic[key]["quantity2"] = new decimal?(QuantiyDic[key]["quantity2"].GetValueOrDefault() + nullable2.GetValueOrDefault());
+                QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + quantity.GetValueOrDefault());
+                QuantiyDic[key]["quantity2"] = new decimal?(QuantiyDic[key]["quantity2"].GetValueOrDefault() + quantity2.GetValueOrDefault());
             } else if (orderDetail.Idunit.ToString() == orderDetail.IdbaseUnit.ToString()) {
                 // When the line's unit is the base unit, column 5 counts in full toward the first
                 // quantity. The second quantity gets column 5 divided by the exchange rate, then
                 // rounded to quantity precision. For example, 12 at a rate of 4 adds 3. A zero
                 // rate makes the division throw.
-                QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + nullable3.GetValueOrDefault());
+                QuantiyDic[key]["quantity1"] = new decimal?(QuantiyDic[key]["quantity1"].GetValueOrDefault() + baseQuantity.GetValueOrDefault());
                 decimal? unitExchangeRate = orderDetail.UnitExchangeRate;
-                QuantiyDic[key]["quantity2"] = QuantiyDic[key]["quantity2"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((unitExchangeRate == null) ? null : new decimal?(nullable3.GetValueOrDefault() / unitExchangeRate.GetValueOrDefault()));
+                QuantiyDic[key]["quantity2"] = QuantiyDic[key]["quantity2"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((unitExchangeRate == null) ? null : new decimal?(baseQuantity.GetValueOrDefault() / unitExchangeRate.GetValueOrDefault()));
             } else {
-                decimal? nullable4 = orderDetail.UnitExchangeRate;
+                decimal? unitExchangeRate = orderDetail.UnitExchangeRate;
                 // Otherwise the roles are swapped. The first quantity gets the converted and
                 // rounded value, and the second quantity gets the raw column 5 value.
-                QuantiyDic[key]["quantity1"] = QuantiyDic[key]["quantity1"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((nullable4 == null) ? null : new decimal?(nullable3.GetValueOrDefault() / nullable4.GetValueOrDefault()));
-                QuantiyDic[key]["quantity2"] = new decimal?(QuantiyDic[key]["quantity2"].GetValueOrDefault() + nullable3.GetValueOrDefault());
+                QuantiyDic[key]["quantity1"] = QuantiyDic[key]["quantity1"].GetValueOrDefault() + Ufida.T.UA.SA.UpdateBackUtils.RoundQuantityPrecision((unitExchangeRate == null) ? null : new decimal?(baseQuantity.GetValueOrDefault() / unitExchangeRate.GetValueOrDefault()));
+                QuantiyDic[key]["quantity2"] = new decimal?(QuantiyDic[key]["quantity2"].GetValueOrDefault() + baseQuantity.GetValueOrDefault());
             }
         }
 
@@ -109,30 +109,30 @@ namespace Ufida.T.SA.BP {
         }
 
         private void CheckReicevePayment(SaleOrderDTO saleOrderDTO, SaleOrderValidate svd) {
-            string str;
+            string saleOrderCode;
             Ufida.T.ARAP.Interface.IArapReceivePayment service = ServiceFactory.getService() as Ufida.T.ARAP.Interface.IArapReceivePayment;
             // The pre-edit copy of the order, if present, supplies the code to look up. This means
             // receipts are still found when the edit renames the order.
-            SaleOrderDTO dynamicFieldValue = saleOrderDTO.GetDynamicFieldValue("__old_dto__") as SaleOrderDTO;
-            if (dynamicFieldValue == null) {
-                str = saleOrderDTO.Code;
+            SaleOrderDTO oldSaleOrderDTO = saleOrderDTO.GetDynamicFieldValue("__old_dto__") as SaleOrderDTO;
+            if (oldSaleOrderDTO == null) {
+                saleOrderCode = saleOrderDTO.Code;
             } else {
-                str = dynamicFieldValue.Code;
+                saleOrderCode = oldSaleOrderDTO.Code;
             }
             // Single quotes are doubled because the code is passed into a query string.
-            str = str.Replace("'", "''");
-            IList listBySaleOrderOrPurchaseOrder = service.GetListBySaleOrderOrPurchaseOrder("ID,Code", str, true);
+            saleOrderCode = saleOrderCode.Replace("'", "''");
+            IList listBySaleOrderOrPurchaseOrder = service.GetListBySaleOrderOrPurchaseOrder("ID,Code", saleOrderCode, true);
             if (listBySaleOrderOrPurchaseOrder.Count > 0) {
                 // When there is an audit process and the order is unaudited, editing is allowed
                 // but the order is flagged "unnormal". Changing the code is refused in that state.
                 if (base.HasAuditProcess && saleOrderDTO.VoucherState.Id.Equals(Ufida.T.SA.DTO.VoucherState.Unaudit.Id)) {
-                    if ((dynamicFieldValue != null) && (saleOrderDTO.Code != dynamicFieldValue.Code)) {
+                    if ((oldSaleOrderDTO != null) && (saleOrderDTO.Code != oldSaleOrderDTO.Code)) {
                         throw new BusinessException("SA03082", new object[] { saleOrderDTO.Code });
                     }
                     saleOrderDTO.SetDynamicFieldValue("unnormal", true);
                 } else if (svd != null) {
-                    foreach (DTO dto2 in listBySaleOrderOrPurchaseOrder) {
-                        svd.AddErrMessage("ARAP01", new object[] { dto2.Code });
+                    foreach (DTO receivePayment in listBySaleOrderOrPurchaseOrder) {
+                        svd.AddErrMessage("ARAP01", new object[] { receivePayment.Code });
                     }
                 } else {
                     throw new BusinessException("SA03081", new object[] { saleOrderDTO.Code });
@@ -148,8 +148,8 @@ namespace Ufida.T.SA.BP {
                 throw new BusinessException("SA03062");
             }
             // A per-DTO IsNeedAudit flag overrides the service-wide setting.
-            bool flag = (saleOrderDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit) != null) ? ((bool) saleOrderDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit)) : this.IsSaleOrderNeedAudit;
-            if (!flag) {
+            bool isNeedAudit = (saleOrderDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit) != null) ? ((bool) saleOrderDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit)) : this.IsSaleOrderNeedAudit;
+            if (!isNeedAudit) {
                 this.IsExecuted(saleOrderDTO);
             }
             this.CheckReicevePayment(saleOrderDTO);
@@ -163,17 +163,17 @@ namespace Ufida.T.SA.BP {
             base.SyncReferenceProperty(true, new SaleOrderDTO[] { saleOrderDTO });
             SaleOrderDTO entity = SaleOrderConvertorFactory.GetInstance(voucherType).ConvertFromDetail(saleOrderDTO, sourceVoucherDetailIds);
             BP.PriceAmountUtil.ValidatePriceAmountForConvert<SaleOrderDetailDTO>(entity, BusinessVoucherTypeEnum.SA.SaleOrder, entity.SaleOrderDetails);
-            List<string> list = new List<string>();
+            List<string> dataSourceIds = new List<string>();
             for (int i = 0; i < entity.SaleOrderDetails.Count; i++) {
                 // Collects the distinct data sources of all lines. The header keeps a data source
                 // only when all lines share exactly one.
-                if (!list.Contains(entity.SaleOrderDetails[i].DataSource.Id)) {
-                    list.Add(entity.SaleOrderDetails[i].DataSource.Id);
+                if (!dataSourceIds.Contains(entity.SaleOrderDetails[i].DataSource.Id)) {
+                    dataSourceIds.Add(entity.SaleOrderDetails[i].DataSource.Id);
                 }
             }
-            if (list.Count != 1) {
+            if (dataSourceIds.Count != 1) {
                 entity.DataSource = null;
-            } else if (list.Count == 1) {
+            } else if (dataSourceIds.Count == 1) {
                 entity.DataSource = entity.SaleOrderDetails[0].DataSource;
             }
             new AvailableExistingQuery().SetAvailableExisting(entity, voucherType.Code);
