@@ -90,7 +90,7 @@ public class MBSaleOrderAdapter : MBAdapter
     /// </summary>
     private void SetSubscription(SaleOrderDTO dto, SaleOrderDTOEntity dy)
     {
-        bool flag = SCMOption.GetBoolAccValue("ARAP", "ARAPProjectManagement");
+        bool isProjectManagement = SCMOption.GetBoolAccValue("ARAP", "ARAPProjectManagement");
         if (dy.Operation == 1)
         {
             // An existing order's deposit rows are rewritten only when the deposit amount, its
@@ -167,12 +167,12 @@ public class MBSaleOrderAdapter : MBAdapter
             list.Add(saleOrderSubscriptionDTO);
             dto.Subscriptions = list;
         }
-        if (flag)
+        if (isProjectManagement)
         {
             // Groups the tax-inclusive amounts of lines that are not deleted by project id,
             // keeping the order in which each project first appears. Lines with no project share
             // the bucket keyed by an empty string. A missing OrigTaxAmount counts as 0.
-            List<MBProjectAmount> list2 = new List<MBProjectAmount>();
+            List<MBProjectAmount> projectAmounts = new List<MBProjectAmount>();
             using (IEnumerator<SaleOrderDetailDTO> enumerator = dto.SaleOrderDetails.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -182,20 +182,20 @@ public class MBSaleOrderAdapter : MBAdapter
                     {
                         if (detail.Idproject == null || string.IsNullOrEmpty(detail.Idproject.ToString()))
                         {
-                            if (list2.Exists((MBProjectAmount a) =>
+                            if (projectAmounts.Exists((MBProjectAmount a) =>
                             {
                                 return a.Key == string.Empty;
                             }))
                             {
-                                MBProjectAmount mBProjectAmount = list2.Find((MBProjectAmount a) =>
+                                MBProjectAmount projectAmount = projectAmounts.Find((MBProjectAmount a) =>
                                 {
                                     return a.Key == string.Empty;
                                 });
-                                mBProjectAmount.Value += detail.OrigTaxAmount.GetValueOrDefault();
+                                projectAmount.Value += detail.OrigTaxAmount.GetValueOrDefault();
                             }
                             else
                             {
-                                list2.Add(new MBProjectAmount
+                                projectAmounts.Add(new MBProjectAmount
                                 {
                                     Key = string.Empty,
                                     Value = detail.OrigTaxAmount.GetValueOrDefault()
@@ -204,20 +204,20 @@ public class MBSaleOrderAdapter : MBAdapter
                         }
                         else
                         {
-                            if (list2.Exists((MBProjectAmount a) =>
+                            if (projectAmounts.Exists((MBProjectAmount a) =>
                             {
                                 return a.Key == detail.Idproject.ToString();
                             }))
                             {
-                                MBProjectAmount mBProjectAmount2 = list2.Find((MBProjectAmount a) =>
+                                MBProjectAmount projectAmount = projectAmounts.Find((MBProjectAmount a) =>
                                 {
                                     return a.Key == detail.Idproject.ToString();
                                 });
-                                mBProjectAmount2.Value += detail.OrigTaxAmount.GetValueOrDefault();
+                                projectAmount.Value += detail.OrigTaxAmount.GetValueOrDefault();
                             }
                             else
                             {
-                                list2.Add(new MBProjectAmount
+                                projectAmounts.Add(new MBProjectAmount
                                 {
                                     Key = detail.Idproject.ToString(),
                                     Value = detail.OrigTaxAmount.GetValueOrDefault()
@@ -227,14 +227,14 @@ public class MBSaleOrderAdapter : MBAdapter
                     }
                 }
             }
-            // list2 is indexed at [0] below. It is only non-empty when at least one line is not
-            // deleted, so a deposit on an order whose lines are all deleted reaches list2[0] with
+            // projectAmounts is indexed at [0] below. It is only non-empty when at least one line is not
+            // deleted, so a deposit on an order whose lines are all deleted reaches projectAmounts[0] with
             // an empty list.
             if (dto.Subscriptions.Count > 0)
             {
                 // The deposit total counts only rows that are not deleted. This lets rows marked
                 // Deleted earlier in this method drop out of the split.
-                decimal num = dto.Subscriptions.Sum((SaleOrderSubscriptionDTO a) =>
+                decimal remainingDeposit = dto.Subscriptions.Sum((SaleOrderSubscriptionDTO a) =>
                 {
                     if (a.Status != DTOStatus.Deleted)
                     {
@@ -246,9 +246,9 @@ public class MBSaleOrderAdapter : MBAdapter
                 // exceeds the total deposit, the single deposit row just takes its project key and
                 // keeps its amount. For example, with buckets of 500 and 300 and a deposit of 400,
                 // the one row is tagged with the first project and stays at 400.
-                if (list2[0].Value > num)
+                if (projectAmounts[0].Value > remainingDeposit)
                 {
-                    ((SaleSettlementDTO)dto.Subscriptions[0]).Idproject = list2[0].Key;
+                    ((SaleSettlementDTO)dto.Subscriptions[0]).Idproject = projectAmounts[0].Key;
                 }
                 else
                 {
@@ -258,57 +258,57 @@ public class MBSaleOrderAdapter : MBAdapter
                     // example, with buckets of 100 and 300 and a deposit of 250: row 0 gets 100,
                     // leaving 150; the clone for the second bucket gets 150, capped by the
                     // remainder, and the remainder becomes 0.
-                    int num2 = 0;
-                    foreach (MBProjectAmount mBProjectAmount3 in list2)
+                    int projectIndex = 0;
+                    foreach (MBProjectAmount projectAmount in projectAmounts)
                     {
-                        if (num2 == 0)
+                        if (projectIndex == 0)
                         {
-                            ((SaleSettlementDTO)dto.Subscriptions[num2]).Idproject = mBProjectAmount3.Key;
-                            ((SaleSettlementDTO)dto.Subscriptions[num2]).OrigAmount = new decimal?(mBProjectAmount3.Value);
-                            ((SaleSettlementDTO)dto.Subscriptions[num2]).Amount = ((SaleSettlementDTO)dto.Subscriptions[num2]).OrigAmount;
-                            ((SaleSettlementDTO)dto.Subscriptions[num2]).OrigProjectAmount = new decimal?(mBProjectAmount3.Value);
+                            ((SaleSettlementDTO)dto.Subscriptions[projectIndex]).Idproject = projectAmount.Key;
+                            ((SaleSettlementDTO)dto.Subscriptions[projectIndex]).OrigAmount = new decimal?(projectAmount.Value);
+                            ((SaleSettlementDTO)dto.Subscriptions[projectIndex]).Amount = ((SaleSettlementDTO)dto.Subscriptions[projectIndex]).OrigAmount;
+                            ((SaleSettlementDTO)dto.Subscriptions[projectIndex]).OrigProjectAmount = new decimal?(projectAmount.Value);
                             // The remainder can go negative here when the first bucket is larger
                             // than the deposit. It does not, because that case was already routed
                             // to the single-row branch above.
-                            num -= mBProjectAmount3.Value;
+                            remainingDeposit -= projectAmount.Value;
                         }
-                        else if (num > decimal.Zero)
+                        else if (remainingDeposit > decimal.Zero)
                         {
                             // Each extra row is a clone of row 0, so it inherits row 0's settle
                             // style and bank account. It is marked New so that it is inserted
                             // rather than matched against an existing row.
-                            SaleOrderSubscriptionDTO saleOrderSubscriptionDTO2 = dto.Subscriptions[0].Clone() as SaleOrderSubscriptionDTO;
-                            saleOrderSubscriptionDTO2.Status = DTOStatus.New;
-                            if (num > mBProjectAmount3.Value)
+                            SaleOrderSubscriptionDTO projectSubscription = dto.Subscriptions[0].Clone() as SaleOrderSubscriptionDTO;
+                            projectSubscription.Status = DTOStatus.New;
+                            if (remainingDeposit > projectAmount.Value)
                             {
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).Idproject = mBProjectAmount3.Key;
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigAmount = new decimal?(mBProjectAmount3.Value);
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).Amount = ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigAmount;
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigProjectAmount = new decimal?(mBProjectAmount3.Value);
-                                // This line parses as (num - OrigAmount) ?? 0. OrigAmount was just
+                                ((SaleSettlementDTO)projectSubscription).Idproject = projectAmount.Key;
+                                ((SaleSettlementDTO)projectSubscription).OrigAmount = new decimal?(projectAmount.Value);
+                                ((SaleSettlementDTO)projectSubscription).Amount = ((SaleSettlementDTO)projectSubscription).OrigAmount;
+                                ((SaleSettlementDTO)projectSubscription).OrigProjectAmount = new decimal?(projectAmount.Value);
+                                // This line parses as (remainingDeposit - OrigAmount) ?? 0. OrigAmount was just
                                 // set, so this is the plain subtraction.
-                                num = num - ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigAmount ?? default(decimal);
+                                remainingDeposit = remainingDeposit - ((SaleSettlementDTO)projectSubscription).OrigAmount ?? default(decimal);
                             }
                             else
                             {
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).Idproject = mBProjectAmount3.Key;
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigAmount = new decimal?(num);
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).Amount = ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigAmount;
-                                ((SaleSettlementDTO)saleOrderSubscriptionDTO2).OrigProjectAmount = new decimal?(mBProjectAmount3.Value);
-                                num = default(decimal);
+                                ((SaleSettlementDTO)projectSubscription).Idproject = projectAmount.Key;
+                                ((SaleSettlementDTO)projectSubscription).OrigAmount = new decimal?(remainingDeposit);
+                                ((SaleSettlementDTO)projectSubscription).Amount = ((SaleSettlementDTO)projectSubscription).OrigAmount;
+                                ((SaleSettlementDTO)projectSubscription).OrigProjectAmount = new decimal?(projectAmount.Value);
+                                remainingDeposit = default(decimal);
                             }
-                            dto.Subscriptions.Add(saleOrderSubscriptionDTO2);
+                            dto.Subscriptions.Add(projectSubscription);
                         }
-                        num2++;
+                        projectIndex++;
                     }
                     // Any deposit left after every bucket is filled, which is a deposit larger
                     // than the order's total tax amount, is added onto the last row. This makes
                     // the row amounts still add up to the deposit.
-                    if (num > decimal.Zero)
+                    if (remainingDeposit > decimal.Zero)
                     {
-                        SaleOrderSubscriptionDTO saleOrderSubscriptionDTO3 = dto.Subscriptions.Last((SaleOrderSubscriptionDTO a) => a.Status != DTOStatus.Deleted);
-                        saleOrderSubscriptionDTO3.OrigAmount = ((SaleSettlementDTO)saleOrderSubscriptionDTO3).OrigAmount + num;
-                        ((SaleSettlementDTO)saleOrderSubscriptionDTO3).Amount = ((SaleSettlementDTO)saleOrderSubscriptionDTO3).OrigAmount;
+                        SaleOrderSubscriptionDTO lastSubscription = dto.Subscriptions.Last((SaleOrderSubscriptionDTO a) => a.Status != DTOStatus.Deleted);
+                        lastSubscription.OrigAmount = ((SaleSettlementDTO)lastSubscription).OrigAmount + remainingDeposit;
+                        ((SaleSettlementDTO)lastSubscription).Amount = ((SaleSettlementDTO)lastSubscription).OrigAmount;
                     }
                 }
             }
@@ -331,8 +331,8 @@ public class MBSaleOrderAdapter : MBAdapter
         ITxBusCommon txBusCommon = ServiceFactory.getService() as ITxBusCommon;
         IInventoryService inventoryService = ServiceFactory.getService() as IInventoryService;
         ICurrencyService currencyService = (ServiceFactory.getService() as ICurrencyService);
-        IList<string> list = new List<string>();
-        List<string> list2 = new List<string>();
+        IList<string> storedDetailIds = new List<string>();
+        List<string> sentDetailIds = new List<string>();
         try
         {
             // A missing deposit is treated as 0 so that the comparisons in SetSubscription never
@@ -428,10 +428,10 @@ public class MBSaleOrderAdapter : MBAdapter
             {
                 // Only an enabled person who is marked as a salesman becomes the clerk. An unknown
                 // or non-salesman id leaves the clerk as it was rather than clearing it.
-                IList list3 = (ServiceFactory.getService() as IPersonService).FindList("PersonDTO.Id ='" + dy.Idclerk.Replace("'", "''") + "' and  disabled=0 ");
-                if (list3.Count > 0)
+                IList persons = (ServiceFactory.getService() as IPersonService).FindList("PersonDTO.Id ='" + dy.Idclerk.Replace("'", "''") + "' and  disabled=0 ");
+                if (persons.Count > 0)
                 {
-                    PersonDTO personDTO = list3[0] as PersonDTO;
+                    PersonDTO personDTO = persons[0] as PersonDTO;
                     if (personDTO.IsSalesman)
                     {
                         saleOrderDTO.Clerk = personDTO;
@@ -487,11 +487,11 @@ public class MBSaleOrderAdapter : MBAdapter
                 IWarehouseService warehouseService = ServiceFactory.getService() as IWarehouseService;
                 saleOrderDTO.Warehouse = warehouseService.FindById(saleOrderDTO.Idwarehouse);
             }
-            int num = 0;
+            int lineNumber = 0;
             // The app's tax-inclusive price is accepted only when the user holds field rights on
             // OrigTaxPrice for SA03. Otherwise the price is left for the price strategy in
             // GetInstance.
-            bool flag = txBusCommon.IsHaveFieldAuth(ctx.UserID, "SA03", "OrigTaxPrice");
+            bool hasOrigTaxPriceAuth = txBusCommon.IsHaveFieldAuth(ctx.UserID, "SA03", "OrigTaxPrice");
             foreach (DetailsEntity detailsEntity in dy.Details)
             {
                 SaleOrderDetailDTO saleOrderDetailDTO = null;
@@ -530,7 +530,7 @@ public class MBSaleOrderAdapter : MBAdapter
                 saleOrderDetailDTO.Idwarehouse = detailsEntity.WarehouseID;
                 saleOrderDetailDTO.Idreceivewarehouse = saleOrderDTO.IdReceiveWarehouse;
                 saleOrderDetailDTO.Quantity = detailsEntity.Quantity;
-                if (flag)
+                if (hasOrigTaxPriceAuth)
                 {
                     saleOrderDetailDTO.OrigTaxPrice = detailsEntity.Price;
                 }
@@ -545,7 +545,7 @@ public class MBSaleOrderAdapter : MBAdapter
                 saleOrderDetailDTO.DetailMemo = detailsEntity.DetailMemo;
                 saleOrderDetailDTO.SetDynamicFieldValue("oldOrigTaxPrice", detailsEntity.Price);
                 saleOrderDetailDTO.SetDynamicFieldValue("oldBaseQuantity", saleOrderDetailDTO.BaseQuantity);
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
+                Dictionary<string, string> oldFreeItems = new Dictionary<string, string>();
                 // Free items 0 to 9 are saved under oldFreelist and then cleared, so that only the
                 // free items sent by the app stay on the line. Keys are stored as Freeitem plus a
                 // number, with a capital F.
@@ -553,23 +553,23 @@ public class MBSaleOrderAdapter : MBAdapter
                 {
                     if (saleOrderDetailDTO.GetFieldValue("freeitem" + i.ToString()) != null
                                 && saleOrderDetailDTO.GetFieldValue("freeitem" + i.ToString()).ToString() != string.Empty
-                                && !dictionary.ContainsKey("Freeitem" + i.ToString()))
+                                && !oldFreeItems.ContainsKey("Freeitem" + i.ToString()))
                     {
-                        dictionary.Add("Freeitem" + i.ToString(),
+                        oldFreeItems.Add("Freeitem" + i.ToString(),
                                 saleOrderDetailDTO.GetFieldValue("freeitem" + i.ToString()).ToString());
                     }
                     saleOrderDetailDTO.SetDynamicFieldValue("freeitem" + i.ToString(), null);
                 }
-                saleOrderDetailDTO.SetDynamicFieldValue("oldFreelist", dictionary);
+                saleOrderDetailDTO.SetDynamicFieldValue("oldFreelist", oldFreeItems);
                 if (detailsEntity.FreeItems != null)
                 {
-                    foreach (List<object> list4 in detailsEntity.FreeItems)
+                    foreach (List<object> freeItem in detailsEntity.FreeItems)
                     {
                         // Each free item is a pair of field name and value. Pairs with an empty
                         // value are skipped. The Count check alone does not guard index 1.
-                        if (list4.Count > 0 && list4[1] != null && !string.IsNullOrEmpty(list4[1].ToString()))
+                        if (freeItem.Count > 0 && freeItem[1] != null && !string.IsNullOrEmpty(freeItem[1].ToString()))
                         {
-                            saleOrderDetailDTO.SetDynamicFieldValue(list4[0].ToString(), list4[1]);
+                            saleOrderDetailDTO.SetDynamicFieldValue(freeItem[0].ToString(), freeItem[1]);
                         }
                     }
                 }
@@ -611,13 +611,13 @@ public class MBSaleOrderAdapter : MBAdapter
                 SetPromotionPresentInfo(saleOrderDetailDTO);
                 PromotionHelper.SetPromotionBatchMemo(saleOrderDetailDTO);
                 // Line codes are renumbered from 0000 in the order sent, padded to four digits.
-                saleOrderDetailDTO.Code = num.ToString().PadLeft(4, '0');
-                num++;
+                saleOrderDetailDTO.Code = lineNumber.ToString().PadLeft(4, '0');
+                lineNumber++;
                 // Collects the ids of lines the app still sends, in lower case, so that they can
                 // be compared with the stored line ids below.
                 if (saleOrderDetailDTO.ID != null)
                 {
-                    list2.Add(saleOrderDetailDTO.ID.ToString().ToLower());
+                    sentDetailIds.Add(saleOrderDetailDTO.ID.ToString().ToLower());
                 }
                 ConvertUserDefine(detailsEntity.CustomItems, saleOrderDetailDTO);
                 saleOrderDTO.SaleOrderDetails.Add(saleOrderDetailDTO);
@@ -629,12 +629,12 @@ public class MBSaleOrderAdapter : MBAdapter
         }
         GetInstance(saleOrderDTO);
         SetSubscription(saleOrderDTO, dy);
-        List<SaDetailDTO> list5 = new List<SaDetailDTO>();
+        List<SaDetailDTO> saDetails = new List<SaDetailDTO>();
         foreach (SaleOrderDetailDTO item in saleOrderDTO.SaleOrderDetails)
         {
-            list5.Add(item);
+            saDetails.Add(item);
         }
-        SetPriceTrace(saleOrderDTO, list5, "SA03");
+        SetPriceTrace(saleOrderDTO, saDetails, "SA03");
         if (dy.Operation == 1)
         {
             // Any stored line whose id is missing from the app's list was removed on the device.
@@ -643,15 +643,15 @@ public class MBSaleOrderAdapter : MBAdapter
             string sql = "select id from sa_saleorder_b where idsaleorderdto='" + saleOrderDTO.ID?.ToString().Replace("'", "''") + "'";
             foreach (DataRow dataRow in DBSessionFactory.getUserCtrlTranSession().findTable(sql).DataTable.Rows)
             {
-                list.Add(dataRow["id"].ToString().ToLower());
+                storedDetailIds.Add(dataRow["id"].ToString().ToLower());
             }
-            foreach (string label in list)
+            foreach (string storedDetailId in storedDetailIds)
             {
-                if (!list2.Contains(label))
+                if (!sentDetailIds.Contains(storedDetailId))
                 {
-                    SaleOrderDetailDTO saleOrderDetailDTO2 = new SaleOrderBP().FindDetailById(label);
-                    saleOrderDetailDTO2.Status = DTOStatus.Deleted;
-                    saleOrderDTO.SaleOrderDetails.Add(saleOrderDetailDTO2);
+                    SaleOrderDetailDTO deletedDetail = new SaleOrderBP().FindDetailById(storedDetailId);
+                    deletedDetail.Status = DTOStatus.Deleted;
+                    saleOrderDTO.SaleOrderDetails.Add(deletedDetail);
                 }
             }
         }
@@ -686,8 +686,8 @@ public class MBSaleOrderAdapter : MBAdapter
             SAUaUtil.SetPricePromotionInfo(detailDtoList[i]);
         }
         string sql = "select count(1) from PR_SalesPromotion where promotiontype in \r\n            (\r\n            select id from eap_EnumItem where idEnum in (select id from eap_Enum where Name = 'DR_PromotionType')\r\n            and Code = '11'\r\n            )";
-        object obj = DBSessionFactory.getDBSession().findValue(sql);
-        if (obj != DBNull.Value && System.Convert.ToInt32(obj) > 0)
+        object promotionCount = DBSessionFactory.getDBSession().findValue(sql);
+        if (promotionCount != DBNull.Value && System.Convert.ToInt32(promotionCount) > 0)
         {
             SAUaUtil.GetPromotePresents(dto, detailDtoList, vouchercode);
         }
@@ -1050,26 +1050,26 @@ public class MBSaleOrderAdapter : MBAdapter
     {
         if (saleOrderDetail.PromotionPresentVoucherID != null && !string.IsNullOrEmpty(saleOrderDetail.PromotionPresentVoucherID.ToString()))
         {
-            // The voucher code is looked up, and obj must not be null. The code and the gift
+            // The voucher code is looked up, and it must not be null. The code and the gift
             // promotion id are appended with a comma only when the list already has text.
             // PromotionVoucherIds starts with a comma when the scheme ids were non-empty.
             string sql = string.Format("select code from PR_SalesPromotion where id='{0}'", saleOrderDetail.PromotionPresentVoucherID.ToString().Replace("'", "''"));
-            object obj = DBSessionFactory.getDBSession().findValue(sql);
-            saleOrderDetail.PromotionPresentVoucherCode = obj.ToString();
-            string text = string.Empty;
+            object presentVoucherCode = DBSessionFactory.getDBSession().findValue(sql);
+            saleOrderDetail.PromotionPresentVoucherCode = presentVoucherCode.ToString();
+            string separator = string.Empty;
             if (!string.IsNullOrEmpty(saleOrderDetail.PromotionVoucherCodes))
             {
-                text = ",";
+                separator = ",";
             }
-            saleOrderDetail.PromotionVoucherCodes = saleOrderDetail.PromotionVoucherCodes + text + obj.ToString();
-            text = string.Empty;
+            saleOrderDetail.PromotionVoucherCodes = saleOrderDetail.PromotionVoucherCodes + separator + presentVoucherCode.ToString();
+            separator = string.Empty;
             if (!string.IsNullOrEmpty(saleOrderDetail.PriceStrategySchemeIds))
             {
-                text = ",";
+                separator = ",";
             }
-            saleOrderDetail.PriceStrategySchemeIds = saleOrderDetail.PriceStrategySchemeIds + text + saleOrderDetail.PromotionPresentTypeID?.ToString();
-            saleOrderDetail.PriceStrategySchemeNames = saleOrderDetail.PriceStrategySchemeNames + text + "销售单品满赠";
-            saleOrderDetail.PromotionVoucherIds = text + saleOrderDetail.PromotionPresentVoucherID?.ToString();
+            saleOrderDetail.PriceStrategySchemeIds = saleOrderDetail.PriceStrategySchemeIds + separator + saleOrderDetail.PromotionPresentTypeID?.ToString();
+            saleOrderDetail.PriceStrategySchemeNames = saleOrderDetail.PriceStrategySchemeNames + separator + "销售单品满赠";
+            saleOrderDetail.PromotionVoucherIds = separator + saleOrderDetail.PromotionPresentVoucherID?.ToString();
         }
     }
 }
