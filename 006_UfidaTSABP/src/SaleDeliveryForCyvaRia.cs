@@ -72,7 +72,7 @@ namespace Ufida.T.SA.BP
             ISaleDispatch service = ServiceFactory.getService() as ISaleDispatch;
             //失败的原因
             StringBuilder sbFailReason = new StringBuilder();
-            bool flag = false;
+            bool hasStockedOut = false;
             //同时走生产订单和出库单
             foreach (SaleDeliveryDTO sa in allsdList)
             {
@@ -167,7 +167,7 @@ namespace Ufida.T.SA.BP
                     }
                     //走到这里才表示成功了
                     ServiceMethodResvol.UserCtrlCommitTrans();
-                    flag = true;
+                    hasStockedOut = true;
 
                 }
                 catch (Exception ex)
@@ -207,7 +207,7 @@ namespace Ufida.T.SA.BP
                     sdList.Add(da);
                     service.GenerateSaleDispatchFromSaleDeliveryForCyvaRia(sdList, null);
                     ServiceMethodResvol.UserCtrlCommitTrans();
-                    flag = true;
+                    hasStockedOut = true;
 
                 }
                 catch (Exception ex)
@@ -247,30 +247,30 @@ namespace Ufida.T.SA.BP
             {
                 if (dto.IsSaleOut != null && dto.IsSaleOut.Code == VoucherOutStockState.StockOuted.Code)
                 {
-                    flag = true;
+                    hasStockedOut = true;
                     dto.FailSaleOutReason = string.Empty;
                 }
                 else
                 {
-                    flag = false;
+                    hasStockedOut = false;
                     dto.FailSaleOutReason = "明细没有可以出库的数据";
                 }
                 persister.Update(dto);
-                return flag;
+                return hasStockedOut;
             }
             // Source voucher type 104 restricts this to stock records generated from this delivery
             // note. The earliest voucher date becomes the stock-out date; with no such record it
             // stays DateTime.MinValue.
             tssql = "select min(voucherDate) from ST_RDRecord where idsourcevouchertype=104 and sourceVoucherId=" + dto.ID.ToString();
-            if (flag)
+            if (hasStockedOut)
             {//有成功的，要设置成功出库过
-                DateTime date8 = System.DateTime.MinValue;
-                object value8 = dbSession.executeScalar(tssql);
-                if (value8 != null && value8 != DBNull.Value)
+                DateTime saleOutDate = System.DateTime.MinValue;
+                object earliestVoucherDate = dbSession.executeScalar(tssql);
+                if (earliestVoucherDate != null && earliestVoucherDate != DBNull.Value)
                 {
-                    date8 = Convert.ToDateTime(value8);
+                    saleOutDate = Convert.ToDateTime(earliestVoucherDate);
                 }
-                dto.SaleOutDate = date8;
+                dto.SaleOutDate = saleOutDate;
             }
             try
             {

@@ -175,13 +175,13 @@ namespace Ufida.T.SA.BP
         /// <param name="saleInvoiceDTO">销售发票dto</param>
         public void UpdateForImportUserDef(SaleInvoiceDTO saleInvoiceDTO)
         {
-            bool flag = false;
+            bool isUserDefImport = false;
             if (((DTO)saleInvoiceDTO).GetDynamicFieldValue("__UserDefImport__") != null
                 && (bool)((DTO)saleInvoiceDTO).GetDynamicFieldValue("__UserDefImport__"))
             {
-                flag = true;
+                isUserDefImport = true;
             }
-            if (!flag)
+            if (!isUserDefImport)
             {
                 return;
             }

@@ -291,7 +291,7 @@ namespace Ufida.T.SA.BP.Credit
             creditOccupancyDTO.Customer = dto.SettleCustomer;
             creditOccupancyDTO.Idcustomer = dto.IdsettleCustomer;
 
-            bool flag = IsConsiderOccupancy(dto);
+            bool isConsiderOccupancy = IsConsiderOccupancy(dto);
             decimal? prereceiveAmount = GetSaleSettleVariance(dto, creditCaculateOccasion, operationType);
 
             // Prepayment used on the invoice, converted to native currency at two decimals and
@@ -300,7 +300,7 @@ namespace Ufida.T.SA.BP.Credit
 
             // Order of values passed: zero, out-unsettled change, settlement variance, negated
             // prepayment, then the occasion and whether the invoice counts toward occupancy.
-            SetCreditDTOVariance(creditOccupancyDTO, decimal.Zero, outUnSettleAmount, prereceiveAmount, advancesReceiveAmount, creditCaculateOccasion, flag);
+            SetCreditDTOVariance(creditOccupancyDTO, decimal.Zero, outUnSettleAmount, prereceiveAmount, advancesReceiveAmount, creditCaculateOccasion, isConsiderOccupancy);
             return creditOccupancyDTO;
         }
 
@@ -459,9 +459,9 @@ namespace Ufida.T.SA.BP.Credit
             }
             // Settlement variance and prepayment are charged to the invoice's own clerk only when
             // the invoice counts toward occupancy.
-            bool flag = IsConsiderOccupancy(dto);
+            bool isConsiderOccupancy = IsConsiderOccupancy(dto);
 
-            if (flag)
+            if (isConsiderOccupancy)
             {
                 if (dto.Idclerk != null)
                 {
@@ -472,7 +472,7 @@ namespace Ufida.T.SA.BP.Credit
                     CreditOccupancyDTO creditOccupancyDTOClerk = new CreditOccupancyDTO();
                     creditOccupancyDTOClerk.Clerk = dto.Clerk;
                     creditOccupancyDTOClerk.Idclerk = dto.Idclerk;
-                    SetCreditDTOVariance(creditOccupancyDTOClerk, decimal.Zero, decimal.Zero, prereceiveAmount, advancesReceiveAmount, creditCaculateOccasion, flag);
+                    SetCreditDTOVariance(creditOccupancyDTOClerk, decimal.Zero, decimal.Zero, prereceiveAmount, advancesReceiveAmount, creditCaculateOccasion, isConsiderOccupancy);
                     if (dicTmpCaculate.ContainsKey(dto.Idclerk.ToString()))
                     {
                         dicTmpCaculate[dto.Idclerk.ToString()] += creditOccupancyDTOClerk;
@@ -517,7 +517,7 @@ namespace Ufida.T.SA.BP.Credit
                             creditOccupancyDTOClerkTemp.Clerk = new PersonDTO();
                             creditOccupancyDTOClerkTemp.Idclerk = idClerk;
                             creditOccupancyDTOClerkTemp.Clerk.ID = creditOccupancyDTOClerkTemp.Idclerk;
-                            SetCreditDTOVariance(creditOccupancyDTOClerkTemp, decimal.Zero, decimal.Zero, decimal.Zero, tmpPreAmount * decimal.MinusOne, creditCaculateOccasion, flag);
+                            SetCreditDTOVariance(creditOccupancyDTOClerkTemp, decimal.Zero, decimal.Zero, decimal.Zero, tmpPreAmount * decimal.MinusOne, creditCaculateOccasion, isConsiderOccupancy);
                             dicTmpCaculate.Add(idClerk, creditOccupancyDTOClerkTemp);
                         }
                     }
