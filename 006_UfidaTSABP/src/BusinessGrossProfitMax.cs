@@ -105,7 +105,7 @@ namespace Ufida.T.SA.BP
                 sql.Append("  left join AA_Unit BaseUnit on BaseUnit.id = SaleDeliveryDetailDTO.idbaseunit ");
                 #endregion
 
-                // Bug 243797 加判断单据类型 运营管理-》单据查询-》销售报表分析的销售毛利分析的业务毛利最大明细查询结果有误（启用了新零售）
+                // 加判断单据类型 运营管理-》单据查询-》销售报表分析的销售毛利分析的业务毛利最大明细查询结果有误（启用了新零售）
 				PreResolveBussinessSql(sql);
                 sql.Append(PreResolveBussinessSql(grossProfitBase.GetSaleJoinSql(" from SA_SaleDelivery_b  SaleDeliveryDetailDTO")));		
                 if (IsMultiMarketingOrgan)
