@@ -1003,26 +1003,17 @@ namespace Ufida.T.SA.BP
                 // the client sent it.
                 if (priceTraceDTODTO != null && quantity != 0)
                 {
-                    PriceTraceDTO priceTraceDTODTO1 = priceTraceDTODTO;
-                    InventoryDTO inv = inventoryDTO;
-                    decimal quantity1 = (decimal)quantity;
-                    bool isPriceWithTax1 = isPriceWithTax;
-                    int pricePrecision1 = BusinessContext.Current.AccountInfo.PricePrecision;
-                    string invoiceTypeID1 = pm.InvoiceTypeID;
-                    PartnerDTO customer1 = customer;
                     // The spread discount for this row feeds the price; rows without one use 0.
                     decimal discountValue = priceDTO.DiscountValue.GetValueOrDefault();
-                    decimal? Price = MBSaleOrderPriceHelper.GetPrice(priceTraceDTODTO1, inv, quantity1, isPriceWithTax1, pricePrecision1, invoiceTypeID1, customer1, discountValue, out priceResult);
+                    decimal? Price = MBSaleOrderPriceHelper.GetPrice(priceTraceDTODTO, inventoryDTO, (decimal)quantity, isPriceWithTax, BusinessContext.Current.AccountInfo.PricePrecision, pm.InvoiceTypeID, customer, discountValue, out priceResult);
 
                     if (Price != null)
                     {
                         Price = SCMFormat.FormatPrice(Price);
                         newDTO.Price = Price.ToString();
-                        decimal? temp1 = Price;
-                        decimal? temp2 = quantity;
                         // Amount is the rounded price times the converted quantity. Example: price
                         // 10.00 at quantity 24 gives 240.00.
-                        Amount = SCMFormat.FormatAmount(temp1 * temp2);
+                        Amount = SCMFormat.FormatAmount(Price * quantity);
                     }
                 }
 

@@ -450,8 +450,7 @@ namespace Ufida.T.SA.BP
             //确保新旧DTO的差异化控制
             var isControl = saleDeliveryDTO.GetDynamicFieldValue("IsControl");
             var isAuditVoucher = saleDeliveryDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit);
-            var temp = isControl;
-            oldSaleDeliveryDTO.SetDynamicFieldValue("IsControl", temp);
+            oldSaleDeliveryDTO.SetDynamicFieldValue("IsControl", isControl);
             oldSaleDeliveryDTO.SetDynamicFieldValue(SCMEnum.IsNeedAudit, isAuditVoucher);
 
             if (!saleDeliveryDTO.IsAutoGenerateSaleOut    //该属性不需要调回DTO
