@@ -1800,9 +1800,9 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                 Dictionary<string, object> conditionsF = new Dictionary<string, object>();
                 StringBuilder OqlCommandBuilder = new StringBuilder();
                 OqlCommandBuilder.Append(" 1=1 ");
-                string str2 = string.Format(" and ( SaleDelivery.IdMember IS NULL OR (SaleDelivery.Member.expirationdate is null or SaleDelivery.Member.expirationdate>={0}) and (SaleDelivery.Member.effectivedate is null or SaleDelivery.Member.effectivedate <={0})\r\n "
+                string memberCondition = string.Format(" and ( SaleDelivery.IdMember IS NULL OR (SaleDelivery.Member.expirationdate is null or SaleDelivery.Member.expirationdate>={0}) and (SaleDelivery.Member.effectivedate is null or SaleDelivery.Member.effectivedate <={0})\r\n "
                 + " and SaleDelivery.Member.memberstate={1})", TPDateTime.ToSQL(SCMDate.GetLoginDate()), "1636");
-                OqlCommandBuilder.Append(str2);
+                OqlCommandBuilder.Append(memberCondition);
                 string whereSN = swhereCreator.GetFindCondition(conditionsF);
                 OqlCommandBuilder.Append(" and " + whereSN);
                 OqlCommandBuilder.Append(" and (SaleDeliveryDetailDTO.SNCount = 0 or SaleDeliveryDetailDTO.SNCount is null)");
@@ -2565,18 +2565,18 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                             {
                                 if (item != null && item.ToString().IndexOf("userdef") > -1 && item.ToString().IndexOf('_') > -1)
                                 {
-                                    string str1 = item.ToString().Split('_')[0];
-                                    string str2 = item.ToString().Split('_')[1];
-                                    switch (str1.ToLower())
+                                    string referenceName = item.ToString().Split('_')[0];
+                                    string fieldName = item.ToString().Split('_')[1];
+                                    switch (referenceName.ToLower())
                                     {
                                         case "customer":
                                             // Customer is already null at this point, so a userdef
                                             // key that starts with customer or settlecustomer
                                             // reaches a null object.
-                                            SaleDeliveryDTO.SetDynamicFieldValue(item.ToString(), SaleDeliveryDTO.Customer.GetDynamicFieldValue(str2));
+                                            SaleDeliveryDTO.SetDynamicFieldValue(item.ToString(), SaleDeliveryDTO.Customer.GetDynamicFieldValue(fieldName));
                                             break;
                                         case "settlecustomer":
-                                            SaleDeliveryDTO.SetDynamicFieldValue(item.ToString(), SaleDeliveryDTO.SettleCustomer.GetDynamicFieldValue(str2));
+                                            SaleDeliveryDTO.SetDynamicFieldValue(item.ToString(), SaleDeliveryDTO.SettleCustomer.GetDynamicFieldValue(fieldName));
                                             break;
                                     }
                                 }
@@ -2656,15 +2656,15 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                             {
                                 if (item != null && item.ToString().IndexOf("userdef") > -1 && item.ToString().IndexOf('_') > -1)
                                 {
-                                    string str1 = item.ToString().Split('_')[0];
-                                    string str2 = item.ToString().Split('_')[1];
-                                    switch (str1.ToLower())
+                                    string referenceName = item.ToString().Split('_')[0];
+                                    string fieldName = item.ToString().Split('_')[1];
+                                    switch (referenceName.ToLower())
                                     {
                                         case "customer":
-                                            SaleOrderDTO.SetDynamicFieldValue(item.ToString(), SaleOrderDTO.Customer.GetDynamicFieldValue(str2));
+                                            SaleOrderDTO.SetDynamicFieldValue(item.ToString(), SaleOrderDTO.Customer.GetDynamicFieldValue(fieldName));
                                             break;
                                         case "settlecustomer":
-                                            SaleOrderDTO.SetDynamicFieldValue(item.ToString(), SaleOrderDTO.SettleCustomer.GetDynamicFieldValue(str2));
+                                            SaleOrderDTO.SetDynamicFieldValue(item.ToString(), SaleOrderDTO.SettleCustomer.GetDynamicFieldValue(fieldName));
                                             break;
                                     }
                                 }
@@ -2738,11 +2738,11 @@ select ROW_NUMBER() over(order by voucherdate) as paixu, voucherdate, SaleDelive
                             {
                                 if (item != null && item.ToString().IndexOf("userdef") > -1 && item.ToString().IndexOf('_') > -1)
                                 {
-                                    string str1 = item.ToString().Split('_')[0];
-                                    string str2 = item.ToString().Split('_')[1];
-                                    if (str1.ToLower() == "customer")
+                                    string referenceName = item.ToString().Split('_')[0];
+                                    string fieldName = item.ToString().Split('_')[1];
+                                    if (referenceName.ToLower() == "customer")
                                     {
-                                        SaleQuotationDTO.SetDynamicFieldValue(item.ToString(), SaleQuotationDTO.Customer.GetDynamicFieldValue(str2));
+                                        SaleQuotationDTO.SetDynamicFieldValue(item.ToString(), SaleQuotationDTO.Customer.GetDynamicFieldValue(fieldName));
                                     }
                                 }
                             }

@@ -349,10 +349,10 @@ namespace Ufida.T.SA.BP
                             {
                                 currentLabel_1 = item.title;
                                 string fieldName = item.name;
-                                object temp1 = GetFieldValue(dtoDetail, fieldName);
-                                if (temp1 != null)
+                                object fieldValue = GetFieldValue(dtoDetail, fieldName);
+                                if (fieldValue != null)
                                 {
-                                    currentValue_1 = temp1.ToString();
+                                    currentValue_1 = fieldValue.ToString();
                                 }
                                 if (fieldName.IndexOf("defdecm") >= 0)
                                 {
@@ -368,10 +368,10 @@ namespace Ufida.T.SA.BP
                             {
                                 currentLabel_2 = item.title;
                                 string fieldName = item.name;
-                                object temp2 = GetFieldValue(dtoDetail, fieldName);
-                                if (temp2 != null)
+                                object fieldValue = GetFieldValue(dtoDetail, fieldName);
+                                if (fieldValue != null)
                                 {
-                                    currentValue_2 = temp2.ToString();
+                                    currentValue_2 = fieldValue.ToString();
                                 }
                                 if (fieldName.IndexOf("defdecm") >= 0)
                                 {

@@ -366,12 +366,12 @@ namespace Ufida.T.SA.BP
                 List<SaleInvoiceDetailDTO> details = saleInvoiceDTO.SaleInvoiceDetails.ToList<SaleInvoiceDetailDTO>();
                 details.Sort(delegate (SaleInvoiceDetailDTO detail1, SaleInvoiceDetailDTO detail2)
                 {
-                    int temp1 = 0;
-                    int temp2 = 0;
-                    int.TryParse(detail1.Code, out temp1);
-                    int.TryParse(detail2.Code, out temp2);
+                    int code1 = 0;
+                    int code2 = 0;
+                    int.TryParse(detail1.Code, out code1);
+                    int.TryParse(detail2.Code, out code2);
 
-                    if (temp1 > temp2)
+                    if (code1 > code2)
                         return 1;
                     else
                         return -1;

@@ -499,15 +499,15 @@ namespace Ufida.T.SA.BP
             {
                 decimal? exceedValue = default(decimal?);
                 decimal? comparePrice = default(decimal?);
-                decimal? t = default(decimal?);
+                decimal? oldComparePrice = default(decimal?);
                 foreach (SaleOrderDetailDTO saleOrderDetailDTO in saleOrderDTO.SaleOrderDetails)
                 {
                     exceedValue = default(decimal?);
                     comparePrice = default(decimal?);
-                    t = default(decimal?);
+                    oldComparePrice = default(decimal?);
                     // No old line is passed, so the full current price is compared without regard
                     // to edits.
-                    GetComparePrice(saleOrderDetailDTO, null, out comparePrice, out t);
+                    GetComparePrice(saleOrderDetailDTO, null, out comparePrice, out oldComparePrice);
                     exceedValue = GetLowestPriceExceeded(saleOrderDTO.Iddepartment, saleOrderDTO.Department,
                                                     saleOrderDTO.Idcustomer, saleOrderDTO.Customer,
                                                     saleOrderDetailDTO.Inventory,
