@@ -450,8 +450,7 @@ namespace Ufida.T.SA.BP
             //确保新旧DTO的差异化控制
             var isControl = saleDeliveryDTO.GetDynamicFieldValue("IsControl");
             var isAuditVoucher = saleDeliveryDTO.GetDynamicFieldValue(SCMEnum.IsNeedAudit);
-            var temp = isControl;
-            oldSaleDeliveryDTO.SetDynamicFieldValue("IsControl", temp);
+            oldSaleDeliveryDTO.SetDynamicFieldValue("IsControl", isControl);
             oldSaleDeliveryDTO.SetDynamicFieldValue(SCMEnum.IsNeedAudit, isAuditVoucher);
 
             if (!saleDeliveryDTO.IsAutoGenerateSaleOut    //该属性不需要调回DTO
@@ -506,7 +505,7 @@ namespace Ufida.T.SA.BP
 
 
         /// <summary>
-        /// 判断“当前单据物流模式不是自配送，且配送类型是负单，且是自配送的异常扣货情况”（为了修复bug 100028，T+中配送区分物流公司和T+中的物流公司，除了自配送，全走右键）
+        /// 判断“当前单据物流模式不是自配送，且配送类型是负单，且是自配送的异常扣货情况”（T+中配送区分物流公司和T+中的物流公司，除了自配送，全走右键）
         /// </summary>
         /// <param name="saleDeliveryDTO"></param>
         /// <returns></returns>
