@@ -94,7 +94,7 @@ namespace Lanmeria.EAP.RWS.UIP.B2BMall
             else
             {
                 #region 当前企业未开通迁移状态
-                CloudAppStateEnum cloud_appState = (ServiceFactory.getService<ICloudAppService>() as ICloudAppService).GetCloudAppState();
+                CloudAppStateEnum cloud_appState = ServiceFactory.getService<ICloudAppService>().GetCloudAppState();
                 int openCloudAppState;
                 if (cloud_appState == CloudAppStateEnum.CloseApp)
                 {

@@ -182,7 +182,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             IMenuService menuService = ServiceFactory.getService<IMenuService>();
             // The "as" cast yields null if the service is of another type, and the first call on
             // it would then throw.
-            IHoldFunctionAuthService funcAuthService = ServiceFactory.getService<IHoldFunctionAuthService>() as IHoldFunctionAuthService;
+            IHoldFunctionAuthService funcAuthService = ServiceFactory.getService<IHoldFunctionAuthService>();
             Context.UserInfo userInfo = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as  Context.UserInfo;
             foreach (Control  control in Controls)
             {

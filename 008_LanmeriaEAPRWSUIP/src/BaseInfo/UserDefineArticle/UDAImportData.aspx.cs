@@ -174,8 +174,8 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.UserDefineArticle
                         }
                         else
                         {
-                            tableInfo = ioService.GetArticleTableInfo((udaDict as UserDefineArticleDictDTO).Name);
-                            dtoName = (udaDict as UserDefineArticleDictDTO).Name;
+                            tableInfo = ioService.GetArticleTableInfo(udaDict.Name);
+                            dtoName = udaDict.Name;
                         }
                         try
                         {

@@ -399,7 +399,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
         }
         private void SetControls(TableInfo tbinfo)
         {
-            TongGrid grid = TongGrid1 as TongGrid;
+            TongGrid grid = TongGrid1;
             grid.ReadOnly = false;
             grid.AllowAdd = false;
             grid.AllowDelete = false;

@@ -928,7 +928,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.VoucherExt
         {
             foreach (byte b in buffer)
             {
-                if (b == (byte)0)
+                if (b == 0)
                 {
                     return false;
                 }

@@ -269,7 +269,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         {
             // Builds the menu bar and the three right-click menus for template design. Both come
             // from one operation table for the menu code.
-            Ufida.T.EAP.Privilege.Interface.IOperationService operSrv = ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IOperationService>() as Ufida.T.EAP.Privilege.Interface.IOperationService;
+            Ufida.T.EAP.Privilege.Interface.IOperationService operSrv = ServiceFactory.getService<Ufida.T.EAP.Privilege.Interface.IOperationService>();
             string menuCode = CreateMenuCodeForMenu();
 
             

@@ -134,8 +134,8 @@ namespace Lanmeria.EAP.RWS.UIP.DR.Distributor.RRA
         {
             var vsc = CurrentController as VoucherSelectControllerBase;
             vsc?.searchButton_Click();
-            var predicateTable = ((TongGrid)grid).DataSource as DataTable;
-            var mergedTable = ((TongGrid)grid2).DataSource as DataTable;
+            var predicateTable = grid.DataSource as DataTable;
+            var mergedTable = grid2.DataSource as DataTable;
             // predicateCount is the rows found and mergedCount the rows left after merging; for
             // example, 12 found lines merging into 5 orders returns 12 and 5.
             ctx.Data = new { predicateCount = predicateTable.Rows.Count, mergedCount = mergedTable.Rows.Count };

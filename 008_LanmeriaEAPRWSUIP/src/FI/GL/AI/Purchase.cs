@@ -55,7 +55,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.AI
             else
             {
                 // A missing uName gives an empty name rather than null.
-                userName = Page.Request.QueryString["uName"] == null ? string.Empty : (string)Server.UrlDecode(Page.Request.QueryString["uName"]);
+                userName = Page.Request.QueryString["uName"] == null ? string.Empty : Server.UrlDecode(Page.Request.QueryString["uName"]);
             }
 
             IGLAIVoucherService iface = ServiceFactory.getService<IGLAIVoucherService>();

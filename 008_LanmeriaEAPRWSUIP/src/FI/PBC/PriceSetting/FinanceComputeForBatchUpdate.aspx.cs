@@ -151,7 +151,7 @@ namespace Lanmeria.EAP.RWS.UIP.FI.PBC.PriceSetting
                 var bizType = 200;
                 // 200 is the business type passed to the intercept check; a true result rejects
                 // the formula before it reaches the expression check.
-                if (interceptService.InterceptCheck(formula, (int)bizType))
+                if (interceptService.InterceptCheck(formula, bizType))
                 {
                     errorInfo = "公式不合法!";
                 }
