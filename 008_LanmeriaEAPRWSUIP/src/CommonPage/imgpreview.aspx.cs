@@ -787,8 +787,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
 
         private static UserInfo InitAdminUserInfo(string userName, string pwd, DateTime dt, bool isAdmin, VersionTypeEnum vte, string webIP, string webName)
         {
-            string passWord = pwd;
-            UserInfo userInfo = new UserInfo(userName, passWord, "UFTSystem", DateTime.Now, "000", DateTime.Now.Year, DateTime.Now.Month)
+            UserInfo userInfo = new UserInfo(userName, pwd, "UFTSystem", DateTime.Now, "000", DateTime.Now.Year, DateTime.Now.Month)
             {
                 IsAdmin = isAdmin,
                 VersionType = vte,

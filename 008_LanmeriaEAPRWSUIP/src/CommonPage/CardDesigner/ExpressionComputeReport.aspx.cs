@@ -208,8 +208,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             }
             // bool.Parse accepts only "true" or "false", ignoring case and surrounding spaces. If
             // enableMUCExp is anything else, the page load throws.
-            bool visible3 = bool.Parse(HttpGetter.GetString("enableMUCExp"));
-            this.btnMultiUnitComposition.Visible = visible3;
+            this.btnMultiUnitComposition.Visible = bool.Parse(HttpGetter.GetString("enableMUCExp"));
             // ctExp arrives as Base64 of UTF-8 text and is decoded here. cctExp and formula are
             // used exactly as sent.
             this.ctExp = Encoding.UTF8.GetString(Convert.FromBase64String(HttpGetter.GetString("ctExp")));

@@ -67,8 +67,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices {
             Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem li = null;
             foreach (PrintTemplateDTO info in TemplateList) {
                 li = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
-                string str = info.Title;
-                li.Text = str;
+                li.Text = info.Title;
                 info.IsDefault = false;
                 li.Value = (info.ID?.ToString() + ("," + (info.IsDefault.ToString() + ("," + (info.IsBackup.ToString() + ("," + info.TemplateType.ToString()))))));
                 this.DoubleSelectList1.Items.Add(li);
@@ -83,8 +82,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices {
             }
             foreach (PrintTemplateDTO info3 in TemplateList) {
                 li = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
-                string str2 = info3.Title;
-                li.Text = str2;
+                li.Text = info3.Title;
                 info3.IsDefault = false;
                 li.Value = (info3.ID?.ToString() + ("," + (info3.IsDefault.ToString() + ("," + (info3.IsBackup.ToString() + ("," + info3.TemplateType.ToString()))))));
                 listItems.Add(li);

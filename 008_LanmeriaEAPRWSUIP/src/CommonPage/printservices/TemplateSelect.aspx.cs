@@ -62,8 +62,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
             foreach (Ufida.T.EAP.Print.DTO.PrintTemplateDTO pt in allTems)
             {
                 newItem = new ListItem();
-                string strTitle = pt.Title;
-                newItem.Text = strTitle;
+                newItem.Text = pt.Title;
                 // 打印模板组包膜里有很多信息的，分别用,隔开，用ListItem.PartCount统计,，某些信息不知道饱含
                 // 为了方便该js控件使用者可以扩充数据，不直接使用和模版相关的实体记录
                 pt.IsDefault = false;
@@ -86,8 +85,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
             foreach (Ufida.T.EAP.Print.DTO.PrintTemplateDTO pt in allTems)
             {
                 newItem = new ListItem();
-                string strTitle = pt.Title;
-                newItem.Text = strTitle;
+                newItem.Text = pt.Title;
 
                 pt.IsDefault = false;
 

@@ -105,9 +105,7 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.DR.Member
             UserDTO currentUser = new ServiceFactory().GetService<IUserService>().GetCurrentUser();
             // The add button and add permission of the income reference follow the current user's
             // Add right on function AA3001, overriding the initializer values on every load.
-            bool flag = holdFunctionAuthService.IsHasAuth(currentUser.ID.ToString(), "AA3001", "Add");
-
-            if (flag == true)
+            if (holdFunctionAuthService.IsHasAuth(currentUser.ID.ToString(), "AA3001", "Add"))
             {
                 refTxtBoxSrc.RefAddButtonVisible = true;
                 refTxtBoxSrc.AllowAdd = true;

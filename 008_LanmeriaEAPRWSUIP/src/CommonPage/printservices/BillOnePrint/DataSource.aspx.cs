@@ -274,9 +274,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint
                 }
                 else
                 {
-                    string namevalue = nodeValue;
-
-                    var items = Ufida.T.EAP.Print.Controller.SetDataSource.GetNodeItems1(namevalue, voucherName, templetaID, printDirType, isSys, taskSessionID);
+                    var items = Ufida.T.EAP.Print.Controller.SetDataSource.GetNodeItems1(nodeValue, voucherName, templetaID, printDirType, isSys, taskSessionID);
                     var childNodeList = new List<TreeNodeInfo>();                    
                     var rootNodeList = PrintPropertyTOTree(items, childNodeList);
                     return rootNodeList;
