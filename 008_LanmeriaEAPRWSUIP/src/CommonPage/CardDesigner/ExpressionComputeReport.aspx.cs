@@ -139,55 +139,55 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             global::AjaxPro.Utility_RWS.RegisterTypeForAjax(base.GetType());
             base.Response.Expires = -1;
             this.Page.Header.Title = ResourceHelper.GetResourceValue("Voucher", "Voucher8051");
-            string text = "0";
-            string text2 = string.Empty;
-            bool flag = false;
-            bool flag2 = false;
+            string dataType = "0";
+            string dataName = string.Empty;
+            bool showQtyFormula = false;
+            bool controlPrecision = false;
             // Both rounding checkboxes start hidden. They become visible only when the query
             // string asks for them.
-            this.btnAbandon.Visible = flag;
-            this.btnFourFive.Visible = flag;
+            this.btnAbandon.Visible = showQtyFormula;
+            this.btnFourFive.Visible = showQtyFormula;
             // When ShowQtyFormula is present it controls both checkboxes together, and
             // ShowAbandonDecimal and ShowFourToFive are ignored.
             if (base.Request.QueryString["ShowQtyFormula"] != null)
             {
-                flag = (base.Request.QueryString["ShowQtyFormula"].Trim() == "true");
-                this.btnAbandon.Visible = flag;
-                this.btnFourFive.Visible = flag;
+                showQtyFormula = (base.Request.QueryString["ShowQtyFormula"].Trim() == "true");
+                this.btnAbandon.Visible = showQtyFormula;
+                this.btnFourFive.Visible = showQtyFormula;
             }
             else
             {
-                bool visible = false;
+                bool showAbandonDecimal = false;
                 if (base.Request.QueryString["ShowAbandonDecimal"] != null)
                 {
-                    visible = (base.Request.QueryString["ShowAbandonDecimal"].Trim() == "true");
+                    showAbandonDecimal = (base.Request.QueryString["ShowAbandonDecimal"].Trim() == "true");
                 }
-                this.btnAbandon.Visible = visible;
-                bool visible2 = false;
+                this.btnAbandon.Visible = showAbandonDecimal;
+                bool showFourToFive = false;
                 if (base.Request.QueryString["ShowFourToFive"] != null)
                 {
-                    visible2 = (base.Request.QueryString["ShowFourToFive"].Trim() == "true");
+                    showFourToFive = (base.Request.QueryString["ShowFourToFive"].Trim() == "true");
                 }
-                this.btnFourFive.Visible = visible2;
+                this.btnFourFive.Visible = showFourToFive;
             }
             if (base.Request.QueryString["isControlPrecision"] != null)
             {
-                flag2 = (base.Request.QueryString["isControlPrecision"].Trim() == "true");
+                controlPrecision = (base.Request.QueryString["isControlPrecision"].Trim() == "true");
             }
             // With precision control on, the checkbox values are set again to the same text they
             // were created with.
-            if (flag2)
+            if (controlPrecision)
             {
                 this.btnAbandon.Value = "舍弃小数";
                 this.btnFourFive.Value = "四舍五入";
             }
-            text = HttpGetter.GetString("DataType");
-            text2 = HttpGetter.GetString("DataName");
+            dataType = HttpGetter.GetString("DataType");
+            dataName = HttpGetter.GetString("DataName");
             this.strExceptTitles = HttpGetter.GetString("ExceptTitles");
             // When DateFunction is "1", the date-function markup is enabled by leaving
             // strDateFunction empty. Any other non-empty value disables it. An empty value leaves
             // the field's default, which is also disabled.
-            string str = "disabled='disabled'";
+            string disabledAttribute = "disabled='disabled'";
             if (HttpGetter.GetString("DateFunction").Length > 0)
             {
                 try
@@ -198,12 +198,12 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                     }
                     else
                     {
-                        this.strDateFunction = str;
+                        this.strDateFunction = disabledAttribute;
                     }
                 }
                 catch (Exception)
                 {
-                    this.strDateFunction = str;
+                    this.strDateFunction = disabledAttribute;
                 }
             }
             // bool.Parse accepts only "true" or "false", ignoring case and surrounding spaces. If
@@ -221,18 +221,18 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             // DataType 0 reads the document layout and always enables date functions. 1 reads an
             // enumeration and 2 reads a session list, both named by DataName. Any other value
             // leaves the list unfilled.
-            if (text == "0")
+            if (dataType == "0")
             {
                 this.strDateFunction = string.Empty;
                 this.BindFieldListByDTO();
             }
-            else if (text == "1")
+            else if (dataType == "1")
             {
-                this.BindFieldListByEnum(text2);
+                this.BindFieldListByEnum(dataName);
             }
-            else if (text == "2")
+            else if (dataType == "2")
             {
-                this.BindFieldListBySession(text2);
+                this.BindFieldListBySession(dataName);
             }
             this.RegisterScript();
         }
@@ -283,14 +283,14 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
             this.seldeflst.Items.Clear();
             foreach (string item in ServiceFactory.getService<IReportService>().GetObjFromSession<IList<string>>(SessionID))
             {
-                IList<string> list = this.strExceptTitles.Split(',');
-                string text = item.Split('~')[0];
-                string text2 = item.Split('~')[1];
-                if (!list.Contains(text))
+                IList<string> exceptTitles = this.strExceptTitles.Split(',');
+                string itemValue = item.Split('~')[0];
+                string itemText = item.Split('~')[1];
+                if (!exceptTitles.Contains(itemValue))
                 {
                     Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
-                    listItem.Value = text;
-                    listItem.Text = text2;
+                    listItem.Value = itemValue;
+                    listItem.Text = itemText;
                     this.seldeflst.Items.Add(listItem);
                 }
             }
@@ -342,15 +342,15 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 // once.
                 if (this.strType == "true")
                 {
-                    IList<string> list = new List<string>();
+                    IList<string> handledDtoNames = new List<string>();
                     foreach (Ufida.T.EAP.SystemObject.TableInfo tableInfo in this.voucherInfo.Tables)
                     {
                         Ufida.T.EAP.SystemObject.TongGrid.TableInfo tongGridInfo = tableInfo;
-                        if (!list.Contains(tongGridInfo.DtoName))
+                        if (!handledDtoNames.Contains(tongGridInfo.DtoName))
                         {
                             if (string.Equals(tongGridInfo.DtoName, this.strDTOName, StringComparison.CurrentCultureIgnoreCase))
                             {
-                                list.Add(tongGridInfo.DtoName);
+                                handledDtoNames.Add(tongGridInfo.DtoName);
                                 foreach (Ufida.T.EAP.SystemObject.TableColumnInfo columnInfo in tableInfo.Columns)
                                 {
                                     Ufida.T.EAP.SystemObject.TongGrid.TableColumnInfo tableColumnInfo = columnInfo;
@@ -361,22 +361,22 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                                         if (tableColumnInfo.ShowSysField && tableColumnInfo.FieldType == "DateTime")
                                         {
                                             Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
-                                            string text = tableColumnInfo.DtoProp;
+                                            string columnPath = tableColumnInfo.DtoProp;
                                             // Removes everything up to and including the parent
                                             // field name and its dot. For example, with parent
                                             // "Details", the path "Details.Qty" becomes "Qty".
-                                            if (text.IndexOf(tongGridInfo.ParentFieldName + ".") > -1)
+                                            if (columnPath.IndexOf(tongGridInfo.ParentFieldName + ".") > -1)
                                             {
-                                                text = text.Substring(text.IndexOf(tongGridInfo.ParentFieldName + ".") + tongGridInfo.ParentFieldName.Length + 1);
+                                                columnPath = columnPath.Substring(columnPath.IndexOf(tongGridInfo.ParentFieldName + ".") + tongGridInfo.ParentFieldName.Length + 1);
                                             }
                                             // When the column name contains '_', the dot before
                                             // FieldName becomes an underscore, so "Inv.Code"
                                             // becomes "Inv_Code".
                                             if (((DTO)columnInfo).Name.Contains("_"))
                                             {
-                                                text = text.Replace("." + tableColumnInfo.FieldName, "_" + tableColumnInfo.FieldName);
+                                                columnPath = columnPath.Replace("." + tableColumnInfo.FieldName, "_" + tableColumnInfo.FieldName);
                                             }
-                                            listItem.Value = text;
+                                            listItem.Value = columnPath;
                                             listItem.Text = tongGridInfo.Title + "：" + tableColumnInfo.Title;
                                             listItem.Text = "[D]" + listItem.Text;
                                             this.seldeflst.Items.Add(listItem);
@@ -384,32 +384,32 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                                         else if (tableColumnInfo.ShowSysField && (tableColumnInfo.FieldType == "Decimal" || tableColumnInfo.FieldType == "Double" || tableColumnInfo.FieldType == "Int"))
                                         {
                                             Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
-                                            string text2 = tableColumnInfo.DtoProp;
-                                            if (text2.IndexOf(tongGridInfo.ParentFieldName + ".") > -1)
+                                            string columnPath = tableColumnInfo.DtoProp;
+                                            if (columnPath.IndexOf(tongGridInfo.ParentFieldName + ".") > -1)
                                             {
-                                                text2 = text2.Substring(text2.IndexOf(tongGridInfo.ParentFieldName + ".") + tongGridInfo.ParentFieldName.Length + 1);
+                                                columnPath = columnPath.Substring(columnPath.IndexOf(tongGridInfo.ParentFieldName + ".") + tongGridInfo.ParentFieldName.Length + 1);
                                             }
                                             if (((DTO)columnInfo).Name.Contains("_"))
                                             {
-                                                text2 = text2.Replace("." + tableColumnInfo.FieldName, "_" + tableColumnInfo.FieldName);
+                                                columnPath = columnPath.Replace("." + tableColumnInfo.FieldName, "_" + tableColumnInfo.FieldName);
                                             }
-                                            listItem.Value = text2;
+                                            listItem.Value = columnPath;
                                             listItem.Text = tongGridInfo.Title + "：" + tableColumnInfo.Title;
                                             this.seldeflst.Items.Add(listItem);
                                         }
                                         else if (tableColumnInfo.ShowSysField && string.Compare(tableColumnInfo.FieldType, "String", true) == 0 && ((DTO)columnInfo).Name.IndexOf("freeitem", StringComparison.CurrentCultureIgnoreCase) >= 0)
                                         {
                                             Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem = new Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem();
-                                            string text3 = tableColumnInfo.DtoProp;
-                                            if (text3.IndexOf(tongGridInfo.ParentFieldName + ".") > -1)
+                                            string columnPath = tableColumnInfo.DtoProp;
+                                            if (columnPath.IndexOf(tongGridInfo.ParentFieldName + ".") > -1)
                                             {
-                                                text3 = text3.Substring(text3.IndexOf(tongGridInfo.ParentFieldName + ".") + tongGridInfo.ParentFieldName.Length + 1);
+                                                columnPath = columnPath.Substring(columnPath.IndexOf(tongGridInfo.ParentFieldName + ".") + tongGridInfo.ParentFieldName.Length + 1);
                                             }
                                             if (((DTO)columnInfo).Name.Contains("_"))
                                             {
-                                                text3 = text3.Replace("." + tableColumnInfo.FieldName, "_" + tableColumnInfo.FieldName);
+                                                columnPath = columnPath.Replace("." + tableColumnInfo.FieldName, "_" + tableColumnInfo.FieldName);
                                             }
-                                            listItem.Value = text3;
+                                            listItem.Value = columnPath;
                                             listItem.Text = tongGridInfo.Title + "：" + tableColumnInfo.Title;
                                             this.seldeflst.Items.Add(listItem);
                                         }
@@ -421,10 +421,10 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
                 }
                 // Exclusion here matches the displayed text, including any "[D]" prefix and tab
                 // title, not the value.
-                IList<string> list2 = this.strExceptTitles.Split(',');
+                IList<string> exceptTitles = this.strExceptTitles.Split(',');
                 foreach (Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem listItem2 in this.seldeflst.Items.Cast<Lanmeria.EAP.TSystem.Web.UI.WebControls.ListItem>().ToList())
                 {
-                    if (list2.Contains(listItem2.Text))
+                    if (exceptTitles.Contains(listItem2.Text))
                     {
                         this.seldeflst.Items.Remove(listItem2);
                     }
