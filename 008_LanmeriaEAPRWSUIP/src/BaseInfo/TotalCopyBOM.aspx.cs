@@ -161,11 +161,11 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo
                         string rowAuth = GetRowAuth();
                         string rowAuth1 = String.Empty;
                         string rowAuth2 = String.Empty;
-                        int flag1 = rowAuth.IndexOf('#');
-                        if (flag1 > -1)
+                        int hashIndex = rowAuth.IndexOf('#');
+                        if (hashIndex > -1)
                         {
-                            rowAuth1 = rowAuth.Substring(0, flag1);
-                            rowAuth2 = rowAuth.Substring(flag1 + 1, rowAuth.Length - flag1 - 1);
+                            rowAuth1 = rowAuth.Substring(0, hashIndex);
+                            rowAuth2 = rowAuth.Substring(hashIndex + 1, rowAuth.Length - hashIndex - 1);
                         }
                         else
                         {

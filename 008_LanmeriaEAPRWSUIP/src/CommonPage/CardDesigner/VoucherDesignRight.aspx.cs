@@ -783,11 +783,11 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.CardDesigner
 
                     if (keyIndex > 0)
                     {
-                        string item1 = lcinfo.DynPropertyString.Substring(0, keyIndex);
-                        string item2 = lcinfo.DynPropertyString.Substring(keyIndex);
+                        string beforeKey = lcinfo.DynPropertyString.Substring(0, keyIndex);
+                        string fromKey = lcinfo.DynPropertyString.Substring(keyIndex);
                         string endStr = "</DynProp>";
-                        string item3 = item2.Substring((item2.IndexOf(endStr) + endStr.Length)); //移除此dynProp
-                        lcinfo.DynPropertyString = item1 + item3;
+                        string afterProp = fromKey.Substring((fromKey.IndexOf(endStr) + endStr.Length)); //移除此dynProp
+                        lcinfo.DynPropertyString = beforeKey + afterProp;
                     }
                 }
 

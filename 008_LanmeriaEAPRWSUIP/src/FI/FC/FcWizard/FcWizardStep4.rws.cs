@@ -86,37 +86,37 @@ namespace Lanmeria.EAP.RWS.UIP.FI.FC.FcWizard
             cbDocData2.AddStyle("width:200px");
             // The option values 0, 1 and 2 are what the client reads as the date source, so keep
             // the values stable even if the text or the order of the options changes.
-            ListItem listItem2 = new ListItem();
-            listItem2.Value = "0";
-            listItem2.Text = "登录日期";
-            cbDocData2.Items.Add(listItem2);
-            listItem2 = new ListItem();
-            listItem2.Value = "1";
-            listItem2.Text = "单据日期";
-            cbDocData2.Items.Add(listItem2);
-            listItem2 = new ListItem();
-            listItem2.Value = "2";
-            listItem2.Text = "审核日期";
-            cbDocData2.Items.Add(listItem2);
+            ListItem dateSourceItem = new ListItem();
+            dateSourceItem.Value = "0";
+            dateSourceItem.Text = "登录日期";
+            cbDocData2.Items.Add(dateSourceItem);
+            dateSourceItem = new ListItem();
+            dateSourceItem.Value = "1";
+            dateSourceItem.Text = "单据日期";
+            cbDocData2.Items.Add(dateSourceItem);
+            dateSourceItem = new ListItem();
+            dateSourceItem.Value = "2";
+            dateSourceItem.Text = "审核日期";
+            cbDocData2.Items.Add(dateSourceItem);
             this.AddControls(this.cbDocData2);
             EntryOrder.AddStyle("width:200px");
             // Entry order values 0, 1 and 2 follow the same rule: the text can change but the
             // values must not.
-            ListItem listItem3 = new ListItem();
-            listItem3.Value = "0";
-            listItem3.Text = "按单据日期排序";
-            EntryOrder.Items.Add(listItem3);
-            listItem3 = new ListItem();
-            listItem3.Value = "1";
-            listItem3.Text = "按科目排序";
+            ListItem entryOrderItem = new ListItem();
+            entryOrderItem.Value = "0";
+            entryOrderItem.Text = "按单据日期排序";
+            EntryOrder.Items.Add(entryOrderItem);
+            entryOrderItem = new ListItem();
+            entryOrderItem.Value = "1";
+            entryOrderItem.Text = "按科目排序";
             // Ordering by account is the preselected default. Only one option should set Selected,
             // or the HtmlSelect will have conflicting selections.
-            listItem3.Selected = true;
-            EntryOrder.Items.Add(listItem3);
-            listItem3 = new ListItem();
-            listItem3.Value = "2";
-            listItem3.Text = "先按借贷方排序再按单据日期排序";
-            EntryOrder.Items.Add(listItem3);
+            entryOrderItem.Selected = true;
+            EntryOrder.Items.Add(entryOrderItem);
+            entryOrderItem = new ListItem();
+            entryOrderItem.Value = "2";
+            entryOrderItem.Text = "先按借贷方排序再按单据日期排序";
+            EntryOrder.Items.Add(entryOrderItem);
             this.AddControls(this.EntryOrder);
 
         }

@@ -99,12 +99,12 @@ namespace Lanmeria.EAP.RWS.UIP.FI.WA.WagesSettleVoucher
 				}
 				this.UpLoadControl1.FileName = files[0].FileName;
 				this.UpLoadControl1.PostedFile = new Lanmeria.EAP.TSystem.Web.HttpPostedFile(files[0].FileName, "multiple/form-data", files[0].InputStream);
-				string text = this.UpLoadControl1.FileName;
+				string fileName = this.UpLoadControl1.FileName;
 				try
 				{
 					// A name GetCleanFileName rejects is reported as a wrong file type rather than
 					// with the checker's own message.
-					text = RequestChecker.GetCleanFileName(text);
+					fileName = RequestChecker.GetCleanFileName(fileName);
 				}
 				catch (Exception)
 				{
@@ -112,10 +112,10 @@ namespace Lanmeria.EAP.RWS.UIP.FI.WA.WagesSettleVoucher
 				}
 				// The ticks prefix keeps two uploads of the same name apart, e.g.
 				// "638000000000000000_wages.xls"; the whole path is lower-cased.
-				string text2 = base.Server.MapPath("~/UserFiles/" + System.DateTime.Now.Ticks.ToString() + "_" + text).ToLower();
-				this.UpLoadControl1.SaveAs(text2);
-				text2 = HttpContext.Current.Request.Form.Get("TextBox1") + "\u0011" + text2;
-				string arg = JavaScriptSerializer.Serialize(text2);
+				string filePath = base.Server.MapPath("~/UserFiles/" + System.DateTime.Now.Ticks.ToString() + "_" + fileName).ToLower();
+				this.UpLoadControl1.SaveAs(filePath);
+				filePath = HttpContext.Current.Request.Form.Get("TextBox1") + "\u0011" + filePath;
+				string arg = JavaScriptSerializer.Serialize(filePath);
 				string script = "window.returnValue=window.AjaxPro.toJSON(" + arg + ");frameElement.modalDialog.modal('hide');";
 				this.Page.ClientScript.RegisterClientScriptBlock(base.GetType(), "Prompt", script, true);
 				pageLoadContext.Data = this.Page.ClientScript.Scripts;
