@@ -41,17 +41,17 @@ namespace Lanmeria.EAP.RWS.UIP
                 }
                 else
                 {
-                    int flag = CheckExploreUse(InfoPath, Request.Browser.Id);
-                    if (flag == 1)
+                    int fileAction = CheckExploreUse(InfoPath, Request.Browser.Id);
+                    if (fileAction == 1)
                     {
                         return;
                     }
-                    else if (flag == 0)
+                    else if (fileAction == 0)
                     {
                         string strXML = ModifyXML(InfoPath, Request.Browser.Id);
                         WirteExploreFile(InfoPath, strXML);
                     }
-                    else if (flag == 2)
+                    else if (fileAction == 2)
                     {
                         WirteExploreFile(InfoPath, wirteXML(Request.Browser.Id));
                     }
@@ -133,7 +133,7 @@ namespace Lanmeria.EAP.RWS.UIP
         }
         private int CheckExploreUse(string path, string exploreName)
         {
-            int flag = 0;//0为追加 1 为无需修改 2为重新建立
+            int fileAction = 0;//0为追加 1 为无需修改 2为重新建立
             DataSet ds = new DataSet();
             try
             {
@@ -144,16 +144,16 @@ namespace Lanmeria.EAP.RWS.UIP
                 {
                     if (exploreName.ToLower() == dr["Browser"].ToString().ToLower())
                     {
-                        flag = 1;
+                        fileAction = 1;
                         break;
                     }
                 }
             }
             catch (Exception ex)
             {
-                flag = 2;
+                fileAction = 2;
             }
-            return flag;
+            return fileAction;
         }
     }
 }

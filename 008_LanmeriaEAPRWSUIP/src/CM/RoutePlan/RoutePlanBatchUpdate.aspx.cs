@@ -158,12 +158,12 @@ namespace Lanmeria.EAP.RWS.UIP.CM.RoutePlan
         private PageLoadContext SimpleSearchButton_Click_Inner(PageLoadContext context)
         {
             string mg = GetGlobalResourceObject("CM", "CM_RouteBatchUpdateError01").ToString();
-            bool flag = true;
+            bool bothSet = true;
             //批量更新项目的值不能为空
             RefComboBox fname = WebVoucher1.FindControl("UpdateItem") as RefComboBox;
             if (WebVoucher1.getLabelControlByID("UpdateItem").Value.ToString() == string.Empty)
             {
-                flag = false;
+                bothSet = false;
             }
             if (!string.IsNullOrEmpty(WebVoucher1.getLabelControlByID("Clerk").Value.ToString()))
             {
@@ -172,9 +172,9 @@ namespace Lanmeria.EAP.RWS.UIP.CM.RoutePlan
             }
             else
             {
-                flag = false;
+                bothSet = false;
             }
-            if (!flag)
+            if (!bothSet)
             {
                 ClientScript.RegisterStartupScript(GetType(), "eee", "MessageBox.Alert('d','" + mg + "');", true);
                 if (fname != null)

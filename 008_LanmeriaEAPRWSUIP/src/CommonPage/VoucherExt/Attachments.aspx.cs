@@ -622,9 +622,9 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.VoucherExt
             };
             // 判断多组织状态下，聚焦组织是否与单据上组织一致
             // 若不一致则不可编辑(修改/删除/上传)
-            bool flag = IsSameMultiOrgan();
+            bool isSameOrgan = IsSameMultiOrgan();
             var toolbarItems1 = new List<ToolbarItemInfo>();
-            if (flag)
+            if (isSameOrgan)
             {
                 toolbarItems1.Add(uploadToolbarItem);
                 toolbarItems1.Add(downloadToolbarItem);

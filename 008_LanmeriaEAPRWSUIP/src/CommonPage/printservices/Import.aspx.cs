@@ -176,20 +176,20 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public bool notExistTemplateTitle(string voucherName, string title, bool isNeprint = false)
         {
-            bool flag;
+            bool titleExists;
             // The extra filter string restricts the title check to new-print templates; otherwise
             // every template of the voucher is searched.
             if (!isNeprint)
             {
-                flag = this.printService.HasTheTemplateByTitle(voucherName, title);
+                titleExists = this.printService.HasTheTemplateByTitle(voucherName, title);
             }
             else
             {
-                flag = this.printService.HasTheTemplateByTitle(voucherName, title, "and isnewprint=1");
+                titleExists = this.printService.HasTheTemplateByTitle(voucherName, title, "and isnewprint=1");
             }
 
             // Returns true when the title is free, the inverse of the service lookup.
-            return !flag;
+            return !titleExists;
         }
 
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]

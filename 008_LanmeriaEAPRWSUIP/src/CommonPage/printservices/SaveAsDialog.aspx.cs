@@ -71,17 +71,17 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
         [AjaxMethod]
         public bool notExistTemplateTitle(string voucherName, string title, bool isNewPrint = false)
         {
-            bool flag;
+            bool titleExists;
             if (!isNewPrint)
             {
-                flag = printService.HasTheTemplateByTitle(voucherName, title);
+                titleExists = printService.HasTheTemplateByTitle(voucherName, title);
             }
             else
             {
-                flag = printService.HasTheTemplateByTitle(voucherName, title, "and isnewprint=1");
+                titleExists = printService.HasTheTemplateByTitle(voucherName, title, "and isnewprint=1");
             }
 
-            return !flag;
+            return !titleExists;
         }
 
         [AjaxMethod]

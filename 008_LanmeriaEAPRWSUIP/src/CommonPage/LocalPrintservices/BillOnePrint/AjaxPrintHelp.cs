@@ -152,14 +152,14 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices.BillOnePrint {
         [AjaxPro.AjaxMethodAttribute]
         public bool notExistTemplateTitle(string voucherName, string title, bool isNewPrint = false) {
             IPrintService _srv = ((IPrintService)(Ufida.T.EAP.Aop.ServiceFactory.getService()));
-            bool flag;
+            bool titleExists;
             if ((isNewPrint == false)) {
-                flag = _srv.HasTheTemplateByTitle(voucherName, title);
+                titleExists = _srv.HasTheTemplateByTitle(voucherName, title);
             }
             else {
-                flag = _srv.HasTheTemplateByTitle(voucherName, title, " and isnewprint=1 ");
+                titleExists = _srv.HasTheTemplateByTitle(voucherName, title, " and isnewprint=1 ");
             }
-            return flag;
+            return titleExists;
         }
         
         [AjaxPro.AjaxMethodAttribute]

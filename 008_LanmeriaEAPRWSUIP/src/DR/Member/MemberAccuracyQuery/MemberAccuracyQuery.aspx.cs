@@ -161,13 +161,13 @@ namespace Lanmeria.EAP.RWS.UIP.DR.Member.MemberAccuracyQuery
         [AjaxMethod]
         public bool GetHoldFunctionAuth(string menucode, string functionName) {
             IHoldFunctionAuthService service = Ufida.T.EAP.Aop.ServiceFactory.getService() as IHoldFunctionAuthService;
-            bool flag = false;
+            bool hasAuth = false;
             string UserId = Ufida.T.BAP.Base.BusinessContext.Current.UserInfo.UserID;
             if (!string.IsNullOrEmpty(UserId))
             {
-                flag = service.IsHasAuth(UserId, menucode, functionName);
+                hasAuth = service.IsHasAuth(UserId, menucode, functionName);
             }
-            return flag;
+            return hasAuth;
         }
 
         /// <summary>

@@ -1351,17 +1351,17 @@ namespace Lanmeria.EAP.RWS.UIP.FI.GL.AI
         /// <returns></returns>
         public bool CheckIsVisible(string filetype)
         {
-            bool flag = false;
+            bool isImage = false;
             filetype = filetype.ToLower();
             if (filetype == ".png" || filetype == ".jpg" || filetype == ".bmp" || filetype == ".jpeg")
             {
-                flag = true;
+                isImage = true;
             }
             else
             {
-                flag = false;
+                isImage = false;
             }
-            return flag;
+            return isImage;
         }
 
 
