@@ -331,7 +331,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                     controlTemp.Visible = false;
                 }
 
-                // NC62505 开通不同的小应用分别显示
+                // 开通不同的小应用分别显示
                 if (controlTemp.Name.Equals("IsRetail", StringComparison.CurrentCultureIgnoreCase))
                 {
                     string sRetailName = GetOpenApps();
@@ -492,7 +492,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 {
                     return "0";
                 }
-                // Bug #3024 判断当前组是否可修改
+                // 判断当前组是否可修改
                 else if (userDto.IsModify && userDto.Name != userDtoDB.Name)
                 {
                     return "6";
@@ -660,7 +660,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 }
             }
 
-            // NC62505 开通不同小应用判断集团属性
+            // 开通不同小应用判断集团属性
             if (dto.GetFieldValue("IsRetail") != null)
             {
                 result.IsRetail = dto.GetFieldValue("IsRetail").ToString().ToLower() == "true";

@@ -998,7 +998,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             }
             return flag;
         }
-        #region 消息规则中心提示界面添加验证：XSD-811
+        #region 消息规则中心提示界面添加验证
         /// <summary>
         /// 校验模板去掉大括号里面的符号后，格式串是否正确
         /// </summary>
