@@ -331,7 +331,7 @@ namespace Lanmeria.EAP.RWS.UIP.OM.PriceSearch
             {
                 // The average is formatted here, unlike the other three, which are formatted when
                 // they are shown.
-                avgPrice = Ufida.T.SCM.Base.SCMFormat.FormatPrice(pricetotle / ((decimal)count));
+                avgPrice = Ufida.T.SCM.Base.SCMFormat.FormatPrice(pricetotle / count);
             }
 
             this.lblHighestPrice.Text = Ufida.T.SCM.Base.SCMFormat.FormatPrice(topPrice).ToString();

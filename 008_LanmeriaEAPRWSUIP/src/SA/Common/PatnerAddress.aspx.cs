@@ -307,7 +307,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
         {
             string result = "";
             var baseInfoBO = ServiceFactory.getService() as IBaseInfoService;
-            DataTable dt = baseInfoBO.GetRegionByIdParentId((object)idprovince);
+            DataTable dt = baseInfoBO.GetRegionByIdParentId(idprovince);
             if (dt != null && dt.Rows.Count != 0)
             {
                 foreach (DataRow drToFir in dt.Rows)
@@ -322,7 +322,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
         {
             string result = "";
             var baseInfoBO = ServiceFactory.getService() as IBaseInfoService;
-            DataTable dt = baseInfoBO.GetRegionByIdParentId((object)idcity);
+            DataTable dt = baseInfoBO.GetRegionByIdParentId(idcity);
             if (dt != null && dt.Rows.Count != 0)
             {
                 foreach (DataRow drToFir in dt.Rows)

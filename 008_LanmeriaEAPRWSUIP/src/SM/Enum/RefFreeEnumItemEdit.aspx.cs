@@ -24,7 +24,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Enum
         private readonly HtmlInputText rtbName;
         private readonly global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnAdd;
         private readonly global::Lanmeria.EAP.TSystem.Web.UI.WebControls.Button btnSave;
-        public static IEnumService myEnumService = (IEnumService)(object)ServiceFactory.getService();
+        public static IEnumService myEnumService = (IEnumService)ServiceFactory.getService();
         public EnumObj myEnum = new EnumObj();
         public string strEnumName = "TaxRate";
         public string strCode = string.Empty;
@@ -337,7 +337,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Enum
                 // This drops the first four characters of the enum name to get the free-item name.
                 // A name shorter than 4 characters throws here.
                 string tablename = myEnumService.getEnum(enumid).Name.Substring(4);
-                var design = ((IVoucherDesignService)(object)Ufida.T.EAP.Aop.ServiceFactory.getService()).GetFreeItemInfoByName(tablename);
+                var design = ((IVoucherDesignService)Ufida.T.EAP.Aop.ServiceFactory.getService()).GetFreeItemInfoByName(tablename);
                 maxlength = design.MaxLength;
             }
 

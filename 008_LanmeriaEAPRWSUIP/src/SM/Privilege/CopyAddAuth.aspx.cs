@@ -46,10 +46,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         protected override void Page_PreLoad()
         {
             Button1.Attributes["class"] = "btn_normal big";
-            Button1.Value = (string)GetGlobalResourceObject("Common", "CommonOK");
+            Button1.Value = GetGlobalResourceObject("Common", "CommonOK");
             AddControls(new Control[] { Button1 });
             Button2.Attributes["class"] = "btn_normal big";
-            Button2.Value = (string)GetGlobalResourceObject("Common", "CommonCancel");
+            Button2.Value = GetGlobalResourceObject("Common", "CommonCancel");
             AddControls(new Control[] { Button2 });
         }
 

@@ -624,7 +624,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         [AjaxPro.AjaxMethod]
         public object SaveResult(string AuthArray, string ActorID, string IsUserGroup, bool IsControlFie)
         {
-            Ufida.T.EAP.DataStruct.Context.UserInfo currentUser = (Ufida.T.EAP.DataStruct.Context.UserInfo)(object)Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            Ufida.T.EAP.DataStruct.Context.UserInfo currentUser = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
             // Only a logged-in account administrator may save rights. Anyone else gets a
             // SessionException before anything is written.
             if (!currentUser.IsLogin)

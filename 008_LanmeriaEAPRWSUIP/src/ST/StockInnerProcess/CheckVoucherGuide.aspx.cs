@@ -178,39 +178,39 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockInnerProcess
             // the same type and key is ignored.
             ClientScript.RegisterStartupScript(this.GetType(), "ddd", script, true);
             // 统一赋值
-            Label1.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByAccount");
+            Label1.Text = this.GetGlobalResourceObject("ST", "ST_CheckByAccount");
             // The "by inventory" flow reuses the step texts of the "by account" flow where the
             // steps match. Only GetQuantity and AppendEmptyStock belong to the first flow, and
             // AppendNotEmptyStock to the second.
-            Label2.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByInventory");
+            Label2.Text = this.GetGlobalResourceObject("ST", "ST_CheckByInventory");
 
             // Lines 1 to 3 of each method's tip map to Label3–5 (account) and Label6–8
             // (inventory).
-            Label3.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByAccountTipLine1");
-            Label4.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByAccountTipLine2");
-            Label5.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByAccountTipLine3");
-            Label6.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByInventoryTipLine1");
-            Label7.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByInventoryTipLine2");
-            Label8.Text = (string)this.GetGlobalResourceObject("ST", "ST_CheckByInventoryTipLine3");
+            Label3.Text = this.GetGlobalResourceObject("ST", "ST_CheckByAccountTipLine1");
+            Label4.Text = this.GetGlobalResourceObject("ST", "ST_CheckByAccountTipLine2");
+            Label5.Text = this.GetGlobalResourceObject("ST", "ST_CheckByAccountTipLine3");
+            Label6.Text = this.GetGlobalResourceObject("ST", "ST_CheckByInventoryTipLine1");
+            Label7.Text = this.GetGlobalResourceObject("ST", "ST_CheckByInventoryTipLine2");
+            Label8.Text = this.GetGlobalResourceObject("ST", "ST_CheckByInventoryTipLine3");
 
-            Label9.Text = (string)this.GetGlobalResourceObject("ST", "ST_LockWarehouse");
-            Label10.Text = (string)this.GetGlobalResourceObject("ST", "GetQuantity");
-            Label11.Text = (string)this.GetGlobalResourceObject("ST", "ST_AppendEmptyStock");
-            Label12.Text = (string)this.GetGlobalResourceObject("ST", "ST_PrintBlankSheet");
-            Label13.Text = (string)this.GetGlobalResourceObject("ST", "ST_FieldCheck");
-            Label14.Text = (string)this.GetGlobalResourceObject("ST", "ST_InputRealQuantity");
-            Label15.Text = (string)this.GetGlobalResourceObject("ST", "ST_Finish");
+            Label9.Text = this.GetGlobalResourceObject("ST", "ST_LockWarehouse");
+            Label10.Text = this.GetGlobalResourceObject("ST", "GetQuantity");
+            Label11.Text = this.GetGlobalResourceObject("ST", "ST_AppendEmptyStock");
+            Label12.Text = this.GetGlobalResourceObject("ST", "ST_PrintBlankSheet");
+            Label13.Text = this.GetGlobalResourceObject("ST", "ST_FieldCheck");
+            Label14.Text = this.GetGlobalResourceObject("ST", "ST_InputRealQuantity");
+            Label15.Text = this.GetGlobalResourceObject("ST", "ST_Finish");
 
             // Labels 16 to 21 hold the second flow in display order: lock, print sheet, count on
             // site, enter real quantity, append non-empty stock, finish.
-            Label16.Text = (string)this.GetGlobalResourceObject("ST", "ST_LockWarehouse");
-            Label17.Text = (string)this.GetGlobalResourceObject("ST", "ST_PrintBlankSheet");
-            Label18.Text = (string)this.GetGlobalResourceObject("ST", "ST_FieldCheck");
-            Label19.Text = (string)this.GetGlobalResourceObject("ST", "ST_InputRealQuantity");
-            Label20.Text = (string)this.GetGlobalResourceObject("ST", "ST_AppendNotEmptyStock");
-            Label21.Text = (string)this.GetGlobalResourceObject("ST", "ST_Finish");
+            Label16.Text = this.GetGlobalResourceObject("ST", "ST_LockWarehouse");
+            Label17.Text = this.GetGlobalResourceObject("ST", "ST_PrintBlankSheet");
+            Label18.Text = this.GetGlobalResourceObject("ST", "ST_FieldCheck");
+            Label19.Text = this.GetGlobalResourceObject("ST", "ST_InputRealQuantity");
+            Label20.Text = this.GetGlobalResourceObject("ST", "ST_AppendNotEmptyStock");
+            Label21.Text = this.GetGlobalResourceObject("ST", "ST_Finish");
 
-            Label22.Text = (string)this.GetGlobalResourceObject("ST", "ST_btnStart");
+            Label22.Text = this.GetGlobalResourceObject("ST", "ST_btnStart");
         }
 
         protected override void Page_LoadComplete(PageLoadContext context)

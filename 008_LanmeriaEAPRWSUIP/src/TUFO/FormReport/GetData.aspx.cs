@@ -155,7 +155,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         [AjaxMethod]
         public bool CheckCell(string strCell, string reportId)
         {
-            ReportBasicDTO reportDTO = reportService.GetReportBasicByID((object)reportId);
+            ReportBasicDTO reportDTO = reportService.GetReportBasicByID(reportId);
 
             int aa = 0;
             // Only the characters 1-9, A-Z and a-z are accepted; '0' and all other characters

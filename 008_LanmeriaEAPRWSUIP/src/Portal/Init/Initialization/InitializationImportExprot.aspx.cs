@@ -77,12 +77,12 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization {
             this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[] { this.Tabs });
             // These captions are the defaults; the AccountPeriodBegin branch in Page_Load
             // overwrites all six.
-            this.Tabs1.Text = (string)this.GetGlobalResourceObject("Account", "Account1140");
-            this.Tabs2.Text = (string)this.GetGlobalResourceObject("Account", "Account1132");
-            this.Tabs3.Text = (string)this.GetGlobalResourceObject("Account", "Account1131");
-            this.Tabs4.Text = (string)this.GetGlobalResourceObject("Account", "Account1141");
-            this.Tabs5.Text = (string)this.GetGlobalResourceObject("Account", "Account1131");
-            this.Tabs6.Text = (string)this.GetGlobalResourceObject("Account", "Account1141");
+            this.Tabs1.Text = this.GetGlobalResourceObject("Account", "Account1140");
+            this.Tabs2.Text = this.GetGlobalResourceObject("Account", "Account1132");
+            this.Tabs3.Text = this.GetGlobalResourceObject("Account", "Account1131");
+            this.Tabs4.Text = this.GetGlobalResourceObject("Account", "Account1141");
+            this.Tabs5.Text = this.GetGlobalResourceObject("Account", "Account1131");
+            this.Tabs6.Text = this.GetGlobalResourceObject("Account", "Account1141");
             this.Pages.PageViews.Add(this.PageView1);
             this.Pages.PageViews.Add(this.PageView2);
             this.Pages.PageViews.Add(this.PageView3);
@@ -96,7 +96,7 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Init.Initialization {
             this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[] { this.InitializationImport });
             this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[] { this.InitializationDown3 });
             this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[] { this.InitializationImport3 });
-            this.ButtExit.Text = (string)this.GetGlobalResourceObject("Common", "CommonExit");
+            this.ButtExit.Text = this.GetGlobalResourceObject("Common", "CommonExit");
             this.AddControls(new Lanmeria.EAP.TSystem.Web.UI.Control[] { this.ButtExit });
         }
 
