@@ -42,8 +42,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
         {
             // The stored option is read only on the first request, so a postback keeps the box
             // state the user has just set.
-            bool flag = !base.Page.IsPostBack;
-            if (flag)
+            if (!base.Page.IsPostBack)
             {
                 IDictionary<string, string> values = ServiceFactory.getService<ISystemOptionService>().GetValues(new List<string>
                 {
@@ -52,15 +51,13 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 // A missing key or a null dictionary counts as "0", so the box starts unchecked
                 // even though the control is declared checked.
                 string text = "0";
-                bool flag2 = values != null && values.ContainsKey("IsCollectLog");
-                if (flag2)
+                if (values != null && values.ContainsKey("IsCollectLog"))
                 {
                     text = values["IsCollectLog"];
                 }
                 // Only the exact string "1" means joined; "true", " 1" or any other value leaves
                 // the box unchecked.
-                bool flag3 = !string.IsNullOrWhiteSpace(text) && text == "1";
-                if (flag3)
+                if (!string.IsNullOrWhiteSpace(text) && text == "1")
                 {
                     this.IsCollectLog.Checked = true;
                 }
@@ -83,16 +80,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 var info = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
                 // A caller that is not logged in gets a SessionException, which the catch below
                 // hands to the page's exception handler.
-                bool flag = !info.IsLogin;
-                if (flag)
+                if (!info.IsLogin)
                 {
                     throw new SessionException();
                 }
-                bool flag2 = isChecked;
                 // The option is saved before the log reporting status changes. If the status
                 // change throws, the option stays saved and the caller still gets "".
-                ServiceFactory.getService<ISystemOptionService>().Update("IsCollectLog", flag2 ? "1" : "0");
-                (ServiceFactory.getService() as IAccountService).ChangeStatusMSPLog(flag2 ? "running" : "stop");
+                ServiceFactory.getService<ISystemOptionService>().Update("IsCollectLog", isChecked ? "1" : "0");
+                (ServiceFactory.getService() as IAccountService).ChangeStatusMSPLog(isChecked ? "running" : "stop");
                 result = "ok";
             }
             catch (Exception objE)

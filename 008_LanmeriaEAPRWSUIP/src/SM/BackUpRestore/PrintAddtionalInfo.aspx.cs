@@ -72,14 +72,12 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
             // A non-empty "f" query value marks the page as opened for the current account instead
             // of the company-wide setting.
             this.fromFlag = base.Request.QueryString["f"];
-            bool flag = GetDeplymentType() == Ufida.T.EAP.DataStruct.Context.TPDeployment.DeploymentType.SingleMachine;
-            if (flag)
+            if (GetDeplymentType() == Ufida.T.EAP.DataStruct.Context.TPDeployment.DeploymentType.SingleMachine)
             {
                 // The help link is hidden on single-machine deployments.
                 this.helplink.Visible = false;
             }
-            bool flag2 = !base.Page.IsPostBack;
-            if (flag2)
+            if (!base.Page.IsPostBack)
             {
                 this.showPrintAdditionalInfo();
             }
@@ -95,8 +93,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
             try
             {
                 var userInfo = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User as Ufida.T.EAP.DataStruct.Context.UserInfo;
-                bool flag = !userInfo.IsLogin;
-                if (flag)
+                if (!userInfo.IsLogin)
                 {
                     throw new SessionException();
                 }
@@ -106,18 +103,16 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 // the exception handler.
                 string text2 = val.Trim();
                 int num = isChecked ? 1 : 0;
-                bool flag2 = num == 0;
                 // With printing turned off, the stored text is cleared, so unchecking discards
                 // what was typed.
-                if (flag2)
+                if (num == 0)
                 {
                     text2 = string.Empty;
                 }
                 // The account-level path needs all three: an "f" value, a non-admin user, and a
                 // data source other than "UFTSYTEM" compared case-insensitively. Every other case
                 // writes the shared setting through IBack.
-                bool flag3 = !string.IsNullOrEmpty(this.fromFlag) && !userInfo.IsAdmin && userInfo.DataSource.ToUpperInvariant() != "UFTSYTEM";
-                if (flag3)
+                if (!string.IsNullOrEmpty(this.fromFlag) && !userInfo.IsAdmin && userInfo.DataSource.ToUpperInvariant() != "UFTSYTEM")
                 {
                     IAccountOptionService accountOptionService = ServiceFactory.getService() as IAccountOptionService;
                     AccInformationDTO accountInfo = accountOptionService.GetAccountInfo("PrintDefaultLogo");
@@ -160,21 +155,18 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 
                 // With no row returned, the controls keep their declared defaults: printing
                 // checked and the text empty.
-                bool flag = printAdditionalInfo.Count != 0;
-                if (flag)
+                if (printAdditionalInfo.Count != 0)
                 {
                     // Column 0 of the first row holds the text and column 1 holds the flag. Any
                     // flag other than 0 or 1 leaves the checkbox as declared.
                     string text = printAdditionalInfo.DataTable.Rows[0][0].ToString();
                     int num = Convert.ToInt32(printAdditionalInfo.DataTable.Rows[0][1]);
                     this.txtAdditionalInfo.Text = text;
-                    bool flag2 = num == 1;
-                    if (flag2)
+                    if (num == 1)
                     {
                         this.IsPrint.Checked = true;
                     }
-                    bool flag3 = num == 0;
-                    if (flag3)
+                    if (num == 0)
                     {
                         this.IsPrint.Checked = false;
                     }
