@@ -57,7 +57,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
         public string CalcReportByFormulas(string templateId, int sheetIndex, string queryString, string sessionId, int rows, int cols, object formulaData) {
             List<ReportKeyWordsDataDTO> keyWordsList = new List<ReportKeyWordsDataDTO>();
             if (queryString.Length > 0) {
-                keyWordsList = GetReportKeyWordsDataForAjax2(templateId, queryString);
+                keyWordsList = GetReportKeyWordsDataFromTemplate(templateId, queryString);
             }
             // The keyword lookup runs before the id check, so an invalid template id still causes
             // a keyword-service call before the empty string is returned.
@@ -99,10 +99,10 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                     xmlDoc.LoadXml(data);
                     XmlElement root = xmlDoc.DocumentElement;
                     if (root.ChildNodes.Count > 0 && root.ChildNodes[0].Name.ToLower() == "sheet") {
-                        foreach (XmlNode item2 in root.ChildNodes[0]) {
-                            if (item2.Name.ToLower() == "formula"
-                                && item2.Attributes["type"] != null) {
-                                formulaAll += "\r\n" + item2.InnerXml;
+                        foreach (XmlNode sheetChild in root.ChildNodes[0]) {
+                            if (sheetChild.Name.ToLower() == "formula"
+                                && sheetChild.Attributes["type"] != null) {
+                                formulaAll += "\r\n" + sheetChild.InnerXml;
                             }
                         }
                     }
@@ -189,7 +189,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
         }
 
 
-        private List<ReportKeyWordsDataDTO> GetReportKeyWordsDataForAjax2(string templateId, string queryString) {
+        private List<ReportKeyWordsDataDTO> GetReportKeyWordsDataFromTemplate(string templateId, string queryString) {
             List<ReportKeyWordsDataDTO> keyWordsList = keyWordsService.GetTemplateKeyWords(templateId);//模板关键字
             List<ReportKeyWordsDataDTO> retValue = new List<ReportKeyWordsDataDTO>();
             foreach (ReportKeyWordsDataDTO item in keyWordsList) {
@@ -224,7 +224,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
             }
             return retValue;
         }
-        private List<ReportKeyWordsDataDTO> GetReportKeyWordsDataDDDD(string queryString) {
+        private List<ReportKeyWordsDataDTO> GetReportKeyWordsDataFromQuery(string queryString) {
             keyWordsString = string.Empty;
             List<ReportKeyWordsDataDTO> retValue = new List<ReportKeyWordsDataDTO>();
             queryString = queryString.ToLower();
@@ -240,7 +240,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                 if (startIndex > endIndex) {
                     infoData = queryString.Substring(endIndex + 1, startIndex - endIndex - 1);
                     //把关键字分析出来
-                    int flag = 0;
+                    int ampersandSeen = 0;
                     int startIndex2 = 0;
                     int endIndex2 = 0;
                     string query = string.Empty;
@@ -249,7 +249,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                     for (int i = 0, max = infoData.Length; i < max; i++) {
                         query = string.Empty;
                         if (infoData[i] == '&') {
-                            flag = 0;
+                            ampersandSeen = 0;
                             if (i > startIndex2) {
                                 query = infoData.Substring(startIndex2, i - startIndex2);
                                 ReportKeyWordsDataDTO dto = CreateDTO(query);
@@ -257,19 +257,19 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                                 startIndex2 = i + 1;
                                 endIndex2 = i + 1;
                             }
-                            flag = 1;
+                            ampersandSeen = 1;
                         }
                     }
-                    // flag is still 1 only when the last character looked at was '&', so a final
-                    // segment after the last '&' is parsed only in that case.
-                    if (flag == 1) {
+                    // ampersandSeen is 1 once any '&' has been seen, so a final segment after the
+                    // last '&' is parsed only in that case.
+                    if (ampersandSeen == 1) {
                         startIndex2 = endIndex2;
-                        int xx = infoData.Length;
-                        query = infoData.Substring(startIndex2, xx - startIndex2);
+                        int infoLength = infoData.Length;
+                        query = infoData.Substring(startIndex2, infoLength - startIndex2);
                         ReportKeyWordsDataDTO dto = CreateDTO(query);
                         if (dto != null) retValue.Add(dto);
-                        startIndex2 = xx + 1;
-                        endIndex2 = xx + 1;
+                        startIndex2 = infoLength + 1;
+                        endIndex2 = infoLength + 1;
                     }
                 }
                 foreach (ReportKeyWordsDataDTO item in retValue) {
@@ -388,26 +388,26 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                                     tepCode = templateService.GetTemplateBasicByID(templateId).Code;
                                 }
                                 _yearFormula = arrKeys[arrKeys.Length - 5];
-                                foreach (ReportKeyWordsDataDTO item2 in keywordsList) {
-                                    if (item2.KeyName.ToLower() == "keyyear") {
-                                        _keyYear = item2.KeyValue;
+                                foreach (ReportKeyWordsDataDTO keyword in keywordsList) {
+                                    if (keyword.KeyName.ToLower() == "keyyear") {
+                                        _keyYear = keyword.KeyValue;
                                     }
-                                    if (item2.KeyName.ToLower() == "keymonth") {
-                                        _keyMonth = item2.KeyValue;
+                                    if (keyword.KeyName.ToLower() == "keymonth") {
+                                        _keyMonth = keyword.KeyValue;
                                     }
                                     // KeyProof and KeyMonthEnd are left out of the keyword set
                                     // passed to the data lookup. Adding two keywords with the same
                                     // name throws here, because Dictionary.Add rejects duplicates.
-                                    if (string.Compare(item2.KeyName, "KeyProof", true) != 0 &&
-                                        string.Compare(item2.KeyName, "KeyMonthEnd", true) != 0) {
+                                    if (string.Compare(keyword.KeyName, "KeyProof", true) != 0 &&
+                                        string.Compare(keyword.KeyName, "KeyMonthEnd", true) != 0) {
                                         ReportKeyWordsDataDTO dto = new ReportKeyWordsDataDTO();
-                                        dto.ID = item2.ID;
-                                        dto.Code = item2.Code;
-                                        dto.Name = item2.Name;
-                                        dto.KeyDataType = item2.KeyDataType;
-                                        dto.KeyName = item2.KeyName;
-                                        dto.KeyValue = item2.KeyValue;
-                                        keyValueList.Add(item2.KeyName, dto);
+                                        dto.ID = keyword.ID;
+                                        dto.Code = keyword.Code;
+                                        dto.Name = keyword.Name;
+                                        dto.KeyDataType = keyword.KeyDataType;
+                                        dto.KeyName = keyword.KeyName;
+                                        dto.KeyValue = keyword.KeyValue;
+                                        keyValueList.Add(keyword.KeyName, dto);
                                     }
                                 }
                                 if (_keyYear.Length < 1)//别的地方传进来就不需要判断了
@@ -478,19 +478,19 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                                     tepCode = templateService.GetTemplateBasicByID(templateId).Code;
                                 }
                                 _yearFormula = arrKeys[arrKeys.Length - 6];
-                                foreach (ReportKeyWordsDataDTO item2 in keywordsList) {
-                                    if (item2.KeyName.ToLower() == "keyyear") {
-                                        _keyYear = item2.KeyValue;
+                                foreach (ReportKeyWordsDataDTO keyword in keywordsList) {
+                                    if (keyword.KeyName.ToLower() == "keyyear") {
+                                        _keyYear = keyword.KeyValue;
                                     }
-                                    if (item2.KeyName.ToLower() == "keymonth") {
-                                        _keyMonth = item2.KeyValue;
+                                    if (keyword.KeyName.ToLower() == "keymonth") {
+                                        _keyMonth = keyword.KeyValue;
                                     }
-                                    if (string.Compare(item2.KeyName, "KeyProof", true) != 0 &&
-                                        string.Compare(item2.KeyName, "KeyMonthEnd", true) != 0) {
+                                    if (string.Compare(keyword.KeyName, "KeyProof", true) != 0 &&
+                                        string.Compare(keyword.KeyName, "KeyMonthEnd", true) != 0) {
                                         // The DTO is added as it stands, not copied, so the year,
                                         // month and department written below also change the
                                         // caller's keyword list.
-                                        keyValueList.Add(item2.KeyName, item2);
+                                        keyValueList.Add(keyword.KeyName, keyword);
                                     }
                                 }
                                 if (_keyYear.Length < 1)//别的地方传进来就不需要判断了
@@ -664,13 +664,13 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                     xmlDoc.LoadXml(formulasString);
                     XmlElement root = xmlDoc.DocumentElement;
                     if (root.ChildNodes.Count > 0 && root.ChildNodes[0].Name.ToLower() == "sheet") {
-                        foreach (XmlNode item2 in root.ChildNodes[0]) {
-                            if (item2.Attributes["type"] != null && item2.Attributes["type"].Value.ToLower().Trim() == typeFlag.ToString().ToLower()) {
-                                foreach (XmlNode item3 in item2.ChildNodes) {
+                        foreach (XmlNode sheetChild in root.ChildNodes[0]) {
+                            if (sheetChild.Attributes["type"] != null && sheetChild.Attributes["type"].Value.ToLower().Trim() == typeFlag.ToString().ToLower()) {
+                                foreach (XmlNode formulaNode in sheetChild.ChildNodes) {
                                     // This checks the attribute object's ToString, not its value,
                                     // so an attribute that is present but empty still passes.
-                                    if (item3.Attributes["formulatext"] != null && item3.Attributes["formulatext"].ToString().Length > 0) {
-                                        onlyFormula = item3.Attributes["formulatext"].Value;
+                                    if (formulaNode.Attributes["formulatext"] != null && formulaNode.Attributes["formulatext"].ToString().Length > 0) {
+                                        onlyFormula = formulaNode.Attributes["formulatext"].Value;
                                         onlyFormula = FilterFormula(onlyFormula, typeFlag);
                                         formulaList.Add(onlyFormula);
                                     }

@@ -494,39 +494,39 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         [AjaxPro.AjaxMethod]
         public bool UpdateReportData(string reportId, object dataSource, int cols, int rows, int curSheet, string sheetName, string updateId)
         {
-            Ufida.T.TUFO.FormReport.DTO.ReportBasicDTO falg4 = TPContext.Current.Session["_saveTUFOData_d_ReportBasicDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportBasicDTO;
-            Ufida.T.TUFO.FormReport.DTO.ReportFormatDTO flag = TPContext.Current.Session["_saveTUFOData_d_ReportFormatDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportFormatDTO;
-            List<Ufida.T.TUFO.FormReport.DTO.ReportDataDTO> flag2 = TPContext.Current.Session["_saveTUFOData_d_dataList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportDataDTO>;
-            List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO> flag3 = TPContext.Current.Session["_saveTUFOData_d_keyWordsDataList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO>;
+            Ufida.T.TUFO.FormReport.DTO.ReportBasicDTO reportBasic = TPContext.Current.Session["_saveTUFOData_d_ReportBasicDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportBasicDTO;
+            Ufida.T.TUFO.FormReport.DTO.ReportFormatDTO reportFormat = TPContext.Current.Session["_saveTUFOData_d_ReportFormatDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportFormatDTO;
+            List<Ufida.T.TUFO.FormReport.DTO.ReportDataDTO> reportDataList = TPContext.Current.Session["_saveTUFOData_d_dataList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportDataDTO>;
+            List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO> keyWordsDataList = TPContext.Current.Session["_saveTUFOData_d_keyWordsDataList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportKeyWordsDataDTO>;
             // All four session objects saved earlier must be present. If any one is missing,
             // nothing is written and the session entries are not cleared.
-            if (falg4 == null || flag == null || flag2 == null || flag3 == null)
+            if (reportBasic == null || reportFormat == null || reportDataList == null || keyWordsDataList == null)
             {
                 return false;
             }
-            bool flag5 = false;
+            bool saved = false;
             IReportInterface reportService = (IReportInterface)ServiceFactory.getService();
             //经过验证次报表已经存在,主要是处理并行问题  
-            bool isExists = false;
+            bool reportSaved = false;
             Ufida.T.TUFO.FormReport.DTO.ReportBasicDTO dtoExists = null;
-            if (falg4 != null && !string.IsNullOrEmpty(falg4.ReportID))
+            if (reportBasic != null && !string.IsNullOrEmpty(reportBasic.ReportID))
             {
-                dtoExists = reportService.GetReportBasicByID(falg4.ReportID);
+                dtoExists = reportService.GetReportBasicByID(reportBasic.ReportID);
             }
             // The record is looked up again right before saving. If another request has already
             // created the report, it is updated instead of created a second time.
             if (dtoExists == null || string.IsNullOrEmpty(dtoExists.ReportID))
             {
-                isExists = reportService.CreateReport(falg4, flag, flag2, flag3, falg4.ReportFlag);
+                reportSaved = reportService.CreateReport(reportBasic, reportFormat, reportDataList, keyWordsDataList, reportBasic.ReportFlag);
 
             }
             else
             {
-                isExists = reportService.UpdateReport(falg4, flag, flag2, flag3);
+                reportSaved = reportService.UpdateReport(reportBasic, reportFormat, reportDataList, keyWordsDataList);
             }
-            if (isExists)
+            if (reportSaved)
             {
-                flag5 = new FormReportCommon().UpdateReportData(reportId, dataSource, cols, rows, curSheet, sheetName, updateId);
+                saved = new FormReportCommon().UpdateReportData(reportId, dataSource, cols, rows, curSheet, sheetName, updateId);
             }
             // The formula session keys are built from the template id of reportId, which may
             // differ from the report just saved from the session.
@@ -584,9 +584,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
 
                 string detailContent = stb.ToString();
                 IReportFormulaValue iReportFormulaValue = ServiceFactory.getService() as IReportFormulaValue;
-                // When formula values exist, their save result is combined with flag5, so a failed
+                // When formula values exist, their save result is combined with the data save's, so a failed
                 // data save still returns false.
-                flag5 = iReportFormulaValue.UpdateReportFormulaValue(reportId, formulaTemplateId, detailContent, curSheet) && flag5;
+                saved = iReportFormulaValue.UpdateReportFormulaValue(reportId, formulaTemplateId, detailContent, curSheet) && saved;
             }
             // The four save entries and ReportFlag are removed on every path past the guard, so a
             // retry needs the session to be filled again.
@@ -595,35 +595,35 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             TPContext.Current.Session.Remove("_saveTUFOData_d_dataList");
             TPContext.Current.Session.Remove("_saveTUFOData_d_keyWordsDataList");
             TPContext.Current.Session.Remove("_saveTUFOData_d_ReportFlag");
-            return flag5;
+            return saved;
         }
 
         [AjaxPro.AjaxMethod]
         public bool UpdateAll(string templateId, object result, int Cols, int Rows, int CurSheet, string theUpdateId)
         {
             //保存Session对象
-            Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO flag2 = TPContext.Current.Session["_saveTUFOData_basicDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO;
-            Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO flag3 = TPContext.Current.Session["_saveTUFOData_ReportTemplateFormatDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO;
-            List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormulasDTO> flag4 = TPContext.Current.Session["_saveTUFOData_formulaList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormulasDTO>;
-            List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO> flag5 = TPContext.Current.Session["_saveTUFOData_modelList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO>;
+            Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO templateBasic = TPContext.Current.Session["_saveTUFOData_basicDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO;
+            Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO templateFormat = TPContext.Current.Session["_saveTUFOData_ReportTemplateFormatDTO"] as Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO;
+            List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormulasDTO> formulaList = TPContext.Current.Session["_saveTUFOData_formulaList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormulasDTO>;
+            List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO> modelList = TPContext.Current.Session["_saveTUFOData_modelList"] as List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO>;
             // As with report data, the template is updated only when all four staged session
             // objects exist, and the session is then always cleared.
-            if (flag2 == null || flag3 == null || flag4 == null || flag5 == null)
+            if (templateBasic == null || templateFormat == null || formulaList == null || modelList == null)
             {
                 return false;
             }
-            bool flag = false;
+            bool saved = false;
             ITemplateInterface iTemplateInterface = (ITemplateInterface)ServiceFactory.getService();
-            flag = iTemplateInterface.UpdateTemplate(flag2, flag3, flag4, flag5);
-            if (flag)
+            saved = iTemplateInterface.UpdateTemplate(templateBasic, templateFormat, formulaList, modelList);
+            if (saved)
             {
-                flag = new FormReportCommon().UpdateAll(templateId, result, Cols, Rows, CurSheet, theUpdateId);
+                saved = new FormReportCommon().UpdateAll(templateId, result, Cols, Rows, CurSheet, theUpdateId);
             }
             TPContext.Current.Session.Remove("_saveTUFOData_basicDTO");
             TPContext.Current.Session.Remove("_saveTUFOData_ReportTemplateFormatDTO");
             TPContext.Current.Session.Remove("_saveTUFOData_formulaList");
             TPContext.Current.Session.Remove("_saveTUFOData_modelList");
-            return flag;
+            return saved;
         }
         #endregion
         /// <summary>
