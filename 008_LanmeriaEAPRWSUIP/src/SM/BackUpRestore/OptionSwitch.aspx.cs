@@ -50,14 +50,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 });
                 // A missing key or a null dictionary counts as "0", so the box starts unchecked
                 // even though the control is declared checked.
-                string text = "0";
+                string collectLog = "0";
                 if (values != null && values.ContainsKey("IsCollectLog"))
                 {
-                    text = values["IsCollectLog"];
+                    collectLog = values["IsCollectLog"];
                 }
                 // Only the exact string "1" means joined; "true", " 1" or any other value leaves
                 // the box unchecked.
-                if (!string.IsNullOrWhiteSpace(text) && text == "1")
+                if (!string.IsNullOrWhiteSpace(collectLog) && collectLog == "1")
                 {
                     this.IsCollectLog.Checked = true;
                 }

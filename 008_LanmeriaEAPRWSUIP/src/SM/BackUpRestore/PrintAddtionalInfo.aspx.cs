@@ -97,17 +97,17 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 {
                     throw new SessionException();
                 }
-                string text = Convert.ToString(userInfo.VersionType);
+                string versionType = Convert.ToString(userInfo.VersionType);
                 string ds_Code = string.Empty;
                 // val must not be null, since Trim is called on it. Any null raised here ends in
                 // the exception handler.
-                string text2 = val.Trim();
-                int num = isChecked ? 1 : 0;
+                string additionalInfo = val.Trim();
+                int printFlag = isChecked ? 1 : 0;
                 // With printing turned off, the stored text is cleared, so unchecking discards
                 // what was typed.
-                if (num == 0)
+                if (printFlag == 0)
                 {
-                    text2 = string.Empty;
+                    additionalInfo = string.Empty;
                 }
                 // The account-level path needs all three: an "f" value, a non-admin user, and a
                 // data source other than "UFTSYTEM" compared case-insensitively. Every other case
@@ -119,13 +119,13 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                     // The enable flag comes from the isChecked argument. The value is the trimmed
                     // text, or empty when unchecked.
                     accountInfo.IsEnable = isChecked;
-                    accountInfo.Value = text2;
+                    accountInfo.Value = additionalInfo;
                     accountOptionService.UpdateAccInformation(userInfo.DataSource, accountInfo, true);
                 }
                 else
                 {
                     // ds_Code is always empty here. The version type is passed as its string form.
-                    this.back.UpdatePrintAdditionalInfo(ds_Code, text, text2, num);
+                    this.back.UpdatePrintAdditionalInfo(ds_Code, versionType, additionalInfo, printFlag);
                 }
                 // The client shows the message, then closes the window after it is dismissed.
                 base.Page.ClientScript.RegisterClientScriptBlock(base.GetType(), "", "TalertOnServer('设置打印附加信息成功!',5,function(){window.close()})", true);
@@ -159,14 +159,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 {
                     // Column 0 of the first row holds the text and column 1 holds the flag. Any
                     // flag other than 0 or 1 leaves the checkbox as declared.
-                    string text = printAdditionalInfo.DataTable.Rows[0][0].ToString();
-                    int num = Convert.ToInt32(printAdditionalInfo.DataTable.Rows[0][1]);
-                    this.txtAdditionalInfo.Text = text;
-                    if (num == 1)
+                    string additionalInfo = printAdditionalInfo.DataTable.Rows[0][0].ToString();
+                    int printFlag = Convert.ToInt32(printAdditionalInfo.DataTable.Rows[0][1]);
+                    this.txtAdditionalInfo.Text = additionalInfo;
+                    if (printFlag == 1)
                     {
                         this.IsPrint.Checked = true;
                     }
-                    if (num == 0)
+                    if (printFlag == 0)
                     {
                         this.IsPrint.Checked = false;
                     }
