@@ -841,7 +841,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
         /// <returns></returns>
         public bool CheckDetailFormalStr(string str, out string errorMsg)
         {
-            bool flag = true;
+            bool valid = true;
             errorMsg = string.Empty;
             int index = 0;
             string checkstr = str;
@@ -896,7 +896,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             }
             //校验每个明细是否都只出现在一个{}中
             checkstr = str;
-            var index1 = new Dictionary<LR, IList<string>>();
+            var pairTables = new Dictionary<LR, IList<string>>();
             Dictionary<string, string> detailTableName = GetDetailTableTitleName();
             IList<string> voucherItems = new List<string>();
 
@@ -905,33 +905,33 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             {
                 if (dicDataItems.ContainsKey(s) && dicDataItems[s] != null && s.StartsWith("[") && s.EndsWith("表体)]") && !s.StartsWith("[总"))
                 {
-                    int s1 = 0;
-                    int s2 = 0;
-                    // Walks every occurrence of this detail item in the template. s1 is where the
-                    // next search starts and s2 is where the last hit was found. Every occurrence
+                    int searchStart = 0;
+                    int foundAt = 0;
+                    // Walks every occurrence of this detail item in the template. searchStart is where the
+                    // next search starts and foundAt is where the last hit was found. Every occurrence
                     // must fall strictly inside some brace pair, or the check fails on that
                     // occurrence.
-                    while (s1 > -1)
+                    while (searchStart > -1)
                     {
-                        if (s2 > 0)
+                        if (foundAt > 0)
                         {
-                            s1 = s1 + s2 + s.Length;
-                            if (s1 >= str.Length - 1)
+                            searchStart = searchStart + foundAt + s.Length;
+                            if (searchStart >= str.Length - 1)
                             {
                                 break;
                             }
                         }
-                        s2 = str.IndexOf(s, s1);
-                        if (s2 == -1)
+                        foundAt = str.IndexOf(s, searchStart);
+                        if (foundAt == -1)
                         {
                             break;
                         }
-                        bool flag1 = false;
+                        bool inBracePair = false;
                         foreach (LR r in indexList.Values)
                         {
-                            if (s2 > r.L && s2 < r.R)
+                            if (foundAt > r.L && foundAt < r.R)
                             {
-                                flag1 = true;
+                                inBracePair = true;
                                 // The table name is the text between the first "(" and the first
                                 // ")" of the item. Example: "[明细A.数量(表体)]" yields "表体". If that
                                 // name is not a detail-table title, the occurrence is accepted
@@ -947,34 +947,34 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                                 // table that pair belongs to. A later item inside the same pair
                                 // from another table is rejected with the first table's name in
                                 // the message.
-                                if (index1.ContainsKey(r))
+                                if (pairTables.ContainsKey(r))
                                 {
-                                    if (index1[r].Contains(tableName))
+                                    if (pairTables[r].Contains(tableName))
                                     {
                                         break;
                                     }
                                     else
                                     {
-                                        errorMsg = "在一个{}中不允许存在不同明细中的字段！字段名称：" + s + "放在了(" + index1[r][0] + ")明细表中。";
-                                        flag = false;
-                                        return flag;
+                                        errorMsg = "在一个{}中不允许存在不同明细中的字段！字段名称：" + s + "放在了(" + pairTables[r][0] + ")明细表中。";
+                                        valid = false;
+                                        return valid;
                                     }
                                 }
                                 else
                                 {
-                                    IList<string> t1 = new List<string>();
-                                    t1.Add(tableName);
-                                    index1.Add(r, t1);
+                                    IList<string> tables = new List<string>();
+                                    tables.Add(tableName);
+                                    pairTables.Add(r, tables);
                                     break;
                                 }
                             }
                         }
-                        if (!flag1)
+                        if (!inBracePair)
                         {
                             errorMsg = "明细字段：" + s + "没放在{与}中！";
                             indexList.Clear();
-                            flag = false;
-                            return flag;
+                            valid = false;
+                            return valid;
                         }
                     }
                 }
@@ -990,13 +990,13 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                         if (checkstr.Substring(r.L + 1, r.R - r.L - 1).Contains(s))
                         {
                             errorMsg = "在一个{}中不允许存在汇总字段。这里：" + s + "字段出现在{}中。";
-                            flag = false;
-                            return flag;
+                            valid = false;
+                            return valid;
                         }
                     }
                 }
             }
-            return flag;
+            return valid;
         }
         #region 消息规则中心提示界面添加验证
         /// <summary>
@@ -1031,7 +1031,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
         /// <returns></returns>
         public bool CheckDetailFormalStr(string str, string messageRule, string messageObject, List<VoucherItemKeyVlaue> VoucherItemKeyVlaueList, out string errorMsg)
         {
-            bool flag = true;
+            bool valid = true;
             errorMsg = string.Empty;
             int index = 0;
             string checkstr = str;
@@ -1080,7 +1080,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             }
             //校验每个明细是否都只出现在一个{}中
             checkstr = str;
-            var index1 = new Dictionary<LR, IList<string>>();
+            var pairTables = new Dictionary<LR, IList<string>>();
             Dictionary<string, string> detailTableName = GetDetailTableTitleName(messageRule, messageObject);
             IList<string> voucherItems = new List<string>();
 
@@ -1095,31 +1095,31 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             {
                 if (voucherItemKeyValueDic.ContainsKey(s) && voucherItemKeyValueDic[s] != null && s.StartsWith("[") && s.EndsWith("表体)]") && !s.StartsWith("[总"))
                 {
-                    int s1 = 0;
-                    int s2 = 0;
-                    // Same occurrence walk as the older overload. It stops once s1 reaches the
+                    int searchStart = 0;
+                    int foundAt = 0;
+                    // Same occurrence walk as the older overload. It stops once searchStart reaches the
                     // last character of the template or IndexOf finds nothing more.
-                    while (s1 > -1)
+                    while (searchStart > -1)
                     {
-                        if (s2 > 0)
+                        if (foundAt > 0)
                         {
-                            s1 = s1 + s2 + s.Length;
-                            if (s1 >= str.Length - 1)
+                            searchStart = searchStart + foundAt + s.Length;
+                            if (searchStart >= str.Length - 1)
                             {
                                 break;
                             }
                         }
-                        s2 = str.IndexOf(s, s1);
-                        if (s2 == -1)
+                        foundAt = str.IndexOf(s, searchStart);
+                        if (foundAt == -1)
                         {
                             break;
                         }
-                        bool flag1 = false;
+                        bool inBracePair = false;
                         foreach (LR r in indexList.Values)
                         {
-                            if (s2 > r.L && s2 < r.R)
+                            if (foundAt > r.L && foundAt < r.R)
                             {
-                                flag1 = true;
+                                inBracePair = true;
                                 // Same extraction as the older overload. An item with no "(" would
                                 // make Substring throw, but only items ending in "表体)]" get here.
                                 int l1 = s.IndexOf("(");
@@ -1129,9 +1129,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                                 {
                                     break;
                                 }
-                                if (index1.ContainsKey(r))
+                                if (pairTables.ContainsKey(r))
                                 {
-                                    if (index1[r].Contains(tableName))
+                                    if (pairTables[r].Contains(tableName))
                                     {
                                         break;
                                     }
@@ -1142,27 +1142,27 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                                         // and "detailTableName" replaced by plain string
                                         // replacement. Any other occurrence of those words in the
                                         // resource text would be replaced as well.
-                                        errorMsg = errorMsg.Replace("item", s).Replace("detailTableName", index1[r][0]);
-                                        flag = false;
-                                        return flag;
+                                        errorMsg = errorMsg.Replace("item", s).Replace("detailTableName", pairTables[r][0]);
+                                        valid = false;
+                                        return valid;
                                     }
                                 }
                                 else
                                 {
-                                    IList<string> t1 = new List<string>();
-                                    t1.Add(tableName);
-                                    index1.Add(r, t1);
+                                    IList<string> tables = new List<string>();
+                                    tables.Add(tableName);
+                                    pairTables.Add(r, tables);
                                     break;
                                 }
                             }
                         }
-                        if (!flag1)
+                        if (!inBracePair)
                         {
                             errorMsg = ResourceHelper.GetResourceValue("SM", "SM_MessageCenter_SMSTemplateVouItemNotInBraceError");
                             errorMsg = errorMsg.Replace("item", s);
                             indexList.Clear();
-                            flag = false;
-                            return flag;
+                            valid = false;
+                            return valid;
                         }
                     }
                 }
@@ -1177,8 +1177,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                         {
                             errorMsg = ResourceHelper.GetResourceValue("SM", "SM_MessageCenter_SMSTemplateSumItemInBraceError");
                             errorMsg = errorMsg.Replace("item", s);
-                            flag = false;
-                            return flag;
+                            valid = false;
+                            return valid;
                         }
                     }
                 }
@@ -1196,12 +1196,12 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             {
                 return false;
             }
-            return flag;
+            return valid;
         }
         //单明细：使用明细数量时必须同时使用表体字段
         private string HandleSingleDetail(IList<string> voucherItems)
         {
-            bool flag = true;
+            bool valid = true;
             bool isExitDetailNap = false;
             bool isHaveDetailCount = false;
             foreach (var item in voucherItems)
@@ -1218,18 +1218,18 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                 }
             }
             if (isHaveDetailCount && !isExitDetailNap)
-                flag = false;
-            string s = string.Empty;
-            if (!flag)
-                s = string.Format(ResourceHelper.GetResourceValue("SM", "SM_MessageCenter_SMSTemplateDetailCountError"), "[明细数量]", "表体");
-            return s;
+                valid = false;
+            string errorText = string.Empty;
+            if (!valid)
+                errorText = string.Format(ResourceHelper.GetResourceValue("SM", "SM_MessageCenter_SMSTemplateDetailCountError"), "[明细数量]", "表体");
+            return errorText;
         }
         //多明细：使用某明细的明细数量时必须同时使用该明细的表体字段
         private string HandleMoreDetail(IList<string> voucherItems)
         {
-            string s = string.Empty;
-            Dictionary<string, string> d1 = new Dictionary<string, string>();
-            IList<string> l1 = new List<string>();
+            string errorText = string.Empty;
+            Dictionary<string, string> countItems = new Dictionary<string, string>();
+            IList<string> fieldTables = new List<string>();
             foreach (var item in voucherItems)
             {
                 if (item.EndsWith("明细数量]"))
@@ -1237,10 +1237,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                     // Builds the table key for a per-table detail count by stripping "明细数量]", "["
                     // and ".". Example: "[费用明细.明细数量]" gives key "费用明细". A bare "[明细数量]" gives an
                     // empty key and is ignored here.
-                    string k1 = item.Replace("明细数量]", string.Empty).Replace("[", string.Empty).Replace(".", string.Empty);
-                    if (!d1.ContainsKey(k1) && !string.IsNullOrWhiteSpace(k1))
+                    string countTable = item.Replace("明细数量]", string.Empty).Replace("[", string.Empty).Replace(".", string.Empty);
+                    if (!countItems.ContainsKey(countTable) && !string.IsNullOrWhiteSpace(countTable))
                     {
-                        d1.Add(k1, item);
+                        countItems.Add(countTable, item);
                     }
                 }
                 if (item.EndsWith("(表体)]"))
@@ -1249,31 +1249,31 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                     // first ".". Example: "[总费用明细.金额(表体)]" gives "总费用明细", and removing "总" leaves
                     // "费用明细". An item with no "." makes IndexOf return -1, and Substring then
                     // throws.
-                    string k2 = item.Substring(1, item.IndexOf('.') - 1);
-                    if (k2.StartsWith("总"))
+                    string fieldTable = item.Substring(1, item.IndexOf('.') - 1);
+                    if (fieldTable.StartsWith("总"))
                     {
                         // Replace removes every "总" in the key, not only the leading one. A table
                         // title that itself contains "总" would then no longer match its
                         // detail-count key.
-                        k2 = k2.Replace("总", string.Empty);
+                        fieldTable = fieldTable.Replace("总", string.Empty);
                     }
-                    if (!l1.Contains(k2) && !string.IsNullOrWhiteSpace(k2))
+                    if (!fieldTables.Contains(fieldTable) && !string.IsNullOrWhiteSpace(fieldTable))
                     {
-                        l1.Add(k2);
+                        fieldTables.Add(fieldTable);
                     }
                 }
             }
             // Only the first table whose detail count is used without any of its own detail or
             // total fields is reported. The format arguments are the count item and the table key.
-            foreach (var k in d1.Keys)
+            foreach (var k in countItems.Keys)
             {
-                if (!l1.Contains(k))
+                if (!fieldTables.Contains(k))
                 {
-                    s = string.Format(ResourceHelper.GetResourceValue("SM", "SM_MessageCenter_SMSTemplateDetailCountError"), d1[k], k);
+                    errorText = string.Format(ResourceHelper.GetResourceValue("SM", "SM_MessageCenter_SMSTemplateDetailCountError"), countItems[k], k);
                     break;
                 }
             }
-            return s;
+            return errorText;
         }
         #endregion
         #region 单据
@@ -1299,12 +1299,12 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             // keeps it out of the select fields.
             if (voucherTypeDto.Code.ToUpper() != "AA1041")
             {
-                ListItem item4 = new ListItem();
-                item4.Text = "[" + ResourceHelper.GetResourceValue("SM", "SM_MC_VoucherName") + "]";
-                item4.Value = "SystemInfo." + voucherTypeDto.VoucherName;
-                dicDataItems[item4.Text] = item4.Value;
-                lstDataItem.Items.Add(item4);
-                headerDetailItemDic["header"].Add(item4.Value);
+                ListItem voucherNameItem = new ListItem();
+                voucherNameItem.Text = "[" + ResourceHelper.GetResourceValue("SM", "SM_MC_VoucherName") + "]";
+                voucherNameItem.Value = "SystemInfo." + voucherTypeDto.VoucherName;
+                dicDataItems[voucherNameItem.Text] = voucherNameItem.Value;
+                lstDataItem.Items.Add(voucherNameItem);
+                headerDetailItemDic["header"].Add(voucherNameItem.Value);
             }
 
             try
