@@ -337,16 +337,16 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
 		/// <returns></returns>
 		private string AddZero(int Num)
 		{
-			string num = Num.ToString();
+			string padded = Num.ToString();
 			if (Num >= 0 && Num <= 9)
 			{
-				num = "00" + Num.ToString();
+				padded = "00" + Num.ToString();
 			}
 			else if (Num >= 10 && Num <= 99)
 			{
-				num = "0" + Num.ToString();
+				padded = "0" + Num.ToString();
 			}
-			return num;
+			return padded;
 
 		}
 		/// <summary>

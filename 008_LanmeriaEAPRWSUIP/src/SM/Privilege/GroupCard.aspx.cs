@@ -594,11 +594,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         {
             UserDTO result = null;
 
-            object b = dto.GetFieldValue("action");
+            object actionValue = dto.GetFieldValue("action");
             // The group id is only taken from "groupid" when the action is modify, compared
             // case-insensitively. In any other case dto.ID stays as sent, and a non-positive or
             // unparsable id produces a fresh UserDTO.
-            if (string.Compare(b == null ? "" : b.ToString(), "modify", true) == 0)
+            if (string.Compare(actionValue == null ? "" : actionValue.ToString(), "modify", true) == 0)
             {
                 dto.ID = dto.GetFieldValue("groupid");
             }

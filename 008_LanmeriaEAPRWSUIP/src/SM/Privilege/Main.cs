@@ -378,11 +378,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         private void GetAuthData(string[] paraSome)
         {
             IList<string> list = this.ms.GetMenuCodeList(paraSome[0]);
-            string str2 = Convert.ToString(base.Request.Params["ID"]);
+            string requestId = Convert.ToString(base.Request.Params["ID"]);
             string userID = string.Empty;
             if (string.IsNullOrEmpty(usId))
             {
-                userID = str2;
+                userID = requestId;
             }
             else
             {

@@ -367,7 +367,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 }
             }
             EnumItem selected = null;
-            DataTable dt2 = gs.FindAll().DataTable;
+            DataTable groupTable = gs.FindAll().DataTable;
             rcbGroup.EnumItems = new List<EnumItem>();
             EnumItem enumItem = new EnumItem();
             enumItem.Name = "--" + ResourceHelper.GetResourceValue("Privilege", "IndependentUser") + "--";
@@ -377,7 +377,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             {
                 selected = enumItem;
             }
-            foreach (DataRow row in dt2.Rows)
+            foreach (DataRow row in groupTable.Rows)
             {
                 EnumItem item = new EnumItem();
                 rcbGroup.EnumItems.Add(item);

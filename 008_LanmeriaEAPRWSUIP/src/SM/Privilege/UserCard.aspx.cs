@@ -1526,7 +1526,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         {
             lastuid = String.Empty;
             UFTable dt = jn.FindUser(masterGroupId);
-            int num = 0;
+            int managerCount = 0;
             if (dt.DataTable != null)
             {
                 bool IsPublicCloud = isPublicCloud(); //公有云
@@ -1542,14 +1542,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                         Boolean canLogin = IsPublicCloud | isDedicatedCloud | isDedicatedCloudHost ? orginDto.IsWeb : true;
                         if (orginDto != null && orginDto.IsStoped == false && orginDto.IsSystem == false && canLogin)
                         {
-                            num++;
+                            managerCount++;
                             lastuid = uid;
                         }
                     }
                 }
             }
 
-            if (num > 1)
+            if (managerCount > 1)
             {
                 return false;
             }
