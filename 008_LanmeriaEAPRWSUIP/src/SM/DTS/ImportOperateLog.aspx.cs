@@ -84,7 +84,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
             {
                 // Every cached item is cast to OperateLogs, so a list holding anything else throws
                 // InvalidCastException here.
-                foreach (OperateLogs o in importLogs)
+                foreach (OperateLogs operateLog in importLogs)
                 {
                     var info = new LogInfo();
                     var type = info.GetType();
@@ -92,16 +92,16 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                     // can still be reached if any setter is not public. Renaming a LogInfo
                     // property breaks this at run time: GetProperty returns null and SetValue then
                     // throws.
-                    type.GetProperty("VoucherName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, o.VoucherName, null);
-                    type.GetProperty("Title", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, o.Title, null);
+                    type.GetProperty("VoucherName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, operateLog.VoucherName, null);
+                    type.GetProperty("Title", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, operateLog.Title, null);
                     // The time is passed as the server culture's ToString text. LogInfo.DateTime
                     // then swaps '/' for '-'.
-                    type.GetProperty("DateTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, o.OperateDateTime.ToString(), null);
-                    type.GetProperty("SucceedCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, o.SucceedCount, null);
-                    type.GetProperty("FailCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, o.FailCount, null);
+                    type.GetProperty("DateTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, operateLog.OperateDateTime.ToString(), null);
+                    type.GetProperty("SucceedCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, operateLog.SucceedCount, null);
+                    type.GetProperty("FailCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, operateLog.FailCount, null);
                     // Failures are summed over all entries. For example, entries failing 2 and 3
                     // make the close button return '5'.
-                    fail += o.FailCount;
+                    fail += operateLog.FailCount;
                     // OperateType is forced to IMPORT, so LogInfo always shows the import success
                     // and failure captions here.
                     type.GetProperty("OperateType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public).SetValue(info, OperateTypeEnum.IMPORT, null);

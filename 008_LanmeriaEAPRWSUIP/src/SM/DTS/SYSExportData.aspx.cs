@@ -473,17 +473,17 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
             IHoldFunctionAuthService funcauth = ServiceFactory.getService() as IHoldFunctionAuthService;
             for (int i = templates.Count - 1; i >= 0; i--)
             {
-                bool flag = false;
+                bool hasAuth = false;
                 if (templates[i].Name.Equals("DocImportExport"))
                 {
-                    flag = funcauth.IsHasAuth(userDTO.ID.ToString(), "GL0101", "Read");
+                    hasAuth = funcauth.IsHasAuth(userDTO.ID.ToString(), "GL0101", "Read");
                 }
                 else if (templates[i].Name.Equals("AMAssetVoucherDepr")
                          || templates[i].Name.Equals("AMAssetVoucherAmor")
                          || templates[i].Name.Equals("AMAssetVoucherMC")
                          || templates[i].Name.Equals("AMAssetVoucherSim"))
                 {
-                    flag = funcauth.IsHasAuth(userDTO.ID.ToString(), "AM1020", "Read");
+                    hasAuth = funcauth.IsHasAuth(userDTO.ID.ToString(), "AM1020", "Read");
                 }
                 else
                 {
@@ -494,23 +494,23 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                     {
                         if (voucherType.ToLower() == "SA04".ToLower())
                         {
-                            flag = funcauth.IsHasAuth(userDTO.ID.ToString(), "SA04", "Read") ||
+                            hasAuth = funcauth.IsHasAuth(userDTO.ID.ToString(), "SA04", "Read") ||
                                    funcauth.IsHasAuth(userDTO.ID.ToString(), "SA17", "Read");
                         }
                         else
                         {
-                            flag = funcauth.IsHasAuth(userDTO.ID.ToString(), voucherType, "Read");
+                            hasAuth = funcauth.IsHasAuth(userDTO.ID.ToString(), voucherType, "Read");
                         }
                     }
                     else
                     {
-                        flag = true;
+                        hasAuth = true;
                     }
 
                     #endregion
                 }
 
-                if (!flag)
+                if (!hasAuth)
                 {
                     templates.Remove(templates[i]);
                 }
@@ -1144,8 +1144,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
         private void BuildFileName(ArrayList files, string path, string fName)
         {
             IGranuleLockService mutexService = ServiceFactory.getService() as IGranuleLockService;
-            bool flag = true;
-            while (flag)
+            bool waitingForLock = true;
+            while (waitingForLock)
             {
                 string taskGroup = "ExportReName";
                 string resOwner = null;
@@ -1155,7 +1155,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                 }
                 else
                 {
-                    flag = false;
+                    waitingForLock = false;
                     mutexService.AddLock(taskGroup, resOwner);
                     try
                     {

@@ -1469,9 +1469,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
       var voucher = srv.GetDetaMeta(voucherName, recordType);
       if (voucher != null)
       {
-       var obj = voucher.GetFieldValue("Title");
-       if (obj != null)
-        title = obj.ToString();
+       var titleValue = voucher.GetFieldValue("Title");
+       if (titleValue != null)
+        title = titleValue.ToString();
       }
       Dictionary<string, Dictionary<string, object>> dict = new Dictionary<string, Dictionary<string, object>>();
       Dictionary<string, Dictionary<string, object>> dict2 = new Dictionary<string, Dictionary<string, object>>();
@@ -1557,9 +1557,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
       var voucher = srv.GetDetaMeta(voucherName, type);
       if (voucher != null)
       {
-       var obj = voucher.GetFieldValue("Title");
-       if (obj != null)
-        title = obj.ToString();
+       var titleValue = voucher.GetFieldValue("Title");
+       if (titleValue != null)
+        title = titleValue.ToString();
       }
       var eIService = ImportExportFactory.GetImportExportService(type, voucherName);
       var value = eIService.TransferExcelToDTOS(voucher, uPath, RButtClear, type);
@@ -1869,8 +1869,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
    if (oLogs.Count == 1)
    {
     var dto = oLogs[0].Dto;
-    var obj = dto.GetFieldValue("TableFrist");
-    if (obj != null && Convert.ToBoolean(obj))
+    var tableFirstValue = dto.GetFieldValue("TableFrist");
+    if (tableFirstValue != null && Convert.ToBoolean(tableFirstValue))
     {
      var log = new OperateLogs();
      log.SucceedCount = oLogs.SucceedCount;
