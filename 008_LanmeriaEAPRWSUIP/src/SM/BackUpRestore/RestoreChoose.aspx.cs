@@ -787,8 +787,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 
             DataTable dt = datatable.DataTable;
             dt.Columns.Add("rowidNum");
-            DataTable dt2 = ossDataTable.DataTable;
-            dt2.Columns.Add("rowidNum");
+            DataTable ossTable = ossDataTable.DataTable;
+            ossTable.Columns.Add("rowidNum");
 
             int intshuzi = 1;
             foreach (DataRow dr in datatable.DataTable.Rows)
@@ -812,7 +812,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
             dt.Columns.Add(column);
             DataColumn ossColumn = new DataColumn();
             ossColumn.ColumnName = "ImageButton";
-            dt2.Columns.Add(ossColumn);
+            ossTable.Columns.Add(ossColumn);
             if (dt != null && dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
@@ -821,9 +821,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                     dr["ImageButton"] = "<img border='0' src='jpg/Del.gif' onclick=\"DeleteRow(" + RestorePlanGrid.ClientID + ",'" + dr["BackPath"]?.ToString() + "','" + dr["cAcc_Name"].ToString().Replace("'", "\\'") + "','" + dr["BackName"].ToString().Replace("'", "\\'") + "')\" alt='" + ResourceHelper.GetResourceValue("Common", "CommonDelete") + "' style='cursor:hand'/>";
                 }
             }
-            if (dt2 != null && dt2.Rows.Count > 0)
+            if (ossTable != null && ossTable.Rows.Count > 0)
             {
-                foreach (DataRow dr in dt2.Rows)
+                foreach (DataRow dr in ossTable.Rows)
                 {
                     dr["backDate"] = dr["backDate"].ToString().Replace('/', '-');
                     string cloudbakid=dr["cloudbakid"].ToString();
@@ -833,7 +833,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 
 
             this.RestorePlanGrid.DataSource = dt;
-            this.ossGrid.DataSource = dt2;
+            this.ossGrid.DataSource = ossTable;
         }
 
         /// <summary>
@@ -2733,44 +2733,44 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
         [AjaxPro.AjaxMethod]
         public bool ClearMutexAsClose(string mnuCode, string requestUrl)
         {
-            bool flag = true;
+            bool cleared = true;
             try
             {
                 IMutex mutex = (IMutex)ServiceFactory.getService();
-                string taskId2 = this.curMutexUrl;
+                string taskId = this.curMutexUrl;
                 if (this.rdoCoverAccount != null && this.rdoCoverAccount.Checked == true)
                 {
                     if (this.rdoCoverAccount.Checked == true)
                     {
-                        mutex.LogoutFunction(taskId2, ddlAccount.Value, mnuCode);
+                        mutex.LogoutFunction(taskId, ddlAccount.Value, mnuCode);
                     }
                 }
                 else
                 {
-                    mutex.LogoutFunction(taskId2, mnuCode);
+                    mutex.LogoutFunction(taskId, mnuCode);
                 }
             }
             catch
             {
-                flag = false;
+                cleared = false;
             }
-            return flag;
+            return cleared;
         }
 
         public bool ClearMutexAsClose(string mnuCode, string accNum, string requestUrl)
         {
-            bool flag = true;
+            bool cleared = true;
             try
             {
                 IMutex mutex = (IMutex)ServiceFactory.getService();
-                string taskId2 = this.curMutexUrl;
-                mutex.LogoutFunction(taskId2, accNum, mnuCode);
+                string taskId = this.curMutexUrl;
+                mutex.LogoutFunction(taskId, accNum, mnuCode);
             }
             catch
             {
-                flag = false;
+                cleared = false;
             }
-            return flag;
+            return cleared;
         }
 
         /// <summary>

@@ -360,19 +360,19 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
             bool isActive = Convert.ToBoolean(dt.Rows[0]["state"]);
             tbPlanID.Text = dt.Rows[0]["ShowIndex"].ToString();
 
-            DataTable dt1 = null;
-            DataTable dt2 = null;
+            DataTable previousPlan = null;
+            DataTable nextPlan = null;
             if (isPos)
             {
-                dt1 = posBack.CheckPreviewValue(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
-                dt2 = posBack.CheckNextValue(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
+                previousPlan = posBack.CheckPreviewValue(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
+                nextPlan = posBack.CheckNextValue(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
             }
             else
             {
-                dt1 = back.CheckPreviewValueAsAccount(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
-                dt2 = back.CheckNextValueAsAccount(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
+                previousPlan = back.CheckPreviewValueAsAccount(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
+                nextPlan = back.CheckNextValueAsAccount(System.Convert.ToInt32(tbPlanID.Text)).DataTable;
             }
-            if (dt1.Rows.Count == 0)
+            if (previousPlan.Rows.Count == 0)
             {
                 btnLast.Enabled = false;
                 btnLast.CssClass = "btn_disabled";
@@ -383,7 +383,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
                 btnLast.CssClass = "btn_normal";
             }
             //获得下一条记录
-            if (dt2.Rows.Count == 0)
+            if (nextPlan.Rows.Count == 0)
             {
                 btnNext.Enabled = false;
                 btnNext.CssClass = "btn_disabled";
@@ -443,9 +443,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
             }
         }
 
-        private void SetCardEnable(bool flag)
+        private void SetCardEnable(bool disable)
         {
-            if (flag)
+            if (disable)
             {
                 btnSubmit.Enabled = false;
                 chkPlan.Enabled = false;

@@ -702,21 +702,21 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
         /// <param name="result">返回结果</param>
         private bool ExchangeErr(string result, int servicetype)
         {
-            bool flag = false;
+            bool alerted = false;
             //签收回复服务
             if (result == "-4444" && servicetype == 1)
             {
                 ClientScript.RegisterClientScriptBlock(GetType(), null,
                   "MsgAlert('" + GetGlobalResourceObject("MessageCenter", "msgcenter0186") + ("<br/>") + "');", true);
-                flag = true;
+                alerted = true;
             }
             else if (result == "-5555" && servicetype == 2)
             {
                 ClientScript.RegisterClientScriptBlock(GetType(), null,
                 "MsgAlert('" + GetGlobalResourceObject("MessageCenter", "msgcenter0185") + ("<br/>") + "');", true);
-                flag = true;
+                alerted = true;
             }
-            return flag;
+            return alerted;
         }
 
         [AjaxMethod]
@@ -1312,8 +1312,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
                     case "17": strReturn = GetGlobalResourceObject("MessageCenter", "msgcenter0160"); break;
                     case "18": strReturn = GetGlobalResourceObject("MessageCenter", "msgcenter0161"); break;
                     case "19": //如果19同时返回带有尾号（短信接入码）的密码，说明密码不正确，导致尾号不一致，通道无法判断是否为正确连接；
-                        string str2 = messageCenterService.TestSmsAcc(set);
-                        if (str2.Length > 2 && str2.Substring(2) != set.ExtCode)
+                        string testResult = messageCenterService.TestSmsAcc(set);
+                        if (testResult.Length > 2 && testResult.Substring(2) != set.ExtCode)
                             strReturn = GetGlobalResourceObject("MessageCenter", "msgcenter0162");
                         break;
                     default: strReturn = GetGlobalResourceObject("MessageCenter", "msgcenter0144"); break;

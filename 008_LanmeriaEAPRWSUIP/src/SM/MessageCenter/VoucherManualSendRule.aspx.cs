@@ -497,13 +497,13 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter
                         }
                         // The "1515" item is the work-circle linked receiver. It is preselected
                         // when the saved rule's AssociateReceiver contains its ID.
-                        EnumItem item1515 = enumService.getEnumItem("1515");
+                        EnumItem workCircleItem = enumService.getEnumItem("1515");
                         ListItem lstItem = new ListItem();
-                        lstItem.Text = item1515.Name;
-                        lstItem.Value = item1515.Id;
+                        lstItem.Text = workCircleItem.Name;
+                        lstItem.Value = workCircleItem.Id;
                         lstItem.Enabled = true;
                         //如果单据审核人设置的是"工作圈"；那么单据审批人默认选择为"工作圈"
-                        if (CurrentDTO != null && CurrentDTO.AssociateReceiver.ToLower().Contains(item1515.Id.ToLower()))
+                        if (CurrentDTO != null && CurrentDTO.AssociateReceiver.ToLower().Contains(workCircleItem.Id.ToLower()))
                         {
                             lstItem.Selected = true;
                         }

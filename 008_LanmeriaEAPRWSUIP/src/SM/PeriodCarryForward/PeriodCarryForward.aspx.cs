@@ -141,24 +141,24 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PeriodCarryForward
             AddControls(HiddenCarryForwardDetailGL);
             AddControls(lblCarryForwardGL);
             AddControls(rbtnCarryForwardGL);
-            ListItem item = new ListItem() { Value = "1", Text = "明细", Selected = true };
-            item.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailGL','true')";
-            rbtnCarryForwardGL.Items.Add(item);
-            ListItem item2 = new ListItem() { Value = "0", Text = "余额" };
-            item2.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailGL','false')";
-            rbtnCarryForwardGL.Items.Add(item2);
+            ListItem glDetailItem = new ListItem() { Value = "1", Text = "明细", Selected = true };
+            glDetailItem.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailGL','true')";
+            rbtnCarryForwardGL.Items.Add(glDetailItem);
+            ListItem glBalanceItem = new ListItem() { Value = "0", Text = "余额" };
+            glBalanceItem.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailGL','false')";
+            rbtnCarryForwardGL.Items.Add(glBalanceItem);
             AddControls(rbtnCarryForwardGL);
 
             AddControls(HiddenCarryForwardDetailArap);
             AddControls(HiddenIsLM);
             AddControls(lblCarryForwardArap);
             AddControls(rbtnCarryForwardArap);
-            ListItem item3 = new ListItem() { Value = "1", Text = "明细" };
-            item3.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailArap','1')";
-            rbtnCarryForwardArap.Items.Add(item3);
-            ListItem item4 = new ListItem() { Value = "0", Text = "余额" };
-            item4.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailArap','0')";
-            rbtnCarryForwardArap.Items.Add(item4);
+            ListItem arapDetailItem = new ListItem() { Value = "1", Text = "明细" };
+            arapDetailItem.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailArap','1')";
+            rbtnCarryForwardArap.Items.Add(arapDetailItem);
+            ListItem arapBalanceItem = new ListItem() { Value = "0", Text = "余额" };
+            arapBalanceItem.Attributes["onclick"] = "SetHidVal('HiddenCarryForwardDetailArap','0')";
+            rbtnCarryForwardArap.Items.Add(arapBalanceItem);
             AddControls(rbtnCarryForwardArap);
 
             AddControls(CheckBoxSale);

@@ -43,13 +43,13 @@ namespace Lanmeria.EAP.RWS.UIP.SM.RunManage
             this.lab2.Text = base.GetGlobalResourceObject("SysManage", "SysManage2333"); //历史日志备份清理方式：
             this.AddControls(this.lab2);
 
-            ListItem item = new ListItem();
-            item.Text = base.GetGlobalResourceObject("SysManage", "SysManage2334"); //自动批处理
-            item.Attributes.Add("onclick", "Changed();");
-            this.radioProcessMethod.Items.Add(item);
-            ListItem item1 = new ListItem();
-            item1.Text = base.GetGlobalResourceObject("SysManage", "SysManage2335"); //手动
-            this.radioProcessMethod.Items.Add(item1);
+            ListItem autoItem = new ListItem();
+            autoItem.Text = base.GetGlobalResourceObject("SysManage", "SysManage2334"); //自动批处理
+            autoItem.Attributes.Add("onclick", "Changed();");
+            this.radioProcessMethod.Items.Add(autoItem);
+            ListItem manualItem = new ListItem();
+            manualItem.Text = base.GetGlobalResourceObject("SysManage", "SysManage2335"); //手动
+            this.radioProcessMethod.Items.Add(manualItem);
             this.radioProcessMethod.AddStyle("width:270px;");
 
             this.AddControls(this.radioProcessMethod);

@@ -88,9 +88,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.RunManage
                 if (Ufida.T.SM.UIP.PlatformInvokeKernel32.GetDriveType(strDrivesArray[i]) == 3)
                 {
                     TreeNodeInfo info = new TreeNodeInfo();
-                    string text = strDrivesArray[i].Substring(0, 2);
-                    info.Text = text;
-                    info.Value = text;
+                    string driveName = strDrivesArray[i].Substring(0, 2);
+                    info.Text = driveName;
+                    info.Value = driveName;
                     info.IsLeaf = false;
 
                     lstDrivers.Add(info);

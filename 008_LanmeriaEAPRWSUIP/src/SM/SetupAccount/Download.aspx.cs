@@ -47,8 +47,8 @@ public  class download : BasePage
             string fileName = HttpGetter.GetString("f");
             
             log.Warn("下载地址字符串：" + fileName);
-            object obj = (ServiceFactory.getService() as ICacheService).Get(fileName, DataType.DataTable);
-            string realFileName = obj == null ? null : obj.ToString();
+            object cachedFileName = (ServiceFactory.getService() as ICacheService).Get(fileName, DataType.DataTable);
+            string realFileName = cachedFileName == null ? null : cachedFileName.ToString();
             log.Warn("获取下载地址：" + realFileName);
             if (realFileName != null && realFileName.Length > 0)
             {
