@@ -1698,17 +1698,17 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                 {
                     templateName = this.UploadTemplate.FileName.Replace(".zip", string.Empty);
                     ZipInputStream inputStream = new ZipInputStream(this.UploadTemplate.InputStream);
-                    ZipEntry f;
-                    bool flag = false;
+                    ZipEntry entry;
+                    bool xmlFound = false;
                     // Only the first archive entry is examined. If it is not an .xml file, the
                     // loop stops and the "not found" notice is shown.
-                    while ((f = inputStream.GetNextEntry()) != null)
+                    while ((entry = inputStream.GetNextEntry()) != null)
                     {
-                        if (f.IsFile && f.Name.EndsWith(".xml", StringComparison.CurrentCultureIgnoreCase))
+                        if (entry.IsFile && entry.Name.EndsWith(".xml", StringComparison.CurrentCultureIgnoreCase))
                         {
                             using (StreamReader reader = new StreamReader(inputStream, Encoding.GetEncoding("gb2312")))
                             {
-                                flag = true;
+                                xmlFound = true;
                                 xml = reader.ReadToEnd();
                             }
                             break;
@@ -1718,7 +1718,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!xmlFound)
                     {
                         sb.Append("Talert(UIPGetResouce(\"FormReport\",\"FP0104\"),5);");
                         resultJS = sb.ToString();

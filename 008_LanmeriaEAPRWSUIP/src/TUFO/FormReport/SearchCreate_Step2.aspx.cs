@@ -338,20 +338,20 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                             Datalist = keyWordsService.GetTemplateKeyWords(templateIds[i]);
                         else
                         {
-                            List<ReportKeyWordsDataDTO> _Datalist = keyWordsService.GetTemplateKeyWords(templateIds[i]);
-                            foreach (ReportKeyWordsDataDTO _Data in _Datalist)
+                            List<ReportKeyWordsDataDTO> templateKeyWords = keyWordsService.GetTemplateKeyWords(templateIds[i]);
+                            foreach (ReportKeyWordsDataDTO keyWord in templateKeyWords)
                             {
-                                bool flag = true;
-                                foreach (ReportKeyWordsDataDTO __Data in Datalist)
+                                bool isNewKey = true;
+                                foreach (ReportKeyWordsDataDTO listedKeyWord in Datalist)
                                 {
-                                    if (__Data.KeyName.Equals(_Data.KeyName, StringComparison.CurrentCultureIgnoreCase))
+                                    if (listedKeyWord.KeyName.Equals(keyWord.KeyName, StringComparison.CurrentCultureIgnoreCase))
                                     {
-                                        flag = false;
+                                        isNewKey = false;
                                         break;
                                     }
                                 }
-                                if(flag)
-                                    Datalist.Add(_Data);
+                                if(isNewKey)
+                                    Datalist.Add(keyWord);
                             }
                         }
                     }
@@ -582,11 +582,11 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                                 IList<EnumItem> accountlist = new List<EnumItem>();
                                 foreach (DataRow row in _service.GetExistAccount().DataTable.Rows)
                                 {
-                                    EnumItem item1 = new EnumItem();
-                                    item1.Id = row["ID"].ToString();
-                                    item1.Code = row["cAcc_Num"].ToString();
-                                    item1.Name = "[" + row["cAcc_Num"].ToString().PadLeft(6, '0') + "]" + row["cAcc_Name"].ToString();
-                                    accountlist.Add(item1);
+                                    EnumItem accountItem = new EnumItem();
+                                    accountItem.Id = row["ID"].ToString();
+                                    accountItem.Code = row["cAcc_Num"].ToString();
+                                    accountItem.Name = "[" + row["cAcc_Num"].ToString().PadLeft(6, '0') + "]" + row["cAcc_Name"].ToString();
+                                    accountlist.Add(accountItem);
                                 }
                                 objDictYear.EnumItems = accountlist;
                                 objDictYear.EnumName = item.KeyName;
@@ -637,7 +637,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
             searchInfo.ID = ran.Next(1, 100).ToString();
             searchInfo.Name = "FormReportSI";
             searchPlan.SearchInfo = searchInfo;
-            int num = 1;
+            int orderNum = 1;
 
             foreach (ReportKeyWordsDataDTO data in Datalist)
             {
@@ -663,8 +663,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                     interItem.SearchItem.CtrlInfo.MaxLength = 30;
                     //修改控件，为了显示会计账套名字
                     interItem.SearchItem.CtrlInfo.ControlType = ControlType.FreeText;
-                    interItem.OrderNum = num;
-                    interItem.ID = (num + 100).ToString();
+                    interItem.OrderNum = orderNum;
+                    interItem.ID = (orderNum + 100).ToString();
                 }
                 else if (data.KeyName.ToLower() == "keyproof")
                 {
@@ -686,8 +686,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                     interItem.SearchItem.CtrlInfo.EnumName = string.Empty;
                     interItem.SearchItem.CtrlInfo.MaxLength = 30;
                     interItem.SearchItem.CtrlInfo.ControlType = ControlType.Check;
-                    interItem.OrderNum = num;
-                    interItem.ID = (num + 100).ToString();
+                    interItem.OrderNum = orderNum;
+                    interItem.ID = (orderNum + 100).ToString();
                 }
                 else
                 {
@@ -711,12 +711,12 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                     interItem.SearchItem.CtrlInfo.DropDownPanelID = string.Empty;
                     interItem.SearchItem.CtrlInfo.ValueType = "Name";
                     interItem.SearchItem.CtrlInfo.EnumName = string.Empty;
-                    interItem.OrderNum = num;
-                    interItem.ID = (num + 100).ToString();
+                    interItem.OrderNum = orderNum;
+                    interItem.ID = (orderNum + 100).ToString();
                     interItem.SearchItem.CtrlInfo.ControlType = ControlType.DropDown;
                 }
                 searchPlan.SearchPlanItems.Add(interItem);
-                num++;
+                orderNum++;
             }
             searchctrl.SearchPlan = searchPlan;
             searchctrl.DataBind();
@@ -772,27 +772,27 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
         /// </summary>
         private void GetKeyWords()
         {
-            int num = 0;
-            int num2 = -1;
+            int keyCount = 0;
+            int keyIndex = -1;
             StringBuilder builder = new StringBuilder();
             StringBuilder builder2 = new StringBuilder();
             //获取模板ID对应的关键字信息
-            num = Datalist.Count + 5;
-            num2 = 5;
-            builder2.Append("var keys = new Array(" + num.ToString() + ");").Append("\r\n");
+            keyCount = Datalist.Count + 5;
+            keyIndex = 5;
+            builder2.Append("var keys = new Array(" + keyCount.ToString() + ");").Append("\r\n");
             builder2.Append("keys[0] = \"reportName\";").Append("\r\n");
             builder2.Append("keys[1] = \"createDate\";").Append("\r\n");
             builder2.Append("keys[2] = \"createToDate\";").Append("\r\n");
             builder2.Append("keys[3] = \"createor\";").Append("\r\n");
             builder2.Append("keys[4] = \"ReportFlag\";").Append("\r\n");
             builder.Append("var keysQuery = new Array(" + Datalist.Count.ToString() + ");").Append("\r\n");
-            int num3 = 0;
+            int queryIndex = 0;
             foreach (ReportKeyWordsDataDTO item in Datalist)
             {
-                builder2.Append("keys[" + num2.ToString() + "] = \"" + item.KeyName + "\";").Append("\r\n");
-                builder.Append("keysQuery[" + num3.ToString() + "] = \"" + item.KeyName + "\";").Append("\r\n");
-                num2++;
-                num3++;
+                builder2.Append("keys[" + keyIndex.ToString() + "] = \"" + item.KeyName + "\";").Append("\r\n");
+                builder.Append("keysQuery[" + queryIndex.ToString() + "] = \"" + item.KeyName + "\";").Append("\r\n");
+                keyIndex++;
+                queryIndex++;
             }
             if (Datalist.Count < 1)
             {
