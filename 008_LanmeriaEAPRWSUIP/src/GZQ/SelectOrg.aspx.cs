@@ -767,8 +767,8 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
                 b2bExMsg += "BindingUtility().Unregister begin\r\n";
                 // Unregistering uses the POS key and secret stored on the account. It runs against
                 // the old OrgId, before the web server binding for that OrgId is removed.
-                string flag = new BindingUtility().Unregister(appDto.OrgId, (TPContext.Current.User as UserInfo).AccountTrueID, null, posKey.Value, posSecret.Value);
-                b2bExMsg += "BindingUtility().Unregister end success=" + flag + "\r\n";
+                string unregisterResult = new BindingUtility().Unregister(appDto.OrgId, (TPContext.Current.User as UserInfo).AccountTrueID, null, posKey.Value, posSecret.Value);
+                b2bExMsg += "BindingUtility().Unregister end success=" + unregisterResult + "\r\n";
 
                 b2bExMsg += string.Format("cloudSrv.RemoveBindingOrgIdAndWebServer begin orgid:{0}\r\n", appDto.OrgId);
                 ServiceFactory.getService<ICloudService>().RemoveBindingOrgIdAndWebServer(appDto.OrgId, tokenDto.AccessToken, string.Empty);

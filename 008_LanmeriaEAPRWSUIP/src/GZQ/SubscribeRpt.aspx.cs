@@ -138,15 +138,15 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
 		{
 			string rptId = GetRptId(rptType.ToString());
 
-			string str1 = string.Format(" with tt as ( select  mr.username as useraccount,mr.useraccount as username ,mr.iduser ,mr.id,smr.name ,smr.messageobject From [SM_MessageReceivers]  mr left join  SM_SearchMessageRule smr on mr.idMessageRule=smr.id  where  mr.messagetype in (select id from eap_enumitem where code='SearchMessageSetting') and smr.messageobject ='{0}')", rptId);
+			string withClause = string.Format(" with tt as ( select  mr.username as useraccount,mr.useraccount as username ,mr.iduser ,mr.id,smr.name ,smr.messageobject From [SM_MessageReceivers]  mr left join  SM_SearchMessageRule smr on mr.idMessageRule=smr.id  where  mr.messagetype in (select id from eap_enumitem where code='SearchMessageSetting') and smr.messageobject ='{0}')", rptId);
 			int ReccountIndex = 0;
 			ReccountIndex = size * (pageIndex - 1);
-			string str = string.Format(@"
+			string pageQuery = string.Format(@"
  select top {0} username,useraccount,name from tt where id not in (select top  {1} id from tt  order by name, id) order by name,id", size, ReccountIndex);
 
 			ISearchMessageRule isrule = ServiceFactory.getService<ISearchMessageRule>();
 
-			string sql = string.Format(str1 + str, rptId);
+			string sql = string.Format(withClause + pageQuery, rptId);
 
 			return isrule.GetDataTable(sql);
 		}
@@ -183,20 +183,20 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
 
 				for (int j = 0; j < dt.Columns.Count; j++)
 				{
-					string str = dr[j].ToString();
+					string cellText = dr[j].ToString();
 					if (j < dt.Columns.Count - 1)
 					{
-						if (str.Length > maxLength)
-							sb.Append("<td class='items'><div title='" + HttpUtility.HtmlEncode(str) + "'>" + HttpUtility.HtmlEncode(Add3dot(str, maxLength)) + "</div></td>");
+						if (cellText.Length > maxLength)
+							sb.Append("<td class='items'><div title='" + HttpUtility.HtmlEncode(cellText) + "'>" + HttpUtility.HtmlEncode(Add3dot(cellText, maxLength)) + "</div></td>");
 						else
-							sb.Append("<td class='items'>" + HttpUtility.HtmlEncode(str) + "</td>");
+							sb.Append("<td class='items'>" + HttpUtility.HtmlEncode(cellText) + "</td>");
 					}
 					else
 					{
-						if (str.Length > maxLength)
-							sb.Append("<td class='items_rightborder'><div title='" + HttpUtility.HtmlEncode(str) + "'>" + HttpUtility.HtmlEncode(Add3dot(str, maxLength)) + "</div></td>");
+						if (cellText.Length > maxLength)
+							sb.Append("<td class='items_rightborder'><div title='" + HttpUtility.HtmlEncode(cellText) + "'>" + HttpUtility.HtmlEncode(Add3dot(cellText, maxLength)) + "</div></td>");
 						else
-							sb.Append("<td class='items_rightborder'>" + HttpUtility.HtmlEncode(str) + "</td>");
+							sb.Append("<td class='items_rightborder'>" + HttpUtility.HtmlEncode(cellText) + "</td>");
 					}
 
 				}

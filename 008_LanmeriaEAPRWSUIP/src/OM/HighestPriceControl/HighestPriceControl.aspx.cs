@@ -83,12 +83,12 @@ namespace Lanmeria.EAP.RWS.UIP.OM.HighestPriceControl
                 
                 // The key is made per user. The calling page must store the table before opening
                 // this page.
-                object obj = Ufida.T.SCM.Base.SCMSession.GetSession("High_Control" + Ufida.T.UIP.Privilege.PrivilegeManager.CurrentUserName);
-                if (obj == null)
+                object sessionValue = Ufida.T.SCM.Base.SCMSession.GetSession("High_Control" + Ufida.T.UIP.Privilege.PrivilegeManager.CurrentUserName);
+                if (sessionValue == null)
                 {
                     throw new Exception("Session Control Is Null");
                 }
-                Ufida.T.EAP.Data.UFTable dt = obj as Ufida.T.EAP.Data.UFTable;
+                Ufida.T.EAP.Data.UFTable dt = sessionValue as Ufida.T.EAP.Data.UFTable;
 
                 // The entry is removed once it has been read, so a refresh throws the exception
                 // above.

@@ -91,10 +91,10 @@ namespace Lanmeria.EAP.RWS.UIP.Portal.Modules
 
 
             //业务图初始化
-            String flag = (Request["Code"] == null ? "" : Request["Code"].ToString()).ToLower().Trim();
+            String code = (Request["Code"] == null ? "" : Request["Code"].ToString()).ToLower().Trim();
             // A missing Code becomes "" and falls to the default case, which throws. Codes are
             // lowercased first, so "PU" and "pu" match the same case.
-            switch (flag)
+            switch (code)
             {
                 case "sys":
                     // SAAS is checked before the edition, so a SAAS deployment always gets

@@ -126,10 +126,10 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
         {
             get
             {
-                object obj2 = ViewState["MaxSize"];
-                if (obj2 != null)
+                object storedMaxSize = ViewState["MaxSize"];
+                if (storedMaxSize != null)
                 {
-                    return Convert.ToInt32(obj2);
+                    return Convert.ToInt32(storedMaxSize);
                 }
                 return 50;
             }

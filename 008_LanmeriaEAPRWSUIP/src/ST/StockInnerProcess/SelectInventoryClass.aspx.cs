@@ -87,18 +87,18 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockInnerProcess
                 BasePage bp = new BasePage();
                 bp.RegCtlCss(this);
             }
-            Object obj = GetGlobalResourceObject("ST", "ClientTip_Common_OK");
-            if (obj != null)
+            Object resourceText = GetGlobalResourceObject("ST", "ClientTip_Common_OK");
+            if (resourceText != null)
             {
-                btnOK.Text = obj.ToString();
+                btnOK.Text = resourceText.ToString();
             }
             // Unlike the button texts, the title resource has no null check, so the key must
             // exist.
             this.Page.Title = GetGlobalResourceObject("ST", "ClientTip_Common_SelectInventoryClass_03").ToString();
-            obj = GetGlobalResourceObject("ST", "ClientTip_Common_Cancel");
-            if (obj != null)
+            resourceText = GetGlobalResourceObject("ST", "ClientTip_Common_Cancel");
+            if (resourceText != null)
             {
-                btnCancel.Text = obj.ToString();
+                btnCancel.Text = resourceText.ToString();
             }
             if (!IsPostBack)
             {

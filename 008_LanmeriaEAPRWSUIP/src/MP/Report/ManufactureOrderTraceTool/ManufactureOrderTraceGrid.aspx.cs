@@ -2806,7 +2806,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
         /// Static, so this one lock is shared by every page instance and every user in the app
         /// domain. It only serializes the write-back to the cache.
         /// </summary>
-        private static object o=new object();
+        private static object saveLock=new object();
         /// <summary>
         /// 保存对象到Session里
         /// </summary>
@@ -2818,7 +2818,7 @@ namespace Lanmeria.EAP.RWS.UIP.MP.Report.ManufactureOrderTraceTool
             // session can each read a copy, change it and save it, and the later save replaces the
             // earlier one's change.
             var data = GetData();
-            lock(o)
+            lock(saveLock)
             {
             if (data.ContainsKey(key))
                 data[key] = value;

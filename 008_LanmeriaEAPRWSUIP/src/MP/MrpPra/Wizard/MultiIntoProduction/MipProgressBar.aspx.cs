@@ -231,8 +231,8 @@ namespace Lanmeria.EAP.RWS.UIP.MP.MrpPra.Wizard.MultiIntoProduction
                     }
                     else
                     {
-                        string text = GetGlobalResourceObject("MP", "MP_Nav_Mrp_Step3_DistributeMessage").ToString();
-                        string formatedText = string.Format(text, list[2].MessageTxt);
+                        string messageFormat = GetGlobalResourceObject("MP", "MP_Nav_Mrp_Step3_DistributeMessage").ToString();
+                        string formatedText = string.Format(messageFormat, list[2].MessageTxt);
                         info = info + ";" + formatedText;
                     }
                 }
