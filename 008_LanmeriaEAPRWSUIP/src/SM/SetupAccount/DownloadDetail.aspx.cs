@@ -206,7 +206,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
             // dictionary and no backup ids are written.
             if (GetCache(cachekey, "error", true) != null)
             {
-                var aa = GetCache(cachekey, "error", true).ToString();
+                var cachedError = GetCache(cachekey, "error", true).ToString();
                 RemoveCache(cachekey, "error", true);
             }
             else if (GetCache(cachekey, "backupIdstr", true) != null)

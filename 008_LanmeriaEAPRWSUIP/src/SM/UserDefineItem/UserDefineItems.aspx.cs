@@ -1480,8 +1480,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.UserDefineItem
                 if (dr["ctExpression"] != DBNull.Value)
                 {
                     //加密URL传递表达式
-                    string a = System.Web.HttpUtility.UrlDecode(dr["ctExpression"].ToString(), System.Text.Encoding.UTF8);
-                    string expre = Decode(a, null);
+                    string urlDecoded = System.Web.HttpUtility.UrlDecode(dr["ctExpression"].ToString(), System.Text.Encoding.UTF8);
+                    string expre = Decode(urlDecoded, null);
                     itemInfo.Expression = expre;
                 }   
                 itemInfo.Width = System.Convert.ToInt32(dr["ctWidth"]);
