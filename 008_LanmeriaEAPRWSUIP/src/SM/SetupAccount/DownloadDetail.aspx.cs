@@ -238,7 +238,6 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
             var user = TPContext.Current.User;
 
             List<string> files = new List<string>();
-            string aa = string.Empty;
             string accountstr = Request.QueryString["fileName"];
             log.Warn("fileName:" + accountstr);
             string[] acclist = accountstr.Split('_');
