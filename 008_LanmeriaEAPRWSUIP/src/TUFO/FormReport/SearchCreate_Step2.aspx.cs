@@ -436,7 +436,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                     case "keyyear"://会计年
                         uFTable = periodService.GetYears();
                         objDictYear = (RefComboBox)searchControl.FilterControls[item.KeyName].
-                            SearcherControl1 as RefComboBox;
+                            SearcherControl1;
 
                         objDictYear.OnComboClick = "onYearComboClickHandler";
                         if (objDictYear != null && uFTable != null && uFTable.DataTable != null && (objDictYear.EnumItems == null || objDictYear.EnumItems.Count == 0))
@@ -476,7 +476,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                             periodService.GetPeriodOnlyList(CurrentUser.AccountantYear) as List<PeriodDTO>;
                         uFTable = periodService.GetYears();
                         objDictYear = (RefComboBox)searchControl.FilterControls[item.KeyName].
-                            SearcherControl1 as RefComboBox;
+                            SearcherControl1;
                         if (objDictYear != null && uFTable != null && uFTable.DataTable != null && (objDictYear.EnumItems == null || objDictYear.EnumItems.Count == 0))
                         {
                             objDictYear.ShowRefButton = false;
@@ -565,7 +565,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                             CompanyName = myTable.DataTable.Rows[0]["CompanyName"].ToString();
                             myTable.Clear();
                         }
-                        Lanmeria.EAP.TSystem.Web.UI.WebControls.TextBox box = ((SimpleSearchControl)searchControl).FilterControls[item.KeyName].
+                        Lanmeria.EAP.TSystem.Web.UI.WebControls.TextBox box = searchControl.FilterControls[item.KeyName].
                             SearcherControl1 as Lanmeria.EAP.TSystem.Web.UI.WebControls.TextBox;
                         if (box != null)
                         {
@@ -574,8 +574,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         break;
                     case "keyaccount":
                         {
-                            objDictYear = (RefComboBox)((SimpleSearchControl)searchControl).FilterControls[item.KeyName].
-                            SearcherControl1 as RefComboBox;
+                            objDictYear = (RefComboBox)searchControl.FilterControls[item.KeyName].
+                            SearcherControl1;
                             if ((objDictYear != null))
                             {
                                 IAccount _service = ServiceFactory.getService() as IAccount;
@@ -595,8 +595,8 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport
                         }
                         continue;
                     case "keyaccounttype":
-                        objDictYear = (RefComboBox)((SimpleSearchControl)searchControl).FilterControls[item.KeyName].
-                            SearcherControl1 as RefComboBox;
+                        objDictYear = (RefComboBox)searchControl.FilterControls[item.KeyName].
+                            SearcherControl1;
                         if (objDictYear != null)
                         {
                             IMultiCompanyClass _iMultiCompany = ServiceFactory.getService() as IMultiCompanyClass;
