@@ -331,7 +331,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                     controlTemp.Visible = false;
                 }
 
-                // NC62505 开通不同的小应用分别显示
+                // 开通不同的小应用分别显示
                 if (controlTemp.Name.Equals("IsRetail", StringComparison.CurrentCultureIgnoreCase))
                 {
                     string sRetailName = GetOpenApps();
@@ -492,7 +492,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 {
                     return "0";
                 }
-                // Bug #3024 判断当前组是否可修改
+                // 判断当前组是否可修改
                 else if (userDto.IsModify && userDto.Name != userDtoDB.Name)
                 {
                     return "6";
@@ -594,11 +594,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         {
             UserDTO result = null;
 
-            object b = dto.GetFieldValue("action");
+            object actionValue = dto.GetFieldValue("action");
             // The group id is only taken from "groupid" when the action is modify, compared
             // case-insensitively. In any other case dto.ID stays as sent, and a non-positive or
             // unparsable id produces a fresh UserDTO.
-            if (string.Compare(b == null ? "" : b.ToString(), "modify", true) == 0)
+            if (string.Compare(actionValue == null ? "" : actionValue.ToString(), "modify", true) == 0)
             {
                 dto.ID = dto.GetFieldValue("groupid");
             }
@@ -660,7 +660,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 }
             }
 
-            // NC62505 开通不同小应用判断集团属性
+            // 开通不同小应用判断集团属性
             if (dto.GetFieldValue("IsRetail") != null)
             {
                 result.IsRetail = dto.GetFieldValue("IsRetail").ToString().ToLower() == "true";

@@ -378,11 +378,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         private void GetAuthData(string[] paraSome)
         {
             IList<string> list = this.ms.GetMenuCodeList(paraSome[0]);
-            string str2 = Convert.ToString(base.Request.Params["ID"]);
+            string requestId = Convert.ToString(base.Request.Params["ID"]);
             string userID = string.Empty;
             if (string.IsNullOrEmpty(usId))
             {
-                userID = str2;
+                userID = requestId;
             }
             else
             {
@@ -624,7 +624,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
         [AjaxPro.AjaxMethod]
         public object SaveResult(string AuthArray, string ActorID, string IsUserGroup, bool IsControlFie)
         {
-            Ufida.T.EAP.DataStruct.Context.UserInfo currentUser = (Ufida.T.EAP.DataStruct.Context.UserInfo)(object)Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
+            Ufida.T.EAP.DataStruct.Context.UserInfo currentUser = Ufida.T.EAP.DataStruct.Context.TPContext.Current.User;
             // Only a logged-in account administrator may save rights. Anyone else gets a
             // SessionException before anything is written.
             if (!currentUser.IsLogin)

@@ -206,7 +206,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
             // dictionary and no backup ids are written.
             if (GetCache(cachekey, "error", true) != null)
             {
-                var aa = GetCache(cachekey, "error", true).ToString();
+                var cachedError = GetCache(cachekey, "error", true).ToString();
                 RemoveCache(cachekey, "error", true);
             }
             else if (GetCache(cachekey, "backupIdstr", true) != null)
@@ -238,7 +238,6 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
             var user = TPContext.Current.User;
 
             List<string> files = new List<string>();
-            string aa = string.Empty;
             string accountstr = Request.QueryString["fileName"];
             log.Warn("fileName:" + accountstr);
             string[] acclist = accountstr.Split('_');
