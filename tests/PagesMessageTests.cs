@@ -8,7 +8,7 @@ namespace Tests
     public class PagesMessageTests
     {
         [Fact]
-        public void J89SendTimeSettingKeepsTheChosenCycleInTheSessionAndRefusesANonNumericInterval()
+        public void SendTimeSettingKeepsTheChosenCycleInTheSessionAndRefusesANonNumericInterval()
         {
             var session = new WebSession().SignIn("admin");
             // A new rule of a search message defaults to 08:00; object 1565 defaults to monthly sending.
@@ -29,7 +29,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85ExportFilterAnswersTheConditionOfTheSavedPlanOnlyForASignedInUser()
+        public void ExportFilterAnswersTheConditionOfTheSavedPlanOnlyForASignedInUser()
         {
             string voucher = "V" + Guid.NewGuid().ToString("N");
             var session = new WebSession().SignIn("admin");

@@ -8,7 +8,7 @@ namespace Tests
     public class PagesMessageViewTests
     {
         [Fact]
-        public void J89MessageEditViewOpensOnItsMenuCodeAndItsOKAnswersTheScriptsOfTheSave()
+        public void MessageEditViewOpensOnItsMenuCodeAndItsOKAnswersTheScriptsOfTheSave()
         {
             var session = new WebSession().SignIn("admin");
             string page = session.Get("/SM/MessageCenter/MessageEditView.aspx?MenuCode=SM0101");
@@ -23,7 +23,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89SMSTemplateKeepsTheTypedTemplateInTheSessionAndRefusesUnmatchedBraces()
+        public void SMSTemplateKeepsTheTypedTemplateInTheSessionAndRefusesUnmatchedBraces()
         {
             var session = new WebSession().SignIn("admin");
             string query = "fromSource=sms&messageRule=ManualSendRule&MessageObject=" + Guid.NewGuid().ToString("N");

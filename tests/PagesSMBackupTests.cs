@@ -17,7 +17,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J82J83PlansAreBrowsedByNumberAndASecondPlanAtTheSameTimeIsFound()
+        public void PlansAreBrowsedByNumberAndASecondPlanAtTheSameTimeIsFound()
         {
             var admin = new WebSession().SignIn("admin");
             var random = new Random();

@@ -10,7 +10,7 @@ namespace Tests
     public class PagesSMLeftTests
     {
         [Fact]
-        public void J89MessageSearchPageAsksForAPlanWhereTheRuleHasNoneAndConfirmsTheChoice()
+        public void MessageSearchPageAsksForAPlanWhereTheRuleHasNoneAndConfirmsTheChoice()
         {
             var session = new WebSession().SignIn("hsm-msgsearch");
             string query = "?messageRule=SearchMessageSetting&MessageObject=obj-" + Guid.NewGuid().ToString("N") + "&menuCode=SM0101";
@@ -25,7 +25,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96OptionsPageCodesANewAccountSetByTradeKindAndMovesTheWizardOn()
+        public void OptionsPageCodesANewAccountSetByTradeKindAndMovesTheWizardOn()
         {
             var session = new WebSession().SignIn("hsm-options");
             // The options stored say "not yet", but both switches are open, so a new account set is coded by trade kind.
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96OptionsPageListsTheDaysOfAMonthEndValuationAndNoPeriodWhereNothingIsValued()
+        public void OptionsPageListsTheDaysOfAMonthEndValuationAndNoPeriodWhereNothingIsValued()
         {
             var session = new WebSession().SignIn("hsm-valuation");
             var days = session.Ajax("FunctionEnabledOptions", "DropDownListValuationClassForFullMonAvg_SelectedIndexChanged", new { selectedValue = "2" })["value"];
@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96BusinessProcessSavesTheChosenFlowsAndThePageShowsThem()
+        public void BusinessProcessSavesTheChosenFlowsAndThePageShowsThem()
         {
             var session = new WebSession().SignIn("hsm-process");
             // Sales in the logistics-account mode, defaulting to the logistics flow; purchases in the purchase-account mode, one integrated flow.
@@ -67,7 +67,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J84VoucherCodingTreeListsTheModulesOfTheSavedRulesAndTheirVisibleTypesInOrder()
+        public void VoucherCodingTreeListsTheModulesOfTheSavedRulesAndTheirVisibleTypesInOrder()
         {
             var session = new WebSession().SignIn("hsm-codingtree");
             long id = Web.NewKey();

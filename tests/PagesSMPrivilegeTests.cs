@@ -9,7 +9,7 @@ namespace Tests
     public class PagesSMPrivilegeTests
     {
         [Fact]
-        public void J94GridRefPageOpensWithItsLayoutAndAnswersTheArchivesRecordOfAReference()
+        public void GridRefPageOpensWithItsLayoutAndAnswersTheArchivesRecordOfAReference()
         {
             string page = Web.Get("/SM/Privilege/RefPage/GridRefPage.aspx?refDataSource=RefDepartmentArchTable&refMaxCount=20");
             Assert.Matches("<title>\\s*部门\\s*</title>", page);
@@ -32,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94GroupWithRightsAsksBeforeItsHeadOfficeFlagChangesAndOtherGroupsAreOfferedToCopyFrom()
+        public void GroupWithRightsAsksBeforeItsHeadOfficeFlagChangesAndOtherGroupsAreOfferedToCopyFrom()
         {
             var admin = new WebSession().SignIn("admin");
             const string card = "/SM/Privilege/GroupCard.aspx";

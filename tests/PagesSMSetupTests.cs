@@ -10,7 +10,7 @@ namespace Tests
     public class PagesSMSetupTests
     {
         [Fact]
-        public void J89MessageTemplateIsAddedFoundOpenedAndDeleted()
+        public void MessageTemplateIsAddedFoundOpenedAndDeleted()
         {
             var admin = new WebSession().SignIn("admin");
             Assert.Contains("id=\"lanmeria_txtSmsLoginName\"", admin.Get("/SM/MessageCenter/MessageSetting.aspx"));
@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J91NewAccountPeriodFollowsTheCarriedForwardPeriod()
+        public void NewAccountPeriodFollowsTheCarriedForwardPeriod()
         {
             var session = new WebSession().SignIn("hsm-period");
             // The period after December is January of the next year, written year.period with two digits.
@@ -40,7 +40,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J98AnAddedUserDefinedItemCountsForItsDtoAndTellsItsDates()
+        public void AnAddedUserDefinedItemCountsForItsDtoAndTellsItsDates()
         {
             string dto = "Dto" + Guid.NewGuid().ToString("N");
             string item = "{\"FieldName\":\"priuserdefnvc9\",\"FieldType\":\"DateTime\",\"Title\":\"Due\"}";
@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J91CarryForwardIsRefusedOverTheLicensedAccountSetsAndForAnAccountSetThatIsNone()
+        public void CarryForwardIsRefusedOverTheLicensedAccountSetsAndForAnAccountSetThatIsNone()
         {
             var session = new WebSession().SignIn("hsm-carry-check");
             // The account sets' number is a licence limit: with no licence key the system is over it.
@@ -62,7 +62,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J84CodePrefixesAreTheReferenceFieldsOfTheVouchersLayout()
+        public void CodePrefixesAreTheReferenceFieldsOfTheVouchersLayout()
         {
             // Each prefix is a row: its field under Id, its title under Name, Code left empty; text fields offer none.
             var rows = (Newtonsoft.Json.Linq.JArray)Web.Ajax("CodingSetting", "GetPrefixionData", new { nodeValue = "User" })["value"];
@@ -73,7 +73,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J98AddedItemIsListedAndDeletedAndAPresetItemIsNotDeleted()
+        public void AddedItemIsListedAndDeletedAndAPresetItemIsNotDeleted()
         {
             string dto = "Dto" + Guid.NewGuid().ToString("N");
             const string page = "CommonPage_CardDesigner_UserDefineItems";
@@ -89,14 +89,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J86GridIdsAreTheLayoutsVisibleTables()
+        public void GridIdsAreTheLayoutsVisibleTables()
         {
             var ids = Web.Ajax("DragDesign_BaseFilesSet", "GetGridIds", new { voucherName = "MultiColumnSet" })["value"];
             Assert.Equal(new[] { "MultiColumnSetColumns" }, ids.ToObject<string[]>());
         }
 
         [Fact]
-        public void J82BackupWithNoAccountSetAnswersTheFaultAndTheBackgroundBackupKeepsIt()
+        public void BackupWithNoAccountSetAnswersTheFaultAndTheBackgroundBackupKeepsIt()
         {
             var admin = new WebSession().SignIn("admin");
             // The administrator is in no account set: the page answers the backup's fault as its one entry.
@@ -113,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J82RestorePageOpensForTheAdministratorAndRefusesAnotherUser()
+        public void RestorePageOpensForTheAdministratorAndRefusesAnotherUser()
         {
             var admin = new WebSession().SignIn("admin");
             string page = admin.Get("/SM/BackUpRestore/RestoreChoose.aspx");
@@ -127,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J82RestoreWaitsWhileAnotherUserWorksInTheAccountSet()
+        public void RestoreWaitsWhileAnotherUserWorksInTheAccountSet()
         {
             string accNum = new Random().Next(1000, 30000).ToString();
             var user = new WebSession().SignIn("hsm-restore-" + accNum);
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96AccountImageIsUploadedAndAnEmptyUploadRefused()
+        public void AccountImageIsUploadedAndAnEmptyUploadRefused()
         {
             var session = new WebSession().SignIn("hsm-image");
             Assert.Contains("id=\"myFileUpload\"", session.Get("/SM/SetupAccount/ImageUpload.aspx"));

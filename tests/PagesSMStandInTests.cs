@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J35TheSystemPasswordChangesFromTheKeptOneAndTheRecoveryFormChecksTheNewOne()
+        public void TheSystemPasswordChangesFromTheKeptOneAndTheRecoveryFormChecksTheNewOne()
         {
             var admin = new WebSession().SignIn("admin");
             string password = "sys-" + Unique();
@@ -53,7 +53,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94J35AUserSavedFromTheCardBelongsToTheHeadOfficeAndChangesItsOwnPassword()
+        public void AUserSavedFromTheCardBelongsToTheHeadOfficeAndChangesItsOwnPassword()
         {
             var admin = new WebSession().SignIn("admin");
             string group = "grp-" + Unique(), name = "uc-" + Unique();
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J35RecoveryTriesItsMailAndTheCacheStatisticsListARemovableCache()
+        public void RecoveryTriesItsMailAndTheCacheStatisticsListARemovableCache()
         {
             var admin = new WebSession().SignIn("admin");
             Assert.True((bool)admin.Ajax("_RecoverPasswordSet", "ChangeSystemPwdRecoverSet", new { email = "r" + Unique() + "@example.com" })["value"]);
@@ -87,7 +87,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96TheFunctionStepKeepsTheChosenFunctionsForTheNextStepsAndTheFinishEnablesThem()
+        public void TheFunctionStepKeepsTheChosenFunctionsForTheNextStepsAndTheFinishEnablesThem()
         {
             var admin = new WebSession().SignIn("admin");
             var functions = new[] { new { Name = "TUFO", Value = "1" } };
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J82BackupFoldersAreCheckedAndTheOptionsPrintInfoAndRestoreFileCheckAnswer()
+        public void BackupFoldersAreCheckedAndTheOptionsPrintInfoAndRestoreFileCheckAnswer()
         {
             var admin = new WebSession().SignIn("admin");
             string folder = Path.Combine(Path.GetTempPath(), "h21-" + Unique());
@@ -133,7 +133,7 @@ namespace Tests
             Assert.Contains("value=\"" + info + "\"", admin.Get("/SM/BackUpRestore/PrintAddtionalInfo.aspx"));
         }
         [Fact]
-        public void J86J88TheArchiveLayoutsAreListedAndTheInventorysFreeItemsAreSavedAndReadBack()
+        public void TheArchiveLayoutsAreListedAndTheInventorysFreeItemsAreSavedAndReadBack()
         {
             var admin = new WebSession().SignIn("admin");
             string page = admin.Get("/SM/DocSet/BaseFilesSet.aspx");
@@ -159,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J93ThePrintSettingsListTheFontEnumerations()
+        public void ThePrintSettingsListTheFontEnumerations()
         {
             string page = new WebSession().SignIn("admin").Get("/SM/PrintSetting/FactorySetting.aspx");
             Assert.Matches("(?s)<select name=\"ddl_IF_VALUE\"((?!</select>).)*<option value=\"14\">14</option>", page);
@@ -167,7 +167,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J95TheLogSettingsAreKeptAndTheClearingTaskWritesTheOlderEntriesToTheBackupFolder()
+        public void TheLogSettingsAreKeptAndTheClearingTaskWritesTheOlderEntriesToTheBackupFolder()
         {
             var admin = new WebSession().SignIn("admin");
             Assert.DoesNotContain("alert(", admin.Get("/SM/RunManage/LogSetting.aspx"));
@@ -189,7 +189,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89AMailCheckReportsTheFailureOfAServerThatIsNotThere()
+        public void AMailCheckReportsTheFailureOfAServerThatIsNotThere()
         {
             string answer = (string)new WebSession().SignIn("admin").Ajax("MessageSetting", "EmailSendCheck", new { server = "127.0.0.1", add = "a@example.com", pwd = "p", smtpPort = "9" })["value"];
             Assert.StartsWith("msgcenter0087<br/>", answer);
@@ -197,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85J94J31AUserDefinedArchiveIsExportedAndImportedFromItsWorkbook()
+        public void AUserDefinedArchiveIsExportedAndImportedFromItsWorkbook()
         {
             long id = DateTime.Now.Ticks % 1000000000 + 1000000000;
             string name = "UDA" + id;

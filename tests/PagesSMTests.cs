@@ -22,7 +22,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J82BackupPagesSaveOnlyForASignedInUserAndFindNoKey()
+        public void BackupPagesSaveOnlyForASignedInUserAndFindNoKey()
         {
             Opens("/SM/BackUpRestore/OptionSwitch.aspx", "IsCollectLog");
             // With no user signed in its code hands the fault to the exception handler and answers "" (not saved).
@@ -32,14 +32,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J83BackupPlanPagesOpen()
+        public void BackupPlanPagesOpen()
         {
             Opens("/SM/BackupPlan/SMList.aspx", "grid", "DropDownComboList");
             Opens("/SM/BackupPlan/InitServices.aspx", "results");
         }
 
         [Fact]
-        public void J90J92J93J96GridPagesOpenWithTheirControls()
+        public void GridPagesOpenWithTheirControls()
         {
             Opens("/SM/MultiCompany/MultiCompany.aspx", "grid", "Resources.Account.NoRevocationSureDel");
             Opens("/SM/PosManage/PosManage.aspx", "Account", "Store", "Status", "grid");
@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94PrivilegeFirstPageDeletesGroupsAsItsCodeSays()
+        public void PrivilegeFirstPageDeletesGroupsAsItsCodeSays()
         {
             Opens("/SM/Privilege/First.aspx", "GroupAdd", "UserDel", "btnAuth", "Resources.Privilege.UserDelConfirm");
             // Group 15 belongs to the public cloud: refused before the service is asked.
@@ -64,20 +64,20 @@ namespace Tests
         }
 
         [Fact]
-        public void J95LogSettingBackupPathOpens()
+        public void LogSettingBackupPathOpens()
         {
             Opens("/SM/RunManage/LogSettingBackupPath.aspx", "btnOK", "btnCancel");
         }
 
         [Fact]
-        public void J84CodingSettingPagesOpen()
+        public void CodingSettingPagesOpen()
         {
             Opens("/SM/CodingSetting/Main.aspx", "RadTabStrip1", "Tab1", "PageView2", "helpContainer", "Resources:SM,SM_VoucherCoding_title");
             Opens("/SM/CodingSetting/TransferredCode.aspx", "gridTransferredCode");
         }
 
         [Fact]
-        public void J98ConfigUserDefineItemOpensAndRefusesARepeatedKey()
+        public void ConfigUserDefineItemOpensAndRefusesARepeatedKey()
         {
             Opens("/SM/UserDefineItem/_ConfigUserDefineItem.aspx", "btnSave", "btnCancel");
             // Each key of the list becomes a dictionary key: a repeated one fails before any configuration runs.
@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89MessageTemplateSearchOpens()
+        public void MessageTemplateSearchOpens()
         {
             Opens("/SM/MessageCenter/SearchTemplate.aspx", "Fliter", "SimpleSearch", "btCancle");
         }
@@ -102,7 +102,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J87EnumPagesOpenForASignedInUser()
+        public void EnumPagesOpenForASignedInUser()
         {
             var session = new WebSession().SignIn("alice");
             string html = session.Get("/SM/Enum/RefFreeEnumFiles.aspx");
@@ -111,7 +111,7 @@ namespace Tests
             Assert.DoesNotContain("Exception", html);
         }
         [Fact]
-        public void J82BackupPlanIsAddedAndAMissingFolderRefused()
+        public void BackupPlanIsAddedAndAMissingFolderRefused()
         {
             var session = new WebSession().SignIn("hsm-planner");
             Assert.Contains("id=\"tbPlanID\"", session.Get("/SM/BackUpRestore/editplan.aspx"));
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85DataImportPagesOpenAndAFileOutsideTemplatesIsLeft()
+        public void DataImportPagesOpenAndAFileOutsideTemplatesIsLeft()
         {
             Opens("/SM/DTS/DownLoadTemplate.aspx", "ButtOk", "ButtCancel");
             Opens("/SM/DTS/ImportOperateLog.aspx", "PanelLog", "BtnDownLog", "BtnClose");
@@ -140,7 +140,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89SmsIsNotSentWithoutSmsSettingsAndTheTemplateCardOpens()
+        public void SmsIsNotSentWithoutSmsSettingsAndTheTemplateCardOpens()
         {
             var session = new WebSession().SignIn("hsm-sms");
             string sms = session.Get("/SM/MessageCenter/SMSTemplate/SendSMS.aspx");
@@ -154,7 +154,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J87PagesOpenOneAfterAnotherInOneSession()
+        public void PagesOpenOneAfterAnotherInOneSession()
         {
             // Each page releases the session's lock when it ends: a second page of the same session does not wait for it.
             var session = new WebSession().SignIn("hsm-enum");
@@ -162,7 +162,7 @@ namespace Tests
             Assert.Contains("id=\"tgEnumValues\"", session.Get("/SM/Enum/RefFreeEnumFiles.aspx"));
         }
         [Fact]
-        public void J82J96BackupFoldersAndFilesOnTheServerAreListed()
+        public void BackupFoldersAndFilesOnTheServerAreListed()
         {
             string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hsm-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "empty"));
@@ -186,7 +186,7 @@ namespace Tests
             }
         }
         [Fact]
-        public void J97FinanceTerminalProcessOpensAndRefusesWithNoUser()
+        public void FinanceTerminalProcessOpensAndRefusesWithNoUser()
         {
             Opens("/SM/TerminalProcess/FITerminalProcess.aspx", "gridPeriodData", "ddlYear", "lblFirstNoTerminalPeriod", "btnExit");
             // With no user in the session its check answers "6" before any period is read.
@@ -195,7 +195,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J97FinanceTerminalProcessDoesTheFirstOpenPeriodAndUndoesIt()
+        public void FinanceTerminalProcessDoesTheFirstOpenPeriodAndUndoesIt()
         {
             const string ns = "CommonPage_TerminalProcess_FITerminalProcess";
             var session = new WebSession().SignIn("hsm-terminal");
@@ -224,7 +224,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96AccountDownloadRefusesAnEmptyChoice()
+        public void AccountDownloadRefusesAnEmptyChoice()
         {
             var session = new WebSession().SignIn("hsm-download");
             // A user who is no administrator: the page ends before its controls.
@@ -233,7 +233,7 @@ namespace Tests
             Assert.Equal("", (string)session.Ajax("DownloadAccount", "GetResult", null)["value"]);
         }
         [Fact]
-        public void J88FreeItemDesignOpensAndAsksAnAnonymousCallerToSignIn()
+        public void FreeItemDesignOpensAndAsksAnAnonymousCallerToSignIn()
         {
             // With no user the page opens with its controls and an alert to sign in; a signed-in user gets none.
             string anonymous = Web.Get("/SM/FreeItem/CustomVoucherAdvanceDesign.aspx");
@@ -248,7 +248,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J91PeriodCarryForwardOpensWithNoAccountSetAndRefusesAShortAccount()
+        public void PeriodCarryForwardOpensWithNoAccountSetAndRefusesAShortAccount()
         {
             var session = new WebSession().SignIn("hsm-carry");
             string page = session.Get("/SM/PeriodCarryForward/PeriodCarryForward.aspx");
@@ -265,7 +265,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J86BaseFilesSetOpensAndRefusesAnUnknownTabType()
+        public void BaseFilesSetOpensAndRefusesAnUnknownTabType()
         {
             var session = new WebSession().SignIn("hsm-docset");
             string page = session.Get("/SM/DocSet/BaseFilesSet.aspx");
@@ -277,7 +277,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J82J96AdministratorPagesPassTheirCheckAndAPlainUserIsRefused()
+        public void AdministratorPagesPassTheirCheckAndAPlainUserIsRefused()
         {
             // The sign-in makes the user named admin the system's administrator; the pages refuse anyone else.
             var admin = new WebSession().SignIn("admin");
@@ -290,7 +290,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J96SetupWizardPagesOpenAndThePagesAfterTheOptionsAdvanceByOne()
+        public void SetupWizardPagesOpenAndThePagesAfterTheOptionsAdvanceByOne()
         {
             var session = new WebSession().SignIn("hsm-wizard");
             Assert.Contains("id=\"StartDate\"", session.Get("/SM/SetupAccount/CreateAccount/CreateAccountDurationEdit.aspx"));
@@ -300,7 +300,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89MassModifyReceiversOpensAndTellsWhetherTheSessionHasAUser()
+        public void MassModifyReceiversOpensAndTellsWhetherTheSessionHasAUser()
         {
             Assert.Contains("id=\"txtNewEmail\"", Web.Get("/SM/MessageCenter/MassModifyReceivers/MassModifyReceivers.aspx"));
             Assert.Equal("sessionnull", (string)Web.Ajax("MassModifyReceivers", "CheckSessionTimeout", null)["value"]);
@@ -313,7 +313,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J98UserDefineItemPagesOpenAndTheNewItemRefusesTextThatIsNotJson()
+        public void UserDefineItemPagesOpenAndTheNewItemRefusesTextThatIsNotJson()
         {
             Opens("/SM/UserDefineItem/UserDefineItems.aspx", "RadTabStrip1", "btnAdd", "btnConfigure", "btnSave");
             Opens("/SM/UserDefineItem/ExtendUserDefineItem.aspx", "ctTitle", "ctFieldType", "RadioPri");
@@ -324,7 +324,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94UserCardOpensAndWarnsAUserWhoDoesNotManageTheAccountSet()
+        public void UserCardOpensAndWarnsAUserWhoDoesNotManageTheAccountSet()
         {
             string card = new WebSession().SignIn("uc-" + Guid.NewGuid().ToString("N")).Get("/SM/Privilege/UserCard.aspx");
             Assert.Contains("id=\"card\"", card);
@@ -333,7 +333,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94GroupAndUserCardsOpenForTheAdministratorWithTheirLayouts()
+        public void GroupAndUserCardsOpenForTheAdministratorWithTheirLayouts()
         {
             // The signed-in system administrator manages the account set: both cards pass the privilege pages' check.
             var admin = new WebSession().SignIn("admin");
@@ -351,7 +351,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J87EnumItemIsAddedWithTheNextCodeAndARepeatedCodeOrNameIsRefused()
+        public void EnumItemIsAddedWithTheNextCodeAndARepeatedCodeOrNameIsRefused()
         {
             var session = new WebSession().SignIn("hsm-enumitem");
             string name = "E" + Guid.NewGuid().ToString("N");
@@ -369,7 +369,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J84CodingRuleIsSavedAndReadBackAndAPageUrlWithoutItsArgumentsIsRefused()
+        public void CodingRuleIsSavedAndReadBackAndAPageUrlWithoutItsArgumentsIsRefused()
         {
             var session = new WebSession().SignIn("hsm-coding");
             long id = Web.NewKey();
@@ -391,7 +391,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94GroupIsSavedFromItsCardAndReadBackAndAnOverlongMemoOrARepeatedNameIsRefused()
+        public void GroupIsSavedFromItsCardAndReadBackAndAnOverlongMemoOrARepeatedNameIsRefused()
         {
             var admin = new WebSession().SignIn("admin");
             string name = "grp-" + Guid.NewGuid().ToString("N");
@@ -412,7 +412,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94NewUserWithAQuoteInItsPersonsNameIsRefusedByTheCard()
+        public void NewUserWithAQuoteInItsPersonsNameIsRefusedByTheCard()
         {
             var admin = new WebSession().SignIn("admin");
             string name = "uc-" + Guid.NewGuid().ToString("N").Substring(0, 20);
@@ -422,7 +422,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94RightsPagesOpenForAnActorAndAnUnpaidAccountSetHasNoUsersToAdd()
+        public void RightsPagesOpenForAnActorAndAnUnpaidAccountSetHasNoUsersToAdd()
         {
             var admin = new WebSession().SignIn("admin");
             string actor = "a-" + Guid.NewGuid().ToString("N");
@@ -442,7 +442,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89J96PagesThatTheRewriteLeavesToTheirOwnClassesOpenAndAMailWithNoAccountSetIsRefused()
+        public void PagesThatTheRewriteLeavesToTheirOwnClassesOpenAndAMailWithNoAccountSetIsRefused()
         {
             // MustUseAspxPage keeps these pages from the RWS API: the download page answers a file name it doesn't know with its empty form.
             Assert.Contains("action=\"download.aspx?f=x\"", Web.Get("/SM/SetupAccount/download.aspx?f=x"));
@@ -451,7 +451,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J93FactorySettingSavesThePrintFontsAndOpensWithThem()
+        public void FactorySettingSavesThePrintFontsAndOpensWithThem()
         {
             var session = new WebSession().SignIn("hsm-factory");
             // The fonts are kept as account options ("size;name"); the page opens once they hold one.

@@ -8,7 +8,7 @@ namespace Tests
     public class PagesSendRuleTests
     {
         [Fact]
-        public void J89VoucherManualSendSavesTheRuleOfTheGridsReceiversAndRefusesAMailWithoutAnAddress()
+        public void VoucherManualSendSavesTheRuleOfTheGridsReceiversAndRefusesAMailWithoutAnAddress()
         {
             var session = new WebSession().SignIn("admin");
             string query = "VoucherManualSendRule.ashx?menuCode=SA01&id=V" + Guid.NewGuid().ToString("N") + "&voucherCode=SO-1&";
@@ -28,7 +28,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89ReportManualSendKeepsOneExcelAttachmentAndDropsTheOthers()
+        public void ReportManualSendKeepsOneExcelAttachmentAndDropsTheOthers()
         {
             var session = new WebSession().SignIn("admin");
             Assert.Contains("id=\"txtSendTitle\"", session.Get("/SM/MessageCenter/ReportManualSendRule.aspx?menuCode=RPT01&rptName=Sales"));
