@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J23UploadListSearchesTheArchiveOfItsTypeAndTheMallOpensNoOrganisationThatWasNotJoined()
+        public void UploadListSearchesTheArchiveOfItsTypeAndTheMallOpensNoOrganisationThatWasNotJoined()
         {
             int id = NewId();
             Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'UP' || @id, 'Upload customer')", id);
@@ -56,7 +56,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27ECodeSettingKeepsTheSavedSegmentsAndColumnImportKeepsTheChosenColumn()
+        public void ECodeSettingKeepsTheSavedSegmentsAndColumnImportKeepsTheChosenColumn()
         {
             var session = Admin();
             var saved = session.Ajax("EcodeSetingAjax", "SaveButton_Click",
@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27FreeItemValuesThatTheInventorysECommerceGoodsTakeCantBeLeftOut()
+        public void FreeItemValuesThatTheInventorysECommerceGoodsTakeCantBeLeftOut()
         {
             int inventory = NewId();
             Web.Sql("insert into DST_Product(id, idinventory, freeitem0) values (@id, @id, 'Red' || @id)", inventory);
@@ -99,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27TotalCopyBomSavesTheBomWithItsLinesUnderTheNewVersionAndRefusesAVersionTheInventoryHas()
+        public void TotalCopyBomSavesTheBomWithItsLinesUnderTheNewVersionAndRefusesAVersionTheInventoryHas()
         {
             int id = NewId();
             Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'BI' || @id, 'Bike'), (@id + 1, 'BW' || @id, 'Wheel');"
@@ -113,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27LocationCopyFindsNothingToCopyInAWarehouseWithoutLocations()
+        public void LocationCopyFindsNothingToCopyInAWarehouseWithoutLocations()
         {
             // The copy itself, with the reference boxes' values and texts posted: PagesHostFollowUpTests.
             int id = NewId();
@@ -123,7 +123,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J28ChangeCardGivesTheMemberItsNewCardAndCodeAndExpiryIsExtended()
+        public void ChangeCardGivesTheMemberItsNewCardAndCodeAndExpiryIsExtended()
         {
             int id = NewId();
             Web.Sql("insert into AA_DR_Member(id, code, name, cardcode, ts) values (@id, 'M' || @id, 'Ann', 'C' || @id, 3), (@id + 1, 'N' || @id, 'Bob', 'D' || @id, 0)", id);
@@ -141,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J30DetailPricesAreGeneratedAtTheDiscountForTheTiersAndAFormulaIsKept()
+        public void DetailPricesAreGeneratedAtTheDiscountForTheTiersAndAFormulaIsKept()
         {
             int id = NewId();
             Web.Sql("insert into AA_InventoryPrice(id, pricetype, idinventory) values (@id, 1, 1), (@id + 1, 0, 1)", id);
@@ -160,7 +160,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J32J34BatchUpdatesSetTheDepartmentsVisitFlowAndTheRoutePlansClerkWhoMustBeAPerson()
+        public void BatchUpdatesSetTheDepartmentsVisitFlowAndTheRoutePlansClerkWhoMustBeAPerson()
         {
             int id = NewId();
             Web.Sql("insert into AA_Department(id, code, name) values (@id, 'D' || @id, 'Sales'); insert into AA_Person(id, code, name) values (@id, 'P' || @id, 'Clerk');"
@@ -178,7 +178,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J42ReplenishmentRulesChangeByTheSearchAndPriorityRowsKeepTheirFields()
+        public void ReplenishmentRulesChangeByTheSearchAndPriorityRowsKeepTheirFields()
         {
             int id = NewId();
             string rule = "R" + id;
@@ -203,7 +203,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J43MemberQueryFindsByCardAndIntegralClearTakesThePointsHeldAtTheCutoffOnce()
+        public void MemberQueryFindsByCardAndIntegralClearTakesThePointsHeldAtTheCutoffOnce()
         {
             int id = NewId();
             Web.Sql("insert into AA_DR_Member(id, code, name, cardcode) values (@id, 'Q' || @id, 'Cid', 'K' || @id);"

@@ -445,7 +445,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J75IntelligentIdentityOpensWithItsAttachmentGrid()
+        public void IntelligentIdentityOpensWithItsAttachmentGrid()
         {
             string html = new WebSession().SignIn("ii-" + Guid.NewGuid().ToString("N")).Get("/SA/Common/IntelligentIdentity.aspx");
             Assert.Contains("id=\"GridView1\" data-result=\"GridView\"", html);

@@ -169,7 +169,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J41PrintDesignerTreeShowsTheVouchersTitleAndFallsBackToTheFirstDirectory()
+        public void PrintDesignerTreeShowsTheVouchersTitleAndFallsBackToTheFirstDirectory()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
             string page = "/CommonPage/printservices/BillOnePrint/LeftPrintPland.aspx?vouchername=";
@@ -184,7 +184,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J41NewPrintTemplateWizardListsTheDirectoriesAndTypesALabelTemplate()
+        public void NewPrintTemplateWizardListsTheDirectoriesAndTypesALabelTemplate()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("<option selected=\"selected\" value=\"SaleInvoice\">销售发票", session.Get("/CommonPage/printservices/CreateNew_s1.aspx?vouchername=SaleInvoice"));
@@ -195,7 +195,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J41PrintPageOpensAndRefusesAPrintTaskItNeverStarted()
+        public void PrintPageOpensAndRefusesAPrintTaskItNeverStarted()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/CommonPage/printservices/BillOnePrint/PrintPage.aspx?vouchername=SaleOrder&printclass=voucher&action=print");
@@ -208,7 +208,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J41PrintHelperGivesTheFactoryFontsWhereNoneIsSet()
+        public void PrintHelperGivesTheFactoryFontsWhereNoneIsSet()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
             string help = "Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint.AjaxPrintHelp";
@@ -217,7 +217,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J41PrintDataSourceTreeLeavesOutAFieldTheDesignerHid()
+        public void PrintDataSourceTreeLeavesOutAFieldTheDesignerHid()
         {
             var session = new WebSession().SignIn("pr-" + Guid.NewGuid().ToString("N"));
             string ds = "Lanmeria.EAP.RWS.UIP.CommonPage.printservices.BillOnePrint.DataSource";
@@ -230,7 +230,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J40AttachmentsKeepAVouchersUploadedFileUntilItIsDeleted()
+        public void AttachmentsKeepAVouchersUploadedFileUntilItIsDeleted()
         {
             var session = new WebSession().SignIn("at-" + Guid.NewGuid().ToString("N"));
             string page = "/CommonPage/VoucherExt/Attachments.aspx?TemplateName=SaleOrder&AccessState=edit&AssociateID=" + Guid.NewGuid().ToString("N");
@@ -244,7 +244,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J37ColumnSetOpensAGridsColumnSetAndKeepsTheOnePosted()
+        public void ColumnSetOpensAGridsColumnSetAndKeepsTheOnePosted()
         {
             var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/CommonPage/ColumnSet.aspx?ColumnSetKey=SaleOrder_Grid&BussCode=SA01");
@@ -256,7 +256,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J37ColumnSetPagesOpenAndAMissingColumnSetKeyIsRefused()
+        public void ColumnSetPagesOpenAndAMissingColumnSetKeyIsRefused()
         {
             var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/CommonPage/ColumnSet.aspx");

@@ -16,7 +16,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J47_AssetUniqueCodeSettingsAreSavedAndShown()
+        public void AssetUniqueCodeSettingsAreSavedAndShown()
         {
             string caption = "caption-" + Guid.NewGuid();
             var rows = new[] { new { Order = "1", Name = "AssetCode", Caption = caption, IsSelected = true } };
@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J48_ArapAgeIntervalsAreNamedFromTheSavedDays()
+        public void ArapAgeIntervalsAreNamedFromTheSavedDays()
         {
             int flag = NewFlag();
             Assert.Null(Web.Ajax("ARAP_ArapAgeAnalysisIntervalSet", "UpdateInterval", new { arList = new[] { 30, 60 }, isArFlag = flag })["error"]);
@@ -41,7 +41,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J48_WriteOffSearchSavesItsCriteriaAndTellsSearchFromAppend()
+        public void WriteOffSearchSavesItsCriteriaAndTellsSearchFromAppend()
         {
             const string ns = "Lanmeria.EAP.RWS.UIP.FI.ARAP.ArapCancel.ArapCancelSetSearch";
             Assert.Contains("id=\"Append\"", Web.Get("/FI/ARAP/ArapCancel/ArapCancelSetSearch.aspx"));
@@ -50,7 +50,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J49_J50_BatchVoucherResultShowsTheLogOnlyForItsVoucherType()
+        public void BatchVoucherResultShowsTheLogOnlyForItsVoucherType()
         {
             Assert.Contains("BankToRecPayVoucherLog.txt", Web.Get("/FI/BEI/BEIVoucherCheckAccount/BatchVoucherResult.aspx?FromVoucherTypeFlag=BEIBankAccountStatement"));
             Assert.DoesNotContain("BankToRecPayVoucherLog.txt", Web.Get("/FI/BEI/BEIVoucherCheckAccount/BatchVoucherResult.aspx?FromVoucherTypeFlag=Other"));
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J51_OpeningSyncFirstStepOpens()
+        public void OpeningSyncFirstStepOpens()
         {
             // The first step's boxes: PagesHostTests.J51OpeningSyncStepRunsItsOwnController (its controller shows them).
             Assert.Contains("id=\"TongGrid4\"", Web.Get("/FI/FC/PBSCheckAccount/UIPBSCheckAccount.aspx"));
@@ -68,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J52_GLAgeIntervalsAreNamedFromTheSavedDays()
+        public void GLAgeIntervalsAreNamedFromTheSavedDays()
         {
             int flag = NewFlag();
             Assert.Null(Web.Ajax("GLAgeAnalysisIntervalSet", "UpdateInterval", new { arList = new[] { 15, 45, 90 }, flag = flag })["error"]);
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J52_OpeningBalanceCheckShowsTheLoginYearAndPassesEachCheck()
+        public void OpeningBalanceCheckShowsTheLoginYearAndPassesEachCheck()
         {
             var session = new WebSession().SignIn("gl-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"lebPeriodShow\">" + DateTime.Now.Year + ".01<", session.Get("/FI/GL/PeriodBegin/AccountPeriodBegin/AccountCheckInfo.aspx"));
@@ -89,7 +89,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J52_DeficitListLetsTheVoucherGoOnWhereTheAccountSetOnlyWarnsAndSummarySetOpens()
+        public void DeficitListLetsTheVoucherGoOnWhereTheAccountSetOnlyWarnsAndSummarySetOpens()
         {
             var session = new WebSession().SignIn("gl-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/FI/GL/GLDoc/DeficitControlList.aspx");
@@ -102,7 +102,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J52_MultiColumnSetAndTheTransformGuideOpen()
+        public void MultiColumnSetAndTheTransformGuideOpen()
         {
             string html = Web.Get("/FI/GL/Report/MultiColumnSet/MultiColumnSet.aspx?fromWhere=pc");
             Assert.Contains("id=\"MultiColumnSetColumns\"", html);
@@ -111,7 +111,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J53_InterReconciliationSettlementSettingOpens()
+        public void InterReconciliationSettlementSettingOpens()
         {
             string html = Web.Get("/FI/IR/IRInteReconciliation/IRInteReconciliationSettlementInfoSetting.aspx");
             Assert.Contains("id=\"voucherContainer\"", html);
@@ -119,7 +119,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J54_LabourPriceFormulaIsCheckedAndItsPageOpens()
+        public void LabourPriceFormulaIsCheckedAndItsPageOpens()
         {
             Assert.Contains("id=\"RadioButton2\"", Web.Get("/FI/PBC/PriceSetting/BatchUpdateLabourPrice.aspx"));
             Assert.Contains("var strFormula='LabourPrice*2\\u0027x';", Web.Get("/FI/PBC/PriceSetting/ExpressionComputeForBatchUpdate.aspx?formula=LabourPrice*2%27x"));
@@ -127,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J54_BadFormulasAreRefusedAsTheCodeRefusesThem()
+        public void BadFormulasAreRefusedAsTheCodeRefusesThem()
         {
             Assert.Equal("公式不合法!", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = Base64("1;drop table x") })["value"]);
             Assert.Equal("公式解析失败!", (string)Web.Ajax("ExpressionComputeForBatchUpdate", "isValid", new { vouchername = "LabourPrice", sValue = "%%not base64%%" })["value"]);
@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J55_DeleteTeamPersonDialogOffersItsChoices()
+        public void DeleteTeamPersonDialogOffersItsChoices()
         {
             string html = Web.Get("/FI/PW/DeleteProcessTeamPersonConfirmDialog.aspx");
             Assert.Contains("删除选中行", html);
@@ -143,14 +143,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J56_ImportPageOpensAndNoResultIsWaitingBeforeAnImport()
+        public void ImportPageOpensAndNoResultIsWaitingBeforeAnImport()
         {
             Assert.Contains("id=\"UpLoadControl1\"", Web.Get("/FI/WA/AccumulatedSpecialAD/ImportData.aspx"));
             Assert.Equal("", (string)Web.Ajax("ImportData", "GetUploadResult", null)["value"]);
         }
 
         [Fact]
-        public void J56_DeductionsImportKeepsTheGoodRowsAndRefusesAWorkbookWithoutItsKeyColumn()
+        public void DeductionsImportKeepsTheGoodRowsAndRefusesAWorkbookWithoutItsKeyColumn()
         {
             var session = new WebSession().SignIn("wa-" + Guid.NewGuid().ToString("N"));
             string code = "E" + NewFlag();
@@ -168,7 +168,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J56_WagesUploadIsSavedAndItsPathHandedBackAndAnUploadWithoutAFileIsRefused()
+        public void WagesUploadIsSavedAndItsPathHandedBackAndAnUploadWithoutAFileIsRefused()
         {
             Assert.Contains("id=\"TextBox1\"", Web.Get("/FI/WA/WagesSettleVoucher/WagesSettleVoucherDataImport.aspx?voucherName=WagesSettleVoucher"));
             string name = "Wages" + NewFlag() + ".csv";
@@ -192,7 +192,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J52_AttachmentsPageOpensAndRefusesAUserOutsideACloudEnterprise()
+        public void AttachmentsPageOpensAndRefusesAUserOutsideACloudEnterprise()
         {
             string html = new WebSession().SignIn("ai-" + Guid.NewGuid().ToString("N")).Get("/FI/GL/AI/Attachments.aspx?AccessState=edit");
             Assert.Contains("id=\"RadMultiPage1\"", html);

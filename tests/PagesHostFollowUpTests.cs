@@ -20,7 +20,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2TheRestoreButtonThatTheFormPostsBindsTheSearchsDefaultPlan()
+        public void TheRestoreButtonThatTheFormPostsBindsTheSearchsDefaultPlan()
         {
             var session = new WebSession().SignIn("rf-" + Guid.NewGuid().ToString("N"));
             const string page = "/CommonPage/SearchFilter/RefFilterSet.aspx?planId=2&AllowReStoreFilterSet=true";
@@ -41,7 +41,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27LocationCopyCopiesAWarehousesTreeByTheReferenceBoxesPostedAndLeavesOutCodesTheTargetHolds()
+        public void LocationCopyCopiesAWarehousesTreeByTheReferenceBoxesPostedAndLeavesOutCodesTheTargetHolds()
         {
             int id = random.Next(100000, int.MaxValue - 10);
             Web.Sql("insert into AA_Warehouse(id, code, name, hasposition, disabled) values (@id, 'W' || @id, 'From', 1, 0), (@id + 1, 'V' || @id, 'To', 1, 0);"
@@ -76,7 +76,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J69J73TheStartUpPopShowsItsStepsAndTheWorkbenchesOfKnownModulesAreOffered()
+        public void TheStartUpPopShowsItsStepsAndTheWorkbenchesOfKnownModulesAreOffered()
         {
             var session = new WebSession().SignIn("admin");
             const string pop = "Lanmeria.EAP.RWS.UIP.Portal.Init.InitNavigationPop";
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J110VoucherAuditSavesTheRowsThatThePostedGridChanged()
+        public void VoucherAuditSavesTheRowsThatThePostedGridChanged()
         {
             var session = new WebSession().SignIn("admin");
             const string page = "Lanmeria.EAP.RWS.UIP.UA.VoucherTypeSetting.VoucherAuding";
@@ -121,7 +121,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94TheUserCardSavesChangesToAnExistingUser()
+        public void TheUserCardSavesChangesToAnExistingUser()
         {
             var admin = new WebSession().SignIn("admin");
             string group = "grp-" + Guid.NewGuid().ToString("N"), name = "ucm-" + Guid.NewGuid().ToString("N").Substring(0, 20);
@@ -140,7 +140,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27ElectronicCodeSettingAddsAFreeItemSegmentAndDeletesItAgain()
+        public void ElectronicCodeSettingAddsAFreeItemSegmentAndDeletesItAgain()
         {
             int id = random.Next(100000, int.MaxValue - 10);
             // The first free item is in use, so its segment can be added.
@@ -162,7 +162,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J74InspectionProjectDetailShowsItsLayoutWithAColumnForEachInspection()
+        public void InspectionProjectDetailShowsItsLayoutWithAColumnForEachInspection()
         {
             string html = new WebSession().SignIn("admin").Get("/QM/QualityInspect/Page/InspectProjectDetail.aspx?InspectDetailCount=3");
             Assert.DoesNotContain("No voucher layout", html);

@@ -12,7 +12,7 @@ namespace Tests
     public class PagesHostTests
     {
         [Fact]
-        public void J39FilterSetBindsAShippedSearchsDefaultPlanAndTakesThePostedGrid()
+        public void FilterSetBindsAShippedSearchsDefaultPlanAndTakesThePostedGrid()
         {
             var session = new WebSession().SignIn("fs-" + Guid.NewGuid().ToString("N"));
             // The shipped search ReplenishmentRuleBatchUpdateCondition: its default plan (PlanID 2) shows its three items.
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J73WorkPlanListSettingSavesThePostedGridsRowsInTheirOrder()
+        public void WorkPlanListSettingSavesThePostedGridsRowsInTheirOrder()
         {
             var session = new WebSession().SignIn("admin");
             string solution = "J73" + Guid.NewGuid().ToString("N");
@@ -50,14 +50,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J23RecipientConfigShowsTheGridThatThePageBuildsInItsContainer()
+        public void RecipientConfigShowsTheGridThatThePageBuildsInItsContainer()
         {
             string html = new WebSession().SignIn("admin").Get("/B2BMall/SubmitOrderMessageRecipientConfig.aspx");
             Assert.Matches("<div id=\"gridContainer1\"><table id=\"grid\">\\s*<tr>\\s*<th data-column=\"UserId\"", html);
         }
 
         [Fact]
-        public void J37ColumnSetRunsEachColumnSetControlOfItsMultiPage()
+        public void ColumnSetRunsEachColumnSetControlOfItsMultiPage()
         {
             var session = new WebSession().SignIn("cs-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/CommonPage/ColumnSet.aspx?ColumnSetKey=SaleOrder_Grid,SaleOrder_Detail&BussCode=SA01");
@@ -66,7 +66,7 @@ namespace Tests
             Assert.Matches("<div id='ColumnSetCtrl1'>.*<td id=\"td1\"[^>]*><table id=\"sgLanMuSet2\">", html);
         }
         [Fact]
-        public void J3RestartCostingTitlesItsColumnsFromPart003sResources()
+        public void RestartCostingTitlesItsColumnsFromPart003sResources()
         {
             string html = new WebSession().SignIn("admin").Get("/ST/StockTools/RestartCostingVoucher.aspx");
             // Resources.ST (003's ST.resx) answers its keys; a class that no part holds answers the key.
@@ -76,7 +76,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22ALockEndsWhenItsPageClosesOrItsUserSignsInAgain()
+        public void ALockEndsWhenItsPageClosesOrItsUserSignsInAgain()
         {
             var alice = new WebSession().SignIn("mx-a" + Guid.NewGuid().ToString("N"));
             string bobName = "mx-b" + Guid.NewGuid().ToString("N");
@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J84CodingRulesAreSavedFromTwoSessionsInTurn()
+        public void CodingRulesAreSavedFromTwoSessionsInTurn()
         {
             long id = Web.NewKey();
             string module = "M" + id;
@@ -123,7 +123,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J98AUserDefinedItemsSaveAnswersOnlyTheSessionThatSaved()
+        public void AUserDefinedItemsSaveAnswersOnlyTheSessionThatSaved()
         {
             var saver = new WebSession().SignIn("ud-" + Guid.NewGuid().ToString("N"));
             var other = new WebSession().SignIn("ud-" + Guid.NewGuid().ToString("N"));
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J29MenusThatThePagesNameGiveTheirLinksTheirNamesAndPages()
+        public void MenusThatThePagesNameGiveTheirLinksTheirNamesAndPages()
         {
             var admin = new WebSession().SignIn("admin");
             // The sale price menu's page, opened on its purchase tab under the purchase title.
@@ -155,14 +155,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J61MrpPagesOpenWithoutThePlatformsControllers()
+        public void MrpPagesOpenWithoutThePlatformsControllers()
         {
             var session = new WebSession().SignIn("admin");
             Assert.Contains("id=\"lblGenerate\"", session.Get("/MP/MrpPra/Wizard/MRP/MrpProgressBarForGenerate.aspx?Action=MrpProgressBarForGenerateController"));
             Assert.Contains("id=\"voucherContainer\"", session.Get("/MP/Common/AvailableOptionPage/MRPAvailableOptionSolution.aspx?Action=MRPAvailableOptionSolutionController"));
         }
         [Fact]
-        public void J51OpeningSyncStepRunsItsOwnController()
+        public void OpeningSyncStepRunsItsOwnController()
         {
             // The step's controller (the page's own code) runs as its base declares: Init, its scripts, StepLoad. With no
             // module's opening balances to sync (no ledger enabled), StepLoad hides each module's box.

@@ -14,7 +14,7 @@ namespace Tests
     public class PagesStandInRoundFiveTests
     {
         [Fact]
-        public void J23TheSavedWarehouseComesBackTickedAndTheRecipientsPageListsTheUserWithItsChoices()
+        public void TheSavedWarehouseComesBackTickedAndTheRecipientsPageListsTheUserWithItsChoices()
         {
             int id = Web.NewKey();
             Web.Sql("insert into AA_Warehouse(id, code, name) values (@id, 'SW' || @id, 'Store')", id);
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27TheAdministratorCopiesABomWhoseLineHasABomOfItsOwn()
+        public void TheAdministratorCopiesABomWhoseLineHasABomOfItsOwn()
         {
             int id = Web.NewKey();
             Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'BI' || @id, 'Bike'), (@id + 1, 'BW' || @id, 'Wheel'), (@id + 2, 'BS' || @id, 'Spoke');"
@@ -54,7 +54,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J69TheInventoryStartUpStepOffersToExtractFreeItemsOnceOneIsInUse()
+        public void TheInventoryStartUpStepOffersToExtractFreeItemsOnceOneIsInUse()
         {
             var admin = new WebSession().SignIn("admin");
             var grid = new
@@ -69,7 +69,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J36TheDesignersTreeOffersTheLayoutsThatItOpensAndADialogsLayoutIsNotCopied()
+        public void TheDesignersTreeOffersTheLayoutsThatItOpensAndADialogsLayoutIsNotCopied()
         {
             var admin = new WebSession().SignIn("admin");
             var names = ((JArray)admin.Ajax("DragDesign_VoucherDesign", "LoadTreeNodes", new { value = "" })["value"]).Select(n => (string)n["Value"]).ToList();
@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4BusinessProcessIsNoCombinedReportWhereNoGlobalOptionIsKept()
+        public void BusinessProcessIsNoCombinedReportWhereNoGlobalOptionIsKept()
         {
             Assert.False((bool)new WebSession().SignIn("admin").Ajax("BusinessProcessController", "OnlyCombine", null)["value"]);
         }
