@@ -32,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J84ARuleSavedForASaleOrderFromTheCodingTreeNumbersTheNextOrderFromItsStart()
+        public void ARuleSavedForASaleOrderFromTheCodingTreeNumbersTheNextOrderFromItsStart()
         {
             var session = new WebSession().SignIn("admin");
             const string tree = "Lanmeria.EAP.RWS.UIP.SM.CodingSetting.Main";
@@ -62,7 +62,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85AnExportOfSaleOrdersFindsItsVoucherTypeAndHandsOnToTheEngineUpToItsLog()
+        public void AnExportOfSaleOrdersFindsItsVoucherTypeAndHandsOnToTheEngineUpToItsLog()
         {
             var session = new WebSession().SignIn("admin");
             var items = new[] { new { Name = "SaleOrder", Title = "销售订单", DisposalType = "2", TbHidSqlValue = "" } };
@@ -124,7 +124,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85MembersImportedAreExportedIntoAZipOfAWorkbookOfTheirRowsUnderTheirCaptions()
+        public void MembersImportedAreExportedIntoAZipOfAWorkbookOfTheirRowsUnderTheirCaptions()
         {
             string code = "M" + Web.NewKey();
             var session = new WebSession().SignIn("admin");
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85AWorkbookOfMembersUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheRefusedOne()
+        public void AWorkbookOfMembersUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheRefusedOne()
         {
             string code = "M" + Web.NewKey();
             try
@@ -167,7 +167,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85SaleOrdersImportedOnTheDataImportAreExportedARowALineWithTheirHeadAndArchivesCodes()
+        public void SaleOrdersImportedOnTheDataImportAreExportedARowALineWithTheirHeadAndArchivesCodes()
         {
             long id = Web.NewKey();
             string code = "SO" + id;
@@ -192,7 +192,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J85AUserDefinedArchivesWorkbookUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheNamelessOne()
+        public void AUserDefinedArchivesWorkbookUploadedOnTheDataImportKeepsItsGoodRowsAndLogsTheNamelessOne()
         {
             long id = Web.NewKey();
             Web.Sql("insert into AA_UserDefineArticleDict (id, name, title) values (@id, 'UDA' || @id, 'A' || @id);"
@@ -212,7 +212,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J79AnInstalmentsAmountsAreTheOrdersPreReceiptsAndTheReceiptsOfItsDeliveriesWithinItsDates()
+        public void AnInstalmentsAmountsAreTheOrdersPreReceiptsAndTheReceiptsOfItsDeliveriesWithinItsDates()
         {
             Web.SignInCalls();
             SaleOrderDTO order = NewOrder();
@@ -244,14 +244,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J79TheSignedInUsersDefaultActionOfAMenusOperationIsKept()
+        public void TheSignedInUsersDefaultActionOfAMenusOperationIsKept()
         {
             var session = new WebSession().SignIn("admin");
             Assert.True((bool)session.Ajax("Lanmeria.EAP.RWS.UIP.SA.SaleOrder.InstallmentPlan", "SetBtnDefaultAction", new { menuCode = "SA0301", operationName = "Save", action = "SaveAndNew" })["value"]);
         }
 
         [Fact]
-        public void J109MembersImportedFromTheirWorkbookAreFoundByTheMemberQueryAndAReimportReplacesThem()
+        public void MembersImportedFromTheirWorkbookAreFoundByTheMemberQueryAndAReimportReplacesThem()
         {
             string code = "M" + Web.NewKey();
             var session = new WebSession().SignIn("admin");
@@ -274,7 +274,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J31AUserDefinedArchivesImportedRowsAreReadBackByItsService()
+        public void AUserDefinedArchivesImportedRowsAreReadBackByItsService()
         {
             long id = Web.NewKey();
             string name = "UDA" + id;

@@ -50,7 +50,7 @@ namespace Tests
         private const string SaleImport = "Lanmeria.EAP.RWS.UIP.UA.ImportExport.ImportData";
 
         [Fact]
-        public void J16_ASaleOrderWorkbookMakesItsOrdersAndAnOrderAboveTheTaxRateIsRefused()
+        public void ASaleOrderWorkbookMakesItsOrdersAndAnOrderAboveTheTaxRateIsRefused()
         {
             string flag = Guid.NewGuid().ToString("N").Substring(0, 8);
             long[] archives = Archives("C" + flag, "I" + flag);
@@ -93,7 +93,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_TheSaleOrderImportComputesAGoodOrdersAmountsAndItsChecksRefuseARateAboveOneAndAnUnknownCustomer()
+        public void TheSaleOrderImportComputesAGoodOrdersAmountsAndItsChecksRefuseARateAboveOneAndAnUnknownCustomer()
         {
             string flag = Guid.NewGuid().ToString("N").Substring(0, 8);
             long[] archives = Archives("C" + flag, "I" + flag);
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_AMobileBookingMakesASaleOrderForItsCustomerAndOneForAnUnknownCustomerIsRefused()
+        public void AMobileBookingMakesASaleOrderForItsCustomerAndOneForAnUnknownCustomerIsRefused()
         {
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "mb-" + Guid.NewGuid() });
             long customer = NewId();
@@ -170,7 +170,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J69_AnOpeningBalancesWorkbookSetsTheAccountsBalancesAndARowWithoutANumberIsRefused()
+        public void AnOpeningBalancesWorkbookSetsTheAccountsBalancesAndARowWithoutANumberIsRefused()
         {
             var session = new WebSession().SignIn("admin");
             string flag = Guid.NewGuid().ToString("N").Substring(0, 8);

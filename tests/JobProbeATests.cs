@@ -38,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13AnAuditedSaleOrderIsClosedOpenedAgainAndCopiedAsANewUnauditedOrder()
+        public void AnAuditedSaleOrderIsClosedOpenedAgainAndCopiedAsANewUnauditedOrder()
         {
             SaleOrderDTO order = AuditedOrder(new SaleOrderDetailDTO { Quantity = 5, TaxPrice = 10m, TaxAmount = 50m });
             var bp = new SaleOrderBP();
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19ASaleDeliveryIsUnauditedThenDeletedAndGivesBackWhatItExecutedOfTheOrder()
+        public void ASaleDeliveryIsUnauditedThenDeletedAndGivesBackWhatItExecutedOfTheOrder()
         {
             var ordered = new SaleOrderDetailDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Quantity = 5, TaxPrice = 10m, TaxAmount = 50m };
             SaleOrderDTO order = AuditedOrder(ordered);
@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10AnIntendSaleOrderIsCopiedWithANewCodeAndItsLinesAreFoundByItsCode()
+        public void AnIntendSaleOrderIsCopiedWithANewCodeAndItsLinesAreFoundByItsCode()
         {
             SignIn();
             var bp = new IntendSaleOrderBP();
@@ -101,7 +101,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J36TheSalaryItemsOrderPageListsAClasssItemsByTheirOrderAndSavesANewOne()
+        public void TheSalaryItemsOrderPageListsAClasssItemsByTheirOrderAndSavesANewOne()
         {
             long id = 870000000000L + new Random().Next(1, int.MaxValue);
             Web.Sql("insert into AA_SalaryItem(id, code, name, salaryclassid, sequencenumber) values (@id, 'A' || @id, 'Basic', @id, 2),"

@@ -8,7 +8,7 @@ namespace Tests
     public class JobProbeBTests
     {
         [Fact]
-        public void J66TheMatchedPurchaseFindsTheInventorysAuditedDefaultBom()
+        public void TheMatchedPurchaseFindsTheInventorysAuditedDefaultBom()
         {
             // A BOM of the archive's table: audited (189), default, in use; another inventory has none.
             long id = 880000000000L + new Random().Next(1, int.MaxValue);
@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J94TheRightsPageOfAUserKeepsTheRowRightsItSavesAndWalksTheDepartmentTree()
+        public void TheRightsPageOfAUserKeepsTheRowRightsItSavesAndWalksTheDepartmentTree()
         {
             var admin = new WebSession().SignIn("admin");
             string group = "grp-" + Guid.NewGuid().ToString("N"), name = "ra-" + Guid.NewGuid().ToString("N").Substring(0, 20);
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J89MassModifyReceiversChangesTheEmailAndPhoneOfTheReceiversAtOnce()
+        public void MassModifyReceiversChangesTheEmailAndPhoneOfTheReceiversAtOnce()
         {
             long id = 860000000000L + new Random().Next(1, int.MaxValue);
             string phone = (13000000000L + id % 1000000000L).ToString();

@@ -22,7 +22,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AManufactureOrderIsMadeFromASaleOrderOfWhatItsLinesHaveLeftToManufacture()
+        public void AManufactureOrderIsMadeFromASaleOrderOfWhatItsLinesHaveLeftToManufacture()
         {
             Web.SignInCalls();
             ISaleOrderService orders = ServiceFactory.getService() as ISaleOrderService;
@@ -66,7 +66,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10ANewIntendSaleOrderTakesItsBusinessTypeAndItsLinesTheirBomsFromTheArchives()
+        public void ANewIntendSaleOrderTakesItsBusinessTypeAndItsLinesTheirBomsFromTheArchives()
         {
             Web.SignInCalls();
             long id = Guid.NewGuid().GetHashCode() & int.MaxValue;
@@ -89,7 +89,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AnAuditedManufactureOrderIsFinishedOnItsLinesLatestFinishDateAndAnUnauditedOneIsRefused()
+        public void AnAuditedManufactureOrderIsFinishedOnItsLinesLatestFinishDateAndAnUnauditedOneIsRefused()
         {
             Web.SignInCalls();
             var finished = ServiceFactory.getService<Ufida.T.EAP.Interface.IEnumService>().getEnumValue("MPFinishStateEnumType", "01");
@@ -121,7 +121,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AManufactureOrderCreatedAutomaticallyKeepsItsLinesBatchAndDatesGivenAsFieldsOrAsText()
+        public void AManufactureOrderCreatedAutomaticallyKeepsItsLinesBatchAndDatesGivenAsFieldsOrAsText()
         {
             Web.SignInCalls();
             var line = new ManufactureOrderDetailDTO
@@ -141,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10AnIntendSaleOrderLineUpdatedBackHasExecutedWhatWasManufacturedAndPurchased()
+        public void AnIntendSaleOrderLineUpdatedBackHasExecutedWhatWasManufacturedAndPurchased()
         {
             Web.SignInCalls();
             var bp = new IntendSaleOrderBP();

@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSourceProductAndBom()
+        public void AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSourceProductAndBom()
         {
             Web.SignInCalls();
             long id = Web.NewKey();
@@ -87,7 +87,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AnAuditedManufactureOrderIsClosedAndOpenedAgain()
+        public void AnAuditedManufactureOrderIsClosedAndOpenedAgain()
         {
             Web.SignInCalls();
             var bp = new ManufactureOrderBP();
@@ -99,7 +99,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J9AManufactureOrderIsDeletedAndOneMadeFromAnMrpSuggestionGivesItsQuantityBack()
+        public void AManufactureOrderIsDeletedAndOneMadeFromAnMrpSuggestionGivesItsQuantityBack()
         {
             Web.SignInCalls();
             var bp = new ManufactureOrderBP();
@@ -116,7 +116,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J9AManufactureOrderMadeFromADeliveryTakesItsMaterialsFromTheProductsBomAndDispatchesAndReceivesThem()
+        public void AManufactureOrderMadeFromADeliveryTakesItsMaterialsFromTheProductsBomAndDispatchesAndReceivesThem()
         {
             Web.SignInCalls();
             long id = Web.NewKey();
@@ -152,7 +152,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J11AReportRevisedAndDeletedTakesBackFromItsOrderLineWhatItLastReported()
+        public void AReportRevisedAndDeletedTakesBackFromItsOrderLineWhatItLastReported()
         {
             Web.SignInCalls();
             var orders = new ManufactureOrderBP();
@@ -180,7 +180,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J61TheRulePagesOpenWithTheirLayoutsAndSaveAndAPraRuleSavedOnThePageIsReadBack()
+        public void TheRulePagesOpenWithTheirLayoutsAndSaveAndAPraRuleSavedOnThePageIsReadBack()
         {
             var session = new WebSession().SignIn("admin");
             Assert.Contains("id=\"InventoryClassLev\"", session.Get("/MP/MrpPra/Wizard/MRP/Suggest/MrpRule.aspx?targetVoucherCode=MP05"));

@@ -32,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13AnOrderMadeFromItsSourceOrderIsSavedAndFoundByThatRelation()
+        public void AnOrderMadeFromItsSourceOrderIsSavedAndFoundByThatRelation()
         {
             SaleOrderDTO source = Order(true, null, 3m, 4m);
             var bp = new SaleOrderBP();
@@ -52,14 +52,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J13FindByRelationRefusesAnOrderThatIsNoListOfFields()
+        public void FindByRelationRefusesAnOrderThatIsNoListOfFields()
         {
             var bp = new SaleOrderBP();
             Assert.Equal("orderFields", Assert.Throws<ArgumentException>(() => bp.FindByRelation(1, VoucherType.SaleOrder, "Quantity", "", "Quantity; delete", 0)).Message);
         }
 
         [Fact]
-        public void J13TheAuditedOrdersLinesAreFoundForSelection()
+        public void TheAuditedOrdersLinesAreFoundForSelection()
         {
             string customer = Guid.NewGuid().ToString("N");
             SaleOrderDTO audited = Order(true, customer, 6m);
@@ -75,7 +75,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13ThePortalListsTheOpenLinesOfAuditedOrdersThatAreNotAllDeliveredAndTheirExecutionIsGiven()
+        public void ThePortalListsTheOpenLinesOfAuditedOrdersThatAreNotAllDeliveredAndTheirExecutionIsGiven()
         {
             string customer = Guid.NewGuid().ToString("N");
             SaleOrderDTO order = Order(true, customer, 5m, 3m);

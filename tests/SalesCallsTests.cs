@@ -35,7 +35,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14AnOrdersMiniProgramViewHoldsItsCodeAmountAndLines()
+        public void AnOrdersMiniProgramViewHoldsItsCodeAmountAndLines()
         {
             // The share page reads the view through the adapters' base type (OrderShareTemplate.GetTemplate).
             InventoryDTO inventory = Inventory();
@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15ACustomersCreditValueIsItsCountedItemsAsAuditedLessItsPreReceipts()
+        public void ACustomersCreditValueIsItsCountedItemsAsAuditedLessItsPreReceipts()
         {
             // With credit controlled on audit and orders, deliveries and pre-receipts counted, the occupancy's audited
             // amounts 80 + 30 - 25; the saved ones and the uncounted invoices' don't count. The options are set in a domain
@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17AMobileDeliveryIsReadWithItsLinesInventoryAndAnUnknownOneIsRefused()
+        public void AMobileDeliveryIsReadWithItsLinesInventoryAndAnUnknownOneIsRefused()
         {
             InventoryDTO inventory = Inventory();
             var customer = new PartnerDTO { ID = Web.NewKey(), Name = "Customer" };
@@ -124,7 +124,7 @@ namespace Tests
             Assert.Throws<Ufida.T.EAP.ErrorInfo.BusinessException>(() => new MBSaleDeliveryBP().FindById("-1"));
         }
             [Fact]
-        public void J17AMobileOrderCopiedIsReadWithItsLinesInventory()
+        public void AMobileOrderCopiedIsReadWithItsLinesInventory()
         {
             InventoryDTO inventory = Inventory();
             var orders = ServiceFactory.getService() as ISaleOrderService;
@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J18ADeliveryInvoiceOrQuotationLineBelowItsLowestPriceIsListedAndOneAboveItPasses()
+        public void ADeliveryInvoiceOrQuotationLineBelowItsLowestPriceIsListedAndOneAboveItPasses()
         {
             int inventory = Web.NewKey(), unit = Web.NewKey();
             Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'lp', 'lp')", (long)inventory);
