@@ -15,7 +15,7 @@ namespace Tests
 {
     /// <summary>Round 3's probe of J1–J56: the jobs that had no test of their main work on good input.</summary>
     [Collection("Shared archive rows")]
-    public class JobProbeATests
+    public class MainWorkOnGoodInputTests
     {
         private static void SignIn()
         {
