@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Round 3's probe of J57–J113: the jobs that had no test of their main work on good input, through AjaxPro.</summary>
-    public class JobProbeBTests
+    public class PagesMainWorkOnGoodInputTests
     {
         [Fact]
         public void TheMatchedPurchaseFindsTheInventorysAuditedDefaultBom()
