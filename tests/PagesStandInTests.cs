@@ -11,7 +11,7 @@ namespace Tests
     /// Issue 30: the business, start-up and designer pages on the stand-ins behind them (J23, J27, J69, J36, J4), and the
     /// file names of uploads, each from its page through AjaxPro.
     /// </summary>
-    public class PagesStandInRoundFiveTests
+    public class PagesStandInTests
     {
         [Fact]
         public void TheSavedWarehouseComesBackTickedAndTheRecipientsPageListsTheUserWithItsChoices()
