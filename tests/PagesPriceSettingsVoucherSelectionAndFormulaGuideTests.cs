@@ -7,7 +7,7 @@ namespace Tests
     /// 008's pages that were left out until session 5 (OutSourcedPriceSettings, SelectVoucher, FormulaGuide with its TFGuide):
     /// each opens through the page handler, and an [AjaxMethod] of it runs through AjaxPro.
     /// </summary>
-    public class PagesLeftInTests
+    public class PagesPriceSettingsVoucherSelectionAndFormulaGuideTests
     {
         [Fact]
         public void OutsourcedPriceSettingsHidesTheLinksTheUserHoldsNoRightForAndItsPreCheckRefuses()
