@@ -7,7 +7,7 @@ namespace Tests
     /// <summary>008's system management pages that were left out until session 5 (the message search page, the set-up
     /// wizard's options page), and the business process step and the voucher coding tree, through the page handler and
     /// AjaxPro.</summary>
-    public class PagesSMLeftTests
+    public class PagesSMWizardSearchAndCodingTreeTests
     {
         [Fact]
         public void MessageSearchPageAsksForAPlanWhereTheRuleHasNoneAndConfirmsTheChoice()
