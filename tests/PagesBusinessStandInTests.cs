@@ -115,7 +115,7 @@ namespace Tests
         [Fact]
         public void LocationCopyFindsNothingToCopyInAWarehouseWithoutLocations()
         {
-            // The copy itself, with the reference boxes' values and texts posted: PagesHostFollowUpTests.
+            // The copy itself, with the reference boxes' values and texts posted: PagesHostPostbacksAndMenusTests.
             int id = NewId();
             Web.Sql("insert into AA_Warehouse(id, code, name, hasposition) values (@id, 'W' || @id, 'Empty', 1)", id);
             var args = new { refTxtBoxSrc = "AA_Warehouse:" + id, refTxtBoxTarget = "AA_Warehouse:" + (id - 1) };

@@ -10,7 +10,7 @@ namespace Tests
     /// <summary>The page host and UI leftovers of issues 18, 21, 22 and 23: a form's postback raises its button's click, a
     /// reference box posts its value and text, the menus that the start-up pop and the workbenches ask for, and the saves
     /// of the voucher audit, user and electronic code pages.</summary>
-    public class PagesHostFollowUpTests
+    public class PagesHostPostbacksAndMenusTests
     {
         private static readonly Random random = new Random();
 
