@@ -16,9 +16,9 @@ namespace Tests
     /// them (credit occupancy, the invoice's update-back, the mobile debt, prices and reports, the gross profit query).
     /// </summary>
     [Collection("Current stock rebuilds")]
-    public class SalesFollowUpTests : IDisposable
+    public class SalesVouchersAndWhatReadsThemTests : IDisposable
     {
-        public SalesFollowUpTests()
+        public SalesVouchersAndWhatReadsThemTests()
         {
             Web.SignInCalls();
         }
