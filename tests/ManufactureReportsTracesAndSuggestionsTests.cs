@@ -67,7 +67,7 @@ namespace Tests
         [Fact]
         public void ASavedReportPushedToAProductReceiptIsRefusedAnUpdate()
         {
-            // J11: ValidateUpdate finds the receipt that the report's ID was pushed to (isAutoGenerateByMR 0) and names it.
+            // ValidateUpdate finds the receipt that the report's ID was pushed to (isAutoGenerateByMR 0) and names it.
             ManufactureReportBP bp = new ManufactureReportBP();
             ManufactureReportDTO saved = bp.FindById(OrderAndReport(false).ID);
             bp.ValidateUpdate(saved);
@@ -83,7 +83,7 @@ namespace Tests
         [Fact]
         public void AReportGeneratesItsProductReceiptAndItsDeleteTakesTheReceiptAndTheReportedQuantityAway()
         {
-            // J11: the finished line's 3 qualified go to a receipt of the report and to the order's line; the delete undoes both.
+            // The finished line's 3 qualified go to a receipt of the report and to the order's line; the delete undoes both.
             ManufactureReportDTO report = OrderAndReport(true);
             string lines = "from ST_RDRecord_b d join ST_RDRecord h on h.id = d.idRDRecordDTO where h.isAutoGenerateByMR = 1 and d.ManufactureReportId = " + report.ID;
             Assert.Equal(3m, Convert.ToDecimal(Sql("select sum(d.basequantity) " + lines)));
@@ -98,7 +98,7 @@ namespace Tests
         [Fact]
         public void TheSaleOrderTraceGridShowsTheTracedOrdersVouchersByTypeAndItsLinesLazily()
         {
-            // J77: the trace opened for an audited order binds its grid; the grid's AJAX calls page through the kept order.
+            // The trace opened for an audited order binds its grid; the grid's AJAX calls page through the kept order.
             SignIn();
             var customer = new PartnerDTO { ID = (int)Web.NewKey(), Code = "C" + Web.NewKey(), Name = "Customer" };
             var order = new Ufida.T.SA.DTO.SaleOrderDTO { Customer = customer, Idcustomer = customer.ID, IdsettleCustomer = Convert.ToString(customer.ID), IdmarketingOrgan = 1, VoucherDate = DateTime.Today };
@@ -126,7 +126,7 @@ namespace Tests
         [Fact]
         public void TheManufactureOrderTraceGridShowsTheOrderItsReportsAndTheirReceiptsByType()
         {
-            // J62: a tree node's order, the report drawn from its line and the receipt that the report generated.
+            // A tree node's order, the report drawn from its line and the receipt that the report generated.
             ManufactureReportDTO report = OrderAndReport(true);
             WebSession session = new WebSession().SignIn("admin");
             session.Get("/MP/Report/ManufactureOrderTraceTool/ManufactureOrderTraceGrid.aspx?EventType=TreeNodeClick&EventValue=ManufactureOrder|" + report.ManufactureReportDetails[0].ManufactureOrderId);
@@ -149,7 +149,7 @@ namespace Tests
         [Fact]
         public void MrpSuggestionsAreKeptNumberedInTurnAndFoundByPageByTheirMrpVoucherAndByTheGivenSql()
         {
-            // J8: two suggestions of one MRP voucher, coded after the highest code kept; the given SQL deletes them.
+            // Two suggestions of one MRP voucher, coded after the highest code kept; the given SQL deletes them.
             SignIn();
             var bp = new MrpSuggestVoucherBp();
             int mrp = (int)Web.NewKey();
@@ -168,7 +168,7 @@ namespace Tests
         [Fact]
         public void AnAuditedSuggestionsStateReachesTheUsersCopiesOfIt()
         {
-            // J8: SysUserSuggestion's UPDATE SuggestionUser … FROM MP_MRP_Suggestion SuggestionUser JOIN … (the aliased target).
+            // SysUserSuggestion's UPDATE SuggestionUser … FROM MP_MRP_Suggestion SuggestionUser JOIN … (the aliased target).
             SignIn();
             var bp = new MrpSuggestVoucherBp();
             MRPSuggestionDTO suggestion = Suggestion((int)Web.NewKey(), 5);
@@ -188,7 +188,7 @@ namespace Tests
         [Fact]
         public void TheAvailabilityChecksReadTheAccountOptionsThatTheServiceKeeps()
         {
-            // J5: AvailableQualityHelper reads EAP_AccInformation, where the account option service writes the options.
+            // AvailableQualityHelper reads EAP_AccInformation, where the account option service writes the options.
             var options = ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
             options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "PU", Name = "IsPurchaseOrderAutoStockOrder", Value = "1" });
             try
@@ -205,7 +205,7 @@ namespace Tests
         [Fact]
         public void AnMrpRunsUnauditedBomsAndDefaultSubstitutesAreFoundInTheirArchives()
         {
-            // J5: of the BOMs and substitutes related to the user's MRP run, the enabled unaudited ones (substitutes: the defaults).
+            // Of the BOMs and substitutes related to the user's MRP run, the enabled unaudited ones (substitutes: the defaults).
             SignIn();
             long b = Web.NewKey();
             Web.Sql("insert into AA_BOM (id, code, voucherstate, disabled) values (@id, 'B0', '181', 0), (@id + 1, 'B1', '189', 0), (@id + 2, 'B2', '181', 1), (@id + 3, 'B3', '181', 0);"
@@ -223,7 +223,7 @@ namespace Tests
         [Fact]
         public void ANewManufactureReportAndANewMrpVoucherAreNumberedAfterTheCodesOfTheirType()
         {
-            // J11, J8, J9: GetInstance codes the new voucher {type}-{day}-{number}, after the highest code of its type kept.
+            // GetInstance codes the new voucher {type}-{day}-{number}, after the highest code of its type kept.
             string prefix = "MR10-" + DateTime.Today.ToString("yyyyMMdd") + "-";
             int held = Convert.ToInt32(Sql("select coalesce(max(substring(code from 15)::int), 0) from MP_ManufactureReport where code like '" + prefix + "%'"));
             ManufactureReportDTO kept = OrderAndReport(false);
@@ -240,7 +240,7 @@ namespace Tests
         [Fact]
         public void AReportsArrivalInspectionAndProcessTransferFollowItsSaveRevisionAndDelete()
         {
-            // J11: the finished line that needs inspection goes to an arrival inspection (3 qualified + 1 not), the line that
+            // The finished line that needs inspection goes to an arrival inspection (3 qualified + 1 not), the line that
             // transfers on to a process transfer (its 2 qualified); the report counts both generated; a revision makes
             // them anew from its lines, the delete takes them away.
             ManufactureReportDTO report = OrderAndReport(true, r =>

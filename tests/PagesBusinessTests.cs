@@ -21,7 +21,7 @@ namespace Tests
         [Fact]
         public void B2BMallManualSyncPageStartsTheUploadWhoseProgressItsAjaxMethodReads()
         {
-            // J23: opening the page starts a manual upload when none runs; GetProgress reads it through the stock service.
+            // Opening the page starts a manual upload when none runs; GetProgress reads it through the stock service.
             Page("/B2BMall/ManualSync.aspx");
             Assert.Equal(100, (int)Web.Ajax("B2BMall_ManualSync", "GetProgress", null)["value"]);
             Page("/B2BMall/PartnerPriceSync.aspx");
@@ -32,7 +32,7 @@ namespace Tests
         [Fact]
         public void B2BMallStockConfigTellsASignedInUserWithoutTheRightThatHeHasNone()
         {
-            // J23: the signed-in user whom no user list holds is still the current user; holding no right, the page says so.
+            // The signed-in user whom no user list holds is still the current user; holding no right, the page says so.
             WebSession session = new WebSession().SignIn("stockconfig" + Guid.NewGuid().ToString("N"));
             Assert.Contains("var hasAuth=false;", session.Get("/B2BMall/StockConfig.aspx"));
         }
@@ -40,14 +40,13 @@ namespace Tests
         [Fact]
         public void B2BMallCustomerOrderPageOpens()
         {
-            // J24
             Page("/B2BMall/CustomerOrder/CustomerOrder.aspx");
         }
 
         [Fact]
         public void MemberAccuracyQueryPageOpensAndReadsAnAccountOption()
         {
-            // J43: the query's input boxes; GetICAccinformation reads an option through the account option service.
+            // The query's input boxes; GetICAccinformation reads an option through the account option service.
             string html = Page("/DR/Member/MemberAccuracyQuery/MemberAccuracyQuery.aspx");
             Assert.Contains("id=\"codeno\"", html);
             Assert.Contains("id=\"cellphone\"", html);
@@ -61,14 +60,12 @@ namespace Tests
         [Fact]
         public void RetailBranchStrikeBalancePageOpensWithItsGrid()
         {
-            // J45
             Assert.Contains("id=\"grid\"", Page("/DR/Retail/BranchStrikeBalance/BranchStrikeBalance.aspx"));
         }
 
         [Fact]
         public void SafeStockStepPagesOpen()
         {
-            // J102
             Page("/ST/StockTools/SafeStockSetpTwo.aspx");
             Page("/ST/StockTools/SafeStockSetpFour.aspx");
         }
@@ -76,7 +73,6 @@ namespace Tests
         [Fact]
         public void BaseInfoPagesOpen()
         {
-            // J27, J31
             Page("/BaseInfo/DownLoadWmsUploadedFileLog.aspx");
             HttpStatusCode status;
             Web.Get("/BaseInfo/UserDefineArticle/UDAExportData.aspx", out status);
@@ -85,7 +81,7 @@ namespace Tests
         [Fact]
         public void MemberExpiryDatePageOpensAndRefusesAnEmptyMemberList()
         {
-            // J28: the day count and date boxes; no member chosen is refused as ProIntIds refuses it, before the service.
+            // The day count and date boxes; no member chosen is refused as ProIntIds refuses it, before the service.
             string html = Page("/BaseInfo/DR/Member/ExtendExpiryDate.aspx");
             Assert.Contains("id=\"txt_moreDays\"", html);
             Assert.Contains("id=\"dd_toDate\"", html);
@@ -96,7 +92,7 @@ namespace Tests
         [Fact]
         public void DataCheckPagesOpenedWithoutTheCheckedRowsAreRefused()
         {
-            // J42, J59: the rows to show are stored in the session by the check that opens the page; none, and it refuses.
+            // The rows to show are stored in the session by the check that opens the page; none, and it refuses.
             foreach (string path in new[] { "/DR/Distributor/Common/DataCheck.aspx", "/MP/Common/HighestPriceControl.aspx" })
             {
                 HttpStatusCode status;
@@ -109,7 +105,6 @@ namespace Tests
         [Fact]
         public void ManufacturingPagesOpen()
         {
-            // J59, J61, J62
             string html = Page("/MP/Common/AvailableOptionPage/MRPAvailableOption.aspx");
             Assert.Contains("id=\"voucherContainer\"", html);
             Assert.Contains("id=\"lblInventory\"", Page("/MP/MrpPra/Wizard/MRP/ProgressBar.aspx"));
@@ -119,7 +114,6 @@ namespace Tests
         [Fact]
         public void RebuildCreditPageOpensWithItsButtons()
         {
-            // J75
             string html = Page("/SA/Common/RebuildCredit.aspx");
             Assert.Contains("id=\"btn_RebuildCredit\"", html);
             Assert.Contains("id=\"btn_RebuilCheckCC\"", html);
@@ -127,7 +121,7 @@ namespace Tests
         [Fact]
         public void IntervalSettingShowsTheIntervalsThatItsAjaxMethodSaved()
         {
-            // J33: UpdateInterval keeps the bounds of a report's field; the page lists each with its name.
+            // UpdateInterval keeps the bounds of a report's field; the page lists each with its name.
             string report = "Report-" + Guid.NewGuid();
             Web.Ajax("IntervalSet", "UpdateInterval", new { arList = new[] { 30, 60 }, ReportName = report, FieldName = "VisitCount" });
             string html = Page("/CM/Report/IntervalSet.aspx?ReportName=" + report + "&marketingAchievingData=VisitCount&devValue=1");
@@ -138,7 +132,6 @@ namespace Tests
         [Fact]
         public void PriceQueryAndProcessDispatchPagesOpen()
         {
-            // J64, J104
             Assert.Contains("id=\"lblHighestPrice\"", Page("/OM/PriceSearch/PriceQuery.aspx"));
             Assert.Contains("id=\"RadioButton1\"", Page("/SW/ProcessDispatch/NewClose.aspx"));
         }
@@ -146,7 +139,7 @@ namespace Tests
         [Fact]
         public void CharacterCentrePagesOpenWithTheirReferenceBoxes()
         {
-            // J26: the partner and inventory reference boxes, marked as DTO fields for the browser's script.
+            // The partner and inventory reference boxes, marked as DTO fields for the browser's script.
             Assert.Contains("<select name=\"refCoustomer\" id=\"refCoustomer\" fieldType=\"DTO\">", Page("/BaseInfo/CharacterCentre/CustomerCentre.aspx"));
             Assert.Contains("<select name=\"refInventory\" id=\"refInventory\" fieldType=\"DTO\">", Page("/BaseInfo/CharacterCentre/InventoryCentre.aspx"));
         }
@@ -154,7 +147,7 @@ namespace Tests
         [Fact]
         public void GenerateDetailPriceReadsThePricePrecisionAndRefusesAnEndBeforeTheStart()
         {
-            // J30: the price precision is the account option; a period that ends before it starts is refused.
+            // The price precision is the account option; a period that ends before it starts is refused.
             Assert.Contains("id=\"txtAgreementPrice\"", Page("/BaseInfo/PriceStrategy/GenerateDetailPrice.aspx?mId=aa4009"));
             const string ns = "BaseInfo_PriceStrategy_GenerateDetailPrice";
             Assert.Equal(2, (int)Web.Ajax(ns, "GetPriceDecimalDigits", null)["value"]);
@@ -165,7 +158,6 @@ namespace Tests
         [Fact]
         public void LogisticsPagesOpen()
         {
-            // J58
             Assert.Contains("id=\"lstWljg\"", Page("/LM/LMTrace/LMTrace.aspx"));
             Assert.Contains("id=\"EBusinessID\"", Page("/LM/LMTrace/LMPrintElecOrder.aspx"));
         }
@@ -173,7 +165,6 @@ namespace Tests
         [Fact]
         public void PurchasePagesOpen()
         {
-            // J65, J66
             Assert.Contains("id=\"GridDoc1\"", Page("/PU/Common/OrderTracking.aspx"));
             Assert.Contains("id=\"combRefInventory\"", Page("/PU/PurchaseOrder/SelectMatchPurchase.aspx"));
         }
@@ -181,7 +172,7 @@ namespace Tests
         [Fact]
         public void InspectProjectDetailOpensAndAnswersNoProjectForAnEmptyId()
         {
-            // J74: an empty project ID is answered with none, before the service is asked.
+            // An empty project ID is answered with none, before the service is asked.
             Assert.Contains("id=\"btnSaveData\"", Page("/QM/QualityInspect/Page/InspectProjectDetail.aspx"));
             Assert.Equal(JTokenType.Null, Web.Ajax("InspectProjectDetailsAjax", "GetInspectProjectDTOByID", new { idInspectProject = "" })["value"].Type);
         }
@@ -189,7 +180,7 @@ namespace Tests
         [Fact]
         public void InspectProjectDetailReadsAnInspectionLinesCountAndItsPlan()
         {
-            // J74: the line's inspection count and the plan come from the quality inspection's lines and the plan archive.
+            // The line's inspection count and the plan come from the quality inspection's lines and the plan archive.
             int id = new Random().Next(100000, int.MaxValue);
             Web.Sql("insert into QM_QualityInspect_b(id, idQualityInspectDTO, InspectDetailCount) values (@id, 1, 3); insert into AA_InspectPlan(id, code, name) values (@id, 'IP' || @id, 'Plan')", id);
             Assert.Equal(3, (int)Web.Ajax("InspectProjectDetailsAjax", "GetQualityInspectCountByID", new { idQualityInspectDetails = id.ToString() })["value"]);
@@ -199,7 +190,7 @@ namespace Tests
         [Fact]
         public void AgeAnalysisIntervalSetListsTheIntervalsThatItsAjaxMethodSaved()
         {
-            // J100: UpdateInterval keeps one side's day boundaries; the page names each interval.
+            // UpdateInterval keeps one side's day boundaries; the page names each interval.
             int side = new Random().Next(1000, 1000000);
             Web.Ajax("AgeAnalysisIntervalSet", "UpdateInterval", new { arList = new[] { 30, 60 }, isArFlag = side, taskSessionID = "", solutionID = "" });
             string html = Page("/ST/Report/AgeAnalysisIntervalSet.aspx?isArFlag=" + side);
@@ -210,7 +201,7 @@ namespace Tests
         [Fact]
         public void StockCheckPagesOpen()
         {
-            // J101: the inventory class picker needs a signed-in user.
+            // The inventory class picker needs a signed-in user.
             Assert.Contains("id=\"Label1\"", Page("/ST/StockInnerProcess/CheckVoucherGuide.aspx"));
             Assert.Contains("id=\"hdSelectedInventoryClass\"", new WebSession().SignIn("st-" + Guid.NewGuid()).Get("/ST/StockInnerProcess/SelectInventoryClass.aspx"));
         }
@@ -218,7 +209,7 @@ namespace Tests
         [Fact]
         public void ProcessDispatchListPagesOpen()
         {
-            // J103, J105: the platform's list controller isn't here; the pages open with their grid's container.
+            // The platform's list controller isn't here; the pages open with their grid's container.
             Assert.Contains("id=\"gridContainer\"", Page("/SW/BatchProcessDispatch/BatchProcessDispatch.aspx"));
             Assert.Contains("id=\"gridContainer\"", Page("/SW/ProcessDispatchWorkbench/ProcessDispatchWorkbench.aspx"));
         }
@@ -226,7 +217,7 @@ namespace Tests
         [Fact]
         public void PlatformVoucherListAndSearchPagesOpen()
         {
-            // J25: the platform's list and search controllers aren't here; the pages open with the grid's container and buttons.
+            // The platform's list and search controllers aren't here; the pages open with the grid's container and buttons.
             Assert.Contains("id=\"gridContainer\"", Page("/BAPView/OpenList.aspx"));
             Assert.Contains("id=\"Search1\"", Page("/BAPView/Search.aspx"));
         }
@@ -234,7 +225,7 @@ namespace Tests
         [Fact]
         public void PriceDetailReportsShowTheirSearchWhenNoQueryRan()
         {
-            // J67, J80: no query script registered, so the search stays shown beside the two grids.
+            // No query script registered, so the search stays shown beside the two grids.
             foreach (string path in new[] { "/PU/Report/PurchasePriceDetailRpt.aspx", "/SA/SalePriceQuery/SalePriceDetailRpt.aspx" })
             {
                 string html = Page(path);
@@ -246,7 +237,7 @@ namespace Tests
         [Fact]
         public void ToVoucherOffersTheTargetsOfTheSourceTypeAndChoosesTheFirst()
         {
-            // J102: a production order goes on to a material issue or a finished goods receipt; nothing remembered, the first.
+            // A production order goes on to a material issue or a finished goods receipt; nothing remembered, the first.
             var session = new WebSession().SignIn("tv-" + Guid.NewGuid().ToString("N"));
             const string path = "/ST/StockTools/ToVoucher.aspx?voucherTypeCode=MP05&voucherCode=A%201";
             string html = session.Get(path);
@@ -261,7 +252,7 @@ namespace Tests
         [Fact]
         public void RatioDispatchShowsTheSignedInUserAndSizesTheQuantityByItsPrecision()
         {
-            // J99: the quantity box takes nine integer digits plus the quantity precision's decimals.
+            // The quantity box takes nine integer digits plus the quantity precision's decimals.
             string user = "rd-" + Guid.NewGuid().ToString("N");
             string html = new WebSession().SignIn(user).Get("/ST/ReceiveAndDispatch/RatioDispatch.aspx");
             Assert.Contains("id=\"txtQuantity\" fieldType=\"Decimal\" precision=\"2\" maxLength=\"11\"", html);
@@ -272,7 +263,7 @@ namespace Tests
         [Fact]
         public void PurchasePriceSettingsHidesTheLinksTheUserHoldsNoRightForAndItsPreCheckRefuses()
         {
-            // J29: links found among the page's controls as TSystem controls; with no right held, each is hidden.
+            // Links found among the page's controls as TSystem controls; with no right held, each is hidden.
             var session = new WebSession().SignIn("pp-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/BaseInfo/PriceSettings/PUPriceSettings.aspx");
             Assert.Contains("id=\"CurrentSkin\"", html);
@@ -285,7 +276,7 @@ namespace Tests
         [Fact]
         public void GuidePagesFindTheirLinksAmongThePagesControls()
         {
-            // J44: without the retail options or the rights, the promotion links are disabled; J42's guide opens with its links.
+            // Without the retail options or the rights, the promotion links are disabled; the distributor guide opens with its links.
             var session = new WebSession().SignIn("pg-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("class=\"aspNetDisabled\" id=\"hl_PR0509_01_04_01\">PR0509_01_04_01<", session.Get("/DR/Promotion/PromotionGuide/PRPromotionGuide.aspx"));
             Assert.Contains("id=\"hl_PU02_01_01\"", session.Get("/DR/Distributor/DistributorGuide/DIDistributorGuide.aspx"));
@@ -294,7 +285,7 @@ namespace Tests
         [Fact]
         public void ReferenceHistoryDataOffersThePeriodsSinceTheEnablePeriodAndStartsThreeBeforeTheVoucherDate()
         {
-            // J60: the account set is enabled in 2025-03 (Web.config); the range ends one period before the voucher date's.
+            // The account set is enabled in 2025-03 (Web.config); the range ends one period before the voucher date's.
             var session = new WebSession().SignIn("rh-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/MP/IntendSaleOrder/ReferenceHistoryData.aspx?VoucherDate=2026-05-10");
             Assert.Matches("id=\"Period_Begin\">\\s*<option value=\"2025-03\">", html);
@@ -313,7 +304,7 @@ namespace Tests
         [Fact]
         public void OptionSettingUpdateLoadsItsLayoutWithTheClearingFlowAndRefusesAnEmptyFlow()
         {
-            // J32: the head's controls come from the voucher layout CMOptionSetting; the page adds the flow that clears.
+            // The head's controls come from the voucher layout CMOptionSetting; the page adds the flow that clears.
             var session = new WebSession().SignIn("os-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/CM/OptionSetting/OptionSettingUpdate.aspx");
             Assert.Matches("<option value=\"Clear\">\\s*CM_OptionSetting_FlowAddItem", html);
@@ -325,7 +316,7 @@ namespace Tests
         [Fact]
         public void RoutePlanBatchUpdateLoadsItsLayoutAndRefusesAnUpdateWithoutItemOrClerk()
         {
-            // J34: the head's controls come from the voucher layout RoutePlanBatchUpdate.
+            // The head's controls come from the voucher layout RoutePlanBatchUpdate.
             var session = new WebSession().SignIn("rp-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/CM/RoutePlan/RoutePlanBatchUpdate.aspx");
             Assert.Contains("id=\"UpdateItem\"", html);
@@ -337,7 +328,7 @@ namespace Tests
         [Fact]
         public void BatchUpdatesTakeTheChosenValuesAndRefuseUpdatingSelectedRowsWhenNoneIsSelected()
         {
-            // J32, J34: the values posted with the call reach the head's controls; "selected rows" with none chosen on the list.
+            // The values posted with the call reach the head's controls; "selected rows" with none chosen on the list.
             var session = new WebSession().SignIn("bu-" + Guid.NewGuid().ToString("N"));
             var flow = session.Ajax("Lanmeria.EAP.RWS.UIP.CM.OptionSetting.OptionSettingUpdate", "SimpleSearchButton_Click",
                 new { VisitFlow = "Clear", rbtnUpdateSelected = true })["value"]["Data"];
@@ -350,7 +341,7 @@ namespace Tests
         [Fact]
         public void MrpResultHidesTheTabsOfFunctionsNotEnabledAndShowsItsVoucher()
         {
-            // J61: no PS, manufacture or outsourcing option is set here, so each result tab is hidden.
+            // No PS, manufacture or outsourcing option is set here, so each result tab is hidden.
             var session = new WebSession().SignIn("mr-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/MP/MrpPra/Wizard/MRP/MrpResult.aspx?voucherID=MRP-7");
             Assert.Matches("id=\"MRP10Tab\"[^>]*display:none", html);
@@ -360,7 +351,7 @@ namespace Tests
         [Fact]
         public void ReplenishmentPriorityLevelShowsItsGridAndKeepsTheRowsThatItSaves()
         {
-            // J42: the grid's columns come from its table layout; without the DI1010 right the page can't be saved from.
+            // The grid's columns come from its table layout; without the DI1010 right the page can't be saved from.
             var session = new WebSession().SignIn("pl-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/DR/Distributor/RRA/PriorityLevel.aspx");
             Assert.Contains("<th data-column=\"PriorityLevel\">", html);
@@ -375,7 +366,7 @@ namespace Tests
         [Fact]
         public void ReplenishmentRuleBatchDeleteShowsTheFiltersOfTheRuleAndRefusesDeletingByNoCondition()
         {
-            // J42: a store's rule (2116) has no code or description filters; "part of the inventories" needs a condition.
+            // A store's rule (2116) has no code or description filters; "part of the inventories" needs a condition.
             var session = new WebSession().SignIn("bd-" + Guid.NewGuid().ToString("N"));
             string store = session.Get("/DR/Distributor/RRA/BatchDelete.aspx?ReplenishmentRuleObj=2116&flag=store");
             Assert.Contains("id=\"idinventoryclass\"", store);
@@ -389,7 +380,7 @@ namespace Tests
         [Fact]
         public void MemberColumnImportOffersTheMemberImportsColumnsAndRefusesNoChoice()
         {
-            // J28: the columns are the member import's, less its key; a chosen column goes on to the template download.
+            // The columns are the member import's, less its key; a chosen column goes on to the template download.
             var session = new WebSession().SignIn("mc-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/BaseInfo/DR/Member/MemberColumnImport.aspx");
             Assert.Contains("<option value=\"CardCode\">", html);
@@ -405,7 +396,7 @@ namespace Tests
         [Fact]
         public void MemberChangePasswordChecksTheKeptPasswordAndRefusesAChangeOfAMemberChangedSince()
         {
-            // J28: the password is the member archive's; none kept never checks; a stale ts is DTOManage1003.
+            // The password is the member archive's; none kept never checks; a stale ts is DTOManage1003.
             long id = DateTime.UtcNow.Ticks % 1000000000000L + new Random().Next(1000);
             Web.Sql("insert into AA_DR_Member(id, code, name, ts) values (@id, 'M' || @id, 'Member', 4)", id);
             Assert.Contains("id=\"btnOK\"", Page("/BaseInfo/DR/Member/ChangePassword.aspx?id=" + id + "&ts=4"));
@@ -422,7 +413,6 @@ namespace Tests
         [Fact]
         public void TotalCopyBomOpensWithItsLayoutAndRefusesACopyWithoutInventoryBomOrVersion()
         {
-            // J27
             var session = new WebSession().SignIn("tc-" + Guid.NewGuid().ToString("N"));
             string html = session.Get("/BaseInfo/TotalCopyBOM.aspx");
             Assert.Contains("id=\"ChildBOM\"", html);
@@ -434,7 +424,7 @@ namespace Tests
         [Fact]
         public void ProductDownloadPagesOpenAndADownloadLeavesTheProgramAnswering()
         {
-            // J27, J45: the download runs after the call, under the caller's user; its end must not stop the program.
+            // The download runs after the call, under the caller's user; its end must not stop the program.
             var session = new WebSession().SignIn("dl-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"EShop\"", session.Get("/BaseInfo/DownLoadProductFromAlibaba.aspx"));
             Assert.Contains("id=\"Store\"", session.Get("/DR/Retail/ThirdRetail/DownLoadProductFromMt.aspx"));

@@ -60,7 +60,7 @@ namespace Tests
         [Fact]
         public void OpeningSyncFirstStepOpens()
         {
-            // The first step's boxes: PagesHostTests.J51OpeningSyncStepRunsItsOwnController (its controller shows them).
+            // The first step's boxes: PagesHostTests.OpeningSyncStepRunsItsOwnController (its controller shows them).
             Assert.Contains("id=\"TongGrid4\"", Web.Get("/FI/FC/PBSCheckAccount/UIPBSCheckAccount.aspx"));
             var session = new WebSession().SignIn("fc-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"gridContainer\"", session.Get("/FI/FC/FcWizard/FcWizardStep1.aspx"));

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The page host and the shared stand-ins that the pages of every module stand on (issue 18).</summary>
-    // Its J84 test saves voucher coding rules, as PagesSMTests' does: a save holds the function SYS0701,
+    // Its coding rule test saves voucher coding rules, as PagesSMTests' does: a save holds the function SYS0701,
     // and another session's save at that moment is refused (MutexException), so the two classes run apart.
     [Collection("Voucher coding rule saves")]
     public class PagesHostTests
@@ -149,7 +149,7 @@ namespace Tests
             Assert.Contains("relativeURL=\"SA/Common/SAPriceQuery.aspx?menuCode=AA4005&amp;tabPage=purchase\" tabTitle=\"AA4010_025\"",
                 admin.Get("/BaseInfo/PriceSettings/PUPriceSettings.aspx"));
             Assert.Contains("href=\"../../SA/Common/SAPriceQuery.aspx?menuCode=AA1111\"", admin.Get("/BaseInfo/PriceSettings/OutSourcedPriceSettings.aspx"));
-            // J44: the promotion guide names its menu; J25: the print limit names its voucher's menu.
+            // The promotion guide names its menu; the print limit names its voucher's menu.
             Assert.Contains("menuCode=\"PR0509\" menuName=\"PR0509\"", admin.Get("/DR/Promotion/PromotionGuide/PRPromotionGuide.aspx"));
             Assert.Contains("id=\"tips\"", admin.Get("/BAPView/PrintPswCheck.aspx?code=SA01&count=3"));
         }

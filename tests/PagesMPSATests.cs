@@ -21,7 +21,7 @@ namespace Tests
         [Fact]
         public void SaleWorkbenchesOpenOneAfterTheOtherInASignedInSession()
         {
-            // J76, J81: each workbench asks 006's SaleDeliveryForCyvaRia for its search plan (the store's day-end plan,
+            // Each workbench asks 006's SaleDeliveryForCyvaRia for its search plan (the store's day-end plan,
             // or the user's usual one). A page leaves the session's lock behind it, so the second of two pages in one
             // session waits for it no more.
             var session = new WebSession().SignIn("workbench-" + Guid.NewGuid().ToString("N"));
@@ -35,7 +35,7 @@ namespace Tests
         [Fact]
         public void OutsourcingHighestPricePageOpenedWithoutThePricesToShowIsRefused()
         {
-            // J63: the calling voucher stores the rows over the highest price in the session; none, and the page refuses.
+            // The calling voucher stores the rows over the highest price in the session; none, and the page refuses.
             HttpStatusCode status;
             string body = Web.Get("/OM/HighestPriceControl/HighestPriceControl.aspx?ControlMode=tip", out status);
             Assert.Equal(HttpStatusCode.InternalServerError, status);
@@ -45,7 +45,7 @@ namespace Tests
         [Fact]
         public void InstallmentPlanPageOpensAndItsAjaxMethodsRefuseWhatTheyAreNotGiven()
         {
-            // J79: the plan's grid; no plan lines give no amounts, and a default action for no menu is not kept.
+            // The plan's grid; no plan lines give no amounts, and a default action for no menu is not kept.
             Assert.Contains("id=\"grid_div\"", Page("/SA/SaleOrder/InstallmentPlan.aspx"));
             const string ajax = "Lanmeria.EAP.RWS.UIP.SA.SaleOrder.InstallmentPlan";
             Assert.Equal(JTokenType.Null, Web.Ajax(ajax, "GetPreAmount", new { planList = new object[0] })["value"].Type);
@@ -55,7 +55,7 @@ namespace Tests
         [Fact]
         public void QuickSettingDialogsGiveTheSignedInUsersLoginDateInTheirOwnForm()
         {
-            // J61: the multi-input dialog writes the login date as year-month-day, the batch update as that and the time.
+            // The multi-input dialog writes the login date as year-month-day, the batch update as that and the time.
             var session = new WebSession().SignIn("mp-" + Guid.NewGuid().ToString("N"));
             Assert.Matches("id=\"txtLoginDate\" name=\"txtLoginDate\" value=\"\\d{4}-\\d{2}-\\d{2}\"",
                 session.Get("/MP/MrpPra/Wizard/MultiIntoProduction/MutiInput.aspx"));
@@ -67,7 +67,7 @@ namespace Tests
         [Fact]
         public void SaleOrderTraceOpensAndGivesNoPrintDataForAGridThatTheSessionDoesNotHold()
         {
-            // J77: the trace tool keeps its grids in the browser session's cache; a grid not kept there prints nothing.
+            // The trace tool keeps its grids in the browser session's cache; a grid not kept there prints nothing.
             var session = new WebSession().SignIn("trace-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"helpContainer\"", session.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTrace.aspx"));
             var data = new { columnName = "Code", gridName = "grid-" + Guid.NewGuid().ToString("N") };
@@ -77,19 +77,17 @@ namespace Tests
         [Fact]
         public void SalesPagesOpen()
         {
-            // J77, J78, J62
             Page("/SA/Report/SaleOrderTraceTool/SaleOrderTraceBody.aspx");
             Page("/SA/Report/SaleOrderTraceTool/SaleOrderTraceTree.aspx");
             Page("/MP/Report/ManufactureOrderTraceTool/ManufactureOrderTraceTree.aspx");
             Page("/SA/SaleInvoice/ExportSaleInvoiceList.aspx");
-            // J75
             Page("/SA/Common/QuotationPriceQuery.aspx");
         }
 
         [Fact]
         public void ProductionSplitOpensAndGivesTheBomChangeOfALineWithNoBom()
         {
-            // J61: the split dialog's hidden fields; a line with no BOM expands one level and keeps its code; a BOM id
+            // The split dialog's hidden fields; a line with no BOM expands one level and keeps its code; a BOM id
             // that isn't a number is looked up nowhere.
             Assert.Contains("id=\"isMadeSelf\"", Page("/MP/MrpPra/Wizard/MultiIntoProduction/MipSplit.aspx"));
             JToken line = Web.Ajax("MipSplitHelper", "GetBomChangeDTO", new { id = "", code = "L-1" })["value"][0];
@@ -103,7 +101,7 @@ namespace Tests
         [Fact]
         public void ControlDialogsOpenAndRefuseAControlPasswordThatIsNotTheSetOne()
         {
-            // J75, J63: the credit dialog opens without a failed check to show; the credit, lowest price and
+            // The credit dialog opens without a failed check to show; the credit, lowest price and
             // outsourcing highest price passwords are checked against the account set's, and no other one passes.
             var session = new WebSession().SignIn("credit-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"PasswordTextBox\"", session.Get("/SA/Common/CreditContorl.aspx"));
@@ -117,7 +115,7 @@ namespace Tests
         [Fact]
         public void PraRunReportsTheStepsThatItsContextSetUp()
         {
-            // J61: setting up the run records its five steps, none started, and no step has failed.
+            // Setting up the run records its five steps, none started, and no step has failed.
             var session = new WebSession().SignIn("pra-" + Guid.NewGuid().ToString("N"));
             session.Ajax("PraProgressBar", "SetAlgorithmContext", new { });
             Assert.Equal("0;0;0;0;0;", (string)session.Ajax("PraProgressBar", "GetStatus", new { })["value"]);
@@ -126,16 +124,16 @@ namespace Tests
         [Fact]
         public void ManufacturingAndPriceDialogsOpen()
         {
-            // J59: the finish date dialog opens at the login date and checks the dates typed into it.
+            // The finish date dialog opens at the login date and checks the dates typed into it.
             var session = new WebSession().SignIn("mpc-" + Guid.NewGuid().ToString("N"));
             Assert.Contains("id=\"DateDropDown1\"", session.Get("/MP/Common/FinishDate.aspx"));
             Assert.False((bool)session.Ajax("MP_FinishDate", "ValidateDate", new { date = "2025-02-30" })["value"]);
             Assert.True((bool)session.Ajax("MP_FinishDate", "ValidateDate", new { date = "2025-02-28" })["value"]);
             Assert.Contains("id=\"results\"", session.Get("/MP/Common/GetData.aspx?type=1"));
-            // J64: no outsourcing expense voucher holds the inventory, so every figure of its price history is 0;
+            // No outsourcing expense voucher holds the inventory, so every figure of its price history is 0;
             Assert.Contains("id=\"lblHighestPrice\" style=\"color: #FF00FF;\">0.0<",
                 session.Get("/OM/PriceSearch/PriceQuery.aspx?InventoryID=" + new Random().Next(1000000000, int.MaxValue) + "&UnitID=1"));
-            // J75: nor does any sale invoice hold a customer of a new name.
+            // Nor does any sale invoice hold a customer of a new name.
             string query = "/SA/Common/SAPriceQuery.aspx?customer=" + Guid.NewGuid().ToString("N") + "&inventory=1&unit=1";
             string prices = session.Get(query);
             Assert.Contains("id=\"lblMostPrice\" style=\"color:red;\">0<", prices);
@@ -147,7 +145,7 @@ namespace Tests
         [Fact]
         public void PartnerAddressesAndTheSplitDialogsReadTheArchives()
         {
-            // J75: a customer's delivery addresses with their regions, and the cities of a province; J61: the person
+            // A customer's delivery addresses with their regions, and the cities of a province; the person
             // that a split line names.
             long id = 900000000000L + new Random().Next(1, int.MaxValue);
             string customer = "c" + id;

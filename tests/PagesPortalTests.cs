@@ -176,7 +176,7 @@ namespace Tests
         [Fact]
         public void ImportDataOpensWithItsUploadForTheVoucher()
         {
-            // Its import's result waits in the pages' cache under the key that FI's ImportData polls too (J56): not run here.
+            // Its import's result waits in the pages' cache under the key that FI's ImportData polls too: not run here.
             string page = new WebSession().SignIn("admin").Get("/UA/ImportExport/ImportData.aspx?voucherName=Inventory");
             Assert.Contains("id=\"UpLoadControl1\"", page);
             Assert.Contains("id=\"btnImport\"", page);

@@ -7,7 +7,7 @@ namespace Tests
 {
     /// <summary>008's system management pages (SM), through the page handler and AjaxPro. Sign-in is not rebuilt: over HTTP
     /// no user is signed in, and the pages' checks of one refuse as their code does.</summary>
-    // Its J84 test saves voucher coding rules, as PagesHostTests' does: a save holds the function SYS0701,
+    // Its coding rule test saves voucher coding rules, as PagesHostTests' does: a save holds the function SYS0701,
     // and another session's save at that moment is refused (MutexException), so the two classes run apart.
     [Collection("Voucher coding rule saves")]
     public class PagesSMTests

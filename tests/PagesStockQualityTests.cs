@@ -31,7 +31,7 @@ namespace Tests
         [Fact]
         public void RetailDataClearDeletesTheRetailDataUpToTheClosingDateAndBatchUpdHandsBackItsFilters()
         {
-            // J45: the retail voucher (with its line) and the settlement of 30 April go, the voucher of 2 May stays; the
+            // The retail voucher (with its line) and the settlement of 30 April go, the voucher of 2 May stays; the
             // settlement's batch update gives its opener the inventories and the change chosen.
             int id = NewId();
             Web.Sql("insert into RE_Retail(id, code, voucherdate) values (@id, 'RA' || @id, '2026-04-30 18:00'), (@id + 1, 'RB' || @id, '2026-05-02');"
@@ -58,7 +58,7 @@ namespace Tests
         [Fact]
         public void RestartCostingListsTheWarehousesAndProductReceiptsInTheSavedOrderAndRefusesTheRun()
         {
-            // J102: the costing order saved from the dialog comes back first and ticked; the costing itself isn't rebuilt,
+            // The costing order saved from the dialog comes back first and ticked; the costing itself isn't rebuilt,
             // and the run says so.
             int id = NewId();
             Web.Sql("insert into AA_Warehouse(id, code, name) values (@id, 'WA' || @id, 'North'), (@id + 1, 'WB' || @id, 'South');"
@@ -95,7 +95,7 @@ namespace Tests
         [Fact]
         public void SelectInventoryClassListsTheClassTreeAndTheClassesAStockCheckChose()
         {
-            // J101: the tree comes from the inventory class archive, each class under its parent; isAppend=1 marks the
+            // The tree comes from the inventory class archive, each class under its parent; isAppend=1 marks the
             // classes that the saved check voucher chose.
             int id = NewId();
             Web.Sql("insert into AA_InventoryClass(id, code, name, idparent) values (@id, 'C' || @id, 'Metal' || @id, null), (@id + 1, 'C' || @id || '01', 'Steel' || @id, @id);"
@@ -117,7 +117,7 @@ namespace Tests
         [Fact]
         public void InspectProjectDetailFindsProjectsByCodeTheirInspectionsAndTheResults()
         {
-            // J74: inspection projects by code from their archive, a project line's inspections, and the inspection results.
+            // Inspection projects by code from their archive, a project line's inspections, and the inspection results.
             int id = NewId();
             Web.Sql("insert into AA_InspectProject(id, code, name) values (@id, 'P' || @id, 'Length'), (@id + 1, 'Q' || @id, 'Weight');"
                 + "insert into QM_QualityInspectProject_b(id, idQualityInspectProjectDTO, SequenceNumber, InspectResult) values (@id, @id, 2, '不合格'), (@id + 1, @id, 1, '合格')", id);
@@ -139,7 +139,7 @@ namespace Tests
         [Fact]
         public void OutsourcingPriceQueryShowsTheHighestLowestAverageAndMostUsedPriceOfThePartnersLines()
         {
-            // J64: the partner's lines of the inventory and unit, one row per price: 10 twice and 12 once; another partner's
+            // The partner's lines of the inventory and unit, one row per price: 10 twice and 12 once; another partner's
             // line and a line without quantity don't count.
             int id = NewId();
             Web.Sql("insert into OM_OutSourceExpenseVoucher(id, code, voucherdate, idpartner) values (@id, 'OE' || @id, '2026-05-01', @id), (@id + 1, 'OF' || @id, '2026-05-02', @id + 1);"
@@ -164,7 +164,7 @@ namespace Tests
         [Fact]
         public void PurchaseOrderTrackingFiltersTheVendorsAuditedLinesLeftToReceive()
         {
-            // J65: of the vendor's audited order, the line received in part; the one received whole shows only when the
+            // Of the vendor's audited order, the line received in part; the one received whole shows only when the
             // executed lines are asked for too; the unaudited order never.
             int id = NewId();
             Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'V' || @id, 'Vendor'); insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Bolt');"
@@ -191,7 +191,7 @@ namespace Tests
         [Fact]
         public void RestartCurrentStockRebuildsTheStockThatTheLocationEntryShows()
         {
-            // J102: the rebuild sums the stock records (7 in, 2 out of one location), which the multi-location entry then
+            // The rebuild sums the stock records (7 in, 2 out of one location), which the multi-location entry then
             // shows beside the voucher line's own location quantities.
             int id = NewId();
             Web.Sql("insert into ST_RDRecord(id, code, idwarehouse, rddirectionflag) values (@id, 'RD' || @id, @id, 1), (@id + 1, 'RE' || @id, @id, 0);"

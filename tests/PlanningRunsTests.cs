@@ -49,7 +49,7 @@ namespace Tests
         [Fact]
         public void AnMrpVoucherMadeFromAnAuditedSaleOrderMarksItsLinesAndItsRunStopsWhereTheBomRelationsProcedureStops()
         {
-            // J8: a sale order of 12 tables on the table's BOM and 5 chairs on none (the chair's default BOM is kept).
+            // A sale order of 12 tables on the table's BOM and 5 chairs on none (the chair's default BOM is kept).
             long key = Web.NewKey();
             Web.Sql("insert into AA_BOM (id, idinventory, code, voucherstate, disabled, isdefaultbom) values (@id, @id + 2, 'TABLE', '189', 0, 0), (@id + 1, @id + 3, 'CHAIR', '189', 0, 1)", key);
             var table = new SaleOrderDetailDTO { Inventory = new InventoryDTO { ID = key + 2 }, Quantity = 12, TaxPrice = 10m, TaxAmount = 120m };
@@ -88,7 +88,7 @@ namespace Tests
         [Fact]
         public void AnMrpVoucherMadeFromAnIntendSaleOrderCountsItsMrpOnTheIntendLine()
         {
-            // J8 from an intend sale order (MP01), whose line keeps its product in Idinventory and its MRP count in totalMRPCount.
+            // An MRP voucher from an intend sale order (MP01), whose line keeps its product in Idinventory and its MRP count in totalMRPCount.
             long key = Web.NewKey();
             Web.Sql("insert into AA_BOM (id, idinventory, code, voucherstate, disabled, isdefaultbom) values (@id, @id, 'CHAIR', '189', 0, 1)", key);
             var line = new IntendSaleOrderDetailDTO { Status = DTOStatus.New, Idinventory = key };
@@ -110,7 +110,7 @@ namespace Tests
         [Fact]
         public void AnMrpRunByTheDefaultBomOptionGivesALineWithoutABomItsInventorysDefaultBomAndStopsAtTheSameProcedure()
         {
-            // J8, IsCalculateNullBomByDefaultBom: the sale order line of 12 tables names no BOM; the table's default BOM is kept.
+            // IsCalculateNullBomByDefaultBom: the sale order line of 12 tables names no BOM; the table's default BOM is kept.
             long key = Web.NewKey();
             Web.Sql("insert into AA_BOM (id, idinventory, code, voucherstate, disabled, isdefaultbom) values (@id, @id + 3, 'TABLE', '189', 0, 1);"
                 + "insert into SA_SaleOrder_b (id, idSaleOrderDTO, quantity) values (@id + 1, @id + 2, 12)", key);
@@ -132,7 +132,7 @@ namespace Tests
         [Fact]
         public void APraRunKeepsItsVoucherAndStopsAtTheProcedureOrReadOfItsSource()
         {
-            // J12, from the service that the run page calls: from manufacture orders it stops at their stored procedure,
+            // From the service that the run page calls: from manufacture orders it stops at their stored procedure,
             // from sale orders at the check of the BOMs' audit, which reads through SQL Server's client.
             IPraVoucherService service = ServiceFactory.getService<IPraVoucherService>();
             service.InitSteps(false);
@@ -151,7 +151,7 @@ namespace Tests
         [Fact]
         public void AMultiIntoProductionRunStartsItsFirstStepAndStopsAtTheConcurrencyProcedure()
         {
-            // J7, from the service: the run clears its timing and starts step 1, then checks concurrency through SQL Server's
+            // From the service: the run clears its timing and starts step 1, then checks concurrency through SQL Server's
             // client (MP_SP_Mip_Concurrency), which isn't here; from the page, the BOM relations' procedures stop it first.
             string user = "mip-" + Guid.NewGuid().ToString("N");
             IMipVoucherService service = ServiceFactory.getService<IMipVoucherService>();
@@ -167,7 +167,7 @@ namespace Tests
         [Fact]
         public void ThePraDeductionOfSaleOrdersStopsOnlyAtItsProcedure()
         {
-            // J5: the run's option is the deduction's DTO; the deduction of the sale orders' reservations is a stored procedure.
+            // The run's option is the deduction's DTO; the deduction of the sale orders' reservations is a stored procedure.
             var e = Assert.Throws<NotSupportedException>(() => new BomDeductAq(new PraVoucherDTO { ID = 1 }, Option(BusinessVoucherTypeEnum.MP.PRAVoucherDTO.ID)).GetDeductAq());
             Assert.Equal("The stored procedure MP_SP_PRA_DeductBomAqForSaleOrder is not rebuilt.", e.Message);
         }
@@ -175,7 +175,7 @@ namespace Tests
         [Fact]
         public void ThePraHighestPriceControlFlagsThePurchaseOrderLinePricedAboveTheCeiling()
         {
-            // J12: a PRA suggestion's inventory is read through the DTO's own fields.
+            // A PRA suggestion's inventory is read through the DTO's own fields.
             Part005Tests.SetOption("IsHighestPriceControl", "1");
             Part005Tests.SetOption("HighestPriceControlMode", "Password");
             DTO rim = new DTO { ID = 9006, Code = "RIM2", Name = "Rim" };

@@ -87,7 +87,7 @@ namespace Tests
         [Fact]
         public void ADeliveryChangedThroughItsServiceIsSavedUnsettled()
         {
-            // J19: SaleDeliveryBP.Update marks the delivery unsettled (VoucherSettleState.NoSettle, the item of code NoSettle
+            // SaleDeliveryBP.Update marks the delivery unsettled (VoucherSettleState.NoSettle, the item of code NoSettle
             // that the given SQL finds in eap_EnumItem) and saves its change.
             var archive = Archive(50m);
             var deliveries = (SaleDeliveryBP)ServiceFactory.getService<ISaleDeliveryService>();
@@ -105,7 +105,7 @@ namespace Tests
         [Fact]
         public void AnInvoiceMadeThroughItsServiceUpdatesItsDeliveryAndTheCustomersDebt()
         {
-            // J20, J19, J17: a delivery of 4 at 113 and an invoice of 3 of them, both made and audited through their services;
+            // A delivery of 4 at 113 and an invoice of 3 of them, both made and audited through their services;
             // the delivery line reads 3 invoiced; the customer owes the invoice's 339 (MBSaleDeliveryBP.GetCustomerDebtByID).
             var archive = Archive(50m);
             SaleDeliveryDTO delivery = Delivery(archive.Item1, archive.Item2, 4, 113m);
@@ -124,7 +124,7 @@ namespace Tests
         [Fact]
         public void AnAuditedOrdersCreditIsAddedToItsCustomersOccupancy()
         {
-            // J15: with credit recording on and orders audited, the customer's occupancy (SA_CreditOccupancy, made through the
+            // With credit recording on and orders audited, the customer's occupancy (SA_CreditOccupancy, made through the
             // credit service) gains the order's 2 x 10 + 3 x 20 as saved, then as audited. The options are set in a domain of
             // their own.
             long customer = Web.NewKey();
@@ -171,7 +171,7 @@ namespace Tests
         [Fact]
         public void TheGrossProfitQueryGivesAnInventorysInvoicedAmountAndItsCost()
         {
-            // J13: BusinessGrossProfitMax's query (through the mobile report, MBBusinessReport.InventoryCostPirce) over the
+            // BusinessGrossProfitMax's query (through the mobile report, MBBusinessReport.InventoryCostPirce) over the
             // audited invoices (receivables booked by invoice): 3 invoiced of 4 delivered at 113 with tax (300 without), at the
             // inventory's latest cost of 50 a piece.
             var archive = Archive(50m);
@@ -187,7 +187,7 @@ namespace Tests
         [Fact]
         public void TheGrossProfitQuerySumsAnInventorysInvoicesAndRetailSales()
         {
-            // J13: the same inventory invoiced (300 without tax, at a cost of 150) and sold at retail (2 for 100, at a cost of
+            // The same inventory invoiced (300 without tax, at a cost of 150) and sold at retail (2 for 100, at a cost of
             // 100) gives one row of both.
             var archive = Archive(50m);
             Invoice(Delivery(archive.Item1, archive.Item2, 4, 113m), 3);
@@ -202,7 +202,7 @@ namespace Tests
         [Fact]
         public void TheMobileReportsSumAPeriodsAuditedInvoicesAndFindTheirBestSeller()
         {
-            // J17: MBBusinessReport over a day of its own: one invoice of 3 at 113 (300 without tax, at a cost of 50 each);
+            // MBBusinessReport over a day of its own: one invoice of 3 at 113 (300 without tax, at a cost of 50 each);
             // the inventory's stock of 7 in its unit; MBSaleDeliveryBP.FindHistoryPrice gives the customer's invoiced price;
             // MBInventory.GetWareHourse lists a warehouse of the archive.
             DateTime day = new DateTime(2001, 1, 1).AddDays(Web.NewKey() % 3000);
@@ -228,7 +228,7 @@ namespace Tests
         [Fact]
         public void AMobileInventorysPricesGiveTheLatestPriceItWasDeliveredAt()
         {
-            // J17: with receivables booked by the delivery (an option set in a domain of its own), a delivery at 9.5 made
+            // With receivables booked by the delivery (an option set in a domain of its own), a delivery at 9.5 made
             // through its service keeps that price as the inventory's latest (SaleControlBP.SetLastedPrice), and
             // MBInventory.GetInventoryPrices gives it for the unit, with the inventory's retail price of that unit; and an
             // inventory's user-defined item that a user gave shows with its value.
@@ -275,7 +275,7 @@ namespace Tests
         [Fact]
         public void AMobileOrderLineIsPricedAtTheCustomersAgreementPriceAndItsPromotion()
         {
-            // J17: MBInventory.GetInventoryPrice for an order line of 3 in the inventory's unit: the customer's agreement
+            // MBInventory.GetInventoryPrice for an order line of 3 in the inventory's unit: the customer's agreement
             // price of 20 (AA_InventoryPrice, a detail for 1 to 10 effective today) gives the line's price and amount; and
             // GetInventoryPromotionPrice takes a cash back off it.
             var archive = Archive(8m);

@@ -24,7 +24,7 @@ namespace Tests
         [Fact]
         public void AnExistingPartnerAddressIsSavedAndReadBack()
         {
-            // J75: SavePartner reads the address's version from dbo.AA_PartnerAddress and updates it.
+            // SavePartner reads the address's version from dbo.AA_PartnerAddress and updates it.
             long id = NewId();
             Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'C' || @id, 'Customer');"
                 + "insert into AA_PartnerAddress(id, code, isDefaultAddress, shipmentAddress, idpartner, ts) values (@id, '0001', 1, 'Old road', @id::text, '1')", id);
@@ -48,7 +48,7 @@ namespace Tests
         [Fact]
         public void AManufactureReportPushedToAProductReceiptAndAWageSettlementIsInUse()
         {
-            // J11: the vouchers that a report was pushed to, by their voucher type's [name] in dbo.SM_VoucherType.
+            // The vouchers that a report was pushed to, by their voucher type's [name] in dbo.SM_VoucherType.
             long id = NewId();
             Web.Sql("insert into SM_VoucherType(id, code, name) values (@id, 'ST1002', 'Receipt' || @id), (@id + 1, 'PW01', 'Wage' || @id);"
                 + "insert into ST_RDRecord(id, code, idvouchertype, isAutoGenerateByMR) values (@id, 'R1', @id, 0);"
@@ -76,7 +76,7 @@ namespace Tests
         [Fact]
         public void AMobileCustomersDebtSalesAdvanceAndCreditLineAreReadFromItsInvoicesAndReceivables()
         {
-            // J17: the advance balance comes from dbo.AA_Partner_Receive; the sums from the clerk's customer's audited invoices.
+            // The advance balance comes from dbo.AA_Partner_Receive; the sums from the clerk's customer's audited invoices.
             int id = 1900000000 + new Random().Next(1, 200000000);
             System.Runtime.Remoting.Messaging.CallContext.SetData("c_u_i_d", "clerk" + id);
             Ufida.T.EAP.Aop.Session.SessionManager.getSession().setAttribute("UserInfo", new UserInfo { UserID = "u" + id, PersonId = id.ToString() });
@@ -111,7 +111,7 @@ namespace Tests
         [Fact]
         public void AnInvoiceWithinItsDeliverysQuantityIsSavedAndTheDeliveryTakesItsLinesInvoicedAmount()
         {
-            // J20: the update-back runs UPDATE SA_SaleDelivery … FROM SA_SaleDelivery (the target repeated in FROM).
+            // The update-back runs UPDATE SA_SaleDelivery … FROM SA_SaleDelivery (the target repeated in FROM).
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", SessionID = "sa-" + Guid.NewGuid() });
             int id = 1900000000 + new Random().Next(1, 200000000);
             var delivered = new SaleDeliveryDetailDTO { ID = id + 1, Quantity = 2, TaxPrice = 10m, TaxAmount = 20m };
@@ -146,7 +146,7 @@ namespace Tests
         [Fact]
         public void AnAuditedSaleOrdersCreditIsWrittenToTheCreditLog()
         {
-            // J15: WriteCreditLog's INSERT names its columns [bracketed]. The account option that turns credit recording
+            // WriteCreditLog's INSERT names its columns [bracketed]. The account option that turns credit recording
             // on is set in a domain of its own, so that the other tests' vouchers record none.
             long id = NewId();
             AppDomain domain = AppDomain.CreateDomain("credit" + id, null, AppDomain.CurrentDomain.SetupInformation);

@@ -70,7 +70,7 @@ namespace Tests
         [Fact]
         public void AnOrderMadeThroughItsServiceIsTrackedByTheRunningProgramsPages()
         {
-            // J13, J75: the order tracking page lists the audited order's open lines; the associate page sends the browser
+            // The order tracking page lists the audited order's open lines; the associate page sends the browser
             // to the voucher card of the order's ID.
             SaleOrderDTO order = Order(true);
             WebSession session = new WebSession().SignIn("admin");
@@ -108,7 +108,7 @@ namespace Tests
         [Fact]
         public void TheSaleOrderTraceTreeListsTheCustomerItsOrdersAndTheirInventories()
         {
-            // J77: the trace opened for an order (its URL names the trace handler, as the platform opens it) and its tree.
+            // The trace opened for an order (its URL names the trace handler, as the platform opens it) and its tree.
             SaleOrderDTO order = Order(true);
             WebSession session = new WebSession().SignIn("admin");
             const string handler = "/tplus/ajaxpro/Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool.SaleOrderTrace,Lanmeria.EAP.RWS.UIP.ashx";
@@ -123,7 +123,7 @@ namespace Tests
         [Fact]
         public void TheManufactureOrderTraceTreeListsTheOrdersAndTheirLines()
         {
-            // J9, J62: an order made through its BP is a root of the tree, its line the order's node.
+            // An order made through its BP is a root of the tree, its line the order's node.
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "vs-" + Guid.NewGuid() });
             var inventory = new InventoryDTO { ID = Web.NewKey(), Code = "I" + Web.NewKey(), Name = "Product" };
             ManufactureOrderDTO order = new ManufactureOrderDTO { Code = "MO" + Web.NewKey(), VoucherDate = DateTime.Today, BusiType = new BusiTypeDTO { Code = "PT02" }, ManufactureOrderDetails = new List<ManufactureOrderDetailDTO>
@@ -148,7 +148,7 @@ namespace Tests
         [Fact]
         public void ThePriceQueryShowsTheCustomersInvoicedPricesOfAnInventoryWithHowOftenEachWasGiven()
         {
-            // J20, J75: two invoices at 12.5 and one at 14; the price query of the customer and inventory, with tax.
+            // Two invoices at 12.5 and one at 14; the price query of the customer and inventory, with tax.
             if (TPContext.Current.User == null) TPContext.Current.SetUser(new UserInfo { UserID = "1", UserName = "admin", SessionID = "vs-" + Guid.NewGuid() });
             int customer = Web.NewKey(), inventory = Web.NewKey();
             var invoices = ServiceFactory.getService() as Ufida.T.EAP.Privilege.Interface.ISaleInvoiceService;
@@ -170,7 +170,7 @@ namespace Tests
         [Fact]
         public void AnOrdersInstalmentPlansAreKeptAndThePageGivesWhatTheReceivablesHoldOfThem()
         {
-            // J79: two stages saved through the plan BP, read through the service that the page's grid calls, latest
+            // Two stages saved through the plan BP, read through the service that the page's grid calls, latest
             // maturity last, each with its whole amount still to receive (no receivables are kept); the page's amounts.
             SaleOrderDTO order = Order(false);
             new SaleOrderInstallmentPlanBP().UpdateDtoList(new List<SaleOrderInstallmentPlanDTO>
