@@ -12,9 +12,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 29: the voucher types' coding rules (J84), the data export (J85), an order's instalment plans (J79), the
-    /// archives' imports (J109, J31) and the README's example, each from its page or command on new input. Issue 33: the
-    /// data transfer pages' export and upload (J85); issue 37: their sale orders' export and a user-defined archive's upload.
+    /// The voucher types' coding rules, the data export, an order's instalment plans, the archives' imports and the
+    /// README's example, each from its page or command on new input; the data transfer pages' export and upload, their
+    /// sale orders' export and a user-defined archive's upload.
     /// </summary>
     public class CodingExportImportTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J16 the sales imports through the import engine, J17 the mobile sale order, J69 the opening balances import.</summary>
+    /// <summary>The sales imports through the import engine, the mobile sale order, the opening balances import.</summary>
     [Collection("Shared archive rows")]
     public class ImportAndMobileTests
     {

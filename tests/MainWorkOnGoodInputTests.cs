@@ -13,7 +13,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Round 3's probe of J1–J56: the jobs that had no test of their main work on good input.</summary>
+    /// <summary>Main work on good input: a sale order closed, opened and copied, a delivery unaudited and deleted, an intend
+    /// sale order copied, and the salary items order page.</summary>
     [Collection("Shared archive rows")]
     public class MainWorkOnGoodInputTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Round 4: J9's manufacture orders made from source vouchers and J10's new intend sale order and references.</summary>
+    /// <summary>Manufacture orders made from source vouchers, and the new intend sale order and references.</summary>
     [Collection("Shared archive rows")]
     public class ManufactureCallsTests : IDisposable
     {

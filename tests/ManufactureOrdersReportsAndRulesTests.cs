@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 27, round 5: J9's manufacture orders from intend sale orders, closed, opened, deleted and made from
-    /// deliveries with their BOM's materials; J11's revised reports; J61's rule pages.</summary>
+    /// <summary>Manufacture orders from intend sale orders, closed, opened, deleted and made from
+    /// deliveries with their BOM's materials; revised reports; the MRP and PRA rule pages.</summary>
     [Collection("Shared archive rows")]
     public class ManufactureOrdersReportsAndRulesTests : IDisposable
     {

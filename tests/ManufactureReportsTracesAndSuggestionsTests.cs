@@ -12,9 +12,9 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issues 19 and 20, rounds 2 and 3: a manufacture report's follow-up vouchers, the trace pages' grids over the
+    /// <summary>A manufacture report's follow-up vouchers, the trace pages' grids over the
     /// kept vouchers, the MRP suggestions kept in MP_MRP_Suggestion, the availability checks' SQL and unaudited BOMs, and
-    /// the coding of new vouchers (J5, J8, J11, J62, J77).</summary>
+    /// the coding of new vouchers.</summary>
     public class ManufactureReportsTracesAndSuggestionsTests
     {
         private static void SignIn()

@@ -5,10 +5,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 23's first half: the business module pages (B2BMall, BaseInfo, CM, DR) run on the stand-ins and tables that
+    /// The business module pages (B2BMall, BaseInfo, CM, DR) run on the stand-ins and tables that
     /// a user fills (db/schema.sql), each job from its page through AjaxPro.
     /// </summary>
-    /// <remarks>J30 regenerates every agreement price's details, which the mobile price test (SalesVouchersAndWhatReadsThemTests) reads.</remarks>
+    /// <remarks>The detail price generation regenerates every agreement price's details, which the mobile price test (SalesVouchersAndWhatReadsThemTests) reads.</remarks>
     [Collection("Current stock rebuilds")]
     public class PagesBusinessStandInTests
     {

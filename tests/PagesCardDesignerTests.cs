@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008's card designer pages (CommonPage/CardDesigner, J36): the voucher, table and mobile designers open through the page
+    /// 008's card designer pages (CommonPage/CardDesigner): the voucher, table and mobile designers open through the page
     /// handler on the layouts that ship (a table layout's columns listed for design), and a voucher is copied under a new
     /// title through AjaxPro; a posted grid (AjaxPro JavaScriptObject) is saved by the tab and mobile designers and read back.
     /// </summary>

@@ -7,8 +7,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The card designer's field lists and its copies (J36), column sets kept and shown again (J37), the free items' grid
-    /// (J40), the finance voucher wizard's configuration (J51) and the opening balance check (J52), through their pages.
+    /// The card designer's field lists and its copies, column sets kept and shown again, the free items' grid,
+    /// the finance voucher wizard's configuration and the opening balance check, through their pages.
     /// </summary>
     public class PagesDesignerStandInTests
     {

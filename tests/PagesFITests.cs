@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Part 008's finance pages (FI), J47 to J56: through the page handler and AjaxPro.</summary>
+    /// <summary>Part 008's finance pages (FI): through the page handler and AjaxPro.</summary>
     [Collection("Shared archive rows")]
     public class PagesFITests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The page host and UI leftovers of issues 18, 21, 22 and 23: a form's postback raises its button's click, a
+    /// <summary>The page host and the UI pages on it: a form's postback raises its button's click, a
     /// reference box posts its value and text, the menus that the start-up pop and the workbenches ask for, and the saves
     /// of the voucher audit, user and electronic code pages.</summary>
     public class PagesHostPostbacksAndMenusTests

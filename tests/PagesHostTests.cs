@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The page host and the shared stand-ins that the pages of every module stand on (issue 18).</summary>
+    /// <summary>The page host and the shared stand-ins that the pages of every module stand on.</summary>
     // Its coding rule test saves voucher coding rules, as PagesSMTests' does: a save holds the function SYS0701,
     // and another session's save at that moment is refused (MutexException), so the two classes run apart.
     [Collection("Voucher coding rule saves")]

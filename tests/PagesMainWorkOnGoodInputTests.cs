@@ -4,7 +4,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Round 3's probe of J57–J113: the jobs that had no test of their main work on good input, through AjaxPro.</summary>
+    /// <summary>Main work on good input, through AjaxPro: the matched purchase's default BOM, a user's rights page and the
+    /// receivers changed at once.</summary>
     public class PagesMainWorkOnGoodInputTests
     {
         [Fact]

@@ -6,8 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The portal, start-up and common UA pages whose work rests on the stand-ins of issue 22 (J46, J68, J69, J72, J73,
-    /// J108, J110).</summary>
+    /// <summary>The portal, start-up and common UA pages whose work rests on the stand-ins behind them.</summary>
     // Runs apart from the other classes of the collection: one changes rows that another reads whole (multiple units,
     // which the lowest price control asks for; the opening balances, which the balance check adds up).
     [Collection("Shared archive rows")]

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008's pages that were left out until session 5 (OutSourcedPriceSettings, SelectVoucher, FormulaGuide with its TFGuide):
+    /// 008's price settings, voucher selection and formula guide pages (OutSourcedPriceSettings, SelectVoucher, FormulaGuide with its TFGuide):
     /// each opens through the page handler, and an [AjaxMethod] of it runs through AjaxPro.
     /// </summary>
     public class PagesPriceSettingsVoucherSelectionAndFormulaGuideTests

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>System management's jobs that stood on stand-in members (issue 21: J35, J82, J85, J86, J88, J93..J96) and the
-    /// user-defined archives' import (J31), through the page handler and AjaxPro.</summary>
+    /// <summary>System management's pages that stand on stand-in members and the
+    /// user-defined archives' import, through the page handler and AjaxPro.</summary>
     public class PagesSMStandInTests
     {
         private static string Unique()

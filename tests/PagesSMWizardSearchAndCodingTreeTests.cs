@@ -4,8 +4,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>008's system management pages that were left out until session 5 (the message search page, the set-up
-    /// wizard's options page), and the business process step and the voucher coding tree, through the page handler and
+    /// <summary>008's system management pages: the message search page, the set-up
+    /// wizard's options page and business process step, and the voucher coding tree, through the page handler and
     /// AjaxPro.</summary>
     public class PagesSMWizardSearchAndCodingTreeTests
     {

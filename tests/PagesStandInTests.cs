@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 30: the business, start-up and designer pages on the stand-ins behind them (J23, J27, J69, J36, J4), and the
+    /// The business, start-up and designer pages on the stand-ins behind them, and the
     /// file names of uploads, each from its page through AjaxPro.
     /// </summary>
     public class PagesStandInTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008's retail, outsourcing, purchase, quality and stock pages (issue 23's J45, J64, J65, J74, J101, J102): each runs
+    /// 008's retail, outsourcing, purchase, quality and stock pages: each runs
     /// from its page or its [AjaxMethod]s on master data and vouchers that the test puts in the tables (and takes out).
     /// </summary>
     [Collection("Current stock rebuilds")]

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J5, J7, J8, J12: the planning runs, each from its start on a user's BOM and demand, up to the first stored
+    /// <summary>The planning runs, each from its start on a user's BOM and demand, up to the first stored
     /// procedure that it calls (the stored procedures and SQL Server's own client are not here).</summary>
     public class PlanningRunsTests : IDisposable
     {

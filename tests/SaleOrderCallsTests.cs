@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J13: a sale order made from its source order, found by that relation; audited orders found for selection.</summary>
+    /// <summary>A sale order made from its source order, found by that relation; audited orders found for selection.</summary>
     [Collection("Shared archive rows")]
     public class SaleOrderCallsTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J14, J15, J17 (006): the calls that stopped in stand-ins: an order's mini-program view (order sharing), the credit a
+    /// 006's calls that stopped in stand-ins: an order's mini-program view (order sharing), the credit a
     /// customer's occupancy takes up, a delivery read for the mobile card.
     /// </summary>
     public class SalesCallsTests : IDisposable

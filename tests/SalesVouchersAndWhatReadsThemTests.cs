@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issues 19 and 20, what was left: sale orders, deliveries and invoices made through their services, and what reads
+    /// Sale orders, deliveries and invoices made through their services, and what reads
     /// them (credit occupancy, the invoice's update-back, the mobile debt, prices and reports, the gross profit query).
     /// </summary>
     [Collection("Current stock rebuilds")]

@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 20: the vouchers of 005 and 006, made through their services in this process, kept in PostgreSQL and read
+    /// The vouchers of 005 and 006, made through their services in this process, kept in PostgreSQL and read
     /// by the running program's pages (and by the given SQL); the BPs as the services that ServiceFactory gives.
     /// </summary>
     public class VoucherStoreTests
