@@ -30,7 +30,7 @@ namespace Tests
         private static InventoryDTO Inventory()
         {
             int id = Web.NewKey();
-            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Item' || @id)", (long)id);
+            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Item' || @id)", id);
             return new InventoryDTO { ID = id, Code = "I" + id, Name = "Item" + id };
         }
 
@@ -142,7 +142,7 @@ namespace Tests
         public void ADeliveryInvoiceOrQuotationLineBelowItsLowestPriceIsListedAndOneAboveItPasses()
         {
             int inventory = Web.NewKey(), unit = Web.NewKey();
-            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'lp', 'lp')", (long)inventory);
+            Web.Sql("insert into AA_Inventory(id, code, name) values (@id, 'lp', 'lp')", inventory);
             var prices = ServiceFactory.getService<IPriceStrategyService>() as PriceStrategyService;
             prices.SetLowestSalePrice(null, inventory, unit, 10m);
             // The account's price precisions, as Web.config sets them for the served program.
