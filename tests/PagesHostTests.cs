@@ -37,7 +37,7 @@ namespace Tests
         public void WorkPlanListSettingSavesThePostedGridsRowsInTheirOrder()
         {
             var session = new WebSession().SignIn("admin");
-            string solution = "J73" + Guid.NewGuid().ToString("N");
+            string solution = "WPS" + Guid.NewGuid().ToString("N");
             string rows = "{\"sgBasalArch\":{\"Columns\":[\"Visible\",\"Name\",\"Code\",\"OrderIndex\",\"MustSelect\",\"RequestUrl\"],\"Rows\":["
                 + "{\"Visible\":true,\"Name\":\"Warehouse\",\"Code\":\"W1\",\"OrderIndex\":\"7\",\"MustSelect\":\"0\",\"RequestUrl\":\"/a\"},"
                 + "{\"Visible\":false,\"Name\":\"Inventory\",\"Code\":\"I1\",\"OrderIndex\":\"3\",\"MustSelect\":\"0\",\"RequestUrl\":\"/b\"}]}}";

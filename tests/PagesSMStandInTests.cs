@@ -106,7 +106,7 @@ namespace Tests
         public void BackupFoldersAreCheckedAndTheOptionsPrintInfoAndRestoreFileCheckAnswer()
         {
             var admin = new WebSession().SignIn("admin");
-            string folder = Path.Combine(Path.GetTempPath(), "h21-" + Unique());
+            string folder = Path.Combine(Path.GetTempPath(), "bak-" + Unique());
             Directory.CreateDirectory(folder);
             try
             {
@@ -171,7 +171,7 @@ namespace Tests
         {
             var admin = new WebSession().SignIn("admin");
             Assert.DoesNotContain("alert(", admin.Get("/SM/RunManage/LogSetting.aspx"));
-            string folder = Path.Combine(Path.GetTempPath(), "h21-log-" + Unique());
+            string folder = Path.Combine(Path.GetTempPath(), "bak-log-" + Unique());
             try
             {
                 // Kept for no day: the task at once writes the log (this save's entry too) to a file in the folder.
