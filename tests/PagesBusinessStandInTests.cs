@@ -6,7 +6,7 @@ namespace Tests
 {
     /// <summary>
     /// The business module pages (B2BMall, BaseInfo, CM, DR) run on the stand-ins and tables that
-    /// a user fills (db/schema.sql), each job from its page through AjaxPro.
+    /// a user fills (db/schema.sql), each from its page through AjaxPro.
     /// </summary>
     /// <remarks>The detail price generation regenerates every agreement price's details, which the mobile price test (SalesVouchersAndWhatReadsThemTests) reads.</remarks>
     [Collection("Current stock rebuilds")]

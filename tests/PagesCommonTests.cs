@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008's common pages (BAPView, CommonPage, TUFO/FormReport, Voucher): each job's page through the page handler, an [AjaxMethod] of it
+    /// 008's common pages (BAPView, CommonPage, TUFO/FormReport, Voucher): each page through the page handler, an [AjaxMethod] of it
     /// through AjaxPro, on the platform's stand-ins, which keep what earlier calls gave them.
     /// </summary>
     public class PagesCommonTests

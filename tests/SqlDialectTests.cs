@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The given T-SQL on the jobs' paths, run on PostgreSQL: dbo. names, [name] quoting, top n and
+    /// <summary>The given T-SQL on the program's paths, run on PostgreSQL: dbo. names, [name] quoting, top n and
     /// UPDATE … FROM with the target repeated, each through the page or business class that runs it.</summary>
     public class SqlDialectTests
     {
