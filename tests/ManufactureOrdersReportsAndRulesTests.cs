@@ -10,10 +10,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 27, round 5: J9's manufacture orders from intend sale orders, closed, opened, deleted and made from
-    /// deliveries with their BOM's materials; J11's revised reports; J61's rule pages.</summary>
+    /// <summary>Manufacture orders from intend sale orders, closed, opened, deleted and made from
+    /// deliveries with their BOM's materials; revised reports; the MRP and PRA rule pages.</summary>
     [Collection("Shared archive rows")]
-    public class ManufactureRoundFiveTests : IDisposable
+    public class ManufactureOrdersReportsAndRulesTests : IDisposable
     {
         public void Dispose()
         {
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSourceProductAndBom()
+        public void AnAuditedIntendSaleOrdersLinesBecomeAManufactureOrdersLinesWithTheirSourceProductAndBom()
         {
             Web.SignInCalls();
             long id = Web.NewKey();
@@ -87,7 +87,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9AnAuditedManufactureOrderIsClosedAndOpenedAgain()
+        public void AnAuditedManufactureOrderIsClosedAndOpenedAgain()
         {
             Web.SignInCalls();
             var bp = new ManufactureOrderBP();
@@ -99,7 +99,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J9AManufactureOrderIsDeletedAndOneMadeFromAnMrpSuggestionGivesItsQuantityBack()
+        public void AManufactureOrderIsDeletedAndOneMadeFromAnMrpSuggestionGivesItsQuantityBack()
         {
             Web.SignInCalls();
             var bp = new ManufactureOrderBP();
@@ -116,7 +116,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J9AManufactureOrderMadeFromADeliveryTakesItsMaterialsFromTheProductsBomAndDispatchesAndReceivesThem()
+        public void AManufactureOrderMadeFromADeliveryTakesItsMaterialsFromTheProductsBomAndDispatchesAndReceivesThem()
         {
             Web.SignInCalls();
             long id = Web.NewKey();
@@ -152,7 +152,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J11AReportRevisedAndDeletedTakesBackFromItsOrderLineWhatItLastReported()
+        public void AReportRevisedAndDeletedTakesBackFromItsOrderLineWhatItLastReported()
         {
             Web.SignInCalls();
             var orders = new ManufactureOrderBP();
@@ -180,7 +180,7 @@ namespace Tests
         }
     
         [Fact]
-        public void J61TheRulePagesOpenWithTheirLayoutsAndSaveAndAPraRuleSavedOnThePageIsReadBack()
+        public void TheRulePagesOpenWithTheirLayoutsAndSaveAndAPraRuleSavedOnThePageIsReadBack()
         {
             var session = new WebSession().SignIn("admin");
             Assert.Contains("id=\"InventoryClassLev\"", session.Get("/MP/MrpPra/Wizard/MRP/Suggest/MrpRule.aspx?targetVoucherCode=MP05"));

@@ -13,9 +13,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Round 3's probe of J1–J56: the jobs that had no test of their main work on good input.</summary>
+    /// <summary>Main work on good input: a sale order closed, opened and copied, a delivery unaudited and deleted, an intend
+    /// sale order copied, and the salary items order page.</summary>
     [Collection("Shared archive rows")]
-    public class JobProbeATests
+    public class MainWorkOnGoodInputTests
     {
         private static void SignIn()
         {
@@ -38,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13AnAuditedSaleOrderIsClosedOpenedAgainAndCopiedAsANewUnauditedOrder()
+        public void AnAuditedSaleOrderIsClosedOpenedAgainAndCopiedAsANewUnauditedOrder()
         {
             SaleOrderDTO order = AuditedOrder(new SaleOrderDetailDTO { Quantity = 5, TaxPrice = 10m, TaxAmount = 50m });
             var bp = new SaleOrderBP();
@@ -58,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19ASaleDeliveryIsUnauditedThenDeletedAndGivesBackWhatItExecutedOfTheOrder()
+        public void ASaleDeliveryIsUnauditedThenDeletedAndGivesBackWhatItExecutedOfTheOrder()
         {
             var ordered = new SaleOrderDetailDTO { ID = Guid.NewGuid().GetHashCode() & int.MaxValue, Quantity = 5, TaxPrice = 10m, TaxAmount = 50m };
             SaleOrderDTO order = AuditedOrder(ordered);
@@ -80,7 +81,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10AnIntendSaleOrderIsCopiedWithANewCodeAndItsLinesAreFoundByItsCode()
+        public void AnIntendSaleOrderIsCopiedWithANewCodeAndItsLinesAreFoundByItsCode()
         {
             SignIn();
             var bp = new IntendSaleOrderBP();
@@ -101,7 +102,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J36TheSalaryItemsOrderPageListsAClasssItemsByTheirOrderAndSavesANewOne()
+        public void TheSalaryItemsOrderPageListsAClasssItemsByTheirOrderAndSavesANewOne()
         {
             long id = 870000000000L + new Random().Next(1, int.MaxValue);
             Web.Sql("insert into AA_SalaryItem(id, code, name, salaryclassid, sequencenumber) values (@id, 'A' || @id, 'Basic', @id, 2),"
