@@ -245,7 +245,7 @@ CREATE TABLE IF NOT EXISTS AA_InventoryUnitPrice (
     rateOfExchange numeric(28, 8)
 );
 
--- Issue 23, second half (h23b). Tables that another helper's section may also create carry its columns too, so that
+-- More business module pages. Tables that another section may also create carry its columns too, so that
 -- either section can come first.
 -- 008 ST/StockInnerProcess/SelectInventoryClass (InventoryClassService.FindTable, ICheckVoucher): the inventory class
 -- archive (a tree by idparent) and the classes that a saved stock check voucher chose.
@@ -306,7 +306,7 @@ BEGIN
 END $$;
 SET search_path = dbo;
 
--- 006 MBSaleDeliveryBP.GetCustomerDebtByID (J17): enumeration items by enumeration name and code, a customer's
+-- 006 MBSaleDeliveryBP.GetCustomerDebtByID: enumeration items by enumeration name and code, a customer's
 -- credit line and advance receipts balance, and the deliveries' (or invoices') amounts that it sums.
 CREATE TABLE IF NOT EXISTS eap_Enum (
     id bigint PRIMARY KEY,
@@ -527,7 +527,7 @@ CREATE TABLE IF NOT EXISTS AA_BusiType (
     name varchar(200)
 );
 
--- Stand-in CurrencyService.FindById and GetNative (MBSaleDeliveryBP.GetCustomerDebtByID, J17): the currency archive;
+-- Stand-in CurrencyService.FindById and GetNative (MBSaleDeliveryBP.GetCustomerDebtByID): the currency archive;
 -- an account set is made with its native currency, which the row stands for.
 CREATE TABLE IF NOT EXISTS AA_Currency (
     id bigint PRIMARY KEY,
@@ -538,14 +538,14 @@ CREATE TABLE IF NOT EXISTS AA_Currency (
 );
 INSERT INTO AA_Currency (id, code, name, currencysign, isnative) VALUES (1, 'RMB', '人民币', '￥', 1) ON CONFLICT (id) DO NOTHING;
 
--- 006 SaleInvoiceUpdateSaleDeliveryBP.UpdateBack (J20): the delivery's invoiced amount (the sum of its lines'), its
+-- 006 SaleInvoiceUpdateSaleDeliveryBP.UpdateBack: the delivery's invoiced amount (the sum of its lines'), its
 -- version, and the invoice number that it takes from its invoice.
 ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS ts varchar(50), ADD COLUMN IF NOT EXISTS OrigTS varchar(50),
     ADD COLUMN IF NOT EXISTS OrigInvoiceTaxAmount numeric(28,8), ADD COLUMN IF NOT EXISTS saleinvoiceno varchar(100),
     ADD COLUMN IF NOT EXISTS issaleinvoicenofromsaleinvoice int;
 ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS OrigInvoiceTaxAmount numeric(28,8);
 
--- 006 CreditOccupancyBP (J15): each customer's or clerk's credit occupied by vouchers, and the log of its changes
+-- 006 CreditOccupancyBP: each customer's or clerk's credit occupied by vouchers, and the log of its changes
 -- (WriteCreditLog; the given SQL gives no id, SQL Server's identity numbers it).
 CREATE TABLE IF NOT EXISTS SA_CreditOccupancy (
     id bigint PRIMARY KEY,
@@ -593,7 +593,7 @@ CREATE TABLE IF NOT EXISTS SA_CreditOccupancyHistory (
 );
 
 -- 005 ManufactureReportBP.IsExecuting, IsManufactureReportDetailExecuting, IsProductReceiveAudit, IsQualityArrivalAudit,
--- IsProcessTransferAudit (J11): the vouchers that a manufacture report or its line was pushed to (inspection
+-- IsProcessTransferAudit: the vouchers that a manufacture report or its line was pushed to (inspection
 -- arrivals, product receipts, outsourcing expenses, wage settlements, inspections, process transfers) and their types.
 CREATE TABLE IF NOT EXISTS SM_VoucherType (
     id bigint PRIMARY KEY,
@@ -805,7 +805,7 @@ ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS ispricetrace int;
 ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS ispricetrace int;
 
 -- 006 MBSaleDeliveryBP.GetCustomerDebtByID and the other SQL that finds an enumeration item by its enumeration's name and
--- code (J17): the voucher states and settle states that ship in Appserver/config/Enum/Voucher.xml, by the same Ids.
+-- code: the voucher states and settle states that ship in Appserver/config/Enum/Voucher.xml, by the same Ids.
 INSERT INTO eap_Enum (id, name) SELECT v.id, v.name FROM (VALUES (1001, 'VoucherState'), (1002, 'VoucherSettleState')) v(id, name)
     WHERE NOT EXISTS (SELECT 1 FROM eap_Enum e WHERE e.name = v.name);
 INSERT INTO eap_EnumItem (id, idEnum, code, name)
@@ -814,7 +814,7 @@ INSERT INTO eap_EnumItem (id, idEnum, code, name)
         (178, 'VoucherSettleState', 'NoSettle', '未核销')) v(id, enum, code, name)
     WHERE NOT EXISTS (SELECT 1 FROM eap_EnumItem i WHERE i.id = v.id);
 
--- 006 BusinessGrossProfitMax.GetGrossProfitSql (J13, MBBusinessReport's gross profit; GrossProfitBase's cost): the sale
+-- 006 BusinessGrossProfitMax.GetGrossProfitSql (MBBusinessReport's gross profit; GrossProfitBase's cost): the sale
 -- lines' base unit and quantity in it, the inventories' latest cost, the retail vouchers' state and kind and their
 -- lines' amount.
 ALTER TABLE SA_SaleDelivery_b ADD COLUMN IF NOT EXISTS idbaseunit bigint, ADD COLUMN IF NOT EXISTS basequantity numeric(28,8);
@@ -823,7 +823,7 @@ ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS latestcost numeric(28,8);
 ALTER TABLE RE_Retail ADD COLUMN IF NOT EXISTS voucherstate int, ADD COLUMN IF NOT EXISTS issaleout int;
 ALTER TABLE RE_Retail_b ADD COLUMN IF NOT EXISTS amount numeric(28,8);
 
--- 006 MBBusinessReport (J17): the sale and retail vouchers' auditor (auditorid IS NOT NULL: audited) and the
+-- 006 MBBusinessReport: the sale and retail vouchers' auditor (auditorid IS NOT NULL: audited) and the
 -- inventories' unit (BusinessStock).
 ALTER TABLE SA_SaleDelivery ADD COLUMN IF NOT EXISTS auditorid varchar(100);
 ALTER TABLE SA_SaleInvoice ADD COLUMN IF NOT EXISTS auditorid varchar(100);
@@ -831,7 +831,7 @@ ALTER TABLE RE_Retail ADD COLUMN IF NOT EXISTS auditorid varchar(100);
 ALTER TABLE RE_RetailSettle ADD COLUMN IF NOT EXISTS auditorid varchar(100);
 ALTER TABLE AA_Inventory ADD COLUMN IF NOT EXISTS idunit bigint;
 
--- 006 SaleControlBP.SetLastedPrice and MBInventory.GetInventoryPrices (J17): each inventory's latest sale price in a unit.
+-- 006 SaleControlBP.SetLastedPrice and MBInventory.GetInventoryPrices: each inventory's latest sale price in a unit.
 CREATE TABLE IF NOT EXISTS SA_InventoryPriceTrace (
     id bigserial PRIMARY KEY,
     idinventory bigint,
@@ -839,7 +839,7 @@ CREATE TABLE IF NOT EXISTS SA_InventoryPriceTrace (
     latestsaleprice numeric(28,8),
     UNIQUE (idinventory, idunit)
 );
--- 005 MrpSuggestVoucherBp (J8; VoucherStore keeps MRPSuggestionDTO here) and the given SQL of MrpSuggestVoucherBp,
+-- 005 MrpSuggestVoucherBp (VoucherStore keeps MRPSuggestionDTO here) and the given SQL of MrpSuggestVoucherBp,
 -- MrpVoucherBp.CheckDeleteSuggestion, MrpGenerateSuggestion and MrpBomTreeWorkFlow: the MRP suggestions.
 CREATE TABLE IF NOT EXISTS MP_MRP_Suggestion (
     id bigint PRIMARY KEY,
@@ -862,7 +862,7 @@ CREATE TABLE IF NOT EXISTS MP_MRP_Suggestion (
     currentgeneratedvoucher varchar(500),
     dto text
 );
--- 005 AvailableQualityHelper (J5): a voucher type's audit flag, the account options as the given SQL reads them
+-- 005 AvailableQualityHelper: a voucher type's audit flag, the account options as the given SQL reads them
 -- (AccountOptionService writes each option it keeps here too), and SQL Server's `+` that joins strings
 -- (GetFreeItemSqlWhere).
 ALTER TABLE SM_VoucherType ADD COLUMN IF NOT EXISTS isNeedAudit int;
@@ -877,9 +877,9 @@ DO $$ BEGIN
         CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
     END IF;
 END $$;
--- 005 MrpSuggestVoucherBp.GetInventoryClassLev (J8): an inventory class's depth in its tree.
+-- 005 MrpSuggestVoucherBp.GetInventoryClassLev: an inventory class's depth in its tree.
 ALTER TABLE AA_InventoryClass ADD COLUMN IF NOT EXISTS depth int;
--- 005 MRPResultHistoryBp.GetSubstituteResultsBySuggestionID (J8): the results of the multi-into-production runs and the
+-- 005 MRPResultHistoryBp.GetSubstituteResultsBySuggestionID: the results of the multi-into-production runs and the
 -- suggestions that they went to (the runs fill them; they are not rebuilt).
 CREATE TABLE IF NOT EXISTS MP_Mip_Result_History (
     id bigint PRIMARY KEY,
@@ -910,10 +910,10 @@ CREATE TABLE IF NOT EXISTS MP_MIP_MutiSourceReation (
     resultid bigint,
     idmrpsuggestion bigint
 );
--- 005 ManufactureReportBP's generated product receipts (ProductReceiveService, J11): the product receipt's voucher type,
+-- 005 ManufactureReportBP's generated product receipts (ProductReceiveService): the product receipt's voucher type,
 -- by which the receipts and the report's checks (IsExecuting, IsProductReceiveAudit) find them.
 INSERT INTO SM_VoucherType (id, code, name) VALUES (1002, 'ST1002', '产成品入库单') ON CONFLICT (id) DO NOTHING;
--- 008 CommonPage/CardDesigner/SetSalaryItemSequence and SetMobileSumSalaryItem (SalaryItemService, J36): the wage module's
+-- 008 CommonPage/CardDesigner/SetSalaryItemSequence and SetMobileSumSalaryItem (SalaryItemService): the wage module's
 -- salary items, their display order and the items that the mobile report sums.
 CREATE TABLE IF NOT EXISTS AA_SalaryItem (
     id bigint PRIMARY KEY,
@@ -927,7 +927,7 @@ CREATE TABLE IF NOT EXISTS AA_SalaryItem (
     mobiletotalitemindex int,
     mobiletotalitemshowtitle varchar(200)
 );
--- 006 order sharing (SaleOrderExecuteTemplate, SaleDeliveryExecuteTemplate, J14): the execution panels that a shared
+-- 006 order sharing (SaleOrderExecuteTemplate, SaleDeliveryExecuteTemplate): the execution panels that a shared
 -- voucher's view shows (a view model solution per voucher type, its displayed panels) and the mobile voucher's controls
 -- of its execution-state tab.
 CREATE TABLE IF NOT EXISTS scm_ViewModelDisplaySolution (
@@ -959,7 +959,7 @@ CREATE TABLE IF NOT EXISTS eap_MBVoucherControls (
     isselected varchar(10),
     ctlindex int
 );
--- 008 SM/MessageCenter/MassModifyReceivers (J89, through IMessageReceivers) and GZQ/SubscribeRpt (J57): the message rules'
+-- 008 SM/MessageCenter/MassModifyReceivers (through IMessageReceivers) and GZQ/SubscribeRpt: the message rules'
 -- receivers and the search (subscription) message rules, as the given SQL names them.
 CREATE TABLE IF NOT EXISTS SM_SearchMessageRule (
     id bigint PRIMARY KEY,
@@ -978,7 +978,7 @@ CREATE TABLE IF NOT EXISTS SM_MessageReceivers (
     email varchar(200),
     phone varchar(100)
 );
--- 005 InventoryLineFromBomTreeGnerator.GetUnAuditBOM, GetUnAuditSubstitute and its checks (J5): the BOMs and default
+-- 005 InventoryLineFromBomTreeGnerator.GetUnAuditBOM, GetUnAuditSubstitute and its checks: the BOMs and default
 -- substitutes that a user's MRP/PRA run relates to its lines (the BOM-tree stored procedures write these rows; they are
 -- not rebuilt), and the substitutes' archive.
 CREATE TABLE IF NOT EXISTS MP_BomRelation (
@@ -997,7 +997,7 @@ CREATE TABLE IF NOT EXISTS AA_Substitute (
     isDefault int DEFAULT 0
 );
 -- 005 ManufactureReportBP's generated arrival inspections and process transfers (QualityProductArrivalService,
--- ProcessTransferService, J11): the arrival inspection's voucher type, and each voucher's day and its lines' inventory
+-- ProcessTransferService): the arrival inspection's voucher type, and each voucher's day and its lines' inventory
 -- and quantity.
 INSERT INTO SM_VoucherType (id, code, name) VALUES (1010, 'QM10', '成品报检单') ON CONFLICT (id) DO NOTHING;
 ALTER TABLE QM_QualityArrival ADD COLUMN IF NOT EXISTS voucherdate timestamp;
@@ -1005,13 +1005,13 @@ ALTER TABLE QM_QualityArrival_b ADD COLUMN IF NOT EXISTS idinventory bigint, ADD
 ALTER TABLE SW_ProcessTransfer ADD COLUMN IF NOT EXISTS voucherdate timestamp;
 ALTER TABLE SW_ProcessTransfer_b ADD COLUMN IF NOT EXISTS manufactureReportDetailId bigint, ADD COLUMN IF NOT EXISTS idinventory bigint,
     ADD COLUMN IF NOT EXISTS quantity numeric(28, 8);
--- Stand-in IRowAuthService.GetSubLevelId (008 SM/Privilege/Main.GetAllLevel, J94): the trees of the archives whose rows
+-- Stand-in IRowAuthService.GetSubLevelId (008 SM/Privilege/Main.GetAllLevel): the trees of the archives whose rows
 -- the rights page grants, by idparent (departments, projects, and the partner classes of clients and suppliers).
 ALTER TABLE AA_Department ADD COLUMN IF NOT EXISTS idparent bigint;
 CREATE TABLE IF NOT EXISTS AA_Project (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
 CREATE TABLE IF NOT EXISTS AA_PartnerClass (id bigint PRIMARY KEY, code varchar(100), name varchar(200), idparent bigint);
 
--- 006 MBSaleOrderBP (J17: GetSaleOrderDTOForShow, GetSaleOrderDTOForCopy): an order's subscriptions (the receipts taken
+-- 006 MBSaleOrderBP (GetSaleOrderDTOForShow, GetSaleOrderDTOForCopy): an order's subscriptions (the receipts taken
 -- with it), read through NewDTOPersister.Search as SaleOrderSubscriptionDTO.
 CREATE TABLE IF NOT EXISTS SA_SaleOrderSubscription (
     id bigint PRIMARY KEY,
@@ -1023,7 +1023,7 @@ CREATE TABLE IF NOT EXISTS SA_SaleOrderSubscription (
     origAmount numeric(28,8),
     amount numeric(28,8)
 );
--- 006 MBSaleOrderBP.GetInventoryInfo (J17: GetSaleOrderDTOForShow): the order lines' free items, memo, timestamp,
+-- 006 MBSaleOrderBP.GetInventoryInfo (GetSaleOrderDTOForShow): the order lines' free items, memo, timestamp,
 -- promotion gift flag and project, as its given SQL reads them.
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem0 varchar(200);
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS freeItem1 varchar(200);
@@ -1039,10 +1039,10 @@ ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS detailmemo varchar(500);
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS Ts varchar(50);
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS IsPromotionPresent int;
 ALTER TABLE SA_SaleOrder_b ADD COLUMN IF NOT EXISTS idproject bigint;
--- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists (J9): a manufacture order line's batch.
+-- 005 ManufactureOrderBP.GetManufactureDetailExistsBatchNums, CheckBatchNumExists: a manufacture order line's batch.
 ALTER TABLE MP_ManufactureOrder_b ADD COLUMN IF NOT EXISTS batch varchar(100);
 
--- Issue 30. J27 TotalCopyBOM.ValidateVersion (BOMDTO.ID<>''), the OM price query without a unit and the purchase BOM
+-- 008 TotalCopyBOM.ValidateVersion (BOMDTO.ID<>''), the OM price query without a unit and the purchase BOM
 -- match without an inventory compare an empty string with a number, which SQL Server reads as 0: TSqlDialect types
 -- such a string text, and these operators compare text with a number as SQL Server converts it.
 CREATE OR REPLACE FUNCTION tsql_number(text) RETURNS numeric
@@ -1060,7 +1060,7 @@ DO $$ BEGIN
     END IF;
 END $$;
 
--- 008 SM/CodingSetting (J84) and SM/DTS (J85), and the voucher numbering (SCMVoucherCode): the program's voucher types,
+-- 008 SM/CodingSetting and SM/DTS, and the voucher numbering (SCMVoucherCode): the program's voucher types,
 -- with their module, place and visibility in the coding tree, the voucher (layout, template) of the type and the start
 -- number of its codes, which the coding page saves (VoucherTypeService). The sales types have the IDs that the given
 -- SQL names (43, 104, 20).
@@ -1078,7 +1078,7 @@ INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, display
     (2105, 'MRP05', 'MRP运算单', '生产管理', 1, 14, 'MRP'),
     (2205, 'OM05', '委外加工单', '委外管理', 1, 21, 'OutSourceOrder')
     ON CONFLICT (id) DO NOTHING;
--- 008 SA/SaleOrder/InstallmentPlan GetPreAmount (J79, ArapDetailService) and 006's given SQL (SaleOrderReceiveInfo,
+-- 008 SA/SaleOrder/InstallmentPlan GetPreAmount (ArapDetailService) and 006's given SQL (SaleOrderReceiveInfo,
 -- SaleOrderBP's import): the receivables' receipts, their lines (what each settles) and details (what each received).
 CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment (id bigint PRIMARY KEY, code varchar(100), idpartner bigint,
     voucherdate timestamp, idvouchertype bigint, idbusitype bigint, sourceVoucherId bigint, sourceVoucherCode varchar(100),
@@ -1087,7 +1087,7 @@ CREATE TABLE IF NOT EXISTS ARAP_ReceivePayment_b (id bigint PRIMARY KEY, idArapR
     voucherDetailID bigint, origCurrentAmount numeric(28,8));
 CREATE TABLE IF NOT EXISTS ARAP_Detail (id bigint PRIMARY KEY, voucherID bigint, idvouchertype bigint,
     origSettleAmount numeric(28,8), origAmount numeric(28,8), settleAmount numeric(28,8), amount numeric(28,8));
--- The import engine's archive tables (ImportExportService.WriteRow, J109, J31, J56): a user-defined archive's records
+-- The import engine's archive tables (ImportExportService.WriteRow): a user-defined archive's records
 -- (its code and name, its own columns' values as JSON), which IUserDefineArticleService reads, and the wages'
 -- accumulated special deductions.
 CREATE TABLE IF NOT EXISTS AA_UserDefineArticleRecord (id bigint PRIMARY KEY, idarticledict bigint, code varchar(100),
@@ -1096,11 +1096,11 @@ CREATE TABLE IF NOT EXISTS WA_AccumulatedSpecialAD (id bigint PRIMARY KEY, Emplo
     ChildrenEducation numeric(28,8), ContinuingEducation numeric(28,8), HousingLoanInterest numeric(28,8),
     HousingRent numeric(28,8), ElderlySupport numeric(28,8));
 
--- Issue 28 (i28). 005 MrpBomTreeWorkFlow (J8: CreateVoucher, RollBack): the MRP vouchers, kept as the other vouchers
+-- 005 MrpBomTreeWorkFlow (CreateVoucher, RollBack): the MRP vouchers, kept as the other vouchers
 -- are, their lines (the BOM that each is planned by, its source), and the suggestions' source relations and traces that
 -- a run's rollback deletes with them, and what its update-back of the source lines (MrpVoucherBp.UpdateUpstreamVoucherBack)
--- writes and deletes; the PRA vouchers (J12: BomTreeWorkFlow.CreateVoucher, PraVoucherBP). 005
--- MipVoucherService.GetUnAuditBOM (J7): the multi-into-production voucher type.
+-- writes and deletes; the PRA vouchers (BomTreeWorkFlow.CreateVoucher, PraVoucherBP). 005
+-- MipVoucherService.GetUnAuditBOM: the multi-into-production voucher type.
 CREATE TABLE IF NOT EXISTS MP_MRP (
     id bigint PRIMARY KEY,
     code varchar(100),
@@ -1125,7 +1125,7 @@ ALTER TABLE MP_IntendSaleOrder_b ADD COLUMN IF NOT EXISTS hasMRP int, ADD COLUMN
 INSERT INTO SM_VoucherType (id, code, name, moduleName, isCodingVisible, displayOrder) VALUES (1004, 'MP04', '多阶投产', '生产管理', 1, 15)
     ON CONFLICT (id) DO NOTHING;
 
--- Issue 27 (J9): a BOM child line's quantity for one of its product (the manufacture order's material scale); the
+-- 005 manufacture orders: a BOM child line's quantity for one of its product (the manufacture order's material scale); the
 -- material dispatches (ST1022) and product receipts that a manufacture order made from a delivery generates, their lines
 -- keyed to the order and its lines (sourcevoucherid, sourcevoucherdetailid), with their business type.
 ALTER TABLE AA_BOMChild ADD COLUMN IF NOT EXISTS requiredquantity numeric(28, 8);
