@@ -1,6 +1,6 @@
 // Stand-in for the platform's unit service (IUnitService): the units are read from, and created in, the unit archive
 // (AA_Unit: code, name, group, change type, main-unit flag, rate to the group's main unit); the other members are not
-// reached by a job here.
+// reached by anything run here.
 using System;
 using System.Collections.Generic;
 using Ufida.T.AA.DTO;

@@ -1,6 +1,6 @@
 // Stand-in for the outsource order service (IOutSourceOrder), which no part implements: no outsource order is kept here
 // (nothing here saves one), so no manufacture report line is drawn from one and a report has nothing to update back on
-// them. Its other members no job reaches yet.
+// them. Nothing run here reaches its other members yet.
 using System;
 using System.Collections.Generic;
 

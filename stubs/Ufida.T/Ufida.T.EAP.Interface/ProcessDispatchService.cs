@@ -1,6 +1,6 @@
 // Stand-in for the process dispatch service (IProcessDispatch), which no part implements: no process dispatch is kept here
 // (the dispatch voucher, ProcessDispatchDTO, holds no lines), so no manufacture report line is drawn from one and a
-// report has nothing to update back on them. Its other member no job reaches yet.
+// report has nothing to update back on them. Nothing run here reaches its other member yet.
 using System;
 
 namespace Ufida.T.EAP.Interface
