@@ -34,17 +34,17 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
         {
         }
 
-        public void RemoveCloudApp(global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO item2)
+        public void RemoveCloudApp(global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO tokenDto)
         {
             throw new InvalidOperationException("The collaboration cloud can't be reached.");
         }
 
-        public string CreateAndJoinNewCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO item2, string item3, string entName)
+        public string CreateAndJoinNewCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO tokenDto, string identify, string entName)
         {
             throw new InvalidOperationException("The collaboration cloud can't be reached.");
         }
 
-        public void CreateAndJoinExistCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO item2, string item3, string radioValue)
+        public void CreateAndJoinExistCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO tokenDto, string identify, string radioValue)
         {
             throw new InvalidOperationException("The collaboration cloud can't be reached.");
         }

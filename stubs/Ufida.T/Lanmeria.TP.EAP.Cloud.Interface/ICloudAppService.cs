@@ -11,11 +11,11 @@ namespace Lanmeria.TP.EAP.Cloud.Interface
 
         global::Lanmeria.TP.EAP.Cloud.DTO.CloudAppDTO GetCloudAppDTO();
 
-        void RemoveCloudApp(global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO item2);
+        void RemoveCloudApp(global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO tokenDto);
 
-        string CreateAndJoinNewCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO item2, string item3, string entName);
+        string CreateAndJoinNewCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO tokenDto, string identify, string entName);
 
-        void CreateAndJoinExistCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO item2, string item3, string radioValue);
+        void CreateAndJoinExistCloudOrg(string userID, global::Lanmeria.TP.EAP.Cloud.DTO.CloudUserTokenDTO tokenDto, string identify, string radioValue);
 
         string GetCloudOrgName();
 

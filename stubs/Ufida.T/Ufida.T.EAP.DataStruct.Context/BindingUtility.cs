@@ -5,7 +5,7 @@ namespace Ufida.T.EAP.DataStruct.Context
 {
     public class BindingUtility
     {
-        public string Unregister(object orgId, object accountTrueID, object p2, string value, string value2)
+        public string Unregister(object orgId, object accountTrueID, object p2, string appKey, string appSecret)
         {
             throw new NotImplementedException();
         }

@@ -24,7 +24,7 @@ namespace Ufida.T.TUFO.FormReport.Interface
 
         List<Ufida.T.TUFO.FormReport.DTO.ReportFormulaCheckDTO> GetReportCheckFormula(string pageId);
 
-        bool UpdateTemplate(Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO flag2, Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO flag3, List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormulasDTO> flag4, List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO> flag5);
+        bool UpdateTemplate(Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO reportTemplateBasicInfo, Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO reportTemplateFormatDto, List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormulasDTO> reportTemplateFormulasDtos, List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO> reportTemplateModelDtos);
 
         bool ImportTemplate(Ufida.T.TUFO.FormReport.DTO.ReportTemplateBasicDTO reportTemplateBasicInfo, List<Ufida.T.TUFO.FormReport.DTO.ReportTemplateModelDTO> reportTemplateModelDtos, Ufida.T.TUFO.FormReport.DTO.ReportTemplateFormatDTO reportTemplateFormatDto, object templateFlag);
 

@@ -134,18 +134,18 @@ namespace Ufida.T.TUFO.FormReport.Interface
         }
 
         /// <summary>Replaces a kept template's basic information, format, formulas and models; refused where it isn't kept.</summary>
-        public bool UpdateTemplate(ReportTemplateBasicDTO flag2, ReportTemplateFormatDTO flag3, List<ReportTemplateFormulasDTO> flag4, List<ReportTemplateModelDTO> flag5)
+        public bool UpdateTemplate(ReportTemplateBasicDTO reportTemplateBasicInfo, ReportTemplateFormatDTO reportTemplateFormatDto, List<ReportTemplateFormulasDTO> reportTemplateFormulasDtos, List<ReportTemplateModelDTO> reportTemplateModelDtos)
         {
             lock (templates)
             {
-                if (flag2 == null || GetTemplateBasicByID(flag2.TemplateID) == null)
+                if (reportTemplateBasicInfo == null || GetTemplateBasicByID(reportTemplateBasicInfo.TemplateID) == null)
                 {
                     return false;
                 }
-                templates[templates.FindIndex(t => string.Equals(t.TemplateID, flag2.TemplateID, StringComparison.OrdinalIgnoreCase))] = flag2;
-                formats[flag2.TemplateID] = flag3;
-                formulas[flag2.TemplateID] = flag4 ?? new List<ReportTemplateFormulasDTO>();
-                models[flag2.TemplateID] = flag5 ?? new List<ReportTemplateModelDTO>();
+                templates[templates.FindIndex(t => string.Equals(t.TemplateID, reportTemplateBasicInfo.TemplateID, StringComparison.OrdinalIgnoreCase))] = reportTemplateBasicInfo;
+                formats[reportTemplateBasicInfo.TemplateID] = reportTemplateFormatDto;
+                formulas[reportTemplateBasicInfo.TemplateID] = reportTemplateFormulasDtos ?? new List<ReportTemplateFormulasDTO>();
+                models[reportTemplateBasicInfo.TemplateID] = reportTemplateModelDtos ?? new List<ReportTemplateModelDTO>();
             }
             return true;
         }
