@@ -23,16 +23,16 @@ namespace Ufida.T.AA.Interface.PriceStrategy
         /// <summary>The price of the line from the price found (with tax, as the prices are kept): as it is where prices are
         /// given with tax, else without the line's tax; rounded to the price precision. priceResult: the amount at that
         /// price less the line's share of a promotion discount.</summary>
-        public static decimal? GetPrice(Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO priceTraceDTODTO1, Ufida.T.AA.DTO.InventoryDTO inv, decimal quantity1, bool isPriceWithTax1, int pricePrecision1, string invoiceTypeID1, object customer1, decimal discountValue, out decimal priceResult)
+        public static decimal? GetPrice(Ufida.T.AA.DTO.PriceStrategy.PriceTraceDTO priceTraceDTO, Ufida.T.AA.DTO.InventoryDTO inv, decimal quantity, bool isPriceWithTax, int pricePrecision, string invoiceTypeID, object customer, decimal discountValue, out decimal priceResult)
         {
             priceResult = 0;
-            decimal? found = priceTraceDTODTO1 == null ? null : (decimal?)priceTraceDTODTO1.LastPrice;
+            decimal? found = priceTraceDTO == null ? null : (decimal?)priceTraceDTO.LastPrice;
             if (found == null)
             {
                 return null;
             }
-            decimal price = Math.Round(isPriceWithTax1 ? found.Value : found.Value / (1 + GetTaxRate(inv, customer1, invoiceTypeID1).GetValueOrDefault()), pricePrecision1, MidpointRounding.AwayFromZero);
-            priceResult = Math.Round(price * quantity1, 2, MidpointRounding.AwayFromZero) - discountValue;
+            decimal price = Math.Round(isPriceWithTax ? found.Value : found.Value / (1 + GetTaxRate(inv, customer, invoiceTypeID).GetValueOrDefault()), pricePrecision, MidpointRounding.AwayFromZero);
+            priceResult = Math.Round(price * quantity, 2, MidpointRounding.AwayFromZero) - discountValue;
             return price;
         }
 

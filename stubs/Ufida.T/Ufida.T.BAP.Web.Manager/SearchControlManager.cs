@@ -16,17 +16,17 @@ namespace Ufida.T.BAP.Web.Manager
         private readonly Ufida.T.EAP.QueryExt.DTO.SearchStyle searchStyle;
 
         /// <summary>Manages the control's plans of the search of the name, in the style.</summary>
-        public SearchControlManager(Ufida.T.EAP.SearchControl.SimpleSearchControl commonSearchControl1, string p1, object searchLayout)
+        public SearchControlManager(Ufida.T.EAP.SearchControl.SimpleSearchControl simpleSearchControl, string p1, object searchLayout)
         {
-            simpleControl = commonSearchControl1;
+            simpleControl = simpleSearchControl;
             searchName = p1;
             searchStyle = searchLayout is Ufida.T.EAP.QueryExt.DTO.SearchStyle ? (Ufida.T.EAP.QueryExt.DTO.SearchStyle)searchLayout : default(Ufida.T.EAP.QueryExt.DTO.SearchStyle);
-            if (commonSearchControl1 != null && !string.IsNullOrEmpty(p1) && commonSearchControl1.SearchName != p1)
+            if (simpleSearchControl != null && !string.IsNullOrEmpty(p1) && simpleSearchControl.SearchName != p1)
             {
                 // The control shows the manager's search (its filters built anew).
-                commonSearchControl1.SearchName = p1;
-                commonSearchControl1.FilterControls = null;
-                commonSearchControl1.Controls.Clear();
+                simpleSearchControl.SearchName = p1;
+                simpleSearchControl.FilterControls = null;
+                simpleSearchControl.Controls.Clear();
             }
         }
 

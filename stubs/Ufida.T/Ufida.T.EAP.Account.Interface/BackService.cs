@@ -170,13 +170,13 @@ namespace Ufida.T.EAP.Account.Interface
         /// empty one: the system's), as last updated.</summary>
         private readonly System.Collections.Generic.Dictionary<string, object[]> printAdditionalInfo = new System.Collections.Generic.Dictionary<string, object[]>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>Keeps the print's additional text (text2) and whether it is printed (num) for the data source (ds_Code;
-        /// empty: the system's) of the edition (text).</summary>
-        public void UpdatePrintAdditionalInfo(string ds_Code, string text, string text2, int num)
+        /// <summary>Keeps the print's additional text (additionalInfo) and whether it is printed (isPrint) for the data source (ds_Code;
+        /// empty: the system's) of the edition.</summary>
+        public void UpdatePrintAdditionalInfo(string ds_Code, string edition, string additionalInfo, int isPrint)
         {
             lock (printAdditionalInfo)
             {
-                printAdditionalInfo[ds_Code ?? string.Empty] = new object[] { text2 ?? string.Empty, num };
+                printAdditionalInfo[ds_Code ?? string.Empty] = new object[] { additionalInfo ?? string.Empty, isPrint };
             }
         }
 

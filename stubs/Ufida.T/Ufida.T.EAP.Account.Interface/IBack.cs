@@ -18,7 +18,7 @@ namespace Ufida.T.EAP.Account.Interface
 
         string GetDataId(string empty);
 
-        void UpdatePrintAdditionalInfo(string ds_Code, string text, string text2, int num);
+        void UpdatePrintAdditionalInfo(string ds_Code, string edition, string additionalInfo, int isPrint);
 
         Ufida.T.EAP.Data.UFTable GetPrintAdditionalInfoByDsName(string dataSource);
 

@@ -9,9 +9,9 @@ namespace Ufida.T.EAP.Aop
             new System.Collections.Generic.Dictionary<string, ProgressInfo>();
 
         /// <summary>A new progress of the user's work of the name, which replaces any earlier one.</summary>
-        public static dynamic Create(string userID, string templateName, string templateName2)
+        public static dynamic Create(string userID, string templateName, string message)
         {
-            var progress = new ProgressInfo(templateName2);
+            var progress = new ProgressInfo(message);
             lock (progresses)
             {
                 progresses[userID + "|" + templateName] = progress;
