@@ -1,12 +1,12 @@
 #!/bin/bash
 # Starts the program on 127.0.0.1: PostgreSQL (the data access stand-in's database, with db/schema.sql loaded),
-# fastcgi-mono-server4 serving 008_LanmeriaEAPRWSUIP as the web root, and nginx in front of it.
+# fastcgi-mono-server4 serving Lanmeria.EAP.RWS.UIP as the web root, and nginx in front of it.
 # Settings: ERP_PORT (nginx, 8080), ERP_FCGI_PORT (9000), ERP_PG_PORT (5432). Stop with: bash start.sh stop
 # With BUILD_SLOT set (a developer building beside others), the web root is that slot's build, under .slots/.
 set -e
 root="$(cd "$(dirname "$0")" && pwd)"
 run="$root/run"
-web="$root/008_LanmeriaEAPRWSUIP"
+web="$root/Lanmeria.EAP.RWS.UIP"
 if [ -n "$BUILD_SLOT" ]; then
     slot="$root/.slots/$BUILD_SLOT"
     web="$slot/web"
@@ -47,11 +47,11 @@ export ERP_DB="Host=127.0.0.1;Port=$pg_port;Username=postgres;Database=erp"
 
 # The web application: build it into 008's bin/, then serve it.
 if [ "$ERP_NO_BUILD" != "1" ]; then
-    dotnet build "$root/008_LanmeriaEAPRWSUIP/Lanmeria.EAP.RWS.UIP.csproj" -v q -nologo >"$web_run/build.log" 2>&1 || { tail -30 "$web_run/build.log"; exit 1; }
+    dotnet build "$root/Lanmeria.EAP.RWS.UIP/Lanmeria.EAP.RWS.UIP.csproj" -v q -nologo >"$web_run/build.log" 2>&1 || { tail -30 "$web_run/build.log"; exit 1; }
 fi
 if [ -n "$slot" ]; then
     mkdir -p "$web"
-    cp "$root/008_LanmeriaEAPRWSUIP/Web.config" "$root/008_LanmeriaEAPRWSUIP/Global.asax" "$root/008_LanmeriaEAPRWSUIP/navigator.xml" "$web/"
+    cp "$root/Lanmeria.EAP.RWS.UIP/Web.config" "$root/Lanmeria.EAP.RWS.UIP/Global.asax" "$root/Lanmeria.EAP.RWS.UIP/navigator.xml" "$web/"
     rm -rf "$slot/Appserver" && cp -r "$root/Appserver" "$slot/Appserver"
     rm -rf "$web/bin" && cp -r "$slot/bin/Lanmeria.EAP.RWS.UIP/Debug" "$web/bin"
 fi
