@@ -4,9 +4,9 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Main work on good input, through AjaxPro: the matched purchase's default BOM, a user's rights page and the
+    /// <summary>Through AjaxPro: the matched purchase's default BOM, a user's rights page and the
     /// receivers changed at once.</summary>
-    public class PagesMainWorkOnGoodInputTests
+    public class PagesBomRightsAndReceiversTests
     {
         [Fact]
         public void TheMatchedPurchaseFindsTheInventorysAuditedDefaultBom()

@@ -13,10 +13,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Main work on good input: a sale order closed, opened and copied, a delivery unaudited and deleted, an intend
+    /// <summary>A sale order closed, opened and copied, a delivery unaudited and deleted, an intend
     /// sale order copied, and the salary items order page.</summary>
     [Collection("Shared archive rows")]
-    public class MainWorkOnGoodInputTests
+    public class SalesVoucherStatesAndSalaryItemsTests
     {
         private static void SignIn()
         {
