@@ -189,6 +189,28 @@ namespace Tests
         }
 
         [Fact]
+        public void PurchaseOrderTrackingKeepsTheCallersConditionWithinTheMarketingOrgan()
+        {
+            // The caller's condition names two of today's audited orders; the page shows only the one of its marketing organ.
+            int id = NewId();
+            Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'V' || @id, 'Vendor'); insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Bolt');"
+                + "insert into PU_PurchaseOrder(id, code, voucherdate, idpartner, idmarketingorgan, voucherstate) values (@id, 'PA' || @id, current_date, @id, 2, 189), (@id + 1, 'PB' || @id, current_date, @id, 1, 189);"
+                + "insert into PU_PurchaseOrder_b(id, idPurchaseOrderDTO, idinventory, quantity, executedquantity) values (@id, @id, @id, 10, 0), (@id + 1, @id + 1, @id, 10, 0)", id);
+            try
+            {
+                string where = "PurchaseOrder.Code='PA" + id + "' or PurchaseOrder.Code='PB" + id + "'";
+                string page = new WebSession().SignIn("admin").Get("/PU/Common/OrderTracking.aspx?IdmarketingOrgan=1&WhereOql=" + Uri.EscapeDataString(where));
+                Assert.Contains(">PB" + id + "</td>", page);
+                Assert.DoesNotContain(">PA" + id + "</td>", page);
+            }
+            finally
+            {
+                Web.Sql("delete from AA_Partner where id = @id; delete from AA_Inventory where id = @id; delete from PU_PurchaseOrder where id in (@id, @id + 1);"
+                    + "delete from PU_PurchaseOrder_b where id in (@id, @id + 1)", id);
+            }
+        }
+
+        [Fact]
         public void RestartCurrentStockRebuildsTheStockThatTheLocationEntryShows()
         {
             // The rebuild sums the stock records (7 in, 2 out of one location), which the multi-location entry then
