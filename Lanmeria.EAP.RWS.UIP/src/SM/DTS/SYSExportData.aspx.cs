@@ -848,6 +848,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
             {
                 condition = searchSql;
             }
+            if (!IsEnclosedCondition(condition))
+            {
+                throw new ArgumentException("searchSql");
+            }
             OperateLogs oLogs = new OperateLogs();
             try
             {
@@ -935,6 +939,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                     {
                         byte[] outputb = Convert.FromBase64String(function);
                         condition = HttpUtility.UrlDecode(System.Text.Encoding.Default.GetString(outputb));
+                    }
+                    if (!IsEnclosedCondition(condition))
+                    {
+                        throw new ArgumentException("TbHidSqlValue");
                     }
                     //添加流程控制
                     string voucherType = GetVoucherTypeByVoucherName(templateName);
@@ -1213,6 +1221,21 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                 return dataService.ExportData(ref oLogs, metaData, voucherName, condition, isExportStopped);
             }
             return dataService.ExportData(ref oLogs, voucherName, condition, isExportStopped, exportTimes);
+        }
+
+        private static bool IsEnclosedCondition(string condition)
+        {
+            int depth = 0;
+            bool inQuote = false;
+            for (int i = 0; i < condition.Length; i++)
+            {
+                char ch = condition[i];
+                if (ch == '\'') inQuote = !inQuote;
+                else if (!inQuote && (ch == ';' || string.CompareOrdinal(condition, i, "--", 0, 2) == 0 || string.CompareOrdinal(condition, i, "/*", 0, 2) == 0)) return false;
+                else if (!inQuote && ch == '(') depth++;
+                else if (!inQuote && ch == ')' && --depth < 0) return false;
+            }
+            return depth == 0 && !inQuote;
         }
 
         private string FilterCondition(string condition)
