@@ -90,6 +90,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheOrderTrackingKeepsTheCallersConditionWithinTheMarketingOrgan()
+        {
+            // The caller's condition names the order of the head office; the tracking of another marketing organ lists none.
+            SaleOrderDTO order = Order(true);
+            WebSession session = new WebSession().SignIn("admin");
+            string where = "SaleOrder.Code='" + order.Code + "' or SaleOrder.Code='" + order.Code + "-'";
+
+            Assert.Contains(">" + order.Code + "<", session.Get("/SA/Common/OrderTracking.aspx?IdmarketingOrgan=1&SaleOrderCode=" + order.Code + "&WhereOql=" + Uri.EscapeDataString(where)));
+            Assert.DoesNotContain(">" + order.Code + "<", session.Get("/SA/Common/OrderTracking.aspx?IdmarketingOrgan=2&SaleOrderCode=" + order.Code + "&WhereOql=" + Uri.EscapeDataString(where)));
+        }
+
+        [Fact]
         public void AnUpdateBackThatTheGivenSqlMakesShowsInTheOrderAndItsTracking()
         {
             // An order line executed in full by SQL on SA_SaleOrder_b: the service reads it so, and the tracking leaves it out.
