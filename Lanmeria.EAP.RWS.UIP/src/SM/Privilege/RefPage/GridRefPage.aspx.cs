@@ -262,9 +262,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege.RefPage {
         {
             int depth = 0;
             bool inQuote = false;
-            foreach (var ch in condition)
+            for (int i = 0; i < condition.Length; i++)
             {
+                char ch = condition[i];
                 if (ch == '\'') inQuote = !inQuote;
+                else if (!inQuote && (ch == ';' || string.CompareOrdinal(condition, i, "--", 0, 2) == 0 || string.CompareOrdinal(condition, i, "/*", 0, 2) == 0)) return false;
                 else if (!inQuote && ch == '(') depth++;
                 else if (!inQuote && ch == ')' && --depth < 0) return false;
             }
