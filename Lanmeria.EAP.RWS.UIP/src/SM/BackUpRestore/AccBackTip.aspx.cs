@@ -67,11 +67,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 
 		private static ILog log = LogManager.GetLogger("BackAccount");
 
-		private static string DBName;
+		private string DBName;
 
-		private static string BackPathReturn;
+		private string BackPathReturn;
 
-		private static string BackFileName;
+		private string BackFileName;
 
 		protected override void Page_PreLoad()
 		{
@@ -264,7 +264,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 		[AjaxMethod]
 		public string BackAccountAsync(string backPath, bool isOss)
 		{
-			if (currentUserInfo == null)
+			if (currentUserInfo == null || !IsLoginAndAdmin())
 			{
 				throw new SessionException();
 			}
