@@ -253,6 +253,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
                 log.Warn("未选中备份账套！");
                 return ResourceHelper.GetResourceValue("Account", "AtleastChoiceAnAccount");
             }
+            if (!userinfo.IsAdmin)
+            {
+                throw new SessionException();
+            }
             //得到选中的 账套编号
             string[] _selectedAccount = accounts.Split('_');
             try
