@@ -168,6 +168,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AnImportsWorkbookOfFailedRowsIsDeletedOnlyForTheSessionThatImported()
+        {
+            var session = new WebSession().SignIn("wa-" + Guid.NewGuid().ToString("N"));
+            byte[] file = Web.Workbook(new[] { "工号", "姓名", "累计子女教育" }, new[] { "E" + NewFlag(), "张三", "abc" });
+            Assert.Equal("0", (string)Import(session, file)["value"]["Code"]);
+            Assert.Contains("ImportOperateLog.aspx", session.UploadResult(ImportPage));
+            string log = session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false");
+            string name = System.Text.RegularExpressions.Regex.Match(log, @"DeleteFileName\('([^']+)'").Groups[1].Value;
+            Func<string> download = () => System.Text.RegularExpressions.Regex.Match(session.Get("/SM/DTS/ImportOperateLog.aspx?needlog=false"), "<input[^>]*BtnDownLog[^>]*>").Value;
+            Assert.DoesNotContain("disabled", download());
+            // Another user's log page closing with the same name leaves the workbook; the importing session's deletes it.
+            new WebSession().SignIn("wa-" + Guid.NewGuid().ToString("N")).Ajax("DTS_ImportOperateLog", "DeleteFileName", new { fileName = name });
+            Assert.DoesNotContain("disabled", download());
+            session.Ajax("DTS_ImportOperateLog", "DeleteFileName", new { fileName = name });
+            Assert.Contains("disabled", download());
+        }
+
+        [Fact]
         public void WagesUploadIsSavedAndItsPathHandedBackAndAnUploadWithoutAFileIsRefused()
         {
             Assert.Contains("id=\"TextBox1\"", Web.Get("/FI/WA/WagesSettleVoucher/WagesSettleVoucherDataImport.aspx?voucherName=WagesSettleVoucher"));

@@ -166,7 +166,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                 StringBuilder webControlsActiveEventHandle = new StringBuilder();
                 webControlsActiveEventHandle.Append("window.onbeforeunload = function() {");
                 // The full server path is sent back on unload. DeleteFileName cleans it and checks
-                // that it lies under Templates before deleting.
+                // that it is the cached file under Templates before deleting.
                 webControlsActiveEventHandle.Append("DTS_ImportOperateLog.DeleteFileName('" + filePath + "'");
                 webControlsActiveEventHandle.Append(")");
                 webControlsActiveEventHandle.Append("}");
@@ -187,9 +187,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
             {
                 filepath = Server.MapPath("~") + "\\Templates\\" + fileName;
             }                       
-            // Nothing is deleted outside Templates or when the file is absent. Unload can fire
-            // more than once, and a repeat call is then a no-op.
-            if (IsInTemplatesFolder(filepath) && System.IO.File.Exists(filepath))
+            // Only the file that this session's import cached is deleted, and only under Templates
+            // when it exists. Unload can fire more than once, and a repeat call is then a no-op.
+            if (IsInTemplatesFolder(filepath) && System.IO.File.Exists(filepath) && fileName == RequestChecker.GetCleanFileName(Convert.ToString(GetCache(cacheKey, "FileName", false))))
             {
                 System.IO.File.Delete(filepath);
             }
