@@ -882,7 +882,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PeriodCarryForward
             }
             Ufida.T.EAP.Account.Interface.IBack back = Ufida.T.EAP.Aop.ServiceFactory.getService() as Ufida.T.EAP.Account.Interface.IBack;
 
-            if(backPath == null)
+            if(backPath == null || !System.IO.Path.GetFullPath(backPath).StartsWith(System.IO.Path.GetFullPath(Ufida.T.EAP.Login.AccountManager.GPath), StringComparison.OrdinalIgnoreCase))
             {
                 backPath = Ufida.T.EAP.Login.AccountManager.GPath;
                 DataTable dtConfig = new DataTable();
@@ -894,9 +894,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PeriodCarryForward
                 }
             }
             string strDateStamp = DateTime.Now.ToString("yyyyMMddHHmmss");
-            string destFileName = backPath + AccNum + AccName + strDateStamp;
+            string destFileName = backPath + System.IO.Path.GetFileName(AccNum + AccName + strDateStamp);
             //  备份包文件 账套号（8）+账套名（50）+时间戳（14）+后缀名(7) 加起来小于128字节
-            string shortName = AccNum + AccName + strDateStamp;
+            string shortName = System.IO.Path.GetFileName(AccNum + AccName + strDateStamp);
             string dsName = new Ufida.T.EAP.Login.AccountManager().GetDsName(AccNum);
             DateTime time = DateTime.Now;
 
