@@ -287,6 +287,8 @@ namespace Tests
             var plain = new WebSession().SignIn("hsm-plain");
             Assert.DoesNotContain("id=\"AccountGrid\"", plain.Get("/SM/SetupAccount/DownloadAccount.aspx"));
             Assert.Equal("Ufida.T.EAP.ErrorInfo.SessionException", (string)plain.Ajax("AccBackTip", "IsDechRds", null)["error"]["Type"]);
+            Assert.Equal("Ufida.T.EAP.ErrorInfo.SessionException", (string)plain.Ajax("AccBackTip", "BackAccountAsync", new { backPath = "/tmp/", isOss = false })["error"]["Type"]);
+            Assert.Equal("Ufida.T.EAP.ErrorInfo.SessionException", (string)plain.Ajax("DownloadAccount", "DownLoadAccount", new { accounts = "1" })["error"]["Type"]);
         }
 
         [Fact]
