@@ -93,11 +93,22 @@ namespace Tests
         public void KeyIsRegisteredAndItsAdminRightCannotBeTakenAway()
         {
             Assert.Contains("id=\"results\"", Web.Get("/UFAQD/KeyRegister.aspx"));
+            var admin = new WebSession().SignIn("admin");
             string keyId = Unique();
-            Assert.Equal("1", (string)Web.Ajax("KeyRegister", "SaveKeyInfo", Key(keyId, "true"))["value"]["Code"]);
-            var refused = Web.Ajax("KeyRegister", "SaveEditKeyInfo", Key(keyId, ""))["value"];
+            Assert.Equal("1", (string)admin.Ajax("KeyRegister", "SaveKeyInfo", Key(keyId, "true"))["value"]["Code"]);
+            var refused = admin.Ajax("KeyRegister", "SaveEditKeyInfo", Key(keyId, ""))["value"];
             Assert.Equal("0", (string)refused["Code"]);
             Assert.Equal("请先注册一个有企业管理员盾功能的盾！", (string)refused["Message"]);
+        }
+
+        [Fact]
+        public void KeyIsRegisteredOnlyByAnAdministratorWhoIsSignedIn()
+        {
+            // Not signed in, or signed in as a user who administers nothing: the key is refused, and so is its edit.
+            Assert.NotNull(Web.Ajax("KeyRegister", "SaveKeyInfo", Key(Unique(), "true"))["error"]);
+            var user = new WebSession().SignIn("ku-" + Unique());
+            Assert.NotNull(user.Ajax("KeyRegister", "SaveKeyInfo", Key(Unique(), "true"))["error"]);
+            Assert.NotNull(user.Ajax("KeyRegister", "SaveEditKeyInfo", Key(Unique(), "true"))["error"]);
         }
 
         [Fact]
