@@ -50,7 +50,7 @@ namespace Ufida.T.MP.BP
 
                 if (SCMOption.GetAccInformationDTO("MP", "ManufactureReportSourceQuantityControlMode").Value == "1")
                 {
-                    be.Data.Add("ManufactureReportSourceQuantityControlMode", SCMOption.GetAccInformationDTO("MP", "ManufactureReportSourceQuantityControlModePwd").Value);
+                    be.Data.Add("ManufactureReportSourceQuantityControlMode", SCMOption.GetAccInformationDTO("MP", "ManufactureReportSourceQuantityControlMode").Value);
                 }
                 else
                 {
@@ -85,7 +85,7 @@ namespace Ufida.T.MP.BP
                     }
                     else if (SCMOption.GetAccInformationDTO("MP", "ManufactureReportSourceQuantityControlMode").Value.Equals("1"))
                     {
-                        be.Data.Add("ControlModePwd", SCMOption.GetAccInformationDTO("MP", "ManufactureReportSourceQuantityControlModePwd").Value);
+                        be.Data.Add("ControlModePwd", SCMOption.GetAccInformationDTO("MP", "ManufactureReportSourceQuantityControlMode").Value);
                     }
                     else
                     {
