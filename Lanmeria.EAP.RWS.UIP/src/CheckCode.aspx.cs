@@ -55,9 +55,7 @@ namespace Lanmeria.EAP.RWS.UIP
                     checkCode += code.ToString();
                 }
             }
-            System.Web.HttpCookie cookie = new System.Web.HttpCookie("CheckCode", checkCode);
-            cookie.HttpOnly = true;//设置Cookie的HttpOnly为真，防止JS直接读取，XSS   
-            Response.Cookies.Add(cookie);
+            TPContext.Current.Session["CheckCode"] = checkCode;
 
             return checkCode ;
         }
