@@ -549,7 +549,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage
                             FileName = FileName.Replace("\"", string.Empty).Replace("'", string.Empty);
 
                             //尝试从路径直接打开
-                            System.Drawing.Image imgFromFile = UrlToImage(FileName);
+                            System.Drawing.Image imgFromFile = TQueryString("FileName") == string.Empty ? UrlToImage(FileName) : AjaxImageService.GetEmptyImage();
                             if (imgFromFile != null)
                             {
                                 imgFromFile.Save(Response.OutputStream, GetImgFormat(FileName));
