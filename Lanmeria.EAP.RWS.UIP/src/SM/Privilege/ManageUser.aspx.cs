@@ -312,8 +312,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                 cbStop.Checked = false;
             }
             UserPassword = udto.Password;
-            tbPassword.Attributes.Add("value", udto.Password);
-            tbConfirmPassword.Attributes.Add("value", udto.Password);
+            tbPassword.Attributes.Add("value", string.Empty);
+            tbConfirmPassword.Attributes.Add("value", string.Empty);
             List<UserDTO> list = new List<UserDTO>();
             list = us.FindGroupObjects(Request["UserID"].ToString());//有可能为用户额外增加了一些权限，但是暂时不显示
 
@@ -459,7 +459,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             {
                 u.ID = Request["UserID"].ToString();
             }
-            if (UserPassword != tbPassword.Text)
+            if (UserPassword != tbPassword.Text && tbPassword.Text != string.Empty)
             {
                 UserManager um = new UserManager();
                 string str = tbPassword.Text;
@@ -508,7 +508,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
                         }
                     }
                 }
-                if (UserPassword == this.tbPassword.Text)
+                if (UserPassword == this.tbPassword.Text || this.tbPassword.Text == string.Empty)
                 {
                     try
                     {
