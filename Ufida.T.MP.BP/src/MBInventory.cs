@@ -56,15 +56,15 @@ namespace Ufida.T.MP.BP
                     adapter.TaxRateChange(dto);
                 }
 
-                // The price strategy is looked up before the quantities are swapped, so the lookup
-                // sees the line's reported quantity.
-                PriceTraceDTO priceTraceDTO = getServiceAdapter.OMCommService.GetPriceStrategy(adapter.GetHeadDto(dto), adapter.GetDetailDto(dto));
-
                 //按合格数量计算价格
                 decimal? quantity = ((SCMVoucherDetailBaseDTO)dto).Quantity;
                 decimal? processSubUnitQuantity = dto.ProcessSubUnitQuantity;
                 ((SCMVoucherDetailBaseDTO)dto).Quantity = dto.QualifiedQuantity;
                 dto.ProcessSubUnitQuantity = dto.ProcessSubUnitQualifiedQuantity;
+
+                // The price strategy is looked up after the quantities are swapped, so the lookup
+                // sees the line's qualified quantity.
+                PriceTraceDTO priceTraceDTO = getServiceAdapter.OMCommService.GetPriceStrategy(adapter.GetHeadDto(dto), adapter.GetDetailDto(dto));
 
                 //供应商外含税
                 if (dto.Partner.IsContainTaxOnPurchase)
