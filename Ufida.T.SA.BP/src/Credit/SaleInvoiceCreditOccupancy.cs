@@ -917,11 +917,6 @@ namespace Ufida.T.SA.BP.Credit
             {
                 if (dicTmpOutUnSettleAjust.ContainsKey(itemDic.Key))
                 {
-                    CreditOccupancyDTO creditOccupancyDTO = itemDic.Value;
-                    // The correction is first added to OutUnSettleAmount for every matched key;
-                    // the branches below add it again to OutUnSettleAmount and/or
-                    // OutUnSettleAmountForAudit depending on the audit setting and operation.
-                    creditOccupancyDTO.OutUnSettleAmount = creditOccupancyDTO.OutUnSettleAmount + dicTmpOutUnSettleAjust[itemDic.Key];
                     // With an audit process, non-audit operations correct the save figure and
                     // audit/unaudit correct the audit figure; without one, both figures are
                     // corrected.
