@@ -487,10 +487,7 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                                     }
                                     if (string.Compare(keyword.KeyName, "KeyProof", true) != 0 &&
                                         string.Compare(keyword.KeyName, "KeyMonthEnd", true) != 0) {
-                                        // The DTO is added as it stands, not copied, so the year,
-                                        // month and department written below also change the
-                                        // caller's keyword list.
-                                        keyValueList.Add(keyword.KeyName, keyword);
+                                        keyValueList.Add(keyword.KeyName, new ReportKeyWordsDataDTO { ID = keyword.ID, Code = keyword.Code, Name = keyword.Name, KeyDataType = keyword.KeyDataType, KeyName = keyword.KeyName, KeyValue = keyword.KeyValue });
                                     }
                                 }
                                 if (_keyYear.Length < 1)//别的地方传进来就不需要判断了
