@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// 008's price settings, voucher selection and formula guide pages (OutSourcedPriceSettings, SelectVoucher, FormulaGuide with its TFGuide):
+    /// 008's price settings, voucher selection and formula guide pages (OutSourcedPriceSettings, PUPriceSettings, SelectVoucher, FormulaGuide with its TFGuide):
     /// each opens through the page handler, and an [AjaxMethod] of it runs through AjaxPro.
     /// </summary>
     public class PagesPriceSettingsVoucherSelectionAndFormulaGuideTests
@@ -20,6 +22,21 @@ namespace Tests
             var args = new { requestUrl = "BaseInfo/PriceStrategy/PriceStrategy.aspx", menuCode = "AA4001" };
             Assert.Equal("NoFunctionAuth", (string)session.Ajax("UA_PriceSettings_OutSourcedPriceSettings", "PagePreCheck", args)["value"]);
             Assert.Equal("SessionError", (string)Web.Ajax("UA_PriceSettings_OutSourcedPriceSettings", "PagePreCheck", args)["value"]);
+        }
+
+        [Fact]
+        public void ThePriceSettingsPagesKeepTheSessionsSkinOnAPostback()
+        {
+            var session = new WebSession();
+            session.Get("/signin.ashx?skin=Blue&user=skin-" + Guid.NewGuid().ToString("N"));
+            foreach (string page in new[] { "/BaseInfo/PriceSettings/OutSourcedPriceSettings.aspx", "/BaseInfo/PriceSettings/PUPriceSettings.aspx" })
+            {
+                string html = session.Get(page);
+                var form = new Dictionary<string, string> { { "__VIEWSTATE", Regex.Match(html, "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value } };
+                string posted = session.Post(page, form);
+                Assert.Contains("id=\"currSkin\" data-result=\"ReplaceText\">Blue<", posted);
+                Assert.Contains("id=\"transitionColorCss.href\" data-result=\"ReplaceText\">Blue/css/style.css<", posted);
+            }
         }
 
         [Fact]

@@ -148,13 +148,13 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             Utility_RWS.RegisterTypeForAjax(typeof(PagePreConditionManager));
             Utility_RWS.RegisterTypeForAjax(typeof(OutSourcedPriceSettings));
 
-            // Links and skin are set only on the first request. On a postback, currSkin keeps its
-            // field default, and that default is what Page_LoadComplete sends.
+            // The skin is read on each request, as Page_LoadComplete sends it; links and the
+            // stylesheet are set only on the first request, and a postback keeps them.
+            // Throws if the session has no "Skin" entry.
+            currSkin = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"].ToString();
             if (!IsPostBack)
             {
                 InitLinks();
-                // Throws if the session has no "Skin" entry.
-                currSkin = Ufida.T.EAP.DataStruct.Context.TPContext.Current.Session["Skin"].ToString();
                 transitionColorCss.Href = currSkin + "/css/style.css";
             }
         }

@@ -228,14 +228,13 @@ namespace Lanmeria.EAP.RWS.UIP.BaseInfo.PriceSettings
             // PagePreConditionManager methods through AjaxPro.
             Utility_RWS.RegisterTypeForAjax(typeof(PagePreConditionManager));
             Utility_RWS.RegisterTypeForAjax(typeof(PUPriceSettings));
-            // Links and skin are set only on the first request. On postbacks currSkin keeps its
-            // default "Ufida" when Page_LoadComplete runs.
+            // The skin is read on each request, as Page_LoadComplete sends it; links, the hidden
+            // field and the stylesheet link are set only on the first request, and a postback
+            // keeps them. This requires a "Skin" entry in the session.
+            currSkin = TPContext.Current.Session["Skin"].ToString();
             if (!IsPostBack)
             {
                 InitLinks();
-                // This requires a "Skin" entry in the session. The same value feeds the hidden
-                // field and the stylesheet link.
-                currSkin = TPContext.Current.Session["Skin"].ToString();
                 CurrentSkin.Value = currSkin;
                 transitionColorCss.Href = currSkin + "/css/style.css";
             }
