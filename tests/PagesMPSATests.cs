@@ -75,6 +75,15 @@ namespace Tests
         }
 
         [Fact]
+        public void SaleOrderTraceOpenedAtItsOwnPathGivesItsTreeTheSearchsOrders()
+        {
+            // Opened with no source (its URL names no trace handler), the tree reads the search plan's orders.
+            var session = new WebSession().SignIn("trace-" + Guid.NewGuid().ToString("N"));
+            session.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTrace.aspx");
+            Assert.IsType<JArray>(session.Ajax("SaleOrderTraceTree", "GetTreeNodesData", new { nodeType = "Root", id = "" })["value"]);
+        }
+
+        [Fact]
         public void SalesPagesOpen()
         {
             Page("/SA/Report/SaleOrderTraceTool/SaleOrderTraceBody.aspx");

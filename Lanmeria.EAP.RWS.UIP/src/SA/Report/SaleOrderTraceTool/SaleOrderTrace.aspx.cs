@@ -117,10 +117,10 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
              || HttpContext.Current.Request.QueryString["FinishSearch"].ToLower() != "true")//根据完成查询标记来判断是否从完成进入，若不是则进入if
                 {
                     string checkStr = "/tplus/ajaxpro/Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool.SaleOrderTrace,Lanmeria.EAP.RWS.UIP.ashx"; ;
-                    // IndexOf returns -1 when the raw URL lacks this path, and Substring(-1) then
-                    // throws, which is caught and handed to HandleException below.
+                    // A raw URL that lacks this path (the page opened at its own path) keeps the
+                    // path with no query: an opening with no source.
                     int rawURLStart = Request.RawUrl.IndexOf(checkStr);
-                    this.contexSession["SA8016_LastUrl"] = Request.RawUrl.Substring(rawURLStart);
+                    this.contexSession["SA8016_LastUrl"] = rawURLStart < 0 ? checkStr + "?" : Request.RawUrl.Substring(rawURLStart);
                     this.contexSession["FromSourceName"] = HttpContext.Current.Request.QueryString["FromSourceName"] as string;
                     this.contexSession["CustomerId"] = HttpContext.Current.Request.QueryString["partnerID"] as string;
                 }
@@ -136,7 +136,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
                     {
                         string checkStr = "/tplus/ajaxpro/Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool.SaleOrderTrace,Lanmeria.EAP.RWS.UIP.ashx"; ;
                         int rawURLStart = Request.RawUrl.IndexOf(checkStr);
-                        this.contexSession["SA8016_LastUrl"] = Request.RawUrl.Substring(rawURLStart);
+                        this.contexSession["SA8016_LastUrl"] = rawURLStart < 0 ? checkStr + "?" : Request.RawUrl.Substring(rawURLStart);
                         this.contexSession["TreeNodeType"] = "SaleOrder";
                         // The order id comes from voucherID, and TreeNodeType marks it as a sale
                         // order so the tree binds to it.
