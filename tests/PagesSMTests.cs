@@ -451,6 +451,22 @@ namespace Tests
         }
 
         [Fact]
+        public void FactorySettingOpensOnTheSavedSizesAndListsEverySizeOnce()
+        {
+            var session = new WebSession().SignIn("hsm-factory-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("CommonSaveSuccess", (string)session.Ajax("SM_FactorySetting", "Click",
+                new { vouFontName = "1", vouFontSize = "12", rptFontName = "2", rptFontSize = "10.5" })["value"]);
+            string page = session.Get("/SM/PrintSetting/FactorySetting.aspx");
+            foreach (var list in new[] { new[] { "ddl_IF_VALUE", "12" }, new[] { "ddl_RF_VALUE", "10.5" } })
+            {
+                string options = System.Text.RegularExpressions.Regex.Match(page, "(?s)<select name=\"" + list[0] + "\".*?</select>").Value;
+                Assert.Contains("<option value=\"8\">8</option>", options);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(options, "value=\"" + list[1] + "\"").Cast<System.Text.RegularExpressions.Match>());
+                Assert.Contains("<option selected=\"selected\" value=\"" + list[1] + "\">" + list[1] + "</option>", options);
+            }
+        }
+
+        [Fact]
         public void FactorySettingSavesThePrintFontsAndOpensWithThem()
         {
             var session = new WebSession().SignIn("hsm-factory");

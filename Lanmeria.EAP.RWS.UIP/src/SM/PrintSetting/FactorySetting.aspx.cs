@@ -135,12 +135,12 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PrintSetting
             EnumItem[] vodonamelist = myEnumService.getEnumValues(enumIfName.Id);
 
             // The stored option value has the form "size;name", so index 0 is the font size and
-            // index 1 is the font name. A value without a ';' makes index 1 throw here, before the
-            // empty-value checks further down are reached.
-            string vouFontName = acc_if.Value.Split(new char[] { ';' })[1];
-            string vouFontSize = acc_if.Value.Split(new char[] { ';' })[0];
-            string rptFontName = accrf.Value.Split(new char[] { ';' })[1];
-            string rptFontSize = accrf.Value.Split(new char[] { ';' })[0];
+            // index 1 is the font name. A ';' is appended, so an empty value, or one without a
+            // ';', gives empty parts.
+            string vouFontName = (acc_if.Value + ";").Split(new char[] { ';' })[1];
+            string vouFontSize = (acc_if.Value + ";").Split(new char[] { ';' })[0];
+            string rptFontName = (accrf.Value + ";").Split(new char[] { ';' })[1];
+            string rptFontSize = (accrf.Value + ";").Split(new char[] { ';' })[0];
 
             EnumObj enumRfName = myEnumService.getEnumByName(accrf.Name);
             EnumItem[] repnamelist = myEnumService.getEnumValues(enumRfName.Id);
@@ -150,16 +150,12 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PrintSetting
             var ddlsizeIfvalue = ddllist.Find(d => string.Equals(vouFontSize, d.Value, StringComparison.OrdinalIgnoreCase));
             if (ddlsizeIfvalue != null)
             {
-                // This rewrites the text and value of the item that is already selected, rather
-                // than selecting the matching item.
-                ddl_IF_VALUE.SelectedItem.Text = ddlsizeIfvalue.Text;
-                ddl_IF_VALUE.SelectedItem.Value = ddlsizeIfvalue.Value;
+                ddl_IF_VALUE.SelectedValue = ddlsizeIfvalue.Value;
             }
             var ddlsizeRfvalue = ddllist.Find(d => string.Equals(rptFontSize, d.Value, StringComparison.OrdinalIgnoreCase));
             if (ddlsizeRfvalue != null)
             {
-                ddl_RF_VALUE.SelectedItem.Text = ddlsizeRfvalue.Text;
-                ddl_RF_VALUE.SelectedItem.Value = ddlsizeRfvalue.Value;
+                ddl_RF_VALUE.SelectedValue = ddlsizeRfvalue.Value;
             }
 
             //清空
@@ -180,7 +176,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PrintSetting
             //如果账套中存储了值
             if (!string.IsNullOrWhiteSpace(acc_if.Value))
             {
-                string[] acc_value = acc_if.Value.Split(new char[] { ';' });
+                string[] acc_value = (acc_if.Value + ";").Split(new char[] { ';' });
                 //将账套中存储的Value值move to DropdownList的SelectedValue 和 Text值
                 ddl_IF.SelectedValue = acc_value[1];
                 ddl_IF.Text = acc_value[1];
@@ -217,7 +213,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.PrintSetting
             if (!string.IsNullOrWhiteSpace(accrf.Value))
             {
                 //取得账套中存储的文字
-                string[] acc_value = accrf.Value.Split(new char[] { ';' });
+                string[] acc_value = (accrf.Value + ";").Split(new char[] { ';' });
                 //将账套中存储的Value值move to DropdownList的SelectedValue 和 Text值
                 ddl_RF.SelectedValue = acc_value[1];
                 ddl_RF.Text = acc_value[1];
