@@ -300,6 +300,15 @@ namespace Tests
         }
 
         [Fact]
+        public void SetupWizardWithNoFunctionsKeptSkipsTheBusinessProcessAndOptionPages()
+        {
+            // No function step has kept the chosen functions in this session: no function asks for either page.
+            var session = new WebSession().SignIn("hsm-wizard-" + Guid.NewGuid().ToString("N"));
+            Assert.Equal(4, (int)session.Ajax("FunctionEnabledMain", "GetNextPageNum", new { pageNum = 1 })["value"]);
+            Assert.Equal(1, (int)session.Ajax("FunctionEnabledMain", "GetBackPageNum", new { pageNum = 3 })["value"]);
+        }
+
+        [Fact]
         public void MassModifyReceiversOpensAndTellsWhetherTheSessionHasAUser()
         {
             Assert.Contains("id=\"txtNewEmail\"", Web.Get("/SM/MessageCenter/MassModifyReceivers/MassModifyReceivers.aspx"));

@@ -78,8 +78,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
         [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public int GetNextPageNum(int pageNum)
         {
-            // A null list is not caught here; it passes this check and reaches the loops in the
-            // visibility checks, so the page number stays unchanged only when the list is non-null
+            // A null list (no functions kept) passes this check, and the visibility checks find no
+            // function in it, so the page number stays unchanged only when the list is non-null
             // and empty.
             IList<AccInformationDTO> accounts = AccountValue.GetAccount(AccountEnum.MultiOption);
             if (accounts != null && accounts.Count == 0)
@@ -194,7 +194,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
         private bool IsVisibleOptionPage(IList<AccInformationDTO> enabledFunctions)
         {
             bool result = false;
-            foreach (AccInformationDTO funEnabled in enabledFunctions)
+            foreach (AccInformationDTO funEnabled in enabledFunctions ?? new List<AccInformationDTO>())
             {
                 //跳过处于期间切换状态的功能
                 if (this.GetFunctionEnabledStatus(funEnabled) == "FunPeriodChange")
@@ -244,7 +244,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
         private bool IsVisibleBusinessProcess(IList<AccInformationDTO> enabledFunctions)
         {
             bool result = false;
-            foreach (AccInformationDTO funEnabled in enabledFunctions)
+            foreach (AccInformationDTO funEnabled in enabledFunctions ?? new List<AccInformationDTO>())
             {
                 //跳过处于期间切换状态的功能
                 if (this.GetFunctionEnabledStatus(funEnabled) == "FunPeriodChange")
