@@ -93,6 +93,12 @@ namespace Tests
         }
 
         [Fact]
+        public void SelectInventoryClassWithNoSignedInUserReportsTheSessionsEnd()
+        {
+            Assert.Contains("alert('The session has timed out.');", Web.Get("/ST/StockInnerProcess/SelectInventoryClass.aspx"));
+        }
+
+        [Fact]
         public void SelectInventoryClassListsTheClassTreeAndTheClassesAStockCheckChose()
         {
             // The tree comes from the inventory class archive, each class under its parent; isAppend=1 marks the

@@ -64,15 +64,12 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockInnerProcess
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            // Set before the login check, so BusinessContext must already hold a user at this
-            // point.
-            SessionKey_SelectedInventoryClass = string.Format("CheckVoucher_SelectedInventoryClass_{0}",BusinessContext.Current.UserInfo.UserID);
             Utility_RWS.RegisterTypeForAjaxNonDefaultScript(typeof(SelectInventoryClass));
             try
             {
                 // The check sits inside the try so that the SessionException goes through the
                 // common handler. The method then returns and skips all page set-up.
-                if (!TPContext.Current.User.IsLogin)//未登录
+                if (TPContext.Current.User == null || !TPContext.Current.User.IsLogin)//未登录
                 {
                     throw new SessionException();
                 }
@@ -82,6 +79,8 @@ namespace Lanmeria.EAP.RWS.UIP.ST.StockInnerProcess
                 Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(ex).Handle(this);
                 return;
             }
+            // Set after the login check, once BusinessContext holds the signed-in user.
+            SessionKey_SelectedInventoryClass = string.Format("CheckVoucher_SelectedInventoryClass_{0}",BusinessContext.Current.UserInfo.UserID);
             if (!IsPostBack)
             {
                 BasePage bp = new BasePage();
