@@ -302,6 +302,15 @@ namespace Tests
         }
 
         [Fact]
+        public void SetupWizardWithNoFunctionsKeptSkipsTheBusinessProcessAndOptionPages()
+        {
+            // No function step has kept the chosen functions in this session: no function asks for either page.
+            var session = new WebSession().SignIn("hsm-wizard-" + Guid.NewGuid().ToString("N"));
+            Assert.Equal(4, (int)session.Ajax("FunctionEnabledMain", "GetNextPageNum", new { pageNum = 1 })["value"]);
+            Assert.Equal(1, (int)session.Ajax("FunctionEnabledMain", "GetBackPageNum", new { pageNum = 3 })["value"]);
+        }
+
+        [Fact]
         public void MassModifyReceiversOpensAndTellsWhetherTheSessionHasAUser()
         {
             Assert.Contains("id=\"txtNewEmail\"", Web.Get("/SM/MessageCenter/MassModifyReceivers/MassModifyReceivers.aspx"));
@@ -450,6 +459,22 @@ namespace Tests
             Assert.Contains("action=\"download.aspx?f=x\"", Web.Get("/SM/SetupAccount/download.aspx?f=x"));
             // A mailed message's handler finds no account set for the data source that the mail posts, and says so.
             Assert.Contains(">msgcenter0003</span>", Web.Get("/SM/MessageCenter/Handler.aspx"));
+        }
+
+        [Fact]
+        public void FactorySettingOpensOnTheSavedSizesAndListsEverySizeOnce()
+        {
+            var session = new WebSession().SignIn("hsm-factory-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("CommonSaveSuccess", (string)session.Ajax("SM_FactorySetting", "Click",
+                new { vouFontName = "1", vouFontSize = "12", rptFontName = "2", rptFontSize = "10.5" })["value"]);
+            string page = session.Get("/SM/PrintSetting/FactorySetting.aspx");
+            foreach (var list in new[] { new[] { "ddl_IF_VALUE", "12" }, new[] { "ddl_RF_VALUE", "10.5" } })
+            {
+                string options = System.Text.RegularExpressions.Regex.Match(page, "(?s)<select name=\"" + list[0] + "\".*?</select>").Value;
+                Assert.Contains("<option value=\"8\">8</option>", options);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(options, "value=\"" + list[1] + "\"").Cast<System.Text.RegularExpressions.Match>());
+                Assert.Contains("<option selected=\"selected\" value=\"" + list[1] + "\">" + list[1] + "</option>", options);
+            }
         }
 
         [Fact]
