@@ -169,7 +169,7 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
                 this.defaultWhereOql = Request.QueryString["WhereOql"] != null
                                            ? Request.QueryString["WhereOql"].ToString()
                                            : string.Empty;
-                if (this.defaultWhereOql != string.Empty && IsEnclosedCondition(this.defaultWhereOql))
+                if (this.defaultWhereOql != string.Empty && SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(this.defaultWhereOql))
                 {
                     this.defaultWhereOql = "(" + this.defaultWhereOql + ") and ";
                     this.defaultWhereOql += defaultWhereOql;
@@ -285,21 +285,6 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
                                           " and ((InvUnitPriceDTOs.Unit.isMainUnit=1) or (InventoryDTO.UnitType='595')) " +
                                           GetInventoryRowAuth().Replace("Inventory.ID", "InventoryDTO.ID");
             }
-        }
-
-        private static bool IsEnclosedCondition(string condition)
-        {
-            int depth = 0;
-            bool inQuote = false;
-            for (int i = 0; i < condition.Length; i++)
-            {
-                char ch = condition[i];
-                if (ch == '\'') inQuote = !inQuote;
-                else if (!inQuote && (ch == ';' || string.CompareOrdinal(condition, i, "--", 0, 2) == 0 || string.CompareOrdinal(condition, i, "/*", 0, 2) == 0)) return false;
-                else if (!inQuote && ch == '(') depth++;
-                else if (!inQuote && ch == ')' && --depth < 0) return false;
-            }
-            return depth == 0 && !inQuote;
         }
 
         //货品基础数据权限

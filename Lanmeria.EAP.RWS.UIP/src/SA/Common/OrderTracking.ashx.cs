@@ -213,7 +213,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
                 defaultWhereOql = (Request.QueryString["WhereOql"] != null) ? Request.QueryString["WhereOql"].ToString() : "";
                 defaultWhereOql = SCMSystem.GetSqlByRefCode(defaultWhereOql);
 
-                if (defaultWhereOql != String.Empty && IsEnclosedCondition(defaultWhereOql))
+                if (defaultWhereOql != String.Empty && SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(defaultWhereOql))
                 {
                     defaultWhereOql = "(" + defaultWhereOql + ") and ";
                     defaultWhereOql += defaultWhere;
@@ -312,21 +312,6 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
             }
         }
         #region for authorustion 
-
-        private static bool IsEnclosedCondition(string condition)
-        {
-            int depth = 0;
-            bool inQuote = false;
-            for (int i = 0; i < condition.Length; i++)
-            {
-                char ch = condition[i];
-                if (ch == '\'') inQuote = !inQuote;
-                else if (!inQuote && (ch == ';' || string.CompareOrdinal(condition, i, "--", 0, 2) == 0 || string.CompareOrdinal(condition, i, "/*", 0, 2) == 0)) return false;
-                else if (!inQuote && ch == '(') depth++;
-                else if (!inQuote && ch == ')' && --depth < 0) return false;
-            }
-            return depth == 0 && !inQuote;
-        }
 
         /// <summary>
         /// 库存权限 Inventory ID

@@ -848,7 +848,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
             {
                 condition = searchSql;
             }
-            if (!IsEnclosedCondition(condition))
+            if (!SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(condition))
             {
                 throw new ArgumentException("searchSql");
             }
@@ -940,7 +940,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                         byte[] outputb = Convert.FromBase64String(function);
                         condition = HttpUtility.UrlDecode(System.Text.Encoding.Default.GetString(outputb));
                     }
-                    if (!IsEnclosedCondition(condition))
+                    if (!SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(condition))
                     {
                         throw new ArgumentException("TbHidSqlValue");
                     }
@@ -1221,21 +1221,6 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                 return dataService.ExportData(ref oLogs, metaData, voucherName, condition, isExportStopped);
             }
             return dataService.ExportData(ref oLogs, voucherName, condition, isExportStopped, exportTimes);
-        }
-
-        private static bool IsEnclosedCondition(string condition)
-        {
-            int depth = 0;
-            bool inQuote = false;
-            for (int i = 0; i < condition.Length; i++)
-            {
-                char ch = condition[i];
-                if (ch == '\'') inQuote = !inQuote;
-                else if (!inQuote && (ch == ';' || string.CompareOrdinal(condition, i, "--", 0, 2) == 0 || string.CompareOrdinal(condition, i, "/*", 0, 2) == 0)) return false;
-                else if (!inQuote && ch == '(') depth++;
-                else if (!inQuote && ch == ')' && --depth < 0) return false;
-            }
-            return depth == 0 && !inQuote;
         }
 
         private string FilterCondition(string condition)

@@ -258,7 +258,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege.RefPage {
             }
         }
 
-        private static bool IsEnclosedCondition(string condition)
+        internal static bool IsEnclosedCondition(string condition)
         {
             int depth = 0;
             bool inQuote = false;
