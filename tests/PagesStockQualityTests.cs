@@ -93,6 +93,12 @@ namespace Tests
         }
 
         [Fact]
+        public void SelectInventoryClassWithNoSignedInUserReportsTheSessionsEnd()
+        {
+            Assert.Contains("alert('The session has timed out.');", Web.Get("/ST/StockInnerProcess/SelectInventoryClass.aspx"));
+        }
+
+        [Fact]
         public void SelectInventoryClassListsTheClassTreeAndTheClassesAStockCheckChose()
         {
             // The tree comes from the inventory class archive, each class under its parent; isAppend=1 marks the
@@ -185,6 +191,28 @@ namespace Tests
             {
                 Web.Sql("delete from AA_Partner where id = @id; delete from AA_Inventory where id = @id; delete from PU_PurchaseOrder where id in (@id, @id + 1);"
                     + "delete from PU_PurchaseOrder_b where id between @id and @id + 2", id);
+            }
+        }
+
+        [Fact]
+        public void PurchaseOrderTrackingKeepsTheCallersConditionWithinTheMarketingOrgan()
+        {
+            // The caller's condition names two of today's audited orders; the page shows only the one of its marketing organ.
+            int id = NewId();
+            Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'V' || @id, 'Vendor'); insert into AA_Inventory(id, code, name) values (@id, 'I' || @id, 'Bolt');"
+                + "insert into PU_PurchaseOrder(id, code, voucherdate, idpartner, idmarketingorgan, voucherstate) values (@id, 'PA' || @id, current_date, @id, 2, 189), (@id + 1, 'PB' || @id, current_date, @id, 1, 189);"
+                + "insert into PU_PurchaseOrder_b(id, idPurchaseOrderDTO, idinventory, quantity, executedquantity) values (@id, @id, @id, 10, 0), (@id + 1, @id + 1, @id, 10, 0)", id);
+            try
+            {
+                string where = "PurchaseOrder.Code='PA" + id + "' or PurchaseOrder.Code='PB" + id + "'";
+                string page = new WebSession().SignIn("admin").Get("/PU/Common/OrderTracking.aspx?IdmarketingOrgan=1&WhereOql=" + Uri.EscapeDataString(where));
+                Assert.Contains(">PB" + id + "</td>", page);
+                Assert.DoesNotContain(">PA" + id + "</td>", page);
+            }
+            finally
+            {
+                Web.Sql("delete from AA_Partner where id = @id; delete from AA_Inventory where id = @id; delete from PU_PurchaseOrder where id in (@id, @id + 1);"
+                    + "delete from PU_PurchaseOrder_b where id in (@id, @id + 1)", id);
             }
         }
 

@@ -169,9 +169,9 @@ namespace Lanmeria.EAP.RWS.UIP.PU.Common
                 this.defaultWhereOql = Request.QueryString["WhereOql"] != null
                                            ? Request.QueryString["WhereOql"].ToString()
                                            : string.Empty;
-                if (this.defaultWhereOql != string.Empty)
+                if (this.defaultWhereOql != string.Empty && SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(this.defaultWhereOql))
                 {
-                    this.defaultWhereOql += " and ";
+                    this.defaultWhereOql = "(" + this.defaultWhereOql + ") and ";
                     this.defaultWhereOql += defaultWhereOql;
                 }
                 else

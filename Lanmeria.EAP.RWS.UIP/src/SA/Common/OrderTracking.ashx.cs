@@ -213,9 +213,9 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
                 defaultWhereOql = (Request.QueryString["WhereOql"] != null) ? Request.QueryString["WhereOql"].ToString() : "";
                 defaultWhereOql = SCMSystem.GetSqlByRefCode(defaultWhereOql);
 
-                if (defaultWhereOql != String.Empty)
+                if (defaultWhereOql != String.Empty && SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(defaultWhereOql))
                 {
-                    defaultWhereOql += " and ";
+                    defaultWhereOql = "(" + defaultWhereOql + ") and ";
                     defaultWhereOql += defaultWhere;
                 }
                 else

@@ -848,6 +848,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
             {
                 condition = searchSql;
             }
+            if (!SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(condition))
+            {
+                throw new ArgumentException("searchSql");
+            }
             OperateLogs oLogs = new OperateLogs();
             try
             {
@@ -935,6 +939,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.DTS
                     {
                         byte[] outputb = Convert.FromBase64String(function);
                         condition = HttpUtility.UrlDecode(System.Text.Encoding.Default.GetString(outputb));
+                    }
+                    if (!SM.Privilege.RefPage.GridRefPage.IsEnclosedCondition(condition))
+                    {
+                        throw new ArgumentException("TbHidSqlValue");
                     }
                     //添加流程控制
                     string voucherType = GetVoucherTypeByVoucherName(templateName);

@@ -258,13 +258,15 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege.RefPage {
             }
         }
 
-        private static bool IsEnclosedCondition(string condition)
+        internal static bool IsEnclosedCondition(string condition)
         {
             int depth = 0;
             bool inQuote = false;
-            foreach (var ch in condition)
+            for (int i = 0; i < condition.Length; i++)
             {
+                char ch = condition[i];
                 if (ch == '\'') inQuote = !inQuote;
+                else if (!inQuote && (ch == ';' || string.CompareOrdinal(condition, i, "--", 0, 2) == 0 || string.CompareOrdinal(condition, i, "/*", 0, 2) == 0)) return false;
                 else if (!inQuote && ch == '(') depth++;
                 else if (!inQuote && ch == ')' && --depth < 0) return false;
             }
