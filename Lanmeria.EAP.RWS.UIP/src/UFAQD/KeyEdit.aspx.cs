@@ -12,7 +12,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Ufida.T.EAP.Aop;
 using Ufida.T.SM.Login.Interface;
-using Ufida.T.EAP.DataStruct.Context;
 
 namespace Lanmeria.EAP.RWS.UIP.UFAQD
 {
@@ -40,11 +39,7 @@ namespace Lanmeria.EAP.RWS.UIP.UFAQD
         public PageEventContext SaveEditKeyInfo(string KeyID, string tUserName, string AdminKey,
             string tServURL, string tBookSelect,string tBookCode, string LockToComputer,string LockToAdmin,string LockToAccount,string LockToUser,string BookSelectUser,string VersionNo) //保存编辑过的盾
         {
-            UserInfo user = TPContext.Current.User as UserInfo;
-            if (user == null || !user.IsLogin || (!user.IsAccountAdmin && !user.IsAdmin))
-            {
-                throw new SessionException();
-            }
+            KeyRegister.CheckAdmin();
             PageEventContext result = new PageEventContext();
             IAQDService ufaqdService = (ServiceFactory.getService() as IAQDService);
             DataTable dataTable = ufaqdService.GetKeyInfo(VersionNo);

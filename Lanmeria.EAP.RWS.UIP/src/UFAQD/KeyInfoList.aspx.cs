@@ -36,11 +36,7 @@ namespace Lanmeria.EAP.RWS.UIP.UFAQD
         [AjaxMethod(HttpSessionStateRequirement.None)]
         public object DeleteKey(string keyID) //删除盾
         {
-            UserInfo user = TPContext.Current.User as UserInfo;
-            if (user == null || !user.IsLogin || (!user.IsAccountAdmin && !user.IsAdmin))
-            {
-                throw new SessionException();
-            }
+            KeyRegister.CheckAdmin();
             IAQDService aqd = ServiceFactory.getService() as IAQDService;
             //SaaS环境时,若盾只是企业管理员盾，表明是默认企业管理员
             if (ServerConstants.GetDeploymentType() == TPDeployment.DeploymentType.SAAS)

@@ -47,14 +47,20 @@ namespace Lanmeria.EAP.RWS.UIP.UFAQD
             return true;
         }
 
-        [AjaxMethod(HttpSessionStateRequirement.None)]
-        public PageEventContext SaveKeyInfo(string KeyID,string tKeySign,string tUserName,string AdminKey,string tURL, string tBookSelect,string tBookCode,string LockToComputer,string LockToAdmin,string LockToAccount,string LockToUser, string BookSelectUser,string VersionNo) //盾注册
+        /// <summary>Refuses with SessionException unless a signed-in account or system administrator calls.</summary>
+        internal static void CheckAdmin()
         {
             UserInfo user = TPContext.Current.User as UserInfo;
             if (user == null || !user.IsLogin || (!user.IsAccountAdmin && !user.IsAdmin))
             {
                 throw new SessionException();
             }
+        }
+
+        [AjaxMethod(HttpSessionStateRequirement.None)]
+        public PageEventContext SaveKeyInfo(string KeyID,string tKeySign,string tUserName,string AdminKey,string tURL, string tBookSelect,string tBookCode,string LockToComputer,string LockToAdmin,string LockToAccount,string LockToUser, string BookSelectUser,string VersionNo) //盾注册
+        {
+            CheckAdmin();
             PageEventContext result = new PageEventContext();
             IAQDService ufaqdService = (ServiceFactory.getService() as IAQDService);
             DataTable dataTable = ufaqdService.GetKey(""); 
@@ -87,11 +93,7 @@ namespace Lanmeria.EAP.RWS.UIP.UFAQD
         public PageEventContext SaveEditKeyInfo(string KeyID,string tUserName, string AdminKey,
             string tServURL, string tBookSelect,string tBookCode, string LockToComputer, string LockToAdmin, string LockToAccount, string LockToUser, string BookSelectUser, string VersionNo) //编辑盾
         {
-            UserInfo user = TPContext.Current.User as UserInfo;
-            if (user == null || !user.IsLogin || (!user.IsAccountAdmin && !user.IsAdmin))
-            {
-                throw new SessionException();
-            }
+            CheckAdmin();
             PageEventContext result = new PageEventContext();
             IAQDService ufaqdService = (ServiceFactory.getService() as IAQDService);
             DataTable dataTable = ufaqdService.GetKeyInfo(VersionNo);
