@@ -34,13 +34,8 @@ namespace Tests
         public void TheRightsPageOfAUserKeepsTheRowRightsItSavesAndWalksTheDepartmentTree()
         {
             var admin = new WebSession().SignIn("admin");
-            string group = "grp-" + Guid.NewGuid().ToString("N"), name = "ra-" + Guid.NewGuid().ToString("N").Substring(0, 20);
-            Assert.Equal("1", (string)admin.AjaxFrom("/SM/Privilege/GroupCard.aspx?Action=add", "GroupCard", "SaveCard", new { dto = new { action = "add", Name = group, Memo = "m" } })["value"]);
-            Func<string, string, string> node = (parent, text) => ((string)admin.Ajax("First", "LoadTreeNodes", new { value = parent })["value"].Single(n => (string)n["Text"] == text)["Value"]).Split('#')[0];
-            string groupId = node("root", group);
-            Assert.Equal("success", (string)admin.AjaxFrom("/SM/Privilege/UserCard.aspx?Action=add", "UserCard", "SaveCard",
-                new { dto = new { action = "add", Code_Name = name, Name = name, Memo = "m", IdGroupDTOs = groupId, password = "secret1" } })["value"]);
-            string user = node(groupId, name + "(" + name + ")"), page = "/SM/Privilege/Main.aspx?Type=User&ID=" + user;
+            string name = "ra-" + Guid.NewGuid().ToString("N").Substring(0, 20);
+            string user = admin.AddUserInNewGroup(name, "m", out _), page = "/SM/Privilege/Main.aspx?Type=User&ID=" + user;
             long department = 870000000000L + new Random().Next(1, int.MaxValue / 4) * 3L;
             Web.Sql("insert into AA_Department(id, code, name, idparent) values (@id, 'D' || @id, 'Sales', null), (@id + 1, 'E' || @id, 'North', @id), (@id + 2, 'F' || @id, 'Town', @id + 1)", department);
             try

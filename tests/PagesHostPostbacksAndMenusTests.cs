@@ -124,14 +124,9 @@ namespace Tests
         public void TheUserCardSavesChangesToAnExistingUser()
         {
             var admin = new WebSession().SignIn("admin");
-            string group = "grp-" + Guid.NewGuid().ToString("N"), name = "ucm-" + Guid.NewGuid().ToString("N").Substring(0, 20);
-            Assert.Equal("1", (string)admin.AjaxFrom("/SM/Privilege/GroupCard.aspx?Action=add", "GroupCard", "SaveCard", new { dto = new { action = "add", Name = group, Memo = "m" } })["value"]);
-            Func<string, string, string> node = (parent, text) => ((string)admin.Ajax("First", "LoadTreeNodes", new { value = parent })["value"].Single(n => (string)n["Text"] == text)["Value"]).Split('#')[0];
-            string groupId = node("root", group);
-            Assert.Equal("success", (string)admin.AjaxFrom("/SM/Privilege/UserCard.aspx?Action=add", "UserCard", "SaveCard",
-                new { dto = new { action = "add", Code_Name = name, Name = name, Memo = "first", IdGroupDTOs = groupId, password = "secret1" } })["value"]);
+            string name = "ucm-" + Guid.NewGuid().ToString("N").Substring(0, 20), groupId;
             // The user is listed in the group that its card chose.
-            string id = node(groupId, name + "(" + name + ")");
+            string id = admin.AddUserInNewGroup(name, "first", out groupId);
             string card = "/SM/Privilege/UserCard.aspx?Action=modify&UserID=" + id;
             Assert.Contains("value=\"first\" id=\"Memo\"", admin.Get(card));
             Assert.Equal("success", (string)admin.AjaxFrom(card, "UserCard", "SaveCard",

@@ -12,13 +12,8 @@ namespace Tests
         public void UserPageOpensAUserToModifyWithItsPasswordBoxesEmpty()
         {
             var admin = new WebSession().SignIn("admin");
-            string group = "grp-" + Guid.NewGuid().ToString("N"), name = "mu-" + Guid.NewGuid().ToString("N").Substring(0, 20);
-            Assert.Equal("1", (string)admin.AjaxFrom("/SM/Privilege/GroupCard.aspx?Action=add", "GroupCard", "SaveCard", new { dto = new { action = "add", Name = group, Memo = "m" } })["value"]);
-            Func<string, string, string> node = (parent, text) => ((string)admin.Ajax("First", "LoadTreeNodes", new { value = parent })["value"].Single(n => (string)n["Text"] == text)["Value"]).Split('#')[0];
-            string groupId = node("root", group);
-            Assert.Equal("success", (string)admin.AjaxFrom("/SM/Privilege/UserCard.aspx?Action=add", "UserCard", "SaveCard",
-                new { dto = new { action = "add", Code_Name = name, Name = name, Memo = "m", IdGroupDTOs = groupId, password = "secret1" } })["value"]);
-            string html = admin.Get("/SM/Privilege/ManageUser.aspx?Action=Modify&UserID=" + node(groupId, name + "(" + name + ")"));
+            string name = "mu-" + Guid.NewGuid().ToString("N").Substring(0, 20);
+            string html = admin.Get("/SM/Privilege/ManageUser.aspx?Action=Modify&UserID=" + admin.AddUserInNewGroup(name, "m", out _));
             Assert.Contains("value=\"" + name + "\" maxlength=\"50\" name=\"tbUserNum\"", html);
             // The kept password is shown to no one: both boxes are empty.
             Assert.Contains("name=\"tbPassword\" id=\"tbPassword\" class=\"textbox_normal\" value=\"\" />", html);

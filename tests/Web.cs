@@ -192,6 +192,19 @@ namespace Tests
             return "";
         }
 
+        /// <summary>As the signed-in administrator, adds a new group and in it a user of the name and memo (password secret1)
+        /// through their cards; gives the user's id as the group's tree node lists it, and the group's id.</summary>
+        public string AddUserInNewGroup(string name, string memo, out string groupId)
+        {
+            string group = "grp-" + Guid.NewGuid().ToString("N");
+            Xunit.Assert.Equal("1", (string)AjaxFrom("/SM/Privilege/GroupCard.aspx?Action=add", "GroupCard", "SaveCard", new { dto = new { action = "add", Name = group, Memo = "m" } })["value"]);
+            Func<string, string, string> node = (parent, text) => ((string)Ajax("First", "LoadTreeNodes", new { value = parent })["value"].Single(n => (string)n["Text"] == text)["Value"]).Split('#')[0];
+            groupId = node("root", group);
+            Xunit.Assert.Equal("success", (string)AjaxFrom("/SM/Privilege/UserCard.aspx?Action=add", "UserCard", "SaveCard",
+                new { dto = new { action = "add", Code_Name = name, Name = name, Memo = memo, IdGroupDTOs = groupId, password = "secret1" } })["value"]);
+            return node(groupId, name + "(" + name + ")");
+        }
+
         /// <summary>As Ajax, sent from the page of the path (the Referer that a browser gives it).</summary>
         public JObject AjaxFrom(string page, string ajaxNamespace, string method, object arguments)
         {
