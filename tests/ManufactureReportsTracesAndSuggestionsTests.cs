@@ -29,7 +29,7 @@ namespace Tests
 
         /// <summary>A manufacture order of one line of 10, audited, and a report of 4 on it (3 qualified, 1 not), saved
         /// through their BPs; the report's line finished with its receipt generated where asked, then shaped as given.</summary>
-        private static ManufactureReportDTO OrderAndReport(bool receipt, Action<ManufactureReportDTO> shape = null)
+        private static ManufactureReportDTO OrderAndReport(bool receipt, Action<ManufactureReportDTO> shape = null, Action<ManufactureOrderDetailDTO> orderLine = null)
         {
             SignIn();
             var inventory = new InventoryDTO { ID = (int)Web.NewKey(), Code = "P" + Web.NewKey(), Name = "Product" };
@@ -42,6 +42,7 @@ namespace Tests
                     ManufactureOrderProcessDetails = new List<ManufactureOrderProcessDetailDTO>(),
                 },
             } };
+            if (orderLine != null) orderLine(order.ManufactureOrderDetails[0]);
             ManufactureOrderBP orders = new ManufactureOrderBP();
             orders.Create(order);
             orders.Audit(orders.FindById(order.ID));
@@ -78,6 +79,23 @@ namespace Tests
             BusinessException e = Assert.Throws<BusinessException>(() => bp.ValidateUpdate(saved));
             Assert.Equal("MP_ManufactureReportUnAudit", e.ErrorCode);
             Assert.Contains("RC" + receipt, e.Message);
+        }
+
+        [Fact]
+        public void AReportOnAnOrderLineTracedByBatchThatHasNoBatchIsRefused()
+        {
+            // With quality tracing on, the order line traced by batch needs its batch before it is reported.
+            var options = ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
+            options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SM", Name = "QT", Value = "1" });
+            try
+            {
+                BusinessException e = Assert.Throws<BusinessException>(() => OrderAndReport(false, r => r.ManufactureReportDetails[0].Process = new ProcessDTO { Code = "P1" }, line => { line.IsNeedQualityTrace = true; line.QualityTraceMethod = Ufida.T.SCM.Base.SCMEnum.QTStyle.Batch; }));
+                Assert.Equal("MP_Error_0001", e.ErrorCode);
+            }
+            finally
+            {
+                options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SM", Name = "QT", Value = "0" });
+            }
         }
 
         [Fact]

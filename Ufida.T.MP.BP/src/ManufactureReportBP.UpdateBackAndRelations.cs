@@ -50,11 +50,6 @@ namespace Ufida.T.MP.BP
             {
                 return;
             }
-            //【质量追溯参数-按批号追溯】开关未开启 == 直接退出
-            if (!SCMOption.QTDimensionWorkMan && !SCMOption.QTDimensionEquipment)
-            {
-                return;
-            }
 
             // Rows without an order line are ignored. If no row links to an order, the order
             // service is not called.
