@@ -534,7 +534,7 @@ namespace Ufida.T.SA.BP
 
 
             //配送
-            if (saleOrderDTO.IsDistributionBlueGenRed && (!IsSaleOrderNeedAudit))
+            if (saleOrderDTO.IsDistributionBlueGenRed && (!isNeedAudit))
             {
                 TransportDistributionGenVoucherSv.GenVoucher(saleOrderDTO);
             }
