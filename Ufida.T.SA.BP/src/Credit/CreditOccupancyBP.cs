@@ -2006,16 +2006,15 @@ namespace Ufida.T.SA.BP.Credit
                     //根据外部赊销记录的零售单ID存在则修改里面的赊销值（如果外部赊销记录有多条一样，全部清空后一起更新占用的赊销额）
                     if (!string.IsNullOrEmpty(c.RetailId.ToStr()))
                     {
-                        result = result + SearchExternalRecordByID(c.RetailId.ToString(),c.CreditUsageAmount,"Retail");
+                        result = result + SearchExternalRecordByID(c.RetailId.ToString(),c.CreditUsageAmount,"Retail",dbsession);
                     }
                 });
                 
             }
         }
 
-        private string SearchExternalRecordByID(string retailId, decimal? creditUsageAmount,string sourceType)
+        private string SearchExternalRecordByID(string retailId, decimal? creditUsageAmount,string sourceType,DBSession dbsession)
         {
-            DBSession dbsession = DBSessionFactory.getDBSession();
             string result = "";
             string sql = "select * from [dbo].[SA_ExternalRecord] where idRetailOrder = " + retailId + " and sourceType = '"+sourceType+"'";
             UFTable uft = dbsession.findTable(sql);
