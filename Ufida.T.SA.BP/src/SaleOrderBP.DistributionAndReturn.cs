@@ -638,9 +638,9 @@ namespace Ufida.T.SA.BP
 
 
         /// <summary>
-        /// Sets status and times with one SQL statement, bypassing the DTO layer. TCLogisticsStatus
-        /// must not be null because its Id is inlined unquoted. The helper's time fragment sits
-        /// between the SET list and the WHERE clause.
+        /// Sets status and times with one SQL statement, bypassing the DTO layer. TCLogisticsStatus's
+        /// Id is inlined unquoted; a null TCLogisticsStatus keeps each order's status. The helper's
+        /// time fragment sits between the SET list and the WHERE clause.
         /// </summary>
         private void UpdateLogisticsDistributionSaleVoucherInfo(List<string> codeList, DistributionUpdateBackVoucherEntity distributionInfo)
         {
@@ -653,7 +653,7 @@ namespace Ufida.T.SA.BP
 
             DBSession tSession = DBSessionFactory.getDBSession();
             // Codes are quoted and their apostrophes doubled, so O'B becomes 'O''B'.
-            string sql = $@"UPDATE dbo.SA_SaleOrder SET LogisticsStatus={distributionInfo.TCLogisticsStatus.Id}" + Ufida.T.SCM.Base.SCMTransportDistributionHelper.GetDistributionTime(distributionInfo) + $@" WHERE code IN({string.Join(",", codeList.Select(item => "'" + item?.Replace("'", "''") + "'"))})";
+            string sql = $@"UPDATE dbo.SA_SaleOrder SET LogisticsStatus={distributionInfo.TCLogisticsStatus?.Id ?? "LogisticsStatus"}" + Ufida.T.SCM.Base.SCMTransportDistributionHelper.GetDistributionTime(distributionInfo) + $@" WHERE code IN({string.Join(",", codeList.Select(item => "'" + item?.Replace("'", "''") + "'"))})";
             tSession.executeNonQuery(sql);
 
             log.Warn("自配送回写下游单据结束！");
