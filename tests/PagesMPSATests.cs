@@ -84,6 +84,20 @@ namespace Tests
         }
 
         [Fact]
+        public void SaleOrderTraceGridWithNoSignedInUserShowsItsFailure()
+        {
+            // With no user in the session the page's load fails; the failure is shown, not dropped.
+            Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx"));
+        }
+
+        [Fact]
+        public void SaleOrderTraceGridRefreshedBeforeAnySearchShowsNoFailure()
+        {
+            var session = new WebSession().SignIn("trace-" + Guid.NewGuid().ToString("N"));
+            Assert.DoesNotContain("alert(", session.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx?EventType=ReportRefresh"));
+        }
+
+        [Fact]
         public void SalesPagesOpen()
         {
             Page("/SA/Report/SaleOrderTraceTool/SaleOrderTraceBody.aspx");

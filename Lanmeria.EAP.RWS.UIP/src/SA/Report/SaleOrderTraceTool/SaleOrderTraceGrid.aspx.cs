@@ -459,7 +459,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
                     InitComBox(true);
                     // With no query stored yet, the page returns early and skips the combo event
                     // wiring below.
-                    if (queryParameters.Count == 0)
+                    if (queryParameters == null || queryParameters.Count == 0)
                         return;
                     BindGrid(queryParameters);
                 }
@@ -2079,6 +2079,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
 		/// <param name="e"></param>
 		protected void HandleException(Exception e)
 		{
+			Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(e).Handle(this);
 		}
 
         private void  TreeViewNodeClick(string nodeValue) {
