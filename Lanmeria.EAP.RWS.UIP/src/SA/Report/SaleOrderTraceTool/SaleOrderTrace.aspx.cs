@@ -155,8 +155,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
             }
             catch (Exception ex)
             {
-                // HandleException has an empty body, so any failure in this handler is swallowed
-                // and the page still renders.
+                // The page still renders, with the failure shown to the user.
                 this.HandleException(ex);
             }
         }
@@ -265,6 +264,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
         /// <param name="e"></param>
         protected void HandleException(Exception e)
         {
+            Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(e).Handle(this);
         }
 
         private void ResponseScripts()
