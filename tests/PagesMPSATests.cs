@@ -84,10 +84,11 @@ namespace Tests
         }
 
         [Fact]
-        public void SaleOrderTraceGridWithNoSignedInUserShowsItsFailure()
+        public void SaleOrderTraceGridAndTreeWithNoSignedInUserShowTheirFailure()
         {
-            // With no user in the session the page's load fails; the failure is shown, not dropped.
+            // With no user in the session the pages' load fails; the failure is shown, not dropped.
             Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx"));
+            Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceTree.aspx"));
         }
 
         [Fact]

@@ -431,6 +431,7 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Report.SaleOrderTraceTool
         /// <param name="e">异常</param>
         protected void HandleException(Exception e)
         {
+            Ufida.T.UIP.Base.ExceptionHandler.ExceptionHandlerFactory.GetExceptionHandler(e).Handle(this);
         }
 
         /// <summary>
