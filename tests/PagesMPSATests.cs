@@ -84,6 +84,21 @@ namespace Tests
         }
 
         [Fact]
+        public void SaleOrderTraceGridAndTreeWithNoSignedInUserShowTheirFailure()
+        {
+            // With no user in the session the pages' load fails; the failure is shown, not dropped.
+            Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx"));
+            Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceTree.aspx"));
+        }
+
+        [Fact]
+        public void SaleOrderTraceGridRefreshedBeforeAnySearchShowsNoFailure()
+        {
+            var session = new WebSession().SignIn("trace-" + Guid.NewGuid().ToString("N"));
+            Assert.DoesNotContain("alert(", session.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx?EventType=ReportRefresh"));
+        }
+
+        [Fact]
         public void SalesPagesOpen()
         {
             Page("/SA/Report/SaleOrderTraceTool/SaleOrderTraceBody.aspx");
