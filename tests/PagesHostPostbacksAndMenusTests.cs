@@ -135,6 +135,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUserCardSavesItsOwnUserWhenAnotherUsersCardWasOpenedAfterIt()
+        {
+            var admin = new WebSession().SignIn("admin");
+            string first = "ucf-" + Guid.NewGuid().ToString("N").Substring(0, 20), second = "ucs-" + Guid.NewGuid().ToString("N").Substring(0, 20), groupId;
+            string firstId = admin.AddUserInNewGroup(first, "first", out groupId), secondId = admin.AddUserInNewGroup(second, "second", out _);
+            const string card = "/SM/Privilege/UserCard.aspx?Action=modify&UserID=";
+            admin.Get(card + firstId);
+            admin.Get(card + secondId);
+            Assert.Equal("success", (string)admin.AjaxFrom(card + firstId, "UserCard", "SaveCard",
+                new { dto = new { action = "modify", ID = firstId, Code_Name = first, Name = first, Memo = "changed", IdGroupDTOs = groupId } })["value"]);
+            Assert.Contains("value=\"changed\" id=\"Memo\"", admin.Get(card + firstId));
+            Assert.Contains("value=\"second\" id=\"Memo\"", admin.Get(card + secondId));
+        }
+
+        [Fact]
         public void ElectronicCodeSettingAddsAFreeItemSegmentAndDeletesItAgain()
         {
             int id = random.Next(100000, int.MaxValue - 10);

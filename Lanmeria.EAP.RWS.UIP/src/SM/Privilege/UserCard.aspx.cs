@@ -1596,7 +1596,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
 
             //Session存储桌面的UserDTO
             Object updatedUserDto = TPContext.Current.Session["UpdatedUserDto"];
-            if (updatedUserDto != null)
+            if (updatedUserDto != null && dto.ID == null && action.ToLower() == "modify")
             {
                 var orgUserDTO = updatedUserDto as UserDTO;
                 dto.ID = orgUserDTO.ID;
