@@ -445,6 +445,10 @@ namespace Lanmeria.EAP.RWS.UIP.SM.Privilege
             {
                 u.IsAdmin = true;
             }
+            if (this.rcbGroup.Value != "Blank")
+            {
+                u.Idgroup = this.rcbGroup.Value;
+            }
             u.IsStoped = this.cbStop.Checked;
             u.PersonName = tbUser.Text.Trim();
             u.Code = u.PersonName;//因为这里没有创建时没有赋过值，每次修改时，保证Code和PersonName一致。
