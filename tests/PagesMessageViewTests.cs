@@ -44,6 +44,8 @@ namespace Tests
             Assert.Equal("", check("a{[数量(表体)]}", "[数量(表体)]"));
             Assert.Equal("SM_MessageCenter_SMSTemplateSumItemInBraceError", check("{[总金额(表体)]}", "[总金额(表体)]"));
             Assert.Equal("SM_MessageCenter_SMSTemplateVouItemNotInBraceError", check("[数量(表体)]", "[数量(表体)]"));
+            // Every use is checked: a third one outside the braces too.
+            Assert.Equal("SM_MessageCenter_SMSTemplateVouItemNotInBraceError", check("{[数量(表体)]}{[数量(表体)]}[数量(表体)]", "[数量(表体)]"));
             Assert.Equal("SM_MessageCenter_SMSTemplateBraceCountError", check("{[数量(表体)]", "[数量(表体)]"));
         }
     }

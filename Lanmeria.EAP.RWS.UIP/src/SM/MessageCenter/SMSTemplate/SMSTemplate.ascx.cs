@@ -820,7 +820,9 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
             {
                 if (tInfo.TableType == "Table" || tInfo.TableType == "")
                 {
-                    if (!tInfo.Name.EndsWith("_sum", StringComparison.OrdinalIgnoreCase))
+                    // Only visible tables, as the data items are loaded: the count decides whether
+                    // items carry a table title.
+                    if (!tInfo.Name.EndsWith("_sum", StringComparison.OrdinalIgnoreCase) && tInfo.Visible)
                     {
                         detailTables.Add(tInfo.Title, tInfo.ParentFieldName);
                     }
@@ -915,7 +917,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                     {
                         if (foundAt > 0)
                         {
-                            searchStart = searchStart + foundAt + s.Length;
+                            searchStart = foundAt + s.Length;
                             if (searchStart >= str.Length - 1)
                             {
                                 break;
@@ -932,13 +934,14 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                             if (foundAt > r.L && foundAt < r.R)
                             {
                                 inBracePair = true;
-                                // The table name is the text between the first "(" and the first
-                                // ")" of the item. Example: "[明细A.数量(表体)]" yields "表体". If that
-                                // name is not a detail-table title, the occurrence is accepted
-                                // without being tied to a table.
-                                int l1 = s.IndexOf("(");
-                                int r1 = s.IndexOf(")");
-                                string tableName = s.Substring(l1 + 1, r1 - l1 - 1);
+                                // The table name is the text between "[" and the first "." of the
+                                // item. Example: "[明细A.数量(表体)]" yields "明细A"; an item with no
+                                // "." (one detail table) yields an empty name. If that name is not a
+                                // detail-table title, the occurrence is accepted without being tied
+                                // to a table.
+                                int l1 = s.IndexOf("[");
+                                int r1 = s.IndexOf(".");
+                                string tableName = r1 > l1 ? s.Substring(l1 + 1, r1 - l1 - 1) : string.Empty;
                                 if (!detailTableName.ContainsKey(tableName))
                                 {
                                     break;
@@ -1103,7 +1106,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                     {
                         if (foundAt > 0)
                         {
-                            searchStart = searchStart + foundAt + s.Length;
+                            searchStart = foundAt + s.Length;
                             if (searchStart >= str.Length - 1)
                             {
                                 break;
@@ -1120,11 +1123,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.MessageCenter.SMSTemplate
                             if (foundAt > r.L && foundAt < r.R)
                             {
                                 inBracePair = true;
-                                // Same extraction as the older overload. An item with no "(" would
-                                // make Substring throw, but only items ending in "表体)]" get here.
-                                int l1 = s.IndexOf("(");
-                                int r1 = s.IndexOf(")");
-                                string tableName = s.Substring(l1 + 1, r1 - l1 - 1);
+                                // Same extraction as the older overload: the text between "[" and
+                                // the first ".", empty for an item with no ".".
+                                int l1 = s.IndexOf("[");
+                                int r1 = s.IndexOf(".");
+                                string tableName = r1 > l1 ? s.Substring(l1 + 1, r1 - l1 - 1) : string.Empty;
                                 if (!detailTableName.ContainsKey(tableName))
                                 {
                                     break;
