@@ -437,7 +437,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 					}
 				}
 				var now = DateTime.Now.ToString("yyyyMMddHHmmss");
-				var dbBackPath = backPath + AccNum + AccName + now;
+				var dbBackPath = (backPath.EndsWith("\\") ? backPath : backPath + "\\") + AccNum + AccName + now;
 				var backFileName = AccNum + AccName + now;
 				var accountManager = new AccountManager();
 				var outdbname = accountManager.GetDsName(AccNum);
