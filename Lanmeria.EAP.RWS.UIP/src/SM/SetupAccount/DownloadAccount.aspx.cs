@@ -327,6 +327,11 @@ namespace Lanmeria.EAP.RWS.UIP.SM.SetupAccount
                         log.Warn("status:" + status);
                         while (!status.Equals("Finished", StringComparison.OrdinalIgnoreCase))
                         {
+                            if (status.Equals("Failed", StringComparison.OrdinalIgnoreCase))
+                            {
+                                this.SetCache(cachekey, "error", "账套备份失败", true);
+                                return;
+                            }
                             Thread.Sleep(10000);
                             JObject _jobjResult = JsonConvert.DeserializeObject<JObject>(tHttp.Get(url, header, 5000));
                             status = _jobjResult["BackupStatus"].ToString();
