@@ -507,9 +507,9 @@ namespace Lanmeria.EAP.RWS.UIP.TUFO.FormReport {
                                 if (_keyDate == string.Empty) { _keyDate = _keyMonth; }
                                 if (_yearFormula == string.Empty) { _yearFormula = _keyYear; }
                                 if (_keyDate == "0" || _yearFormula == "0") {
-                                    // In this form the replaced token is the second slot from the
-                                    // end, while the six-argument form uses the last slot.
-                                    formula = formula.Replace(arrKeys[arrKeys.Length - 2], "0"); continue;
+                                    // As in the six-argument form, the call text in the last slot
+                                    // is replaced.
+                                    formula = formula.Replace(arrKeys[arrKeys.Length - 1], "0"); continue;
                                 }
                                 _keyCode = arrKeys[arrKeys.Length - 7];
                                 if (_keyCode.Length < 1) {
