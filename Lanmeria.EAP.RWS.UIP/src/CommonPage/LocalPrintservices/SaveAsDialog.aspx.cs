@@ -152,7 +152,7 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.LocalPrintservices
                 describe.Value = ne.Describe;
                 if (ne.TemplateType == 3)
                 {
-                    if (Request.QueryString["type"] != "report" && Request.QueryString["type"] != "1")
+                    if (!IsPostBack && Request.QueryString["type"] != "report" && Request.QueryString["type"] != "1")
                     {
                         RBTLTemplateType.SelectedIndex = 1;
                     }

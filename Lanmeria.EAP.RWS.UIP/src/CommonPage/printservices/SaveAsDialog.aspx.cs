@@ -127,12 +127,12 @@ namespace Lanmeria.EAP.RWS.UIP.CommonPage.printservices
             {
                 PrintTemplateDTO templateDTO = printService.GetTemplateByID(Request.QueryString["templateid"].ToString());
                 describe.Value = templateDTO.Describe;
-                // For a type-3 template the second option is preselected unless the caller says
-                // the type is "report" or "1"; other templates preselect the third option only on
-                // first load when their target is 1.
+                // On first load a type-3 template preselects the second option unless the caller
+                // says the type is "report" or "1"; other templates preselect the third option when
+                // their target is 1.
                 if (templateDTO.TemplateType == 3)
                 {
-                    if (Request.QueryString["type"] != "report" && Request.QueryString["type"] != "1")
+                    if (!IsPostBack && Request.QueryString["type"] != "report" && Request.QueryString["type"] != "1")
                     {
                         RBTLTemplateType.SelectedIndex = 1;
                     }
