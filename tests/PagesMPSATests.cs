@@ -175,5 +175,22 @@ namespace Tests
                 Web.Sql("delete from AA_Region where id in (@id, @id + 1); delete from AA_PartnerAddress where id = @id; delete from AA_Person where id = @id", id);
             }
         }
+
+        [Fact]
+        public void ANewPartnerAddressSavedWithoutACodeIsNumbered()
+        {
+            long id = 900000000000L + new Random().Next(1, int.MaxValue);
+            Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'C' || @id, 'Customer')", id);
+            try
+            {
+                string addresses = Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new { Code = "", Idpartner = id.ToString(), IsDefaultAddress = true, ShipmentAddress = "Road " + id } });
+                Assert.Equal("", (string)new WebSession().SignIn("admin").Ajax("PatnerAddress", "SavePartner", new { partnerAddressList = addresses })["value"]);
+                Assert.Equal("0002", PagesBusinessStandInTests.Scalar("select code from AA_PartnerAddress where idpartner = @id::text", id));
+            }
+            finally
+            {
+                Web.Sql("delete from AA_PartnerAddress where idpartner = @id::text; delete from AA_Partner where id = @id", id);
+            }
+        }
     }
 }

@@ -267,6 +267,17 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
             {
                 PartnerDTO partnerDTO = partnerService.FindById(partneraddressDTO.Idpartner);
                 partneraddressDTO.SetDynamicFieldValue("PartnerCode", partnerDTO.Code);
+                if (string.IsNullOrEmpty(partneraddressDTO.Code))
+                {
+                    int maxCode = partnerAddressDTOList.Count + 1;
+                    string Code = maxCode.ToString().PadLeft(4, '0');
+                    while (partnerAddressDTOList.FindIndex(e => e.Code == Code) > -1)
+                    {
+                        maxCode = maxCode + 1;
+                        Code = maxCode.ToString().PadLeft(4, '0');
+                    }
+                    partneraddressDTO.Code = Code;
+                }
                 if (partneraddressDTO.ID != null && !string.IsNullOrEmpty(partneraddressDTO.ID.ToString()))
                 {
                     partneraddressDTO.Status = Ufida.T.EAP.Domains.DTOStatus.Updated;
@@ -280,17 +291,6 @@ namespace Lanmeria.EAP.RWS.UIP.SA.Common
                         partneraddressDTO.Ts = ufTableTSDC[0][1].ToString();
                     }
 
-                    if (string.IsNullOrEmpty(partneraddressDTO.Code))
-                    {
-                        int maxCode = partnerAddressDTOList.Count + 1;
-                        string Code = maxCode.ToString().PadLeft(4, '0');
-                        while (partnerAddressDTOList.FindIndex(e => e.Code == Code) > -1)
-                        {
-                            maxCode = maxCode + 1;
-                            Code = maxCode.ToString().PadLeft(4, '0');
-                        }
-                        partneraddressDTO.Code = Code;
-                    }
                     partnerAddressService.Update(partneraddressDTO);
                 }
                 else
