@@ -106,7 +106,7 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
 
         /// <summary>
         /// Opens the B2B mall for the current cloud organization. On failure the message goes into
-        /// the hidden error field. This runs in an AJAX callback, so that field is not re-rendered.
+        /// the hidden error field and, as this runs in an AJAX callback that does not re-render it, to the caller as the error.
         /// </summary>
         [AjaxMethod(HttpSessionStateRequirement.Read)]
         [AjaxPreventInjection(true)]
@@ -124,6 +124,7 @@ namespace Lanmeria.EAP.RWS.UIP.GZQ
             else
             {
                 error.Value = msg;
+                throw new System.Exception(msg);
             }
         }
 
