@@ -128,7 +128,7 @@ namespace Ufida.T.SCM.Base
 
         public static class QTStyle
         {
-            public static readonly EnumItem Batch = Item("QTStyle", "00", "Batch");
+            public static readonly EnumItem Batch = Item("QTStyle", "02", "Batch");
         }
 
         public static class STSerialNumber
