@@ -84,6 +84,21 @@ namespace Tests
         }
 
         [Fact]
+        public void SaleOrderTraceGridAndTreeWithNoSignedInUserShowTheirFailure()
+        {
+            // With no user in the session the pages' load fails; the failure is shown, not dropped.
+            Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx"));
+            Assert.Contains("alert('", Web.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceTree.aspx"));
+        }
+
+        [Fact]
+        public void SaleOrderTraceGridRefreshedBeforeAnySearchShowsNoFailure()
+        {
+            var session = new WebSession().SignIn("trace-" + Guid.NewGuid().ToString("N"));
+            Assert.DoesNotContain("alert(", session.Get("/SA/Report/SaleOrderTraceTool/SaleOrderTraceGrid.aspx?EventType=ReportRefresh"));
+        }
+
+        [Fact]
         public void SalesPagesOpen()
         {
             Page("/SA/Report/SaleOrderTraceTool/SaleOrderTraceBody.aspx");
@@ -173,6 +188,23 @@ namespace Tests
             finally
             {
                 Web.Sql("delete from AA_Region where id in (@id, @id + 1); delete from AA_PartnerAddress where id = @id; delete from AA_Person where id = @id", id);
+            }
+        }
+
+        [Fact]
+        public void ANewPartnerAddressSavedWithoutACodeIsNumbered()
+        {
+            long id = 900000000000L + new Random().Next(1, int.MaxValue);
+            Web.Sql("insert into AA_Partner(id, code, name) values (@id, 'C' || @id, 'Customer')", id);
+            try
+            {
+                string addresses = Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new { Code = "", Idpartner = id.ToString(), IsDefaultAddress = true, ShipmentAddress = "Road " + id } });
+                Assert.Equal("", (string)new WebSession().SignIn("admin").Ajax("PatnerAddress", "SavePartner", new { partnerAddressList = addresses })["value"]);
+                Assert.Equal("0002", PagesBusinessStandInTests.Scalar("select code from AA_PartnerAddress where idpartner = @id::text", id));
+            }
+            finally
+            {
+                Web.Sql("delete from AA_PartnerAddress where idpartner = @id::text; delete from AA_Partner where id = @id", id);
             }
         }
     }
