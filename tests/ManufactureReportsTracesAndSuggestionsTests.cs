@@ -85,8 +85,7 @@ namespace Tests
         public void AReportOnAnOrderLineTracedByBatchThatHasNoBatchIsRefused()
         {
             // With quality tracing on, the order line traced by batch needs its batch before it is reported.
-            var options = ServiceFactory.getService<Ufida.T.SM.AccountOption.Interface.IAccountOptionService>();
-            options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SM", Name = "QT", Value = "1" });
+            Part005Tests.SetOption("QT", "1");
             try
             {
                 BusinessException e = Assert.Throws<BusinessException>(() => OrderAndReport(false, r => r.ManufactureReportDetails[0].Process = new ProcessDTO { Code = "P1" }, line => { line.IsNeedQualityTrace = true; line.QualityTraceMethod = Ufida.T.SCM.Base.SCMEnum.QTStyle.Batch; }));
@@ -94,7 +93,7 @@ namespace Tests
             }
             finally
             {
-                options.Update(new Ufida.T.SM.AccountInfo.DTO.AccInformationDTO { SysID = "SM", Name = "QT", Value = "0" });
+                Part005Tests.SetOption("QT", "0");
             }
         }
 

@@ -437,7 +437,8 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 					}
 				}
 				var now = DateTime.Now.ToString("yyyyMMddHHmmss");
-				var dbBackPath = (backPath.EndsWith("\\") ? backPath : backPath + "\\") + AccNum + AccName + now;
+				var backFolder = backPath.EndsWith("\\") ? backPath : backPath + "\\";
+				var dbBackPath = backFolder + AccNum + AccName + now;
 				var backFileName = AccNum + AccName + now;
 				var accountManager = new AccountManager();
 				var outdbname = accountManager.GetDsName(AccNum);
@@ -453,7 +454,7 @@ namespace Lanmeria.EAP.RWS.UIP.SM.BackUpRestore
 				}
 				errList = bak.BackupDatabaseWithImpersonation(outdbname, dbBackPath, backFileName, dataId);
 				backAccount.InsertBackup(outdbname, date, AccName, backFileName,
-					backPath.EndsWith("\\") ? backPath : backPath + "\\", currentUserInfo.PersonName, 1);
+					backFolder, currentUserInfo.PersonName, 1);
 				BackPathReturn = backPath;
 				BackFileName = backFileName;
 				oprtLog.AddLog(BringType.Enter, "SYS", "SYS0103", ResourceHelper.GetResourceValue("Account", "Account1334"),
